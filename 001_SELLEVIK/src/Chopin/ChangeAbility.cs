@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using SELLEVIK.Chopin.Core;
+
+namespace SELLEVIK.Chopin
+{
+	/// <summary>
+	/// チュートリアルシーン用状態管理クラス
+	/// </summary>
+	public partial class CpFirstTutorialSceneFsm
+	{
+		/** 「アビリティ付け替え」シーンへ */
+		private class ChangeAbility : CpStateMachineBehaviour<CpSceneBaseFsm>.StateBase
+		{
+			CpFirstTutorialSceneFsm fsm_ = null;
+
+			public override void Enter()
+			{
+				fsm_	= Owner as CpFirstTutorialSceneFsm;
+				
+				Dictionary<string, object> info = new Dictionary<string, object>(1);
+                // This flag opens the character set scene directly at ability change.
+                info.Add( CpCharacterSetSceneFsm.kEquipmentAbilityDirectCallKey, true );
+
+                fsm_.PushTutorialScene( "CharacterSet" , info );
+			}
+
+
+		}
+	}
+
+}

@@ -1,0 +1,73 @@
+using System;
+
+namespace SELLEVIK.Chopin.Core {
+
+    /**
+     * @class	CpEaseSineOut
+     * @brief	イージング関数(SineOut)の定義.
+     * @date	2013/08/28
+     */
+    public class CpEaseSineOut : ICpEase {
+        //==========================================================================
+        // public, protected 関数
+
+        /**
+         * @fn      public double DoEasing(double current_time, double duration_time, double start, double end, CpGalsalorTween context)
+         * @brief   Easing実行.
+         * @param   current_time 現在までに処理した時間.
+         * @param   duration_time 処理完了するまでにかかる全行程時間.
+         * @param   start 処理開始時点の値.
+         * @param   end 処理終了時点の値.
+         * @param   context イージング開始を行ったオブジェクトの参照.
+         */
+        public double DoEasing(double current_time, double duration_time, double start, double end, CpGalsalorTween context) {
+            // The curve ends at start + end, so end is the total change rather than a target
+            // value. The context is not read.
+            return Ease(current_time, duration_time, start, end);
+        }
+
+        /**
+         * @fn      public static double Ease(double current_time, double duration_time, double start, double end)
+         * @brief   イージング計算を行う関数.
+         * @breif   計算を行う関数はCpEase**クラス内のEase関数と同じです.
+         * @param   current_time 現在までに処理した時間.
+         * @param   duration_time 処理完了するまでにかかる全行程時間.
+         * @param   start 処理開始時点の値.
+         * @param   end 処理終了時点の値.
+         */
+        public static double Ease(double current_time, double duration_time, double start, double end) {
+
+            // A duration at or below double.Epsilon returns 0 here, whatever start is.
+            if (Math.Abs(duration_time) <= double.Epsilon) {
+                // 処理完了までにかかる時間が0
+                return 0;
+            }
+
+            // Time 0 gives start and full duration gives start + end. Half the duration gives
+            // about 0.707 of end.
+            return end * Math.Sin(current_time / duration_time * (Math.PI / 2.0)) + start;
+        }
+        
+        /**
+         * @fn      public static double InverseEase(double current_point, double duration_time, double start, double end)
+         * @brief   逆イージング計算を行う関数.
+         * @param   current_point 現在ポジション.
+         * @param   duration_time 処理完了するまでにかかる全行程時間.
+         * @param   start 処理開始時点の値.
+         * @param   end 処理終了時点の値.
+         */
+        public static double InverseEase(double current_point, double duration_time, double start, double end) {
+
+			// CpEaseSineOutの逆計算は要求されていないのでまだ実装されていません.
+			UnityEngine.Debug.LogWarning("未実装です.");
+
+            if (Math.Abs(end) <= double.Epsilon) {
+                // 処理終了時点の値が0
+                return 0.0;
+            }
+
+			return 0.0;
+		}
+    }
+
+}

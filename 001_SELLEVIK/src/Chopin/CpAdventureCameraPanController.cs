@@ -1,0 +1,93 @@
+using UnityEngine;
+using SELLEVIK.Chopin.Core;
+
+namespace SELLEVIK.Chopin
+{
+    /// <summary>
+    /// Tweens the camera's Y euler angle (yaw) to an absolute value, keeping X and Z as they are
+    /// each frame.
+    /// </summary>
+    public class CpAdventureCameraPanController : MonoBehaviour,ICpGalsalorTweenListener
+    {
+        private CpGalsalorTween tween_;
+        private System.Action callback_;
+        private float to_pan_euler_angle_;
+        private float from_pan_euler_angle_;
+
+        [SerializeField]
+        private Camera camera_;
+
+        public void SetUp()
+        {
+        }
+
+        public void Stop(){
+            // Dropping the callback first means a stopped pan never reports completion.
+            callback_ = null ;
+            if( null != tween_ && CpTweenStatus.Running == tween_.Status )
+            {
+                tween_.Stop();
+            }
+        }
+
+        public void Pan(float to_pna_euler_angle, float sec, ICpEase ease = null, System.Action callback = null)
+        {
+            Vector3 angle = camera_.transform.eulerAngles;
+
+            if (sec <= 0)
+            {
+                angle.y = to_pna_euler_angle;
+                camera_.transform.rotation = Quaternion.Euler(angle);
+                if( null != callback ) { callback(); }
+                return;
+            }
+
+            // Tween
+            if (null == tween_)
+            {
+                tween_ = gameObject.AddComponent<CpGalsalorTween>();
+                tween_.Listener = this;
+            }
+
+            callback_ = callback;
+
+            // Start comes from eulerAngles, which Unity reports in 0 to 360, so the tween goes the
+            // long way when the target crosses 0, e.g. 350 to 10 sweeps 340 degrees.
+            from_pan_euler_angle_ = angle.y;
+            to_pan_euler_angle_ = to_pna_euler_angle ;
+
+            CpGalsalorTweenValueTo tw = new CpGalsalorTweenValueTo();
+            tw.From = 0;
+            tw.To = 1;
+            tween_.Tween = tw;
+            tween_.DurationTime = sec;
+            if (null == ease)
+            {
+                ease = new CpEaseCubicOut();
+            }
+            tween_.Ease = ease;
+            tween_.Play();
+        }
+
+        public void OnTweenComplete(CpGalsalorTween context)
+        {
+            // Cleared after firing so a reused tween cannot call it twice.
+            if( null != callback_ ){
+                callback_();
+                callback_ = null;
+            }
+        }
+        public void OnTweenPause(CpGalsalorTween context){}
+        public void OnTweenStart(CpGalsalorTween context){}
+        public void OnTweenUpdate(float value, CpGalsalorTween context)
+        {
+            Vector3 angle = camera_.transform.eulerAngles;
+            angle.y = ( to_pan_euler_angle_ - from_pan_euler_angle_ )* value + from_pan_euler_angle_;
+            camera_.transform.rotation = Quaternion.Euler(angle);
+        }
+
+        void OnDestroy()
+        {
+        }
+    }
+}

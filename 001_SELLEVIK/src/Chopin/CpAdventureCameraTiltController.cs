@@ -1,0 +1,92 @@
+using UnityEngine;
+using SELLEVIK.Chopin.Core;
+
+namespace SELLEVIK.Chopin
+{
+    /// <summary>
+    /// Tweens the camera's X euler angle (pitch) to an absolute value, keeping Y and Z.
+    /// </summary>
+    public class CpAdventureCameraTiltController : MonoBehaviour, ICpGalsalorTweenListener
+    {
+        private CpGalsalorTween tween_;
+        private System.Action callback_;
+        private float to_tilt_euler_angle_;
+        private float from_tilt_euler_angle_;
+
+        [SerializeField]
+        private Camera camera_;
+
+        public void SetUp()
+        {
+        }
+
+        public void Stop(){
+            // Callback is cleared so a stopped tilt never reports completion.
+            callback_ = null;
+            if( null != tween_ && CpTweenStatus.Running == tween_.Status )
+            {
+                tween_.Stop();
+            }
+        }
+
+        public void Tilt(float to_pna_euler_angle, float sec, ICpEase ease = null, System.Action callback = null)
+        {
+            Vector3 angle = camera_.transform.eulerAngles;
+
+            if (sec <= 0)
+            {
+                angle.x = to_pna_euler_angle;
+                camera_.transform.rotation = Quaternion.Euler(angle);
+                if( null != callback ) { callback(); }
+                return;
+            }
+ 
+            // Tween
+            if (null == tween_)
+            {
+                tween_ = gameObject.AddComponent<CpGalsalorTween>();
+                tween_.Listener = this;
+            }
+
+            callback_ = callback;
+            // Unity returns X in 0 to 360, so a tilt written as -10 from 350 sweeps 360 degrees
+            // minus the gap instead of the short way.
+            from_tilt_euler_angle_ = angle.x;
+            to_tilt_euler_angle_ = to_pna_euler_angle ;
+
+            CpGalsalorTweenValueTo tw = new CpGalsalorTweenValueTo();
+            tw.From = 0;
+            tw.To = 1;
+            tween_.Tween = tw;
+            tween_.DurationTime = sec;
+            if (null == ease)
+            {
+                ease = new CpEaseCubicOut();
+            }
+            tween_.Ease = ease;
+            tween_.Play();
+        }
+
+        public void OnTweenComplete(CpGalsalorTween context)
+        {
+            // Cleared after firing so a reused tween cannot call it twice.
+            if( null != callback_ )
+            {
+                callback_();
+                callback_ = null;
+            }
+        }
+        public void OnTweenPause(CpGalsalorTween context){}
+        public void OnTweenStart(CpGalsalorTween context){}
+        public void OnTweenUpdate(float value, CpGalsalorTween context)
+        {
+            Vector3 angle = camera_.transform.eulerAngles;
+            angle.x = ( to_tilt_euler_angle_ - from_tilt_euler_angle_ )* value + from_tilt_euler_angle_;
+            camera_.transform.rotation = Quaternion.Euler(angle);
+        }
+
+        void OnDestroy()
+        {
+        }
+    }
+}

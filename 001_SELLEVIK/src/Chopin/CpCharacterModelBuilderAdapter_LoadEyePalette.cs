@@ -1,0 +1,39 @@
+namespace SELLEVIK.Chopin
+{
+public partial class CpCharacterModelBuilderAdapter_LoadEyePalette : CpCharacterModelBuilderAdapter_LoadPalette
+{
+	// --------------------------------------------------
+	// ■Public/Protectedメソッド
+
+	/// <summary>
+	/// コンストラクタ
+	/// </summary>
+	/// <param name="builder"></param>
+	public CpCharacterModelBuilderAdapter_LoadEyePalette(CpCharacterModelBuilder builder) : base(builder)
+	{
+
+	}
+	/// <summary>
+	/// Reads the avatar's eye palette and applies it; both colours default to white until
+	/// GetPaletteInfo fills them.
+	/// </summary>
+	public override void Execute(object user_data, ICpCharacterModelBuilderAdapterListener listener)
+	{
+		UnityEngine.Color scolor = UnityEngine.Color.white;
+		UnityEngine.Color glocss = UnityEngine.Color.white;
+
+		if(GetPaletteInfo(Builder.BuildingInformation.AvatarInfo, ref scolor, ref glocss)) {
+			this.Builder.SetEyeColor(scolor, glocss);
+
+			if(null != listener) {
+				listener.OnComplete_CharacterModelBuilderAdapter(user_data);
+			}
+		} else {
+			// The listener is told of failure, and the eye colour is left unchanged.
+			if(null != listener) {
+				listener.OnFailed_CharacterModelBuilderAdapter(user_data);
+			}
+		}
+	}
+}
+}

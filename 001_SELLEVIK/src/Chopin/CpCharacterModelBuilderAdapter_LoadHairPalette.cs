@@ -1,0 +1,39 @@
+namespace SELLEVIK.Chopin
+{
+public partial class CpCharacterModelBuilderAdapter_LoadHairPalette : CpCharacterModelBuilderAdapter_LoadPalette
+{
+	// --------------------------------------------------
+	// ■Public/Protectedメソッド
+
+	/// <summary>
+	/// コンストラクタ
+	/// </summary>
+	/// <param name="builder"></param>
+	public CpCharacterModelBuilderAdapter_LoadHairPalette(CpCharacterModelBuilder builder) : base(builder)
+	{
+
+	}
+	/// <summary>
+	/// Reads the avatar's hair palette and applies it; a failed lookup leaves the hair colour
+	/// unchanged and reports failure.
+	/// </summary>
+	public override void Execute(object user_data, ICpCharacterModelBuilderAdapterListener listener)
+	{
+		UnityEngine.Color scolor = UnityEngine.Color.white;
+		UnityEngine.Color glocss = UnityEngine.Color.white;
+
+		if(GetPaletteInfo(Builder.BuildingInformation.AvatarInfo, ref scolor, ref glocss)) {
+			this.Builder.SetHairColor(scolor, glocss);
+
+			if(null != listener) {
+				listener.OnComplete_CharacterModelBuilderAdapter(user_data);
+			}
+		} else {
+			if(null != listener) {
+				listener.OnFailed_CharacterModelBuilderAdapter(user_data);
+			}
+		}
+	}
+}
+
+}

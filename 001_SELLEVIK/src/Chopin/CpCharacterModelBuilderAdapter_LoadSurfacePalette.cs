@@ -1,0 +1,41 @@
+namespace SELLEVIK.Chopin
+{
+public partial class CpCharacterModelBuilderAdapter_LoadSurfacePalette : CpCharacterModelBuilderAdapter_LoadPalette
+{
+	// --------------------------------------------------
+	// ■Public/Protectedメソッド
+
+	/// <summary>
+	/// コンストラクタ
+	/// </summary>
+	/// <param name="builder"></param>
+	public CpCharacterModelBuilderAdapter_LoadSurfacePalette(CpCharacterModelBuilder builder) : base(builder)
+	{
+		
+	}
+	/// <summary>
+	/// Executes this instance.
+	/// </summary>
+	public override void Execute(object user_data, ICpCharacterModelBuilderAdapterListener listener)
+	{
+		// Reads the avatar's skin palette and applies it; both colours default to white until
+		// GetPaletteInfo fills them.
+		UnityEngine.Color scolor = UnityEngine.Color.white;
+		UnityEngine.Color glocss = UnityEngine.Color.white;
+
+		if(GetPaletteInfo(Builder.BuildingInformation.AvatarInfo, ref scolor, ref glocss)) {
+			Builder.SetSurfaceColor(scolor, glocss);
+
+			if(null != listener) {
+				listener.OnComplete_CharacterModelBuilderAdapter(user_data);
+			}
+		} else {
+			// The listener is told of failure, and the surface colour is left unchanged.
+			if(null != listener) {
+				listener.OnFailed_CharacterModelBuilderAdapter(user_data);
+			}
+		}
+	}
+}
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+namespace SELLEVIK.Chopin
+{
+}

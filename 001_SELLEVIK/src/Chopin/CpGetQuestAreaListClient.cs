@@ -1,0 +1,112 @@
+using Venus.Json.Tree;
+using Venus.Msgpack.Tree;
+using System;
+using SELLEVIK.Chopin.Network;
+
+namespace SELLEVIK.Chopin
+{
+	public class CpGetQuestAreaListClient : CpClientBase, ICpWebApiResponseResolver
+	{
+		private Action<WorldAreaListResponse> callback_;
+
+		private WorldAreaListRequest request_obj_ = null;
+
+		private byte command_id_ = WorldAreaListRequest.CommandID;
+
+		public CpGetQuestAreaListClient() : base()
+		{
+		}
+
+		public void DoRequest(Action<WorldAreaListResponse> callback)
+		{
+			callback_ = callback;
+
+			request_obj_ = new WorldAreaListRequest();
+
+			request_obj_.commandkey = CpTcpClientUtil.GetCommandKey();
+
+			if (VenusClient.IsReady)
+			{
+				BeginTimeoutCount(5f);
+				VenusClient.AddResolver(this);
+
+				VenusClient.Request<WorldAreaListResponse>(command_id_, request_obj_);
+
+
+			}
+			else
+			{
+				callback(null);
+				return;
+			}
+		}
+
+		protected override void OnTimeout()
+		{
+			if (callback_ != null)
+			{
+				callback_(null);
+				callback_ = null;
+			}
+		}
+
+		public bool OnStateChanged(CpWebApiPeerState state)
+		{
+
+			switch (state)
+			{
+				case CpWebApiPeerState.Disconnected:
+				case CpWebApiPeerState.Connecting:
+				{					break;
+				}
+				case CpWebApiPeerState.Connected:
+				{					VenusClient.Request<WorldAreaListResponse>(command_id_, request_obj_);
+					break;
+				}
+				case CpWebApiPeerState.Disconnecting:
+				{					break;
+				}
+			}
+			return false;
+		}
+
+		public bool OnResponse(CpWebApiCommand command)
+		{
+			if (command == null)
+			{
+				return false;
+			}
+
+			if (command.Id == command_id_)
+			{
+				EndTimeoutCount();
+
+				if (command.ErrorCode != 0)
+				{
+					if (callback_ != null)
+					{
+						callback_(null);
+					}
+					callback_ = null;
+					return true;
+				}
+
+				if (callback_ != null)
+				{
+					callback_(command.Parameter as WorldAreaListResponse);
+				}
+
+				callback_ = null;
+				return true;
+			}
+
+			return false;
+		}
+
+		public void Destruct()
+		{
+			callback_ = null;
+			Destruct(this);
+		}
+	}
+}

@@ -1,0 +1,106 @@
+using Venus.Json.Tree;
+using Venus.Msgpack.Tree;
+using System;
+using SELLEVIK.Chopin.Network;
+
+namespace SELLEVIK.Chopin
+{
+	public class CpHomeInfoClient : CpClientBase, ICpWebApiResponseResolver
+	{
+		private Action<HomeInfoResponse> callback_;
+
+		private HomeInfoRequest request_obj_ = null;
+
+		private byte command_id_ = HomeInfoRequest.CommandID;
+
+		public CpHomeInfoClient() : base()
+		{
+		}
+
+		public void DoRequest(Action<HomeInfoResponse> callback)
+		{
+			callback_ = callback;
+
+			request_obj_ = new HomeInfoRequest();
+
+			request_obj_.commandkey = CpTcpClientUtil.GetCommandKey();
+
+			if (VenusClient.IsReady)
+			{
+				VenusClient.AddResolver(this);
+
+				VenusClient.Request<HomeInfoResponse>(command_id_, request_obj_);
+
+
+			}
+			else
+			{
+				callback(null);
+				return;
+			}
+		}
+
+		protected override void OnTimeout()
+		{
+			if (callback_ != null)
+			{
+				callback_(null);
+				callback_ = null;
+			}
+		}
+
+		public bool OnStateChanged(CpWebApiPeerState state)
+		{
+
+			switch (state)
+			{
+				case CpWebApiPeerState.Disconnected:
+				case CpWebApiPeerState.Connecting:
+				{					break;
+				}
+				case CpWebApiPeerState.Connected:
+				{					VenusClient.Request<HomeInfoResponse>(command_id_, request_obj_);
+					break;
+				}
+				case CpWebApiPeerState.Disconnecting:
+				{					break;
+				}
+			}
+			return false;
+		}
+
+		public bool OnResponse(CpWebApiCommand command)
+		{
+			if (command == null)
+			{
+				return false;
+			}
+
+			if (command.Id == command_id_)
+			{
+				if (command.ErrorCode != 0)
+				{
+					callback_(null);
+					callback_ = null;
+					return true;
+				}
+
+				if (callback_ != null)
+				{
+					callback_(command.Parameter as HomeInfoResponse);
+				}
+
+				callback_ = null;
+				return true;
+			}
+
+			return false;
+		}
+
+		public void Destruct()
+		{
+			callback_ = null;
+			Destruct(this);
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace SELLEVIK.Chopin
+{
+	/// <summary>
+	/// Component with no members of its own.
+	/// </summary>
+	public class CpSpriteAnimationBinder : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using SELLEVIK.Chopin.Core;
+using SELLEVIK.Chopin.Network;
+
+namespace SELLEVIK.Chopin {
+    public class CpWebCommandClient {
+        public CpWebCommandClient() {
+        }
+    }
+}

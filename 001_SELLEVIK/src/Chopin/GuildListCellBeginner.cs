@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System;
+
+
+namespace SELLEVIK.Chopin
+{
+	public class GuildListCellBeginner : GuildListCell
+	{
+		public override void Set(GroupSummary summary)
+		{
+			name_.text = summary.name;
+			// The rank is followed by the name from its last "/" onward, slash included; a name
+			// without "/" makes LastIndexOf return -1 and Substring throws.
+			guild_rank_.text = summary.rank.ToString() + name_.text.Substring(name_.text.LastIndexOf("/"));
+		}
+
+		public override void SetCommonMessage(string message)
+		{
+			info_.text = message;
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using Chopin.Unity;
+
+namespace SELLEVIK.Chopin
+{
+
+    public interface ICpGetAuthCTokenListener 
+    {
+       /// <summary>
+       /// Receives the server's reply to an authentication token request.
+       /// </summary>
+       void OnGetAuthCResponse(GetAuthenticationTokenResponse response);
+    }
+}

@@ -1,0 +1,13 @@
+using Chopin.Unity;
+
+namespace SELLEVIK.Chopin
+{
+
+    public interface ICpGetExchangeItemCategoryListListener 
+    {
+       /// <summary>
+       /// Receives the server's reply listing exchange item categories.
+       /// </summary>
+       void OnGetExchangeItemCategoryListResponse(GetExchangeItemCategoryListResponse response);
+    }
+}

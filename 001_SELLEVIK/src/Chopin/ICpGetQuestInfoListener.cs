@@ -1,0 +1,13 @@
+using Chopin.Unity;
+
+namespace SELLEVIK.Chopin
+{
+
+  public interface ICpGetQuestInfoListener 
+  {
+      /// <summary>
+      /// Receives the server's reply carrying quest information.
+      /// </summary>
+      void OnGetQuestInfoResponse(GetQuestInfoResponse response);
+  }
+}

@@ -1,0 +1,13 @@
+using Chopin.Unity;
+
+namespace SELLEVIK.Chopin
+{
+
+    public interface ICpQuestRetireListener 
+    {
+       /// <summary>
+       /// Receives the server's reply to a quest retire request.
+       /// </summary>
+       void OnQuestRetireResponse(QuestRetireResponse response);
+    }
+}

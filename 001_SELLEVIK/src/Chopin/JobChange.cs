@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using SELLEVIK.Chopin.Core;
+
+namespace SELLEVIK.Chopin
+{
+	/// <summary>
+	/// チュートリアルシーン用状態管理クラス
+	/// </summary>
+	public partial class CpFirstTutorialSceneFsm
+	{
+		// 「ジョブチェンジ」シーンへ
+		private class JobChange : CpStateMachineBehaviour<CpSceneBaseFsm>.StateBase
+		{
+			CpFirstTutorialSceneFsm fsm_ = null;
+
+			public override void Enter()
+			{
+				fsm_     = Owner as CpFirstTutorialSceneFsm;
+				Dictionary<string, object> info = new Dictionary<string, object>(1);
+				// This flag opens the character set scene directly at main job change.
+				info.Add( CpCharacterSetSceneFsm.kChangeMainJobSceneDirectCallKey, true );
+
+				fsm_.PushTutorialScene( "CharacterSet", info );
+			}
+
+			public override void Exit()
+			{
+			}
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using SELLEVIK.Chopin;
+
+namespace SELLEVIK.Chopin
+{
+	public class LinkShellInfo
+	{
+		public string room_id;
+		public string linkshell_name;
+	}
+}

@@ -1,0 +1,36 @@
+namespace SELLEVIK.Chopin
+{
+	using System.Linq;
+	using SELLEVIK.Chopin;
+
+public class LoginBonusTablePeer
+{
+	//--------------------------------------------------------------------------------
+	// テーブルを取得
+	//--------------------------------------------------------------------------------
+	public static LoginBonusTable GetTable()
+	{
+		var table = MasterDataPeer.GetMasterData().LoginBonusTable;
+		return table;
+	}
+
+	//--------------------------------------------------------------------------------
+	// 主キーでレコードを取得
+	//--------------------------------------------------------------------------------
+					public static LoginBonusTable.LoginBonusData GetByPk(int id)
+	{
+		var result = GetTable().GetAllData
+			.Where(n => n.LoginBonusId == id && n.DeleteFlg == 0);
+
+		var recordContainer = result.First();
+		return recordContainer;
+	}
+	public static LoginBonusTable.LoginBonusData GetEffectiveRecord(long now_datetime)
+	{
+		var results = GetTable().GetAllData
+			.Where(n => n.DeleteFlg == 0 && n.OpenDateTime <= now_datetime && now_datetime < n.CloseDateTime);
+
+		return results.First();
+	}
+}
+}

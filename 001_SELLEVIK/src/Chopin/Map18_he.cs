@@ -1,0 +1,10 @@
+using SELLEVIK.Chopin;
+
+namespace SELLEVIK.Chopin
+{
+	public class Map18_he
+	{
+		public int ci;
+		public int ei;
+	}
+}

@@ -1,0 +1,25 @@
+namespace SELLEVIK.Chopin
+{
+	using UnityEngine;
+	using MiniJSON;
+	using UnityEngine.Networking;
+	using SELLEVIK.Chopin.Client.Util.Serialization.Eleven;
+
+	public class Map47_informationList
+	{
+		public int information_id;
+		public string title;
+		public string category_title;
+		public string category_title_color;
+		public int os_type;
+		public int sort_weight;
+		public long open_date_time;
+		public long close_date_time;
+		public string sprite_name;
+		/// <summary>
+		/// already_read and gm_flag are ints, not bools.
+		/// </summary>
+		public int already_read;
+		public int gm_flag;
+	}
+}

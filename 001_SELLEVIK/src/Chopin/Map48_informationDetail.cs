@@ -1,0 +1,26 @@
+namespace SELLEVIK.Chopin
+{
+	using UnityEngine;
+	using MiniJSON;
+	using UnityEngine.Networking;
+	using SELLEVIK.Chopin.Client.Util.Serialization.Eleven;
+
+	public class Map48_informationDetail
+	{
+		public int information_detail_id;
+		public int information_id;
+		public string information_detail;
+		public string link_btn_label;
+		public string link;
+		public int information_type;
+		public string title;
+		public string category_title;
+		/// <summary>
+		/// already_read is an int here, as in the list entry.
+		/// </summary>
+		public int already_read;
+		public string category_title_color;
+		public long open_date_time;
+		public long close_date_time;
+	}
+}

@@ -1,0 +1,10 @@
+using SELLEVIK.Chopin;
+
+namespace SELLEVIK.Chopin
+{
+	public class Map60_ge
+	{
+		public int ci;
+		public int ei;
+	}
+}

@@ -1,0 +1,30 @@
+namespace SELLEVIK.Chopin
+{
+	/// <summary>
+	/// Server reply record for one banner, with the same fields as BannerData.
+	/// </summary>
+	public class NbBannerData
+	{
+		public int banner_id;
+
+		public string name;
+
+		public int os_type;
+
+		public string open_date_time;
+
+		public string close_date_time;
+
+		public int display_order;
+
+		public int action_type;
+
+		public int action_id;
+
+		public string scene_name;
+
+		public string scene_param1;
+
+		public string img_path;
+	}
+}

@@ -1,0 +1,41 @@
+namespace SELLEVIK.Chopin
+{
+    /// <summary>
+    /// Lookups over world areas; misses return a default record rather than null.
+    /// </summary>
+    public static class WorldAreaTablePeer
+    {
+        public static WorldAreaTable GetTable()
+        {
+            return MasterDataPeer.GetMasterData().WorldAreaTable;
+        }
+        public static WorldAreaTable.WorldAreaData GetData(int world_area_id)
+        {
+            return GetTable().AllData.Find(data => data.WorldAreaId == world_area_id) ?? new WorldAreaTable.WorldAreaData();
+        }
+
+        /// <summary>
+        /// Matches on the world and area pair; the first matching row wins when pairs repeat.
+        /// </summary>
+        public static WorldAreaTable.WorldAreaData GetData(int world_id, int area_id)
+        {
+            return GetTable().AllData.Find(data => data.WorldId == world_id && data.AreaId == area_id) ?? new WorldAreaTable.WorldAreaData();
+        }
+
+        public static BannerTable.BannerData GetBannerData(int world_id, int area_id)
+        {
+            var world_area_data = GetData(world_id, area_id);
+            return world_area_data.BannerData;
+        }
+
+        /// <summary>
+        /// True only when the banner of the matching area reports itself valid; an unknown area
+        /// goes through the default record.
+        /// </summary>
+        public static bool TryGetBannerData(int world_id, int area_id, out BannerTable.BannerData banner_data)
+        {
+            banner_data = GetBannerData(world_id, area_id);
+            return banner_data.IsValid();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using SELLEVIK.Chopin;
+using System;
+
+
+public static class Extensions
+{
+    /// <summary>
+    /// stringのContains()を大文字小文字を区別せずにできという便利メソッド
+    /// </summary>
+    /// <returns>The contains.</returns>
+    /// <param name="source">Source.</param>
+    /// <param name="toCheck">To check.</param>
+    /// <param name="comp">Comp.</param>
+    public static bool Contains(this string source, string toCheck, StringComparison comp)
+    {
+        // A null source or null toCheck returns false rather than throwing. An empty toCheck
+        // returns true, because IndexOf of "" is 0.
+        return source != null && toCheck != null && source.IndexOf(toCheck, comp) >= 0;
+    }
+}
