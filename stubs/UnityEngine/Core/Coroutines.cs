@@ -17,6 +17,7 @@ namespace UnityEngine
         internal float ResumeAt;
         internal int LastStepFrame;
         internal bool Done;
+        internal List<Coroutine> Waiters;
         internal Coroutine() { }
     }
 
@@ -71,23 +72,33 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
+        static readonly List<AsyncOperation> s_Polled = new List<AsyncOperation>();
         bool m_IsDone;
-        public bool isDone { get { return m_IsDone; } }
-        public float progress { get { return m_IsDone ? 1f : 0f; } }
+        Func<bool> m_Poll;
+        Action<AsyncOperation> m_Completed;
+        public bool isDone { get { if (!m_IsDone && m_Poll != null && m_Poll()) SetDone(); return m_IsDone; } }
+        public float progress { get { return isDone ? 1f : 0f; } }
         public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed
         {
-            add { if (m_IsDone) value(this); else m_Completed += value; }
+            add { if (isDone) value(this); else m_Completed += value; }
             remove { m_Completed -= value; }
         }
-        Action<AsyncOperation> m_Completed;
         internal void SetDone()
         {
             if (m_IsDone) return;
             m_IsDone = true;
             var c = m_Completed; m_Completed = null;
             c?.Invoke(this);
+        }
+        // Done when poll says so (work on another thread); the frame loop checks it, so completed runs on the main thread.
+        internal void DoneWhen(Func<bool> poll) { m_Poll = poll; lock (s_Polled) s_Polled.Add(this); }
+        internal static void PollAll()
+        {
+            AsyncOperation[] ops;
+            lock (s_Polled) { ops = s_Polled.ToArray(); }
+            foreach (var op in ops) if (op.isDone) lock (s_Polled) s_Polled.Remove(op);
         }
     }
 
@@ -118,6 +129,9 @@ namespace UnityEngine
             c.Done = true;
             c.Stack.Clear();
             c.Owner.m_Coroutines.Remove(c);
+            var waiters = c.Waiters;
+            c.Waiters = null;
+            if (waiters != null) foreach (var w in waiters) if (!w.Done && w.Waiting == c) Step(w);
         }
 
         static void Step(Coroutine c)
@@ -138,6 +152,11 @@ namespace UnityEngine
                 }
                 object y = top.Current;
                 if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { c.Stack.Push(nested); continue; }
+                if (y is Coroutine other)
+                {
+                    if (other.Done) continue;
+                    (other.Waiters ?? (other.Waiters = new List<Coroutine>())).Add(c);
+                }
                 c.Waiting = y;
                 if (y is WaitForSeconds w) c.ResumeAt = Time.time + w.m_Seconds;
                 return;
@@ -151,7 +170,7 @@ namespace UnityEngine
             if (y is WaitForEndOfFrame) return endOfFrame;
             if (endOfFrame || c.LastStepFrame >= Time.frameCount) return false;
             if (y is WaitForSeconds) return Time.time >= c.ResumeAt;
-            if (y is Coroutine other) return other.Done;
+            if (y is Coroutine) return false;
             if (y is CustomYieldInstruction cy) return !cy.keepWaiting;
             if (y is AsyncOperation op) return op.isDone;
             return true;

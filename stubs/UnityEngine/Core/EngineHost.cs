@@ -37,6 +37,7 @@ namespace UnityEngine
         public static void Frame(float deltaTime = 1f / 30f)
         {
             Time.Advance(deltaTime);
+            AsyncOperation.PollAll();
             var list = Behaviours();
             foreach (var mb in list)
             {

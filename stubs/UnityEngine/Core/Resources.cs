@@ -128,7 +128,7 @@ namespace UnityEngine
                 if (ft == typeof(string)) blank = "";
                 else if (ft.IsArray) blank = Array.CreateInstance(ft.GetElementType(), 0);
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) blank = Activator.CreateInstance(ft);
-                else if (typeof(Object).IsAssignableFrom(ft)) blank = BlankObject(ft, f.Name, host, depth);
+                else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsInstanceOfType(target)) blank = BlankObject(ft, f.Name, host, depth);
                 if (blank != null) f.SetValue(target, blank);
             }
         }
