@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Communication;
 using SELLEVIK.Chopin.Graphic;
-using CriMana;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin.Game;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SimpleJSON;
 using MiniJSON;
 using UniRx;
 using SELLEVIK.Chopin.Core;

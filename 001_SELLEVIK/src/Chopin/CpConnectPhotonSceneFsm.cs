@@ -6,7 +6,6 @@ using SELLEVIK.Chopin.Core;
 using System;
 using System.Collections.Generic;
 using SELLEVIK.Chopin;
-using Apiz;
 using SELLEVIK.MiniJson;
 
 namespace SELLEVIK.Chopin{

@@ -5,7 +5,6 @@ using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
 using SELLEVIK.Chopin.Net;
 using MiniJSON;
-using DarkTonic.MasterAudio;
 using SELLEVIK.Chopin.Unity5;
 
 namespace SELLEVIK.Chopin

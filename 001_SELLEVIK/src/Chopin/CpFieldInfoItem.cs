@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine;
 using System.Linq;
-using DarkTonic.MasterAudio;
 using System.Diagnostics;
 
 namespace SELLEVIK.Chopin

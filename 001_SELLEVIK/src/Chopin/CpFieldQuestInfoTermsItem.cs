@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using SELLEVIK.Chopin.UI;
-using DG.Tweening;
 
 namespace SELLEVIK.Chopin
 {

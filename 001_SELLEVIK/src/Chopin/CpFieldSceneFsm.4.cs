@@ -9,7 +9,6 @@ using Dialog;
 using UniRx;
 using UnityEngine.SceneManagement;
 using SELLEVIK.Chopin.Core;
-using JsonFx.Json;
 using SELLEVIK.Chopin.UI;
 using SELLEVIK.Chopin.Graphic;
 using SELLEVIK.Chopin.Modal;

@@ -8,7 +8,6 @@ using SELLEVIK.Chopin.Audio;
 using SELLEVIK.Chopin.Battle;
 using SELLEVIK.Chopin.Event;
 using SELLEVIK.Chopin.Graphic;
-using MiniZip;
 
 using PhotonHashtable = ExitGames.Client.Photon.Hashtable;
 using PhotonPlayer = PhotonPlayer;

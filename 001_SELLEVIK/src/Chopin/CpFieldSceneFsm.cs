@@ -7,7 +7,6 @@ using SELLEVIK.Chopin.Model;
 using SELLEVIK.Chopin.Script.UIController;
 using SELLEVIK.Chopin.Script.Controller;
 using SELLEVIK.Chopin.Audio;
-using Cute.Lua;
 using SELLEVIK.Chopin.Script;
 
 namespace SELLEVIK.Chopin {

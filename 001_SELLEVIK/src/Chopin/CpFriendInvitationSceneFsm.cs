@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Facebook.MiniJSON;
 using System;
 using Valvador;
 

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using MiniJSON;
-using Nekomimi;
 
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;

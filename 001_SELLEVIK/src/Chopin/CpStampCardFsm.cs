@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
 using UnityEngine;
-using GodEyeV2;
 using UnityEngine.UI;
 
 namespace SELLEVIK.Chopin

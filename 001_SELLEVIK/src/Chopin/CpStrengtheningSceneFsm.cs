@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Grpc.Rpc;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
 using SELLEVIK.Chopin.Assets;

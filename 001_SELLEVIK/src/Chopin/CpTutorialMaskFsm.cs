@@ -1,7 +1,6 @@
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
 using SELLEVIK.Chopin.Script;
-using KonoSetsu;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using VaporLib.ObjectPool;
 using UnityEngine.UI;
 
 namespace SELLEVIK.Chopin

@@ -6,8 +6,6 @@ using Master;
 using Data.MessageContents;
 using UnityEngine;
 using UnityEngine.UI;
-using CrossConnect;
-using CrossConnect.CommandExtend;
 
 namespace SELLEVIK.Chopin
 {

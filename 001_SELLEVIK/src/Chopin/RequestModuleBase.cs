@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GSDAPI.Data;
 
 namespace SELLEVIK.Chopin
 {

@@ -1,7 +1,6 @@
 using SELLEVIK.Chopin;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using VaporLib.ObjectPool;
 using UnityEngine.UI;
 
 namespace SELLEVIK.Chopin

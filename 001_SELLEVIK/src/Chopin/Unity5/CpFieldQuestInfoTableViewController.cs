@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using DG.Tweening;
 using SELLEVIK.Chopin.Core;
 
 namespace SELLEVIK.Chopin.Unity5
