@@ -7,7 +7,6 @@ using System.Collections;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 using UniRx;
-using UniRx.Diagnostics;
 
 using PhotonRx;
 
