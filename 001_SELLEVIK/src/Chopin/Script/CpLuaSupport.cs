@@ -211,7 +211,7 @@ public static class CpLuaStackControl
     }
 
     // インスタンスのスタック化
-    public static void PushInstance(ILuaState lua_state, string module_name, object instance)
+    public static void PushInstance(this ILuaState lua_state, string module_name, object instance)
     {
         if(instance == null)
         {
@@ -263,7 +263,7 @@ public static class CpLuaStackControl
     }
 
     // インスタンスのスタックから取得
-    public static object ToInstance(ILuaState lua_state, int index)
+    public static object ToInstance(this ILuaState lua_state, int index)
     {
         if(!lua_state.IsTable(index)) { return null; }
 
@@ -277,7 +277,7 @@ public static class CpLuaStackControl
     }
 
     // 配列のスタック化(不定長)
-    public static void PushArray(ILuaState lua_state, object[] array)
+    public static void PushArray(this ILuaState lua_state, object[] array)
     {
         lua_state.NewTable();
         int length = array.Length;
