@@ -5,15 +5,13 @@
 using System;
 using UnityEngine;
 using UniLua;
-using id=SELLEVIK.Chopin.CpLuaIndexRedirector;
-using LT=UniLua.Tag;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Script;
 
 /// <summary>
 /// Script binder class of CpBattleCharaStatus
 /// </summary>
-public sealed class LuaBind_CpBattleCharaStatus : ICpLuaModule
+public sealed partial class LuaBind_CpBattleCharaStatus
 {
 	#region Lib
 
@@ -235,87 +233,6 @@ public sealed class LuaBind_CpBattleCharaStatus : ICpLuaModule
 		for (int i=0; i<__result.Length ; i++) {	__result__[i] = __result[i] ;
 		}
 		lua.PushArray(__result__);
-		return 1;
-	}
-
-	#endregion
-
-	#region Binding
-	/// <summary>
-	/// Initiliaze the binder information
-	/// </summary>
-	public LuaBind_CpBattleCharaStatus() {}
-	
-	// Module name
-	public string Name { get { return "CpBattleCharaStatus"; }}
-	
-	// CS original class type
-	public Type OriginalType { get { return typeof(SELLEVIK.Chopin.CpBattleCharaStatus); } }
-	/// <summary>
-	/// Open the binder library
-	/// </summary>
-	public int OpenLib(ILuaState lua)
-	{
-		// Register Lib
-		var array = new[]
-		{
-			new NameFuncPair("AddStatus", AddStatus),
-			new NameFuncPair("ClearStatus", ClearStatus),
-			new NameFuncPair("ClearStatusHasTime", ClearStatusHasTime),
-			new NameFuncPair("ClearValueStatusSingle", ClearValueStatusSingle),
-			new NameFuncPair("ClearValueStatusAll", ClearValueStatusAll),
-			new NameFuncPair("ResetStatus", ResetStatus),
-			new NameFuncPair("Update", Update),
-			new NameFuncPair("IsValid", IsValid),
-			new NameFuncPair("GetStatus", GetStatus),
-			new NameFuncPair("GetStatusValue", GetStatusValue),
-			new NameFuncPair("GetStatusAll", GetStatusAll),
-			new NameFuncPair("AddRemoveRequest", AddRemoveRequest),
-			new NameFuncPair("ExecRemoveRequest", ExecRemoveRequest),
-			new NameFuncPair("New", __New),
-		};
-
-		// Leaves the function table on the stack top for the steps below.
-		lua.L_NewLib(array);
-		
-		// Push meta table
-		lua.PushValue(-1);
-		// The library table serves as its own __index, so instances resolve the bound methods
-		// through it.
-		lua.SetField(-2, "__index");
-		
-		// Register Enum
-		lua.NewTable();
-		// These integers are passed back through AddRemoveRequest and must match the C# enum
-		// values.
-		lua.PushInteger((int)CpBattleCharaStatus.RemoveType.VALUEONE);
-		lua.SetField(-2, "VALUEONE");
-		lua.PushInteger((int)CpBattleCharaStatus.RemoveType.ALL);
-		lua.SetField(-2, "ALL");
-		lua.PushInteger((int)CpBattleCharaStatus.RemoveType.TIMEALL);
-		lua.SetField(-2, "TIMEALL");
-		lua.PushInteger((int)CpBattleCharaStatus.RemoveType.VALUEALL);
-		lua.SetField(-2, "VALUEALL");
-		// Attaches the enum table to the library table, where scripts read it as
-		// CpBattleCharaStatus.RemoveType.
-		lua.SetField(-2, "RemoveType");
-		lua.NewTable();
-		lua.PushInteger((int)CpBattleCharaStatus.AilmentKind.GOOD);
-		lua.SetField(-2, "GOOD");
-		lua.PushInteger((int)CpBattleCharaStatus.AilmentKind.BAD);
-		lua.SetField(-2, "BAD");
-		lua.PushInteger((int)CpBattleCharaStatus.AilmentKind.ANOTHER);
-		lua.SetField(-2, "ANOTHER");
-		// The AilmentKind table is attached the same way.
-		lua.SetField(-2, "AilmentKind");
-		// Returns the library table as the single result.
-		return 1;
-	}
-	public static int __New(ILuaState lua)
-	{
-		var instance = new SELLEVIK.Chopin.CpBattleCharaStatus();
-		// Must match Name for method lookup on the new instance.
-		lua.PushInstance("CpBattleCharaStatus", instance);
 		return 1;
 	}
 

@@ -29,11 +29,6 @@ namespace UniLua
     LUA_ERRFILE = 6,
   }
 
-  /// <summary>Type tags of values (UniLua.Tag); the stand-in uses LuaType values as tags.</summary>
-  public static class Tag
-  {
-  }
-
   public class NameFuncPair
   {
     public string Name;
