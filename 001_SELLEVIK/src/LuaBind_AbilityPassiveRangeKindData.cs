@@ -3,7 +3,7 @@ using UnityEngine;
 using UniLua;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.AbilityPassiveRangeKindTable;
+using static SELLEVIK.Chopin.AbilityPassiveRangeKindTable;
 
 /// <summary>
 /// Lua module that lets scripts create AbilityPassiveRangeKindData records and read their fields

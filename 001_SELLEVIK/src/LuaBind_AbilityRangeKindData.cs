@@ -3,7 +3,7 @@ using UnityEngine;
 using UniLua;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.AbilityRangeKindTable;
+using static SELLEVIK.Chopin.AbilityRangeKindTable;
 
 /// <summary>
 /// Lua module exposing AbilityRangeKindData records: New plus read-only Get_ functions, with the

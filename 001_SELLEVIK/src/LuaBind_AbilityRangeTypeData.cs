@@ -3,7 +3,7 @@ using UnityEngine;
 using UniLua;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.AbilityRangeTypeTable;
+using static SELLEVIK.Chopin.AbilityRangeTypeTable;
 
 /// <summary>
 /// Lua module for AbilityRangeTypeData. Unlike the kind bindings, its user ids are strings and it

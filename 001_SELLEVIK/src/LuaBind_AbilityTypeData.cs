@@ -1,7 +1,7 @@
 #pragma warning disable CS0283 // suppress warnings
 #pragma warning disable CS1591 // suppress warnings
 #pragma warning disable SA1403 // suppress warnings
-using SELLEVIK.Chopin.AbilityTypeTable;
+using static SELLEVIK.Chopin.AbilityTypeTable;
 using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;

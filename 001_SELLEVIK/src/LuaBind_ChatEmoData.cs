@@ -2,7 +2,7 @@ using System;
 using UniLua;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.ChatEmoTable;
+using static SELLEVIK.Chopin.ChatEmoTable;
 
 /// <summary>
 /// Exposes ChatEmoData records to Lua as a read-only library; scripts can create an instance and

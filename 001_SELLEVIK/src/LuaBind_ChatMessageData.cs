@@ -2,7 +2,7 @@ using System;
 using UniLua;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.ChatMessageTable;
+using static SELLEVIK.Chopin.ChatMessageTable;
 
 /// <summary>
 /// Read-only Lua view of ChatMessageData, exposing only the id, name, creator, updater and delete

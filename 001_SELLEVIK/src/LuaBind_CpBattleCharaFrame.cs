@@ -1,6 +1,5 @@
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Script;
-using Foundation.Log;
 using System;
 using UniLua;
 

@@ -5,7 +5,7 @@ using UniLua;
 
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.AbilityTable;
+using static SELLEVIK.Chopin.AbilityTable;
 
 public sealed class LuaBind_CpBattleLuaAbilityContainer : ICpLuaModule
 {

@@ -1,7 +1,7 @@
 using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.CriHitKindTable;
+using static SELLEVIK.Chopin.CriHitKindTable;
 
 /// <summary>
 /// Lua module exposing critical-hit kind table rows, including their create and update bookkeeping

@@ -1,7 +1,7 @@
 using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.ElementKindTable;
+using static SELLEVIK.Chopin.ElementKindTable;
 
 /// <summary>
 /// Lua module exposing element kind table rows: ids, names, the killer ailment group and

@@ -1,7 +1,7 @@
 using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.ElementResistTable;
+using static SELLEVIK.Chopin.ElementResistTable;
 
 /// <summary>
 /// Lua module exposing per-element resistance rows: level, base value and weapon addition.

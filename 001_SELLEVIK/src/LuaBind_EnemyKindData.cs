@@ -1,9 +1,7 @@
 using UniLua;
 using System;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.DataType;
-using CPTableHelper;
-using SELLEVIK.Chopin.EnemyKindTable;
+using static SELLEVIK.Chopin.EnemyKindTable;
 using SELLEVIK.Chopin.Script;
 
 /// <summary>

@@ -1,9 +1,7 @@
 using UniLua;
 using System;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.DataType;
-using CPTableHelper;
-using SELLEVIK.Chopin.EnemyTypeTable;
+using static SELLEVIK.Chopin.EnemyTypeTable;
 using SELLEVIK.Chopin.Script;
 
 /// <summary>

@@ -1,9 +1,7 @@
 using UniLua;
 using System;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.DataType;
-using CPTableHelper;
-using SELLEVIK.Chopin.EquipmentAbilityLotTable;
+using static SELLEVIK.Chopin.EquipmentAbilityLotTable;
 using SELLEVIK.Chopin.Script;
 
 /// <summary>

@@ -1,5 +1,5 @@
 using UniLua;
-using SELLEVIK.Chopin.EquipmentTable;
+using static SELLEVIK.Chopin.EquipmentTable;
 
 /// <summary>
 /// Lua binding for EquipmentData. Every getter expects the instance as its first argument, so

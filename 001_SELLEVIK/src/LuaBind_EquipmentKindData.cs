@@ -1,9 +1,7 @@
 using UniLua;
 using System;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.DataType;
-using CPTableHelper;
-using SELLEVIK.Chopin.EquipmentKindTable;
+using static SELLEVIK.Chopin.EquipmentKindTable;
 using SELLEVIK.Chopin.Script;
 
 /// <summary>

@@ -1,9 +1,8 @@
 using System;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.Master;
 using UniLua;
-using SELLEVIK.Chopin.FriendCharacterTable;
+using static SELLEVIK.Chopin.FriendCharacterTable;
 
 public sealed class LuaBind_FriendCharacterData : ICpLuaModule
 {

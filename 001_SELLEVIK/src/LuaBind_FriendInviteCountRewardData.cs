@@ -2,7 +2,7 @@ using UniLua;
 using LuaInterface = UniLua;
 using System;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.FriendInviteCountRewardTable;
+using static SELLEVIK.Chopin.FriendInviteCountRewardTable;
 
 /// <summary>
 /// Read-only Lua binding for FriendInviteCountRewardData; scripts get getters and an empty

@@ -2,7 +2,7 @@ using UniLua;
 using LuaInterface = UniLua;
 using System;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.FundsSettlementTable;
+using static SELLEVIK.Chopin.FundsSettlementTable;
 
 /// <summary>
 /// Read-only Lua binding for FundsSettlementData; scripts get getters and an empty constructor,

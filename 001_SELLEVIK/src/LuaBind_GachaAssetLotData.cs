@@ -2,7 +2,7 @@ using UniLua;
 using LuaInterface = UniLua;
 using System;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.GachaAssetLotTable;
+using static SELLEVIK.Chopin.GachaAssetLotTable;
 
 /// <summary>
 /// Read-only Lua binding for GachaAssetLotData; scripts get getters and an empty constructor, with

@@ -1,7 +1,7 @@
 using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.GachaTable;
+using static SELLEVIK.Chopin.GachaTable;
 
 /// <summary>
 /// Script binding that exposes GachaData read-only under the library name "GachaData"; each getter

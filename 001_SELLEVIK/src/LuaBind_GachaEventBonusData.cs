@@ -1,7 +1,7 @@
 using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.GachaEventBonusTable;
+using static SELLEVIK.Chopin.GachaEventBonusTable;
 
 public sealed class LuaBind_GachaEventBonusData :  ICpLuaModule
 {

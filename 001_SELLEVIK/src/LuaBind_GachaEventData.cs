@@ -1,7 +1,7 @@
 using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.GachaEventTable;
+using static SELLEVIK.Chopin.GachaEventTable;
 
 public sealed class LuaBind_GachaEventData :  ICpLuaModule
 {

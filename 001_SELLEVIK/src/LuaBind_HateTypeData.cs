@@ -2,7 +2,7 @@ using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.HateTypeTable;
+using static SELLEVIK.Chopin.HateTypeTable;
 
 /// <summary>
 /// Lua binding for HateTypeData: one library table that serves both as the module and as the

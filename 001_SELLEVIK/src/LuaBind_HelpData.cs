@@ -2,7 +2,7 @@ using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.HelpTable;
+using static SELLEVIK.Chopin.HelpTable;
 
 /// <summary>
 /// Lua binding for HelpData, built the same way as the other record bindings: the library table

@@ -2,7 +2,7 @@ using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.InformationTable;
+using static SELLEVIK.Chopin.InformationTable;
 
 /// <summary>
 /// Lua binding for InformationData announcement records, exposing display texts, platform,

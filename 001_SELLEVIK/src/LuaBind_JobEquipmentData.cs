@@ -2,7 +2,7 @@ using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.JobEquipmentTable;
+using static SELLEVIK.Chopin.JobEquipmentTable;
 
 
 /// <summary>

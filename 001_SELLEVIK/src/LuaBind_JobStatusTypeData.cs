@@ -2,7 +2,7 @@ using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.JobStatusTypeTable;
+using static SELLEVIK.Chopin.JobStatusTypeTable;
 
 
 /// <summary>

@@ -2,7 +2,7 @@ using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.JobStatusTypeDetailTable;
+using static SELLEVIK.Chopin.JobStatusTypeDetailTable;
 
 
 /// <summary>

@@ -1,4 +1,4 @@
-using SELLEVIK.Chopin.MaterialExpTable;
+using static SELLEVIK.Chopin.MaterialExpTable;
 using SELLEVIK.Chopin.Script;
 using System;
 using UniLua;

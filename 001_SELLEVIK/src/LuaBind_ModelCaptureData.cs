@@ -1,4 +1,4 @@
-using SELLEVIK.Chopin.ModelCaptureTable;
+using static SELLEVIK.Chopin.ModelCaptureTable;
 using SELLEVIK.Chopin.Script;
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-using SELLEVIK.Chopin.ModelEnemyTable;
+using static SELLEVIK.Chopin.ModelEnemyTable;
 using SELLEVIK.Chopin.Script;
 using System;
 using UniLua;

@@ -2,7 +2,7 @@ using SELLEVIK.Chopin;
 using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.ModelbuildTestTable;
+using static SELLEVIK.Chopin.ModelbuildTestTable;
 
 /// <summary>
 /// Lua module over ModelbuildTestData. It offers only a constructor and read-only getters. No

@@ -1,7 +1,6 @@
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.PassiveTable;
-using SELLEVIK.Chopin.Event;
+using static SELLEVIK.Chopin.PassiveTable;
 
 using UniLua;
 

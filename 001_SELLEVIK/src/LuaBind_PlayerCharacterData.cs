@@ -6,7 +6,7 @@
 using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.PlayerCharacterTable;
+using static SELLEVIK.Chopin.PlayerCharacterTable;
 
 
 

@@ -3,7 +3,6 @@ using UniLua;
 using System;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.Data;
 
 /// <summary>
 /// Lua binding for PurchaseTable.PurchaseData. It registers "PurchaseData" as a library of

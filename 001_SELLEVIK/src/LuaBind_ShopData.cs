@@ -3,7 +3,6 @@ using UniLua;
 using System;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.Data;
 
 /// <summary>
 /// Lua binding for ShopTable.ShopData, registered as "ShopData". It follows the same layout as the

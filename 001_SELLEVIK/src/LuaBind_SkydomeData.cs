@@ -1,7 +1,7 @@
 using System;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.SkydomeTable;
+using static SELLEVIK.Chopin.SkydomeTable;
 using UniLua;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.SnsShareMessageTable;
+using static SELLEVIK.Chopin.SnsShareMessageTable;
 using UniLua;
 
 /// <summary>

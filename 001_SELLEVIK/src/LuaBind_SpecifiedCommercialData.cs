@@ -1,7 +1,7 @@
 using System;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.SpecifiedCommercialTable;
+using static SELLEVIK.Chopin.SpecifiedCommercialTable;
 using UniLua;
 
 /// <summary>

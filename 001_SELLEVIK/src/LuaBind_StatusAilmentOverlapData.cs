@@ -7,8 +7,7 @@
 using System;
 
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.Define;
-using SELLEVIK.Chopin.StatusAilmentOverlapTable;
+using static SELLEVIK.Chopin.StatusAilmentOverlapTable;
 using SELLEVIK.Chopin.Script;
 using UniLua;
 

@@ -7,8 +7,7 @@
 using System;
 
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.Define;
-using SELLEVIK.Chopin.StatusAilmentTypeTable;
+using static SELLEVIK.Chopin.StatusAilmentTypeTable;
 using SELLEVIK.Chopin.Script;
 using UniLua;
 

@@ -7,8 +7,7 @@
 using System;
 
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.Define;
-using SELLEVIK.Chopin.CpBattleCharaCurrentParameter;
+using static SELLEVIK.Chopin.CpBattleCharaCurrentParameter;
 using SELLEVIK.Chopin.Script;
 using UniLua;
 

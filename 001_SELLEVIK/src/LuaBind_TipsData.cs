@@ -1,7 +1,7 @@
 using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.TipsTable;
+using static SELLEVIK.Chopin.TipsTable;
 
 /// <summary>
 /// Binds TipsData to Lua as a library table that scripts create records from and read fields of;

@@ -1,7 +1,7 @@
 using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.TreasureboxTable;
+using static SELLEVIK.Chopin.TreasureboxTable;
 
 /// <summary>
 /// Read-only Lua view of TreasureboxData, built the same way as the other table bindings: a library

@@ -1,7 +1,7 @@
 using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.TribeTable;
+using static SELLEVIK.Chopin.TribeTable;
 
 /// <summary>
 /// Read-only Lua view of TribeData; the table is its own __index so that instance calls resolve to

@@ -1,6 +1,6 @@
 using System;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.TribePresetTable;
+using static SELLEVIK.Chopin.TribePresetTable;
 using UniLua;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.TribeSurfaceTable;
+using static SELLEVIK.Chopin.TribeSurfaceTable;
 using UniLua;
 
 /// <summary>

@@ -2,7 +2,7 @@ using System;
 using UniLua;
 
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.TutorialCharaTable;
+using static SELLEVIK.Chopin.TutorialCharaTable;
 
 /// <summary>
 /// Lua module that exposes TutorialCharaData to scripts. Every getter is registered on one table,

@@ -2,7 +2,7 @@ using System;
 using UniLua;
 
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.TutorialPopupTable;
+using static SELLEVIK.Chopin.TutorialPopupTable;
 
 /// <summary>
 /// Lua module for TutorialPopupData, built the same way as the chara module. The getter table

@@ -6,7 +6,7 @@ using System.Diagnostics.CodeAnalysis;
 using UniLua;
 using SELLEVIK.Chopin.Script;
 
-using SELLEVIK.Chopin.WorldTable;
+using static SELLEVIK.Chopin.WorldTable;
 
     /// <summary>
     /// meta-lua bind for class WorldData.

@@ -3,7 +3,7 @@ using UniLua;
 using System;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.ModelFieldTribeTable;
+using static SELLEVIK.Chopin.ModelFieldTribeTable;
 
 /// <summary>
 /// Lua-side surface for one field tribe model record. Every getter expects the record as its first

@@ -1,6 +1,5 @@
 using UnityEngine;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Effect;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin.Core;
 

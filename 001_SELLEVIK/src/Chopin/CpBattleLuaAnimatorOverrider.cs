@@ -1,6 +1,5 @@
 using UnityEngine;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.Graphic.Animator;
 
 namespace SELLEVIK.Chopin
 {

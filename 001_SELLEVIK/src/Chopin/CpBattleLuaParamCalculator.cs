@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.Lua;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.Data;
 using SELLEVIK.Chopin.Graphic;
 using MersenneTwister;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.Event;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin.Core;
 using UniLua;

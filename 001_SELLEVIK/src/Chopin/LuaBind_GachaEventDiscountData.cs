@@ -1,7 +1,6 @@
 #pragma warning disable 436
 using System;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.DataBind;
 using UnityEngine;
 using UniLua;
 

@@ -2,7 +2,6 @@ using UniLua;
 using UniEnum = SELLEVIK.Chopin.CpBattleEffectContainer;
 using UnityEngine;
 using System;
-using Enums;
 using SELLEVIK.Chopin;
 
 namespace SELLEVIK.Chopin.Script {

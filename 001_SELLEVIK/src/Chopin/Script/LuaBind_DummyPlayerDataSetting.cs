@@ -1,6 +1,6 @@
 namespace SELLEVIK.Chopin.Script
 {
-    using SELLEVIK.Chopin.CpBattleDummyServer;
+    using static SELLEVIK.Chopin.CpBattleDummyServer;
     using System;
     using UniLua;
 
