@@ -29,15 +29,15 @@ namespace UniLua
     LUA_ERRFILE = 6,
   }
 
-  public class NameFuncPair
+  public struct NameFuncPair
   {
-    public string Name;
-    public CSharpFunctionDelegate Func;
+    public string name;
+    public CSharpFunctionDelegate func;
 
     public NameFuncPair(string name, CSharpFunctionDelegate func)
     {
-      Name = name;
-      Func = func;
+      this.name = name;
+      this.func = func;
     }
   }
 
