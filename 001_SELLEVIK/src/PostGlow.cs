@@ -3147,7 +3147,7 @@ public class PostGlow : MonoBehaviour
 					if (renderer != null && _isIndexedRendering == false)
 					{
 						GlowMaterial glowMat = goRenderer.GetComponent<GlowMaterial>();
-						if (glowMat != null && glowMat._blinkType != GlowMaterial.BlinkType.None)
+						if (glowMat != null && glowMat._blinkType != GlowMaterial.BlinkType.BlinkTypeNone)
 						{
 							glowMat._isBlink = isBlink;
 						}

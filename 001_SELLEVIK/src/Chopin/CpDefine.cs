@@ -2,6 +2,9 @@ namespace SELLEVIK.Chopin
 {
     public class CpDefine
     {
+        /// <summary>A request kept in PlayerPrefs: Do when it is to be carried out.</summary>
+        public enum CpComplete { Do = 1 }
+
         public static string AppStoreUrl
         {
             get

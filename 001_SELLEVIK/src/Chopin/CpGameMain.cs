@@ -147,7 +147,7 @@ namespace SELLEVIK.Chopin
 
 		void Start()
 		{
-			CpDebug.SetDebugLogger(new CpDebugNoLogger());
+			CpDebug.SetDebugLogger(new CpDebugLogger());
 		}
 		#endregion
 
@@ -246,6 +246,30 @@ namespace SELLEVIK.Chopin
 
 
 		public CpChatClientFsm ChatClient { get; private set; }
+
+		/// <summary>The user's containers, kept in UserInfo.</summary>
+		public CpEquipmentContainer EquipmentContainer { get { return user_info_.EquipmentContainer; } }
+		public CpClosetContainer ClosetContainer { get { return user_info_.ClosetContainer; } }
+		public ItemContainer ItemContainer { get { return user_info_.ItemContainer; } }
+		public CpQuestProgress QuestProgress { get { return user_info_.QuestProgress; } }
+
+		public void RemoveEquipmentsFromAllContainers(List<CpEquipmentStatusInfo> esi_list)
+		{
+			user_info_.RemoveEquipmentsFromAllContainers(esi_list);
+		}
+
+		/// <summary>Room ids of the link shells the user belongs to; the first is the current one.</summary>
+		public List<string> LinkShell { get; } = new List<string>();
+
+		public bool JoinedLinkShell()
+		{
+			return LinkShell.Count > 0;
+		}
+
+		public static CpGameMain GetInstance()
+		{
+			return FindObjectOfType<CpGameMain>();
+		}
 
 		private AssetsUnloadStatus assets_unload_status_ = AssetsUnloadStatus.IDEL;
 		private enum AssetsUnloadStatus

@@ -18,6 +18,22 @@ namespace SELLEVIK.Chopin
 	//Projectで使う場合はこのクラスを継承したものを利用する
 	public class CpSceneBaseFsm : CpScene<CpSceneBaseFsm, CpGameMain>,ICpAudioManagerListener , ICpAudioListener
 	{
+		/// <summary>
+		/// Event ids every scene shares: the facilitator's Resume and Destroy (the scene is ending),
+		/// and -100, which the scenes' back buttons send to leave the scene.
+		/// </summary>
+		public enum StateEvent
+		{
+			Resume = (int)ICpGameFacilitator.StateEvent.Resume,
+			Destroy = (int)ICpGameFacilitator.StateEvent.Destroy,
+			Finished = Destroy,
+			Destroy_Close = Destroy,
+			ChangeScene = -3,
+			Back = -100,
+			OnBackKeyDown = Back,
+			kPressedBackKey = Back,
+		}
+
 
 		private CpGameEventFlgChangeClient   event_flg_client_;
 		private Action<bool, string>         request_event_flg_save_callback_;

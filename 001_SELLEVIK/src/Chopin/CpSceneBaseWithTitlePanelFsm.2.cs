@@ -4,7 +4,7 @@ namespace SELLEVIK.Chopin
 	/// <summary>
 	/// 共通タイトル付き
 	/// </summary>
-	public class CpSceneBaseWithTitlePanelFsm : CpSceneBaseFsm
+	public partial class CpSceneBaseWithTitlePanelFsm : CpSceneBaseFsm
 	{
 	}
 }

@@ -8,7 +8,7 @@ using SystemRandom = System.Random;
 
 namespace SELLEVIK.Chopin {
 
-    public class CpSceneBaseWithTitlePanelFsm : CpSceneBaseFsm, ICpTransitionEventListener {
+    public partial class CpSceneBaseWithTitlePanelFsm : CpSceneBaseFsm, ICpTransitionEventListener {
 
         protected CAMERA_PROJECTION ui_camera_projection;
 
@@ -431,9 +431,9 @@ namespace SELLEVIK.Chopin {
                 int modelTypeParamsSize = (modelTypeParams != null ? modelTypeParams.Length : 0);
                 for (int index = 0; index < modelTypeParamsSize; index ++) {
                     PostGlow.ModelType modelType = modelTypeParams[ index ];
-                    // Default and Background both control the same _renderBackground flag. There
+                    // Field and Background both control the same _renderBackground flag. There
                     // is no separate field flag.
-                    if ((modelType == PostGlow.ModelType.Default) || (modelType == PostGlow.ModelType.All)) {
+                    if ((modelType == PostGlow.ModelType.Field) || (modelType == PostGlow.ModelType.All)) {
                         postEffectGlow_._renderBackground = isVisible;
                     }
                     if ((modelType == PostGlow.ModelType.Background) || (modelType == PostGlow.ModelType.All)) {
@@ -468,7 +468,7 @@ namespace SELLEVIK.Chopin {
                     // models, but both first clear the same background list. With All, the
                     // Background step runs after the Default step and wipes the field models it
                     // just added.
-                    if ((modelType == PostGlow.ModelType.Default) || (modelType == PostGlow.ModelType.All)) {
+                    if ((modelType == PostGlow.ModelType.Field) || (modelType == PostGlow.ModelType.All)) {
                         postEffectGlow_.ClearAllBG();   // 背景のクリア( fix ).
                         postEffectGlow_.AutoAddSceneField(goSceneModelRoot, includeInactive);
                     }
@@ -527,7 +527,7 @@ namespace SELLEVIK.Chopin {
                 }
                 for (int index = 0; index < modelTypeParamsSize; index ++) {
                     PostGlow.ModelType modelType = modelTypeParams[ index ];
-                    if ((modelType == PostGlow.ModelType.Default) || (modelType == PostGlow.ModelType.All)) {
+                    if ((modelType == PostGlow.ModelType.Field) || (modelType == PostGlow.ModelType.All)) {
                         postEffectGlow_.ClearAllBG();   // 背景のクリア( fix ).
                     }
                     if ((modelType == PostGlow.ModelType.Background) || (modelType == PostGlow.ModelType.All)) {

@@ -101,7 +101,7 @@ namespace SELLEVIK.Chopin
             // Positions are local, matching the transform.localPosition values passed in.
             tween_.IsLocal = true;
             galsalor_.Tween = tween_;
-            galsalor_.Loop = SELLEVIK.Chopin.Core.CpTweenLoopType.NONE;
+            galsalor_.Loop = SELLEVIK.Chopin.Core.CpTweenLoopType.None;
             galsalor_.Ease = ease_;
             galsalor_.Listener = listener_;
 

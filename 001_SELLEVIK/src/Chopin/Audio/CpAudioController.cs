@@ -4,6 +4,11 @@ using UnityEngine;
 namespace SELLEVIK.Chopin.Audio {
 
 	public class CpAudioController {
+		/// <summary>A sound made to play once, in the BGM category.</summary>
+		public enum PlayType : uint {
+			ONCE = CpAudioCategory.CpBgm,
+		}
+
 		/// <summary>
 		/// Weak so a registered listener is never kept alive by this controller; callbacks are
 		/// skipped once it is collected.

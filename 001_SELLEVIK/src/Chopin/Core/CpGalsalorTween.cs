@@ -307,7 +307,7 @@ namespace SELLEVIK.Chopin.Core
 			}
 			
 			// 遅延時間が指定されていたら、遅れて発火させる
-			if( t < 0.0f && loop_type_ == CpTweenLoopType.Off ) return;
+			if( t < 0.0f && loop_type_ == CpTweenLoopType.None ) return;
 			
 			// With IsClamp off, the curve receives times outside 0..DurationTime and may overshoot
 			// the end value.
@@ -321,7 +321,7 @@ namespace SELLEVIK.Chopin.Core
 			this.DispatchUpdateEvent(current);
 			
 			// 時間になったらやめる
-			if(tt >= duration_time_ && loop_type_ == CpTweenLoopType.Off ){
+			if(tt >= duration_time_ && loop_type_ == CpTweenLoopType.None ){
 				this.enabled = false;
 				// コンプリートのイベントを送出します。
 				this.DispatchCompleteEvent();

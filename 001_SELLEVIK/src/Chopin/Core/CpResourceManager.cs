@@ -133,7 +133,7 @@ namespace SELLEVIK.Chopin.Core
             }
 
             // ローカルパス指定(今は使えない)
-            if (uri_object.StorageType == CpResourceStorageType.None)
+            if (uri_object.StorageType == CpResourceStorageType.Unknown)
             {
                 return null;
             }
@@ -199,7 +199,7 @@ namespace SELLEVIK.Chopin.Core
             }
 
             // ローカルパス指定(今は使えない)
-            if (uri_object.StorageType == CpResourceStorageType.None && uri_object.StorageName != "AssetBundleS")
+            if (uri_object.StorageType == CpResourceStorageType.Unknown && uri_object.StorageName != "AssetBundleS")
             {
                 return null;
             }
@@ -314,7 +314,7 @@ namespace SELLEVIK.Chopin.Core
             }
 
             // ローカルパス指定(今は使えない)
-            if (uri_object.StorageType == CpResourceStorageType.None || uri_object.StorageType == CpResourceStorageType.Zip )
+            if (uri_object.StorageType == CpResourceStorageType.Unknown || uri_object.StorageType == CpResourceStorageType.Zip )
             {
                 if (listener != null)
                 {
@@ -403,7 +403,7 @@ namespace SELLEVIK.Chopin.Core
             }
 
             // ローカルパス指定(今は使えない)
-            if (uri_object.StorageType == CpResourceStorageType.None || uri_object.StorageType == CpResourceStorageType.Zip)
+            if (uri_object.StorageType == CpResourceStorageType.Unknown || uri_object.StorageType == CpResourceStorageType.Zip)
             {
                 CpDebug.LogFormat("CpResourceManager.LoadAsyncCoroutine: Failed {0}", uri);
                 if (listener != null)

@@ -69,25 +69,25 @@ namespace SELLEVIK.Chopin.Core
 			//*
 			kDataTypeTable = new Dictionary<TypeCode, RpDataType>(length);
 			// Codes without a dedicated serialized form (DBNull, DateTime, Empty, Decimal) map to
-			// NIL; Object maps to OBJ.
-			kDataTypeTable[System.TypeCode.Boolean] = RpDataType.A_BOOL;
-			kDataTypeTable[System.TypeCode.Byte] = RpDataType.U8;
-			kDataTypeTable[System.TypeCode.Char] = RpDataType.CHAR;
-			kDataTypeTable[System.TypeCode.DBNull] = RpDataType.NIL;
-			kDataTypeTable[System.TypeCode.DateTime] = RpDataType.NIL;
-			kDataTypeTable[System.TypeCode.Empty] = RpDataType.NIL;
-			kDataTypeTable[System.TypeCode.Decimal] = RpDataType.NIL;
-			kDataTypeTable[System.TypeCode.Double] = RpDataType.F64;
-			kDataTypeTable[System.TypeCode.Int16] = RpDataType.S16;
-			kDataTypeTable[System.TypeCode.Int32] = RpDataType.S32;
-			kDataTypeTable[System.TypeCode.Int64] = RpDataType.S64;
-			kDataTypeTable[System.TypeCode.Object] = RpDataType.OBJ;
-			kDataTypeTable[System.TypeCode.SByte] = RpDataType.S8;
-			kDataTypeTable[System.TypeCode.Single] = RpDataType.F32;
-			kDataTypeTable[System.TypeCode.String] = RpDataType.STR;
-			kDataTypeTable[System.TypeCode.UInt16] = RpDataType.U16;
-			kDataTypeTable[System.TypeCode.UInt32] = RpDataType.U32;
-			kDataTypeTable[System.TypeCode.UInt64] = RpDataType.U64;
+			// Unknown; Object maps to Object.
+			kDataTypeTable[System.TypeCode.Boolean] = RpDataType.Bool;
+			kDataTypeTable[System.TypeCode.Byte] = RpDataType.Uint8;
+			kDataTypeTable[System.TypeCode.Char] = RpDataType.Char;
+			kDataTypeTable[System.TypeCode.DBNull] = RpDataType.Unknown;
+			kDataTypeTable[System.TypeCode.DateTime] = RpDataType.Unknown;
+			kDataTypeTable[System.TypeCode.Empty] = RpDataType.Unknown;
+			kDataTypeTable[System.TypeCode.Decimal] = RpDataType.Unknown;
+			kDataTypeTable[System.TypeCode.Double] = RpDataType.Float64;
+			kDataTypeTable[System.TypeCode.Int16] = RpDataType.Int16;
+			kDataTypeTable[System.TypeCode.Int32] = RpDataType.Int32;
+			kDataTypeTable[System.TypeCode.Int64] = RpDataType.Int64;
+			kDataTypeTable[System.TypeCode.Object] = RpDataType.Object;
+			kDataTypeTable[System.TypeCode.SByte] = RpDataType.Int8;
+			kDataTypeTable[System.TypeCode.Single] = RpDataType.Float32;
+			kDataTypeTable[System.TypeCode.String] = RpDataType.String;
+			kDataTypeTable[System.TypeCode.UInt16] = RpDataType.Uint16;
+			kDataTypeTable[System.TypeCode.UInt32] = RpDataType.Uint32;
+			kDataTypeTable[System.TypeCode.UInt64] = RpDataType.Uint64;
 		}
 
 
