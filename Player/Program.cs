@@ -1,13 +1,147 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using SELLEVIK.Chopin.Core;
 
 namespace Chopin.Player
 {
-    // The start: the engine's part of starting the game (see README).
+    /// <summary>
+    /// The engine's part of the start: makes "Main" the active scene, registers the assets the
+    /// game loads by name, starts the game server stand-in and calls the
+    /// [RuntimeInitializeOnLoadMethod] methods (CpGameMain.Main starts the scene "Boot").
+    /// The tests that start the game call Start too.
+    /// </summary>
+    public static class GameStart
+    {
+        /// <summary>
+        /// Every scene name the game starts, pushes or changes to (StartScene, PushScene,
+        /// ChangeScene and the scene name constants).
+        /// </summary>
+        public static readonly string[] SceneNames =
+        {
+            "AbilityDetail", "AbilityGet", "AbilityList", "AdventureMain", "AssetDownload", "Battle", "BlackList",
+            "BlackSmithMenu", "BlacksmithMenu", "Boot", "BootCharacterCreate", "BuyShopItem", "CharacterMake",
+            "CharacterSet", "CharacterSetMenu", "ChatTemplateDialogDummy", "Closet", "ConnectPhoton", "ContentFinder",
+            "CrystalBuy", "EquipmentAbility", "EquipmentChange", "EquipmentPossessionOver", "Evolution",
+            "ExistingUsersTutorial", "Faith", "FaithCollection", "FaithDetail", "Field", "FieldCheckReconnection",
+            "FieldTelepo", "FirstTutorial", "Follow", "ForumPasswordEdit", "Gacha", "GachaHistory", "Guild",
+            "GuildDetail", "HappyPower", "Help", "HelpDetail", "Home", "InformationDetail", "InputUserName",
+            "JobChange", "JobRelease", "LoginBonusList", "MasterDataApi", "MateriaPopup", "MiniUserDetail",
+            "MissionMoguri", "MyEquipment", "NoLoginMasterDataApi", "NoticePopup", "Omakase", "Option", "Other",
+            "OtherUsersEquipment", "Party", "PresentBox", "Quest", "QuestAutoSetting", "QuestBreakCheck",
+            "QuestDetail", "QuestDimension", "QuestInviteCodeInput", "QuestResult", "RaidEmergence", "RaidHistory",
+            "RaidList", "RaidResult", "RecoveryMedicineUse", "Review", "RewardExchange", "ScoreEventPopup", "Scout",
+            "SellItem", "Shop", "SortAndFilter", "Splash", "StampCard", "StartupPhotonServerSetting",
+            "Strengthening", "Title", "TutorialAssetDownloadCheck", "TutorialMask", "TutorialPopup", "UserSearch",
+        };
+
+        /// <summary>
+        /// The components that the game takes from the GameMain object (GetComponent on it, or
+        /// FindObjectOfType of a manager that only it holds), added before CpGameMain so its
+        /// Awake finds them.
+        /// </summary>
+        static readonly string[] GameMainComponents =
+        {
+            "SELLEVIK.Chopin.Core.CpResourceManager", "SELLEVIK.Chopin.Audio.CpAudioManager",
+            "SELLEVIK.Chopin.Graphic.CpModelManager", "SELLEVIK.Chopin.Graphic.CpSpriteManager",
+            "SELLEVIK.Chopin.Graphic.CpSceneRenderer", "SELLEVIK.Chopin.CpUICommonManager",
+            "SELLEVIK.Chopin.CpServerTimeUpdater", "SELLEVIK.Chopin.CpChatClientFsm",
+            "SELLEVIK.Chopin.CpAssetDownloadManager", "SELLEVIK.Chopin.CpAssetBundleLoad",
+            "SELLEVIK.Chopin.CpWebApiErrorHandler", "SELLEVIK.Chopin.CpWWWLoader",
+            "SELLEVIK.Chopin.CpWebViewController", "SELLEVIK.Chopin.CpSaveSyncFsm",
+            "SELLEVIK.Chopin.CpGameMain",
+        };
+
+        static Assembly Game { get { return typeof(ICpGameFacilitator).Assembly; } }
+
+        /// <summary>Registers the assets, starts the server stand-in and runs CpGameMain.Main.</summary>
+        public static void Start()
+        {
+            SceneManager.LoadScene("Main");
+            RegisterAssets();
+            StartGameServer();
+            EngineHost.RunInitializeOnLoadMethods(Game);
+        }
+
+        /// <summary>
+        /// "System/GameMain" and "Scene/&lt;name&gt;" for every scene name whose class is in the
+        /// build: the class a name stands for is the ICpScene named Cp&lt;name&gt;SceneFsm,
+        /// Cp&lt;name&gt;Scene, &lt;name&gt;SceneFsm, &lt;name&gt;Scene, Cp&lt;name&gt;Fsm,
+        /// &lt;name&gt;Fsm or Cp&lt;name&gt; (case aside), in that order.
+        /// </summary>
+        public static void RegisterAssets()
+        {
+            var game_main = new GameObject("GameMain");
+            foreach (var name in GameMainComponents)
+            {
+                var type = Game.GetType(name);
+                if (type != null)
+                {
+                    game_main.AddComponent(type);
+                }
+            }
+            Resources.Register("System/GameMain", game_main);
+
+            foreach (var name in SceneNames)
+            {
+                var type = SceneClass(name);
+                if (type == null)
+                {
+                    continue;
+                }
+                var scene = new GameObject(name);
+                scene.AddComponent(type);
+                Resources.Register("Scene/" + name, scene);
+            }
+        }
+
+        public static Type SceneClass(string name)
+        {
+            var candidates = new[] { "Cp{0}SceneFsm", "Cp{0}Scene", "{0}SceneFsm", "{0}Scene", "Cp{0}Fsm", "{0}Fsm", "Cp{0}" }
+                .Select(f => string.Format(f, name)).ToList();
+            var scenes = Game.GetTypes().Where(t => typeof(ICpScene).IsAssignableFrom(t) && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition).ToList();
+            foreach (var candidate in candidates)
+            {
+                var type = scenes.FirstOrDefault(t => string.Equals(t.Name, candidate, StringComparison.OrdinalIgnoreCase));
+                if (type != null)
+                {
+                    return type;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Hook for the game server stand-in (stubs/GameServer, written by the network part): start
+        /// it on 127.0.0.1 here once it is in the build.
+        /// </summary>
+        static void StartGameServer()
+        {
+        }
+    }
+
     public static class Program
     {
+        /// <summary>Runs the start, then the given number of frames (300 unless an argument says).</summary>
         public static int Main(string[] args)
         {
-            Console.WriteLine("Chopin player: the game assembly is " + typeof(SELLEVIK.Chopin.Core.CpCrc32).Assembly.GetName().Name);
+            int frames = args.Length > 0 ? int.Parse(args[0]) : 300;
+            GameStart.Start();
+            string last = null;
+            for (int i = 0; i < frames; i++)
+            {
+                EngineHost.Frame();
+                var facilitator = UnityEngine.Object.FindObjectOfType<ICpGameFacilitator>();
+                string dump = facilitator == null ? "no game main" : facilitator.DumpSceneStack;
+                if (dump != last)
+                {
+                    Console.WriteLine("frame {0}:\n{1}", i, dump);
+                    last = dump;
+                }
+            }
             return 0;
         }
     }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Text;
 using SELLEVIK.Chopin.Core;
+using UnityEngine;
 using Xunit;
 
 namespace Chopin.Tests
@@ -96,6 +97,147 @@ namespace Chopin.Tests
             Assert.IsType<SimpleB>(fsm.CurrentState);
             Assert.Equal(42, fsm.TransitionParameter);
             Assert.Equal(new[] { "enter SimpleA", "exit SimpleA", "enter SimpleB" }, context.Log);
+        }
+    }
+
+    [Collection("Engine")]
+    public class CoreEngineTests
+    {
+        public CoreEngineTests()
+        {
+            EngineHost.Reset();
+        }
+
+        // ---- scene stack ----
+
+        public class TestFacilitator : ICpGameFacilitator { }
+
+        public class TestScene : CpScene<TestScene, TestFacilitator>
+        {
+            public static readonly List<string> Events = new List<string>();
+
+            public override void SendEvent(int event_id, object param)
+            {
+                Events.Add(gameObject.name + ":" + (ICpGameFacilitator.StateEvent)event_id);
+                base.SendEvent(event_id, param);
+            }
+        }
+
+        static void RegisterScene(string name)
+        {
+            var scene = new GameObject(name);
+            scene.AddComponent<TestScene>();
+            Resources.Register("Scene/" + name, scene);
+        }
+
+        [Fact]
+        public void SceneStackStartsPushesPopsAndChangesWithDestroyAndResume()
+        {
+            foreach (var name in new[] { "A", "B", "C" }) { RegisterScene(name); }
+            TestScene.Events.Clear();
+            var facilitator = new GameObject("Facilitator").AddComponent<TestFacilitator>();
+
+            facilitator.StartScene("A", "start");
+            EngineHost.RunFrames(3);
+            Assert.Equal("A", facilitator.TopScene.GameObject.name);
+            Assert.Equal("start", facilitator.TopScene.StartParameter);
+
+            facilitator.PushScene("B", null, true);
+            EngineHost.RunFrames(3);
+            var a = facilitator.TopScene;
+            Assert.Equal(2, facilitator.SceneStackCount);
+            Assert.Equal("B", facilitator.TopScene.GameObject.name);
+            Assert.True(facilitator.IsSceneExists<TestScene>());
+
+            var b = facilitator.TopScene.GameObject;
+            facilitator.PopScene();
+            EngineHost.RunFrames(5);
+            Assert.Equal(1, facilitator.SceneStackCount);
+            Assert.Equal("A", facilitator.TopScene.GameObject.name);
+            Assert.True(facilitator.TopScene.GameObject.activeSelf);
+            Assert.True(b == null);
+
+            facilitator.ChangeScene("C", null);
+            EngineHost.RunFrames(6);
+            Assert.Equal(1, facilitator.SceneStackCount);
+            Assert.Equal("C", facilitator.TopScene.GameObject.name);
+            Assert.Equal(new[] { "B:Destroy", "A:Resume", "A:Destroy" }, TestScene.Events);
+
+            facilitator.PopScene();
+            EngineHost.RunFrames(5);
+            Assert.True(facilitator.IsSceneStackEmpty);
+            Assert.Equal("Scene stack is empty.", facilitator.DumpSceneStack);
+        }
+
+        // ---- tweens ----
+
+        class TweenListener : ICpGalsalorTweenListener
+        {
+            public readonly List<string> Log = new List<string>();
+            public void OnTweenStart(CpGalsalorTween tween) { Log.Add("start"); }
+            public void OnTweenUpdate(float value, CpGalsalorTween tween) { }
+            public void OnTweenComplete(CpGalsalorTween tween) { Log.Add("complete"); }
+            public void OnTweenPause(CpGalsalorTween tween) { Log.Add("pause"); }
+        }
+
+        [Fact]
+        public void TweenMovesItsTransformAlongItsEaseOverFrames()
+        {
+            var go = new GameObject("Moving");
+            go.transform.position = new Vector3(0f, 2f, 0f);
+            var tween = go.AddComponent<CpGalsalorTween>();
+            var listener = new TweenListener();
+            tween.Tween = new CpGalsalorTweenMoveTo { End = new Vector3(8f, 2f, 0f) };
+            tween.Ease = new CpEaseQuadIn();
+            tween.DurationTime = 1f;
+            tween.Listener = listener;
+            EngineHost.Frame(0.1f);
+            Assert.Equal(CpTweenStatus.Stopping, tween.Status);
+
+            tween.Play();
+            EngineHost.RunFrames(5, 0.1f);
+            Assert.Equal(CpTweenStatus.Running, tween.Status);
+            Assert.Equal(2f, go.transform.position.x, 2);
+            Assert.Equal(2f, go.transform.position.y, 4);
+
+            EngineHost.RunFrames(6, 0.1f);
+            Assert.Equal(8f, go.transform.position.x, 4);
+            Assert.Equal(CpTweenStatus.Stopping, tween.Status);
+            Assert.Equal(new[] { "start", "complete" }, listener.Log);
+        }
+
+        // ---- resources ----
+
+        class Listener : ICpResourceEventListener
+        {
+            public readonly List<string> Log = new List<string>();
+            public void OnResourceLoadSuccess(object resource, object user_data) { Log.Add("ok " + ((Object)resource).name + " " + user_data); }
+            public void OnResourceLoadFailed(string uri, object user_data) { Log.Add("failed " + uri + " " + user_data); }
+        }
+
+        [Fact]
+        public void ResourceManagerLoadsByUriAndUnloadsAll()
+        {
+            var asset = new GameObject("Thing");
+            Resources.Register("Prefab/Thing", asset);
+            var manager = new GameObject("Resources").AddComponent<CpResourceManager>();
+
+            Assert.Same(asset, manager.Load<GameObject>("Resources://Prefab/Thing.prefab"));
+            Assert.Null(manager.Load<GameObject>("not a uri"));
+
+            var listener = new Listener();
+            manager.LoadAsync<GameObject>("Resources://Prefab/Thing.prefab", 1, listener);
+            manager.LoadAsync<GameObject>("no uri", 2, listener);
+            manager.LoadAsync<GameObject>("Zip://pkg/a.bin", 3, listener);
+            EngineHost.RunFrames(3);
+            Assert.Contains("ok Thing 1", listener.Log);
+            Assert.Contains("failed no uri 2", listener.Log);
+            Assert.Contains("failed Zip://pkg/a.bin 3", listener.Log);
+
+            bool unloaded = false;
+            manager.UnloadAll(() => unloaded = true);
+            EngineHost.RunFrames(3);
+            Assert.True(unloaded);
         }
     }
 }
