@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 using UnityEngine;
 using UnityEngine.UI;
 using SELLEVIK.Chopin;
-using ButtonState = CpManagedData.Common.UI.ButtonState;
 
 
 /// <summary>

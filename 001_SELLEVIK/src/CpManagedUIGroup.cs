@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 
 using System.Collections.Generic;
-using ButtonState = CpManagedData.Common.UI.ButtonState;
 using System.Linq;
 
 

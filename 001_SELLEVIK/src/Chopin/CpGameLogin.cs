@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.DALTALORAuthor.DaltalorBridge;
 
 namespace SELLEVIK.Chopin
 {
@@ -445,7 +444,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// 初期化
 		/// </summary>
-		private class Initialize : CpStateBase
+		private class Initialize : StateBase
 		{
 			public override void Enter()
 			{
@@ -477,7 +476,7 @@ namespace SELLEVIK.Chopin
 
 		}
 
-		private class Suspended : CpStateBase
+		private class Suspended : StateBase
 		{
 			public override void Enter()
 			{
@@ -497,7 +496,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// 日時イベント
 		/// </summary>
-		private class DateEvent : CpStateBase, ICpTimeReaderClientListener
+		private class DateEvent : StateBase, ICpTimeReaderClientListener
 		{
 			private CpGameLogin fsm_;
 			private CpGameMain game_main_;
@@ -628,7 +627,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// ゲーム初期化API
 		/// </summary>
-		private class ApiInit : CpStateBase, ICpGameInitClientListener
+		private class ApiInit : StateBase, ICpGameInitClientListener
 		{
 			private CpGameLogin fsm_;
 			private CpGameMain game_main_;
@@ -765,7 +764,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// ワンタイムトークン取得API
 		/// </summary>
-		private class ApiGetAuthCToken : CpStateBase
+		private class ApiGetAuthCToken : StateBase
 		{
 			public override void Enter()
 			{
@@ -796,7 +795,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// SQEXブリッジ認証API
 		/// </summary>
-		private class DaltalorBridge : CpStateBase, ICpDaltalorBridgeClientListener
+		private class DaltalorBridge : StateBase, ICpDaltalorBridgeClientListener
 		{
 			private CpGameLogin fsm_;
 			private CpGameMain game_main_;
@@ -842,7 +841,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// ゲーム開始(ログイン)API
 		/// </summary>
-		private class ApiLogin : CpStateBase
+		private class ApiLogin : StateBase
 		{
 			private CpGameLogin fsm_;
 
@@ -931,7 +930,7 @@ namespace SELLEVIK.Chopin
         /// <summary>
         /// ゲーム開始(新規)API
         /// </summary>
-        private class ApiNewlyStart : CpStateBase
+        private class ApiNewlyStart : StateBase
         {
 			private CpGameLogin fsm_;
 
@@ -978,7 +977,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// ユーザーID保存
 		/// </summary>
-		private class SaveUserID : CpStateBase
+		private class SaveUserID : StateBase
 		{
 			public override void Enter()
 			{
@@ -1002,7 +1001,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// ユーザーID上書き
 		/// </summary>
-		private class OverwriteUserID : CpStateBase
+		private class OverwriteUserID : StateBase
 		{
 			public override void Enter()
 			{
@@ -1026,7 +1025,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// ユーザーIDリセット
 		/// </summary>
-		private class ResetUserID : CpStateBase
+		private class ResetUserID : StateBase
 		{
 			public override void Enter()
 			{
@@ -1045,7 +1044,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// ゲームデータ初期化API
 		/// </summary>
-		private class ApiInitializeGameData : CpStateBase
+		private class ApiInitializeGameData : StateBase
 		{
 			public override void Enter()
 			{
@@ -1071,7 +1070,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// 完了
 		/// </summary>
-		private class Complete : CpStateBase
+		private class Complete : StateBase
 		{
 			public override void Enter()
 			{

@@ -16,7 +16,6 @@ using UnityEngine.SceneManagement;
 #if UNUSE_p9x4
 using KeyCode = UnityEngine.KeyCode;
 #endif
-using Http = SELLEVIK.Chopin.Http;
 
 namespace SELLEVIK.Chopin
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Shader;
-using SELLEVIK.LunaSea.Video;
 
 using Image = UnityEngine.UI.Image;
 

@@ -1,12 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Datatable;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.WebView;
 using Valvador.OpenApp;
-using SD;
-using Star.Daltalor;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -1,6 +1,5 @@
 using CpManagedData.Scene;
 using UnityEngine;
-using SELLEVIK.XrossMediaBar;
 using SELLEVIK.Chopin.Graphic;
 
 
