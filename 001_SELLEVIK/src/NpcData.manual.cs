@@ -1,6 +1,6 @@
 using UnityEngine;
 using UniLua;
-using SELLEVIK.Chopin.NpcTable;
+using static SELLEVIK.Chopin.NpcTable;
 using SELLEVIK.Chopin.Script;
 /// <summary>
 /// Exposes NpcData rows to Lua under the module name "NpcData". Scripts create a row with New and

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UniLua;
-using SELLEVIK.Chopin.ParamTable;
+using static SELLEVIK.Chopin.ParamTable;
 using SELLEVIK.Chopin.Script;
 /// <summary>
 /// Exposes ParamData rows to Lua under the name "ParamData". It uses the same colon-call accessor

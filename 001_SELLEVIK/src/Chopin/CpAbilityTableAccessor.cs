@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SELLEVIK.Chopin.Core;
-using GreenJSON;
 
 namespace SELLEVIK.Chopin
 {

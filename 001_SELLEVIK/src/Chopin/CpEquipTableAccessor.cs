@@ -1,5 +1,4 @@
 using SELLEVIK.Chopin.Core;
-using GreenJSON;
 
 namespace SELLEVIK.Chopin
 {

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using SELLEVIK.Quest;
 using System.Collections.Generic;
 using System.Collections;
 
@@ -476,6 +475,118 @@ namespace SELLEVIK.Chopin
             set;
         }
         public RaidDetailTable RaidDetailTable {
+            get;
+            set;
+        }
+        public EquipmentKindTable EquipmentKindTable {
+            get;
+            set;
+        }
+        public BannerHomeTable BannerHomeTable {
+            get;
+            set;
+        }
+        public UserExperienceTable UserExperienceTable {
+            get;
+            set;
+        }
+        public SnsShareMessageTable SnsShareMessageTable {
+            get;
+            set;
+        }
+        public ShopTable ShopTable {
+            get;
+            set;
+        }
+        public NetherBeastPageTable NetherBeastPageTable {
+            get;
+            set;
+        }
+        public LoginBonusTable LoginBonusTable {
+            get;
+            set;
+        }
+        public LoginBonusDetailTable LoginBonusDetailTable {
+            get;
+            set;
+        }
+        public JobWinningConditionTable JobWinningConditionTable {
+            get;
+            set;
+        }
+        public JobEquipmentTable JobEquipmentTable {
+            get;
+            set;
+        }
+        public ItemDropTable ItemDropTable {
+            get;
+            set;
+        }
+        public GemBonusTable GemBonusTable {
+            get;
+            set;
+        }
+        public GachaThemeTable GachaThemeTable {
+            get;
+            set;
+        }
+        public GachaTable GachaTable {
+            get;
+            set;
+        }
+        public GachaPageTable GachaPageTable {
+            get;
+            set;
+        }
+        public FriendInviteTable FriendInviteTable {
+            get;
+            set;
+        }
+        public FriendInviteRewardTable FriendInviteRewardTable {
+            get;
+            set;
+        }
+        public EventWorldEnemyTable EventWorldEnemyTable {
+            get;
+            set;
+        }
+        public EquipmentEvolutionTable EquipmentEvolutionTable {
+            get;
+            set;
+        }
+        public EquipmentEvolutionItemTable EquipmentEvolutionItemTable {
+            get;
+            set;
+        }
+        public EnemyPickupTable EnemyPickupTable {
+            get;
+            set;
+        }
+        public DescentScheduleTable DescentScheduleTable {
+            get;
+            set;
+        }
+        public CampaignTable CampaignTable {
+            get;
+            set;
+        }
+        public AbilityTypeTable AbilityTypeTable {
+            get;
+            set;
+        }
+        public AbilityRangeTypeTable AbilityRangeTypeTable {
+            get;
+            set;
+        }
+        public AbilityInheritanceTable AbilityInheritanceTable {
+            get;
+            set;
+        }
+        public AbilityCommandTypeTable AbilityCommandTypeTable {
+            get;
+            set;
+        }
+        public AbilityActionTypeTable AbilityActionTypeTable {
             get;
             set;
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SELLEVIK.Chopin.Logger;
 using SELLEVIK.Chopin.Script;
 using System.Threading;
 

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.LogTraceKit;
 
 
 namespace SELLEVIK.Chopin {

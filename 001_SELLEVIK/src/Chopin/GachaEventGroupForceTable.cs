@@ -9,7 +9,7 @@ namespace SELLEVIK.Chopin
 	/// <summary>
 	/// Holds the rows of gacha_event_group_force_m, the forced group draws of an event.
 	/// </summary>
-	public class GachaEventGroupForceTable : CpMasterTable
+	public partial class GachaEventGroupForceTable : CpMasterTable
 	{
 		/// <summary>
 		/// Serialized by Unity; the constructor makes the list empty so reads never see null.
@@ -61,7 +61,7 @@ namespace SELLEVIK.Chopin
 		/// </summary>
 		[CpLuaClassAttribute("GachaEventGroupForceData")]
 		[Serializable]
-		public class GachaEventGroupForceData
+		public partial class GachaEventGroupForceData
 		{
 			/// <summary>
 			/// コンストラクタ.

@@ -9,7 +9,7 @@ namespace SELLEVIK.Chopin
 	/// <summary>
 	/// Holds the rows of gacha_event_group_lot_m, the weighted group draws of an event.
 	/// </summary>
-	public class GachaEventGroupLotTable : CpMasterTable
+	public partial class GachaEventGroupLotTable : CpMasterTable
 	{
 		[SerializeField]
 		protected List<GachaEventGroupLotData> data_list;
@@ -57,7 +57,7 @@ namespace SELLEVIK.Chopin
 
 		[CpLuaClassAttribute("GachaEventGroupLotData")]
 		[Serializable]
-		public class GachaEventGroupLotData
+		public partial class GachaEventGroupLotData
 		{
 			/// <summary>
 			/// コンストラクタ.

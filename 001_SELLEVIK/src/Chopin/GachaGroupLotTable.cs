@@ -9,7 +9,7 @@ namespace SELLEVIK.Chopin
 	/// <summary>
 	/// Holds the rows of gacha_group_lot_m, the weighted group draws of a draw outside events.
 	/// </summary>
-	public class GachaGroupLotTable : CpMasterTable
+	public partial class GachaGroupLotTable : CpMasterTable
 	{
 		[SerializeField]
 		protected List<GachaGroupLotData> data_list;
@@ -59,7 +59,7 @@ namespace SELLEVIK.Chopin
 		/// </summary>
 		[CpLuaClassAttribute("GachaGroupLotData")]
 		[Serializable]
-		public class GachaGroupLotData
+		public partial class GachaGroupLotData
 		{
 			/// <summary>
 			/// コンストラクタ.

@@ -8,7 +8,7 @@ namespace SELLEVIK.Chopin
 	/// Rows of "gacha_theme_m". Each row points back to a gacha row through gacha_id_, but nothing
 	/// here verifies that the id exists.
 	/// </summary>
-	public class GachaThemeTable : CpMasterTable {
+	public partial class GachaThemeTable : CpMasterTable {
 
 		[SerializeField]
 		protected List<GachaThemeData> data_list;

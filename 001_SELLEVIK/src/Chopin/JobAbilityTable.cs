@@ -14,7 +14,7 @@ namespace SELLEVIK.Chopin
     /// Table of job abilities for the "job_ability_m" list. Each row links a job at a given level
     /// to an ability, along with its level cap and consume group.
     /// </summary>
-    public class JobAbilityTable : CpMasterTable
+    public partial class JobAbilityTable : CpMasterTable
     {
         //各テーブルデータ
         [SerializeField]

@@ -9,7 +9,7 @@ namespace SELLEVIK.Chopin
 /// <summary>
 /// メンテナンステーブル
 /// </summary>
-public class MaintenanceTable : CpMasterTable
+public partial class MaintenanceTable : CpMasterTable
 {
  	/// <summary>メンテナンスデータ</summary>
 	[CpLuaClass("MaintenanceData")]	[System.Serializable]

@@ -7,7 +7,7 @@ namespace SELLEVIK.Chopin {
 	/// <summary>
 	/// マスターテーブルのテーブルデータを扱うクラス
 	/// </summary>
-    public class MapAssetTable : CpMasterTable {
+    public partial class MapAssetTable : CpMasterTable {
 
         /// <summary>
         /// データリスト

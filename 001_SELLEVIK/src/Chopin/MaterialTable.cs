@@ -7,7 +7,7 @@ namespace SELLEVIK.Chopin {
 	/// <summary>
 	/// マスターテーブルのテーブルデータを扱うクラス
 	/// </summary>
-    public class MaterialTable : CpMasterTable {
+    public partial class MaterialTable : CpMasterTable {
 
         /// <summary>
         /// データリスト

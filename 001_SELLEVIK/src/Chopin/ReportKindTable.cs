@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SELLEVIK.LEGEND.Master;
 
 namespace SELLEVIK.Chopin
 {

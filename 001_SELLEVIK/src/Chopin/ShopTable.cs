@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Condor.Util;
-using SELLEVIK.Condor.Data;
 
 namespace SELLEVIK.Chopin
 {

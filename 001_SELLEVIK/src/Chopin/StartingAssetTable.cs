@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using SELLEVIK.Chopin.Core.Common;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Script;
 

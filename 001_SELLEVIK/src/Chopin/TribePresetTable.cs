@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.MasterData;
 using UnityEngine;
 
 namespace SELLEVIK.Chopin

@@ -4,7 +4,7 @@ using UniLua;
 
 namespace SELLEVIK.Chopin
 {
-    namespace GachaThemeTable
+    public partial class GachaThemeTable
     {
         /// <summary>
         /// Lua binding for GachaThemeData records, registered through ICpLuaModule. Every getter

@@ -4,7 +4,7 @@ using UniLua;
 
 namespace SELLEVIK.Chopin
 {
-    namespace WorldAreaTable
+    public partial class WorldAreaTable
     {
         /// <summary>
         /// Lua binding for WorldAreaData records. It uses the same contract as the gacha theme

@@ -37,5 +37,45 @@ namespace SELLEVIK.Chopin
             banner_data = GetBannerData(world_id, area_id);
             return banner_data.IsValid();
         }
+
+        /// <summary>
+        /// Holding period of an event area, as date strings.
+        /// </summary>
+        public class AreaIdtoDateTime
+        {
+            public string open_time_;
+            public string close_time_;
+        }
+
+        /// <summary>
+        /// Adds the server's area list to the loaded table.
+        /// </summary>
+        public static void ImportData(System.Collections.Generic.List<OpenedWorldAreaData> list)
+        {
+            GetTable().ImportData(list);
+        }
+
+        /// <summary>
+        /// Null when no area has the three ids.
+        /// </summary>
+        public static AreaIdtoDateTime GetDateTimeData(int world_area_id, int area_id, int world_id)
+        {
+            var data = GetTable().AllData.Find(x => x.WorldAreaId == world_area_id && x.AreaId == area_id && x.WorldId == world_id);
+            if (data == null) return null;
+            var result = new AreaIdtoDateTime();
+            result.open_time_ = CpGlobalTime.kUnixEpoch.AddSeconds(data.OpenDateTime).ToLocalTime().ToString("s");
+            result.close_time_ = CpGlobalTime.kUnixEpoch.AddSeconds(data.CloseDateTime).ToLocalTime().ToString("s");
+            return result;
+        }
+
+        /// <summary>
+        /// True while the area's holding period runs.
+        /// </summary>
+        public static bool CheckOpenRanking(int world_area_id, int area_id, int world_id)
+        {
+            var data = GetTable().AllData.Find(x => x.WorldAreaId == world_area_id && x.AreaId == area_id && x.WorldId == world_id);
+            long now = CpGlobalTime.getUtcNowTimeSec();
+            return data != null && data.OpenDateTime <= now && now < data.CloseDateTime;
+        }
     }
 }

@@ -1,5 +1,5 @@
 using System.Runtime.CompilerServices;
-namespace SELLEVIK.Chopin.GachaEventGroupForceTable
+namespace SELLEVIK.Chopin { public partial class GachaEventGroupForceTable
 {
 	/// <summary>
 	/// GachaEventGroupForceデータ.
@@ -15,4 +15,4 @@ namespace SELLEVIK.Chopin.GachaEventGroupForceTable
 		/// </summary>
 		public GachaEventGroupForceParameter Param { get { return this; } }
 	}
-}
+} }

@@ -1,5 +1,5 @@
 using System.Runtime.CompilerServices;
-namespace SELLEVIK.Chopin.GachaEventGroupLotTable
+namespace SELLEVIK.Chopin { public partial class GachaEventGroupLotTable
 {
 	/// <summary>
 	/// GachaEventGroupLotデータ.
@@ -15,4 +15,4 @@ namespace SELLEVIK.Chopin.GachaEventGroupLotTable
 		/// </summary>
 		public GachaEventGroupLotParameter Param { get { return this; } }
 	}
-}
+} }

@@ -1,5 +1,5 @@
 using System.Runtime.CompilerServices;
-namespace SELLEVIK.Chopin.GachaGroupLotTable
+namespace SELLEVIK.Chopin { public partial class GachaGroupLotTable
 {
 	/// <summary>
 	/// GachaGroupLotデータ.
@@ -15,4 +15,4 @@ namespace SELLEVIK.Chopin.GachaGroupLotTable
 		/// </summary>
 		public GachaGroupLotParameter Param { get { return this; } }
 	}
-}
+} }

@@ -25,7 +25,7 @@ using UniLua;
 #pragma warning disable 1572
 #pragma warning disable 1573
 
-namespace SELLEVIK.Chopin.JobAbilityTable
+namespace SELLEVIK.Chopin { public partial class JobAbilityTable
 {
     #region CPLuaWrapper
 
@@ -247,4 +247,4 @@ namespace SELLEVIK.Chopin.JobAbilityTable
     /// </CPLua private Method>
     } // LuaBind_JobAbilityData
     #endregion CPLuaWrapper
-} // SELLEVIK.Chopin.JobAbilityTable
+} } // SELLEVIK.Chopin.JobAbilityTable

@@ -4,7 +4,7 @@ using UnityEngine;
 
 using UniLua;
 
-namespace SELLEVIK.Chopin.MaintenanceTable
+namespace SELLEVIK.Chopin { public partial class MaintenanceTable
 {
 	/// <summary>
 	/// Lua binding for MaintenanceData records: exposes a constructor and one getter per field, all
@@ -216,4 +216,4 @@ namespace SELLEVIK.Chopin.MaintenanceTable
 
 		#endregion
 	}
-}
+} }

@@ -4,7 +4,7 @@ using UnityEngine;
 
 using UniLua;
 
-namespace SELLEVIK.Chopin.MapAssetTable
+namespace SELLEVIK.Chopin { public partial class MapAssetTable
 {
 	/// <summary>
 	/// Lua binding for MapAssetData records; it follows the same layout as the other generated
@@ -280,4 +280,4 @@ namespace SELLEVIK.Chopin.MapAssetTable
 
 		#endregion
 	}
-}
+} }

@@ -4,7 +4,7 @@ using UnityEngine;
 
 using UniLua;
 
-namespace SELLEVIK.Chopin.MaterialTable
+namespace SELLEVIK.Chopin { public partial class MaterialTable
 {
 	/// <summary>
 	/// Lua binding for MaterialData records: a constructor plus read-only getters for each field.
@@ -233,4 +233,4 @@ namespace SELLEVIK.Chopin.MaterialTable
 
 		#endregion
 	}
-}
+} }
