@@ -3,7 +3,7 @@ namespace SELLEVIK.Chopin
 	/// <summary>
 	/// Server reply record for how many of one recovery medicine the user holds.
 	/// </summary>
-	public class UserRecoveryMedicineInfo
+	public partial class UserRecoveryMedicineInfo
 	{
 		public int recovery_medicine_id;
 

@@ -3,7 +3,7 @@ namespace SELLEVIK.Chopin
 	/// <summary>
 	/// Server reply record for stamina and its maximum, per nether_beast_type_id.
 	/// </summary>
-	public class UserStaminaInfo
+	public partial class UserStaminaInfo
 	{
 		public int nether_beast_type_id;
 

@@ -5,23 +5,15 @@ namespace SELLEVIK.Chopin
 	/// <summary>
 	/// ※CpStaminaContainer/CpUserStaminaInfo同期用
 	/// </summary>
-	public class UserStaminaInfo
+	public partial class UserStaminaInfo
 	{
-		/// <summary>
-		/// Field names must match the server payload keys, because these records are filled by name
-		/// from the response.
-		/// </summary>
-		public int nether_beast_type_id;
-		public int stamina;
-		public int stamina_max;
 	}
 
 	/// <summary>
 	/// ※CpUserRecoveryMedicineInfo同期用
 	/// </summary>
-	public class UserRecoveryMedicineInfo
+	public partial class UserRecoveryMedicineInfo
 	{
-		public int recovery_medicine_id;
 		public int number;
 	}
 
