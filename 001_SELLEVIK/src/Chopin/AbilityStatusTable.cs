@@ -45,6 +45,7 @@ namespace SELLEVIK.Chopin
 
     /// <summary> 全データ </summary>
     public System.Collections.Generic.List<AbilityStatusData> AllData { get; private set; }
+    public System.Collections.Generic.List<AbilityStatusData> GetAllData { get { return AllData; } }
 
     /// <summary> データ追加 </summary>
     public void AddData(AbilityStatusData item)

@@ -42,6 +42,7 @@ namespace SELLEVIK.Chopin
 
     /// <summary> 全データ </summary>
     public System.Collections.Generic.List<AbilityData> AllData { get; private set; }
+    public System.Collections.Generic.List<AbilityData> GetAllData { get { return AllData; } }
 
     /// <summary> データ追加 </summary>
     public void AddData(AbilityData item)
@@ -140,6 +141,7 @@ namespace SELLEVIK.Chopin
       public int AbilityKind { get; private set; }
       /// <summary> サムネイルテクスチャパス </summary>
       public string ThumbPath { get; private set; }
+      public string ThumbPass { get { return ThumbPath; } }
       /// <summary> 所持者を置き換えて良い能力か (排他グループ) </summary>
       public int AbilityInstallGroup { get; private set; }
       /// <summary> 対象属性ID </summary>

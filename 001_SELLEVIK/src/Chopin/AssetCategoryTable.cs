@@ -12,6 +12,20 @@ namespace SELLEVIK.Chopin
     /// </summary>
     public class AssetCategoryTable : CpMasterTable
     {
+        /// <summary>
+        /// Asset category ids (EnumDefine.ASSET_CATEGORY) under their table names.
+        /// </summary>
+        public enum AssetCategoryTableBorders
+        {
+            ASSET_CATEGORY_GEM = EnumDefine.ASSET_CATEGORY.GEM,
+            ASSET_CATEGORY_EQUIPMENT = EnumDefine.ASSET_CATEGORY.EQUIP,
+            ASSET_CATEGORY_GACHA_TICKET = EnumDefine.ASSET_CATEGORY.GACHA_TICKET,
+            ASSET_CATEGORY_COMMAND_ABILITY = EnumDefine.ASSET_CATEGORY.COMMAND_ABILITY,
+            ASSET_CATEGORY_PASSIVE_ABILITY = EnumDefine.ASSET_CATEGORY.PASSIVE_ABILITY,
+            ASSET_CATEGORY_FAITH = EnumDefine.ASSET_CATEGORY.FAITH,
+            ASSET_CATEGORY_FAITH_LIMITBREAK = EnumDefine.ASSET_CATEGORY.FAITH_LIMITBREAK,
+        }
+
         [Serializable]
         public class AssetCategoryData
         {

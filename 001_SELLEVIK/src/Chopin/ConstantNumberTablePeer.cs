@@ -189,6 +189,16 @@ static public void Initialize(ConstantNumberTable table){
 	table = null;
 }
 		/// <summary>
+		/// The row of an id, rebuilt from the cached value.
+		/// </summary>
+		static public ConstantNumberTable.ConstantNumberData GetByPk (int id){
+			var data = new ConstantNumberTable.ConstantNumberData();
+			data.constant_number_id_ = id;
+			data.value_ = GetValue((KEY)id);
+			return data;
+		}
+
+		/// <summary>
 		/// 参照系：値を取得
 		/// </summary>
 		static public float GetValue (KEY key){

@@ -222,6 +222,38 @@ namespace SELLEVIK.Chopin
         }
 
         /// <summary>
+        /// アイテム種別: the asset category id (acid) of an item, under its item names.
+        /// </summary>
+        public enum ITEM_TYPE
+        {
+            NONE = ASSET_CATEGORY.INVALID,
+            GIL = ASSET_CATEGORY.GIL,
+            CRYSTAL = ASSET_CATEGORY.GEM,
+            EQUIP = ASSET_CATEGORY.EQUIP,
+            MATERIA = ASSET_CATEGORY.MATERIA,
+            /// <summary>装備枠拡張 (a count-managed asset)</summary>
+            EQUIPMENT_EXT = ASSET_CATEGORY.NOT_USED_10,
+            /// <summary>進化素材 (a count-managed asset)</summary>
+            MATERIA_EVOLUTION = ASSET_CATEGORY.NOT_USED_11,
+            MATERIA_EXCHANGE = ASSET_CATEGORY.MATERIA_EXCHANGE,
+            GACHA_TICKET = ASSET_CATEGORY.GACHA_TICKET,
+        }
+
+        /// <summary>
+        /// 属性: the element ids of Element, under their attribute names.
+        /// </summary>
+        public enum ATTRIBUTE
+        {
+            NON = Element.NON,
+            FIRE = Element.FIRE,
+            ICE = Element.ICE,
+            WIND = Element.WIND,
+            THUNDER = Element.THUNDER,
+            SHINE = Element.SHINE,
+            DARK = Element.DARK,
+        }
+
+        /// <summary>
         /// ユーザー観点エンハンスACアセットカテゴリ
         /// assets.category_type と連携
         /// アプリでしか使わないものは上記のASSET_CATEGORYに記載してください

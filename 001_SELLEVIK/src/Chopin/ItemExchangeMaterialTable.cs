@@ -97,6 +97,7 @@ namespace SELLEVIK.Chopin
 
             //［属性definition＜名称＞］
             public string Name { get { return this.name_; } }
+            public string ExchangeMaterialName { get { return this.name_; } }
 
             //［属性definition＜説明＞］
             public string Description { get { return this.description_; } }

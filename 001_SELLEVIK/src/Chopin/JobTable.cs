@@ -147,9 +147,11 @@ namespace SELLEVIK.Chopin
 
             //［属性definition＜アイコン画像パス＞］ 
             public string ThumbPath { get { return this.thumb_path_; } }
+            public string ThumbPass { get { return this.thumb_path_; } }
 
             //［属性definition＜ミニアイコン画像パス＞］ 
             public string ThumbSmallPath { get { return this.thumb_small_path_; } }
+            public string ThumbSmallPass { get { return this.thumb_small_path_; } }
 
             //［属性definition＜ジョブ使用可能＞］ 内部的に使用していないジョブ用
             public int Playable { get { return this.playable_; } }

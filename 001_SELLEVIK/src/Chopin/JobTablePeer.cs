@@ -29,6 +29,11 @@ namespace SELLEVIK.Chopin
             return GetTable().GetAllData.Find(data => data.JobId == id) ?? new JobTable.JobData();
         }
 
+        public static JobTable.JobData GetByPk(int id)
+        {
+            return GetByPrimaryKey(id);
+        }
+
         /// <summary>
         /// プレイ可能なジョブデータを、ジョブソートIDでソートしたものを返す
         /// </summary>

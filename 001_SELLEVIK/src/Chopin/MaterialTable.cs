@@ -74,11 +74,14 @@ namespace SELLEVIK.Chopin {
 
 			public int MaterialId { get { return material_id_; } }
 			public string Name { get { return name_; } }
+			public string MaterialName { get { return name_; } }
 			public string Description { get { return description_; } }
+			public string MaterialDescription { get { return description_; } }
 			public int ElementId { get { return element_id_; } }
 			public int RarityId { get { return rarity_id_; } }
 			public int SortWeight { get { return sort_weight_; } }
 			public string ThumbPath { get { return thumb_path_; } }
+			public string ThumbPass { get { return thumb_path_; } }
 			public int DeleteFlg { get { return delete_flg_; } }
 		}
 
