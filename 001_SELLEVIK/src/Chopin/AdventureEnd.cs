@@ -30,7 +30,7 @@ namespace SELLEVIK.Chopin
 				{
 					// When there is no progress FSM the callback never runs, so this state does
 					// not advance on its own.
-					progress_fsm_.Request( ApiRequest.TutorialProgress.AdventureSecond, OnCompleteProgressSend );
+					progress_fsm_.Request( TutorialProgress.AdventureSecond, OnCompleteProgressSend );
 				}
             }
 

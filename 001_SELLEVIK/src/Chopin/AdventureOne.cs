@@ -27,7 +27,7 @@ namespace SELLEVIK.Chopin
 				progress_fsm_ = fsm_.TutorialProgressFsm;
 				if( progress_fsm_ != null )
 				{
-					progress_fsm_.Request( ApiRequest.TutorialProgress.AdventurePartFirst, null );
+					progress_fsm_.Request( TutorialProgress.AdventurePartFirst, null );
 				}
 
                 // Stops the current BGM before the first story script begins.

@@ -3,7 +3,6 @@ using System;
 using System.Diagnostics;
 using System.Collections;
 using System.Collections.Generic;
-using SELLEVIK.Chopin.Logger;
 using SELLEVIK.Chopin.Network;
 using SELLEVIK.Chopin.Core;
 

@@ -4,7 +4,6 @@
 //
 using System;
 using System.Collections.Generic;
-using CodingMonkeyUtil;
 using UnityEngine;
 
 namespace SELLEVIK.Chopin

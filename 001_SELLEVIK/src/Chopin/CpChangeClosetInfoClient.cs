@@ -1,4 +1,3 @@
-using SELLEVIK.Chopin.Foundation;
 
 namespace SELLEVIK.Chopin
 {

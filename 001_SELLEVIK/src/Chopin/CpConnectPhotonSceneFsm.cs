@@ -1,4 +1,3 @@
-using SELLEVIK.CpGameData;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UniRx;
@@ -6,8 +5,6 @@ using SELLEVIK.Chopin.Core;
 using System;
 using System.Collections.Generic;
 using SELLEVIK.Chopin;
-using Apiz;
-using SELLEVIK.MiniJson;
 
 namespace SELLEVIK.Chopin{
 	/// <summary>

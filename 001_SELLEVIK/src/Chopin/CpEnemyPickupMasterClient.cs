@@ -1,6 +1,4 @@
-using SELLEVIK.Chopin.UI;
 using SELLEVIK.Chopin.Network;
-using SELLEVIK.Chopin.Util;
 
 namespace SELLEVIK.Chopin
 {

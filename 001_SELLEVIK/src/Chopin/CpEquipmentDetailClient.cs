@@ -1,5 +1,4 @@
 using System;
-using SELLEVIK.Chopin.Foundation;
 
 namespace SELLEVIK.Chopin
 {

@@ -1,5 +1,4 @@
 using SELLEVIK.Chopin.Network;
-using SELLEVIK.Chopin.Util;
 using System.Collections.Generic;
 
 namespace SELLEVIK.Chopin

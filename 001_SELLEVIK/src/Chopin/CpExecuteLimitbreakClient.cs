@@ -6,7 +6,7 @@ namespace SELLEVIK.Chopin
 	/// Sends one limit-break request and reports the result once through the stored callback, with
 	/// null standing for failure.
 	/// </summary>
-	public class CpExecuteLimitbreakClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.Network.ICpWebApiResponseResolver
+	public class CpExecuteLimitbreakClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.ICpWebApiResponseResolver
 	{
 		private System.Action<ExecuteLimitbreakResponse> callback_;
 		private ExecuteLimitbreakRequest request_obj_;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using SELLEVIK.ToNeko;
 using UniRx;
 
 namespace SELLEVIK.Chopin

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using TutorialProgress = ApiRequest.TutorialProgress;
 
 namespace SELLEVIK.Chopin
 {

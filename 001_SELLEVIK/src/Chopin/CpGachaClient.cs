@@ -6,7 +6,7 @@ namespace SELLEVIK.Chopin
 	/// <summary>
 	/// Sends a gacha draw for one theme and passes the response, or null on failure, to a callback.
 	/// </summary>
-	public class CpGachaClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.Network.ICpWebApiResponseResolver
+	public class CpGachaClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.ICpWebApiResponseResolver
 	{
 		/// <summary>
 		/// Server error codes for a draw; NON (0) means success.

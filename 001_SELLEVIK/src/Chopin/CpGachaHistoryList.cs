@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using SELLEVIK.Chopin.Graphic;
 using UnityEngine.UI;
-using SELLEVIK.MessagePack;
 
 namespace SELLEVIK.Chopin
 {

@@ -5,7 +5,7 @@ namespace SELLEVIK.Chopin
 	/// <summary>
 	/// Asks for the lineup of one gacha and hands the response, or null, to a callback.
 	/// </summary>
-	public class CpGachaLineUpClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.Network.ICpWebApiResponseResolver
+	public class CpGachaLineUpClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.ICpWebApiResponseResolver
 	{
 		private System.Action<GachaLineUpResponse> callback_;
 		private GachaLineUpRequest request_obj_;

@@ -5,7 +5,7 @@ namespace SELLEVIK.Chopin
 	/// <summary>
 	/// Fetches the gacha master data and passes it, or null, to a callback.
 	/// </summary>
-	public class CpGachaMasterClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.Network.ICpWebApiResponseResolver
+	public class CpGachaMasterClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.ICpWebApiResponseResolver
 	{
 		private System.Action<GachaMasterResponse> callback_;
 		private GachaMasterRequest request_obj_;

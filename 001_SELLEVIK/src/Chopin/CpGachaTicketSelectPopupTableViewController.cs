@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using SELLEVIK.Chopin;
-using SELLEVIK.MessagePack;
 
 namespace SELLEVIK.Chopin
 {

@@ -7,7 +7,7 @@ namespace SELLEVIK.Chopin
 	/// Asks for an authentication token and passes the result to every registered listener rather
 	/// than to a single callback.
 	/// </summary>
-	public class CpGetAuthCTokenClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.Network.ICpWebApiResponseResolver
+	public class CpGetAuthCTokenClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.ICpWebApiResponseResolver
 	{
 		private GetAuthenticationTokenRequest request_param_;
 		private List<ICpGetAuthCTokenListener> listener_list_;

@@ -5,7 +5,7 @@ namespace SELLEVIK.Chopin
 	/// <summary>
 	/// Fetches event info and reports it, or null, once through a callback.
 	/// </summary>
-	public class CpGetEventInfoClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.Network.ICpWebApiResponseResolver
+	public class CpGetEventInfoClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.ICpWebApiResponseResolver
 	{
 		private System.Action<GetEventInfoResponse> callback_;
 		private GetEventInfoRequest request_obj_;

@@ -5,7 +5,7 @@ namespace SELLEVIK.Chopin
 	/// <summary>
 	/// Fetches one page of event ranking and passes the response, or null, to a callback.
 	/// </summary>
-	public class CpGetEventRankingClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.Network.ICpWebApiResponseResolver
+	public class CpGetEventRankingClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.ICpWebApiResponseResolver
 	{
 		private System.Action<GetEventRankingResponse> callback_;
 		private GetEventRankingRequest request_obj_;

@@ -7,7 +7,7 @@ namespace SELLEVIK.Chopin
 	/// Fetches the exchange item categories and tells every registered listener, with null on a
 	/// server error.
 	/// </summary>
-	public class CpGetExchangeItemCategoryListClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.Network.ICpWebApiResponseResolver
+	public class CpGetExchangeItemCategoryListClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.ICpWebApiResponseResolver
 	{
 		private GetExchangeItemCategoryListRequest request_param_;
 		private List<ICpGetExchangeItemCategoryListListener> listener_list_;

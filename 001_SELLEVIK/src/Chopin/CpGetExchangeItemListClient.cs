@@ -6,7 +6,7 @@ namespace SELLEVIK.Chopin
 	/// <summary>
 	/// Fetches the exchange items for one menu and passes the result to every registered listener.
 	/// </summary>
-	public class CpGetExchangeItemListClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.Network.ICpWebApiResponseResolver
+	public class CpGetExchangeItemListClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.ICpWebApiResponseResolver
 	{
 		private GetExchangeItemListRequest request_param_;
 		private List<ICpGetExchangeItemListListener> listener_list_;

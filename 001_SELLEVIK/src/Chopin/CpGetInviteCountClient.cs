@@ -5,7 +5,7 @@ namespace SELLEVIK.Chopin
 	/// <summary>
 	/// Asks for the invite count for a given date and reports it, or null, through a callback.
 	/// </summary>
-	public class CpGetInviteCountClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.Network.ICpWebApiResponseResolver
+	public class CpGetInviteCountClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.ICpWebApiResponseResolver
 	{
 		private System.Action<GetInviteCountResponse> callback_;
 		private GetInviteCountRequest request_obj_;

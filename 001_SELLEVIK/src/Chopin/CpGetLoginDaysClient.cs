@@ -6,7 +6,7 @@ namespace SELLEVIK.Chopin
 	/// Fetches login days, sends a tracking event on the first login, then passes the response to a
 	/// callback.
 	/// </summary>
-	public class CpGetLoginDaysClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.Network.ICpWebApiResponseResolver
+	public class CpGetLoginDaysClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.ICpWebApiResponseResolver
 	{
 		private System.Action<GetLoginDaysResponse> callback_;
 		private GetLoginDaysRequest request_obj_;

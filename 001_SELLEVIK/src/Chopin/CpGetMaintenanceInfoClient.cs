@@ -7,7 +7,7 @@ namespace SELLEVIK.Chopin
 	/// Fetches maintenance info and passes it to every registered listener, with null on a server
 	/// error.
 	/// </summary>
-	public class CpGetMaintenanceInfoClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.Network.ICpWebApiResponseResolver
+	public class CpGetMaintenanceInfoClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.ICpWebApiResponseResolver
 	{
 		private GetMaintenanceInfoRequest request_param_;
 		private List<ICpGetMaintenanceInfoListener> listener_list_;

@@ -6,7 +6,7 @@ namespace SELLEVIK.Chopin
 	/// <summary>
 	/// Fetches the user's penalty info and passes it to every registered listener.
 	/// </summary>
-	public class CpGetPenaltyUserInfoClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.Network.ICpWebApiResponseResolver
+	public class CpGetPenaltyUserInfoClient : SELLEVIK.Chopin.CpClientBase, SELLEVIK.Chopin.ICpWebApiResponseResolver
 	{
 		private GetPenaltyUserInfoRequest request_param_;
 		private List<ICpGetPenaltyUserInfoListener> listener_list_;

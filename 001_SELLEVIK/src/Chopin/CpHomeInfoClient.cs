@@ -1,5 +1,3 @@
-using Venus.Json.Tree;
-using Venus.Msgpack.Tree;
 using System;
 using SELLEVIK.Chopin.Network;
 

@@ -5,7 +5,6 @@ using SELLEVIK.Chopin.Core;
 using System.Linq;
 using System.Collections.Generic;
 using SELLEVIK.Chopin.Battle;
-using SELLEVIK.Chopin.Tipyy;
 using UniRx;
 
 namespace SELLEVIK.Chopin

@@ -878,7 +878,7 @@ public class CpAddJoinedUsersClient : CpClientBase, ICpWebApiResponseResolver
     }
     
     /// <summary>
-    /// Always returns false, so the state change is never reported as consumed. On ACTIVATED the
+    /// Always returns false, so the state change is never reported as consumed. On Connected the
     /// stored request is sent again, which covers a request that was lost while the connection was
     /// down.
     /// </summary>
@@ -886,13 +886,13 @@ public class CpAddJoinedUsersClient : CpClientBase, ICpWebApiResponseResolver
     {
         switch (state)
         {
-            case CpWebApiPeerState.CONNECTED:
+            case CpWebApiPeerState.Connecting:
                 break;
 
-            case CpWebApiPeerState.DISCONNECTED:
+            case CpWebApiPeerState.Disconnected:
                 break;
 
-            case CpWebApiPeerState.ACTIVATED:
+            case CpWebApiPeerState.Connected:
                 VenusClient.Request<AddJoinedUsersResponse>(command_id_, request_obj_);
                 break;
         }
@@ -1003,15 +1003,15 @@ public class CpCampaignCodeClient : CpClientBase, ICpWebApiResponseResolver
     {
         switch (state)
         {
-            case CpWebApiPeerState.CONNECTED:
+            case CpWebApiPeerState.Connecting:
                 break;
 
-            case CpWebApiPeerState.DISCONNECTED:
+            case CpWebApiPeerState.Disconnected:
                 break;
 
             // Resends the same stored request, including its original command key, once the
             // connection becomes active.
-            case CpWebApiPeerState.ACTIVATED:
+            case CpWebApiPeerState.Connected:
                 VenusClient.Request<CampaignCodeResponse>(command_id_, request_obj_);
                 break;
         }

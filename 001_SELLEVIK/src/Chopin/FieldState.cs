@@ -36,7 +36,7 @@ namespace SELLEVIK.Chopin
 				{
 					// The reload and field push happen only inside this callback, so without a
 					// progress FSM the state never continues.
-					progress_fsm.Request( ApiRequest.TutorialProgress.FieldPartFirst, () => {
+					progress_fsm.Request( TutorialProgress.FieldPartFirst, () => {
 						fsm_.RequestForceLoad( OnLoaded_UserData );
 					});
 				}

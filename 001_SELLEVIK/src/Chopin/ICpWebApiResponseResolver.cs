@@ -12,6 +12,10 @@ namespace SELLEVIK.Chopin
         /// Both methods return a bool handled result, and on_clone is optional.
         /// </summary>
         bool OnStateChanged(CpWebApiPeerState state);
-        bool OnResponse(CpWebApiCommand command, Action<int> on_clone = null);
+        bool OnResponse(CpWebApiCommand command, Action<int> on_clone = null) { return OnResponse(command); }
+        /// <summary>
+        /// Resolvers implement one of the two forms; each form's default hands on to the other.
+        /// </summary>
+        bool OnResponse(CpWebApiCommand command) { return OnResponse(command, null); }
     }
 }

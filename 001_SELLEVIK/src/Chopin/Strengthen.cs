@@ -27,7 +27,7 @@ namespace SELLEVIK.Chopin
 
 				// Unlike other states there is no null check, so a missing progress FSM throws
 				// here.
-				fsm_.TutorialProgressFsm.Request(ApiRequest.TutorialProgress.Strengthening1, () => {
+				fsm_.TutorialProgressFsm.Request(TutorialProgress.Strengthening1, () => {
 					CpBlacksmithMenuSceneFsm.SceneParam param = new CpBlacksmithMenuSceneFsm.SceneParam();
 					param.next_scene_name = "Strengthening";
 					param.equip = exchange_equipment_info;

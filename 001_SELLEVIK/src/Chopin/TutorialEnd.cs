@@ -27,7 +27,7 @@ namespace SELLEVIK.Chopin
 				fsm_.GetCommonLoading().Show( CpCommonLoading.CpBaseType.Transparent, CpCommonLoading.CpStateTextType.Communicating );
 
 				CpTutorialProgressFsm progress_fsm = fsm_.TutorialProgressFsm;
-				progress_fsm.Request(ApiRequest.TutorialProgress.End, OnComplete_TutorialProgressSave);
+				progress_fsm.Request(TutorialProgress.End, OnComplete_TutorialProgressSave);
             }
 
 			private void OnComplete_TutorialProgressSave()

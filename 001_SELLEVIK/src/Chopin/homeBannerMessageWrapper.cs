@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using SELLEVIK.MessagePack;
-using SELLEVIK.MessagePackRpc;
 
 namespace SELLEVIK.Chopin
 {

@@ -1,5 +1,3 @@
-using SELLEVIK.MessagePack;
-using SELLEVIK.MessagePackRpc;
 
 namespace SELLEVIK.Chopin
 {

@@ -13,6 +13,8 @@ namespace SELLEVIK.Chopin.Core
 		/// シリアライズ
 		/// </summary>
 		/// <param name="name"></param>
+		public CpSerializeFieldAttribute() : this(int.MaxValue, null) { }
+
 		public CpSerializeFieldAttribute(string name) : this(int.MaxValue, name) { }
 
 		/// <param name="order"></param>

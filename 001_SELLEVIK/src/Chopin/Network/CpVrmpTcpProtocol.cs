@@ -104,7 +104,7 @@ public class CpVrmpTcpProtocol : ICpWebApiProtocol
 
         // ハッシュ値つきのデータ作成
         CpInazumaMsgPack.PushSetting();
-        CpInazumaMsgPack.PackMode = CpCustomDataPackMode.Skipped;
+        CpInazumaMsgPack.PackMode = CpCustomDataPackMode.Map;
 
         MemoryStream ms = new MemoryStream();
         CpInazumaMsgPack.Pack( vr.content, ms );
@@ -247,7 +247,7 @@ public class CpVrmpTcpProtocol : ICpWebApiProtocol
                 string.Format("WebApi Protocol : TcpResponse deserialize\n"),
                     CpWebApiDebugLevel.Debug);
             CpInazumaMsgPack.PushSetting();
-            CpInazumaMsgPack.PackMode = CpCustomDataPackMode.Skipped;
+            CpInazumaMsgPack.PackMode = CpCustomDataPackMode.Map;
             ITcpResponse response  = CpInazumaMsgPack.Unpack<TcpResponse>(buffer);
             CpInazumaMsgPack.PopSetting(); 
 

@@ -9,7 +9,6 @@ using System.IO;
 using System.Diagnostics;
 
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Container;
 
 namespace SELLEVIK.Chopin.Network
 {

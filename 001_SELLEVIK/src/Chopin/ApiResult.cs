@@ -1,0 +1,10 @@
+namespace SELLEVIK.Chopin
+{
+	/// <summary>
+	/// WebAPIレスポンスの result の値。
+	/// </summary>
+	public enum ApiResult
+	{
+		SUCCESS = 0,
+	}
+}
