@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using SELLEVIK.Chopin.MoonBone;
-using DataAccess.Helper.MasterData;
 
 namespace SELLEVIK.Chopin
 {

@@ -1,4 +1,3 @@
-using MB = SELLEVIK.Chopin.MoonBone;
 
 namespace SELLEVIK.Chopin
 {

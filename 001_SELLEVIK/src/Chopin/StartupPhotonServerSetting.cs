@@ -1,6 +1,5 @@
 using UnityEngine;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Net;
 
 namespace SELLEVIK.Chopin
 {

@@ -8,7 +8,6 @@ using System.Net;
 using System.IO;
 using System.Security.Cryptography;
 using System.Diagnostics;
-using UnityEngine;
 
 namespace SELLEVIK.Chopin.Network
 {
