@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using Chopin.Graphic.Gpu;
 using SELLEVIK.Chopin.Core;
 using MiniJSON;
-using MersenneTwister;
 using MemoryEncryption;
 using SELLEVIK.Chopin.Graphic;
 using SELLEVIK.Chopin.Grammar;

@@ -11,6 +11,12 @@ namespace SELLEVIK.Chopin
 	[CpLuaClass]
 	public class CpBattleCharaCurrentParameter
 	{
+		public static class User
+		{
+			public const int TYPE_PLAYER = CpCharacterModelContainer.USER_TYPE_USER;
+			public const int TYPE_FAITH = CpCharacterModelContainer.USER_TYPE_FAITH;
+		}
+
 		private CpBattleCharaParameter base_parameter_;
 
 		private long current_hp_;

@@ -6,7 +6,7 @@ namespace SELLEVIK.Chopin
     public class CpBattleCharaStatus
     {
         /// <summary>
-        /// How much a removal request clears; AddRemoveRequest only ever creates ALL.
+        /// How much a removal request clears; TIMEALL keeps the infinite entries.
         /// </summary>
         public enum RemoveType
         {
@@ -14,6 +14,35 @@ namespace SELLEVIK.Chopin
             ALL = 2,
             TIMEALL = 3,
             VALUEALL = 4,
+        }
+
+        public enum Id
+        {
+            Normal = 0,
+        }
+
+        /// <summary>
+        /// Status IDs that the battle commands set and check (DEAD is CpBattleBadStatusConfig's Dead).
+        /// </summary>
+        public enum STATUS_ID
+        {
+            DEAD = CpBattleBadStatusConfig.BadStatusIndex.Dead,
+            FIXED = 4,
+        }
+
+        public enum AilmentCategory
+        {
+            Charge = 5,
+        }
+
+        /// <summary>
+        /// Kind of a status group: GOOD is a buff (StatusAilmentGroupData.Type 1).
+        /// </summary>
+        public enum AilmentKind
+        {
+            GOOD = 1,
+            BAD = 2,
+            ANOTHER = 3,
         }
 
         /// <summary>
@@ -388,6 +417,22 @@ namespace SELLEVIK.Chopin
         }
 
         /// <summary>
+        /// Clears the timed entries of one status, keeping the infinite ones.
+        /// </summary>
+        public void ClearStatusHasTime(int id)
+        {
+            Status find_status = status_list_.Find((x) => { return x.ID == id; });
+            if (find_status != null)
+            {
+                find_status.Clear(false);
+                if (find_status.IsValid() == false && OnClearStatus != null)
+                {
+                    OnClearStatus(find_status.ID);
+                }
+            }
+        }
+
+        /// <summary>
         /// ステータスのクリアを行う
         /// </summary>
         /// <param name="contain_inf">無限を含めるか</param>
@@ -483,6 +528,11 @@ namespace SELLEVIK.Chopin
         /// <param name="id"></param>
         public void AddRemoveRequest(int id)
         {
+            AddRemoveRequest(id, RemoveType.ALL, 0f);
+        }
+
+        public void AddRemoveRequest(int id, RemoveType remove_type, float value)
+        {
             // 既に所持してある
             StatusRemoveRequest find_status = remove_request_.Find((x) =>  { return x.id_ == id; } );
             if(find_status != null)
@@ -492,7 +542,8 @@ namespace SELLEVIK.Chopin
 
             StatusRemoveRequest request = new StatusRemoveRequest();
             request.id_ = id;
-            request.remove_type_ = RemoveType.ALL;
+            request.remove_type_ = remove_type;
+            request.value_ = value;
             
             remove_request_.Add(request);
         }
@@ -518,7 +569,8 @@ namespace SELLEVIK.Chopin
                     continue;
                 }
 
-                ClearStatus(remove_request_[i].id_);
+                if (remove_request_[i].remove_type_ == RemoveType.TIMEALL) ClearStatusHasTime(remove_request_[i].id_);
+                else ClearStatus(remove_request_[i].id_);
 
                 // The lambda reads remove_request_[i] while the loop runs; this is fine because
                 // FindIndex runs straight away.

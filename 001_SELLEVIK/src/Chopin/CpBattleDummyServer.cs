@@ -1,5 +1,3 @@
-using LuaInterface;
-using MersenneTwister;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -656,11 +654,7 @@ namespace SELLEVIK.Chopin
 				element_ = element;
 			}
 			
-			/// <summary>
-			/// The chained constructor takes (ailment id, target), which matches no constructor of
-			/// this class.
-			/// </summary>
-			public AbilityDummyInfo(Vector2 range,int combo,int element,int ailmentid,AilmentTarget target):this(ailmentid,target)
+			public AbilityDummyInfo(Vector2 range,int combo,int element,int ailmentid,AilmentTarget target):this(new List<AilmentInfo>{new AilmentInfo(ailmentid,target)})
 			{
 				damage_range_ = range;
 				max_combo_ = combo;

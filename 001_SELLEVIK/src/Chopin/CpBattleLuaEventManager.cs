@@ -13,6 +13,11 @@ namespace SELLEVIK.Chopin
     [CpLuaClass]
 	public class CpBattleLuaEventManager : ICpLoadCountResourceListner
 	{
+        public enum EventFlgKey
+        {
+            Initialize = 0,
+        }
+
         private const string OnInit = "OnInit";
         private const string OnExec = "OnExec";
 

@@ -6,7 +6,6 @@ using SELLEVIK.Chopin.Lua;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin.Data;
 using SELLEVIK.Chopin.Graphic;
-using MersenneTwister;
 
 namespace SELLEVIK.Chopin
 {

@@ -10,6 +10,24 @@ namespace SELLEVIK.Chopin{
 	[CpLuaClass]
 	public class CpBattleLuaSystem : MonoBehaviour{
 
+		// Battle results (CpBattleResultTmp.ResultCode values; TRANS is the entered battle, ENTER).
+		public const int BATTLERESULT_NODEF = 0;
+		public const int BATTLERESULT_WIN = 1;
+		public const int BATTLERESULT_CONTINUE = 2;
+		public const int BATTLERESULT_LOSE = -1;
+		public const int BATTLERESULT_UNEXPECTED_ERROR = -2;
+		public const int BATTLERESULT_RETIRE = -4;
+		public const int BATTLERESULT_TRANS = -5;
+		public const int BATTLERESULT_RETIRE_INGORE = -6;
+
+		private bool ready_;
+
+		[CpLuaIgnoreBind]
+		public void SetReady(bool ready)
+		{
+			ready_ = ready;
+		}
+
 		[CpLuaIgnoreBind]
 		public CpBattleLuaPartyContainer PartyContainer{
 			get { return lua_party_;}

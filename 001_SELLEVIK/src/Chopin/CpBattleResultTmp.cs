@@ -17,6 +17,7 @@ namespace SELLEVIK.Chopin
             INVALID = 0,
             WIN = 1,
             WAVE = 2,
+            END_SUCCESS = 3,
             LOSE = -1,
             ERROR = -2,
             CONNECT_ERROR = -3,

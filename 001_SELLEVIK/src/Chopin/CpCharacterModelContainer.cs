@@ -11,6 +11,10 @@ namespace SELLEVIK.Chopin{
 		/// past it if more entries are added.
 		/// </summary>
 		public const int kContainerLimitCount = 32;
+		// Who a loaded model belongs to (enemies are 3 in CpBattleCharaCurrentParameter).
+		public const int USER_TYPE_USER = 0;
+		public const int USER_TYPE_FAITH = 1;
+		public const int USER_TYPE_FAITH_GUEST = 2;
 
 		public List<CpModelBuilder> ListContainer{ get; set;}
 		public List<bool> ListIsConverted{ get; set; }

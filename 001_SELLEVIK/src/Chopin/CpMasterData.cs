@@ -63,6 +63,10 @@ namespace SELLEVIK.Chopin
             get;
             set;
         }
+        public ItemDropTable ItemDropTable {
+            get;
+            set;
+        }
         public AbilityInstallTable AbilityInstallTable {
             get;
             set;
