@@ -34,8 +34,8 @@ namespace SELLEVIK.Chopin
             if (battle_scene_fsm == null) { return; }
             if (battle_scene_fsm.Root == null) { return; }
 
-            // IsEnable already requires an active Root, so in practice this sets AUTO_TYPE_ON.
-            SetAutoFlg(battle_scene_fsm.Root.gameObject.activeSelf ? EnumDefine.AUTO_BATTLE_TYPE.AUTO_TYPE_ON : EnumDefine.AUTO_BATTLE_TYPE.AUTO_TYPE_OFF);
+            // IsEnable already requires an active Root, so in practice this sets COMMAND_ALL_ABILITY.
+            SetAutoFlg(battle_scene_fsm.Root.gameObject.activeSelf ? EnumDefine.AUTO_BATTLE_TYPE.COMMAND_ALL_ABILITY : EnumDefine.AUTO_BATTLE_TYPE.NONE);
         }
 
         /// <summary>

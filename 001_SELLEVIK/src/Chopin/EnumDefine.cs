@@ -1484,5 +1484,31 @@ namespace SELLEVIK.Chopin
             /// <summary>Webビューア</summary>
             WEB_VIEWER = 1,
         }
+
+        /// <summary>Attack kind of a weapon slot (CpBattleCharaParameter.WEAPON_DATA.kind_).</summary>
+        public enum EQUIP_KIND
+        {
+            PHYSICAL = 1,
+        }
+
+        /// <summary>Enemy ability type (EnemyAbilityData.AbilityType).</summary>
+        public enum EN_AB_TYPE
+        {
+            NORMAL_ACTION = 1,
+        }
+
+        /// <summary>Value fields of the battle debug command menu, by position.</summary>
+        public enum BATTLE_UI_COMMAND_DEBUG
+        {
+            ability_id = 0,
+            level = 1,
+            slot_id = 2,
+        }
+
+        /// <summary>Battle command type IDs sent by the debug tools (CpBattleCommandContainer.CommandType).</summary>
+        public static class OPCODE
+        {
+            public const int BTL_COMMAND_ABILITY_UPDATE = 44;
+        }
     }
 }
