@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using SELLEVIK.Chopin.Graphic;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Tools;
 
 namespace SELLEVIK.Chopin
 {

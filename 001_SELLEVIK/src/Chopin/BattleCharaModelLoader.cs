@@ -4,12 +4,9 @@
 //-----------------------------------------------------------------------------
 using UnityEngine;
 using System.Collections.Generic;
-using Chopin.Graphic.Gpu;
 using SELLEVIK.Chopin.Core;
 using MiniJSON;
-using MemoryEncryption;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Grammar;
 using Photon;
 
 namespace SELLEVIK.Chopin

@@ -4,7 +4,6 @@
 //-----------------------------------------------------------------------------
 using UnityEngine;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Client;
 
 namespace SELLEVIK.Chopin{
     public class BattleCharaModelLoaderDebug:MonoBehaviour{

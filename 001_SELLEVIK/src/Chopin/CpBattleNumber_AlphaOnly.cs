@@ -1,10 +1,6 @@
 using UnityEngine;
-using Parent;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Event;
-using SELLEVIK.Chopin.Collections;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.Battle;
 
 namespace SELLEVIK.Chopin{
 /// <summary>

@@ -4,9 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Util;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.Device;
 using System.Linq;
 using UniRx;
 

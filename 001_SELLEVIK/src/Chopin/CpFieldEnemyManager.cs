@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Scene;
 
 namespace SELLEVIK.Chopin
 {

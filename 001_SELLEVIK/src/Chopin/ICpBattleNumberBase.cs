@@ -1,8 +1,6 @@
 using UnityEngine;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Collections;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.Battle;
 
 namespace SELLEVIK.Chopin{
 /// <summary>

@@ -3,8 +3,9 @@ using SELLEVIK.Chopin.Script;
 using UnityEngine;
 
 using UniLua;
+using CameraData = SELLEVIK.Chopin.CpBattleMapPlaceObject.CameraData;
 
-namespace SELLEVIK.Chopin.CpBattleMapPlaceObject
+namespace SELLEVIK.Chopin
 {
 	/// <summary>
 	/// Registers only a constructor. The Lua-facing name is "MapPlaceData" while the wrapped type
