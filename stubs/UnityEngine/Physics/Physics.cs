@@ -97,31 +97,4 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask = DefaultRaycastLayers) { hitInfo = default(RaycastHit); return false; }
     }
 
-    public struct LayerMask
-    {
-        // Unity's built-in layers; any other name gets the next free user layer (8..31) on first use.
-        private static readonly Dictionary<string, int> layers = new Dictionary<string, int>
-        {
-            { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 },
-        };
-
-        public int value { get; set; }
-
-        public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
-
-        public static int NameToLayer(string layerName)
-        {
-            if (string.IsNullOrEmpty(layerName)) return -1;
-            lock (layers)
-            {
-                if (layers.TryGetValue(layerName, out int layer)) return layer;
-                int next = 8;
-                foreach (var l in layers.Values) if (l >= next) next = l + 1;
-                if (next > 31) return -1;
-                layers[layerName] = next;
-                return next;
-            }
-        }
-    }
 }
