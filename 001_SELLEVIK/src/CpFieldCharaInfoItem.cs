@@ -3,10 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using SELLEVIK.Chopin.Network;
-using SELLEVIK.Chopin.Model;
-using SELLEVIK.Chopin.Net;
-using SELLEVIK.Chopin.Prefs;
-using SELLEVIK.Chopin.Linq;
 using SELLEVIK.Chopin.Graphic;
 using SELLEVIK.Chopin.Core;
 

@@ -1,8 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SELLEVIK.Chopin.Model;
-using SELLEVIK.Chopin.Prefs;
-using SELLEVIK.Chopin.Linq;
 using SELLEVIK.Chopin.Graphic;
 using SELLEVIK.Chopin.Core;
 

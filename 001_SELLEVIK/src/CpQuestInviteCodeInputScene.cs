@@ -7,7 +7,6 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.ResourceManagement;
 using UnityEngine.UI;
 
 using UnityEngine.EventSystems;

@@ -5,14 +5,8 @@ using System.Collections.Generic;
 
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Console;
-using SELLEVIK.Chopin.UI;
-using SELLEVIK.Chopin.UI.Webview;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Resource;
-using SELLEVIK.Chopin.Sound;
-using SELLEVIK.Chopin.Native;
 
 using System.Text.RegularExpressions;
 

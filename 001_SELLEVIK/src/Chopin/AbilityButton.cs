@@ -2,10 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using SELLEVIK.Chopin.Core;
 using Debug = SELLEVIK.Chopin.DebugUtility;
-using SELLEVIK.Chopin.DataControl;
-using SELLEVIK.Chopin.DataModel;
-using EnumDefine;
-using Parameter;
+using static SELLEVIK.Chopin.EnumDefine;
 
 namespace SELLEVIK.Chopin
 {

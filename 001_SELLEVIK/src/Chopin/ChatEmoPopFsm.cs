@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.GUI;
 using UnityEngine;
 using UnityEngine.UI;
 

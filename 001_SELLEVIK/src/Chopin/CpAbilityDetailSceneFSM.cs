@@ -4,10 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Communication;
 using SELLEVIK.Chopin.Graphic;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.Game;
 
 namespace SELLEVIK.Chopin
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using SELLEVIK.Chopin.Unity5.Graphic;
 
 namespace SELLEVIK.Chopin
 {

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 
-using SELLEVIK.Chopin.MasterDataManager;
 
 namespace SELLEVIK.Chopin
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SELLEVIK.Chopin.MasterDataManager;
 
 namespace SELLEVIK.Chopin
 {

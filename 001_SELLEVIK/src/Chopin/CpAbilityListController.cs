@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
-using SELLEVIK.Chopin.MasterDataManager;
 
 namespace SELLEVIK.Chopin
 {

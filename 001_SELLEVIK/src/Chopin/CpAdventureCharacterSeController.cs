@@ -3,9 +3,7 @@ namespace SELLEVIK.Chopin
 	using UnityEngine;
 	using System.Collections.Generic;
 	using SELLEVIK.Chopin.Core;
-	using SELLEVIK.Chopin.Util;
 	using SELLEVIK.Chopin.Audio;
-	using SELLEVIK.Chopin.TableData;
 
 	/// <summary>
 	/// キャラクタSEコントローラクラス

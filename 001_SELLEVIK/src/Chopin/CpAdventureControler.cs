@@ -6,10 +6,8 @@ using UnityEngine;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.DataTemplate;
-using SELLEVIK.Chopin.Command;
 
-using VideoGenerator;
+using static SELLEVIK.Chopin.VideoGenerator;
 
 namespace SELLEVIK.Chopin
 {

@@ -3,7 +3,6 @@ namespace SELLEVIK.Chopin
 	using UnityEngine;
 	using System.Collections.Generic;
 	using SELLEVIK.Chopin.Core;
-	using SELLEVIK.Chopin.TableData;
 	
 	/// <summary>
 	///	エフェクトコントローラーｓ

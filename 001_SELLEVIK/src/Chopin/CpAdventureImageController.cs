@@ -9,7 +9,6 @@ namespace SELLEVIK.Chopin
 	using UnityEngine;
 	using UnityEngine.UI;	
 	using SELLEVIK.Chopin.Core;
-	using SELLEVIK.Chopin.TableData;
 
 
 

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
-using TableFormat;
 using UnityEngine.UI;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Resource;
 
 namespace SELLEVIK.Chopin
 {

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using SELLEVIK.Chopin.Script;
-using SELLEVIK.Chopin.Resource;
-using SELLEVIK.Chopin.Narrative;
 using SELLEVIK.Chopin.Graphic;
 using SELLEVIK.Chopin.Core;
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Player;
 
 namespace SELLEVIK.Chopin
 {

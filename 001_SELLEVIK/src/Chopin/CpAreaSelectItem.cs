@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Story.Exec;
-using Template.Delivery;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

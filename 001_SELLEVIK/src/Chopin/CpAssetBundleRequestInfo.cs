@@ -1,5 +1,4 @@
 using System;
-using SELLEVIK.Chopin.AssetBundleManagement;
 using UnityEngine;
 
 namespace SELLEVIK.Chopin{

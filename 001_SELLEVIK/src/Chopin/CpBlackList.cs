@@ -3,11 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using System;
 using System.Collections.Generic;
-using SELLEVIK.Chopin.UI.ListView;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.UI.Button;
-using SELLEVIK.Chopin.API;
-using SELLEVIK.Chopin.Def;
 
 namespace SELLEVIK.Chopin
 {

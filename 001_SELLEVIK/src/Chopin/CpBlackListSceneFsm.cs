@@ -1,11 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using SELLEVIK.Chopin.Def;
-using SELLEVIK.Chopin.UI.Button;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.UI.ListView;
-using SELLEVIK.Chopin.UI;
 
 namespace SELLEVIK.Chopin
 {

@@ -3,9 +3,7 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.FFBE.Stage;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.UI;
 
 namespace SELLEVIK.Chopin
 {

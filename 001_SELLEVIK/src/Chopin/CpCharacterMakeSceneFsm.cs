@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.UI;
 using SELLEVIK.Chopin.Graphic;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin.Audio;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Client;
-using SELLEVIK.Chopin.AppData.Login;
 
 namespace SELLEVIK.Chopin
 {

@@ -2,7 +2,6 @@ using SELLEVIK.Chopin.Graphic;
 using UI = UnityEngine.UI;
 using UContainer = UnityEngine.EventSystems.UIBehaviour;
 using System.Collections.Generic;
-using SELLEVIK.Chopin.ThemeManager;
 
 namespace SELLEVIK.Chopin
 {

@@ -1,13 +1,11 @@
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.ThemeManager;
 using Rect = UnityEngine.RectTransform;
 using SELLEVIK.Chopin.Graphic;
 using UI = UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using UniRx;
-using CrossSceneParameter;
 
 namespace SELLEVIK.Chopin
 {

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using SELLEVIK.Phidias;
-using SELLEVIK.Chopin.CpFixIterator;
 
 namespace SELLEVIK.Chopin
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using EnumDefine;
+using static SELLEVIK.Chopin.EnumDefine;
 
 namespace SELLEVIK.Chopin
 {

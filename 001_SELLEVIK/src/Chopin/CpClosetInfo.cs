@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 
 // === ★追加ここから★ ===
-using SELLEVIK.Chopin.Client;
 using SELLEVIK.Chopin.Script;
 // === ★追加ここまで★ ===
 

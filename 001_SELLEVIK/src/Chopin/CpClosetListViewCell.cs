@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using SELLEVIK.Chopin;
-using Parent;
 
 namespace SELLEVIK.Chopin{
 

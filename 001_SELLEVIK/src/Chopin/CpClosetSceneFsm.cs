@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Battle;
 using SELLEVIK.Chopin.Graphic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.Loader;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
 using System.Linq;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 // === ★追加ここから★ ===
-using SELLEVIK.Chopin.Client;
 using SELLEVIK.Chopin.Script;
 // === ★追加ここまで★ ===
 

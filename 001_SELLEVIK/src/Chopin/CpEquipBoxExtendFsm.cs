@@ -1,8 +1,7 @@
 using UnityEngine;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Context;
+using static SELLEVIK.Chopin.Context;
 using System;
-using SELLEVIK.Glow;
 
 namespace SELLEVIK.Chopin
 {

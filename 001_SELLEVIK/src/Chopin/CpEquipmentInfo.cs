@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 // === ★追加ここから★ ===
-using SELLEVIK.Chopin.Client;
 using SELLEVIK.Chopin.Script;
 // === ★追加ここまで★ ===
 

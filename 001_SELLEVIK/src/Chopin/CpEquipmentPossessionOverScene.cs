@@ -1,5 +1,4 @@
 using System;
-using CpProtocol.Api.Game.Response;
 using SELLEVIK.Chopin.Graphic;
 using UnityEngine;
 

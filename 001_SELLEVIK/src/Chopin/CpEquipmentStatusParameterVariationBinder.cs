@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using CompositePrimitives;
 namespace SELLEVIK.Chopin
 {
 	/// <summary>

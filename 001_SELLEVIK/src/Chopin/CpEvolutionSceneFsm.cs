@@ -9,8 +9,6 @@ using SELLEVIK;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
 using SELLEVIK.Chopin.Network;
-using SELLEVIK.Chopin.Scene;
-using SELLEVIK.Chopin.Network.Protobuf;
 
 
 namespace SELLEVIK.Chopin {

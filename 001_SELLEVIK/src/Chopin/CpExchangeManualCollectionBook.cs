@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Net;
 using MiniJSON;
 using SELLEVIK.Chopin.Unity5;
 

@@ -6,8 +6,6 @@ using System;
 using ExitGames.Client.Photon;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Util;
-using SELLEVIK.Chopin.Net;
 
 namespace SELLEVIK.Chopin
 {

@@ -1,6 +1,5 @@
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Utility;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using SELLEVIK.Chopin.UI;
 
 namespace SELLEVIK.Chopin
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Unity5;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.UI;
 
 namespace SELLEVIK.Chopin
 {

@@ -5,19 +5,11 @@ using System.Linq;
 
 using UnityEngine;
 
-using Dialog;
 using UniRx;
 using UnityEngine.SceneManagement;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.UI;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Modal;
 using SELLEVIK.Chopin.Audio;
-using SELLEVIK.Chopin.Begin;
-using SELLEVIK.Chopin.Battle;
-using SELLEVIK.Chopin.WorldMap;
-using SELLEVIK.Chopin.Gacha;
-using SELLEVIK.Chopin.Field;
 
 namespace SELLEVIK.Chopin 
 {

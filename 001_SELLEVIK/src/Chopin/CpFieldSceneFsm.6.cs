@@ -4,8 +4,6 @@ using System.IO;
 using System.Collections.Generic;
 using ExitGames.Client.Photon.LoadBalancing;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Core.Foundation.MiniJson;
-using SELLEVIK.Chopin.Chat;
 using SELLEVIK.Chopin.Audio;
 using SELLEVIK.Chopin.Graphic;
 

@@ -1,21 +1,13 @@
 using SELLEVIK.Chopin.Audio;
-using SELLEVIK.Chopin.Bundle;
-using SELLEVIK.Chopin.Constant;
-using SELLEVIK.Chopin.Common;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.EnumMapping;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.View.AreaChat;
-using SELLEVIK.Chopin.YieldInstruction;
 using MessagePack;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using SELLEVIK.Chopin.EnumMapping.Extension;
 using UniRx;
 using System;
 using ExitGames.Client.Photon;
-using SELLEVIK.Chopin.Battle;
 
 namespace SELLEVIK.Chopin
 {

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Audio;
-using SELLEVIK.Chopin.Battle;
-using SELLEVIK.Chopin.Event;
 using SELLEVIK.Chopin.Graphic;
 
 using PhotonHashtable = ExitGames.Client.Photon.Hashtable;
@@ -14,10 +12,9 @@ using PhotonPlayer = PhotonPlayer;
 using PhotonPlayerProperty = CpPhotonConstants.PlayerProperty;
 using PhotonRoomProperty = CpPhotonConstants.RoomProperty;
 using System.Linq;
-using CpPhotonServerRequest;
-using CpPhotonUtil;
+using static SELLEVIK.Chopin.CpPhotonServerRequest;
 
-using Extensions;
+using static SELLEVIK.Chopin.Extensions;
 //	CpSceneBaseWithTitlePanelFsm から派生することも可能
 //	CpSceneBaseFsm から派生させると最小単位
 //	CpSceneBaseWithFooterFsm から派生することも可能

@@ -8,14 +8,9 @@ using UnityEngine.UI;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Audio;
 using SELLEVIK.Chopin.Graphic;
-using MasterTables;
-using RunningtimeTables;
-using UIParts;
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;
-using SELLEVIK.Chopin.Service;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
-using SELLEVIK.Chopin.Animation;
 using UniRx;
 
 namespace SELLEVIK.Chopin

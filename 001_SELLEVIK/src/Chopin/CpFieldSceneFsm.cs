@@ -2,10 +2,6 @@ using System.Collections.Generic;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using SELLEVIK.Chopin.Patch;
-using SELLEVIK.Chopin.Model;
-using SELLEVIK.Chopin.Script.UIController;
-using SELLEVIK.Chopin.Script.Controller;
 using SELLEVIK.Chopin.Audio;
 using SELLEVIK.Chopin.Script;
 

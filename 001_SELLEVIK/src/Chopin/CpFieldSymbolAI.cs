@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using SELLEVIK.Photon;
 using System.Collections.Generic;
 
 namespace SELLEVIK.Chopin

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using SELLEVIK;
 using SELLEVIK.Chopin;
-using SELLEVIK.ChoPin;
 
 namespace SELLEVIK.Chopin{
     public class CpFilterPopup : CpApplicationPopupUIBase {

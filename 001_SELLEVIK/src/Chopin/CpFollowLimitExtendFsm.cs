@@ -1,8 +1,5 @@
-using Chopin.PrefabLoader;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.UI;
-using SELLEVIK.Chopin.Utility;
 using MiniJSON;
 using System;
 using UnityEngine;

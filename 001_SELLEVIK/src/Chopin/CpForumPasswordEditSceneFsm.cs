@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Scene;
 using Valvador;
 
 namespace SELLEVIK.Chopin

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SELLEVIK.Chopin.Client;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.AssetBundle;
 
 namespace SELLEVIK.Chopin
 {

@@ -5,10 +5,6 @@ using UnityEngine.UI;
 using SELLEVIK.Chopin.Audio;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Input;
-using SELLEVIK.Chopin.Real;
-using SELLEVIK.Chopin.Touch;
-using SELLEVIK.Chopin.Well512;
 using Debug = SELLEVIK.Chopin.CpDebug;
 
 namespace SELLEVIK.Chopin

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Sound;
 using SELLEVIK.Chopin.Core;
 using Valvador.Push;
 

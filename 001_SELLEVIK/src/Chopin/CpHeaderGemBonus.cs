@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using SELLEVIK;
-using SELLEVIK.ChoPin;
 
 namespace SELLEVIK.Chopin
 {

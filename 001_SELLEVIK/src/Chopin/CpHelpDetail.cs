@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.AsyncAssetBundle;
 using SELLEVIK.Chopin.Graphic;
 using System.Text.RegularExpressions;
 

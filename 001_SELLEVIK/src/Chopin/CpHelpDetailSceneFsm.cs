@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.AsyncAssetBundle;
 using SELLEVIK.Chopin.Graphic;
 
 namespace SELLEVIK.Chopin

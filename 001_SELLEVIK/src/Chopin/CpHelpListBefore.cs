@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.AsyncAssetBundle;
 using SELLEVIK.Chopin.Graphic;
 
 namespace SELLEVIK.Chopin

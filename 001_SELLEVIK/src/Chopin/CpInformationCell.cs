@@ -3,9 +3,7 @@ using UnityEngine.UI;
 using System;
 
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.Unity5.Utility;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Unity5.UI;
 using Master = SELLEVIK.Chopin.Master;
 
 

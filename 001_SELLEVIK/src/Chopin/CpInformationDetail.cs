@@ -4,10 +4,8 @@ using System;
 using System.Text.RegularExpressions;
 
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.Unity5.Utility;
 using SELLEVIK.Chopin.Graphic;
 using Master = SELLEVIK.Chopin.Master;
-using SELLEVIK.Chopin.Unity5.UI;
 
 
 namespace SELLEVIK.Chopin

@@ -3,7 +3,6 @@ using UnityEngine;
 
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Net;
 
 namespace SELLEVIK.Chopin
 {

@@ -1,10 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using SELLEVIK.Chopin.Unity5.Utility;
 using SELLEVIK.Chopin.Graphic;
 using  Master = SELLEVIK.Chopin.Master;
-using SELLEVIK.Chopin.Unity5.UI;
 using UnityEngine.UI;
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SELLEVIK.Chopin.Core;
 using UnityEngine;
-using SELLEVIK.Chopin.Networking;
 using SELLEVIK.Chopin.Script;
 
 namespace SELLEVIK.Chopin

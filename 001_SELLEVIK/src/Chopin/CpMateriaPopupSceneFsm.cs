@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using EnumDefine;
+using static SELLEVIK.Chopin.EnumDefine;
 
 namespace SELLEVIK.Chopin
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using SELLEVIK.Chopin.Core;
 using System.Collections.Generic;
-using CpNetwork;
 using SELLEVIK.Chopin.Graphic;
 
 namespace SELLEVIK.Chopin

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ChopinAssetData;
 
 namespace SELLEVIK.Chopin
 {

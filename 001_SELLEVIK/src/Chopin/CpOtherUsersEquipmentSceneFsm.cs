@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using SELLEVIK.Chopin.Core;
-using CpNativeLinkage;
 using System.Collections.ObjectModel;       // ReadOnlyCollection
 using Random = UnityEngine.Random;
 

@@ -4,7 +4,6 @@ using Ionic.Zlib;
 using SELLEVIK.Chopin.Core;
 using System.Linq;
 using System.Collections.Generic;
-using SELLEVIK.Chopin.Battle;
 using UniRx;
 
 namespace SELLEVIK.Chopin

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Chopin.Network;
 using SELLEVIK.Chopin.Core;
 
 namespace SELLEVIK.Chopin

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SELLEVIK.Chopin.Chat;
 
 namespace SELLEVIK.Chopin
 {

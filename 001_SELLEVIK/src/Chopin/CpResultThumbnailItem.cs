@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using SELLEVIK.Chopin.Log;
 using SELLEVIK.Chopin.Core;
 
 namespace SELLEVIK.Chopin

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using SELLEVIK.Chopin.Log;
 using SELLEVIK.Chopin.Graphic;
 
 namespace SELLEVIK.Chopin

@@ -1,6 +1,6 @@
 using System;
 using SELLEVIK.Chopin.Core;
-using EnumDefine;
+using static SELLEVIK.Chopin.EnumDefine;
 using UnityEngine;
 
 namespace SELLEVIK.Chopin

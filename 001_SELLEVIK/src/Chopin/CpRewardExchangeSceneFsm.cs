@@ -1,6 +1,6 @@
 namespace SELLEVIK.Chopin
 {
-	using EnumDefine;
+	using static SELLEVIK.Chopin.EnumDefine;
 	using System;
 	using System.Collections.Generic;
 	using System.IO;

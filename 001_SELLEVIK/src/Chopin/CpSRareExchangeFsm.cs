@@ -7,8 +7,6 @@ using UnityEngine.UI;
 
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Net;
-using SELLEVIK.Chopin.Util;
 
 namespace SELLEVIK.Chopin
 {

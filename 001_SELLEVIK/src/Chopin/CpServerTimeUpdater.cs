@@ -1,7 +1,6 @@
 using System;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Data;
 using UnityEngine;
 
 namespace SELLEVIK.Chopin

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UniRx;
-using MultiObjectList;
 
 namespace SELLEVIK.Chopin
 {

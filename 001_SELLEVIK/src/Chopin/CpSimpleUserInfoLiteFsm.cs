@@ -1,5 +1,4 @@
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Data;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

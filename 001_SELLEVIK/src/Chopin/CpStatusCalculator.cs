@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameDatabase;
-using GameDatabase.DBModel;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Script;
 

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Assets;
 
 namespace SELLEVIK.Chopin
 {

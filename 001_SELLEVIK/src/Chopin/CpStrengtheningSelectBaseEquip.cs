@@ -3,7 +3,6 @@ namespace SELLEVIK.Chopin
     using System;
     using UnityEngine;
     using UnityEngine.UI;
-    using Mix;
     using System.Collections.Generic;
 
     /// <summary>

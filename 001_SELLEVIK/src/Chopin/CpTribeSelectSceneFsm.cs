@@ -1,5 +1,3 @@
-using SELLEVIK.Chopin.Bridge;
-using SELLEVIK.Chopin.Communication;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SELLEVIK.Chopin.Image;
 using UnityEngine.UI;
 using SELLEVIK.Chopin.Graphic;
 namespace SELLEVIK.Chopin

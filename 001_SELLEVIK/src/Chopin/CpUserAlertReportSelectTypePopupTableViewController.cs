@@ -1,4 +1,4 @@
-using ReportKindTable;
+using static SELLEVIK.Chopin.ReportKindTable;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using UniRx;
-using SELLEVIK.Chopin.UI;
 
 namespace SELLEVIK.Chopin
 {

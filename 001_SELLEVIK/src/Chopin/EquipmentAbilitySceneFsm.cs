@@ -1,15 +1,10 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using EnumDefine;
+using static SELLEVIK.Chopin.EnumDefine;
 using System.Linq;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.DataControl;
-using SELLEVIK.Chopin.DataModel;
 using Debug = SELLEVIK.Chopin.DebugUtility;
-using SELLEVIK.SocialGame.Graphic;
-using Parameter;
-using ChopinStrings;
 
 namespace SELLEVIK.Chopin
 {

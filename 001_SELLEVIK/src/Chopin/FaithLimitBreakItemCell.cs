@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using ChopinAwaiter;
 using EnumDefine = SELLEVIK.Chopin.EnumDefine;
 
 namespace SELLEVIK.Chopin

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using MasterData;
 using UnityEngine;
 using UnityEngine.UI;
-using UserStatus;
 using System;
 
 namespace SELLEVIK.Chopin

@@ -1,4 +1,3 @@
-using MasterData;
 using UnityEngine;
 using UnityEngine.UI;
 using System;

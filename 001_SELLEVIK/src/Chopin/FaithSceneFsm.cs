@@ -2,10 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using SELLEVIK.ChopinJsonResponseData;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Utility;
-using SELLEVIK.Chopin.TablePeer;
 using UnityEngine;
 
 namespace SELLEVIK.Chopin

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.Real;
 using UnityEngine.Assertions;
 
 namespace SELLEVIK.Chopin

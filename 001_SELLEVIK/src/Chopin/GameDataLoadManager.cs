@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Data;
 using UnityEngine;
 using System;
 

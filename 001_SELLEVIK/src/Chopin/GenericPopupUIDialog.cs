@@ -1,4 +1,3 @@
-using SELLEVIK.Chopin.Sound;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Chopin.Unity;
 
 namespace SELLEVIK.Chopin
 {

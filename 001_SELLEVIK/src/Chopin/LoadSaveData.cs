@@ -1,7 +1,6 @@
 using UnityEngine;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using ApiControl;
 using MasterData = SELLEVIK.Chopin.Master.MasterDataTableAccessor;
 using UserApi = ApiControl.UserApi;
 

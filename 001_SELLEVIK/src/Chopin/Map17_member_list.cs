@@ -3,7 +3,6 @@ namespace SELLEVIK.Chopin
 	using UnityEngine;
 	using MiniJSON;
 	using UnityEngine.Networking;
-	using SELLEVIK.Chopin.Client.Util.Serialization.Eleven;
 
 	/// <summary>
 	/// One member, holding only a user id.

@@ -3,7 +3,6 @@ namespace SELLEVIK.Chopin
 	using UnityEngine;
 	using MiniJSON;
 	using UnityEngine.Networking;
-	using SELLEVIK.Chopin.Client.Util.Serialization.Eleven;
 
 	/// <summary>
 	/// Same as Map1_equipment but without ci or is_new.

@@ -3,7 +3,6 @@ namespace SELLEVIK.Chopin
 	using UnityEngine;
 	using MiniJSON;
 	using UnityEngine.Networking;
-	using SELLEVIK.Chopin.Client.Util.Serialization.Eleven;
 
 	/// <summary>
 	/// Same field set as Map1_equipment, including ci and is_new.

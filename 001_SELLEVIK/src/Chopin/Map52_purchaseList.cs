@@ -4,7 +4,6 @@ namespace SELLEVIK.Chopin
 	using UnityEngine;
 	using MiniJSON;
 	using UnityEngine.Networking;
-	using SELLEVIK.Chopin.Client.Util.Serialization.Eleven;
 
 	public class Map52_purchaseDetailList
 	{

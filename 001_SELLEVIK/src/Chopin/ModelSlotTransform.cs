@@ -1,5 +1,4 @@
 using UnityEngine;
-using SELLEVIK.Chopin.Utility;
 using EnumDefine = SELLEVIK.Chopin.EnumDefine;
 
 namespace SELLEVIK.Chopin

@@ -5,7 +5,6 @@ using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Audio;
 using Int = System.Int32;
 using UniRx;
-using SELLEVIK.Chopin.Util;
 
 namespace SELLEVIK.Chopin
 {

@@ -1,5 +1,4 @@
 using SELLEVIK.Chopin;
-using SELLEVIK.Chopin.Util.Coroutine;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;

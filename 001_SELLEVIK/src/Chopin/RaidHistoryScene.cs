@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Util.Coroutine;
 using UniRx;
 using UnityEngine;
 using System;

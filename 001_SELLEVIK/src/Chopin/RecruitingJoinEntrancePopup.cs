@@ -1,9 +1,5 @@
 using System;
 
-using GameDataConstant;
-using CpInput;
-using Master;
-using Data.MessageContents;
 using UnityEngine;
 using UnityEngine.UI;
 

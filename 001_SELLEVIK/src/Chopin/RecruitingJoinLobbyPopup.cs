@@ -3,9 +3,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using SELLEVIK.Chopin;
-using Scm.Common.GameParameter;
-using Scm.Common.Packet;
-using Scm.Common.Master;
 
 namespace SELLEVIK.Chopin
 {

@@ -1,6 +1,5 @@
 namespace SELLEVIK.Chopin
 {
-    using SELLEVIK.Chopin.Definition;
     using System;
     using System.Collections.Generic;
     using UnityEngine;

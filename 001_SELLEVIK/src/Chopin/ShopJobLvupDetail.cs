@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UniRx;
-using MultiObjectList;
 
 namespace SELLEVIK.Chopin {
 	/// <summary>

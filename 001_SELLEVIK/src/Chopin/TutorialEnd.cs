@@ -1,7 +1,6 @@
 using UnityEngine;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using SELLEVIK.Chopin.Master;
 
 namespace SELLEVIK.Chopin
 {

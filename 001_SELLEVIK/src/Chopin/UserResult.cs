@@ -1,7 +1,5 @@
 using System;
-using SELLEVIK.Chopin.Api;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Dxd;
 using UnityEngine;
 
 namespace SELLEVIK.Chopin

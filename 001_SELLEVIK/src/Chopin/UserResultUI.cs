@@ -1,8 +1,5 @@
 using System;
-using SELLEVIK.Chopin.Api;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Dxd;
-using SELLEVIK.Chopin.Map;
 
 using UnityEngine;
 using UnityEngine.UI;

@@ -8,7 +8,6 @@ using UnityEditor;
 #endif
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using SELLEVIK.Chopin.Unity5.Graphic;
 
 namespace SELLEVIK.Chopin.Unity5
 {
