@@ -42,8 +42,9 @@ namespace UnityEngine
         public static string dataPath { get { return Dir("data"); } }
         public static string streamingAssetsPath { get { return Dir("StreamingAssets"); } }
 
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static bool isEditor { get { return false; } }
+        // The headless player answers as the editor would; a test may set another platform.
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsEditor;
+        public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor; } }
         public static bool isPlaying { get { return true; } }
         public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static bool isFocused { get { return true; } }
@@ -67,8 +68,9 @@ namespace UnityEngine
         public static void Quit() { Quit(0); }
         public static void Quit(int exitCode)
         {
-            isQuitting = true;
             if (wantsToQuit != null) foreach (Func<bool> f in wantsToQuit.GetInvocationList()) if (!f()) return;
+            isQuitting = true;
+            PlayerPrefs.Save();
             quitting?.Invoke();
         }
         public static void OpenURL(string url) { lastOpenedURL = url; Debug.Log("OpenURL: " + url); }

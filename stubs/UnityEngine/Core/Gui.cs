@@ -18,6 +18,8 @@ namespace UnityEngine
         public GUIStyle() { normal = new GUIStyleState(); }
         public GUIStyle(GUIStyle other) { normal = new GUIStyleState(); if (other != null) { fontSize = other.fontSize; wordWrap = other.wordWrap; normal.textColor = other.normal.textColor; } }
         public static GUIStyle none { get { return new GUIStyle(); } }
+        public static implicit operator GUIStyle(string str) { return new GUIStyle { name = str }; }
+        public string name { get; set; }
         public int fontSize { get; set; }
         public bool wordWrap { get; set; }
         public bool richText { get; set; }
@@ -91,6 +93,7 @@ namespace UnityEngine
         public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return value; }
         public static string TextField(string text, params GUILayoutOption[] options) { return text; }
         public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return text; }
+        public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return text; }
         public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
         public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
         public static void Space(float pixels) { }
