@@ -45,6 +45,15 @@ namespace UnityEngine
                 return true;
             }
         }
+        // The activeSelf flags up the tree, asset or not: what component queries with includeInactive false look at.
+        internal bool ActiveInTree
+        {
+            get
+            {
+                for (Transform t = m_Transform; t != null; t = t.m_Parent) if (!t.gameObject.m_ActiveSelf) return false;
+                return true;
+            }
+        }
         public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
@@ -101,9 +110,8 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy && !m_IsAsset) return null;
-            if (includeInactive || m_ActiveSelf)
-                foreach (var c in m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
+            if (!includeInactive && !ActiveInTree) return null;
+            foreach (var c in m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
             foreach (Transform child in m_Transform.m_Children)
             {
                 if (!includeInactive && !child.gameObject.m_ActiveSelf) continue;
@@ -114,14 +122,14 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); CollectChildren(this, typeof(T), includeInactive, l); return l.ToArray(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { var l = new List<T>(); CollectChildren(this, typeof(T), includeInactive, l, true); return l.ToArray(); }
         public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); CollectChildren(this, typeof(T), includeInactive, results); }
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); CollectChildren(this, typeof(T), includeInactive, results, true); }
         public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { var l = new List<Component>(); CollectChildren(this, type, includeInactive, l); return l.ToArray(); }
-        static void CollectChildren<T>(GameObject go, Type type, bool includeInactive, List<T> into)
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { var l = new List<Component>(); CollectChildren(this, type, includeInactive, l, true); return l.ToArray(); }
+        static void CollectChildren<T>(GameObject go, Type type, bool includeInactive, List<T> into, bool top = false)
         {
-            if (!includeInactive && !go.m_ActiveSelf) return;
+            if (!includeInactive && !(top ? go.ActiveInTree : go.m_ActiveSelf)) return;
             CollectOn(go, type, into);
             foreach (Transform child in go.m_Transform.m_Children.ToArray()) CollectChildren(child.gameObject, type, includeInactive, into);
         }
@@ -132,7 +140,7 @@ namespace UnityEngine
         {
             for (Transform t = m_Transform; t != null; t = t.m_Parent)
             {
-                if (!includeInactive && !t.gameObject.activeInHierarchy && !m_IsAsset) continue;
+                if (!includeInactive && !t.gameObject.ActiveInTree) continue;
                 foreach (var c in t.gameObject.m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
             }
             return null;
@@ -142,7 +150,7 @@ namespace UnityEngine
         {
             var l = new List<T>();
             for (Transform t = m_Transform; t != null; t = t.m_Parent)
-                if (includeInactive || t.gameObject.activeInHierarchy || m_IsAsset) CollectOn(t.gameObject, typeof(T), l);
+                if (includeInactive || t.gameObject.ActiveInTree) CollectOn(t.gameObject, typeof(T), l);
             return l.ToArray();
         }
         public void GetComponentsInParent<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInParent<T>(includeInactive)); }
