@@ -16,7 +16,8 @@ namespace UnityEngine
     public class GUIStyle
     {
         public GUIStyle() { normal = new GUIStyleState(); }
-        public GUIStyle(GUIStyle other) { normal = new GUIStyleState(); if (other != null) { fontSize = other.fontSize; wordWrap = other.wordWrap; normal.textColor = other.normal.textColor; } }
+        public GUIStyle(GUIStyle other) { normal = new GUIStyleState(); if (other != null) { fontSize = other.fontSize; wordWrap = other.wordWrap; alignment = other.alignment; normal.textColor = other.normal.textColor; } }
+        public TextAnchor alignment { get; set; }
         public static GUIStyle none { get { return new GUIStyle(); } }
         public static implicit operator GUIStyle(string str) { return new GUIStyle { name = str }; }
         public string name { get; set; }

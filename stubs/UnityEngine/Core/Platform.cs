@@ -27,11 +27,12 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1136;
-        public static int height { get; set; } = 640;
-        public static float dpi { get; set; } = 326f;
+        // A portrait phone screen; dpi 0, as Unity reports when the platform cannot tell.
+        public static int width { get; set; } = 640;
+        public static int height { get; set; } = 960;
+        public static float dpi { get; set; }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
         public static bool autorotateToPortrait { get; set; }
         public static bool autorotateToPortraitUpsideDown { get; set; }
         public static bool autorotateToLandscapeLeft { get; set; } = true;
@@ -78,7 +79,7 @@ namespace UnityEngine
         public static bool anyKeyDown { get { return false; } }
         public static string inputString { get { return ""; } }
         public static Vector3 acceleration { get { return new Vector3(0f, 0f, -1f); } }
-        public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.LandscapeLeft; } }
+        public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.Portrait; } }
         public static bool GetKey(KeyCode key) { return false; }
         public static bool GetKey(string name) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
