@@ -202,7 +202,7 @@ public sealed class LuaBind_AbilityData : ICpLuaModule
             return lua.L_Error("Get_Element is function not static.");
         }
         SELLEVIK.Chopin.AbilityTable.AbilityData _this = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.AbilityTable.AbilityData;
-        lua.PushInteger(_this.Element);
+        lua.PushInteger((int)_this.Element);
         return 1;
     }
     static int Get_HateKind(ILuaState lua)

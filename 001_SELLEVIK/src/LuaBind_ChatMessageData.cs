@@ -2,7 +2,7 @@ using System;
 using UniLua;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Script;
-using static SELLEVIK.Chopin.ChatMessageTable;
+using ChatMessageData = SELLEVIK.Chopin.ChatMessageTable.ChatMessageData;
 
 /// <summary>
 /// Read-only Lua view of ChatMessageData, exposing only the id, name, creator, updater and delete

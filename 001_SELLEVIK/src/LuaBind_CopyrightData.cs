@@ -99,7 +99,7 @@ public sealed class LuaBind_CopyrightData : SELLEVIK.Chopin.Script.ICpLuaModule 
     }
     var self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CopyrightTable.CopyrightData;
     // Timestamps are pushed as unsigned 64-bit values; ids and the flag as integers.
-    lua.PushUInt64(self.CreateTime);
+    lua.PushUInt64((ulong)self.CreateTime);
     return 1;
   }
   [MonoPInvokeCallbackAttribute(typeof(CSharpFunctionDelegate))]
@@ -117,7 +117,7 @@ public sealed class LuaBind_CopyrightData : SELLEVIK.Chopin.Script.ICpLuaModule 
       return lua.L_Error("Get_UpdateTime is function not static.");
     }
     var self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CopyrightTable.CopyrightData;
-    lua.PushUInt64(self.UpdateTime);
+    lua.PushUInt64((ulong)self.UpdateTime);
     return 1;
   }
   [MonoPInvokeCallbackAttribute(typeof(CSharpFunctionDelegate))]

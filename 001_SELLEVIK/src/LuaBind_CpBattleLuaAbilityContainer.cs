@@ -163,7 +163,7 @@ public sealed class LuaBind_CpBattleLuaAbilityContainer : ICpLuaModule
         var arg2 = (AbilityData)CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
 
-        var result = obj.GetAbilityIndex(arg2);
+        var result = obj.GetAbilityIndex(arg2.AbilityId);
         // The index is passed back as given, so whatever value the container uses for an ability
         // it does not hold reaches the script unchanged.
         lua.PushInteger(result);

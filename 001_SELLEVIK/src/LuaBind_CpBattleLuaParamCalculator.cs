@@ -627,7 +627,7 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         var _battleLuaAbility = (global::SELLEVIK.Chopin.CpBattleLuaAbilityContainer.BattleLuaAbility)(object)Script.CpLuaStackControl.ToInstance(lua, 3);
         lua.SetTop(0);
         var result = self.CheckAbilityCategoryUseSingle(_chara, _battleLuaAbility);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger((System.Int32)result.ButtonMode);
         return 1;
     }
     

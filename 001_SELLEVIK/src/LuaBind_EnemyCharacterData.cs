@@ -248,7 +248,7 @@ public sealed class LuaBind_EnemyCharacterData : SELLEVIK.Chopin.Script.ICpLuaMo
 		}
 
 		SELLEVIK.Chopin.EnemyCharacterTable.EnemyCharacterData csInstance = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.EnemyCharacterTable.EnemyCharacterData;
-		lua.PushInteger(csInstance.Hp);
+		lua.PushInteger((int)csInstance.Hp);
 		return 1;
 	}
 	private static int Get_Str(ILuaState lua)

@@ -2,7 +2,7 @@ using System;
 using UniLua;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin;
-using static SELLEVIK.Chopin.InformationTable;
+using InformationData = SELLEVIK.Chopin.InformationTable.InformationData;
 
 /// <summary>
 /// Lua binding for InformationData announcement records, exposing display texts, platform,

@@ -245,7 +245,7 @@ public sealed class LuaBind_StatusAilmentData : ICpLuaModule
 		SELLEVIK.Chopin.StatusAilmentTable.StatusAilmentData statusAilmentData = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.StatusAilmentTable.StatusAilmentData;
 		// Here the deleted flag reaches scripts as a Lua boolean. The kind binding pushes its flag
 		// as an integer instead.
-		lua.PushBoolean(statusAilmentData.DeleteFlg);
+		lua.PushBoolean(statusAilmentData.DeleteFlg != 0);
 		return 1;
 	}
 }

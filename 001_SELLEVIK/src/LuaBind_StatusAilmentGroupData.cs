@@ -256,7 +256,7 @@ public sealed class LuaBind_StatusAilmentGroupData : ICpLuaModule
 		SELLEVIK.Chopin.StatusAilmentGroupTable.StatusAilmentGroupData statusAilmentGroupData = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.StatusAilmentGroupTable.StatusAilmentGroupData;
 		// This flag is pushed as a boolean, unlike the kind binding, whose flag reaches Lua as an
 		// integer.
-		lua.PushBoolean(statusAilmentGroupData.DeleteFlg);
+		lua.PushBoolean(statusAilmentGroupData.DeleteFlg != 0);
 		return 1;
 	}
 }

@@ -76,7 +76,7 @@ public class CpLuaSandbox : ICpLua
     }
 
     // ファイルからLuaコードを実行する
-    public bool DoFile(string file_path, object[] rets)
+    public bool DoFile(string file_path, object[] rets = null)
     {
         if(!CpLuaExecuter.LoadFile(owner_lua_.LuaState, file_path, out last_error_message_)) { return false; }
         // The environment must be set after loading and before the call, so the loaded chunk is
@@ -102,7 +102,7 @@ public class CpLuaSandbox : ICpLua
     }
 
     // Lua関数の呼び出し
-    public bool CallLuaFunction(string function_name, object[] rets, object[] args)
+    public bool CallLuaFunction(string function_name, object[] rets = null, object[] args = null)
     {
         if(!CpLuaSandboxManager.GetSandbox(owner_lua_.LuaState, sandbox_name_))
         {
@@ -118,7 +118,7 @@ public class CpLuaSandbox : ICpLua
     }
 
     // Luaコルーチンの再開
-    public bool CallLuaResume(string function_name, object[] rets, object[] args)
+    public bool CallLuaResume(string function_name, object[] rets, object[] args = null)
     {
         // Resuming a yielded coroutine skips the sandbox lookup because the function is already on
         // the stack.

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 
 using UniLua;
+using Object = System.Object;
 
 namespace SELLEVIK.Chopin.Script
 {
@@ -153,7 +154,7 @@ namespace SELLEVIK.Chopin.Script
 			lua.SetTop( 0 );
 			// The value is read at call time, so a later change to the profile shows up on the
 			// next call.
-			Int32 ret = me.GetHp();
+			Int32 ret = (Int32)me.GetHp();
 			lua.PushInteger( ret );
 			return 1;
 		}
@@ -387,7 +388,7 @@ namespace SELLEVIK.Chopin.Script
 			lua.SetTop( 0 );
 			// Total power is whatever the profile computes or stores; this binding only forwards
 			// it as an integer.
-			Int32 ret = me.GetTotalPower();
+			Int32 ret = (Int32)me.GetTotalPower();
 			lua.PushInteger( ret );
 			return 1;
 		}

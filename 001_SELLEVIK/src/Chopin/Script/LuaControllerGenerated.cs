@@ -42,17 +42,15 @@ namespace SELLEVIK.Chopin.Script {
             lua.NewTable();
             // Builds a nested table of the touch phase values, so a script compares GetPhase
             // results against UnityTouch.TouchPhase.Began and the rest instead of raw integers.
-            lua.PushInteger((int)SELLEVIK.Chopin.Script.CpLuaTouch.TouchPhase.eTouchPhase_Began);
+            lua.PushInteger((int)SELLEVIK.Chopin.Script.CpLuaTouch.TouchPhase.Began);
             lua.SetField(-2, "Began");
-            lua.PushInteger((int)SELLEVIK.Chopin.Script.CpLuaTouch.TouchPhase.eTouchPhase_Moved);
+            lua.PushInteger((int)SELLEVIK.Chopin.Script.CpLuaTouch.TouchPhase.Moved);
             lua.SetField(-2, "Moved");
-            lua.PushInteger((int)SELLEVIK.Chopin.Script.CpLuaTouch.TouchPhase.eTouchPhase_Stationary);
+            lua.PushInteger((int)SELLEVIK.Chopin.Script.CpLuaTouch.TouchPhase.Stationary);
             lua.SetField(-2, "Stationary");
-            lua.PushInteger((int)SELLEVIK.Chopin.Script.CpLuaTouch.TouchPhase.eTouchPhase_Ended);
+            lua.PushInteger((int)SELLEVIK.Chopin.Script.CpLuaTouch.TouchPhase.Ended);
             lua.SetField(-2, "Ended");
-            lua.PushInteger((int)SELLEVIK.Chopin.Script.CpLuaTouch.TouchPhase.eTouchPhase_Cancelled);
-            // The script key is spelled "Canceled" while the enum member is eTouchPhase_Cancelled;
-            // scripts must use the one-l spelling.
+            lua.PushInteger((int)SELLEVIK.Chopin.Script.CpLuaTouch.TouchPhase.Canceled);
             lua.SetField(-2, "Canceled");
             // Stack at this point is [lib, phaseTable]; this pops the phase table and stores it in
             // the library table as the field "TouchPhase".
