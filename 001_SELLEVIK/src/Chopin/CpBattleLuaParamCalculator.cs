@@ -4,7 +4,6 @@ using UnityEngine;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin.Graphic;
-using MersenneTwister;
 
 namespace SELLEVIK.Chopin
 {
