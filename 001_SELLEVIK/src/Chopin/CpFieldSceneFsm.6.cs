@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.IO;
 using System.Collections.Generic;
-using ExitGames.Client.Photon.LoadBalancing;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Core.Foundation.MiniJson;
 using SELLEVIK.Chopin.Chat;
