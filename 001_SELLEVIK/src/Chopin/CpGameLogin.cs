@@ -444,7 +444,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// 初期化
 		/// </summary>
-		private class Initialize : StateBase
+		private class Initialize : CpStateBase
 		{
 			public override void Enter()
 			{
@@ -476,7 +476,7 @@ namespace SELLEVIK.Chopin
 
 		}
 
-		private class Suspended : StateBase
+		private class Suspended : CpStateBase
 		{
 			public override void Enter()
 			{
@@ -496,7 +496,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// 日時イベント
 		/// </summary>
-		private class DateEvent : StateBase, ICpTimeReaderClientListener
+		private class DateEvent : CpStateBase, ICpTimeReaderClientListener
 		{
 			private CpGameLogin fsm_;
 			private CpGameMain game_main_;
@@ -627,7 +627,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// ゲーム初期化API
 		/// </summary>
-		private class ApiInit : StateBase, ICpGameInitClientListener
+		private class ApiInit : CpStateBase, ICpGameInitClientListener
 		{
 			private CpGameLogin fsm_;
 			private CpGameMain game_main_;
@@ -764,7 +764,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// ワンタイムトークン取得API
 		/// </summary>
-		private class ApiGetAuthCToken : StateBase
+		private class ApiGetAuthCToken : CpStateBase
 		{
 			public override void Enter()
 			{
@@ -795,7 +795,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// SQEXブリッジ認証API
 		/// </summary>
-		private class DaltalorBridge : StateBase, ICpDaltalorBridgeClientListener
+		private class DaltalorBridge : CpStateBase, ICpDaltalorBridgeClientListener
 		{
 			private CpGameLogin fsm_;
 			private CpGameMain game_main_;
@@ -841,7 +841,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// ゲーム開始(ログイン)API
 		/// </summary>
-		private class ApiLogin : StateBase
+		private class ApiLogin : CpStateBase
 		{
 			private CpGameLogin fsm_;
 
@@ -930,7 +930,7 @@ namespace SELLEVIK.Chopin
         /// <summary>
         /// ゲーム開始(新規)API
         /// </summary>
-        private class ApiNewlyStart : StateBase
+        private class ApiNewlyStart : CpStateBase
         {
 			private CpGameLogin fsm_;
 
@@ -977,7 +977,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// ユーザーID保存
 		/// </summary>
-		private class SaveUserID : StateBase
+		private class SaveUserID : CpStateBase
 		{
 			public override void Enter()
 			{
@@ -1001,7 +1001,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// ユーザーID上書き
 		/// </summary>
-		private class OverwriteUserID : StateBase
+		private class OverwriteUserID : CpStateBase
 		{
 			public override void Enter()
 			{
@@ -1025,7 +1025,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// ユーザーIDリセット
 		/// </summary>
-		private class ResetUserID : StateBase
+		private class ResetUserID : CpStateBase
 		{
 			public override void Enter()
 			{
@@ -1044,7 +1044,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// ゲームデータ初期化API
 		/// </summary>
-		private class ApiInitializeGameData : StateBase
+		private class ApiInitializeGameData : CpStateBase
 		{
 			public override void Enter()
 			{
@@ -1070,7 +1070,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// 完了
 		/// </summary>
-		private class Complete : StateBase
+		private class Complete : CpStateBase
 		{
 			public override void Enter()
 			{

@@ -96,7 +96,7 @@ namespace SELLEVIK.Chopin.Core
 
 
 		//* ステートクラス *//
-		protected class StateBase : CpStateMachine<Context_t>.CpStateBase
+		public class StateBase : CpStateMachine<Context_t>.CpStateBase
 		{
 		}
 	}
