@@ -70,32 +70,31 @@ namespace Chopin.Player
         /// "System/GameMain" and "Scene/&lt;name&gt;" for every scene name whose class is in the
         /// build: the class a name stands for is the ICpScene named Cp&lt;name&gt;SceneFsm,
         /// Cp&lt;name&gt;Scene, &lt;name&gt;SceneFsm, &lt;name&gt;Scene, Cp&lt;name&gt;Fsm,
-        /// &lt;name&gt;Fsm or Cp&lt;name&gt; (case aside), in that order.
+        /// &lt;name&gt;Fsm or Cp&lt;name&gt; (case aside), in that order. No repository holds these
+        /// prefabs, so each is the engine's blank placeholder with those components, their
+        /// serialized references blank objects of their field's type.
         /// </summary>
         public static void RegisterAssets()
         {
-            var game_main = new GameObject("GameMain");
-            foreach (var name in GameMainComponents)
-            {
-                var type = Game.GetType(name);
-                if (type != null)
-                {
-                    game_main.AddComponent(type);
-                }
-            }
-            Resources.Register("System/GameMain", game_main);
-
+            Register("System/GameMain", GameMainComponents.Select(n => Game.GetType(n)).Where(t => t != null));
             foreach (var name in SceneNames)
             {
                 var type = SceneClass(name);
-                if (type == null)
+                if (type != null)
                 {
-                    continue;
+                    Register("Scene/" + name, new[] { type });
                 }
-                var scene = new GameObject(name);
-                scene.AddComponent(type);
-                Resources.Register("Scene/" + name, scene);
             }
+        }
+
+        static void Register(string path, IEnumerable<Type> components)
+        {
+            var prefab = Resources.Load<GameObject>(path);
+            foreach (var type in components)
+            {
+                prefab.GetComponent(type);
+            }
+            Resources.Register(path, prefab);
         }
 
         public static Type SceneClass(string name)
