@@ -191,6 +191,10 @@ static public void Initialize(ConstantNumberTable table){
 		/// <summary>
 		/// The row of an id, rebuilt from the cached value.
 		/// </summary>
+		static public float GetValue (int id){
+			return GetValue((KEY)id);
+		}
+
 		static public ConstantNumberTable.ConstantNumberData GetByPk (int id){
 			var data = new ConstantNumberTable.ConstantNumberData();
 			data.constant_number_id_ = id;

@@ -423,6 +423,14 @@ namespace SELLEVIK.Chopin
         }
 
         /// <summary>
+        /// Lookup by the text id of the row.
+        /// </summary>
+        public static string GetText(int text_id)
+        {
+            return GetText((KEY)text_id);
+        }
+
+        /// <summary>
         /// The arguments fill the {0}, {1}… placeholders in the stored text. A missing key formats
         /// an empty string and returns empty. A text that names a placeholder index beyond
         /// args.Length makes string.Format throw a FormatException.
