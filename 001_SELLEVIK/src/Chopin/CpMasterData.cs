@@ -62,6 +62,10 @@ namespace SELLEVIK.Chopin
             get;
             set;
         }
+        public ItemDropTable ItemDropTable {
+            get;
+            set;
+        }
         public AbilityInstallTable AbilityInstallTable {
             get;
             set;
