@@ -7,6 +7,14 @@ namespace SELLEVIK.Chopin {
 	/// </summary>
 	public class CpBattleMapPlaceObject : ScriptableObject
 	{
+		/// <summary>
+		/// The side whose positions GetPlaceData returns (the team ids of CpBattleSceneFsm.TeamIndex).
+		/// </summary>
+		public enum Place
+		{
+			PLAYER = 1,
+			ENEMY = 2,
+		}
 		
 		/// <summary>
 		/// Serializable so the positions are saved in the asset.
