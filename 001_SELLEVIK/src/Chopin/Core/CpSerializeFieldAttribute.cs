@@ -47,6 +47,11 @@ namespace SELLEVIK.Chopin.Core
 			get { return order_; }
 		}
 
+		// The post formats name the order and the name as tag and c.
+		public int tag { get { return order_; } set { order_ = value; } }
+
+		public string c { get { return name_; } set { name_ = value; } }
+
 		
 		private string name_;
 
