@@ -17,6 +17,7 @@ namespace UnityEngine
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
         public static event Action quitting;
@@ -76,6 +77,7 @@ namespace UnityEngine
         public static void OpenURL(string url) { lastOpenedURL = url; Debug.Log("OpenURL: " + url); }
         public static bool CanStreamedLevelBeLoaded(string levelName) { return true; }
         public static bool CanStreamedLevelBeLoaded(int levelIndex) { return true; }
-        public static void RaiseLowMemory() { lowMemory?.Invoke(); }
+        // No advertising identifier on this device: false, and the callback is not called (as in Unity's editor).
+        public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback delegateMethod) { return false; }
     }
 }

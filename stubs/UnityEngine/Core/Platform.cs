@@ -171,6 +171,7 @@ namespace UnityEngine
         public static bool supportsImageEffects { get { return true; } }
         public static bool supportsRenderTextures { get { return true; } }
         public static bool supportsVibration { get { return false; } }
+        public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return true; }
         public static bool supportsAccelerometer { get { return false; } }
         public static bool supportsGyroscope { get { return false; } }
     }
