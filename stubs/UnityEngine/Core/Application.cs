@@ -62,7 +62,7 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static ApplicationInstallMode installMode { get { return ApplicationInstallMode.DeveloperBuild; } }
-        public static bool isQuitting { get; private set; }
+        internal static bool isQuitting { get; private set; }
         public static string absoluteURL { get { return ""; } }
         public static string lastOpenedURL { get; private set; }
 

@@ -48,10 +48,18 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t)
         {
             if (!IsAlive(obj)) return;
+            if (IsAsset(obj)) { Debug.LogError("Destroying assets is not permitted to avoid data loss."); return; }
             EngineHost.ScheduleDestroy(obj, t);
         }
         public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { if (IsAlive(obj)) obj.DestroyNow(); }
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+        {
+            if (!IsAlive(obj)) return;
+            if (IsAsset(obj) && !allowDestroyingAssets) { Debug.LogError("Destroying assets is not permitted to avoid data loss."); return; }
+            obj.DestroyNow();
+        }
+        // A registered prefab (or a part of one) is an asset: Unity refuses to destroy it.
+        static bool IsAsset(Object obj) { return (obj as GameObject ?? (obj as Component)?.gameObject)?.m_IsAsset == true; }
         public static void DestroyObject(Object obj) { Destroy(obj); }
         public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
         internal virtual void DestroyNow() { m_Destroyed = true; }
