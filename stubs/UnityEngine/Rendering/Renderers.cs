@@ -94,6 +94,7 @@ namespace UnityEngine
         public Camera worldCamera { get; set; }
         public float planeDistance { get; set; } = 100f;
         public int sortingOrder { get; set; }
+        public float scaleFactor { get; set; } = 1f;
         public AdditionalCanvasShaderChannels additionalShaderChannels { get; set; }
     }
 
