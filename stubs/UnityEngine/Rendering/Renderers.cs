@@ -85,6 +85,7 @@ namespace UnityEngine
         public Transform[] bones { get; set; } = new Transform[0];
         public Mesh sharedMesh { get; set; }
         public Bounds localBounds { get; set; }
+        public bool updateWhenOffscreen { get; set; }
         protected override Bounds LocalBounds { get { return localBounds; } }
     }
 
