@@ -1,5 +1,5 @@
 using System;
-using SELLEVIK.Chopin.GachaEventGroupForceTable;
+using static SELLEVIK.Chopin.GachaEventGroupForceTable;
 using SELLEVIK.Chopin.Script;
 using UniLua;
 

@@ -1,5 +1,5 @@
 using System;
-using SELLEVIK.Chopin.GachaEventGroupLotTable;
+using static SELLEVIK.Chopin.GachaEventGroupLotTable;
 using SELLEVIK.Chopin.Script;
 using UniLua;
 

@@ -1,5 +1,5 @@
 using System;
-using SELLEVIK.Chopin.GachaGroupLotTable;
+using static SELLEVIK.Chopin.GachaGroupLotTable;
 using SELLEVIK.Chopin.Script;
 using UniLua;
 

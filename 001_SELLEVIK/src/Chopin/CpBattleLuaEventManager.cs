@@ -720,13 +720,13 @@ namespace SELLEVIK.Chopin
             sendData.get_gil_      = gil;
             sendData.get_job_exp_  = exp;
 
-            SELLEVIK.CpPhotonServerRequest.ItemInfo itemInfo = new SELLEVIK.CpPhotonServerRequest.ItemInfo();
+            SELLEVIK.Chopin.CpPhotonServerRequest.ItemInfo itemInfo = new SELLEVIK.Chopin.CpPhotonServerRequest.ItemInfo();
             itemInfo.AssetCategoryId = itemtype;
             itemInfo.AssetId         = itemid;
             itemInfo.Num             = count;
             itemInfo.Rarity          = rank;
 
-            sendData.drop_list_ = new SELLEVIK.CpPhotonServerRequest.ItemInfo[]{ itemInfo };
+            sendData.drop_list_ = new SELLEVIK.Chopin.CpPhotonServerRequest.ItemInfo[]{ itemInfo };
             return sendData;
         }
 

@@ -877,7 +877,7 @@ namespace SELLEVIK.Chopin{
 			if(!LoadingPermit){
 				lua_party_.RemoveMember(chara);
 
-			}else if(loader.EntryMode == BattleCharaLoader.Mode.WAITING){
+			}else if(loader.EntryMode == BattleCharaLoader.Mode.DIRECT){
 				EnterParty(chara, 1);
 
 			}else if(loader.EntryMode == BattleCharaLoader.Mode.ENTER_STAGE){ 

@@ -58,7 +58,7 @@ namespace SELLEVIK.Chopin
 		public CpSaveFormatForLua(CpCharaSaveFormat save_format)
 		{
 			main_job_id_ = save_format.MainJob.JobId;
-			main_job_level_ = save_format.MainJob.JobLevel;
+			main_job_level_ = save_format.MainJob.JobLevel.Value;
 			// A player without a sub job is reported to scripts as id 0 and level 0.
 			if (save_format.SubJob == null)
 			{
@@ -68,9 +68,7 @@ namespace SELLEVIK.Chopin
 			else
 			{
 				sub_job_id_ = save_format.SubJob.JobId;
-				// The sub job level is derived from the main job level rather than read directly,
-				// so it must be computed after main_job_level_ is set.
-				sub_job_level_ = save_format.SubJob.GetSubJobLevel(main_job_level_);
+				sub_job_level_ = save_format.SubJob.GetSubJobLevel();
 			}
 			equipment_info_ = new CpEquipmentInfo();
 		}
