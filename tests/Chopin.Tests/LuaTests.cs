@@ -1,4 +1,7 @@
 using System.IO;
+using System.Text;
+using SELLEVIK.Chopin;
+using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Script;
 using UnityEngine;
 using Xunit;
@@ -38,27 +41,41 @@ namespace Chopin.Tests
             Object.Destroy(original);
         }
 
-        [Fact]
-        public void ProgramLoaderRunsScriptFilesThroughDoFileAndRequire()
+        /// <summary>The decrypted lua_pack.bin: file count, then per file the CRC32 of its name without ".lua", length, bytes.</summary>
+        private static byte[] Pack(params string[] name_and_text)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "chopin-lua-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "calc.lua"), "local M = {}\nfunction M.twice(x) return x * 2 end\nreturn M\n");
-            File.WriteAllText(Path.Combine(dir, "main.lua"), "local calc = require 'calc'\nresult = calc.twice(21)\nreturn result, undefined_function()\n");
-            CpDefaultLuaFileLoader loader = new CpDefaultLuaFileLoader(dir);
+            MemoryStream mem = new MemoryStream();
+            BinaryWriter writer = new BinaryWriter(mem);
+            writer.Write(name_and_text.Length / 2);
+            for (int i = 0; i < name_and_text.Length; i += 2)
+            {
+                byte[] text = Encoding.UTF8.GetBytes(name_and_text[i + 1]);
+                writer.Write(CpCrc32.Compute(name_and_text[i]));
+                writer.Write(text.Length);
+                writer.Write(text);
+            }
+            return mem.ToArray();
+        }
+
+        [Fact]
+        public void PackedScriptsRunThroughDoFileAndRequire()
+        {
+            // What LuaUnpacker does with the decrypted pack.
+            CpLuaPackLoader loader = new CpLuaPackLoader(Pack(
+                "Battle/calc", "local M = {}\nfunction M.twice(x) return x * 2 end\nreturn M\n",
+                "Battle/main", "local calc = require 'Battle.calc'\nresult = calc.twice(21)\nreturn result, undefined_function()\n"));
             CpLuaFileUtility.AddLoader(loader);
             try
             {
                 CpLuaSandbox sandbox = NewSandbox();
-                Assert.False(sandbox.DoFile("main.lua", new object[1]));
-                Assert.Contains("main.lua:3:", sandbox.LastErrorMessage);
+                Assert.False(sandbox.DoFile("Battle/main.lua", new object[1]));
+                Assert.Contains("Battle/main.lua:3:", sandbox.LastErrorMessage);
                 Assert.Equal(42.0, sandbox["result"]);
-                Assert.False(sandbox.DoFile("missing.lua", null));
+                Assert.False(sandbox.DoFile("Battle/missing.lua"));
             }
             finally
             {
                 CpLuaFileUtility.RemoveLoader(loader);
-                Directory.Delete(dir, true);
             }
         }
     }
