@@ -15,7 +15,7 @@ public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffer
 
 public enum ClientState { PeerCreated, ConnectingToMasterserver, ConnectedToMaster, JoinedLobby, Joined, Disconnected }
 
-public enum ConnectionState { Disconnected, Connecting, Connected, Disconnecting, InitializingApplication }
+public enum ConnectionState { Disconnected, Connecting, Connected }
 
 public enum LobbyType : byte { Default = 0 }
 
@@ -23,7 +23,7 @@ public class PunRPC : Attribute {}
 
 public class ServerSettings
 {
-	public enum HostingOption { NotSet = 0, PhotonCloud = 1, SelfHosted = 2, OfflineMode = 3, BestRegion = 4 }
+	public enum HostingOption { NotSet = 0, PhotonCloud = 1, SelfHosted = 2 }
 
 	public HostingOption HostType = HostingOption.NotSet;
 	public string ServerAddress = "127.0.0.1";
@@ -96,6 +96,10 @@ public class RoomInfo
 	public bool IsVisible { get; set; }
 	public Hashtable CustomProperties { get; protected set; }
 	public virtual int PlayerCount { get { return 0; } }
+
+	// PUN's older names.
+	public int playerCount { get { return PlayerCount; } }
+	public int maxPlayers { get { return MaxPlayers; } }
 }
 
 public class Room : RoomInfo
