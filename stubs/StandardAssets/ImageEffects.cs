@@ -1,4 +1,5 @@
-// Stand-in for Unity's Standard Assets image effects: camera components that keep their settings;
+// Stand-in for Unity's Standard Assets image effects (blur, bloom, motion blur, sepia, grayscale, noise):
+// camera components that keep their settings;
 // nothing is rendered here, so they draw nothing.
 using UnityEngine;
 
@@ -20,5 +21,24 @@ namespace UnityStandardAssets.ImageEffects
 	{
 		public float blurAmount = 0.8f;
 		public Shader shader;
+	}
+
+	public class SepiaTone : MonoBehaviour
+	{
+		public Shader shader;
+	}
+
+	public class Grayscale : MonoBehaviour
+	{
+		public Shader shader;
+		public Texture textureRamp;
+	}
+
+	public class NoiseAndScratches : MonoBehaviour
+	{
+		public Texture grainTexture;
+		public Texture scratchTexture;
+		public Shader shaderRGB;
+		public Shader shaderYUV;
 	}
 }
