@@ -3,8 +3,6 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using SELLEVIK.Chopin.Core;
-using SELLEVIK.Chopin.Core.Foundation.MiniJson;
-using SELLEVIK.Chopin.Chat;
 using SELLEVIK.Chopin.Audio;
 using SELLEVIK.Chopin.Graphic;
 

@@ -27,11 +27,12 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1136;
-        public static int height { get; private set; } = 640;
-        public static float dpi { get; set; } = 326f;
+        // A portrait phone screen; dpi 0, as Unity reports when the platform cannot tell.
+        public static int width { get; set; } = 640;
+        public static int height { get; set; } = 960;
+        public static float dpi { get; set; }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
         public static bool autorotateToPortrait { get; set; }
         public static bool autorotateToPortraitUpsideDown { get; set; }
         public static bool autorotateToLandscapeLeft { get; set; } = true;
@@ -78,7 +79,7 @@ namespace UnityEngine
         public static bool anyKeyDown { get { return false; } }
         public static string inputString { get { return ""; } }
         public static Vector3 acceleration { get { return new Vector3(0f, 0f, -1f); } }
-        public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.LandscapeLeft; } }
+        public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.Portrait; } }
         public static bool GetKey(KeyCode key) { return false; }
         public static bool GetKey(string name) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
@@ -197,31 +198,4 @@ namespace UnityEngine
         public static void StopActivityIndicator() { }
     }
 
-    [Serializable]
-    public struct LayerMask
-    {
-        int m_Mask;
-        // The builtin layers; a name the project uses and the list lacks gets the next user layer (8..31), as its tag manager would define it.
-        static readonly List<string> s_Names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-        public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
-        public static string LayerToName(int layer) { lock (s_Names) return layer >= 0 && layer < s_Names.Count ? s_Names[layer] : ""; }
-        public static int NameToLayer(string layerName)
-        {
-            if (string.IsNullOrEmpty(layerName)) return -1;
-            lock (s_Names)
-            {
-                int i = s_Names.IndexOf(layerName);
-                if (i < 0 && s_Names.Count < 32) { s_Names.Add(layerName); i = s_Names.Count - 1; }
-                return i;
-            }
-        }
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
-        }
-    }
 }

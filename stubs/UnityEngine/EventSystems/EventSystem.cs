@@ -17,6 +17,7 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get; set; }
         public int pixelDragThreshold = 10;
         public BaseInputModule currentInputModule { get; private set; }
+        public GameObject currentSelectedGameObject { get; private set; }
 
         protected override void OnEnable() { base.OnEnable(); current = this; }
         protected override void OnDisable() { if (current == this) current = null; base.OnDisable(); }
@@ -28,6 +29,16 @@ namespace UnityEngine.EventSystems
             foreach (var m in GetComponents<BaseInputModule>())
                 if (m != null && m.IsActive()) { currentInputModule = m; break; }
             if (currentInputModule != null) currentInputModule.Process();
+        }
+
+        // The old selection is told it is deselected, the new one that it is selected.
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            if (selected == currentSelectedGameObject) return;
+            var data = new BaseEventData(this);
+            ExecuteEvents.Execute<IDeselectHandler>(currentSelectedGameObject, data, (h, e) => h.OnDeselect(e));
+            currentSelectedGameObject = selected;
+            ExecuteEvents.Execute<ISelectHandler>(selected, data, (h, e) => h.OnSelect(e));
         }
     }
 
