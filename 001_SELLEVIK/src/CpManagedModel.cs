@@ -249,23 +249,23 @@ public class CpManagedModel
 			// [[[ Debug Model Display Bounding Sphere : Begin
 			if (_isCullingDebugEnabled)
 			{
-				var go = GameObject.CreatePrimitive(PrimitiveType.Sphere);
-				if (go != null)
+				var sphere = GameObject.CreatePrimitive(PrimitiveType.Sphere);
+				if (sphere != null)
 				{
-					var goSphereCollider = go.GetComponent<SphereCollider>();
+					var goSphereCollider = sphere.GetComponent<SphereCollider>();
 					if (goSphereCollider != null)
 						GameObject.DestroyImmediate(goSphereCollider as UnityEngine.Object); // DestroyImmediate is works during both editor and application
 
-					go.transform.parent = rendererTransform;
-					go.name = "Bounding Sphere - " + rendererTransform.gameObject.name;
+					sphere.transform.parent = rendererTransform;
+					sphere.name = "Bounding Sphere - " + rendererTransform.gameObject.name;
 					// Only the Y part of the bounds centre is applied to the debug sphere.
-					go.transform.localPosition = new Vector3(0f, pivotOffset.y, 0f);
-					go.transform.localRotation = Quaternion.identity;
+					sphere.transform.localPosition = new Vector3(0f, pivotOffset.y, 0f);
+					sphere.transform.localRotation = Quaternion.identity;
 					// Primitive sphere diameter is 1, so scaling by radius draws a sphere half the
 					// culling radius.
-					go.transform.localScale = new Vector3(radius, radius, radius);
+					sphere.transform.localScale = new Vector3(radius, radius, radius);
 
-					Renderer goRenderer = go.GetComponent<Renderer>();
+					Renderer goRenderer = sphere.GetComponent<Renderer>();
 					if (goRenderer != null)
 					{
 						goRenderer.receiveShadows = false;
@@ -283,7 +283,7 @@ public class CpManagedModel
 					goRenderer.sharedMaterial = new Material(shader);
 					goRenderer.sharedMaterial.SetColor("_FadeColor", color);
 					goRenderer.sharedMaterial.SetFloat("_FadeWeight", 1f);
-					_debugBoundSphereList.Add(go);
+					_debugBoundSphereList.Add(sphere);
 				}
 			}
 			// Display Bounding Sphere : End ]]]

@@ -13,4 +13,9 @@ public static class GameObjectExtensions {
         return target.activeInHierarchy;
 	}
 
+
+	public static T GetOrAddComponent<T>(this GameObject target) where T : Component {
+		T component = target.GetComponent<T>();
+		return component != null ? component : target.AddComponent<T>();
+	}
 }

@@ -58,7 +58,7 @@ namespace SELLEVIK.Chopin
 			text.text = "-";
 		}
 
-		public static void ChangeImage(Image image, Material material)
+		public static void ChangeImage(this Image image, Material material)
 		{
 			image.material = material;
 		}

@@ -9,7 +9,7 @@ public class SmartBeatBehaviour : MonoBehaviour
 	// 引き渡されたSmartBeatのAPPKEY
 	#if UNITY_ANDROID
 	private const string APP_KEY = "YOUR_SMARTBEAT_APP_KEY";
-	#elif UNITY_IOS
+	#else
 	private const string APP_KEY = "YOUR_SMARTBEAT_APP_KEY";
 	#endif
 	#pragma warning disable 0618
