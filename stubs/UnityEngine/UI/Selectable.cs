@@ -46,6 +46,8 @@ namespace UnityEngine.UI
         protected override void OnEnable() { base.OnEnable(); if (!allSelectables.Contains(this)) allSelectables.Add(this); }
         protected override void OnDisable() { allSelectables.Remove(this); base.OnDisable(); }
 
+        public virtual void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
+
         public virtual void OnPointerDown(PointerEventData eventData) { }
         public virtual void OnPointerUp(PointerEventData eventData) { }
         public virtual void OnPointerEnter(PointerEventData eventData) { }
