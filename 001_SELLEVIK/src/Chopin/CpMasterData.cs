@@ -522,10 +522,6 @@ namespace SELLEVIK.Chopin
             get;
             set;
         }
-        public ItemDropTable ItemDropTable {
-            get;
-            set;
-        }
         public GemBonusTable GemBonusTable {
             get;
             set;

@@ -1,12 +1,10 @@
 namespace SELLEVIK.Chopin
 {
 	/// <summary>
-	/// OS of a master data row; Common rows apply on every platform (EnumDefine.PLAT_FORM for the others).
+	/// OS of a master data row; Common rows apply on every platform, the others carry EnumDefine.PLAT_FORM.
 	/// </summary>
 	public enum CpOSType
 	{
-		Common = 0,
-		iOS = 1,
-		Android = 2,
+		Common = EnumDefine.PLAT_FORM.OTHER,
 	}
 }

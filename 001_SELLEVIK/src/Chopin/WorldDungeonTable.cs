@@ -102,9 +102,8 @@ namespace SELLEVIK.Chopin
 			public int ElementId { get { return element_; } }
 		}
 
-		public enum DUNGEON_TYPE { INVALID = 0, NORMAL = 1, BOSS = 2, ADVENTURE_QUEST = 3 }
-		public enum BATTLE_REQUIREMENT { SOLO = 1, MULTI = 2 }
-		public enum Type { Normal = 0, Event = 1 }
+		public enum DUNGEON_TYPE { ADVENTURE_QUEST = EnumDefine.QUEST_DUNGEON_TYPE.ADV }
+		public enum BATTLE_REQUIREMENT { SOLO = EnumDefine.QUEST_PLAY_MODE_TYPE.SOLO }
 		[SerializeField]
 		protected List<WorldDungeonData> data_list;
 
