@@ -15,7 +15,7 @@ namespace SELLEVIK.Chopin
 			[CpSerializeField(2, "2")]
 			public int area_id_ = 0;
 			[CpSerializeField(3, "3")]
-			public EnumDefine.QUEST_AREA_CATEGORY_TYPE category_type_ = 0;
+			public int category_type_ = 0;
 			[CpSerializeField(4, "4")]
 			public string area_name_ = string.Empty;
 			[CpSerializeField(5, "5")]
@@ -45,13 +45,13 @@ namespace SELLEVIK.Chopin
 			[CpSerializeField(17, "17")]
 			public int delete_flg_ = 0;
 			[CpSerializeField(18, "18")]
-			public EnumDefine.QUEST_EVENT_TYPE event_type_ = 0;
+			public int event_type_ = 0;
 			[CpSerializeField(19, "19")]
 			public int day_of_week_ = 0;
 			[CpSerializeField(20, "20")]
 			public int sort_weight_ = 0;
 			[CpSerializeField(21, "21")]
-			public EnumDefine.QUEST_AREA_DUNGEON_SELECTABLE_TYPE view_type_ = 0;
+			public int view_type_ = 0;
 			[CpSerializeField(22, "22")]
 			public bool recruit_flg_ = false;
 			[CpSerializeField(23, "23")]
@@ -66,7 +66,7 @@ namespace SELLEVIK.Chopin
 			public int WorldAreaId { get { return world_area_id_; } }
 			public int WorldId { get { return world_id_; } }
 			public int AreaId { get { return area_id_; } }
-			public EnumDefine.QUEST_AREA_CATEGORY_TYPE CategoryType { get { return category_type_; } }
+			public EnumDefine.QUEST_AREA_CATEGORY_TYPE CategoryType { get { return (EnumDefine.QUEST_AREA_CATEGORY_TYPE)category_type_; } }
 			public string AreaName { get { return area_name_; } }
 			public int ProgresId { get { return progres_id_; } }
 			public int EventHolding { get { return event_holding_; } }
@@ -81,23 +81,24 @@ namespace SELLEVIK.Chopin
 			public string CreateUserId { get { return create_user_id_; } }
 			public long UpdateTime { get { return update_time_; } }
 			public int DeleteFlg { get { return delete_flg_; } }
-			public EnumDefine.QUEST_EVENT_TYPE EventType { get { return event_type_; } }
+			public EnumDefine.QUEST_EVENT_TYPE EventType { get { return (EnumDefine.QUEST_EVENT_TYPE)event_type_; } }
 			public int DayOfWeek { get { return day_of_week_; } }
 			public int SortWeight { get { return sort_weight_; } }
-			public EnumDefine.QUEST_AREA_DUNGEON_SELECTABLE_TYPE ViewType { get { return view_type_; } }
+			public EnumDefine.QUEST_AREA_DUNGEON_SELECTABLE_TYPE ViewType { get { return (EnumDefine.QUEST_AREA_DUNGEON_SELECTABLE_TYPE)view_type_; } }
 			public bool RecruitFlg { get { return recruit_flg_; } }
 			public string RecruitBannerPrefabName { get { return recruit_banner_prefab_name_; } }
 			public long OpenDateTime { get { return open_date_time_; } }
 			public long CloseDateTime { get { return close_date_time_; } }
 			public int NetherBeastTypeId { get { return nether_beast_type_id_; } }
 			public int ProgressId { get { return progres_id_; } }
+			[NonSerialized]
 			public BannerTable.BannerData BannerData = new BannerTable.BannerData();
 			public WorldAreaData() { }
 			public WorldAreaData(OpenedWorldAreaData data) {
 				world_area_id_ = data.world_area_id; world_id_ = data.world_id; area_id_ = data.area_id;
-				category_type_ = (EnumDefine.QUEST_AREA_CATEGORY_TYPE)data.category_type; event_type_ = (EnumDefine.QUEST_EVENT_TYPE)data.event_type;
+				category_type_ = data.category_type; event_type_ = data.event_type;
 				area_name_ = data.area_name; progres_id_ = data.progress_id; day_of_week_ = data.day_of_week; attribute_ = data.attribute;
-				sort_weight_ = data.sort_weight; view_type_ = (EnumDefine.QUEST_AREA_DUNGEON_SELECTABLE_TYPE)data.view_type; prefab_name_ = data.prefab_name; banner_prefab_name_ = data.banner_prefab_name;
+				sort_weight_ = data.sort_weight; view_type_ = data.view_type; prefab_name_ = data.prefab_name; banner_prefab_name_ = data.banner_prefab_name;
 				recruit_flg_ = data.recruit_flg == 1; recruit_banner_prefab_name_ = data.recruit_banner_prefab_name; locator_ = data.locator;
 				open_date_time_ = data.open_date_time; close_date_time_ = data.close_date_time; BannerData = new BannerTable.BannerData(data.banner);
 			}
