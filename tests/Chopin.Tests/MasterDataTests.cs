@@ -24,5 +24,25 @@ namespace Chopin.Tests
             Assert.Equal(new[] { 10001, 10002 }, table.GetAllData.ConvertAll(x => x.TextId));
             Assert.Equal("再試行", table.GetAllData[1].Text);
         }
+
+        [Fact]
+        public void ExperiencePeerFindsLevelsOfOneTypeByExperienceThresholds()
+        {
+            int user = (int)EnumDefine.EXPERIENCE_TYPE.USER_RANK, job = (int)EnumDefine.EXPERIENCE_TYPE.JOB_LEVEL;
+            var table = (ExperienceTable)CpInazumaMsgPack.Unpack(Pack(
+                new object[] { 1, user, 1, 0, 0 }, new object[] { 2, user, 2, 100, 0 }, new object[] { 3, user, 3, 250, 0 },
+                new object[] { 4, job, 1, 0, 0 }, new object[] { 5, job, 2, 50, 0 }), typeof(ExperienceTable));
+
+            ExperienceTablePeer.Initialize(table);
+
+            Assert.Equal(2, ExperienceTablePeer.CalcLevelByExp(EnumDefine.EXPERIENCE_TYPE.USER_RANK, 180));
+            Assert.Equal(3, ExperienceTablePeer.CalcLevelByExp(EnumDefine.EXPERIENCE_TYPE.USER_RANK, 999));
+            Assert.Equal(2, ExperienceTablePeer.CalcLevelByExp(EnumDefine.EXPERIENCE_TYPE.USER_RANK, 999, 2));
+            Assert.Equal(2, ExperienceTablePeer.CalcLevelByExp(EnumDefine.EXPERIENCE_TYPE.JOB_LEVEL, 180));
+            Assert.Equal(100, ExperienceTablePeer.CalcExpByLevel(EnumDefine.EXPERIENCE_TYPE.USER_RANK, 2));
+            // A level no row has gives the empty row.
+            Assert.Equal(0, ExperienceTablePeer.GetDataByLevel(EnumDefine.EXPERIENCE_TYPE.USER_RANK, 9).ExperienceId);
+            Assert.Empty(ExperienceTablePeer.GetDatas(EnumDefine.EXPERIENCE_TYPE.FAITH_LEVEL));
+        }
     }
 }
