@@ -1,6 +1,13 @@
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using SELLEVIK.Chopin;
+using SELLEVIK.Chopin.Core;
+using SELLEVIK.Chopin.Network;
 using Valvador.MessagePack;
 using Xunit;
 
@@ -8,6 +15,66 @@ namespace Chopin.Tests
 {
     public class NetworkTests
     {
+        const string kHmacKey = "YOUR_HMAC_SECRET_KEY_PLACEHOLDER";
+
+        sealed class PeerListener : ICpWebApiPeerListener
+        {
+            public readonly List<CpWebApiPeerState> States = new List<CpWebApiPeerState>();
+            public readonly List<CpWebApiCommand> Responses = new List<CpWebApiCommand>();
+            public void OnStateChanged(CpWebApiPeerState state) { States.Add(state); }
+            public void OnWebApiResponse(CpWebApiCommand response) { Responses.Add(response); }
+        }
+
+        static bool Pump(CpVrmpTcpPeer peer, Func<bool> done)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done() && clock.ElapsedMilliseconds < 5000) { peer.Update(); Thread.Sleep(5); }
+            return done();
+        }
+
+        [Fact]
+        public void TcpRequestGetsItsTypedResponseFromTheServer()
+        {
+            using (var server = new Chopin.GameServer.GameServer(kHmacKey))
+            {
+                server.Handler = (id, param) => new Dictionary<string, object> {
+                    { "result", 0 }, { "description", "closed for maintenance" }, { "closeDateTime", 1700000000L } };
+                var listener = new PeerListener();
+                var peer = new CpVrmpTcpPeer(listener);
+                peer.Connect(server.Url("app.chopin.main", "user1"));
+                Assert.True(Pump(peer, () => peer.State == CpWebApiPeerState.Connected));
+
+                uint sequence = peer.Request<GetMaintenanceInfoResponse>((byte)GetMaintenanceInfoRequest.CommandID, new GetMaintenanceInfoRequest());
+                Assert.True(Pump(peer, () => listener.Responses.Count > 0));
+
+                var command = listener.Responses[0];
+                Assert.True(command.ErrorCode == 0, command.ErrorCode + " " + command.ErrorMessage);
+                Assert.Equal((byte)GetMaintenanceInfoRequest.CommandID, command.Id);
+                var response = Assert.IsType<GetMaintenanceInfoResponse>(command.Parameter);
+                Assert.Equal("closed for maintenance", response.description);
+                Assert.Equal(1700000000L, response.closeDateTime);
+                Assert.Equal(("app.chopin.main", "user1"), server.Logins[0]);
+                Assert.Equal(new[] { ((byte)GetMaintenanceInfoRequest.CommandID, sequence) }, server.Requests);
+                peer.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void RefusedConnectionEndsDisconnectedWithTheSocketErrorCode()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            var listener = new PeerListener();
+            var peer = new CpVrmpTcpPeer(listener);
+            peer.Connect(string.Format("tcp://127.0.0.1:{0}/?projectid=app&me=user1", port));
+            Assert.True(Pump(peer, () => listener.States.Contains(CpWebApiPeerState.Disconnected)));
+            Assert.Equal(new[] { CpWebApiPeerState.Connecting, CpWebApiPeerState.Disconnected }, listener.States);
+            Assert.Equal(CpWebApiErrorCode.ConnectSocketException, peer.DisConnectErrorCode);
+        }
+
         static GetPresentsRequest SampleRequest()
         {
             var request = new GetPresentsRequest();
@@ -31,6 +98,15 @@ namespace Chopin.Tests
             var stream = new MemoryStream();
             packer.Pack(SampleRequest(), stream);
             AssertSameRequest(SampleRequest(), packer.Unpack<GetPresentsRequest>(stream.ToArray()));
+        }
+
+        [Fact]
+        public void InazumaMsgPackAndRabbitPackPackARequestAndUnpackAnEqualOne()
+        {
+            var stream = new MemoryStream();
+            CpInazumaMsgPack.Pack(SampleRequest(), stream);
+            AssertSameRequest(SampleRequest(), CpInazumaMsgPack.Unpack<GetPresentsRequest>(stream.ToArray()));
+            AssertSameRequest(SampleRequest(), CpRabbitPack.Deserialize<GetPresentsRequest>(CpRabbitPack.Serialize(SampleRequest())));
         }
     }
 }

@@ -30,7 +30,7 @@ public class CpVrmpTcpPeer : CpWebApiPeerBase
     // Venus＆EnigmaへのHTTPリクエストヘッダを編集するためのインタフェイス
     private Dictionary<string,string> apiHeader = new Dictionary<string, string>();
 
-    private CpWebApiErrorCode error_ = CpWebApiErrorCode.NotError;
+    private CpWebApiErrorCode error_ = CpWebApiErrorCode.None;
 
     /// <summary>
     /// API TCP タイムアウト エラーコード

@@ -706,11 +706,13 @@ namespace SELLEVIK.Chopin.Network
 
 								if (dataType == kDataTypeMsgPack) {
 									CpWebApiNetDebug.HookRecv(this, recvBuffer);
-									DispatchDataReceivedEvent(recvBuffer);
+									// The peer queues what it is handed and reads it later on
+									// its own thread, so it gets a copy of the buffer zeroed below.
+									DispatchDataReceivedEvent((byte[])recvBuffer.Clone());
 								}
 
-								// The buffer is zeroed after dispatch. When recvBuffer is
-								// headerBuffer, this also clears the header before the next read.
+								// When recvBuffer is headerBuffer, this also clears the header
+								// before the next read.
 								Array.Clear(recvBuffer, 0, recvBuffer.Length);
 								stockBuffer = null;
 
