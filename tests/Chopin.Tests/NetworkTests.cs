@@ -110,3 +110,96 @@ namespace Chopin.Tests
         }
     }
 }
+
+namespace Chopin.Tests
+{
+    [Collection("Engine")]
+    public class NetworkEngineTests
+    {
+        public NetworkEngineTests()
+        {
+            UnityEngine.EngineHost.Reset();
+        }
+
+        sealed class DownloadListener : SELLEVIK.Chopin.Network.ICpWebDownloaderListener
+        {
+            public string CompletedPath;
+            public System.Exception Error;
+            public object UserData;
+            public void OnWebDownloadComplete(string file_path, object user_data) { CompletedPath = file_path; UserData = user_data; }
+            public void OnWebDownloadError(System.Exception error_exception, object user_data) { Error = error_exception; UserData = user_data; }
+        }
+
+        static DownloadListener Download(SELLEVIK.Chopin.Network.CpWebDownloader downloader, string url, string path)
+        {
+            var listener = new DownloadListener();
+            Assert.True(downloader.Download(url, path, "user data", listener));
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (listener.UserData == null && clock.ElapsedMilliseconds < 5000)
+            {
+                UnityEngine.EngineHost.Frame();
+                System.Threading.Thread.Sleep(5);
+            }
+            Assert.Equal("user data", listener.UserData);
+            return listener;
+        }
+
+        [Fact]
+        public void WebDownloaderFetchesAFileAndReportsAMissingOneAsItsError()
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var content = new byte[] { 1, 2, 3, 250, 251 };
+            var http = new System.Net.HttpListener();
+            http.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
+            http.Start();
+            var serve = new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var context = http.GetContext();
+                        if (context.Request.Url.AbsolutePath == "/asset.bin")
+                        {
+                            context.Response.ContentLength64 = content.Length;
+                            context.Response.OutputStream.Write(content, 0, content.Length);
+                        }
+                        else
+                        {
+                            context.Response.StatusCode = 404;
+                        }
+                        context.Response.Close();
+                    }
+                }
+                catch (System.Net.HttpListenerException) { }
+                catch (System.ObjectDisposedException) { }
+            }) { IsBackground = true };
+            serve.Start();
+            try
+            {
+                var downloader = new UnityEngine.GameObject("downloader").AddComponent<SELLEVIK.Chopin.Network.CpWebDownloader>();
+                string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid().ToString("N"));
+                string url = string.Format("http://127.0.0.1:{0}/", port);
+
+                var found = Download(downloader, url + "asset.bin", path);
+                Assert.Null(found.Error);
+                Assert.Equal(path, found.CompletedPath);
+                Assert.Equal(content, System.IO.File.ReadAllBytes(path));
+                System.IO.File.Delete(path);
+
+                var missing = Download(downloader, url + "missing.bin", path + ".missing");
+                Assert.Null(missing.CompletedPath);
+                var error = Assert.IsType<System.Net.WebException>(missing.Error);
+                Assert.Equal(System.Net.HttpStatusCode.NotFound, ((System.Net.HttpWebResponse)error.Response).StatusCode);
+                System.IO.File.Delete(path + ".missing");
+            }
+            finally
+            {
+                http.Stop();
+            }
+        }
+    }
+}
