@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SELLEVIK.Chopin;
 using UnityEngine;
 using Xunit;
 
@@ -51,6 +52,46 @@ namespace Chopin.Tests
             // The queue goes on after an empty answer.
             MakeField();
             Assert.NotEmpty(SearchQueued(new Vector3(0, 0, 0), new Vector3(4, 0, 4)));
+        }
+
+        // Runs the strategy a frame at a time until it reports that it has finished.
+        static int RunToEnd(Context ai, float dt = 0.1f, int limit = 200)
+        {
+            int frames = 0;
+            do { EngineHost.Frame(dt); frames++; } while (ai.Exec() && frames < limit);
+            return frames;
+        }
+
+        [Fact]
+        public void EnemyAiWaitsIdleThenMovesToItsTargetAlongThePath()
+        {
+            MakeField((2, 0), (2, 1), (2, 2), (2, 3));
+            var enemy = new GameObject("Enemy");
+            var animator = enemy.AddComponent<Animator>();
+            animator.SetBool("Move", true);
+            var ai = new Context();
+
+            ai.Strategy = new AI_Idle();
+            ai.Init(new object[] { animator, 0.5f });
+            Assert.False(animator.GetBool("Move"));
+            Assert.InRange(RunToEnd(ai), 5, 7);
+
+            // Move type 1 at speed 6 to the far side of the wall.
+            ai.Strategy = new AI_Move();
+            ai.Init(new object[] { enemy.transform, animator, new Vector3(4, 0, 0), 1, false, 6, null });
+            Assert.True(animator.GetBool("Move"));
+            var passed = new List<Vector3>();
+            int frames = 0;
+            do { EngineHost.Frame(0.1f); passed.Add(enemy.transform.position); } while (ai.Exec() && ++frames < 200);
+            Assert.Equal(new Vector3(4, 0, 0), enemy.transform.position);
+            Assert.Contains(passed, p => p.z > 3.5f);
+            Assert.Equal(new Vector3(4, 0, 0), ((AI_Move)ai.Strategy).Path[((AI_Move)ai.Strategy).Path.Count - 1]);
+
+            // Move type 2 stands still.
+            ai.Strategy = new AI_Move();
+            ai.Init(new object[] { enemy.transform, animator, new Vector3(0, 0, 0), 2, false, 6, null });
+            Assert.False(ai.Exec());
+            Assert.Equal(new Vector3(4, 0, 0), enemy.transform.position);
         }
     }
 }

@@ -6,6 +6,9 @@ namespace SELLEVIK.Chopin
     /// </summary>
     public class CpSoundEnum
     {
+        public static readonly uint kCategory_Bgm = Audio.CpAudioCategory.TYPE_BGM;
+        public static readonly uint kCategory_SE = Audio.CpAudioCategory.TYPE_SE;
+
         /// <summary>
         /// Ok, tap, ng and start all play the same button sound, so changing one asset changes all
         /// four cues together.
