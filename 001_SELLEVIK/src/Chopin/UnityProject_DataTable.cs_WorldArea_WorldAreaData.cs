@@ -119,7 +119,7 @@ namespace SELLEVIK.Chopin
                 }
 				
 				SELLEVIK.Chopin.WorldAreaTable.WorldAreaData val = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.WorldAreaTable.WorldAreaData;
-                lua.PushInteger(val.CategoryType);
+                lua.PushInteger((int)val.CategoryType);
                 return 1;
 			}
 			 private static int Get_AreaName(ILuaState lua)
