@@ -52,6 +52,7 @@ namespace Chopin.Player
             "SELLEVIK.Chopin.CpAssetDownloadManager", "SELLEVIK.Chopin.CpAssetBundleLoad",
             "SELLEVIK.Chopin.CpWebApiErrorHandler", "SELLEVIK.Chopin.CpWWWLoader",
             "SELLEVIK.Chopin.CpWebViewController", "SELLEVIK.Chopin.CpSaveSyncFsm",
+            "SELLEVIK.Chopin.Script.CpScriptEngine", "SELLEVIK.Chopin.CpLuaLoad",
             "SELLEVIK.Chopin.CpGameMain",
         };
 
