@@ -64,6 +64,7 @@ namespace Chopin.Player
             RegisterAssets();
             StartGameServer();
             EngineHost.RunInitializeOnLoadMethods(Game);
+            ConnectGameServer();
         }
 
         /// <summary>
@@ -114,12 +115,40 @@ namespace Chopin.Player
             return null;
         }
 
+        /// <summary>The game server stand-in (stubs/GameServer) that the start runs.</summary>
+        public static Chopin.GameServer.GameServer GameServer { get; private set; }
+
         /// <summary>
-        /// Hook for the game server stand-in (stubs/GameServer, written by the network part): start
-        /// it on 127.0.0.1 here once it is in the build.
+        /// Starts the game server stand-in on 127.0.0.1, on the port the setting CHOPIN_GAME_SERVER_PORT
+        /// names (unset or 0: any free port), and points the WebAPI handler of GameMain at it (its
+        /// Protocol and UserId, which the engine's scene would set), when that class is in the build.
         /// </summary>
         static void StartGameServer()
         {
+            int port;
+            int.TryParse(Environment.GetEnvironmentVariable("CHOPIN_GAME_SERVER_PORT"), out port);
+            // The key the client's CpVrmpTcpProtocol signs with.
+            GameServer = new Chopin.GameServer.GameServer("YOUR_HMAC_SECRET_KEY_PLACEHOLDER", port);
+            Console.WriteLine("game server stand-in on 127.0.0.1:" + GameServer.Port);
+            var type = Game.GetType("SELLEVIK.Chopin.CpWebApiHandler");
+            if (type == null)
+            {
+                return;
+            }
+            var handler = Resources.Load<GameObject>("System/GameMain").AddComponent(type);
+            type.GetProperty("Protocol").SetValue(handler, GameServer.Url("chopin", ""));
+            type.GetProperty("UserId").SetValue(handler, "player");
+        }
+
+        /// <summary>Connects the game's WebAPI client (CpWebApiHandler.ConnectVenus) to the stand-in.</summary>
+        static void ConnectGameServer()
+        {
+            var type = Game.GetType("SELLEVIK.Chopin.CpWebApiHandler");
+            var handler = type == null ? null : UnityEngine.Object.FindObjectOfType(type);
+            if (handler != null)
+            {
+                type.GetMethod("ConnectVenus").Invoke(handler, new object[] { null });
+            }
         }
     }
 
