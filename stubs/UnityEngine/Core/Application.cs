@@ -17,6 +17,7 @@ namespace UnityEngine
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
         public static event Action quitting;
@@ -42,8 +43,9 @@ namespace UnityEngine
         public static string dataPath { get { return Dir("data"); } }
         public static string streamingAssetsPath { get { return Dir("StreamingAssets"); } }
 
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static bool isEditor { get { return false; } }
+        // The headless player answers as the editor would; a test may set another platform.
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsEditor;
+        public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor; } }
         public static bool isPlaying { get { return true; } }
         public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static bool isFocused { get { return true; } }
@@ -60,20 +62,22 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static ApplicationInstallMode installMode { get { return ApplicationInstallMode.DeveloperBuild; } }
-        public static bool isQuitting { get; private set; }
+        internal static bool isQuitting { get; private set; }
         public static string absoluteURL { get { return ""; } }
         public static string lastOpenedURL { get; private set; }
 
         public static void Quit() { Quit(0); }
         public static void Quit(int exitCode)
         {
-            isQuitting = true;
             if (wantsToQuit != null) foreach (Func<bool> f in wantsToQuit.GetInvocationList()) if (!f()) return;
+            isQuitting = true;
+            PlayerPrefs.Save();
             quitting?.Invoke();
         }
         public static void OpenURL(string url) { lastOpenedURL = url; Debug.Log("OpenURL: " + url); }
         public static bool CanStreamedLevelBeLoaded(string levelName) { return true; }
         public static bool CanStreamedLevelBeLoaded(int levelIndex) { return true; }
-        public static void RaiseLowMemory() { lowMemory?.Invoke(); }
+        // No advertising identifier on this device: false, and the callback is not called (as in Unity's editor).
+        public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback delegateMethod) { return false; }
     }
 }

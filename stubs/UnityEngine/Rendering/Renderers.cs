@@ -85,6 +85,7 @@ namespace UnityEngine
         public Transform[] bones { get; set; } = new Transform[0];
         public Mesh sharedMesh { get; set; }
         public Bounds localBounds { get; set; }
+        public bool updateWhenOffscreen { get; set; }
         protected override Bounds LocalBounds { get { return localBounds; } }
     }
 
@@ -94,6 +95,7 @@ namespace UnityEngine
         public Camera worldCamera { get; set; }
         public float planeDistance { get; set; } = 100f;
         public int sortingOrder { get; set; }
+        public float scaleFactor { get; set; } = 1f;
         public AdditionalCanvasShaderChannels additionalShaderChannels { get; set; }
     }
 

@@ -60,6 +60,7 @@ namespace UnityEngine.UI
         public float preferredWidth { get { Layout(); return preferredWidth_; } }
         public float preferredHeight { get { Layout(); return preferredHeight_; } }
         public TextGenerator cachedTextGeneratorForLayout { get { Layout(); return layout_; } }
+        public float pixelsPerUnit { get { var c = canvas; return c != null ? c.scaleFactor : 1f; } }
 
         // Half a font size for a narrow (ASCII) character, a full one for others; lines break at
         // '\n' and, when wrapping, at the width of the rect.
