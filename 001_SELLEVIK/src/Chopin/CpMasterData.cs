@@ -62,10 +62,6 @@ namespace SELLEVIK.Chopin
             get;
             set;
         }
-        public ItemDropTable ItemDropTable {
-            get;
-            set;
-        }
         public AbilityInstallTable AbilityInstallTable {
             get;
             set;
