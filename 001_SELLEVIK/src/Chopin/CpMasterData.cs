@@ -518,10 +518,6 @@ namespace SELLEVIK.Chopin
             get;
             set;
         }
-        public ItemDropTable ItemDropTable {
-            get;
-            set;
-        }
         public GemBonusTable GemBonusTable {
             get;
             set;
