@@ -269,7 +269,7 @@ namespace SELLEVIK.Chopin
         };
 
         //初期処理
-        class IdleState : CpStateBase
+        class IdleState : StateBase
         {
 
         }
@@ -278,7 +278,7 @@ namespace SELLEVIK.Chopin
         /// Fetches the player's profile, looks and equipment for Owner.UserId. Only the response
         /// path is wired here, and it always moves on with Next.
         /// </summary>
-        class VenusConnectState : CpStateBase
+        class VenusConnectState : StateBase
         {
             public override void Enter()
             {
@@ -395,7 +395,7 @@ namespace SELLEVIK.Chopin
         }
         
 
-        class ModelLoadState : CpStateBase
+        class ModelLoadState : StateBase
         {
             public override void Enter()
             {
@@ -427,7 +427,7 @@ namespace SELLEVIK.Chopin
                 return;
             }
         }
-        class ErrorState : CpStateBase
+        class ErrorState : StateBase
         { }
 
         /// <summary>
@@ -457,7 +457,7 @@ namespace SELLEVIK.Chopin
                 OnFinish(request);
         }
 
-        class CompleteState : CpStateBase
+        class CompleteState : StateBase
         {
             public override void Enter()
             {
@@ -492,7 +492,7 @@ namespace SELLEVIK.Chopin
                 return model;
             }
         }
-        class CancelState : CpStateBase
+        class CancelState : StateBase
         { }
 
         /// <summary>
@@ -500,7 +500,7 @@ namespace SELLEVIK.Chopin
         /// setup request is resent every 2 seconds until that reply changes the state. With no
         /// handler in the scene, no reply is routed here and the state keeps resending.
         /// </summary>
-        class PhotonConnectState : CpStateBase
+        class PhotonConnectState : StateBase
         {
             static readonly float REQUEST_TIME = 2.0f;
             float timer_ = 0.0f;
@@ -540,7 +540,7 @@ namespace SELLEVIK.Chopin
         /// CreateTutorialRequestUserSetUpData survives because SetVenusCharaInfo runs first and
         /// replaces Status before it.
         /// </summary>
-        class TutorialDummyConnectState : CpStateBase
+        class TutorialDummyConnectState : StateBase
         {
             public override void Enter()
             {
@@ -614,7 +614,7 @@ namespace SELLEVIK.Chopin
         }
 
 
-        class FaithLoadState : CpStateBase
+        class FaithLoadState : StateBase
         {
 
             /// <summary>
@@ -647,7 +647,7 @@ namespace SELLEVIK.Chopin
             }
         }
 
-        class GuestFaithLoadState : CpStateBase
+        class GuestFaithLoadState : StateBase
         {
 
             public override void Enter()

@@ -13,8 +13,8 @@ namespace SELLEVIK.Chopin
 	{
 		public static class User
 		{
-			public const int TYPE_PLAYER = CpCharacterModelContainer.USER_TYPE_USER;
-			public const int TYPE_FAITH = CpCharacterModelContainer.USER_TYPE_FAITH;
+			public const int TYPE_PLAYER = 0;  // CpCharacterModelContainer.USER_TYPE_USER
+			public const int TYPE_FAITH = 1;   // CpCharacterModelContainer.USER_TYPE_FAITH
 		}
 
 		private CpBattleCharaParameter base_parameter_;
