@@ -89,6 +89,13 @@ namespace UnityEngine
         public AssetBundleRequest LoadAssetWithSubAssetsAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
         public AssetBundleRequest LoadAssetWithSubAssetsAsync(string name, Type type) { return LoadAssetAsync(name, type); }
         public Object[] LoadAllAssets() { return new Object[0]; }
+        public AssetBundleRequest LoadAllAssetsAsync()
+        {
+            var all = LoadAllAssets();
+            var r = new AssetBundleRequest { m_All = all, m_Asset = all.Length > 0 ? all[0] : null };
+            r.SetDone();
+            return r;
+        }
         public T[] LoadAllAssets<T>() where T : Object { return new T[0]; }
         public Object[] LoadAllAssets(Type type) { return new Object[0]; }
         public void Unload(bool unloadAllLoadedObjects) { s_Loaded.Remove(this); m_Destroyed = true; }
