@@ -518,6 +518,10 @@ namespace SELLEVIK.Chopin
             get;
             set;
         }
+        public ItemDropTable ItemDropTable {
+            get;
+            set;
+        }
         public GemBonusTable GemBonusTable {
             get;
             set;
