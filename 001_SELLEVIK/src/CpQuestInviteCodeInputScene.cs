@@ -64,7 +64,7 @@ namespace SELLEVIK
 				public WorldAreaTable.WorldAreaData AreaData { get; private set; }
 				public WorldDungeonTable.WorldDungeonData DungeonData { get; private set; }
 				public CpUserStaminaInfo UserStaminaInfo { get; private set; }
-				public List<CpMasterData.DungeonCondition> ConditionDataList { get; private set; }
+				public List<Chopin.DungeonCondition> ConditionDataList { get; private set; }
 				public int NetherBeastTypeId { get; private set; }
 				public CpInvitedQuestInfo(int dungeon_id, CpGameMain game_main)
 				{

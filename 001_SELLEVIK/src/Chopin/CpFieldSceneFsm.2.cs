@@ -970,6 +970,7 @@ namespace SELLEVIK.Chopin
         {
             public bool is_tutorial_;
             public int tutorial_id_;
+            public bool do_pass_code_;
 
             public SceneStartParameter()
             {

@@ -342,7 +342,7 @@ namespace SELLEVIK.Chopin
                 {
                     fsm_.PlaySE(CpSoundEnum.kSeFieldFaleOut);
                 }
-                else if (fsm_.Exittype == ExitType.Default)
+                else if (fsm_.Exittype == ExitType.None)
                 {
                     fsm_.FieldInputLayerScript.Reset();
                 }
@@ -366,7 +366,7 @@ namespace SELLEVIK.Chopin
                 {
                     
                     
-                    if(fsm_.Exittype != ExitType.Default)
+                    if(fsm_.Exittype != ExitType.None)
                     {
                         if (fsm_.ResultResponse != null && fsm_.ResultResponse.arrivalRaidFlg > 0)
                         {
@@ -531,11 +531,11 @@ namespace SELLEVIK.Chopin
                 });
 
                 // The first retire while the quest is running counts as a failure and is sent to
-                // the server. Once Exittype is no longer Default, the same button leaves the field
+                // the server. Once Exittype is no longer None, the same button leaves the field
                 // at once.
                 switch (fsm_.Exittype)
                 {
-                    case ExitType.Default:
+                    case ExitType.None:
                         // クエストリタイヤ
                         if (main_fsm_.BattleSceneInfo.WorldDungeonData.Type != (int)Battleground.Raid)
                         {

@@ -119,13 +119,7 @@ namespace SELLEVIK.Chopin {
             set { master_data_ = value; }
         }
 
-        //終了時の種類
-        public enum ExitType : int {
-            TITLE,  //タイトル
-            HOME,   //ホーム
-        }
-
-        private ExitType exit_type_ = ExitType.TITLE;
+        private ExitType exit_type_ = ExitType.None;
         public ExitType Exittype {
             get { return exit_type_; }
             set { exit_type_ = value; }
@@ -327,14 +321,6 @@ namespace SELLEVIK.Chopin {
         private GameObject character_base_;
         public GameObject CharacterBase {
             get { return character_base_; }
-        }
-
-        //ドロップアイテム情報
-        class DropItemInfo{
-            //存在した時間
-            public float elapsed;
-            //ドロップアイテム
-            public CpEnemyDroplist item;
         }
 
         /// <summary>

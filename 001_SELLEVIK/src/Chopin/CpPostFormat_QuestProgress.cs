@@ -36,7 +36,7 @@ namespace SELLEVIK.Chopin
 		///<summary>
 		/// クエスト進捗情報を登録する
 		/// </summary>
-		public void UpdateProgress( int quest_id, CpQuestProgressInfo progress ) 
+		public void UpdateProgress( int quest_id, QuestProgressInfo progress ) 
 		{
 			var progress_info = list_progress_info_.Where( x => x.quest_id_ == quest_id );
 

@@ -118,7 +118,7 @@ namespace SELLEVIK.Chopin
         private CpGameMain main_ = null;
         private CpMakeItemThumbnailURI maker_ = null;
         private List<CpResultUiCellItem> dropitem_celllist_ = new List<CpResultUiCellItem>( 100 );
-        private List<CpMasterData.DungeonCondition> condition_data_;
+        private List<DungeonCondition> condition_data_;
         private int lose_count_;
         private bool is_created_drop_list_ = false;
 

@@ -58,7 +58,7 @@ namespace SELLEVIK.Chopin
             base.OpenAnimation(complete_open);
         }
 
-        public void SetUp(WorldAreaTable.WorldAreaData area_data, WorldDungeonTable.WorldDungeonData dungeon_data, List<CpMasterData.DungeonCondition> enter_condition_list, CpUserStaminaInfo user_stamina_info)
+        public void SetUp(WorldAreaTable.WorldAreaData area_data, WorldDungeonTable.WorldDungeonData dungeon_data, List<DungeonCondition> enter_condition_list, CpUserStaminaInfo user_stamina_info)
         {
             // 難関エリア名、難関ダンジョン名
             title_text_.text = string.Format(TextTablePeer.GetText(23006), area_data.AreaName, dungeon_data.WorldDungeonName);

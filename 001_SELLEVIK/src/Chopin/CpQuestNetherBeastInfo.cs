@@ -77,7 +77,7 @@ namespace SELLEVIK.Chopin
             /// <summary>
             /// ダンジョンの開放条件情報
             /// </summary>
-            public System.Collections.Generic.List<CpMasterData.DungeonCondition> DungeonConditionList { get; set; }
+            public System.Collections.Generic.List<DungeonCondition> DungeonConditionList { get; set; }
 
             /// <summary>
             /// ダンジョンクリアフラグ
