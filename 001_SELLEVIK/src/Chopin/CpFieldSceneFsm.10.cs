@@ -667,7 +667,7 @@ namespace SELLEVIK.Chopin
 				fsm_.FieldInputLayer.SetActive(false);
 				fsm_.ThirdpersonCamera.enabled = false;
 				fsm_.GetPhotonNetworkManager().my_chara_.AI.OnHitTrigger -= OnHitTrigger;
-				Fsm.SendEvent((int)CpFieldSceneFsm.Event.Next);
+				Fsm.SendEvent((int)CpFieldSceneFsm.eStateEvent.END);
 			}
 		}
 
@@ -715,7 +715,7 @@ namespace SELLEVIK.Chopin
 
 			private void Next()
 			{
-				Fsm.SendEvent((int)CpFieldSceneFsm.Event.Next);
+				Fsm.SendEvent((int)CpFieldSceneFsm.eStateEvent.END);
 			}
 		}
 

@@ -465,7 +465,7 @@ namespace SELLEVIK.Chopin {
 				// Unsubscribing here keeps collisions from reaching this state after it has
 				// finished.
 				fsm_.GetPhotonNetworkManager().my_chara_.AI.OnHitTrigger -= OnHitTrigger;
-				Fsm.SendEvent(Event.Finish);
+				Fsm.SendEvent(eStateEvent.END);
 			}
 			#endregion
 			#endregion

@@ -24,6 +24,20 @@ namespace SELLEVIK.Chopin
             Disconnectcted, //!< Connect Break
         }
 
+        /// <summary>
+        /// Event ids of the state table (InitStateTableImpl_). END is 0, as StateEvent.Finished
+        /// and ScoreResult's SendEvent(0); RETRY is 2, as ChallengeAgainState's SendEvent(2).
+        /// </summary>
+        static class eStateEvent
+        {
+            public const int END = 0;
+            public const int SKIP = 1;
+            public const int RETRY = 2;
+            public const int VARIATION_2 = 3;
+            public const int VARIATION_3 = 4;
+            public const int VARIATION_4 = 5;
+        }
+
         /*! 
             @brief      State event.
          */

@@ -1,7 +1,6 @@
 using SELLEVIK.Chopin.Audio;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using MessagePack;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -36,7 +35,7 @@ namespace SELLEVIK.Chopin
                     fsm.FieldManager.FieldEnemyManager.WorldEnemyEncountData = list;
                 }
                 //ロードできる
-                Fsm.SendEvent(EVENT.INIT);
+                Fsm.SendEvent(eStateEvent.END);
             }
         }
 
@@ -74,7 +73,7 @@ namespace SELLEVIK.Chopin
 
             private void Next()
             {
-                Fsm.SendEvent(EVENT.CHANGE_SCENE);
+                Fsm.SendEvent(eStateEvent.RETRY);
             }
         }
 
@@ -88,7 +87,7 @@ namespace SELLEVIK.Chopin
                 CpFieldSceneFsm fsm = Owner as CpFieldSceneFsm;
                 fsm.GetFooter().ClearChatArea(CpChatRoom.Type.Area);
                 fsm.GetFooter().RequestChangeAreaChat(fsm.InitResponse.ChatRoomId);
-                Fsm.SendEvent(EVENT.FINISH);
+                Fsm.SendEvent(eStateEvent.END);
             }
         }
 
@@ -120,7 +119,7 @@ namespace SELLEVIK.Chopin
                     // A resumed session or a finder id of 0 or less skips the join request.
                     if (main_fsm_.BattleSceneInfo.IsResume || finder_id <= 0)
                     {
-                        Fsm.SendEvent(EVENT.FINISH);
+                        Fsm.SendEvent(eStateEvent.END);
                         return;
                     }
                     GenericClient<ContentsFinderJoinPartyRequest, ContentsFinderJoinPartyResponse>.DoRequest(
@@ -138,14 +137,14 @@ namespace SELLEVIK.Chopin
                             FailedToJoinConntentFinder(response.detail);
                             return;
                         }
-                        Fsm.SendEvent(EVENT.FINISH);
+                        Fsm.SendEvent(eStateEvent.END);
                         return;
                     },
                     true);
                     return;
                 }
 
-                Fsm.SendEvent(EVENT.FINISH);
+                Fsm.SendEvent(eStateEvent.END);
             }
 
             /// <summary>
@@ -179,11 +178,11 @@ namespace SELLEVIK.Chopin
                 fsm_.StopCurrentBGM();
                 fsm_.is_battle_ = false;
                 fsm_.GetCommonLoading().Show(CpCommonLoading.CpBaseType.Transparent, CpCommonLoading.CpStateTextType.Loading);
-                // Data is torn down before the ERROR event, so the next state starts from a
+                // Data is torn down before the RETRY event, so the next state starts from a
                 // cleared field.
                 fsm_.DataDestroy();
                 fsm_.ClientDestruct();
-                fsm_.SendEvent(EVENT.ERROR);
+                fsm_.SendEvent(eStateEvent.RETRY);
             }
         }
 
@@ -535,13 +534,13 @@ namespace SELLEVIK.Chopin
                     {
                         //募集を抜けた状態になったので抜けた状態にしておく
                         main_fsm_.BattleSceneInfo.UserFinderID = 0;
-                        Fsm.SendEvent(EVENT.FINISH);
+                        Fsm.SendEvent(eStateEvent.END);
                     },
                     true);
                 }
                 else
                 {
-                    Fsm.SendEvent(EVENT.FINISH);
+                    Fsm.SendEvent(eStateEvent.END);
                 }
             }
         }
@@ -755,7 +754,7 @@ namespace SELLEVIK.Chopin
                         return;
                     }
 
-                    Fsm.SendEvent(EVENT.READY);
+                    Fsm.SendEvent(eStateEvent.SKIP);
                     return;
                 }
 
@@ -764,7 +763,7 @@ namespace SELLEVIK.Chopin
 
             private void ReconnectionNext(int v)
             {
-				Fsm.SendEvent(EVENT.READY);
+				Fsm.SendEvent(eStateEvent.SKIP);
 			}
 
             void Fhinish()

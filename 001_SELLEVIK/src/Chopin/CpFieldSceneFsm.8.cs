@@ -9,8 +9,6 @@ using SELLEVIK.Chopin.Graphic;
 
 using PhotonHashtable = ExitGames.Client.Photon.Hashtable;
 using PhotonPlayer = PhotonPlayer;
-using PhotonPlayerProperty = CpPhotonConstants.PlayerProperty;
-using PhotonRoomProperty = CpPhotonConstants.RoomProperty;
 using System.Linq;
 using static SELLEVIK.Chopin.CpPhotonServerRequest;
 

@@ -337,16 +337,16 @@ namespace SELLEVIK.Chopin
 
                             if (fsm_.TutorialID == 1)
                             {
-                                Fsm.SendEvent((int)FsmEvent.ETutorialData1);
+                                Fsm.SendEvent((int)eStateEvent.VARIATION_3);
                             }
                             else if (fsm_.TutorialID == 2)
                             {
-                                Fsm.SendEvent((int)FsmEvent.ETutorialData2);
+                                Fsm.SendEvent((int)eStateEvent.VARIATION_4);
                             }
 
                             else
                             {
-                                Fsm.SendEvent((int)FsmEvent.ETutorial);
+                                Fsm.SendEvent((int)eStateEvent.VARIATION_2);
                             }
                         }
                         else
@@ -374,7 +374,7 @@ namespace SELLEVIK.Chopin
                             if (PhotonNetwork.room != null)
                             {
                                 CpProfiler.EndProfile();
-                                Fsm.SendEvent((int)FsmEvent.ENext);
+                                Fsm.SendEvent((int)eStateEvent.END);
                             }
                         }
                         // 動作を始める。
@@ -639,7 +639,7 @@ namespace SELLEVIK.Chopin
                 // from scratch.
                 fsm_.DataDestroy();
                 is_next_scene_ = true;
-                Fsm.SendEvent((int)FsmEvent.ERetry);
+                Fsm.SendEvent((int)eStateEvent.RETRY);
             }
 
             /// <summary>
@@ -815,12 +815,12 @@ namespace SELLEVIK.Chopin
 
             private void Next()
             {
-                Fsm.SendEvent((int)FsmEvent.ENext);
+                Fsm.SendEvent((int)eStateEvent.END);
             }
 
             private void Skip()
             {
-                Fsm.SendEvent((int)FsmEvent.ESkip);
+                Fsm.SendEvent((int)eStateEvent.SKIP);
             }
 
             /// <summary>
@@ -981,7 +981,7 @@ namespace SELLEVIK.Chopin
             {
                 // The static Opened flag is reset so that a later tutorial popup can open.
                 CpTutorialPopupSceneFsm.Opened = false;
-                Fsm.SendEvent((int)FsmEvent.ENext);
+                Fsm.SendEvent((int)eStateEvent.END);
             }
         }
 

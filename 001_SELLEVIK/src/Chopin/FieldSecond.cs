@@ -1,7 +1,6 @@
 using UnityEngine;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using MasterData = SELLEVIK.Chopin.Master.MasterDataTableAccessor;
 
 namespace SELLEVIK.Chopin
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using MasterData = SELLEVIK.Chopin.Master.MasterDataTableAccessor;
 
 namespace SELLEVIK.Chopin
 {
