@@ -1,3 +1,4 @@
+using SELLEVIK.Chopin;
 using System.Collections.Generic;
 using UnityEngine;
 

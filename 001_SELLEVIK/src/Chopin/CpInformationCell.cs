@@ -12,11 +12,11 @@ namespace SELLEVIK.Chopin
 	/// <summary>お知らせリスト用のCell</summary>
 	public class CpInformationCell : ICpUIBase
 	{
-		public event Action<CpHomeSceneFsm.InformationDataInfo>	SelectedEvent;	// Cellが選ばれたとき呼ばれる。
+		public event Action<InformationData>	SelectedEvent;	// Cellが選ばれたとき呼ばれる。
 		public event Action<ICpUIBase> OnShowed;        //アニメーション表示後に呼ばれる
 		public event Action<ICpUIBase> OnHid;        //Hidアニメーション後に呼ばれる
 
-		private CpHomeSceneFsm.InformationDataInfo	info_data_;
+		private InformationData	info_data_;
 		[SerializeField]
 		private Text	category_text_;	// カテゴリー
 		[SerializeField]
@@ -28,7 +28,7 @@ namespace SELLEVIK.Chopin
 			get { return gameObject.activeSelf; }
 		}
 
-		public void SetUp(CpHomeSceneFsm.InformationDataInfo data)
+		public void SetUp(InformationData data)
 		{
 			info_data_ = data;
 

@@ -30,7 +30,7 @@ namespace SELLEVIK.Chopin
 		private Text		date_text_;	// 表記用の日付テキスト
 		[SerializeField]
 		private Text		detail_scroll;
-		private CpHomeSceneFsm.InformationDetailDataInfo	detail_data_; 	// 表示内容
+		private InformationDetailData	detail_data_; 	// 表示内容
 		private Text		base_text_; 	// 表示内容
 		private GameObject	inner_container_;
 		private float		begin_pos_y;	// 開始位置
@@ -38,7 +38,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// セットアップ
 		/// </summary>
-		public void SetUp(CpHomeSceneFsm.InformationDataInfo info, CpHomeSceneFsm.InformationDetailDataInfo data)
+		public void SetUp(InformationData info, InformationDetailData data)
 		{
 			// The text template is found once, then hidden, and it serves only as a source for
 			// copies.

@@ -22,7 +22,7 @@ namespace SELLEVIK.Chopin
 		[SerializeField]
 		private CpInformationDetail detail_view;
 
-		private CpHomeSceneFsm.InformationDataInfo[] list_data_;
+		private InformationData[] list_data_;
 		private List<CpInformationCell> cells;
 		private float margine = 10f;
 
@@ -33,7 +33,7 @@ namespace SELLEVIK.Chopin
 			get { return list_go_.activeSelf; }
 		}
 
-		public void SetUp(CpHomeSceneFsm.InformationDataInfo[] list_data)
+		public void SetUp(InformationData[] list_data)
 		{
 			list_data_ = list_data;
 
@@ -115,7 +115,7 @@ namespace SELLEVIK.Chopin
 
 
 		/// <summary>セルがクリックされた場合のイベントハンドラ</summary>
-		private void SelectedCell(CpHomeSceneFsm.InformationDataInfo data)
+		private void SelectedCell(InformationData data)
 		{
 		}
 

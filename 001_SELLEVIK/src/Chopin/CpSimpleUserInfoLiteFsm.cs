@@ -197,7 +197,7 @@ namespace SELLEVIK.Chopin
             {
                 // A null response, a non-success result, or a user list whose first entry is
                 // another user all fail every listener waiting on this id.
-                if (result == null || result.result != (int)CommonResult.Success)
+                if (result == null || result.result != (int)ApiResult.SUCCESS)
                 {
                     // 失敗処理(とりあえず)
                     simple_userinfo_lite_fsm_.RequestCallback_Failed(inquery_user_id_);

@@ -23,7 +23,7 @@ namespace SELLEVIK.Chopin
         {
             GenericClient<GetUserDungeonClearStatusRequest, GetUserDungeonClearStatusResponse>.DoRequest(CreateRequest, (GetUserDungeonClearStatusResponse response) =>
             {
-                if (response.result != (int)CommonResult.Success)
+                if (response.result != (int)ApiResult.SUCCESS)
                 {
                     // On failure an empty Status goes back instead of the response, so nothing
                     // from a failed call reaches the merge.

@@ -23,7 +23,7 @@ namespace SELLEVIK.Chopin
 		{
 			GenericClient<GetSaveData2Request, GetSaveData2Response>.DoRequest(CreateRequest, (GetSaveData2Response response) =>
 			{
-				if (response.result != (int)CommonResult.Success)
+				if (response.result != (int)ApiResult.SUCCESS)
 				{
 					// The failure path passes the server detail text on as the message.
 					complete_callback(false, response.detail, new Status { });

@@ -24,7 +24,7 @@ namespace SELLEVIK.Chopin
             // through its result code.
             GenericClient<GetSaveDataRequest, GetSaveDataResponse>.DoRequest(CreateRequest, (GetSaveDataResponse response) =>
             {
-                if (response.result != (int)CommonResult.Success)
+                if (response.result != (int)ApiResult.SUCCESS)
                 {
                     complete_callback(false, response.detail, new Status { });
                 }
