@@ -172,7 +172,7 @@ namespace SELLEVIK.Chopin
             quest_hand_.SetActive(is_active_quest_hand);
 		}
 
-        public void SetHomeInfo(Proto.HomeInfoResponse home_info)
+        public void SetHomeInfo(HomeInfoResponse home_info)
         {
             // A raidId of zero means no raid, so the badge is hidden.
             ui_.btn_raid_badge.gameObject.SetActive(home_info.raidId != 0);

@@ -4,7 +4,6 @@ using System;
 
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Graphic;
-using Master = SELLEVIK.Chopin.Master;
 
 
 namespace SELLEVIK.Chopin

@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Graphic;
-using Master = SELLEVIK.Chopin.Master;
 
 
 namespace SELLEVIK.Chopin

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using SELLEVIK.Chopin.Graphic;
-using  Master = SELLEVIK.Chopin.Master;
 using UnityEngine.UI;
 
 

@@ -15,9 +15,9 @@ namespace SELLEVIK.Chopin
             /// The serialize ids 10 and 20 and the short keys "i" and "v" define the posted format.
             /// Renaming the fields does not change them.
             /// </summary>
-            [CpSerializeField((uint)10, "i")]
+            [CpSerializeField(10, "i")]
             public int container_id_;
-            [CpSerializeField((uint)20, "v")]
+            [CpSerializeField(20, "v")]
             public uint value_;
 
             public EventFlagInfo()

@@ -85,6 +85,14 @@ namespace SELLEVIK.Chopin
         // リクエスト
         //------------------------------------------------------------
 
+        /// <summary>Kinds of save-sync request the listeners are told of.</summary>
+        public enum RequestType
+        {
+            TcpGetAll,
+            TcpPostAll,
+            POST_UPDATED_PREV_VERSION,
+        }
+
         public class RequestInfo
         {
             private SaveDataSyncRequest request_;

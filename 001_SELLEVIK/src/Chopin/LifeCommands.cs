@@ -18,7 +18,7 @@ namespace SELLEVIK.Chopin
 		/// with other requests.
 		/// </summary>
 		public static byte CommandID { get { return 44; } }
-		public override byte GetCommandID() { return ExtendFollowLimitRequest.CommandID; }
+		public override int GetCommandID() { return ExtendFollowLimitRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -40,7 +40,7 @@ namespace SELLEVIK.Chopin
 		public string function_key;
 
 		public static byte CommandID { get { return 45; } }
-		public override byte GetCommandID() { return BuyRecoveryMedicineRequest.CommandID; }
+		public override int GetCommandID() { return BuyRecoveryMedicineRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -60,7 +60,7 @@ namespace SELLEVIK.Chopin
 	public class GetRecoveryMedicineListRequest : RequestBase
 	{
 		public static byte CommandID { get { return 46; } }
-		public override byte GetCommandID() { return GetRecoveryMedicineListRequest.CommandID; }
+		public override int GetCommandID() { return GetRecoveryMedicineListRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -88,7 +88,7 @@ namespace SELLEVIK.Chopin
 		public int material_index;
 
 		public static byte CommandID { get { return 89; } }
-		public override byte GetCommandID() { return AbilityCompositionRequest.CommandID; }
+		public override int GetCommandID() { return AbilityCompositionRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -104,7 +104,7 @@ namespace SELLEVIK.Chopin
 	public class GetQuestInviteListRequest : RequestBase
 	{
 		public static byte CommandID { get { return 137; } }
-		public override byte GetCommandID() { return GetQuestInviteListRequest.CommandID; }
+		public override int GetCommandID() { return GetQuestInviteListRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -126,7 +126,7 @@ namespace SELLEVIK.Chopin
 		public int world_area_id;
 
 		public static byte CommandID { get { return 152; } }
-		public override byte GetCommandID() { return GetNbBannerDataRequest.CommandID; }
+		public override int GetCommandID() { return GetNbBannerDataRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -143,7 +143,7 @@ namespace SELLEVIK.Chopin
 	public class GetNetherBeastUserInfoRequest : RequestBase
 	{
 		public static byte CommandID { get { return 240; } }
-		public override byte GetCommandID() { return GetNetherBeastUserInfoRequest.CommandID; }
+		public override int GetCommandID() { return GetNetherBeastUserInfoRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -173,7 +173,7 @@ namespace SELLEVIK.Chopin
 		public int did;
 
 		public static byte CommandID { get { return 242; } }
-		public override byte GetCommandID() { return GetPhotonRoomKeyRequest.CommandID; }
+		public override int GetCommandID() { return GetPhotonRoomKeyRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -195,7 +195,7 @@ namespace SELLEVIK.Chopin
 		public string keyCode;
 
 		public static byte CommandID { get { return 243; } }
-		public override byte GetCommandID() { return GetByPhotonRoomKeyRequest.CommandID; }
+		public override int GetCommandID() { return GetByPhotonRoomKeyRequest.CommandID; }
 	}
 
 	/// <summary>

@@ -1,8 +1,6 @@
 using UnityEngine;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using MasterData = SELLEVIK.Chopin.Master.MasterDataTableAccessor;
-using UserApi = ApiControl.UserApi;
 
 namespace SELLEVIK.Chopin
 {
