@@ -734,6 +734,7 @@ namespace SELLEVIK.Chopin
             for (int i = 0; i < max; ++i)
             {
                 ChatRoomData room_data = list[i];
+                if (room_data.room_id == ignore_room_id_) { continue; }
                 CpChatRoom managed_room = AddManagedRoom(room_data.room_id, room_data.room_type);
                 // Sorted by message id so that rooms get messages in id order.
                 room_data.message_list.Sort((lhs, rhs) => (lhs.chat_message_id - rhs.chat_message_id));
@@ -852,6 +853,86 @@ namespace SELLEVIK.Chopin
             }
             return received_direct_time;
         }
+
+        #region room management (create, join, exit).
+        protected List<ICpChatRoomManagedListener> room_managed_listeners_ = new List<ICpChatRoomManagedListener>();
+        protected CpChatClient chat_client_ = null;
+        protected string exiting_room_id_ = null;
+        protected string ignore_room_id_ = string.Empty;
+
+        public void AddListener(ICpChatRoomManagedListener listener)
+        {
+            if (!room_managed_listeners_.Contains(listener)) { room_managed_listeners_.Add(listener); }
+        }
+
+        public void RemoveListener(ICpChatRoomManagedListener listener)
+        {
+            room_managed_listeners_.Remove(listener);
+        }
+
+        /// <summary>
+        /// Messages of this room are no longer taken in (string.Empty takes all rooms again).
+        /// </summary>
+        public void SetIgnoreRoom(string room_id)
+        {
+            ignore_room_id_ = room_id ?? string.Empty;
+        }
+
+        public void CreateRoom(int room_type) { GetChatClient().CreateChatRom(room_type); }
+        public void JoinRoom(string room_id) { GetChatClient().RequestJoinChatRoom(room_id); }
+        public void ExitRoom(string room_id)
+        {
+            exiting_room_id_ = room_id;
+            GetChatClient().RequestExitChatRoom(room_id);
+        }
+
+        protected CpChatClient GetChatClient()
+        {
+            if (chat_client_ == null)
+            {
+                chat_client_ = new CpChatClient();
+                chat_client_.Setup();
+                chat_client_.AddListener(new RoomResponseListener(this));
+            }
+            return chat_client_;
+        }
+
+        /// <summary>
+        /// Hands the chat client's room responses on to the managed rooms and their listeners.
+        /// </summary>
+        protected class RoomResponseListener : ICpChatClientListener
+        {
+            private readonly CpChatClientFsm owner_;
+            public RoomResponseListener(CpChatClientFsm owner) { owner_ = owner; }
+
+            public void OnStateChanged(Network.CpWebApiPeerState state) { }
+            public void OnReceiveMessage(ChatReceiveMessageResponse response) { }
+            public void OnFinishedSend(ChatSnedMessageResponse response) { }
+            public void OnReceiveRoomList(ChatRoomListResponse response) { }
+            public void OnRoomMeberList(ChatRoomMemberListResponse response) { }
+            public void OnNewNotification(ChatNewNotificationResponse response) { }
+
+            public void OnCreateRoom(CreateChatRoomResponse response)
+            {
+                bool ok = response != null && response.result == 0;
+                string room_id = ok ? response.room_id : string.Empty;
+                owner_.room_managed_listeners_.ToList().ForEach((l) => l.OnCreatedRoom(ok, room_id));
+            }
+
+            public void OnJoinRoom(JoinChatRoomResponse response)
+            {
+                bool ok = response != null && response.result == 0;
+                owner_.room_managed_listeners_.ToList().ForEach((l) => l.OnJoinedRoom(ok));
+            }
+
+            public void OnExitRoom(ExitChatRoomResponse response)
+            {
+                bool ok = response != null && response.result == 0;
+                if (ok) { owner_.RemoveManagedRoom(owner_.exiting_room_id_); }
+                owner_.room_managed_listeners_.ToList().ForEach((l) => l.OnLeavedRoom(ok));
+            }
+        }
+        #endregion
 
         #region ticker, maintenance alert.
         protected List<ITickerListener> target_ticker_listeners_;

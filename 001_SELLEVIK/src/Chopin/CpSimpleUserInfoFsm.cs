@@ -130,7 +130,7 @@ namespace SELLEVIK.Chopin
 					// Takes the first key the dictionary yields, so the order in which queued
 					// users are served is not guaranteed.
 					inquery_user_id_ = simple_userinfo_fsm_.InqueryInfo.First().Key;
-					simple_userinfo_fsm_.UserDetailClient.DoRequest( inquery_user_id_, OnResnponceApi );
+					CpUserDetailClient.DoRequest( inquery_user_id_, OnResnponceApi );
 				}
 				else{
 					// Nothing is queued, so it returns to Idle at once.

@@ -8,7 +8,7 @@ namespace SELLEVIK.Chopin
 	/// <summary>
 	/// Fetches the full details of a single user.
 	/// </summary>
-	public static class CpUserDetailClient
+	public class CpUserDetailClient
 	{
 		public static void DoRequest( long user_id ,System.Action < bool, string, FollowerInfo > callback)
 		{
@@ -19,7 +19,7 @@ namespace SELLEVIK.Chopin
                 {
 					// The reply counts as a success only if the result is NoError, the list is
 					// non-empty and its first entry has the id that was requested.
-					if( response.result != (int)CpWebApiErrorCode.NoError 
+					if( response.result != (int)CpWebApiErrorCode.None 
                         || response.userList.Count <= 0
                         || user_id != response.userList[0].user_id )
 					{

@@ -150,6 +150,7 @@ public class ChatReceiveMessageRequest : RequestBase
     /// <summary>
     /// Unsigned seconds, which can be paired with the server_time returned in the response.
     /// </summary>
+    public string room_id;
     public uint unixtime_stamp;
 }
 
@@ -178,6 +179,7 @@ public class ChatSnedMessageRequest : RequestBase
     /// <summary>
     /// Starts at 0, so a message is sent with notice_message 0 unless the caller sets it.
     /// </summary>
+    public string room_id;
     public int notice_message = 0;
 }
 

@@ -255,7 +255,7 @@ namespace SELLEVIK.Chopin
 			}
 
 			// On any non-NoError status the callback is never invoked.
-			if( status_code != (int)CpWebApiErrorCode.NoError )
+			if( status_code != (int)CpWebApiErrorCode.None )
 			{
 				foreach (GenericClientSettings.kSilentErrorCommands cmd in Enum.GetValues(typeof(GenericClientSettings.kSilentErrorCommands)))
 				{

@@ -21,7 +21,7 @@ namespace SELLEVIK.Chopin
 		/// 211, so check each one rather than assuming a sequence.
 		/// </summary>
 		public static byte CommandID { get { return 210; } }
-		public override byte GetCommandID() { return LinkShellListRequest.CommandID; }
+		public override int GetCommandID() { return LinkShellListRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -42,7 +42,7 @@ namespace SELLEVIK.Chopin
 		public string info;
 
 		public static byte CommandID { get { return 212; } }
-		public override byte GetCommandID() { return LinkShellCreateRequest.CommandID; }
+		public override int GetCommandID() { return LinkShellCreateRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -64,7 +64,7 @@ namespace SELLEVIK.Chopin
 		public string room_id;
 
 		public static byte CommandID { get { return 211; } }
-		public override byte GetCommandID() { return LinkShellDetailRequest.CommandID; }
+		public override int GetCommandID() { return LinkShellDetailRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -102,7 +102,7 @@ namespace SELLEVIK.Chopin
 		public string room_id;
 
 		public static byte CommandID { get { return 235; } }
-		public override byte GetCommandID() { return LinkShellDissolutionRequest.CommandID; }
+		public override int GetCommandID() { return LinkShellDissolutionRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -120,7 +120,7 @@ namespace SELLEVIK.Chopin
 		public string room_id;
 
 		public static byte CommandID { get { return 214; } }
-		public override byte GetCommandID() { return LinkShellWithdrawRequest.CommandID; }
+		public override int GetCommandID() { return LinkShellWithdrawRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -144,7 +144,7 @@ namespace SELLEVIK.Chopin
 		public string room_id;
 
 		public static byte CommandID { get { return 213; } }
-		public override byte GetCommandID() { return LinkShellJoinRequest.CommandID; }
+		public override int GetCommandID() { return LinkShellJoinRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -166,7 +166,7 @@ namespace SELLEVIK.Chopin
 		public Int64 user_id;
 
 		public static byte CommandID { get { return 216; } }
-		public override byte GetCommandID() { return LinkShellJoinAllowRequest.CommandID; }
+		public override int GetCommandID() { return LinkShellJoinAllowRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -185,7 +185,7 @@ namespace SELLEVIK.Chopin
 		public Int64 user_id;
 
 		public static byte CommandID { get { return 217; } }
-		public override byte GetCommandID() { return LinkShellJoinDenyRequest.CommandID; }
+		public override int GetCommandID() { return LinkShellJoinDenyRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -208,7 +208,7 @@ namespace SELLEVIK.Chopin
 		public int authority_level;
 
 		public static byte CommandID { get { return 215; } }
-		public override byte GetCommandID() { return LinkShellChangeAuthorityRequest.CommandID; }
+		public override int GetCommandID() { return LinkShellChangeAuthorityRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -227,7 +227,7 @@ namespace SELLEVIK.Chopin
 		public Int64 user_id;
 
 		public static byte CommandID { get { return 218; } }
-		public override byte GetCommandID() { return LinkShellMemberKickRequest.CommandID; }
+		public override int GetCommandID() { return LinkShellMemberKickRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -245,7 +245,7 @@ namespace SELLEVIK.Chopin
 		public string room_id;
 
 		public static byte CommandID { get { return 236; } }
-		public override byte GetCommandID() { return LinkShellJoinCancelRequest.CommandID; }
+		public override int GetCommandID() { return LinkShellJoinCancelRequest.CommandID; }
 	}
 
 	/// <summary>
@@ -268,7 +268,7 @@ namespace SELLEVIK.Chopin
 		public string info;
 
 		public static byte CommandID { get { return 219; } }
-		public override byte GetCommandID() { return LinkShellUpdateRequest.CommandID; }
+		public override int GetCommandID() { return LinkShellUpdateRequest.CommandID; }
 	}
 
 	/// <summary>
