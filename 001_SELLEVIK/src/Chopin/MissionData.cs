@@ -49,6 +49,10 @@ namespace SELLEVIK.Chopin
         public int reward_type;
         /** 報酬の説明文 */
         public string reward_text;
+        /** mission_group of the daily missions */
+        public const int MISSION_GROUP_DAY = 1;
+        /** mission_group of the extra missions */
+        public const int MISSION_GROUP_EXTRA = 2;
         /** ミッショングループ */
         public int mission_group;
         /** ミッション種別 */
