@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using SELLEVIK.Chopin.Audio;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
-using Debug = SELLEVIK.Chopin.CpDebug;
+using Debug = SELLEVIK.Chopin.Core.CpDebug;
 
 namespace SELLEVIK.Chopin
 {

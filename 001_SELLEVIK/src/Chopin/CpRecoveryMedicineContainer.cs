@@ -54,7 +54,7 @@ namespace SELLEVIK.Chopin
       CpUserRecoveryMedicineInfo current = GetRecoveryMedicineInfo(recovery_medicine_id);
       if (current == null)
       {
-        current = new CpUserRecoveryMedicineInfo(recovery_medicine_id, count);
+        current = new CpUserRecoveryMedicineInfo(recovery_medicine_id, 0);
         RecoveryMedicineInfoList.Add(current);
       }
 
