@@ -62,10 +62,6 @@ namespace SELLEVIK.Chopin
             get;
             set;
         }
-        public ItemDropTable ItemDropTable {
-            get;
-            set;
-        }
         public AbilityInstallTable AbilityInstallTable {
             get;
             set;
@@ -519,6 +515,10 @@ namespace SELLEVIK.Chopin
             set;
         }
         public JobEquipmentTable JobEquipmentTable {
+            get;
+            set;
+        }
+        public ItemDropTable ItemDropTable {
             get;
             set;
         }
