@@ -10,7 +10,7 @@ namespace SELLEVIK
 		/// <summary>
 		/// UI Application class.
 		/// </summary>
-		public class CpApplicationUIBase : global::SELLEVIK.Chopin.Graphic.ICpUIBase
+		public partial class CpApplicationUIBase : global::SELLEVIK.Chopin.Graphic.ICpUIBase
 		{
 			#region customized method
 			/// <summary>

@@ -1,3 +1,4 @@
+using SELLEVIK.Chopin;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

@@ -50,10 +50,10 @@ namespace SELLEVIK.Chopin
         {
 			// Each lookup scans from the start of the list, so recalculating n entries costs about
 			// n squared checks.
-			int equip_count = equipment_container_.EquipmentList.Count;
+			int equip_count = equipment_container_.List.Count;
 			for(int for_cnt = 0; for_cnt < equip_count; ++for_cnt) {
-				if(equipment_container_.EquipmentList[for_cnt].IsCalculated == false) {
-					return equipment_container_.EquipmentList[for_cnt];
+				if(equipment_container_.List[for_cnt].IsCalculated == false) {
+					return equipment_container_.List[for_cnt];
 				}
 			}
 			return null;
@@ -61,7 +61,7 @@ namespace SELLEVIK.Chopin
 
 		private int IndexOfEquipmentContainer(CpEquipmentStatusInfo esi)
         {
-			return equipment_container_.EquipmentList.IndexOf(esi);
+			return equipment_container_.List.IndexOf(esi);
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using SELLEVIK.SERVANT;
 using UnityEngine;
 using SELLEVIK.Chopin.Core;
 using System.Collections.Generic;
