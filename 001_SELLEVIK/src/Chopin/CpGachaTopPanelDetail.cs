@@ -132,7 +132,7 @@ namespace SELLEVIK.Chopin
             esi.LimitBreakRank = CpDefine.LimitBreakMax;
             // Exp is set from the max level before the recalculation, so the recalculated
             // parameters reflect that level.
-            esi.Exp = esi.GetExpByLevel(esi.LevelMax);
+            esi.Exp.Value = esi.GetExpByLevel(esi.LevelMax);
             esi.RecalculateAllParameter();
 
             return esi;

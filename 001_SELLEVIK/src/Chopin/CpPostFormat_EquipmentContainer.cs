@@ -106,8 +106,8 @@ namespace SELLEVIK.Chopin
 
 			einfo.is_deleted_ 	 = esi.Deleted;
 			einfo.equipment_id_  = esi.EquipmentId;
-			einfo.exp_ 			 = esi.Exp;
-			einfo.limitbreak_rank_ 	= esi.LimitBreakRank;
+			einfo.exp_ 			 = esi.Exp.Value;
+			einfo.limitbreak_rank_ 	= esi.LimitBreakRank.Value;
 			einfo.get_timestamp_ = esi.GetTimestamp;
 			einfo.equipment_chara_index_ = esi.EquipmentCharaIndex;
 			einfo.is_favorite_ = esi.Favorite;

@@ -13,7 +13,7 @@ namespace SELLEVIK.Chopin
 	/// <summary>
 	/// ユーザーデータをまとめて扱うクラス
 	/// </summary>
-	public sealed class CpUserInfo : CpSaveData
+	public sealed partial class CpUserInfo : CpSaveData
 	{
 
 		public static readonly int kInitialUserLevel = 1;
