@@ -75,7 +75,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
 
         lua.SetTop(0);
 
-        bool result = CpEquipmentIdInfo.IsValid(_id);
+        bool result = CpEquipmentIdInfo.IsValidEquipmentId(_id);
 
         //push result
         lua.PushBoolean(result);
@@ -123,7 +123,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
 
 
         //push result
-        lua.PushInteger(_self.HeadEquipId);
+        lua.PushInteger(_self.HeadEquipmentId);
         return 1;
     }
 
@@ -140,7 +140,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
         }
 
         CpEquipmentIdInfo _self = CpLuaStackControl.ToInstance(lua, 1) as CpEquipmentIdInfo;
-        _self.HeadEquipId = (int)lua.ToInteger(2);
+        _self.HeadEquipmentId = (int)lua.ToInteger(2);
 
 
         return 0;
@@ -159,7 +159,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
 
 
         //push result
-        lua.PushInteger(_self.ArmorEquipId);
+        lua.PushInteger(_self.ArmorEquipmentId);
         return 1;
     }
 
@@ -173,7 +173,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
         }
 
         CpEquipmentIdInfo _self = CpLuaStackControl.ToInstance(lua, 1) as CpEquipmentIdInfo;
-        _self.ArmorEquipId = (int)lua.ToInteger(2);
+        _self.ArmorEquipmentId = (int)lua.ToInteger(2);
 
 
         return 0;
@@ -192,7 +192,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
 
 
         //push result
-        lua.PushInteger(_self.GauntletEquipId);
+        lua.PushInteger(_self.GauntletEquipmentId);
         return 1;
     }
 
@@ -206,7 +206,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
         }
 
         CpEquipmentIdInfo _self = CpLuaStackControl.ToInstance(lua, 1) as CpEquipmentIdInfo;
-        _self.GauntletEquipId = (int)lua.ToInteger(2);
+        _self.GauntletEquipmentId = (int)lua.ToInteger(2);
 
 
         return 0;
@@ -225,7 +225,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
 
 
         //push result
-        lua.PushInteger(_self.BootsEquipId);
+        lua.PushInteger(_self.BootsEquipmentId);
         return 1;
     }
 
@@ -239,7 +239,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
         }
 
         CpEquipmentIdInfo _self = CpLuaStackControl.ToInstance(lua, 1) as CpEquipmentIdInfo;
-        _self.BootsEquipId = (int)lua.ToInteger(2);
+        _self.BootsEquipmentId = (int)lua.ToInteger(2);
 
 
         return 0;
@@ -258,7 +258,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
 
 
         //push result
-        lua.PushInteger(_self.ShieldEquipId);
+        lua.PushInteger(_self.ShieldEquipmentId);
         return 1;
     }
 
@@ -272,7 +272,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
         }
 
         CpEquipmentIdInfo _self = CpLuaStackControl.ToInstance(lua, 1) as CpEquipmentIdInfo;
-        _self.ShieldEquipId = (int)lua.ToInteger(2);
+        _self.ShieldEquipmentId = (int)lua.ToInteger(2);
 
 
         return 0;
@@ -291,7 +291,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
 
 
         //push result
-        lua.PushInteger(_self.MainWeaponId);
+        lua.PushInteger(_self.MainWeaponEquipmentId);
         return 1;
     }
 
@@ -305,7 +305,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
         }
 
         CpEquipmentIdInfo _self = CpLuaStackControl.ToInstance(lua, 1) as CpEquipmentIdInfo;
-        _self.MainWeaponId = (int)lua.ToInteger(2);
+        _self.MainWeaponEquipmentId = (int)lua.ToInteger(2);
 
 
         return 0;

@@ -132,7 +132,7 @@ public sealed class LuaBind_CpEquipmentLooksInfo : ICpLuaModule
 		if(!lua.IsTable(1)){ return lua.L_Error( "Get_IsInVisibleHead is function not static." ); }
 		var _instance = CpLuaStackControl.ToInstance( lua, 1 ) as CpEquipmentLooksInfo;
 		// The flag is returned as a Lua boolean rather than a number.
-		lua.PushBoolean( _instance.IsInVisibleHead );
+		lua.PushBoolean( _instance.IsInvisibleHead );
 		return 1;
 	}
 	private static int Set_IsInVisibleHead( ILuaState lua )
@@ -141,14 +141,14 @@ public sealed class LuaBind_CpEquipmentLooksInfo : ICpLuaModule
 		var _instance = CpLuaStackControl.ToInstance( lua, 1 ) as CpEquipmentLooksInfo;
 		// ToBoolean follows Lua truthiness: nil, a missing argument and false give false; every
 		// other value gives true, including 0.
-		_instance.IsInVisibleHead = lua.ToBoolean( 2 );
+		_instance.IsInvisibleHead = lua.ToBoolean( 2 );
 		return 0;
 	}
 	private static int Get_IsInVisibleArmor( ILuaState lua )
 	{
 		if(!lua.IsTable(1)){ return lua.L_Error( "Get_IsInVisibleArmor is function not static." ); }
 		var _instance = CpLuaStackControl.ToInstance( lua, 1 ) as CpEquipmentLooksInfo;
-		lua.PushBoolean( _instance.IsInVisibleArmor );
+		lua.PushBoolean( _instance.IsInvisibleArmor );
 		return 1;
 	}
 	private static int Set_IsInVisibleArmor( ILuaState lua )
@@ -156,14 +156,14 @@ public sealed class LuaBind_CpEquipmentLooksInfo : ICpLuaModule
 		if(!lua.IsTable(1)){ return lua.L_Error( "Set_IsInVisibleArmor is function not static." ); }
 		var _instance = CpLuaStackControl.ToInstance( lua, 1 ) as CpEquipmentLooksInfo;
 		// Lua truthiness applies, so passing 0 sets the flag to true.
-		_instance.IsInVisibleArmor = lua.ToBoolean( 2 );
+		_instance.IsInvisibleArmor = lua.ToBoolean( 2 );
 		return 0;
 	}
 	private static int Get_IsInVisibleGauntlet( ILuaState lua )
 	{
 		if(!lua.IsTable(1)){ return lua.L_Error( "Get_IsInVisibleGauntlet is function not static." ); }
 		var _instance = CpLuaStackControl.ToInstance( lua, 1 ) as CpEquipmentLooksInfo;
-		lua.PushBoolean( _instance.IsInVisibleGauntlet );
+		lua.PushBoolean( _instance.IsInvisibleGauntlet );
 		return 1;
 	}
 	private static int Set_IsInVisibleGauntlet( ILuaState lua )
@@ -171,14 +171,14 @@ public sealed class LuaBind_CpEquipmentLooksInfo : ICpLuaModule
 		if(!lua.IsTable(1)){ return lua.L_Error( "Set_IsInVisibleGauntlet is function not static." ); }
 		var _instance = CpLuaStackControl.ToInstance( lua, 1 ) as CpEquipmentLooksInfo;
 		// Only nil and false clear the flag; any other value, 0 included, sets it.
-		_instance.IsInVisibleGauntlet = lua.ToBoolean( 2 );
+		_instance.IsInvisibleGauntlet = lua.ToBoolean( 2 );
 		return 0;
 	}
 	private static int Get_IsInVisibleBoots( ILuaState lua )
 	{
 		if(!lua.IsTable(1)){ return lua.L_Error( "Get_IsInVisibleBoots is function not static." ); }
 		var _instance = CpLuaStackControl.ToInstance( lua, 1 ) as CpEquipmentLooksInfo;
-		lua.PushBoolean( _instance.IsInVisibleBoots );
+		lua.PushBoolean( _instance.IsInvisibleBoots );
 		return 1;
 	}
 	private static int Set_IsInVisibleBoots( ILuaState lua )
@@ -186,7 +186,7 @@ public sealed class LuaBind_CpEquipmentLooksInfo : ICpLuaModule
 		if(!lua.IsTable(1)){ return lua.L_Error( "Set_IsInVisibleBoots is function not static." ); }
 		var _instance = CpLuaStackControl.ToInstance( lua, 1 ) as CpEquipmentLooksInfo;
 		// A missing second argument makes the boots visible, because nil reads as false.
-		_instance.IsInVisibleBoots = lua.ToBoolean( 2 );
+		_instance.IsInvisibleBoots = lua.ToBoolean( 2 );
 		return 0;
 	}
 }

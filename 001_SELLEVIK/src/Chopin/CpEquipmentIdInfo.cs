@@ -14,21 +14,9 @@ namespace SELLEVIK.Chopin
 		public List<int> SubWeaponIdList { get; private set; } = new List<int>();
 		public List<int> AuxiliaryEquipmentIdList { get; private set; } = new List<int>();
 
-		public int HeadEquipId { get { return HeadEquipmentId; } set { HeadEquipmentId = value; } }
-		public int ArmorEquipId { get { return ArmorEquipmentId; } set { ArmorEquipmentId = value; } }
-		public int GauntletEquipId { get { return GauntletEquipmentId; } set { GauntletEquipmentId = value; } }
-		public int BootsEquipId { get { return BootsEquipmentId; } set { BootsEquipmentId = value; } }
-		public int ShieldEquipId { get { return ShieldEquipmentId; } set { ShieldEquipmentId = value; } }
-		public int MainWeaponId { get { return MainWeaponEquipmentId; } set { MainWeaponEquipmentId = value; } }
-
 		public static bool IsValidEquipmentId( int equipment_id )
 		{
 			return equipment_id > 0;
-		}
-
-		public static bool IsValid( int equipment_id )
-		{
-			return IsValidEquipmentId( equipment_id );
 		}
 
 		public void Import( CpEquipmentIdInfo rhs )

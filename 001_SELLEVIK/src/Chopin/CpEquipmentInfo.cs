@@ -52,6 +52,17 @@ namespace SELLEVIK.Chopin
 			BootsId = base_info.BootsId;
 			ShieldId = base_info.ShieldId;
 			MainWeaponId = base_info.MainWeaponId;
+			HeadEquipIndex = base_info.HeadEquipIndex;
+			ArmorEquipIndex = base_info.ArmorEquipIndex;
+			GauntletEquipIndex = base_info.GauntletEquipIndex;
+			BootsEquipIndex = base_info.BootsEquipIndex;
+			ShieldEquipIndex = base_info.ShieldEquipIndex;
+			MainWeaponIndex = base_info.MainWeaponIndex;
+			SubWeaponIndex1 = base_info.SubWeaponIndex1;
+			SubWeaponIndex2 = base_info.SubWeaponIndex2;
+			SubWeaponIndex3 = base_info.SubWeaponIndex3;
+			SubWeaponIndex4 = base_info.SubWeaponIndex4;
+			AuxiliaryEquipmentIndexList.AddRange( base_info.AuxiliaryEquipmentIndexList );
 
 			SubWeaponInfoList = new List<SubWeaponEquipmentInfo>();
 			foreach( var info in base_info.SubWeaponInfoList )
@@ -98,6 +109,28 @@ namespace SELLEVIK.Chopin
 
 		// 補助装備
 		public List<AuxiliaryEquipmentInfo> AuxiliaryEquipmentInfoList { get; private set; }
+
+		#region 装備インデックス（所持装備リスト上の位置）
+		public int HeadEquipIndex { get; set; }
+		public int ArmorEquipIndex { get; set; }
+		public int GauntletEquipIndex { get; set; }
+		public int BootsEquipIndex { get; set; }
+		public int ShieldEquipIndex { get; set; }
+		public int MainWeaponIndex { get; set; }
+		public int SubWeaponIndex1 { get; set; }
+		public int SubWeaponIndex2 { get; set; }
+		public int SubWeaponIndex3 { get; set; }
+		public int SubWeaponIndex4 { get; set; }
+		public List<int> AuxiliaryEquipmentIndexList { get; private set; } = new List<int>();
+		public int[] SubWeaponIndexArray
+		{
+			get { return new[] { SubWeaponIndex1, SubWeaponIndex2, SubWeaponIndex3, SubWeaponIndex4 }; }
+		}
+		public int[] AuxiliaryEquipmentIndexArray
+		{
+			get { return AuxiliaryEquipmentIndexList.ToArray(); }
+		}
+		#endregion
 
 		#region プロパティ
 		public static readonly int kSubWeaponCount = 4; // サブ武器スロット

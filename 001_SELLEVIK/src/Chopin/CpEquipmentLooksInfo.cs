@@ -26,10 +26,6 @@ namespace SELLEVIK.Chopin
 		public int ArmorEquipIndex { get; set; }
 		public int GauntletEquipIndex { get; set; }
 		public int BootsEquipIndex { get; set; }
-		public bool IsInVisibleHead { get { return IsInvisibleHead; } set { IsInvisibleHead = value; } }
-		public bool IsInVisibleArmor { get { return IsInvisibleArmor; } set { IsInvisibleArmor = value; } }
-		public bool IsInVisibleGauntlet { get { return IsInvisibleGauntlet; } set { IsInvisibleGauntlet = value; } }
-		public bool IsInVisibleBoots { get { return IsInvisibleBoots; } set { IsInvisibleBoots = value; } }
 
 		public CpEquipmentLooksInfo() {}
 
