@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using SELLEVIK.Chopin.Core;
-using Debug = SELLEVIK.Chopin.DebugUtility;
+using Debug = SELLEVIK.Chopin.Core.CpDebug;
 using static SELLEVIK.Chopin.EnumDefine;
 
 namespace SELLEVIK.Chopin

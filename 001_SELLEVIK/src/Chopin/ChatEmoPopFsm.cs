@@ -12,7 +12,7 @@ namespace SELLEVIK.Chopin
 	/// Popup state machine: InitState builds the emoticon list, then Finished moves to IdelState;
 	/// Edit and Finished toggle between IdelState and EditState.
 	/// </summary>
-	public class ChatEmoPopFsm : global::SELLEVIK.Chopin.Core.CpStateMachineBehaviourBaseWithManager
+	public class ChatEmoPopFsm : global::SELLEVIK.Chopin.CpStateMachineBehaviourBaseWithManager
 	{
 		public enum StateEvent
 		{

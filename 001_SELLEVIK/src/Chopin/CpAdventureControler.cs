@@ -7,7 +7,6 @@ using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin.Graphic;
 
-using static SELLEVIK.Chopin.VideoGenerator;
 
 namespace SELLEVIK.Chopin
 {
@@ -27,7 +26,7 @@ namespace SELLEVIK.Chopin
         [SerializeField] private CpAdventureMain adventure_main;
         [SerializeField] private CpShadowObject shadow_prefab_;
         [SerializeField] private Shader enemy_shader_;
-        [SerializeField] private VideoGenerator.VideoGenerator video_generator_;
+        [SerializeField] private VideoGenerator video_generator_;
 
         private GameObject table_view_model_;
         private CpGameMain game_main_;

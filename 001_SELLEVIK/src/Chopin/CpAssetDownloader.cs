@@ -6,7 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using SELLEVIK.Chopin.Core;
 using Debug = UnityEngine.Debug;
-using AssetDataList = System.Collections.Generic.List<AssetData>;
+using AssetDataList = System.Collections.Generic.List<SELLEVIK.Chopin.AssetData>;
 using System.Diagnostics;
 
 #pragma warning disable 414

@@ -12,7 +12,7 @@ using PhotonPlayer = PhotonPlayer;
 using System.Linq;
 using static SELLEVIK.Chopin.CpPhotonServerRequest;
 
-using static SELLEVIK.Chopin.Extensions;
+using static Extensions;
 //	CpSceneBaseWithTitlePanelFsm から派生することも可能
 //	CpSceneBaseFsm から派生させると最小単位
 //	CpSceneBaseWithFooterFsm から派生することも可能

@@ -481,32 +481,32 @@ namespace SELLEVIK.Chopin
             get{ return JobTablePeer.GetByPk(job_id_); }
         }
 
-        public EnumDefine.GROWTH_TYPE GrowthTypeHp {
-            get { return (EnumDefine.GROWTH_TYPE)GetGrowthType(1); }
+        public EnumDefine.JOB_GROWTH_TYPE GrowthTypeHp {
+            get { return (EnumDefine.JOB_GROWTH_TYPE)GetGrowthType(1); }
         }
-        public EnumDefine.GROWTH_TYPE GrowthTypeStr {
-            get { return (EnumDefine.GROWTH_TYPE)GetGrowthType(2); }
+        public EnumDefine.JOB_GROWTH_TYPE GrowthTypeStr {
+            get { return (EnumDefine.JOB_GROWTH_TYPE)GetGrowthType(2); }
         }
-        public EnumDefine.GROWTH_TYPE GrowthTypeInt {
-            get { return (EnumDefine.GROWTH_TYPE)GetGrowthType(3); }
+        public EnumDefine.JOB_GROWTH_TYPE GrowthTypeInt {
+            get { return (EnumDefine.JOB_GROWTH_TYPE)GetGrowthType(3); }
         }
-        public EnumDefine.GROWTH_TYPE GrowthTypeVit {
-            get { return (EnumDefine.GROWTH_TYPE)GetGrowthType(4); }
+        public EnumDefine.JOB_GROWTH_TYPE GrowthTypeVit {
+            get { return (EnumDefine.JOB_GROWTH_TYPE)GetGrowthType(4); }
         }
-        public EnumDefine.GROWTH_TYPE GrowthTypeMnd {
-            get { return (EnumDefine.GROWTH_TYPE)GetGrowthType(5); }
+        public EnumDefine.JOB_GROWTH_TYPE GrowthTypeMnd {
+            get { return (EnumDefine.JOB_GROWTH_TYPE)GetGrowthType(5); }
         }
-        public EnumDefine.GROWTH_TYPE GrowthTypeAgi {
-            get { return (EnumDefine.GROWTH_TYPE)GetGrowthType(6); }
+        public EnumDefine.JOB_GROWTH_TYPE GrowthTypeAgi {
+            get { return (EnumDefine.JOB_GROWTH_TYPE)GetGrowthType(6); }
         }
-        public EnumDefine.GROWTH_TYPE GrowthTypeHit {
-            get { return (EnumDefine.GROWTH_TYPE)GetGrowthType(7); }
+        public EnumDefine.JOB_GROWTH_TYPE GrowthTypeHit {
+            get { return (EnumDefine.JOB_GROWTH_TYPE)GetGrowthType(7); }
         }
-        public EnumDefine.GROWTH_TYPE GrowthTypeDodge {
-            get { return (EnumDefine.GROWTH_TYPE)GetGrowthType(8); }
+        public EnumDefine.JOB_GROWTH_TYPE GrowthTypeDodge {
+            get { return (EnumDefine.JOB_GROWTH_TYPE)GetGrowthType(8); }
         }
-        public EnumDefine.GROWTH_TYPE GrowthTypeCri {
-            get { return (EnumDefine.GROWTH_TYPE)GetGrowthType(9); }
+        public EnumDefine.JOB_GROWTH_TYPE GrowthTypeCri {
+            get { return (EnumDefine.JOB_GROWTH_TYPE)GetGrowthType(9); }
         }
 
         public bool IsDummy {

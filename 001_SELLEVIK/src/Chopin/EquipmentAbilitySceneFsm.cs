@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using static SELLEVIK.Chopin.EnumDefine;
 using System.Linq;
 using SELLEVIK.Chopin.Core;
-using Debug = SELLEVIK.Chopin.DebugUtility;
+using Debug = SELLEVIK.Chopin.Core.CpDebug;
 
 namespace SELLEVIK.Chopin
 {

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 namespace SELLEVIK.Chopin
 {
     using UI = UnityEngine.UI;
-    using GRD = Master;
 
     /// <summary>
     /// ステータスビューの親
