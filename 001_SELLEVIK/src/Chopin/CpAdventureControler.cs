@@ -7,6 +7,8 @@ using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Script;
 using SELLEVIK.Chopin.Graphic;
 
+using static SELLEVIK.Chopin.VideoGenerator;
+
 
 namespace SELLEVIK.Chopin
 {

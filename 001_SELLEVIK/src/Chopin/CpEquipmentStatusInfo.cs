@@ -43,7 +43,7 @@ namespace SELLEVIK.Chopin
 		}
 		public EnumDefine.ASSET_CATEGORY AssetCategory { get { return EnumDefine.ASSET_CATEGORY.EQUIP; } }
 		public int EquipmentKind { get { return EquipmentData.EquipmentKind; } }
-		public int EquipmentKindPos { get { return EquipmentData.EquipmentPosition; } }
+		public EnumDefine.EQUIPMENT_KIND_POS EquipmentKindPos { get { return (EnumDefine.EQUIPMENT_KIND_POS)EquipmentData.EquipmentKind; } }
 		public int RarityId { get { return EquipmentData.RarityId; } }
 		public int ModelType { get { return EquipmentData.ModelType; } }
 		public string Name { get { return EquipmentData.Name; } }

@@ -123,6 +123,28 @@ namespace SELLEVIK.Chopin
         }
 
         /// <summary>
+        /// 装備品種別の装備位置
+        /// </summary>
+        public enum EQUIPMENT_KIND_POS
+        {
+            INVALID = 0,
+            PROTECTOR,
+            WEAPON,
+            ITEM
+        }
+
+        /// <summary>
+        /// 装備品種別のジョブ区分
+        /// </summary>
+        public enum EQUIPMENT_KIND_JOB
+        {
+            INVALID = 0,
+            ITEM_PLUS,
+            ITEM_SKILLUP,
+            ITEM_STRENGTHEN
+        }
+
+        /// <summary>
         /// 装備品装備位置
         /// </summary>
         public enum EQUIPMENT_POS
