@@ -423,7 +423,7 @@ namespace SELLEVIK
 					fsm.NetherBeastInfoList.Clear();
 					
 					//エリアリストを取得
-					List<WorldAreaTable.WorldAreaData> area_data_list = master_data.GetSelectableAreaList (0, CpMasterData.AREA_CATEGORY_TYPE.AREA_CATEGORY_NETHER_BEAST);
+					List<WorldAreaTable.WorldAreaData> area_data_list = master_data.GetSelectableAreaList (0, EnumDefine.QUEST_AREA_CATEGORY_TYPE.NETHER_BEAST);
 					
 					// If master data returns no selectable areas, the list stays empty. Any
 					// ToAreaId then finds no match and the area list is shown instead.

@@ -209,9 +209,9 @@ namespace SELLEVIK.Chopin
       }
 
       /// <summary> 能力レベル別パラメータID </summary>
-      public int AbilityStatusId { get; private set; }
+      public int AbilityStatusId { get; internal set; }
       /// <summary> 能力ID </summary>
-      public int AbilityId { get; private set; }
+      public int AbilityId { get; internal set; }
       /// <summary> アセットカテゴリ </summary>
       public EnumDefine.ASSET_CATEGORY AssetCategory { get; private set; }
       /// <summary> 説明 </summary>
@@ -346,6 +346,46 @@ namespace SELLEVIK.Chopin
 
       /// <summary> パッシブをインストールできるコマンド能力ID </summary>
       public int AbilityCommandId { get; private set; }
+        public int Level { get; private set; }
+        public int UseTp { get; private set; }
+        public int HateRate { get; private set; }
+        public int Count { get; private set; }
+        public int DeleteFlg { get; private set; }
+        public int ResistPoison { get; private set; }
+        public int ResistBlind { get; private set; }
+        public int ResistSlow { get; private set; }
+        public int ResistParalysis { get; private set; }
+        public int ResistSilence { get; private set; }
+        public int ResistMute { get; private set; }
+        public int ResistConfusion { get; private set; }
+        public int ResistSleep { get; private set; }
+        public int ResistPetrification { get; private set; }
+        public int ResistStun { get; private set; }
+        public double Hp { get; private set; }
+        public double Tp { get; private set; }
+        public double Str { get; private set; }
+        public double Int { get; private set; }
+        public double Vit { get; private set; }
+        public double Mnd { get; private set; }
+        public double Agi { get; private set; }
+        public double Hit { get; private set; }
+        public double Dodge { get; private set; }
+        public double Cri { get; private set; }
+        public double AbilityRate { get; private set; }
+        public double ElementRate { get; private set; }
+        public double Incidence { get; private set; }
+        public double ElementFire { get; private set; }
+        public double ElementIce { get; private set; }
+        public double ElementWind { get; private set; }
+        public double ElementThunder { get; private set; }
+        public double ElementLight { get; private set; }
+        public double ElementDark { get; private set; }
+        public long CreateTime { get; private set; }
+        public long UpdateTime { get; private set; }
+        public long DeleteTime { get; private set; }
+        public string CreateUserId { get; private set; }
+        public string UpdateUserId { get; private set; }
+        public string DeleteUserId { get; private set; }
     }
   }
 }

@@ -130,11 +130,11 @@ namespace SELLEVIK.Chopin
       //
 
       /// <summary> 能力ID </summary>
-      public int AbilityId { get; private set; }
+      public int AbilityId { get; internal set; }
       /// <summary> アセットカテゴリ </summary>
       public EnumDefine.ASSET_CATEGORY AssetCategory { get; private set; }
       /// <summary> 名称 </summary>
-      public string Name { get; private set; }
+      public string Name { get; internal set; }
       /// <summary> 希少度ID </summary>
       public int RarityId { get; private set; }
       /// <summary> 能力種別 </summary>
@@ -173,6 +173,19 @@ namespace SELLEVIK.Chopin
       public int PassiveType { get; private set; }
       /// <summary> 手札効果対象位置 (0：前衛、1：後衛) </summary>
       public int TargetLocation { get; private set; }
+        public string NameNewline { get; private set; }
+        public string LuaPath { get; private set; }
+        public int TutFlg { get; private set; }
+        public int AbilityCommandTypeId { get; internal set; }
+        public int AbilityTypeId { get; private set; }
+        public int AbilityActionTypeId { get; private set; }
+        public int AbilityRangeTypeId { get; private set; }
+        public int HitMode { get; private set; }
+        public int CriticaMode { get; private set; }
+        public int EquipmentKindJob { get; private set; }
+        public int HateKind { get; private set; }
+        public int HateType { get; private set; }
+        public int DeleteFlg { get; private set; }
     }
   }
 }

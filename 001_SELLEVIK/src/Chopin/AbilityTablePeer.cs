@@ -56,5 +56,18 @@ namespace SELLEVIK.Chopin
 			});
 			return (result != null) ? result : new AbilityPassiveTable.AbilityPassiveData();
 		}
+
+		// The hidden ability: a slot whose ability is not shown yet.
+		public const int HiddenAbilityStatusId = -1;
+		public const int HiddenAbilityId = -1;
+		public const string HiddenAbilityLevel = "?";
+
+		public static AbilityStatusTable.AbilityStatusData GetHiddenAbilityStatus () {
+			return new AbilityStatusTable.AbilityStatusData { AbilityStatusId = HiddenAbilityStatusId, AbilityId = HiddenAbilityId };
+		}
+
+		public static AbilityTable.AbilityData GetHiddenAbility (EnumDefine.ABILITY_COMMAND_TYPE command_type) {
+			return new AbilityTable.AbilityData { AbilityId = HiddenAbilityId, Name = "???", AbilityCommandTypeId = (int)command_type };
+		}
 	}
 }

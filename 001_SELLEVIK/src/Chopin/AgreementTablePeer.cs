@@ -65,5 +65,10 @@ namespace SELLEVIK.Chopin
             }
             return result_str;
         }
+
+        public enum AGREEMENT_TYPE
+        {
+            BEGIN = 1,
+        }
     }
 }

@@ -94,6 +94,18 @@ namespace SELLEVIK.Chopin
             {
                 return (ActionType != EnumDefine.BANNER_ACTION_TYPE.INVALID);
             }
+            public int Value { get; private set; }
+            public int BannerIndicationType { get; private set; }
+            public int BannerIndicationId { get; private set; }
+            public int BannerDetailType { get; private set; }
+            public int BannerDetailId { get; private set; }
+            public int CreateUserId { get; private set; }
+            public int UpdateUserId { get; private set; }
+            public int DeleteFlg { get; private set; }
+            public long OpenTime { get { return OpenDateTime; } }
+            public long CloseTime { get { return CloseDateTime; } }
+            public long CreateTime { get; private set; }
+            public long UpdateTime { get; private set; }
         }
 
         public BannerTable()

@@ -36,6 +36,18 @@ namespace SELLEVIK.Chopin
             public string   animation_state_name_ = string.Empty;
             [CpSerializeField(6, "6")]
             public int      delete_flg_ = 0; 
+            [CpSerializeField(7, "7")]
+            public long create_time_;
+            [CpSerializeField(8, "8")]
+            public string create_user_id_ = string.Empty;
+            [CpSerializeField(9, "9")]
+            public long update_time_;
+            [CpSerializeField(10, "10")]
+            public string update_user_id_ = string.Empty;
+            [CpSerializeField(11, "11")]
+            public long delete_time_;
+            [CpSerializeField(12, "12")]
+            public string delete_user_id_ = string.Empty;
 
             public int	 ChatEmoId 
             {
@@ -79,6 +91,12 @@ namespace SELLEVIK.Chopin
                     return delete_flg_;
                 }
             }
+            public long CreateTime { get { return create_time_; } }
+            public string CreateUserId { get { return create_user_id_; } }
+            public long UpdateTime { get { return update_time_; } }
+            public string UpdateUserId { get { return update_user_id_; } }
+            public long DeleteTime { get { return delete_time_; } }
+            public string DeleteUserId { get { return delete_user_id_; } }
         }
 
         [SerializeField]

@@ -29,6 +29,18 @@ namespace SELLEVIK.Chopin
             public float    value_ = 0; 
             [CpSerializeField(4, "4")]
             public int      delete_flg_ = 0; 
+            [CpSerializeField(5, "5")]
+            public ulong open_date_time_;
+            [CpSerializeField(6, "6")]
+            public ulong close_date_time_;
+            [CpSerializeField(7, "7")]
+            public ulong create_time_;
+            [CpSerializeField(8, "8")]
+            public int create_user_id_;
+            [CpSerializeField(9, "9")]
+            public ulong update_time_;
+            [CpSerializeField(10, "10")]
+            public int update_user_id_;
 
             public int	 ConstantNumberId 
             {
@@ -60,6 +72,12 @@ namespace SELLEVIK.Chopin
                     return delete_flg_;
                 }
             }
+            public ulong OpenDateTime { get { return open_date_time_; } }
+            public ulong CloseDateTime { get { return close_date_time_; } }
+            public ulong CreateTime { get { return create_time_; } }
+            public int CreateUserId { get { return create_user_id_; } }
+            public ulong UpdateTime { get { return update_time_; } }
+            public int UpdateUserId { get { return update_user_id_; } }
         }
 
         [SerializeField]

@@ -1612,5 +1612,59 @@ namespace SELLEVIK.Chopin
             // hold at least one entry.
             return this.UserEnhanceTable.GetAllData.Select(x => x.Level).Max();
         }
+
+        public JobTable.JobData GetJobInfoAtJobId(int job_id)
+        {
+            return this.JobTable.GetAllData.Find(data => data.JobId == job_id) ?? new JobTable.JobData();
+        }
+
+        public AbilityTable.AbilityData GetAbilityInfoAtAbilityId(int ability_id)
+        {
+            return this.AbilityTable.GetAllData.Find(data => data.AbilityId == ability_id) ?? new AbilityTable.AbilityData();
+        }
+
+        public AbilityStatusTable.AbilityStatusData GetAbilityStatusInfoAtAbilityId(int ability_status_id)
+        {
+            return this.AbilityStatusTable.GetAllData.Find(data => data.AbilityStatusId == ability_status_id) ?? new AbilityStatusTable.AbilityStatusData();
+        }
+
+        public WorldDungeonWinningTable.WorldDungeonWinningData[] DungeonWinningData(int world_dungeon_id)
+        {
+            return GetDungeonWinningData(world_dungeon_id).ToArray();
+        }
+
+        /// <summary>敵キャラクタIDのモデル(無ければnull)</summary>
+        public ModelEnemyTable.ModelEnemyData EnemyData(int enemy_character_id)
+        {
+            var enemy = this.EnemyCharacterTable.GetAllData.Find(x => x.EnemyCharacterId == enemy_character_id);
+            return enemy == null ? null : this.ModelEnemyTable.GetAllData.Find(x => x.ModelId == enemy.EnemyModel);
+        }
+
+        public bool CheckClearDungeon(int progres_id, int world_dungeon_id)
+        {
+            return CheckClearedDungeon(world_dungeon_id);
+        }
+
+        public bool CheckClearArea(int progres_id, int world_id, int area_id)
+        {
+            var area_data = GetWorldAreaDataList(world_id).Find(data => data.AreaId == area_id);
+            return area_data != null && CheckClearedArea(area_data.WorldAreaId);
+        }
+
+        public List<WorldAreaTable.WorldAreaData> GetSelectableAreaList(int world_id, EnumDefine.QUEST_AREA_CATEGORY_TYPE area_category_type)
+        {
+            return world_id == 0 ? GetSelectableWorldAreaDataList(area_category_type) : GetSelectableWorldAreaDataList(area_category_type, world_id);
+        }
+
+        public List<WorldDungeonTable.WorldDungeonData> GetSelectableDungeonList(int world_id, int area_id, EnumDefine.QUEST_AREA_CATEGORY_TYPE area_category_type, int progres_id, EnumDefine.QUEST_AREA_DUNGEON_SELECTABLE_TYPE area_dungeon_selectable_type)
+        {
+            var area_data = GetWorldAreaDataList().Find(data => (world_id == 0 || data.WorldId == world_id) && data.AreaId == area_id && data.CategoryType == area_category_type);
+            return area_data == null ? new List<WorldDungeonTable.WorldDungeonData>() : GetSelectableWorldDungeonDataList(area_data.WorldAreaId, area_dungeon_selectable_type);
+        }
+
+        public List<WorldDungeonTable.WorldDungeonData> DungeonList(int world_id, int area_id, EnumDefine.QUEST_AREA_CATEGORY_TYPE area_category_type, int progres_id)
+        {
+            return GetSelectableDungeonList(world_id, area_id, area_category_type, progres_id, EnumDefine.QUEST_AREA_DUNGEON_SELECTABLE_TYPE.PROGRESS);
+        }
     }
 }

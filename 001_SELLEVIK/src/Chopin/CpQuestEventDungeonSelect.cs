@@ -280,7 +280,7 @@ namespace SELLEVIK.Chopin
 					//検索
 					foreach (WorldDungeonRewardTable.WorldDungeonRewardData worldDungeonRewardData in worldDungeonRewardRecords)
 					{
-						if (worldDungeonRewardData.AssetCategoryId == (int)EnumDefine.AssetCategory.GACHA_TICKET)
+						if (worldDungeonRewardData.AssetCategoryId == (int)EnumDefine.ASSET_CATEGORY.GACHA_TICKET)
 						{	
 							//アイテムがガチャチケットだった場合適応
 							reward_data = worldDungeonRewardData;

@@ -114,7 +114,7 @@ namespace SELLEVIK.Chopin
             DungeonInfoList = new System.Collections.Generic.List<CpQuestNbDungeonInfo>();
             // The view type is cast straight to the selectable-type enum, so its values must match
             // that enum.
-            var ws_list = master_data.GetSelectableDungeonList(AreaData.WorldId, AreaData.AreaId, AreaData.CategoryType, AreaData.ProgresId, (CpMasterData.AREA_DUNGEON_SELECTABLE_TYPE)AreaData.ViewType);
+            var ws_list = master_data.GetSelectableDungeonList(AreaData.WorldId, AreaData.AreaId, AreaData.CategoryType, AreaData.ProgresId, (EnumDefine.QUEST_AREA_DUNGEON_SELECTABLE_TYPE)AreaData.ViewType);
             int ws_cnt = ws_list.Count;
             // Walks the selectable list backwards, so the dungeon list shows it in reverse order;
             // cell indexes in the dungeon screen refer to this reversed order.

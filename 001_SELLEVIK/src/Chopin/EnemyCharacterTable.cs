@@ -237,6 +237,44 @@ namespace SELLEVIK.Chopin	{
 			/// 削除フラグ. <p>
 			[CpSerializeField(42, "42")]
 			public int delete_flg_;
+			[CpSerializeField(43, "43")]
+			public int max_hp_;
+			[CpSerializeField(44, "44")]
+			public int max_str_;
+			[CpSerializeField(45, "45")]
+			public int max_vit_;
+			[CpSerializeField(46, "46")]
+			public int max_int_;
+			[CpSerializeField(47, "47")]
+			public int max_mnd_;
+			[CpSerializeField(48, "48")]
+			public int max_agi_;
+			[CpSerializeField(49, "49")]
+			public int max_hit_;
+			[CpSerializeField(50, "50")]
+			public int max_dodge_;
+			[CpSerializeField(51, "51")]
+			public int max_cri_;
+			[CpSerializeField(52, "52")]
+			public int ability_id1_;
+			[CpSerializeField(53, "53")]
+			public int ability_id2_;
+			[CpSerializeField(54, "54")]
+			public int ability_id3_;
+			[CpSerializeField(55, "55")]
+			public int ability_id4_;
+			[CpSerializeField(56, "56")]
+			public int ability_id5_;
+			[CpSerializeField(57, "57")]
+			public int ability_id1_value_;
+			[CpSerializeField(58, "58")]
+			public int ability_id2_value_;
+			[CpSerializeField(59, "59")]
+			public int ability_id3_value_;
+			[CpSerializeField(60, "60")]
+			public int ability_id4_value_;
+			[CpSerializeField(61, "61")]
+			public int ability_id5_value_;
 
 			public int  EnemyCharacterId {get{return enemy_character_id_;}}
 			public int  EnemyModel {get{return enemy_model_;}}
@@ -318,6 +356,33 @@ namespace SELLEVIK.Chopin	{
 			/// The delete flag is only stored; rows carrying it are still returned by GetAllData.
 			/// </summary>
 			public int  DeleteFlg {get{return delete_flg_;}}
+			public int MaxHp { get { return max_hp_; } }
+			public int MaxStr { get { return max_str_; } }
+			public int MaxVit { get { return max_vit_; } }
+			public int MaxInt { get { return max_int_; } }
+			public int MaxMnd { get { return max_mnd_; } }
+			public int MaxAgi { get { return max_agi_; } }
+			public int MaxHit { get { return max_hit_; } }
+			public int MaxDodge { get { return max_dodge_; } }
+			public int MaxCri { get { return max_cri_; } }
+			public int AbilityId1 { get { return ability_id1_; } }
+			public int AbilityId2 { get { return ability_id2_; } }
+			public int AbilityId3 { get { return ability_id3_; } }
+			public int AbilityId4 { get { return ability_id4_; } }
+			public int AbilityId5 { get { return ability_id5_; } }
+			public int AbilityId1Value { get { return ability_id1_value_; } }
+			public int AbilityId2Value { get { return ability_id2_value_; } }
+			public int AbilityId3Value { get { return ability_id3_value_; } }
+			public int AbilityId4Value { get { return ability_id4_value_; } }
+			public int AbilityId5Value { get { return ability_id5_value_; } }
+			public int Lv { get { return level_; } }
+			public int ElementKindId { get { return element_id_; } }
+			public int ResistFire { get { return fire_; } }
+			public int ResistIce { get { return ice_; } }
+			public int ResistWind { get { return wind_; } }
+			public int ResistThunder { get { return thunder_; } }
+			public int ResistLight { get { return light_; } }
+			public int ResistDark { get { return dark_; } }
 		}
 	}
 } // namespace SELLEVIK.Chopin

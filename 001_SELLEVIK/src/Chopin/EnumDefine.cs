@@ -64,6 +64,7 @@ namespace SELLEVIK.Chopin
             SS,
             /// <summary>MW</summary>
             MW,
+            SSR = SS,
         }
 
         /// <summary>
@@ -172,7 +173,12 @@ namespace SELLEVIK.Chopin
             /// <summary>両刃</summary>
             TWO_HANDED,
             /// <summary>双剣</summary>
-            DUAL_SWORD_FLOW
+            DUAL_SWORD_FLOW,
+            RIGHT_HAND,
+            CENTER_HAND,
+            LEFT_HAND,
+            RING,
+            NECKLACE,
         }
 
         /// <summary> 経験値の種類 </summary>
@@ -190,6 +196,8 @@ namespace SELLEVIK.Chopin
             FAITH_LEVEL,
             /// <summary>もーどレベル</summary>
             MYTHIC_LEVEL,
+            EQUIP_STRENGTHEN = EQUIPMENT_LEVEL,
+            LEGENDARY_EQUIP_STRENGTHEN = MYTHIC_LEVEL,
         }
 
         /// <summary>
@@ -241,6 +249,17 @@ namespace SELLEVIK.Chopin
             FAITH_LIMITBREAK,
             /// <summary>フェイス経験値</summary>
             FAITH_EXP,
+            EQUIPMENT_ITEM = FAITH_EXP + 1,
+            ESSENCE,
+            STATUS_UP,
+            CONSUMABLE_ITEM,
+            GUILD_EXP,
+            GUILD_POINT,
+            CRYSTAL = GEM,
+            EQUIPMENT = EQUIP,
+            MATERIAL = MATERIA,
+            EXCHANGE_MATERIAL = MATERIA_EXCHANGE,
+            JP = JOB_EXP,
         }
 
         /// <summary>
@@ -324,7 +343,9 @@ namespace SELLEVIK.Chopin
             /// <summary>スレイヤー装備</summary>
             SLAYER_EQUIP,
             /// <summary>神話武器</summary>
-            MYTHIC_WEAPON
+            MYTHIC_WEAPON,
+            TARGETING_PERFORMER_2 = 2,
+            CHERRY_HEART_7 = 7,
         }
 
         /// <summary>
@@ -338,6 +359,7 @@ namespace SELLEVIK.Chopin
             COMMAND,
             /// <summary>パッシブアビリティ</summary>
             PASSIVE,
+            EXTRA,
         }
 
         /// <summary>
@@ -381,6 +403,7 @@ namespace SELLEVIK.Chopin
             VALOR    = 6,
             /// <summary>レイド</summary>
             RAID     = 7,
+            NETHER_BEAST = 5,
         }
 
         /// <summary>
@@ -408,6 +431,8 @@ namespace SELLEVIK.Chopin
 
             /// <summary> チャレンジクエスト </summary>
             CHALLENGE = 8,
+            RAID,
+            REPORT,
         }
 
 
@@ -446,6 +471,9 @@ namespace SELLEVIK.Chopin
             
             /// <summary>フィールド用オート(ターゲット任意＋近い敵をターゲット)</summary>
             USE_FIELD_AUTO = TARGET_CLEAR | TARGET_NEAR,
+            NOT_USE = 0,
+            IS_ENALBLE = 32,
+            IS_REPLAY = 64,
         }
 
         /// <summary>
@@ -528,7 +556,8 @@ namespace SELLEVIK.Chopin
             FRIENDS = 4,
 
             /// <summary>無し</summary>
-            INVALID = -1
+            INVALID = -1,
+            NONE = INVALID,
         }
 
         /// <summary>
@@ -1289,6 +1318,7 @@ namespace SELLEVIK.Chopin
             MND = 5,             /// <summary> 魔法防御力 </summary>
             DODGE = 8,             /// <summary> 回避力 </summary>
             CRI = 9,             /// <summary> 会心力 </summary>
+            LEVEL = 10,
         };
 
         /// <summary> </summary>
@@ -1322,6 +1352,13 @@ namespace SELLEVIK.Chopin
             /// Value_UpInfo is 5. New colours appended after it keep existing numbers stable.
             /// </summary>
             Value_UpInfo,// 数値UP(inedxが現在装備中より上)
+            WHITE,
+            BLUE,
+            RED,
+            YELLOW,
+            DEEP_RED,
+            CRM_YELLOW,
+            DEFAULT = Default,
         };
 
 
@@ -1557,6 +1594,101 @@ namespace SELLEVIK.Chopin
             ability_id = 0,
             level = 1,
             slot_id = 2,
+        }
+
+        /// <summary>Ability type of a job ability row (JobAbilityData.AbilityType).</summary>
+        public enum JOB_ABILITY_TYPE
+        {
+            INVALID = 0,
+            COMMAND,
+            PASSIVE,
+            MYTHIC,
+        }
+
+        /// <summary>Command type of an ability (AbilityData.AbilityCommandTypeId).</summary>
+        public enum ABILITY_COMMAND_TYPE
+        {
+            INVALID = 0,
+            COMMAND,
+            PASSIVE,
+        }
+
+        /// <summary>Weapon slot positions, numbered as their names say.</summary>
+        public enum WEAPON_POSITION
+        {
+            KNIGHT_SHIELD_5 = 5,
+            TABLE_SHIELD_6 = 6,
+            KNIGHT_GRIP_8 = 8,
+        }
+
+        /// <summary>Protector slot positions (EquipmentData.EquipmentPosition).</summary>
+        public enum PROTECTOR_POSITION
+        {
+            HEAD = EQUIPMENT_POS.HEAD,
+            BODY = EQUIPMENT_POS.BODY,
+            HAND = EQUIPMENT_POS.HAND,
+            BOOTS = EQUIPMENT_POS.LEG,
+        }
+
+        /// <summary>Kind of a world dungeon (WorldDungeonData.Type).</summary>
+        public enum WORLD_DUNGEON_TYPE
+        {
+            NORMAL = 1,
+            BOSS,
+            ROOP,
+        }
+
+        /// <summary>Reward kind of a world dungeon (WorldDungeonData.Type).</summary>
+        public enum DUNGEON_TYPE
+        {
+            NORMAL = 1,
+            MONEY,
+            EXP,
+        }
+
+        /// <summary>What the argument of an enemy pickup request names (argType).</summary>
+        public enum ENEMY_PICKUP_DATA_ARG_TYPE
+        {
+            ENEMY_PIKKUP_ID = 1,
+            WORLD_DUNGEON,
+        }
+
+        /// <summary>The home banner's enemy pickup request argument (argType).</summary>
+        public enum BANNER_ENEMY_PIKKUP
+        {
+            ENEMY_PIKKUP_ID = ENEMY_PICKUP_DATA_ARG_TYPE.ENEMY_PIKKUP_ID,
+        }
+
+        /// <summary>Skydome kinds (BattleSceneInfo.SkydomeData).</summary>
+        public enum SKYDOME
+        {
+            FIELD = 0,
+            BATTLE,
+        }
+
+        /// <summary>Gacha actions, by the asset category they spend (gachaAction.acid).</summary>
+        public enum ACTION
+        {
+            USE_TICKET = ASSET_CATEGORY.GACHA_TICKET,
+        }
+
+        /// <summary>Gacha roll icons; OTHER is the one of a gacha with no job.</summary>
+        public enum Roll
+        {
+            OTHER = 0,
+        }
+
+        /// <summary>User enhance kinds, by their asset category (UserEnhanceData.AssetCategoryId).</summary>
+        public enum USER_ENHANCE_TYPE
+        {
+            EQUIPMENT_SEPCIAL = USER_ENHANCE_ASSET_CATEGORY.SUPPORT_EQUIP,
+            SUBWEAPON_ADD_DEPOT = USER_ENHANCE_ASSET_CATEGORY.SUB_WEPON,
+        }
+
+        /// <summary>Action of an equipment set request (act).</summary>
+        public enum EQUIPMENT_SET_NO_CHECK_AND_SEND
+        {
+            SELECTED = 1,
         }
 
         /// <summary>Battle command type IDs sent by the debug tools (CpBattleCommandContainer.CommandType).</summary>

@@ -241,8 +241,32 @@ namespace SELLEVIK.Chopin
 			
 			[CpSerializeField(35, "35")]
 			public int delete_flg_ = 0;
+			[CpSerializeField(36, "36")]
+			public int resist_fire_;
+			[CpSerializeField(37, "37")]
+			public int resist_ice_;
+			[CpSerializeField(38, "38")]
+			public int resist_wind_;
+			[CpSerializeField(39, "39")]
+			public int resist_thunder_;
+			[CpSerializeField(40, "40")]
+			public int resist_light_;
+			[CpSerializeField(41, "41")]
+			public int resist_dark_;
+			[CpSerializeField(42, "42")]
+			public string thumb_small_path_ = string.Empty;
+			[CpSerializeField(43, "43")]
+			public int equipment_limitbreak_type_;
 			public int DeleteFlg                     { get { return delete_flg_; } }
 
+			public int ResistFire { get { return resist_fire_; } }
+			public int ResistIce { get { return resist_ice_; } }
+			public int ResistWind { get { return resist_wind_; } }
+			public int ResistThunder { get { return resist_thunder_; } }
+			public int ResistLight { get { return resist_light_; } }
+			public int ResistDark { get { return resist_dark_; } }
+			public string ThumbSmallPath { get { return thumb_small_path_; } }
+			public int EquipmentLimitbreakType { get { return equipment_limitbreak_type_; } }
 		}
 	}
 }

@@ -119,6 +119,10 @@ namespace SELLEVIK.Chopin
             /// </summary>
             [CpSerializeField(14, "14")]
             public int delete_flg_;
+            [CpSerializeField(15, "15")]
+            public int master_flg_;
+            [CpSerializeField(16, "16")]
+            public int ability_status_id_;
 
 
             //コンストラクタ
@@ -175,6 +179,9 @@ namespace SELLEVIK.Chopin
             public int DeleteFlg { get { return this.delete_flg_; } }
 
 
+            public int MasterFlg { get { return master_flg_; } }
+            public int AbilityStatusId { get { return ability_status_id_; } }
+            public int Level { get { return job_level_; } }
         }//class JobAbilityData
 
     }//class JobAbilityTable

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace SELLEVIK.Chopin
@@ -50,6 +51,16 @@ namespace SELLEVIK.Chopin
             // Ordered by JobLevel ascending; an unknown job yields an empty array. Deleted rows
             // are not filtered.
             return GetTable().GetAllData.Where(n => n.JobId == job_id).OrderBy(n => n.JobLevel).ToArray();
+        }
+
+        public static IEnumerable<JobAbilityTable.JobAbilityData> GetByAndOverLevel(int job_id, int job_level)
+        {
+            return GetTable().GetAllData.Where(n => n.JobId == job_id && n.JobLevel >= job_level).OrderBy(n => n.JobLevel);
+        }
+
+        public static IEnumerable<JobAbilityTable.JobAbilityData> GetByAndLessLevel(int job_id, int job_level)
+        {
+            return GetTable().GetAllData.Where(n => n.JobId == job_id && n.JobLevel <= job_level).OrderBy(n => n.JobLevel);
         }
     }
 }

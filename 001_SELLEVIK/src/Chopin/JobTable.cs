@@ -111,6 +111,84 @@ namespace SELLEVIK.Chopin
             /// </summary>
             [CpSerializeField(11, "11")]
             public int delete_flg_;
+            [CpSerializeField(12, "12")]
+            public int max_level_;
+            [CpSerializeField(13, "13")]
+            public int hp_;
+            [CpSerializeField(14, "14")]
+            public int str_;
+            [CpSerializeField(15, "15")]
+            public int vit_;
+            [CpSerializeField(16, "16")]
+            public int int_;
+            [CpSerializeField(17, "17")]
+            public int mnd_;
+            [CpSerializeField(18, "18")]
+            public int agi_;
+            [CpSerializeField(19, "19")]
+            public int hit_;
+            [CpSerializeField(20, "20")]
+            public int dodge_;
+            [CpSerializeField(21, "21")]
+            public int cri_;
+            [CpSerializeField(22, "22")]
+            public int max_hp_;
+            [CpSerializeField(23, "23")]
+            public int max_str_;
+            [CpSerializeField(24, "24")]
+            public int max_vit_;
+            [CpSerializeField(25, "25")]
+            public int max_int_;
+            [CpSerializeField(26, "26")]
+            public int max_mnd_;
+            [CpSerializeField(27, "27")]
+            public int max_agi_;
+            [CpSerializeField(28, "28")]
+            public int max_hit_;
+            [CpSerializeField(29, "29")]
+            public int max_dodge_;
+            [CpSerializeField(30, "30")]
+            public int max_cri_;
+            [CpSerializeField(31, "31")]
+            public int resist_fire_;
+            [CpSerializeField(32, "32")]
+            public int resist_ice_;
+            [CpSerializeField(33, "33")]
+            public int resist_wind_;
+            [CpSerializeField(34, "34")]
+            public int resist_thunder_;
+            [CpSerializeField(35, "35")]
+            public int resist_light_;
+            [CpSerializeField(36, "36")]
+            public int resist_dark_;
+            [CpSerializeField(37, "37")]
+            public int resist_poison_;
+            [CpSerializeField(38, "38")]
+            public int resist_blind_;
+            [CpSerializeField(39, "39")]
+            public int resist_slow_;
+            [CpSerializeField(40, "40")]
+            public int resist_paralysis_;
+            [CpSerializeField(41, "41")]
+            public int resist_silence_;
+            [CpSerializeField(42, "42")]
+            public int resist_mute_;
+            [CpSerializeField(43, "43")]
+            public int resist_confusion_;
+            [CpSerializeField(44, "44")]
+            public int resist_sleep_;
+            [CpSerializeField(45, "45")]
+            public int resist_petrification_;
+            [CpSerializeField(46, "46")]
+            public int resist_stun_;
+            [CpSerializeField(47, "47")]
+            public long create_time_;
+            [CpSerializeField(48, "48")]
+            public int create_user_id_;
+            [CpSerializeField(49, "49")]
+            public long update_time_;
+            [CpSerializeField(50, "50")]
+            public int update_user_id_;
 
 
             //コンストラクタ
@@ -160,6 +238,45 @@ namespace SELLEVIK.Chopin
             public int DeleteFlg { get { return this.delete_flg_; } }
 
 
+            public int MaxLevel { get { return max_level_; } }
+            public int Hp { get { return hp_; } }
+            public int Str { get { return str_; } }
+            public int Vit { get { return vit_; } }
+            public int Int { get { return int_; } }
+            public int Mnd { get { return mnd_; } }
+            public int Agi { get { return agi_; } }
+            public int Hit { get { return hit_; } }
+            public int Dodge { get { return dodge_; } }
+            public int Cri { get { return cri_; } }
+            public int MaxHp { get { return max_hp_; } }
+            public int MaxStr { get { return max_str_; } }
+            public int MaxVit { get { return max_vit_; } }
+            public int MaxInt { get { return max_int_; } }
+            public int MaxMnd { get { return max_mnd_; } }
+            public int MaxAgi { get { return max_agi_; } }
+            public int MaxHit { get { return max_hit_; } }
+            public int MaxDodge { get { return max_dodge_; } }
+            public int MaxCri { get { return max_cri_; } }
+            public int ResistFire { get { return resist_fire_; } }
+            public int ResistIce { get { return resist_ice_; } }
+            public int ResistWind { get { return resist_wind_; } }
+            public int ResistThunder { get { return resist_thunder_; } }
+            public int ResistLight { get { return resist_light_; } }
+            public int ResistDark { get { return resist_dark_; } }
+            public int ResistPoison { get { return resist_poison_; } }
+            public int ResistBlind { get { return resist_blind_; } }
+            public int ResistSlow { get { return resist_slow_; } }
+            public int ResistParalysis { get { return resist_paralysis_; } }
+            public int ResistSilence { get { return resist_silence_; } }
+            public int ResistMute { get { return resist_mute_; } }
+            public int ResistConfusion { get { return resist_confusion_; } }
+            public int ResistSleep { get { return resist_sleep_; } }
+            public int ResistPetrification { get { return resist_petrification_; } }
+            public int ResistStun { get { return resist_stun_; } }
+            public long CreateTime { get { return create_time_; } }
+            public int CreateUserId { get { return create_user_id_; } }
+            public long UpdateTime { get { return update_time_; } }
+            public int UpdateUserId { get { return update_user_id_; } }
         }//class JobData
 
     }//class JobTable

@@ -71,6 +71,14 @@ namespace SELLEVIK.Chopin {
 			/// </summary>
 			[CpSerializeField(7, "7")]
 			public int delete_flg_ = 0;
+			[CpSerializeField(8, "8")]
+			public long create_time_;
+			[CpSerializeField(9, "9")]
+			public int create_user_id_;
+			[CpSerializeField(10, "10")]
+			public long update_time_;
+			[CpSerializeField(11, "11")]
+			public int update_user_id_;
 
 			public int MaterialId { get { return material_id_; } }
 			public string Name { get { return name_; } }
@@ -83,6 +91,12 @@ namespace SELLEVIK.Chopin {
 			public string ThumbPath { get { return thumb_path_; } }
 			public string ThumbPass { get { return thumb_path_; } }
 			public int DeleteFlg { get { return delete_flg_; } }
+			public long CreateTime { get { return create_time_; } }
+			public int CreateUserId { get { return create_user_id_; } }
+			public long UpdateTime { get { return update_time_; } }
+			public int UpdateUserId { get { return update_user_id_; } }
+			public int ErementarKindId { get { return element_id_; } }
+			public int Rarity { get { return rarity_id_; } }
 		}
 
 	}

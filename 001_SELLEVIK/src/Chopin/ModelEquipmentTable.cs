@@ -88,6 +88,14 @@ namespace SELLEVIK.Chopin {
 			public int asset_bundle_version_ = 0;
 			[CpSerializeField(12, "12")]
 			public int delete_flg_ = 0;
+			[CpSerializeField(13, "13")]
+			public long create_time_;
+			[CpSerializeField(14, "14")]
+			public string create_user_id_ = string.Empty;
+			[CpSerializeField(15, "15")]
+			public long update_time_;
+			[CpSerializeField(16, "16")]
+			public string update_user_id_ = string.Empty;
 
 			public int ModelEquipmentId { get { return model_equipment_id_; } }
 			public int EquipmentPrefabId { get { return equipment_prefab_id_; } }
@@ -102,6 +110,11 @@ namespace SELLEVIK.Chopin {
 			public int ExLodAttachType { get { return ex_lod_attach_type_; } }
 			public int AssetBundleVersion { get { return asset_bundle_version_; } }
 			public int DeleteFlg { get { return delete_flg_; } }
+			public long CreateTime { get { return create_time_; } }
+			public string CreateUserId { get { return create_user_id_; } }
+			public long UpdateTime { get { return update_time_; } }
+			public string UpdateUserId { get { return update_user_id_; } }
+			public int TargetPoint { get { return attach_point_; } }
 		}
 
 	}

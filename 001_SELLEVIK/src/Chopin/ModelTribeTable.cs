@@ -65,6 +65,16 @@ namespace SELLEVIK.Chopin {
 			public int detail_type_ = 0;
 			[CpSerializeField(6, "6")]
 			public int delete_flg_ = 0;
+			[CpSerializeField(7, "7")]
+			public int asset_bundle_version_;
+			[CpSerializeField(8, "8")]
+			public long create_time_;
+			[CpSerializeField(9, "9")]
+			public string create_user_id_ = string.Empty;
+			[CpSerializeField(10, "10")]
+			public long update_time_;
+			[CpSerializeField(11, "11")]
+			public string update_user_id_ = string.Empty;
 
 			public int ModelTribeId { get { return model_tribe_id_; } }
 			public string AssetBundleName { get { return asset_bundle_name_; } }
@@ -73,6 +83,11 @@ namespace SELLEVIK.Chopin {
 			public int Gender { get { return gender_; } }
 			public int DetailType { get { return detail_type_; } }
 			public int DeleteFlg { get { return delete_flg_; } }
+			public int AssetBundleVersion { get { return asset_bundle_version_; } }
+			public long CreateTime { get { return create_time_; } }
+			public string CreateUserId { get { return create_user_id_; } }
+			public long UpdateTime { get { return update_time_; } }
+			public string UpdateUserId { get { return update_user_id_; } }
 		}
 
 	}

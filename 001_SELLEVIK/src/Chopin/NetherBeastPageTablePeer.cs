@@ -10,6 +10,12 @@ namespace SELLEVIK.Chopin
   /// -----------------------------------------------------------------------------
   public class NetherBeastPageTablePeer
   {
+    /// <summary>Page kinds (NetherBeastPageData.PageType).</summary>
+    public static class TYPE
+    {
+      public const int NEW_YEAR = 1;
+    }
+
     /// <summary>
     /// "NetherBeastPage"テーブルを取得。APIなどでインポートされていない場合はアセットデータを, している場合はキャッシュデータを取得。
     /// </summary>

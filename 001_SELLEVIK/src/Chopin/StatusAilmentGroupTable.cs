@@ -85,6 +85,22 @@ namespace SELLEVIK.Chopin
 			public string update_user_id_ = string.Empty;
 			[CpSerializeField(12, "12")]
 			public int delete_flg_;
+			[CpSerializeField(13, "13")]
+			public string status_ailment_name_ = string.Empty;
+			[CpSerializeField(14, "14")]
+			public string status_ailment_program_name_ = string.Empty;
+			[CpSerializeField(15, "15")]
+			public string discription_ = string.Empty;
+			[CpSerializeField(16, "16")]
+			public int status_ailment_kind_id_;
+			[CpSerializeField(17, "17")]
+			public int status_ailment_overlap_id_;
+			[CpSerializeField(18, "18")]
+			public long create_time_;
+			[CpSerializeField(19, "19")]
+			public string create_user_id_ = string.Empty;
+			[CpSerializeField(20, "20")]
+			public long update_time_;
 
 			public int StatusAilmentGroupId
 			{
@@ -190,6 +206,15 @@ namespace SELLEVIK.Chopin
 				}
 			}
 
+			public string StatusAilmentName { get { return status_ailment_name_; } }
+			public string StatusAilmentProgramName { get { return status_ailment_program_name_; } }
+			public string Discription { get { return discription_; } }
+			public int StatusAilmentKindId { get { return status_ailment_kind_id_; } }
+			public int StatusAilmentOverlapId { get { return status_ailment_overlap_id_; } }
+			public long CreateTime { get { return create_time_; } }
+			public string CreateUserId { get { return create_user_id_; } }
+			public long UpdateTime { get { return update_time_; } }
+			public string AilmentImage { get { return icon_path_; } }
 		}
 	}
 }

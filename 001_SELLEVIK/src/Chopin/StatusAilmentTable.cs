@@ -95,6 +95,20 @@ namespace SELLEVIK.Chopin
 			public int extra_flg_;
 			[CpSerializeField(15, "15")]
 			public int delete_flg_;
+			[CpSerializeField(16, "16")]
+			public float status_ailment_count_;
+			[CpSerializeField(17, "17")]
+			public int status_ailment_time_;
+			[CpSerializeField(18, "18")]
+			public string lua_path_ailment_ = string.Empty;
+			[CpSerializeField(19, "19")]
+			public long create_time_;
+			[CpSerializeField(20, "20")]
+			public string create_user_id_ = string.Empty;
+			[CpSerializeField(21, "21")]
+			public long update_time_;
+			[CpSerializeField(22, "22")]
+			public string update_user_id_ = string.Empty;
 
 			public int StatusAilmentId
 			{
@@ -224,6 +238,15 @@ namespace SELLEVIK.Chopin
 				}
 			}
 
+			public float StatusAilmentCount { get { return status_ailment_count_; } }
+			public int StatusAilmentTime { get { return status_ailment_time_; } }
+			public string LuaPathAilment { get { return lua_path_ailment_; } }
+			public long CreateTime { get { return create_time_; } }
+			public string CreateUserId { get { return create_user_id_; } }
+			public long UpdateTime { get { return update_time_; } }
+			public string UpdateUserId { get { return update_user_id_; } }
+			public string StatusAilmentName { get { return name_; } }
+			public string Discription { get { return description_; } }
 		}
 	}
 }

@@ -47,7 +47,7 @@ namespace SELLEVIK.Chopin
 					}
 
 					// 物理か魔法か
-					ui_.ability_type_b_txt_var.text = ability_info.AbilityData.AttackType == ( int )EnumDefine.ATTACK_TYPE.MAGIC ? "魔法" : "物理";
+					ui_.ability_type_b_txt_var.text = ability_info.AbilityData.AttackType == ( int )EnumDefine.ABILITY_COMMAND_ATTACK_TYPE.MAGICAL ? "魔法" : "物理";
 
 					// 遠距離近距離
 					ui_.ability_type_c_txt_var.text = AbilityAttackActionTypeTablePeer.GetByPrimaryKey( ability_info.AbilityData.AttackActionType ).Name;
