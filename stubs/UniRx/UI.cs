@@ -1,5 +1,5 @@
 // Stand-in for UniRx's uGUI and UnityEvent extensions (Button.OnClickAsObservable,
-// Toggle.OnValueChangedAsObservable, UnityEvent.AsObservable): UI events as observables.
+// Toggle.OnValueChangedAsObservable, UnityEvent.AsObservable, SubscribeToText): UI events as observables.
 using System;
 using System.Reactive.Disposables;
 using UnityEngine.Events;
@@ -34,6 +34,12 @@ namespace UniRx
 				toggle.onValueChanged.AddListener(handler);
 				return Disposable.Create(() => toggle.onValueChanged.RemoveListener(handler));
 			});
+		}
+
+		// Writes each value into the text.
+		public static IDisposable SubscribeToText(this IObservable<string> source, Text text)
+		{
+			return source.Subscribe(value => text.text = value);
 		}
 	}
 }

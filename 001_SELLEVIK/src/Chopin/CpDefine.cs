@@ -4,6 +4,8 @@ namespace SELLEVIK.Chopin
     {
         /// <summary>A request kept in PlayerPrefs: Do when it is to be carried out.</summary>
         public enum CpComplete { Do = 1 }
+        /// <summary>Result codes of the forum password API: empty is success, err7 a character outside half-width alphanumerics, err8 a length outside 8 to 12.</summary>
+        public enum Error { empty = 0, buzinsyo_err7 = 7, buzinsyo_err8 = 8 }
 
         public static string AppStoreUrl
         {

@@ -44,7 +44,8 @@ namespace SELLEVIK.Chopin
             NONE = -1,
             FRIEND = 0, //!< フレンドリスト
             FOLLOW,     //!< フォローリスト
-            FOLLOWER    //!< フォロワーリスト
+            FOLLOWER,   //!< フォロワーリスト
+            FOLLOW_HISTORY
         }
 
         #region UI変数

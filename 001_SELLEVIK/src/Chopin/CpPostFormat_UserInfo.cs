@@ -47,13 +47,13 @@ namespace SELLEVIK.Chopin
 		//--------------------------------
 		public void Import( CpUserInfo user_info ){
 			user_id_	= user_info.UserId;
-			user_name_ 	= user_info.UserName;
+			user_name_ 	= user_info.UserName.Value;
 			user_birth_year_ 	= user_info.UserBirthYear;
 			user_birth_month_	= user_info.UserBirthMonth;
 			// The server's total exp goes into user_exp_.
-			user_exp_ 	= user_info.UserTotalExp;
+			user_exp_ 	= (int)user_info.UserExp.Value;
 			total_power_	= user_info.TotalPower;
-			user_gil_ 	= user_info.UserGil;
+			user_gil_ 	= (int)user_info.UserGil.Value;
 			user_equipment_possession_number_ = user_info.UserEquipmentPossessionNumber;
 			// The character index is always reset to 0 on import, whatever it was before.
 			current_character_index_ = 0;

@@ -106,7 +106,7 @@ namespace SELLEVIK.Chopin
 			{
 				// The owner is expected to be this type; any other owner makes fsm null and the
 				// next line throws.
-				CpSimpleUserInfoFsm fsm = Fsm.Owner as CpSimpleUserInfoFsm;
+				CpSimpleUserInfoFsm fsm = Owner as CpSimpleUserInfoFsm;
 				
 				fsm.SetupEnvironment();
 				
@@ -125,12 +125,12 @@ namespace SELLEVIK.Chopin
 			
 			public override void Enter()
 			{
-				simple_userinfo_fsm_ = Fsm.Owner as CpSimpleUserInfoFsm;
+				simple_userinfo_fsm_ = Owner as CpSimpleUserInfoFsm;
 				if( simple_userinfo_fsm_.InqueryInfo.Count > 0 ){
 					// Takes the first key the dictionary yields, so the order in which queued
 					// users are served is not guaranteed.
 					inquery_user_id_ = simple_userinfo_fsm_.InqueryInfo.First().Key;
-					CpUserDetailClient.DoRequest( inquery_user_id_, OnResnponceApi );
+					GenericClient<UserDetailRequest, UserDetailResponse>.DoRequest( request => request.userIdList = new List<long>{ inquery_user_id_ }, OnResnponceApi );
 				}
 				else{
 					// Nothing is queued, so it returns to Idle at once.

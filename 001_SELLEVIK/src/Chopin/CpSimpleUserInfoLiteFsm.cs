@@ -1,3 +1,4 @@
+using EventId = System.Int32;
 using SELLEVIK.Chopin.Core;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,7 +39,7 @@ namespace SELLEVIK.Chopin
                 sub_job_id_ = response.userList[0].sub_job_id;
                 last_login_date_ = response.userList[0].last_login_date;
                 // The user counts as online only when the ONLINE bit is set in condition_status.
-                is_online_ = (0 != (response.userList[0].condition_status & (int)CpClient_ChopinMession_UserCondition.ONLINE)) ? true : false;
+                is_online_ = (0 != (response.userList[0].condition_status & (int)FollowerInfo.CONDITION_BIT.ONLINE)) ? true : false;
                 user_rank_ = response.userList[0].user_rank;
             }
 

@@ -35,6 +35,8 @@ namespace SELLEVIK.Chopin
 		private long beginner_end_datetime_;
 		[CpSerializeField(11, "fn")]
 		private int user_follow_limit_number_;
+		[CpSerializeField(2, "ic")]
+		private string invite_code_ = string.Empty;
 
 		/// <summary>
 		/// ユーザーステータス
@@ -385,6 +387,41 @@ namespace SELLEVIK.Chopin
 			get; private set;
 		}
 
+		/// <summary>Stamina per nether beast type, as the quest APIs send it.</summary>
+		public CpStaminaContainer StaminaContainer
+		{
+			get; private set;
+		}
+
+		/// <summary>Recovery medicines held.</summary>
+		public CpRecoveryMedicineContainer RecoveryMedicineContainer
+		{
+			get; private set;
+		}
+
+		/// <summary>The code a friend enters to be counted as invited by this user.</summary>
+		public string InviteCode
+		{
+			get { return invite_code_; }
+			set { invite_code_ = value; }
+		}
+
+		/// <summary>TP now and at most, as the TP recovery popups show them.</summary>
+		public int CurrentTp
+		{
+			get; set;
+		}
+		public int TotalTp
+		{
+			get; set;
+		}
+
+		/// <summary>The current character's total power.</summary>
+		public int TotalPower
+		{
+			get { return CpStatusCalculator.Instance.CalculateStatusParameter( this.CurrentCharacter ).TotalPower; }
+		}
+
 		/// <summary>クエスト進行状況</summary>
 		public CpQuestProgress QuestProgress
 		{
@@ -499,6 +536,8 @@ namespace SELLEVIK.Chopin
 			} );
 
 			this.StaminaInfo = new StaminaInfo();
+			this.StaminaContainer = new CpStaminaContainer();
+			this.RecoveryMedicineContainer = new CpRecoveryMedicineContainer();
 
 			this.QuestProgress = new CpQuestProgress();
 

@@ -463,16 +463,16 @@ namespace SELLEVIK.Chopin
         /// </summary>
         protected override void InitStateTableImpl_()
         {
-            state_machine_.AddTransition<Initialize, Main>(StateEvent.Main);
-            state_machine_.AddTransition<Main, UserDetail>(StateEvent.UserDetail);
-            state_machine_.AddTransition<Main, SortPopup>(StateEvent.ListSort);
-            state_machine_.AddTransition<Main, Copy>(StateEvent.UserIdCopy);
+            state_machine_.AddTransition<Initialize, Main>((int)StateEvent.Main);
+            state_machine_.AddTransition<Main, UserDetail>((int)StateEvent.UserDetail);
+            state_machine_.AddTransition<Main, SortPopup>((int)StateEvent.ListSort);
+            state_machine_.AddTransition<Main, Copy>((int)StateEvent.UserIdCopy);
 
-            state_machine_.AddTransition<UserDetail, Main>(StateEvent.Main);
-            state_machine_.AddTransition<SortPopup, Main>(StateEvent.Main);
-            state_machine_.AddTransition<Copy, Main>(StateEvent.Main);
+            state_machine_.AddTransition<UserDetail, Main>((int)StateEvent.Main);
+            state_machine_.AddTransition<SortPopup, Main>((int)StateEvent.Main);
+            state_machine_.AddTransition<Copy, Main>((int)StateEvent.Main);
 
-            state_machine_.AddTransition<Main, ExitScene>(StateEvent.Finished);
+            state_machine_.AddTransition<Main, ExitScene>((int)StateEvent.Finished);
             state_machine_.SetStartState<Initialize>();
         }
 

@@ -157,11 +157,11 @@ namespace SELLEVIK.Chopin {
 				follower.UserRank = member.user_rank;
 				// condition_status is a bit mask, and each flag is tested alone. For example, a
 				// value that has both the Online and IsFollow bits set gives both as true.
-				follower.IsOnline = ((member.condition_status & (int)FriendStatus.Online) != 0);
-				follower.IsFollow = ((member.condition_status & (int)FriendStatus.IsFollow) != 0);
-				follower.IsFollower = ((member.condition_status & (int)FriendStatus.IsFollower) != 0);
-				follower.IsScout = ((member.condition_status & (int)FriendStatus.IsScout) != 0);
-				follower.IsBlacklistUser = ((member.condition_status & (int)FriendStatus.IsBlacklistUser) != 0);
+				follower.IsOnline = ((member.condition_status & (int)FollowerInfo.CONDITION_BIT.ONLINE) != 0);
+				follower.IsFollow = ((member.condition_status & (int)FollowerInfo.CONDITION_BIT.FOLLOW) != 0);
+				follower.IsFollower = ((member.condition_status & (int)FollowerInfo.CONDITION_BIT.FOLLOWER) != 0);
+				follower.IsScout = ((member.condition_status & (int)FollowerInfo.CONDITION_BIT.SCOUT) != 0);
+				follower.IsBlacklistUser = ((member.condition_status & (int)FollowerInfo.CONDITION_BIT.BLACKLIST) != 0);
 				follower.WorldDungeonId = member.world_dungeon_id;
 				// クラン
 				follower.Guild.name = detail_info_.name;

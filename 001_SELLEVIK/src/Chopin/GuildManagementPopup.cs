@@ -385,12 +385,12 @@ namespace SELLEVIK.Chopin
 				info.UserRank = member.user_rank;
 				// condition_status is a bit set; each flag is tested on its own, so a member can
 				// be, for example, online and a follower at the same time.
-				info.IsOnline = ((member.condition_status & (byte)CpUserConstant.CondStatus.ONLINE) != 0 ? true : false);
+				info.IsOnline = ((member.condition_status & (byte)FollowerInfo.CONDITION_BIT.ONLINE) != 0 ? true : false);
 				
-				info.IsFollow = ((member.condition_status & (byte)CpUserConstant.CondStatus.FOLLOW) != 0 ? true : false);
-				info.IsFollower = ((member.condition_status & (byte)CpUserConstant.CondStatus.FOLLOWER) != 0 ? true : false);
-				info.IsScout = ((member.condition_status & (byte)CpUserConstant.CondStatus.INVITE) != 0 ? true : false);
-				info.IsBlacklistUser = ((member.condition_status & (byte)CpUserConstant.CondStatus.BLACKLIST) != 0 ? true : false);
+				info.IsFollow = ((member.condition_status & (byte)FollowerInfo.CONDITION_BIT.FOLLOW) != 0 ? true : false);
+				info.IsFollower = ((member.condition_status & (byte)FollowerInfo.CONDITION_BIT.FOLLOWER) != 0 ? true : false);
+				info.IsScout = ((member.condition_status & (byte)FollowerInfo.CONDITION_BIT.SCOUT) != 0 ? true : false);
+				info.IsBlacklistUser = ((member.condition_status & (byte)FollowerInfo.CONDITION_BIT.BLACKLIST) != 0 ? true : false);
 				info.WorldDungeonId = member.world_dungeon_id;
 
 				// Guild fields are filled only on the member tab. Requesters and invitees are not

@@ -319,45 +319,45 @@ namespace SELLEVIK.Chopin
 
         protected override void InitStateTableImpl_()
         {
-            state_machine_.AddTransition<InitializeState, CheckSubTutorial>((uint)StateEvent.CheckTutorial);
-            state_machine_.AddTransition<CheckSubTutorial, SubTutorial>((uint)StateEvent.SubTutorial);
-            state_machine_.AddTransition<CheckSubTutorial, EntranceState>((uint)StateEvent.Entrance);
-            state_machine_.AddTransition<SubTutorial, EntranceState>((uint)StateEvent.Finished);
+            state_machine_.AddTransition<InitializeState, CheckSubTutorial>((int)StateEvent.CheckTutorial);
+            state_machine_.AddTransition<CheckSubTutorial, SubTutorial>((int)StateEvent.SubTutorial);
+            state_machine_.AddTransition<CheckSubTutorial, EntranceState>((int)StateEvent.Entrance);
+            state_machine_.AddTransition<SubTutorial, EntranceState>((int)StateEvent.Finished);
 
 
-            state_machine_.AddTransition<InitializeState, MoveTopState>((uint)StateEvent.MoveTop);
+            state_machine_.AddTransition<InitializeState, MoveTopState>((int)StateEvent.MoveTop);
 
 
-            state_machine_.AddTransition<EntranceState, CrateGuildState>((uint)StateEvent.CreateGuild);
-            state_machine_.AddTransition<CrateGuildState, EntranceState>((uint)StateEvent.Entrance);
+            state_machine_.AddTransition<EntranceState, CrateGuildState>((int)StateEvent.CreateGuild);
+            state_machine_.AddTransition<CrateGuildState, EntranceState>((int)StateEvent.Entrance);
 
 
-            state_machine_.AddTransition<EntranceState, ExitState>((uint)StateEvent.Exit);
+            state_machine_.AddTransition<EntranceState, ExitState>((int)StateEvent.Exit);
 
 
-            state_machine_.AddTransition<EntranceState, GuildListState>((uint)StateEvent.GuildList);
-            state_machine_.AddTransition<GuildListState, EntranceState>((uint)StateEvent.Entrance);
+            state_machine_.AddTransition<EntranceState, GuildListState>((int)StateEvent.GuildList);
+            state_machine_.AddTransition<GuildListState, EntranceState>((int)StateEvent.Entrance);
 
 
-            state_machine_.AddTransition<EntranceState, SolicitationState>((uint)StateEvent.Solicitation);
-            state_machine_.AddTransition<SolicitationState, EntranceState>((uint)StateEvent.Entrance);
+            state_machine_.AddTransition<EntranceState, SolicitationState>((int)StateEvent.Solicitation);
+            state_machine_.AddTransition<SolicitationState, EntranceState>((int)StateEvent.Entrance);
 
 
-            state_machine_.AddTransition<EntranceState, EnterBegginerGuild>((uint)StateEvent.JoinBegginer);
-            state_machine_.AddTransition<EnterBegginerGuild, EntranceState>((uint)StateEvent.Entrance);
+            state_machine_.AddTransition<EntranceState, EnterBegginerGuild>((int)StateEvent.JoinBegginer);
+            state_machine_.AddTransition<EnterBegginerGuild, EntranceState>((int)StateEvent.Entrance);
 
 
-            state_machine_.AddTransition<CrateGuildState, MoveTopState>((uint)StateEvent.Top);
-            state_machine_.AddTransition<GuildListState, MoveTopState>((uint)StateEvent.MoveTop);
-            state_machine_.AddTransition<SolicitationState, MoveTopState>((uint)StateEvent.MoveTop);
-            state_machine_.AddTransition<EnterBegginerGuild, MoveTopState>((uint)StateEvent.MoveTop);
+            state_machine_.AddTransition<CrateGuildState, MoveTopState>((int)StateEvent.Top);
+            state_machine_.AddTransition<GuildListState, MoveTopState>((int)StateEvent.MoveTop);
+            state_machine_.AddTransition<SolicitationState, MoveTopState>((int)StateEvent.MoveTop);
+            state_machine_.AddTransition<EnterBegginerGuild, MoveTopState>((int)StateEvent.MoveTop);
 
 
-            state_machine_.AddTransition<MoveTopState, TopState>((uint)StateEvent.Top);
-            state_machine_.AddTransition<TopState, ExitState>((uint)StateEvent.Exit);
-            state_machine_.AddTransition<GuildListState, ExitState>((uint)StateEvent.Exit);
-            state_machine_.AddTransition<SolicitationState, ExitState>((uint)StateEvent.Exit);
-            state_machine_.AddTransition<CrateGuildState, ExitState>((uint)StateEvent.Exit);
+            state_machine_.AddTransition<MoveTopState, TopState>((int)StateEvent.Top);
+            state_machine_.AddTransition<TopState, ExitState>((int)StateEvent.Exit);
+            state_machine_.AddTransition<GuildListState, ExitState>((int)StateEvent.Exit);
+            state_machine_.AddTransition<SolicitationState, ExitState>((int)StateEvent.Exit);
+            state_machine_.AddTransition<CrateGuildState, ExitState>((int)StateEvent.Exit);
 
 
             state_machine_.SetStartState<InitializeState>();
@@ -438,11 +438,11 @@ namespace SELLEVIK.Chopin
                 // check.
                 if (scene_.GetGameMain().UserInfo.JoinedGuild())
                 {
-                    scene_.SendEvent((uint)StateEvent.MoveTop);
+                    scene_.SendEvent((int)StateEvent.MoveTop);
                 }
                 else
                 {
-                    scene_.SendEvent((uint)StateEvent.CheckTutorial);
+                    scene_.SendEvent((int)StateEvent.CheckTutorial);
                 }
             }
                 
@@ -555,11 +555,11 @@ namespace SELLEVIK.Chopin
 
 
                     // サブチュートリアルを表示するステートに移行
-                    scene_.SendEvent((uint)StateEvent.SubTutorial);
+                    scene_.SendEvent((int)StateEvent.SubTutorial);
                 }
                 else
                 {
-                    scene_.SendEvent((uint)StateEvent.Entrance);
+                    scene_.SendEvent((int)StateEvent.Entrance);
                 }
             }
         }
@@ -602,7 +602,7 @@ namespace SELLEVIK.Chopin
             {
                 scene_.ShowTutorialPopup(kSubTutorialPopupSearchKey, () =>
                 {
-                    scene_.SendEvent((uint)StateEvent.Finished);
+                    scene_.SendEvent((int)StateEvent.Finished);
                 }, false, null);
             }
 
@@ -769,7 +769,7 @@ namespace SELLEVIK.Chopin
 
                 scene_.SetupGuild.Close(() =>
                 {
-                    scene_.SendEvent((uint)StateEvent.Entrance);
+                    scene_.SendEvent((int)StateEvent.Entrance);
                 });
             }
             
@@ -813,7 +813,7 @@ namespace SELLEVIK.Chopin
                                 // exits instead of showing the top page.
                                 scene_.GetGameMain().UserInfo.ClearGuildInfo();
                                 scene_.guild_info_.is_beginner = false;
-                                scene_.SendEvent((uint)StateEvent.Exit);
+                                scene_.SendEvent((int)StateEvent.Exit);
                                 return;
                             }
 
@@ -826,7 +826,7 @@ namespace SELLEVIK.Chopin
                             // The form is closed without waiting for its animation; Top then goes
                             // to MoveTopState, which fades out before the top page.
                             scene_.SetupGuild.Close();
-                            scene_.SendEvent((uint)StateEvent.Top);
+                            scene_.SendEvent((int)StateEvent.Top);
                         }
                     }
                 , true);
@@ -852,7 +852,7 @@ namespace SELLEVIK.Chopin
                 // the top page is built.
                 scene.FadeOut(() =>
                 {
-                    scene.SendEvent((uint)StateEvent.Top);
+                    scene.SendEvent((int)StateEvent.Top);
                 }, false);
             }
         }
@@ -940,7 +940,7 @@ namespace SELLEVIK.Chopin
             public void OnResourceLoadFailed(string uri, object user_data)
             {
                 scene_.from_top_exit_ = true;
-                scene_.SendEvent((uint)StateEvent.Exit);
+                scene_.SendEvent((int)StateEvent.Exit);
             }
             #endregion
 
@@ -1059,7 +1059,7 @@ namespace SELLEVIK.Chopin
                         {
                             scene_.ShowCommonPopS1Btn(TextTablePeer.GetText(TextTablePeer.KEY.GUILD_95029), () =>
                             {
-                                scene_.SendEvent((uint)StateEvent.Exit);
+                                scene_.SendEvent((int)StateEvent.Exit);
                             }, "ＯＫ");
                         }
                         else
@@ -1149,7 +1149,7 @@ namespace SELLEVIK.Chopin
                 scene_.from_top_exit_ = true;
 
 
-                scene_.SendEvent((uint)StateEvent.Exit);
+                scene_.SendEvent((int)StateEvent.Exit);
             }
 
 
@@ -1200,7 +1200,7 @@ namespace SELLEVIK.Chopin
                                 scene_.GetGameMain().UserInfo.ClearGuildInfo();
                                 scene_.from_top_exit_ = true;
                                 scene_.guild_info_.is_beginner = false;
-                                scene_.SendEvent((uint)StateEvent.Exit);
+                                scene_.SendEvent((int)StateEvent.Exit);
                                 return;
                             }
 
@@ -1293,7 +1293,7 @@ namespace SELLEVIK.Chopin
                         {
                             scene_.ShowCommonPopS1Btn(response.detail, () =>
                             {
-                                scene_.SendEvent((uint)StateEvent.Entrance);
+                                scene_.SendEvent((int)StateEvent.Entrance);
                             }, "ＯＫ");
                         }
                     }, true);
@@ -1337,7 +1337,7 @@ namespace SELLEVIK.Chopin
                             {
                                 scene_.GetGameMain().UserInfo.ClearGuildInfo();
                                 scene_.guild_info_.is_beginner = false;
-                                scene_.SendEvent((uint)StateEvent.Exit);
+                                scene_.SendEvent((int)StateEvent.Exit);
                                 return;
                             }
 
@@ -1394,14 +1394,14 @@ namespace SELLEVIK.Chopin
 
                             scene_.ShowCommonPopS1Btn(text, () =>
                             {
-                                scene_.SendEvent((uint)StateEvent.MoveTop);
+                                scene_.SendEvent((int)StateEvent.MoveTop);
                             }, "ＯＫ");
                         }
                         else
                         {
                             scene_.ShowCommonPopS1Btn(response.detail, () =>
                             {
-                                scene_.SendEvent((uint)StateEvent.Entrance);
+                                scene_.SendEvent((int)StateEvent.Entrance);
                             }, "ＯＫ");
                         }
                     }, true);
@@ -1436,7 +1436,7 @@ namespace SELLEVIK.Chopin
                     RequestJoinBeginnerGuild();
                 }, () =>
                 {
-                    scene_.SendEvent((uint)StateEvent.Entrance);
+                    scene_.SendEvent((int)StateEvent.Entrance);
                 }, "ＯＫ", "キャンセル");
             }
             #endregion
@@ -1626,7 +1626,7 @@ namespace SELLEVIK.Chopin
 
                 scene_.GuildList.Close(() =>
                 {
-                    scene_.SendEvent((uint)StateEvent.Entrance);
+                    scene_.SendEvent((int)StateEvent.Entrance);
                 });
             }
 
@@ -1716,7 +1716,7 @@ namespace SELLEVIK.Chopin
                             {
                                 scene_.GetGameMain().UserInfo.ClearGuildInfo();
                                 scene_.guild_info_.is_beginner = false;
-                                scene_.SendEvent((uint)StateEvent.Exit);
+                                scene_.SendEvent((int)StateEvent.Exit);
                                 return;
                             }
 
@@ -1726,7 +1726,7 @@ namespace SELLEVIK.Chopin
                             scene_.guild_info_.guild_badge_ = false;
 
 
-                            scene_.SendEvent((uint)StateEvent.MoveTop);
+                            scene_.SendEvent((int)StateEvent.MoveTop);
                         }
                     }, true);
             }
@@ -1955,7 +1955,7 @@ namespace SELLEVIK.Chopin
 
                 scene_.GuildSolicitation.Close(() =>
                     {
-                        scene_.SendEvent((uint)StateEvent.Entrance);
+                        scene_.SendEvent((int)StateEvent.Entrance);
                     });
             }
 
@@ -1995,7 +1995,7 @@ namespace SELLEVIK.Chopin
                             {
                                 scene_.GetGameMain().UserInfo.ClearGuildInfo();
                                 scene_.guild_info_.is_beginner = false;
-                                scene_.SendEvent((uint)StateEvent.Exit);
+                                scene_.SendEvent((int)StateEvent.Exit);
                                 return;
                             }
 
@@ -2005,7 +2005,7 @@ namespace SELLEVIK.Chopin
                             scene_.guild_info_.beginner_badge_ = response.beginner_badge > 0;
 
 
-                            scene_.SendEvent((uint)StateEvent.MoveTop);
+                            scene_.SendEvent((int)StateEvent.MoveTop);
                         }
                     }
             , true);
@@ -2119,7 +2119,7 @@ namespace SELLEVIK.Chopin
 
                         scene_.GuildEntrance.Close(() =>
                         {
-                            scene_.SendEvent((uint)StateEvent.CreateGuild);
+                            scene_.SendEvent((int)StateEvent.CreateGuild);
                         });
                     }
                     break;
@@ -2133,7 +2133,7 @@ namespace SELLEVIK.Chopin
 
                         scene_.GuildEntrance.Close(() =>
                         {
-                            scene_.SendEvent((uint)StateEvent.GuildList);
+                            scene_.SendEvent((int)StateEvent.GuildList);
                         });
                     }
                     break;
@@ -2147,7 +2147,7 @@ namespace SELLEVIK.Chopin
 
                         scene_.GuildEntrance.Close(() =>
                         {
-                            scene_.SendEvent((uint)StateEvent.Solicitation);
+                            scene_.SendEvent((int)StateEvent.Solicitation);
                         });
                     }
                     break;
@@ -2176,7 +2176,7 @@ namespace SELLEVIK.Chopin
                     {
                         scene_.GuildEntrance.Close(() =>
                         {
-                            scene_.SendEvent((uint)StateEvent.JoinBegginer);
+                            scene_.SendEvent((int)StateEvent.JoinBegginer);
                         });
                     }
                     break;
@@ -2194,7 +2194,7 @@ namespace SELLEVIK.Chopin
 
                 scene_.GuildEntrance.Close(() =>
                 {
-                    scene_.SendEvent((uint)StateEvent.Exit);
+                    scene_.SendEvent((int)StateEvent.Exit);
                 });
             }
         }

@@ -816,7 +816,7 @@ namespace SELLEVIK.Chopin
 					info.TotalPow = mem.total_pow;
 					info.LastLoginDate = mem.last_login_date;
 					info.SetMainJobExp((int)mem.main_job_exp);
-					info.SetSubJobExp((int)mem.sub_job_exp, 0);
+					info.SetSubJobExp((int)mem.sub_job_exp);
 					info.SetUserExp((int)mem.user_exp);
 					info.UserRank = (int)mem.user_rank;
 					// condition_status is a bit set: 1 online, 2 following, 4 follower, 8 scout,
@@ -825,7 +825,6 @@ namespace SELLEVIK.Chopin
 					info.IsOnline = (mem.condition_status & 1) != 0;
 					info.IsFollow = (mem.condition_status & 2) != 0;
 					info.IsFollower = (mem.condition_status & 4) != 0;
-					info.IsMutalFollow = info.IsFollow && info.IsFollower;
 					info.IsScout = (mem.condition_status & 8) != 0;
 					info.IsBlacklistUser = (mem.condition_status & 16) != 0;
 					// FollowerInfoデータをセット
@@ -835,7 +834,7 @@ namespace SELLEVIK.Chopin
 					{
 						// In the plain detail list, tapping a member opens that user's profile.
 						// Selecting members is only possible in the management window.
-						scene.ShowUserDetail(mem.user_id, null, false, true, null);
+						scene.ShowUserDetail(mem.user_id, null, false, true, true, null);
 					});
 				});
 			});
@@ -1482,7 +1481,7 @@ namespace SELLEVIK.Chopin
 						info.TotalPow = mem.total_pow;
 						info.LastLoginDate = mem.last_login_date;
 						info.SetMainJobExp((int)mem.main_job_exp);
-						info.SetSubJobExp((int)mem.sub_job_exp, 0);
+						info.SetSubJobExp((int)mem.sub_job_exp);
 						info.SetUserExp((int)mem.user_exp);
 						info.UserRank = (int)mem.user_rank;
 						// The same bit layout of condition_status is used in SetupMembersList and
@@ -1490,7 +1489,6 @@ namespace SELLEVIK.Chopin
 						info.IsOnline = (mem.condition_status & 1) != 0;
 						info.IsFollow = (mem.condition_status & 2) != 0;
 						info.IsFollower = (mem.condition_status & 4) != 0;
-						info.IsMutalFollow = info.IsFollow && info.IsFollower;
 						info.IsScout = (mem.condition_status & 8) != 0;
 						info.IsBlacklistUser = (mem.condition_status & 16) != 0;
 						// FollowerInfoデータをセット
@@ -1566,14 +1564,13 @@ namespace SELLEVIK.Chopin
 						info.TotalPow = mem.total_pow;
 						info.LastLoginDate = mem.last_login_date;
 						info.SetMainJobExp((int)mem.main_job_exp);
-						info.SetSubJobExp((int)mem.sub_job_exp, 0);
+						info.SetSubJobExp((int)mem.sub_job_exp);
 						info.SetUserExp((int)mem.user_exp);
 						info.UserRank = (int)mem.user_rank;
 						// Applicants use the same bit layout of condition_status as members.
 						info.IsOnline = (mem.condition_status & 1) != 0;
 						info.IsFollow = (mem.condition_status & 2) != 0;
 						info.IsFollower = (mem.condition_status & 4) != 0;
-						info.IsMutalFollow = info.IsFollow && info.IsFollower;
 						info.IsScout = (mem.condition_status & 8) != 0;
 						info.IsBlacklistUser = (mem.condition_status & 16) != 0;
 

@@ -161,7 +161,7 @@ namespace SELLEVIK.Chopin
 
 			// The -1 and 0 are passed through as they stand; the title shows the dungeon name and
 			// its stamina cost.
-			title_cell_.SetupParamater(fsm, 0, world_dungeon_data.WorldDungeonName, world_dungeon_data.StaminaNumber, -1);
+			title_cell_.SetupParamater(fsm, 0, world_dungeon_data.WorldDungeonName, world_dungeon_data.StaminaNumber, -1, null);
 
 			if(go_info_ == null)
 			{

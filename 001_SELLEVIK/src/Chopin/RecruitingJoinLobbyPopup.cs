@@ -167,7 +167,7 @@ namespace SELLEVIK.Chopin
             // SetUp requires title_, attribute_icon_, stamina_info_ and both buttons to have been
             // found in Awake.
             title_.text = world_dungeon_data.WorldDungeonName;
-            attribute_icon_.sprite = fsm_.GetSpriteManager().GetSprite(CpItemIcon.GetElementIconSpriteName(world_area_data.Attribute));
+            attribute_icon_.sprite = fsm_.GetSpriteManager().GetSprite(CpItemIcon.GetElementIconSpriteName((EnumDefine.Element)world_area_data.Attribute));
 
             if (host_data_object_ != null)
             {
