@@ -193,9 +193,9 @@ namespace SELLEVIK.Chopin
 			{
 				var fsm = Owner as CpFollowLimitExtendFsm;
 				var param = new CpCrystalBuySceneFsm.SceneParam();
-				param.CompleteCallback = OnFinishCrystalBuy;
-				param.ExecuteType = CpCrystalBuySceneFsm.SceneParam.EXECUTE_TYPE.LIST;
-				param.DisplayType = CpCrystalBuySceneFsm.SceneParam.DISPLAY_TYPE.NORMAL;
+				param.callback = OnFinishCrystalBuy;
+				param.executeType = CpCrystalBuySceneFsm.SceneParam.EXECUTE_TYPE.LIST;
+				param.displayType = CpCrystalBuySceneFsm.SceneParam.DISPLAY_TYPE.NORMAL;
 				// The gem shop scene is pushed over this one; its callback returns to Idle, where
 				// the player can try again with the new balance.
 				fsm.PushScene("CrystalBuy", param);

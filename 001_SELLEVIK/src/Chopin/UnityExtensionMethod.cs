@@ -34,11 +34,6 @@ namespace SELLEVIK.Chopin
 			}
 		}
 
-		public static void TryGetComponent<T>(this GameObject target, Action<T> action) where T : Component
-		{
-			target.transform.TryGetComponent(action);
-		}
-
 		public static void TryGetComponent<T>(this Component target, Action<T> action) where T : Component
 		{
 			T component = target.GetComponent<T>();
@@ -47,6 +42,8 @@ namespace SELLEVIK.Chopin
 				action(component);
 			}
 		}
+
+		public static void TryGetComponent<T>(this GameObject target, Action<T> action) where T : Component { TryGetComponent(target.transform, action); }
 
 		public static void TryGetComponentInChildren<T>(this Component target, Action<T> action) where T : Component
 		{
@@ -58,7 +55,7 @@ namespace SELLEVIK.Chopin
 		}
 
 		/// <summary>Shows "-" where a name is not set.</summary>
-		public static void NotSettingString(Text text)
+		public static void NotSettingString(this Text text)
 		{
 			text.text = "-";
 		}
