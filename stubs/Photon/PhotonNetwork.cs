@@ -100,6 +100,7 @@ public class RoomInfo
 	// PUN's older names.
 	public int playerCount { get { return PlayerCount; } }
 	public int maxPlayers { get { return MaxPlayers; } }
+	public string name { get { return Name; } }
 }
 
 public class Room : RoomInfo

@@ -255,6 +255,15 @@ namespace SELLEVIK.Chopin
             return false;
         }
 
+        /// <summary>
+        /// Sends the queued messages of every room now; only the running client (StartState) sends.
+        /// </summary>
+        public bool Force_SendMessage()
+        {
+            var start = state_machine_.CurrentState as StartState;
+            return start != null && start.Force_SendMessage();
+        }
+
         public bool IsStoped()
         {
             Type state = state_machine_.CurrentStateType;
