@@ -47,7 +47,10 @@ namespace SELLEVIK.Chopin.Core
 			set { this.start_parameter_ = value;}
 		}
 
-		public void SendEvent( int event_id ) { SendEvent( event_id, null ); }
+		public void SendEvent( int event_id )
+		{
+			SendEvent( event_id, null );
+		}
 
 		public virtual void SendEvent( int event_id, object param )
 		{
