@@ -345,9 +345,9 @@ namespace SELLEVIK
 			public void LoadSprite(string url, object user_data, global::System.Action<UnityEngine.Sprite[], object> callback)
 			{
 				if (string.IsNullOrEmpty(url)) {
-					// An empty or null url completes at once with no sprites and a fresh user-data
-					// object instead of the caller's, and nothing is recorded as pending.
-					callback(new UnityEngine.Sprite[0], new SELLEVIK.Chopin.Graphic.CpSpriteLoadUserData());
+					// An empty or null url completes at once with no sprites and the caller's user data,
+					// and nothing is recorded as pending.
+					callback(new UnityEngine.Sprite[0], user_data);
 					return;
 				}
 				

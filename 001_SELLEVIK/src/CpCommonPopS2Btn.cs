@@ -47,6 +47,7 @@ public class CpCommonPopS2Btn : CpApplicationPopupUIBase {
 		ui_.btn_cancel_var.onClick.RemoveAllListeners();
 		ui_.btn_ok_var.onClick.AddListener(OnClickOk);
 		ui_.btn_cancel_var.onClick.AddListener(OnClickCancel);
+		SetBackgroundButtonEvent(OnClickClose);
 
 		ui_.btn_ok_text.text = ok_btn_string;
 		ui_.btn_cancel_text.text = cancel_btn_string;
@@ -88,6 +89,12 @@ public class CpCommonPopS2Btn : CpApplicationPopupUIBase {
 		}
 	}
 
+	private void OnClickClose() {
+		if (OnClickCloseEvent != null) {
+			OnClickCloseEvent();
+		}
+	}
+
 	/// <summary>
 	/// Sets the event.
 	/// </summary>
@@ -112,6 +119,7 @@ public class CpCommonPopS2Btn : CpApplicationPopupUIBase {
 	public void ClearEvent(){
 		OnClickOkEvent = null;
 		OnClickCancelEvent = null;
+		OnClickCloseEvent = null;
 	}
 
 	protected override void OnDestroy() {
@@ -185,6 +193,11 @@ public class CpCommonPopS2Btn : CpApplicationPopupUIBase {
 	/// Cancel押下時
 	/// </summary>
 	public event Action OnClickCancelEvent;
+
+	/// <summary>
+	/// 背景押下で閉じる時
+	/// </summary>
+	public event Action OnClickCloseEvent;
 
 	#region inner
 	private class Components : ITransformToClassBinder{

@@ -18,4 +18,17 @@ public static class Extensions
         // returns true, because IndexOf of "" is 0.
         return source != null && toCheck != null && source.IndexOf(toCheck, comp) >= 0;
     }
+
+    /// <summary>
+    /// Adds the item unless the list already holds it, so each value is kept at most once.
+    /// </summary>
+    public static bool TryAdd<T>(this System.Collections.Generic.List<T> list, T item)
+    {
+        if (list.Contains(item))
+        {
+            return false;
+        }
+        list.Add(item);
+        return true;
+    }
 }

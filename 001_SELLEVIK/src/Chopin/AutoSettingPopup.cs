@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
+using SELLEVIK.Chopin.Core;
 
 namespace SELLEVIK.Chopin {
 	/// <summary>

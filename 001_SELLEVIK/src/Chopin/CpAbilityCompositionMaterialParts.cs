@@ -55,7 +55,7 @@ namespace SELLEVIK.Chopin
                     break;
                 case EnumDefine.ITEM_TYPE.GIL:
                     _name = CpDefine.GilName;
-                    own_num = user_info_.UserGil;
+                    own_num = (int)user_info_.UserGil.Value;
                     break;
                 case EnumDefine.ITEM_TYPE.EQUIP:
                     EquipmentTable.EquipmentData eq_ = EquipmentTablePeer.GetByPk(item_id);

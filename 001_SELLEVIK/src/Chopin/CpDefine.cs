@@ -76,6 +76,10 @@ namespace SELLEVIK.Chopin
 
         public static readonly string MaxString = "最大";
 
+        /// <summary>通貨名</summary>
+        public static readonly string GemName = "ジェム";
+        public static readonly string GilName = "ギル";
+
         /// <summary>マスクタイプ能力</summary>
         public static readonly string CommandAbilityMaskName = "ability_c_bg";
         /// <summary>マスクタイプパッシブアビリティ</summary>

@@ -360,7 +360,7 @@ namespace SELLEVIK.Chopin
 
 				// Loading is asynchronous; the model is placed in OnModelLoadSuccess through this
 				// listener.
-				this.manager_.Load(bundle_path, this);
+				this.manager_.Load(bundle_path, this, null);
 			}
 			else if(data_.DisplayType == 2)
 			{
@@ -421,15 +421,15 @@ namespace SELLEVIK.Chopin
 			switch (cate) 
 			{
 			case EnumDefine.ASSET_CATEGORY.GEM:
-				icon.SetElement (global::EnumDefine.Element.NON);
+				icon.SetElement (EnumDefine.Element.NON);
 				icon.SetItemImage (cate, 0, null);
 				break;
 			case EnumDefine.ASSET_CATEGORY.GIL:
-				icon.SetElement (global::EnumDefine.Element.NON);
+				icon.SetElement (EnumDefine.Element.NON);
 				icon.SetItemImage (cate, 0, null);
 				break;
 			case EnumDefine.ASSET_CATEGORY.MATERIA:
-				icon.SetElement (global::EnumDefine.Element.NON);
+				icon.SetElement (EnumDefine.Element.NON);
 				icon.SetItemImage (cate, asset_id, null);
 				break;
 			case EnumDefine.ASSET_CATEGORY.EQUIP:

@@ -65,6 +65,10 @@ namespace SELLEVIK.Chopin
 			LimitBreakRank.Subscribe( _ => IsCalculated = false );
 		}
 
+		public CpEquipmentStatusInfo( int equipment_id, EnumDefine.Element element ) : this() { EquipmentId = equipment_id; Element = element; }
+
+		public CpEquipmentStatusInfo RecalculateLvMaxParameter() { Exp.Value = MaxExp; RecalculateAllParameter(); return this; }
+
 		public bool IsValid()
 		{
 			return UserEquipmentId != CpEquipmentInfoBase.kNotSetUserEquipmentId && EquipmentId > 0;

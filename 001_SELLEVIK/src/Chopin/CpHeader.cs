@@ -87,6 +87,14 @@ public class CpHeader : Graphic.ICpUIBase
 		SetHeaderType(header_type);
 	}
 
+	/// <summary>
+	/// The sub-headers follow the user info's reactive values, so only the kept info is replaced.
+	/// </summary>
+	public void UpdateParam(CpUserInfo user_info)
+	{
+		user_info_ = user_info;
+	}
+
 	public void UpdateHappyPower(HappyPowerInfo happy_power_info)
 	{
 		// A null info leaves the event panel's previous parameters in place rather than clearing

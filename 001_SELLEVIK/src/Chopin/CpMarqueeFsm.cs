@@ -76,7 +76,7 @@ namespace SELLEVIK.Chopin
 				}
 				// No transition is registered from this state on Finished, so the event only
 				// matters if the table adds one.
-				Fsm.SendEvent(StateEvent.Finished);
+				Fsm.SendEvent((int)StateEvent.Finished);
 			}
 
 		}
@@ -112,7 +112,7 @@ namespace SELLEVIK.Chopin
 				marquee_fsm_.self_transform_.anchoredPosition	= new Vector2(marquee_fsm_.start_pos_x_, 0);
 				// Pause before scrolling starts.
 				yield return new WaitForSeconds(3.0f);
-				Fsm.SendEvent(StateEvent.Finished);
+				Fsm.SendEvent((int)StateEvent.Finished);
 			}
 		}
 
@@ -203,7 +203,7 @@ namespace SELLEVIK.Chopin
 				SetText( text ) ;
 
 				// Restarts from WaitState, which resets the position and pauses before scrolling.
-				state_machine_.SendEvent( StateEvent.ReStart ) ;
+				state_machine_.SendEvent( (int)StateEvent.ReStart ) ;
 			}
 		}
 
@@ -305,10 +305,10 @@ namespace SELLEVIK.Chopin
 		/// </summary>
 		protected override void InitStateTable()
 		{
-			state_machine_.AddAnyTransition<IdleState>		(StateEvent.Reset );
+			state_machine_.AddAnyTransition<IdleState>		((int)StateEvent.Reset );
 			// A ReStart from any state, including mid-scroll, goes back to WaitState.
-			state_machine_.AddAnyTransition<WaitState>		(StateEvent.ReStart );
-			state_machine_.AddTransition<WaitState, InfinityLoopState>	(StateEvent.Finished );
+			state_machine_.AddAnyTransition<WaitState>		((int)StateEvent.ReStart );
+			state_machine_.AddTransition<WaitState, InfinityLoopState>	((int)StateEvent.Finished );
 			state_machine_.SetStartState<IdleState>() ;
 		}
 	}

@@ -43,6 +43,12 @@ namespace SELLEVIK.Chopin
 		public CpOtherContactCordPop ContactCordPop { get; set; }
 		public List<CpOtherInfo> OtherList { get; set; }
 
+		/// <summary>List index of the menu pages (Currentindex); 0 is the top list.</summary>
+		public enum MenusIndex
+		{
+			Top = 0,
+		}
+
 		public enum Badge
 		{
 			Friend,

@@ -584,8 +584,7 @@ namespace SELLEVIK.Chopin
             (PurchaseStartResponse response) =>
             {
                 callback.Invoke(response);
-            },
-            useEncrypt: true);
+            });
         }
 
         private void ServerPurchaseCommit()
@@ -600,8 +599,7 @@ namespace SELLEVIK.Chopin
                 request.purchaseData = mNpPurchaseReceiptData.Receipt;
                 request.dataSignature = mNpPurchaseReceiptData.Signature;
             },
-            OnPurchaseCommitResponse,
-            useEncrypt: true);
+            OnPurchaseCommitResponse);
         }
 
         private void ServerPurchaseInquiry(string productId, Action<PurchaseInquiryResponse> callback)
@@ -614,8 +612,7 @@ namespace SELLEVIK.Chopin
             (PurchaseInquiryResponse response) =>
             {
                 callback.Invoke(response);
-            },
-            useEncrypt: true);
+            });
         }
         #endregion
 

@@ -146,6 +146,21 @@ namespace SELLEVIK.Chopin
             // Passes a new object so GenericData is never null on this overload.
             Request(complete_callback, new object());
         }
+        /// <summary>
+        /// Queues a request whose end is told to the listener: the get events for TcpGetAll, the
+        /// post events for the other types.
+        /// </summary>
+        public void Request(RequestType type, ICpSaveSyncListener listener)
+        {
+            Request((is_succeede, message, user_data) => {
+                bool is_get = type == RequestType.TcpGetAll;
+                if (is_succeede) {
+                    if (is_get) listener.OnSuccessed_GetSaveSync(type, user_data); else listener.OnSuccessed_PostSaveSync(type, user_data);
+                } else {
+                    if (is_get) listener.OnFailed_GetSaveSync(type, user_data); else listener.OnFailed_PostSaveSync(type, user_data);
+                }
+            });
+        }
         public void CleaeAllRequest()
         {
             foreach (var info in RequestQueue)

@@ -649,7 +649,7 @@ namespace SELLEVIK.Chopin {
             if (managedScene_ != null) {
                 managedScene_.AddUI(goSceneUIRoot,
                     includeInactive : includeInactive,
-                    uiGroupType : uiGroupType,
+                    groupType : uiGroupType,
                     searchMode : searchMode,
                     keywords: keywords);
             }
@@ -670,7 +670,7 @@ namespace SELLEVIK.Chopin {
         protected virtual void SaveManagedUI(int uiGroupType = -1, params string[] keywords) {
             if (managedScene_ != null) {
                 managedScene_.SaveUISettings(
-                    uiGroupType : uiGroupType,
+                    groupType : uiGroupType,
                     keywords : keywords);
             }
         }
@@ -681,7 +681,7 @@ namespace SELLEVIK.Chopin {
         protected virtual void RestoreManagedUI(int uiGroupType = -1, params string[] keywords) {
             if (managedScene_ != null) {
                 managedScene_.RestoreUISettings(
-                    uiGroupType : uiGroupType,
+                    groupType : uiGroupType,
                     keywords : keywords);
             }
         }
@@ -693,7 +693,7 @@ namespace SELLEVIK.Chopin {
             if (managedScene_ != null) {
                 managedScene_.EnableUISettings(
                     enable,
-                    uiGroupType : uiGroupType,
+                    groupType : uiGroupType,
                     keywords : keywords);
             }
         }
@@ -755,9 +755,9 @@ namespace SELLEVIK.Chopin {
             }
 
             // シーン情報を初期化する.
-            managedScene_ = SceneManager.GetScene(scene_name_:sceneName, scene_type_:sceneType);
+            managedScene_ = SceneManager.GetScene(sceneName:sceneName, sceneType:sceneType);
             if (managedScene_ == null) {
-                managedScene_ = SceneManager.AddScene(scene_name_:sceneName, scene_type_:sceneType);
+                managedScene_ = SceneManager.AddScene(sceneName:sceneName, sceneType:sceneType);
             }
         }
 

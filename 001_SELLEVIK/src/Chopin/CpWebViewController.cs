@@ -205,7 +205,7 @@ namespace SELLEVIK.Chopin {
         return;
       }
 
-      if (webview_.IsAccess(NpWebViewAccessType.BackPage)) {
+      if (webview_.IsAccess(NpWebViewAccessType.Back)) {
         // ページを戻る.
         webview_.BackPage();
 

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using SELLEVIK.Chopin.Core;
+using UniRx;
 
 namespace SELLEVIK.Chopin
 {

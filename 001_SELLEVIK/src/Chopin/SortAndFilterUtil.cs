@@ -221,7 +221,7 @@ namespace SELLEVIK.Chopin
 
 			if ( info.EquipmentPositionFilters.Count > 0 )
 			{
-				key_info_list.RemoveAll( key_info => !info.EquipmentPositionFilters.Contains( key_info.EquipmentStatusInfo.EquipmentKindPos ) );
+				key_info_list.RemoveAll( key_info => !info.EquipmentPositionFilters.Contains( (EnumDefine.EQUIPMENT_POS)key_info.EquipmentStatusInfo.EquipmentData.EquipmentPosition ) );
 			}
 			
 			if ( info.AbilityTypeFilters.Count > 0 )

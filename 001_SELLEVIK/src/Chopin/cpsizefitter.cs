@@ -46,6 +46,26 @@ namespace SELLEVIK.Chopin {
             }
         }
         /// <summary>
+        /// The model's size on x/z from its skinned renderers' boxes (mesh, local or world boxes as
+        /// calc_ says), scaled by size_rate_ and the model's scale, never below zero.
+        /// </summary>
+        private void CalcST(Transform target, out Vector3 len) {
+            float xmax = 0f, xmin = 0f, zmax = 0f, zmin = 0f;
+            bool first = true;
+            foreach (var renderer in target.GetComponentsInChildren<SkinnedMeshRenderer>(true)) {
+                Bounds bounds = calc_ == CalcType.Shared ? renderer.sharedMesh.bounds
+                              : calc_ == CalcType.Bound ? renderer.localBounds : renderer.bounds;
+                if (bounds.extents == Vector3.zero) { continue; }
+                xmax = first ? bounds.max.x : Mathf.Max(xmax, bounds.max.x);
+                xmin = first ? bounds.min.x : Mathf.Min(xmin, bounds.min.x);
+                zmax = first ? bounds.max.z : Mathf.Max(zmax, bounds.max.z);
+                zmin = first ? bounds.min.z : Mathf.Min(zmin, bounds.min.z);
+                first = false;
+            }
+            len = CalcLen(xmax, xmin, zmax, zmin) * (size_rate_ * target.lossyScale.x);
+            len = Vector3.Max(len, Vector3.zero);
+        }
+        /// <summary>
         /// Returns the marker size from the model's x/z extents; y is always 1. For LenRadius,
         /// spans 3 and 4 give a diagonal of 5 on both axes.
         /// </summary>

@@ -49,7 +49,7 @@ namespace UnityEngine.EventSystems
 
     public abstract class PointerInputModule : BaseInputModule { }
 
-    public class StandaloneInputModule : PointerInputModule
+    public partial class StandaloneInputModule : PointerInputModule
     {
         public override void Process() { }
     }

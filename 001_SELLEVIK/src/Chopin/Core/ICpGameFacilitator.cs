@@ -149,7 +149,7 @@ namespace SELLEVIK.Chopin.Core
 		/// <param name="name"></param>
 		/// <param name="start_param"></param>
 
-		public void StartScene(string name, object start_param)
+		public void StartScene(string name, object start_param = null)
 		{
 			// タスクをキューに入れる.
 
