@@ -360,7 +360,7 @@ namespace SELLEVIK.Chopin
 
 				// Loading is asynchronous; the model is placed in OnModelLoadSuccess through this
 				// listener.
-				this.manager_.Load(bundle_path, this);
+				this.manager_.Load(bundle_path, this, null);
 			}
 			else if(data_.DisplayType == 2)
 			{
