@@ -227,7 +227,7 @@ namespace SELLEVIK
 					battle_scene_info.MasterData = game_main.MasterData;
 					battle_scene_info.WorldData = invited_quest.WorldData;
 					battle_scene_info.WorldId = invited_quest.DungeonData.WorldId;
-					battle_scene_info.AreaData = invited_quest.AreaData;
+					battle_scene_info.WorldAreaData = invited_quest.AreaData;
 					battle_scene_info.AreaId = invited_quest.DungeonData.AreaId;
 					battle_scene_info.WorldDungeonData = invited_quest.DungeonData;
 					battle_scene_info.WorldDungeonId = invited_quest.DungeonData.WorldDungeonId;

@@ -78,7 +78,8 @@ namespace SELLEVIK.Chopin
 
             // The Lua is set up before assets are loaded, so a failed setup leaves the character's
             // assets as they were.
-            if(lua_.SetUp(data, system, accessor, 0.0f) == false)
+            if(lua_.SetUp(data, system, accessor, 0.0f, 0.0f) == false)
+
             {
                 return SetUpLuaFailed;
             }

@@ -60,6 +60,9 @@ public class CpBattleActionLuaObject : ActionLuaObject
 		}
 
 		ara.data_ = ability;
+		var owned = chara.GetParameter().GetBaseParameter().AbilityIDList.Find(x => x.AbilityID == ability.AbilityId);
+		ara.level_ = owned != null ? owned.AbilityLevel : 1;
+
 		ara.lua_function_ = this;
 		ara.recast_rate_ = 0;
 

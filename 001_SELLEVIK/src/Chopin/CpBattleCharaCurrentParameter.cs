@@ -187,5 +187,43 @@ namespace SELLEVIK.Chopin
 		{
 			user_type_ = t;
 		}
+
+		/// <summary>
+		/// 状態異常耐性の表: a base and an added resistance per ailment; each Get is their sum.
+		/// </summary>
+		public class StatusTable
+		{
+			private CpBattleCharaParameter.STATUS_STATE_RESIST base_ = new CpBattleCharaParameter.STATUS_STATE_RESIST();
+			private CpBattleCharaParameter.STATUS_STATE_RESIST add_ = new CpBattleCharaParameter.STATUS_STATE_RESIST();
+
+			public void Init(CpBattleCharaParameter.STATUS_STATE_RESIST base_resist, CpBattleCharaParameter.STATUS_STATE_RESIST add_resist)
+			{
+				base_ = base_resist.Clone();
+				add_ = add_resist.Clone();
+			}
+
+			public int GetPoison() { return base_.resist_poison_ + add_.resist_poison_; }
+			public int GetBlind() { return base_.resist_blind_ + add_.resist_blind_; }
+			public int GetSlow() { return base_.resist_slow_ + add_.resist_slow_; }
+			public int GetParalysis() { return base_.resist_paralysis_ + add_.resist_paralysis_; }
+			public int GetSilence() { return base_.resist_silence_ + add_.resist_silence_; }
+			public int GetMute() { return base_.resist_mute_ + add_.resist_mute_; }
+			public int GetConfusion() { return base_.resist_confusion_ + add_.resist_confusion_; }
+			public int GetSleep() { return base_.resist_sleep_ + add_.resist_sleep_; }
+			public int GetPetrification() { return base_.resist_petrification_ + add_.resist_petrification_; }
+			public int GetStun() { return base_.resist_stun_ + add_.resist_stun_; }
+
+			public void AddPoison(int base_value, int add_value) { base_.resist_poison_ += base_value; add_.resist_poison_ += add_value; }
+			public void AddBlind(int base_value, int add_value) { base_.resist_blind_ += base_value; add_.resist_blind_ += add_value; }
+			public void AddSlow(int base_value, int add_value) { base_.resist_slow_ += base_value; add_.resist_slow_ += add_value; }
+			public void AddParalysis(int base_value, int add_value) { base_.resist_paralysis_ += base_value; add_.resist_paralysis_ += add_value; }
+			public void AddSilence(int base_value, int add_value) { base_.resist_silence_ += base_value; add_.resist_silence_ += add_value; }
+			public void AddMute(int base_value, int add_value) { base_.resist_mute_ += base_value; add_.resist_mute_ += add_value; }
+			public void AddConfusion(int base_value, int add_value) { base_.resist_confusion_ += base_value; add_.resist_confusion_ += add_value; }
+			public void AddSleep(int base_value, int add_value) { base_.resist_sleep_ += base_value; add_.resist_sleep_ += add_value; }
+			public void AddPetrification(int base_value, int add_value) { base_.resist_petrification_ += base_value; add_.resist_petrification_ += add_value; }
+			public void AddStun(int base_value, int add_value) { base_.resist_stun_ += base_value; add_.resist_stun_ += add_value; }
+		}
 	}
 }
+

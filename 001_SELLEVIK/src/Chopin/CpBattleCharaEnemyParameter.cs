@@ -17,6 +17,11 @@ namespace SELLEVIK.Chopin
 		public int EnemyCharacterId = 0;
 		public int dead_flg_ = 0;
 
+		public int DropTableID { get; set; }
+		public int Exp { get; set; }
+		public int JobExp { get; set; }
+		public int Gil { get; set; }
+
 		public int AIID
 		{
 			get { return ai_id_; }
@@ -47,12 +52,12 @@ namespace SELLEVIK.Chopin
 		}
 
 		/// <summary>
-		/// Write-only from outside; read the result through IsBoss, which treats any non-zero value
-		/// as a boss.
+		/// Any non-zero value is a boss (IsBoss).
 		/// </summary>
 		public int BossFlg
 		{
-			private get { return boss_flg_; }
+			get { return boss_flg_; }
+
 			set { boss_flg_ = value; }
 		}
 

@@ -118,6 +118,38 @@ namespace SELLEVIK.Chopin
             return ability_id_list_.Count;
         }
 
+        public int MaxAbilitySlot()
+        {
+            return kMaxAbilitySlot;
+        }
+
+        public int MaxBattlePassive()
+        {
+            return kMaxBattlePassive;
+        }
+
+        public int GetAbilityID(int index)
+        {
+            return GetAbilityData(index).AbilityID;
+        }
+
+        public int GetBattlePassiveNum()
+        {
+            return battle_passive_list_.Count;
+        }
+
+        /// <summary>
+        /// -1 for an index outside the passive list.
+        /// </summary>
+        public int GetBattlePassiveID(int index)
+        {
+            if (index < 0 || index >= battle_passive_list_.Count)
+            {
+                return -1;
+            }
+            return battle_passive_list_[index].AbilityID;
+        }
+
 
         /// <summary>
         /// An index outside the list returns a fresh placeholder with ID -1, asset category 0 and
@@ -196,6 +228,44 @@ namespace SELLEVIK.Chopin
             /// サブ職種データ
             /// </summary>
             public int sub_job_ = -1;
+            /// <summary>
+            /// レベル
+            /// </summary>
+            public int lv_ = 1;
+            /// <summary>
+            /// 種族
+            /// </summary>
+            public int tribe_ = 0;
+            /// <summary>
+            /// タイプキラー
+            /// </summary>
+            public int type_killer_ = 0;
+            /// <summary>
+            /// 種族キラー
+            /// </summary>
+            public int kind_killer_ = 0;
+
+            public void Copy(PERSONAL_DATA src)
+            {
+                hp_ = src.hp_; str_ = src.str_; int_ = src.int_; vit_ = src.vit_; mnd_ = src.mnd_; agi_ = src.agi_;
+                hit_ = src.hit_; dodge_ = src.dodge_; cri_ = src.cri_; ai_id_ = src.ai_id_; name_ = src.name_;
+                total_power_ = src.total_power_; main_job_ = src.main_job_; sub_job_ = src.sub_job_;
+                lv_ = src.lv_; tribe_ = src.tribe_; type_killer_ = src.type_killer_; kind_killer_ = src.kind_killer_;
+            }
+
+            public int GetLv() { return lv_; }
+            public int GetTribe() { return tribe_; }
+            public int GetTypeKiller() { return type_killer_; }
+            public int GetKindKiller() { return kind_killer_; }
+            public int GetStr() { return str_; }
+            public int GetInt() { return int_; }
+            public int GetVit() { return vit_; }
+            public int GetMnd() { return mnd_; }
+            public int GetHit() { return hit_; }
+            public int GetDodge() { return dodge_; }
+            public int GetCri() { return cri_; }
+            public int GetAIID() { return ai_id_; }
+            public int GetSubJobID() { return sub_job_; }
 
             public string GetName()
             {
@@ -232,6 +302,21 @@ namespace SELLEVIK.Chopin
             /// 現在の武器種類
             /// </summary>
             public int kind_ = -1;
+            /// <summary>
+            /// 現在の武器タイプ
+            /// </summary>
+            public int type_ = -1;
+
+            public void Copy(WEAPON_DATA src)
+            {
+                kind_ = src.kind_;
+                type_ = src.type_;
+            }
+
+            public int GetWeaponType()
+            {
+                return type_;
+            }
 
             public int GetWeaponKind()
             {
@@ -268,6 +353,13 @@ namespace SELLEVIK.Chopin
             /// 闇属性
             /// </summary>
             public int resist_dark_;
+
+            public int GetFire() { return resist_fire_; }
+            public int GetIce() { return resist_ice_; }
+            public int GetWind() { return resist_wind_; }
+            public int GetThunder() { return resist_thunder_; }
+            public int GetLight() { return resist_light_; }
+            public int GetDark() { return resist_dark_; }
         }
 
         /// <summary>
@@ -315,7 +407,13 @@ namespace SELLEVIK.Chopin
             /// 気絶
             /// </summary>
             public int resist_stun_;
+
+            public STATUS_STATE_RESIST Clone()
+            {
+                return (STATUS_STATE_RESIST)MemberwiseClone();
+            }
         }
+
 
         /// <summary>
         /// Ability entry with ID, asset category and level; ID -1 marks an empty entry.

@@ -71,6 +71,10 @@ namespace SELLEVIK.Chopin
             /// ステータスの継続時間
             /// </summary>
             private float time_ = -1;
+            /// <summary>
+            /// ステータスの値
+            /// </summary>
+            private float value_ = 0;
 
             public BattleStatusRequest()
             {
@@ -109,6 +113,17 @@ namespace SELLEVIK.Chopin
                 hit_ = hit;
             }
 
+            public void SetValue(float value)
+            {
+                value_ = value;
+            }
+
+            [SELLEVIK.Chopin.Script.CpLuaIgnoreBind]
+            public float GetValue()
+            {
+                return value_;
+            }
+
         }
 
         /// <summary>
@@ -129,10 +144,24 @@ namespace SELLEVIK.Chopin
             /// 残り時間
             /// </summary>
             public float time_ = -1;
+            /// <summary>
+            /// 値
+            /// </summary>
+            public float value_ = 0;
 
             public StatusData()
             {
 
+            }
+
+            public float GetValue()
+            {
+                return value_;
+            }
+
+            public float GetTime()
+            {
+                return time_;
             }
 
             /// <summary>
@@ -169,10 +198,19 @@ namespace SELLEVIK.Chopin
 #region INTERVALシステム
             private float interval_time_ = 0;
 #endregion
+            /// <summary>
+            /// 重複の挙動 (Add: entries stack)
+            /// </summary>
+            private CpAilmentTableAccessor.OverlapMode overlap_ = CpAilmentTableAccessor.OverlapMode.Add;
 
             public Status(int id)
             {
                 id_ = id;
+            }
+
+            public Status(int id, CpAilmentTableAccessor.OverlapMode overlap) : this(id)
+            {
+                overlap_ = overlap;
             }
 
             public int ID
@@ -200,10 +238,27 @@ namespace SELLEVIK.Chopin
             /// remaining time, shortest first; infinite (negative) entries sort to the front. This
             /// always returns true.
             /// </summary>
-            public bool Add(float time)
+            public bool Add(float time, float value = 0)
             {
+                // None: an active status is not taken again. AddTime: the longest finite entry
+                // runs on for the added time.
+                if (IsValid() && overlap_ == CpAilmentTableAccessor.OverlapMode.None)
+                {
+                    return false;
+                }
+                if (IsValid() && overlap_ == CpAilmentTableAccessor.OverlapMode.AddTime)
+                {
+                    StatusData longest = datas[datas.Count - 1];
+                    if (!longest.isinf_)
+                    {
+                        longest.time_ += time;
+                    }
+                    return true;
+                }
+
                 StatusData data = new StatusData();
                 data.time_ = time;
+                data.value_ = value;
 
                 if (data.time_ < 0)
                 {
@@ -326,6 +381,43 @@ namespace SELLEVIK.Chopin
             {
                 return datas.ToArray();
             }
+
+            /// <summary>
+            /// The entries' values: multiplied for Multi, summed otherwise (0 when empty).
+            /// </summary>
+            public float GetVal()
+            {
+                if (overlap_ == CpAilmentTableAccessor.OverlapMode.Multi)
+                {
+                    float ret = 1;
+                    datas.ForEach(x => ret *= x.value_);
+                    return datas.Count > 0 ? ret : 0;
+                }
+                float sum = 0;
+                datas.ForEach(x => sum += x.value_);
+                return sum;
+            }
+
+            /// <summary>
+            /// Values of the finite entries that have run out or are marked deleted.
+            /// </summary>
+            public float[] GetDeleteValList()
+            {
+                return datas.FindAll(x => x.delete_ || (x.time_ < 0 && x.isinf_ == false)).ConvertAll(x => x.value_).ToArray();
+            }
+
+            /// <summary>
+            /// Removes the entries holding value, only the first when single.
+            /// </summary>
+            public void ClearValue(float value, bool single)
+            {
+                int index = datas.FindIndex(x => x.value_ == value);
+                while (index >= 0)
+                {
+                    datas.RemoveAt(index);
+                    index = single ? -1 : datas.FindIndex(x => x.value_ == value);
+                }
+            }
         }
 
         /// <summary>
@@ -379,11 +471,11 @@ namespace SELLEVIK.Chopin
             var find_status = status_list_.Find((x) => {  return x.ID == id; } );
             if (find_status == null)
             {
-                find_status = new Status(id);
+                find_status = new Status(id, (CpAilmentTableAccessor.OverlapMode)CpAilmentTableAccessor.GetStatusAilmentGroupData(id).StatusAilmentOverlapId);
                 status_list_.Add(find_status);
             }
 
-            if(find_status.Add(param.GetTime()) == false)
+            if(find_status.Add(param.GetTime(), param.GetValue()) == false)
             {
                 return false;
             }
@@ -430,6 +522,44 @@ namespace SELLEVIK.Chopin
                     OnClearStatus(find_status.ID);
                 }
             }
+        }
+
+        /// <summary>
+        /// Removes the first entry of the status that holds value.
+        /// </summary>
+        public void ClearValueStatusSingle(int id, float value)
+        {
+            ClearValueStatus(id, value, true);
+        }
+
+        /// <summary>
+        /// Removes every entry of the status that holds value.
+        /// </summary>
+        public void ClearValueStatusAll(int id, float value)
+        {
+            ClearValueStatus(id, value, false);
+        }
+
+        private void ClearValueStatus(int id, float value, bool single)
+        {
+            Status find_status = status_list_.Find((x) => { return x.ID == id; });
+            if (find_status != null && find_status.IsValid())
+            {
+                find_status.ClearValue(value, single);
+                if (find_status.IsValid() == false && OnClearStatus != null)
+                {
+                    OnClearStatus(find_status.ID);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The value of an active status (0 when it is not held).
+        /// </summary>
+        public double GetStatusValue(int id)
+        {
+            Status find_status = GetStatus(id);
+            return find_status != null ? find_status.GetVal() : 0;
         }
 
         /// <summary>
@@ -570,7 +700,10 @@ namespace SELLEVIK.Chopin
                 }
 
                 if (remove_request_[i].remove_type_ == RemoveType.TIMEALL) ClearStatusHasTime(remove_request_[i].id_);
+                else if (remove_request_[i].remove_type_ == RemoveType.VALUEONE) ClearValueStatusSingle(remove_request_[i].id_, remove_request_[i].value_);
+                else if (remove_request_[i].remove_type_ == RemoveType.VALUEALL) ClearValueStatusAll(remove_request_[i].id_, remove_request_[i].value_);
                 else ClearStatus(remove_request_[i].id_);
+
 
                 // The lambda reads remove_request_[i] while the loop runs; this is fine because
                 // FindIndex runs straight away.

@@ -207,6 +207,10 @@ public class CpBattleCommandContainer : MonoBehaviour {
         // HPダメージ
         AddCommandClass(CommandType.DamageRequest, new CpBattleCommand_AddHP(system));
 
+        // 敵対心・TP加算
+        AddCommandClass(CommandType.AddHate, new CpBattleCommand_AddHate(system));
+        AddCommandClass(CommandType.AddTP, new CpBattleCommand_AddTP(system));
+
         // 異常状態追加
         AddCommandClass(CommandType.AddAilmentRequest, new CpBattleCommand_AddStatus(system));
 
@@ -350,6 +354,32 @@ public class CpBattleCommandContainer : MonoBehaviour {
     }
 
     /**
+     * @brief 敵対心の加算 ({ {From=, To=, Value=}, ... })
+     */
+    public void SendAddHate(SELLEVIK.Chopin.Script.CpLuaTable values)
+    {
+        var target = GetCommandInstance<CpBattleCommand_AddHate>(CommandType.AddHate);
+        if (target == null)
+        {
+            return;
+        }
+        target.Send(values);
+    }
+
+    /**
+     * @brief TPの加算 ({ {ID=, Add=}, ... })
+     */
+    public void SendAddTP(SELLEVIK.Chopin.Script.CpLuaTable values)
+    {
+        var target = GetCommandInstance<CpBattleCommand_AddTP>(CommandType.AddTP);
+        if (target == null)
+        {
+            return;
+        }
+        target.Send(values);
+    }
+
+    /**
      * @brief 異常状態の付与送信
      *CpBattleCharaAccessor actor
      */
@@ -455,7 +485,8 @@ public class CpBattleCommandContainer : MonoBehaviour {
     /**
      * @brief アビリティ使用完了
      */
-    public void SendFinishAction(CpBattleCharaAccessor target,int abilityid,int action_count,int slot_index)
+    public void SendFinishAction(CpBattleCharaAccessor target,int abilityid,int action_count,int slot_index = -1)
+
     {
         var function = GetCommandInstance<CpBattleCommand_FinishAction>(CommandType.FinishAction);
         if (function == null)

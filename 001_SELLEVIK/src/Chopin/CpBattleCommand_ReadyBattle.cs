@@ -35,7 +35,8 @@ namespace SELLEVIK.Chopin
             // 送信リクエスト作成
             if( !container_.IsTutorial )
             {
-                CpPhotonServerRequest.OpReadyBattle( system_.GetSpawnID(), system_.GetSelfID() );
+                CpPhotonServerRequest.OpReadyBattle( system_.GetSpawnID(), system_.GetSelfID(), system_.WaveIndex );
+
             }
             else
             {

@@ -25,7 +25,18 @@ namespace SELLEVIK.Chopin
 
             public float self_hp_rate_ = 100;
 
-            
+            public AIData()
+            {
+            }
+
+            /// <summary>
+            /// The values in the order the constructor reads them: COND, PTYPE, PARAM, TAG, SLOT,
+            /// RATE, HPD, HPR.
+            /// </summary>
+            public object[] GetData()
+            {
+                return new object[] { cond_id_, param_type_, param_, target_, slot_index_, rate_, hp_dir_, self_hp_rate_ };
+            }
 
             /// <summary>
             /// Every key must be present and hold a Lua number (double); a missing or non-number
@@ -131,5 +142,11 @@ namespace SELLEVIK.Chopin
         {
             return ai_list_.ToArray();
         }
+
+        public void Remove(AIData data)
+        {
+            ai_list_.Remove(data);
+        }
+
     }
 }

@@ -169,7 +169,44 @@ namespace SELLEVIK.Chopin
             {
                 return lua_function_;
             }
+
+            /// <summary>
+            /// 技のレベル
+            /// </summary>
+            public int level_ = 1;
+
+            public bool IsRecasting()
+            {
+                return recast_rate_ > 0.0f;
+            }
+
+            public float GetRecastPer()
+            {
+                return recast_rate_;
+            }
+
+            /// <summary>
+            /// 使用回数を一つ進める
+            /// </summary>
+            public void Use()
+            {
+                UpdateUseCount(used_ + 1, max_);
+            }
+
+            /// <summary>
+            /// The status row of the ability at its level (an empty row when there is none).
+            /// </summary>
+            public AbilityStatusTable.AbilityStatusData GetStatus()
+            {
+                return CpAbilityTableAccessor.GetAbilityStatusInfoByLevel(GetData().AbilityId, level_) ?? new AbilityStatusTable.AbilityStatusData();
+            }
         }
+
+        /// <summary>
+        /// 削除予約されたステータスIDリスト
+        /// </summary>
+        public List<int> ReserveRemoveStatusIDList { get; } = new List<int>();
+
 
 
         /// <summary>

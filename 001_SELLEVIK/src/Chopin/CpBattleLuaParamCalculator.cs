@@ -359,5 +359,169 @@ namespace SELLEVIK.Chopin
 		{
 			return this.Contains((int)TypeID.SEAL_ACTION, id);
 		}
+
+        public bool HasStatus(int status_id, CpBattleCharaStatus status)
+        {
+            return status != null && status.IsValid(status_id);
+        }
+
+        public void SetATB(CpBattleCharaFrame target, float value)
+        {
+            target.GetParameter().SetAtbValue(Mathf.Clamp(value, 0, atb_max_));
+        }
+
+        //=======================================================
+        //パラメータ（ステータス補正前）
+        //=======================================================
+        private static CpBattleCharaParameter BaseParam(CpBattleCharaFrame target)
+        {
+            return target.GetParameter().GetBaseParameter();
+        }
+
+        public int GetSTR(CpBattleCharaFrame target) { return BaseParam(target).PersonalData.str_; }
+        public int GetINT(CpBattleCharaFrame target) { return BaseParam(target).PersonalData.int_; }
+        public int GetVIT(CpBattleCharaFrame target) { return BaseParam(target).PersonalData.vit_; }
+        public int GetMND(CpBattleCharaFrame target) { return BaseParam(target).PersonalData.mnd_; }
+        public int GetHIT(CpBattleCharaFrame target) { return BaseParam(target).PersonalData.hit_; }
+        public int GetDODGE(CpBattleCharaFrame target) { return BaseParam(target).PersonalData.dodge_; }
+        public int GetCRI(CpBattleCharaFrame target) { return BaseParam(target).PersonalData.cri_; }
+
+        public int GetFIRE(CpBattleCharaAccessor target) { return BaseParam(target).ElementResist.resist_fire_; }
+        public int GetICE(CpBattleCharaAccessor target) { return BaseParam(target).ElementResist.resist_ice_; }
+        public int GetWIND(CpBattleCharaAccessor target) { return BaseParam(target).ElementResist.resist_wind_; }
+        public int GetTHUNDER(CpBattleCharaAccessor target) { return BaseParam(target).ElementResist.resist_thunder_; }
+        public int GetLIGHT(CpBattleCharaAccessor target) { return BaseParam(target).ElementResist.resist_light_; }
+        public int GetDARK(CpBattleCharaAccessor target) { return BaseParam(target).ElementResist.resist_dark_; }
+
+        public int GetPOISON(CpBattleCharaAccessor target) { return BaseParam(target).StatusStateResist.resist_poison_; }
+        public int GetBLIND(CpBattleCharaAccessor target) { return BaseParam(target).StatusStateResist.resist_blind_; }
+        public int GetSLOW(CpBattleCharaAccessor target) { return BaseParam(target).StatusStateResist.resist_slow_; }
+        public int GetPARALYSIS(CpBattleCharaAccessor target) { return BaseParam(target).StatusStateResist.resist_paralysis_; }
+        public int GetSILENCE(CpBattleCharaAccessor target) { return BaseParam(target).StatusStateResist.resist_silence_; }
+        public int GetMUTE(CpBattleCharaAccessor target) { return BaseParam(target).StatusStateResist.resist_mute_; }
+        public int GetCONFUSION(CpBattleCharaAccessor target) { return BaseParam(target).StatusStateResist.resist_confusion_; }
+        public int GetSLEEP(CpBattleCharaAccessor target) { return BaseParam(target).StatusStateResist.resist_sleep_; }
+        public int GetPETRIFICATION(CpBattleCharaAccessor target) { return BaseParam(target).StatusStateResist.resist_petrification_; }
+        public int GetSTUN(CpBattleCharaAccessor target) { return BaseParam(target).StatusStateResist.resist_stun_; }
+
+        /// <summary>
+        /// 属性ごとの耐性 (Element order: FIRE, ICE, WIND, THUNDER, LIGHT, DARK)
+        /// </summary>
+        public int[] GetElementDefenceTable(CpBattleCharaAccessor target)
+        {
+            return new int[] { GetFIRE(target), GetICE(target), GetWIND(target), GetTHUNDER(target), GetLIGHT(target), GetDARK(target) };
+        }
+
+        /// <summary>
+        /// The element with the highest resistance; the first one on a tie.
+        /// </summary>
+        public int GetHighestElementID(CpBattleCharaAccessor target)
+        {
+            int[] table = GetElementDefenceTable(target);
+            int highest = 0;
+            for (int i = 1; i < table.Length; ++i)
+            {
+                if (table[i] > table[highest]) highest = i;
+            }
+            return highest;
+        }
+
+        /// <summary>
+        /// The killer status of each element, in Element order.
+        /// </summary>
+        public int[] ElementKillerID { get; } = new int[]
+        {
+            (int)CpBattleCharaStatusExecuter.EnumType.FIREKILLER, (int)CpBattleCharaStatusExecuter.EnumType.ICEKILLER,
+            (int)CpBattleCharaStatusExecuter.EnumType.WINDKILLER, (int)CpBattleCharaStatusExecuter.EnumType.THUNDERKILLER,
+            (int)CpBattleCharaStatusExecuter.EnumType.LIGHTKILLER, (int)CpBattleCharaStatusExecuter.EnumType.DARKKILLER,
+        };
+
+        public int GetElementKillerID(int element_id)
+        {
+            if (element_id < 0 || element_id >= ElementKillerID.Length) return -1;
+            return ElementKillerID[element_id];
+        }
+
+        //=======================================================
+        //ステータスによる補正
+        //=======================================================
+        /// <summary>
+        /// The UP and DOWN statuses of a parameter type: STR to STUN follow the executer's
+        /// ATKUP.. pairs (VIT before INT there), HATE has HATEUP / HATEDOWN; other types have none.
+        /// </summary>
+        private static bool GetUpDownStatus(int type, out int up, out int down)
+        {
+            up = down = -1;
+            if (type == (int)TypeID.HATE)
+            {
+                up = (int)CpBattleCharaStatusExecuter.EnumType.HATEUP;
+            }
+            else if (type >= (int)TypeID.STR && type <= (int)TypeID.STUN)
+            {
+                int pair = (type == (int)TypeID.INT) ? 2 : (type == (int)TypeID.VIT) ? 1 : type;
+                up = (int)CpBattleCharaStatusExecuter.EnumType.ATKUP + pair * 2;
+            }
+            down = up + 1;
+            return up >= 0;
+        }
+
+        /// <summary>
+        /// Sum of the character's UP status values less its DOWN status values for the type.
+        /// </summary>
+        private float GetStatusCorrection(int type, CpBattleCharaFrame target)
+        {
+            int up, down;
+            CpBattleCharaStatus status = target != null ? target.GetStatus() : null;
+            if (status == null || !GetUpDownStatus(type, out up, out down)) return 0;
+            return (float)(status.GetStatusValue(up) - status.GetStatusValue(down));
+        }
+
+        /// <summary>
+        /// value raised or lowered by the status values as percentages: 100 with ATKUP 20 gives 120.
+        /// </summary>
+        public float GetParamCalcMulti(float value, int type, CpBattleCharaFrame target)
+        {
+            return value * (100.0f + GetStatusCorrection(type, target)) / 100.0f;
+        }
+
+        /// <summary>
+        /// value with the status values added: 10 with FIREDOWN 5 gives 5.
+        /// </summary>
+        public int GetParamCalcAdd(int value, int type, CpBattleCharaFrame target)
+        {
+            return value + (int)GetStatusCorrection(type, target);
+        }
+
+        /// <summary>
+        /// Chance that a status of the type lands: rate lowered by the resistance in percent.
+        /// </summary>
+        public float GetStatusRate(CpBattleCharaAccessor target, int type, float rate)
+        {
+            int resist = 0;
+            switch ((TypeID)type)
+            {
+                case TypeID.POISON: resist = GetPOISON(target); break;
+                case TypeID.BLIND: resist = GetBLIND(target); break;
+                case TypeID.SLOW: resist = GetSLOW(target); break;
+                case TypeID.PARALYSIS: resist = GetPARALYSIS(target); break;
+                case TypeID.SILENCE: resist = GetSILENCE(target); break;
+                case TypeID.MUTE: resist = GetMUTE(target); break;
+                case TypeID.CONFUSION: resist = GetCONFUSION(target); break;
+                case TypeID.SLEEP: resist = GetSLEEP(target); break;
+                case TypeID.PETRIFICATION: resist = GetPETRIFICATION(target); break;
+                case TypeID.STUN: resist = GetSTUN(target); break;
+            }
+            resist = GetParamCalcAdd(resist, type, target);
+            return Mathf.Max(0, rate * (100 - resist) / 100.0f);
+        }
+
+        /// <summary>
+        /// Hate multiplier from HATEUP / HATEDOWN: 1 without them.
+        /// </summary>
+        public float GetHateRate(CpBattleCharaAccessor target)
+        {
+            return GetParamCalcMulti(1.0f, (int)TypeID.HATE, target);
+        }
+
     }
 }

@@ -298,7 +298,7 @@ namespace SELLEVIK.Chopin
 		}
 
 		[CpLuaIgnoreBind]
-		public BattleParty GetPartyByCharacter( CpBattleCharaFrame acc, bool mine )
+		public BattleParty GetPartyByCharacter( CpBattleCharaFrame acc, bool mine = true )
 		{
             // A null character is looked up as id -1.
             long id= acc != null ? acc.GetID() : -1;
@@ -371,7 +371,8 @@ namespace SELLEVIK.Chopin
 			return flg;
 		}
 
-		public CpBattleCharaAccessor GetCharacterByID( long id, bool containe_reserve )
+		public CpBattleCharaAccessor GetCharacterByID( long id, bool containe_reserve = false )
+
 		{
 			foreach (BattleParty party in party_list_)
 			{

@@ -687,7 +687,8 @@ namespace SELLEVIK.Chopin
 			GameObject bg_obj = null;
 
 			//	Configurationの設定を反映
-			EnableGlow(isApplyGlowConfig: true);
+			EnableGlow(CpPostGlow.IsGameOptionEnabled());
+
 
 			//	グローさせるオブジェクトのボックスの生成
 			ReloadGlowModels(player_obj, fade, force, PostGlow.ModelType.Player);

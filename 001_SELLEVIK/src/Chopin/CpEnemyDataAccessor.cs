@@ -180,6 +180,9 @@ namespace SELLEVIK.Chopin
 
             job_exp = data.DropJobExp;
             gil = data.DropInGameCurrency;
+            param.JobExp = job_exp;
+            param.Gil = gil;
+
 
             // キャラクターID
             param.AIID = data.AiId;

@@ -203,7 +203,7 @@ namespace SELLEVIK.Chopin
             game_main.BattleSceneInfo.MasterData = this.fsm_.GetMasterData();
 
             game_main.BattleSceneInfo.WorldData = world_data;
-            game_main.BattleSceneInfo.AreaData = area_data;
+            game_main.BattleSceneInfo.WorldAreaData = area_data;
             game_main.BattleSceneInfo.WorldDungeonData = world_dungeon_data;
 
             // World data may be null and falls back to id 0, while area and dungeon data are

@@ -352,7 +352,7 @@ namespace SELLEVIK.Chopin {
 
 
                 game_main.BattleSceneInfo.WorldData = bef_param_.WorldData;
-                game_main.BattleSceneInfo.AreaData = bef_param_.AreaData;
+                game_main.BattleSceneInfo.WorldAreaData = bef_param_.WorldAreaData;
                 game_main.BattleSceneInfo.WorldDungeonData = bef_param_.WorldDungeonData;
 
 
@@ -360,7 +360,7 @@ namespace SELLEVIK.Chopin {
                 // A missing world gives id 0; the area and dungeon data are read without a null
                 // check.
                 game_main.BattleSceneInfo.WorldId = (bef_param_.WorldData != null ? bef_param_.WorldData.WorldId : 0);
-                game_main.BattleSceneInfo.AreaId = bef_param_.AreaData.AreaId;
+                game_main.BattleSceneInfo.AreaId = bef_param_.WorldAreaData.AreaId;
                 game_main.BattleSceneInfo.WorldDungeonId = bef_param_.WorldDungeonData.WorldDungeonId;
 
                 fsm_.GetCommonPopS1Btn().Close();
