@@ -311,7 +311,7 @@ namespace SELLEVIK
 					GenericClient<GetByPhotonRoomKeyRequest, GetByPhotonRoomKeyResponse>.DoRequest(request =>
 					{
 						request.keyCode = fsm_.InptedQuestInviteCode;
-					}, OnResponse_GetByPhotonRoomKey, true, null);
+					}, OnResponse_GetByPhotonRoomKey, true);
 				}
 
 				public override void Exit()

@@ -224,7 +224,7 @@ namespace SELLEVIK
 						// empty.
 						UnityEngine.Object.Destroy(gameObject);
 					}
-				}, true, null);
+				}, true);
 			}
 
 			private void CellInstantiate(GameObject go)

@@ -157,6 +157,7 @@ public static class PhotonNetwork
 	public static bool autoJoinLobby = true;
 	public static bool isMessageQueueRunning = true;
 	public static TypedLobby lobby = new TypedLobby();
+	public static string playerName;
 
 	static PhotonPlayer player_;
 	public static PhotonPlayer player
@@ -238,7 +239,7 @@ public static class PhotonNetwork
 		Room found = PhotonServer.Rooms.FirstOrDefault(r => r.LobbyName == lobby.Name && r.IsVisible && PhotonServer.CanJoin(r)
 			&& (expectedMaxPlayers == 0 || r.MaxPlayers == expectedMaxPlayers)
 			&& (expectedCustomRoomProperties == null || expectedCustomRoomProperties.All(p => Equals(r.CustomProperties[p.Key], p.Value))));
-		if (found == null) PhotonServer.Later(() => PhotonServer.SendMonoMessage("OnPhotonRandomJoinFailed", new object[] { (short)32760, "No match found" }));
+		if (found == null) PhotonServer.Later(() => PhotonServer.SendMonoMessage("OnPhotonRandomJoinFailed", (object)new object[] { (short)32760, "No match found" }));
 		else PhotonServer.Enter(found, false);
 		return true;
 	}
@@ -247,7 +248,7 @@ public static class PhotonNetwork
 	{
 		if (!OnMaster) return false;
 		Room found = PhotonServer.Find(roomName);
-		if (found == null || !PhotonServer.CanJoin(found)) PhotonServer.Later(() => PhotonServer.SendMonoMessage("OnPhotonJoinRoomFailed", new object[] { (short)(found == null ? 32758 : 32765), found == null ? "Game does not exist" : "Game closed or full" }));
+		if (found == null || !PhotonServer.CanJoin(found)) PhotonServer.Later(() => PhotonServer.SendMonoMessage("OnPhotonJoinRoomFailed", (object)new object[] { (short)(found == null ? 32758 : 32765), found == null ? "Game does not exist" : "Game closed or full" }));
 		else PhotonServer.Enter(found, false);
 		return true;
 	}

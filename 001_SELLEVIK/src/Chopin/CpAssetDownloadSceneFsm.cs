@@ -362,7 +362,7 @@ namespace SELLEVIK.Chopin {
                         OnRequestComplete(response);
                     }
                  },
-                 isSimulateReview: true);
+                 true);
 
             }
 
@@ -563,7 +563,7 @@ namespace SELLEVIK.Chopin {
             }
 
             public void OnComplete(System.Object sender, CpGameDataLoadBase.RESULT_TYPE result) {
-                if (result == CpGameDataLoadBase.RESULT_TYPE.OK) {
+                if (result == CpGameDataLoadBase.RESULT_TYPE.SUCCESS) {
                     fsm_.UpdateProgressValue(max_);
                     fsm_.UpdateSingleProgressValue(1.0);
                     fsm_.SetAssetKindProgress();
@@ -649,7 +649,7 @@ namespace SELLEVIK.Chopin {
             }
 
             public void OnComplete(System.Object sender, CpGameDataLoadBase.RESULT_TYPE result) {
-                if (result == CpGameDataLoadBase.RESULT_TYPE.OK) {
+                if (result == CpGameDataLoadBase.RESULT_TYPE.SUCCESS) {
                     fsm_.UpdateProgressValue(max_);
                     fsm_.UpdateSingleProgressValue(1.0);
                     fsm_.SetAssetKindProgress();
@@ -740,7 +740,7 @@ namespace SELLEVIK.Chopin {
             }
 
             public void OnComplete(System.Object sender, CpGameDataLoadBase.RESULT_TYPE result) {
-                if (result == CpGameDataLoadBase.RESULT_TYPE.OK) {
+                if (result == CpGameDataLoadBase.RESULT_TYPE.SUCCESS) {
                     fsm_.UpdateProgressValue(max_);
                     fsm_.UpdateSingleProgressValue(1.0);
                     fsm_.SetAssetKindProgress();
@@ -814,7 +814,7 @@ namespace SELLEVIK.Chopin {
             }
 
             public void OnComplete(System.Object sender, CpGameDataLoadBase.RESULT_TYPE result) {
-                if (result == CpGameDataLoadBase.RESULT_TYPE.OK) {
+                if (result == CpGameDataLoadBase.RESULT_TYPE.SUCCESS) {
                     fsm_.UpdateProgressValue(max_);
                     fsm_.UpdateSingleProgressValue(1.0);
                     fsm_.SetAssetKindProgress();

@@ -87,7 +87,7 @@ namespace SELLEVIK.Chopin
 		public void RequestReceiveMessage( string room_id , uint unixtime_stamp )
 		{
 			ChatReceiveMessageRequest request = new ChatReceiveMessageRequest();
-			request.commandkey		= Util.CpTcpClientUtil.GetCommandKey();
+			request.commandkey		= CpTcpClientUtil.GetCommandKey();
 			request.room_id			= room_id;
 			request.unixtime_stamp	= unixtime_stamp;
 			
@@ -101,7 +101,7 @@ namespace SELLEVIK.Chopin
 		public void RequestReceiveMessageFull( string room_id = "" )
 		{
 			ChatReceiveMessageRequest request = new ChatReceiveMessageRequest();
-			request.commandkey		= Util.CpTcpClientUtil.GetCommandKey();
+			request.commandkey		= CpTcpClientUtil.GetCommandKey();
 			request.room_id			= room_id;
 			request.unixtime_stamp	= 0;
 			
@@ -111,7 +111,7 @@ namespace SELLEVIK.Chopin
 		public void RequestSendMessage( string room_id , int type , string message , int notice , long target_user_id = 0 )
 		{	
 			ChatSnedMessageRequest request = new ChatSnedMessageRequest();
-			request.commandkey		= Util.CpTcpClientUtil.GetCommandKey();
+			request.commandkey		= CpTcpClientUtil.GetCommandKey();
 			request.message_type	= type;
 			request.room_id			= room_id;
 			request.to_user		= target_user_id;
@@ -130,7 +130,7 @@ namespace SELLEVIK.Chopin
 		protected uint PostSendMessage( object user_data , uint issue_id = 0 )
 		{
 			ChatSnedMessageRequest request = user_data as ChatSnedMessageRequest;
-			request.commandkey		= Util.CpTcpClientUtil.GetCommandKey();
+			request.commandkey		= CpTcpClientUtil.GetCommandKey();
 
 			if( issue_id == 0)
 			{
@@ -145,7 +145,7 @@ namespace SELLEVIK.Chopin
 		public void RequestGetChatRoomList()
 		{
 			ChatRoomListRequest request = new ChatRoomListRequest();
-			request.commandkey = Util.CpTcpClientUtil.GetCommandKey();
+			request.commandkey = CpTcpClientUtil.GetCommandKey();
 			this.VenusClient.Request<ChatRoomListResponse>(ChatRoomListRequest.CommandID, request );
 		}
 		
@@ -156,7 +156,7 @@ namespace SELLEVIK.Chopin
 		public void CreateChatRom( int type )
 		{
 			CreateChatRoomRequest request = new CreateChatRoomRequest();
-			request.commandkey = Util.CpTcpClientUtil.GetCommandKey();
+			request.commandkey = CpTcpClientUtil.GetCommandKey();
 			request.chat_type = type;
 			request_queue_.Add( (int)CreateChatRoomRequest.CommandID , new RequestInfo(request, this.PostCreateChatRom , PostCreateChatRom(request)) );
 		}
@@ -164,7 +164,7 @@ namespace SELLEVIK.Chopin
 		protected uint PostCreateChatRom( object user_data , uint issue_id = 0  )
 		{
 			CreateChatRoomRequest request = user_data as CreateChatRoomRequest;
-			request.commandkey = Util.CpTcpClientUtil.GetCommandKey();
+			request.commandkey = CpTcpClientUtil.GetCommandKey();
 			// Connection errors are watched while a room create, join or exit is pending;
 			// OnResponse switches this off again.
 			this.VenusClient.IsDetectConnectError = true;
@@ -181,7 +181,7 @@ namespace SELLEVIK.Chopin
 		public void RequestJoinChatRoom( string room_id  )
 		{
 			JoinChatRoomRequest request = new JoinChatRoomRequest();
-			request.commandkey = Util.CpTcpClientUtil.GetCommandKey();
+			request.commandkey = CpTcpClientUtil.GetCommandKey();
 			request.room_id = room_id;
 			request_queue_.Add( (int)JoinChatRoomRequest.CommandID , new RequestInfo(request, this.PostJoinChatRoom , PostJoinChatRoom(request)) );
 		}
@@ -189,7 +189,7 @@ namespace SELLEVIK.Chopin
 		protected uint PostJoinChatRoom( object user_data , uint issue_id = 0  )
 		{
 			JoinChatRoomRequest request = user_data as JoinChatRoomRequest;
-			request.commandkey = Util.CpTcpClientUtil.GetCommandKey();
+			request.commandkey = CpTcpClientUtil.GetCommandKey();
 			this.VenusClient.IsDetectConnectError = true;
 			
 			if( issue_id == 0)
@@ -205,7 +205,7 @@ namespace SELLEVIK.Chopin
 		public void RequestExitChatRoom( string room_id )
 		{
 			ExitChatRoomRequest request = new ExitChatRoomRequest();
-			request.commandkey = Util.CpTcpClientUtil.GetCommandKey();
+			request.commandkey = CpTcpClientUtil.GetCommandKey();
 			request.room_id = room_id;
 			request_queue_.Add( (int)ExitChatRoomRequest.CommandID , new RequestInfo(request, this.PostExitChatRoom , PostExitChatRoom(request)) );
 		}
@@ -213,7 +213,7 @@ namespace SELLEVIK.Chopin
 		protected uint PostExitChatRoom( object user_data , uint issue_id = 0 )
 		{
 			ExitChatRoomRequest request = user_data as ExitChatRoomRequest;
-			request.commandkey = Util.CpTcpClientUtil.GetCommandKey();
+			request.commandkey = CpTcpClientUtil.GetCommandKey();
 			this.VenusClient.IsDetectConnectError = true;
 			
 			if( issue_id == 0)
@@ -229,7 +229,7 @@ namespace SELLEVIK.Chopin
 		public void RequestChatRoomMemberList( string room_id )
 		{
 			ChatRoomMemberListRequest request = new ChatRoomMemberListRequest();
-			request.commandkey = Util.CpTcpClientUtil.GetCommandKey();
+			request.commandkey = CpTcpClientUtil.GetCommandKey();
 			request.room_id = room_id;
 			this.VenusClient.Request<ChatRoomMemberListResponse>(ChatRoomMemberListRequest.CommandID, request );
 		}
@@ -241,7 +241,7 @@ namespace SELLEVIK.Chopin
 		public void RequestChatDirectMemberList( string room_id )
 		{
 			ChatRoomMemberListRequest request = new ChatRoomMemberListRequest();
-			request.commandkey = Util.CpTcpClientUtil.GetCommandKey();
+			request.commandkey = CpTcpClientUtil.GetCommandKey();
 			request.room_id = room_id;
 			this.VenusClient.Request<ChatRoomMemberListResponse>(ChatRoomMemberListRequest.CommandID, request );
 		}

@@ -19,7 +19,7 @@ namespace SELLEVIK.Chopin
 				{
 					callback(response);
 				}
-			}, true, null);
+			}, true);
 		}
 	}
 }

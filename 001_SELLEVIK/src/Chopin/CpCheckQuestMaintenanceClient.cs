@@ -23,7 +23,7 @@ namespace SELLEVIK.Chopin
 			//情報作成
 			request_obj_ = new CheckMaintenanceRequest();	
 			//リクエスト限定のパラメータを埋める
-			request_obj_.commandkey = Util.CpTcpClientUtil.GetCommandKey();
+			request_obj_.commandkey = CpTcpClientUtil.GetCommandKey();
 			
 			// When the connection is not ready the callback runs at once with null and nothing is
 			// registered or timed.
@@ -98,7 +98,7 @@ namespace SELLEVIK.Chopin
 		public void Destruct()
 		{
 			callback_ = null;
-			base.Destruct ();
+			base.Destruct(this);
 		}
 	}
 }

@@ -67,6 +67,8 @@ namespace SELLEVIK.Chopin
         public static readonly string TrackingDeveloperKey = "YOUR_TRACKING_DEVELOPER_KEY";
         public static readonly string TrackingAppID = "com.example_studio.android_googleplay.ffgm";
         public static readonly string TrackingDebugMode = "false";
+        public static readonly int PartyTrackAppId = -1; //未設定（負の値は送信しない）
+        public static readonly int PartyTrackLoginEventId = 0;
         public static readonly string NotSettingString = "-";
 
         public static readonly int UserCharacterMaxCount = 1; //ユーザーキャラの最大数

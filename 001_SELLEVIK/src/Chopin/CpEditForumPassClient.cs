@@ -23,7 +23,7 @@ namespace SELLEVIK.Chopin
 			//情報作成
 			request_obj_ = new EditForumPassRequest();	
 			//リクエスト限定のパラメータを埋める
-			request_obj_.commandkey = Util.CpTcpClientUtil.GetCommandKey();
+			request_obj_.commandkey = CpTcpClientUtil.GetCommandKey();
 			// The password is stored on the request so a reconnect resends the same value.
 			request_obj_.password = password;
 			
@@ -96,7 +96,7 @@ namespace SELLEVIK.Chopin
 		public void Destruct()
 		{
 			callback_ = null;
-			base.Destruct ();
+			base.Destruct(this);
 		}
 	}
 }

@@ -23,7 +23,7 @@ namespace SELLEVIK.Chopin
 			//情報作成
 			request_obj_ = new EnemyPickupMasterRequest();	
 			//リクエスト限定のパラメータを埋める
-			request_obj_.commandkey = Util.CpTcpClientUtil.GetCommandKey();
+			request_obj_.commandkey = CpTcpClientUtil.GetCommandKey();
 			// Both arguments are stored on the request object, so a reconnect resends the same
 			// query.
 			request_obj_.argType = argType;
@@ -100,7 +100,7 @@ namespace SELLEVIK.Chopin
 		public void Destruct()
 		{
 			callback_ = null;
-			base.Destruct ();
+			base.Destruct(this);
 		}
 	}
 }

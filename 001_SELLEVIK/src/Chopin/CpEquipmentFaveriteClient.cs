@@ -23,7 +23,7 @@ namespace SELLEVIK.Chopin
 			//情報作成
 			request_obj_ = new EquipmentFaveriteRequest();	
 			//リクエスト限定のパラメータを埋める
-			request_obj_.commandkey = Util.CpTcpClientUtil.GetCommandKey();
+			request_obj_.commandkey = CpTcpClientUtil.GetCommandKey();
 			request_obj_.target_equip_index = target_equip_index;
 			// The bool goes over the wire as 1 for favourite and 0 for not.
 			if( true == faverite )
@@ -105,7 +105,7 @@ namespace SELLEVIK.Chopin
 		public void Destruct()
 		{
 			callback_ = null;
-			base.Destruct ();
+			base.Destruct(this);
 		}
 	}
 }

@@ -29,7 +29,7 @@ namespace SELLEVIK.Chopin
         public void DoRequest( int item_exchange_id  )
         {
             request_param_ = new ExchangeItemRequest();
-            request_param_.item_exchange_id = item_exchange_id;
+            request_param_.exchange_prize_id = item_exchange_id;
 		    request_param_.commandkey= CpTcpClientUtil.GetCommandKey();
 
 			// Connection-error watching stays on until a response or Destruct turns it off.

@@ -23,7 +23,7 @@ namespace SELLEVIK.Chopin
 			//情報作成
 			request_obj_ = new ExecuteEvolutionRequest();	
 			//リクエスト限定のパラメータを埋める
-			request_obj_.commandkey = Util.CpTcpClientUtil.GetCommandKey();
+			request_obj_.commandkey = CpTcpClientUtil.GetCommandKey();
 			request_obj_.base_equip_index = base_equip_index;
 			// execute goes over the wire as 1 for true and 0 for false.
 			if( true == execute)
@@ -104,7 +104,7 @@ namespace SELLEVIK.Chopin
 		public void Destruct()
 		{
 			callback_ = null;
-			base.Destruct ();
+			base.Destruct(this);
 		}
 	}
 }

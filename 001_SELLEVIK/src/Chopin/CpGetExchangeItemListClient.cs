@@ -21,7 +21,7 @@ namespace SELLEVIK.Chopin
 			this.request_param_ = new GetExchangeItemListRequest();
 			// The menu id goes into the stored request, so a reconnect asks for that same menu
 			// again.
-			this.request_param_.item_exchange_menu_id = item_exchange_menu_id;
+			this.request_param_.category_id = item_exchange_menu_id;
 			this.request_param_.commandkey = CpTcpClientUtil.GetCommandKey();
 
 			// Detection is turned on before sending and turned off by a matching response or by

@@ -35,7 +35,7 @@ namespace SELLEVIK.Chopin
 
 		private void OnResponsePost( CpWWWResponse response )
 		{
-			if( response.ResultType == CpWWWResponse.RESULT_TYPE.OK )
+			if( response.ResultType == CpWWWResponse.RESULT_TYPE.SUCCESS )
 			{
 				Dictionary<string, object> dict;
 				dict = (Dictionary<string, object>)Json.Deserialize(response.ResponseData.text);

@@ -47,7 +47,7 @@ namespace SELLEVIK.Chopin
 		
 		private void OnResponsePost(CpWWWResponse response)
 		{
-			if (response.ResultType == CpWWWResponse.RESULT_TYPE.OK)
+			if (response.ResultType == CpWWWResponse.RESULT_TYPE.SUCCESS)
 			{
 				if(callback_ != null)
 				{

@@ -125,6 +125,24 @@ namespace SELLEVIK.Chopin
 		/// </summary>
 		SortAndFilterInfo sort_avatar_equip_select_;
 
+		[CpSerializeField(21, "v21")]
+		/// <summary>
+		/// 装備一覧のソート条件
+		/// </summary>
+		CpSortAndFilterInfo sort_eq_list_;
+
+		[CpSerializeField(22, "v22")]
+		/// <summary>
+		/// 能力合成のベース選択のソート条件
+		/// </summary>
+		CpSortAndFilterInfo sort_ac_base_;
+
+		[CpSerializeField(23, "v23")]
+		/// <summary>
+		/// 能力合成の素材選択のソート条件
+		/// </summary>
+		CpSortAndFilterInfo sort_ac_material_;
+
 		/// <summary>
 		/// Every sort setting starts sorted by GET_DATE and every reference field starts non-null,
 		/// so a screen reading a setting never saved gets a usable default.
@@ -151,6 +169,9 @@ namespace SELLEVIK.Chopin
 			abilitylist_sort = new SortAndFilterInfo { SortType = SortAndFilterInfo.SORT_TYPE.GET_DATE };
 			faith_set_select_sort = new SortAndFilterInfo { SortType = SortAndFilterInfo.SORT_TYPE.GET_DATE };
 			faith_lb_select_sort = new SortAndFilterInfo { SortType = SortAndFilterInfo.SORT_TYPE.GET_DATE };
+			sort_eq_list_ = new CpSortAndFilterInfo();
+			sort_ac_base_ = new CpSortAndFilterInfo();
+			sort_ac_material_ = new CpSortAndFilterInfo();
 		}
 
 
@@ -242,6 +263,21 @@ namespace SELLEVIK.Chopin
 		{
 			get { return faith_lb_select_sort; }
 			set { faith_lb_select_sort = value; }
+		}
+		public CpSortAndFilterInfo SortEqList
+		{
+			get { return sort_eq_list_; }
+			set { sort_eq_list_ = value; }
+		}
+		public CpSortAndFilterInfo SortAcBase
+		{
+			get { return sort_ac_base_; }
+			set { sort_ac_base_ = value; }
+		}
+		public CpSortAndFilterInfo SortAcMaterial
+		{
+			get { return sort_ac_material_; }
+			set { sort_ac_material_ = value; }
 		}
 
 

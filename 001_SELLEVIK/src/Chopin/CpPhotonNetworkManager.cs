@@ -8,7 +8,7 @@ namespace SELLEVIK.Chopin
 	/// <summary>
 	/// Sends move, emote and group-change commands, and owns the item manager.
 	/// </summary>
-	public class CpPhotonNetworkManager : Photon.PunBehaviour
+	public partial class CpPhotonNetworkManager : Photon.PunBehaviour
 	{
 		//Rpcに送るメソッドの種類
 		public enum CommandType

@@ -5,6 +5,7 @@ using SELLEVIK.Chopin.Core;
 using System.Linq;
 using System.Collections.Generic;
 using UniRx;
+using ExitGames.Client.Photon;
 
 namespace SELLEVIK.Chopin
 {

@@ -585,7 +585,7 @@ namespace SELLEVIK.Chopin
             {
                 callback.Invoke(response);
             },
-            useEncrypt: true);
+            true);
         }
 
         private void ServerPurchaseCommit()
@@ -601,7 +601,7 @@ namespace SELLEVIK.Chopin
                 request.dataSignature = mNpPurchaseReceiptData.Signature;
             },
             OnPurchaseCommitResponse,
-            useEncrypt: true);
+            true);
         }
 
         private void ServerPurchaseInquiry(string productId, Action<PurchaseInquiryResponse> callback)
@@ -615,7 +615,7 @@ namespace SELLEVIK.Chopin
             {
                 callback.Invoke(response);
             },
-            useEncrypt: true);
+            true);
         }
         #endregion
 

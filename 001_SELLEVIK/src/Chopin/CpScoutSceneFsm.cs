@@ -274,7 +274,7 @@ namespace SELLEVIK.Chopin{
 
                         scene.scout_top_.SetActive(true);
                     });
-                } , continuePopup: true );
+                } , true );
             }
 
 
@@ -379,7 +379,7 @@ namespace SELLEVIK.Chopin{
                         ps_list_.AddCell(res.userList.Count);
                     }
 
-                } ,continuePopup: true );
+                } ,true );
 
             }
 
@@ -406,7 +406,7 @@ namespace SELLEVIK.Chopin{
                     }
                     // The URL is only used once the user confirms, through action(url).
                     Confirm(txt, action, res.url);
-                } , continuePopup: true );
+                } , true );
 
             }
 

@@ -18,7 +18,7 @@ namespace SELLEVIK.Chopin
 				{
 					callback(response);
 				}
-			}, true, null);
+			}, true);
 		}
 	}
 }

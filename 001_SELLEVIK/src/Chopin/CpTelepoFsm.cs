@@ -230,7 +230,7 @@ namespace SELLEVIK.Chopin {
                     PhotonNetwork.Disconnect();
                 }
 
-                fsm_.GetPhotonNetworkManager().StartConectionMasterForTelepo( fsm_.GetGameMain().BattleSceneInfo.WorldDungeonData.FieldMapAssetId.ToString(), fsm_.GetGameMain().UserInfo.UserName );
+                fsm_.GetPhotonNetworkManager().StartConectionMasterForTelepo( fsm_.GetGameMain().BattleSceneInfo.WorldDungeonData.FieldMapAssetId.ToString(), fsm_.GetGameMain().UserInfo.UserName.Value );
             }
 
             /// <summary>

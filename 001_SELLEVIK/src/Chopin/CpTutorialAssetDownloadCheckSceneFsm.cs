@@ -376,7 +376,7 @@ namespace SELLEVIK.Chopin
 			{
 				switch (result)
 				{
-                    case CpGameDataLoadBase.RESULT_TYPE.OK:
+                    case CpGameDataLoadBase.RESULT_TYPE.SUCCESS:
                         // すべて読み込み完了するまでデータ更新
                         this.fsm_.UpdateProgressValue(max_);
                         this.fsm_.UpdateSingleProgressValue(1.0);

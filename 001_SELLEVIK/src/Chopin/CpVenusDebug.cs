@@ -19,7 +19,7 @@ namespace SELLEVIK.Chopin
       File.WriteAllBytes(string.Format("Packet/Request{0}.bytes", send_cnt_), buffer);
 
       CpInazumaMsgPack.PushSetting();
-      CpInazumaMsgPack.PackMode = CpCustomDataPackMode.Dictionary;
+      CpInazumaMsgPack.PackMode = CpCustomDataPackMode.Map;
       File.WriteAllText(string.Format("Packet/Request{0}.txt", send_cnt_), CpInazumaMsgPack.Dump(buffer));
       CpInazumaMsgPack.PopSetting();
 
@@ -34,7 +34,7 @@ namespace SELLEVIK.Chopin
       File.WriteAllBytes(string.Format("Packet/Response{0}.bytes", recv_cnt_), buffer);
 
       CpInazumaMsgPack.PushSetting();
-      CpInazumaMsgPack.PackMode = CpCustomDataPackMode.Dictionary;
+      CpInazumaMsgPack.PackMode = CpCustomDataPackMode.Map;
       File.WriteAllText(string.Format("Packet/Response{0}.txt", recv_cnt_), CpInazumaMsgPack.Dump(buffer));
       CpInazumaMsgPack.PopSetting();
 

@@ -10,8 +10,13 @@ namespace SELLEVIK.Chopin {
         private CpWebApiErrorFsm error_fsm_;
         private Dictionary<int, List<int>> ignore_command_error_list_;
         public event Action<bool> OnErrorCallback;
-        public void Initialize()
+        /// <summary>
+        /// With a TCP client the handler is registered as its resolver; the HTTP API calls it
+        /// without one and hands its errors to OnResponse itself.
+        /// </summary>
+        public void Initialize(CpVenusClient venus_client = null)
         {
+            if(venus_client!=null) venus_client.AddResolver(this);
             if(ignore_command_error_list_==null)
             {
                 ignore_command_error_list_ = new Dictionary<int, List<int>>();

@@ -23,7 +23,7 @@ public class GameEventFlgChangeResponse : ResponseBase
 
 public class SetUserBirthYMRequest : RequestBase
 {
-    public static int CommandID { get { return 25; } }
+    public static byte CommandID { get { return 25; } }
     public override int GetCommandID() { return CommandID; }
 
     /// <summary>
@@ -39,7 +39,7 @@ public class SetUserBirthYMResponse : ResponseBase
 // Push通知設定
 public class PushNotificationSettingRequest : RequestBase
 {
-    public static int CommandID { get { return 73; } }
+    public static byte CommandID { get { return 73; } }
     public override int GetCommandID() { return CommandID; }
 
     public string deviceToken;
@@ -59,12 +59,14 @@ public class PushNotificationSettingResponse : ResponseBase
 // ガチャ実行
 public class GachaRequest : RequestBase
 {
-    public static int CommandID { get { return 31; } }
+    public static byte CommandID { get { return 31; } }
     public override int GetCommandID() { return CommandID; }
 
     public int gacha_id;
     public int gacha_action_id;
     public int gacha_event_menu_id;
+    public int gachaThemeId;
+    public List<int> clientContainerIdList;
 }
 public class GachaResponse : ResponseBase
 {
@@ -119,7 +121,7 @@ public class UserDetailLiteResponse : ResponseBase
 
 public class CrystalInfoRequest : RequestBase
 {
-    public static int CommandID { get { return 10; } }
+    public static byte CommandID { get { return 10; } }
     public override int GetCommandID() { return CommandID; }
 }
 
@@ -144,7 +146,7 @@ public class SupportUrlResponse : ResponseBase
 // 受信メッセージ
 public class ChatReceiveMessageRequest : RequestBase
 {
-    public static int CommandID { get { return 90; } }
+    public static byte CommandID { get { return 90; } }
     public override int GetCommandID() { return CommandID; }
 
     /// <summary>
@@ -169,7 +171,7 @@ public class ChatReceiveMessageResponse : ResponseBase
 // 送信メッセージ
 public class ChatSnedMessageRequest : RequestBase
 {
-    public static int CommandID { get { return 91; } }
+    public static byte CommandID { get { return 91; } }
     public override int GetCommandID() { return CommandID; }
     public int message_type;
     public int chat_type;
@@ -191,7 +193,7 @@ public class ChatSnedMessageResponse : ResponseBase
 // 新着メッセージ確認
 public class ChatNewNotificationRequest : RequestBase
 {
-    public static int CommandID { get { return 97; } }
+    public static byte CommandID { get { return 97; } }
     public override int GetCommandID() { return CommandID; }
 
     public string room_id;
@@ -206,7 +208,7 @@ public class ChatNewNotificationResponse : ResponseBase
 // ルームメンバー一覧
 public class ChatRoomMemberListRequest : RequestBase
 {
-    public static int CommandID { get { return 92; } }
+    public static byte CommandID { get { return 92; } }
     public override int GetCommandID() { return CommandID; }
 
     public string room_id;
@@ -223,7 +225,7 @@ public class ChatRoomMemberListResponse : ResponseBase
 /// </summary>
 public class PurchaseStartRequest : RequestBase
 {
-    public static int CommandID { get { return 11; } }
+    public static byte CommandID { get { return 11; } }
     public override int GetCommandID() { return CommandID; }
 
     public string productId;	//プロダクトID
@@ -282,7 +284,7 @@ public class PurchaseCancelResponse : ResponseBase
 
 public class PurchaseInquiryRequest : RequestBase
 {
-    public static int CommandID { get { return 15; } }
+    public static byte CommandID { get { return 15; } }
     public override int GetCommandID() { return CommandID; }
 
     public string productId;   // プロダクトID
@@ -296,7 +298,7 @@ public class PurchaseInquiryResponse : ResponseBase
 
 public class PurchaseListRequest : RequestBase
 {
-    public static int CommandID { get { return 16; } }
+    public static byte CommandID { get { return 16; } }
     public override int GetCommandID() { return CommandID; }
 
     public int displayType;
@@ -320,7 +322,7 @@ public class PurchaseBalloonDataResponse : ResponseBase
 
 public class PresentBoxListRequest : RequestBase
 {
-    public static int CommandID { get { return 33; } }
+    public static byte CommandID { get { return 33; } }
     public override int GetCommandID() { return CommandID; }
 }
 
@@ -427,7 +429,7 @@ public class GetInviteCountRequest : RequestBase
     /// Shares command 60 with GetScoutedUsersRequest, so the number alone does not say which
     /// request class is meant.
     /// </summary>
-    public static int CommandID { get { return 60; } }
+    public static byte CommandID { get { return 60; } }
     public override int GetCommandID() { return CommandID; }
 
     public string date;
@@ -444,7 +446,7 @@ public class SendedInviteRequest : RequestBase
     /// <summary>
     /// Shares command 61 with ScoutURLRequest.
     /// </summary>
-    public static int CommandID { get { return 61; } }
+    public static byte CommandID { get { return 61; } }
     public override int GetCommandID() { return CommandID; }
 
     public int snsType;
@@ -595,7 +597,7 @@ public class ChangeFollowerOrBlackUserResponse : ResponseBase
 // ホーム画面情報取得
 public class HomeInfoRequest : RequestBase
 {
-    public static int CommandID { get { return 35; } }
+    public static byte CommandID { get { return 35; } }
     public override int GetCommandID() { return CommandID; }
 }
 public class HomeInfoResponse : ResponseBase
@@ -639,7 +641,7 @@ public class TutorialProgressResponse : ResponseBase
 // インフォメーション一覧
 public class InfoListRequest : RequestBase
 {
-    public static int CommandID { get { return 71; } }
+    public static byte CommandID { get { return 71; } }
     public override int GetCommandID() { return CommandID; }
 }
 
@@ -651,7 +653,7 @@ public class InfoListResponse : ResponseBase
 // インフォメーション詳細
 public class InfoDetailRequest : RequestBase
 {
-    public static int CommandID { get { return 72; } }
+    public static byte CommandID { get { return 72; } }
     public override int GetCommandID() { return CommandID; }
 
     public int informationId;
@@ -687,10 +689,11 @@ public class ExecuteStrengtheningResponse : ResponseBase
 // 装備リミットブレイク実行
 public class ExecuteLimitbreakRequest : RequestBase
 {
-    public static int CommandID { get { return 81; } }
+    public static byte CommandID { get { return 81; } }
     public override int GetCommandID() { return CommandID; }
 
     public ulong baseUeid;	// ベース装備のUEID（対象アイテムID）
+    public int base_equip_index;
 }
 
 public class ExecuteLimitbreakResponse : ResponseBase
@@ -702,11 +705,12 @@ public class ExecuteLimitbreakResponse : ResponseBase
 //装備お気に入り
 public class EquipmentFaveriteRequest : RequestBase
 {
-    public static int CommandID { get { return 28; } }
+    public static byte CommandID { get { return 28; } }
     public override int GetCommandID() { return CommandID; }
 
     public ulong ueid;	// 対象ue
     public int value;	// 値
+    public int target_equip_index;
 }
 
 public class EquipmentFaveriteResponse : ResponseBase
@@ -845,7 +849,7 @@ public class ChangeClosetInfoResponse : ResponseBase
 
 public class GachaLineUpRequest : RequestBase
 {
-    public static int CommandID { get { return 37; } }
+    public static byte CommandID { get { return 37; } }
     public override int GetCommandID() { return CommandID; }
 
     public int gachaId ;	//ガチャID
@@ -909,7 +913,7 @@ public class GetQuestClearRewardListResponse : ResponseBase
 // フォーラムパス変更
 public class EditForumPassRequest : RequestBase
 {
-    public static int CommandID { get { return 75; } }
+    public static byte CommandID { get { return 75; } }
     public override int GetCommandID() { return CommandID; }
 
     public string password;
@@ -921,7 +925,7 @@ public class EditForumPassResponse : ResponseBase
 
 public class GetPhotonServerDataRequest : RequestBase
 {
-    public static int CommandID { get { return 76; } }
+    public static byte CommandID { get { return 76; } }
     public override int GetCommandID() { return CommandID; }
 }
 
@@ -932,7 +936,7 @@ public class GetPhotonServerDataResponse : ResponseBase
 
 public class SetPhotonServerRequest : RequestBase
 {
-    public static int CommandID { get { return 77; } }
+    public static byte CommandID { get { return 77; } }
     public override int GetCommandID() { return CommandID; }
 
     /// <summary>

@@ -98,7 +98,7 @@ namespace SELLEVIK.Chopin
 
             }, response =>
             {
-            }, premenukey: true );
+            }, true );
         }
 
         void OnClickChangeEquip()

@@ -225,7 +225,7 @@ namespace SELLEVIK.Chopin
 		
 		/// <summary>
 		/// The status code comes from errorCode in content[0].msg. Any shape mismatch is reported
-		/// as ParseError.
+		/// as DeserializeCastError.
 		/// </summary>
 		private void OnComplete( CpWWWResponse response ) {
 			int status_code = 0;
@@ -240,18 +240,18 @@ namespace SELLEVIK.Chopin
 					message_content = (Dictionary<string, object>)message_data["msg"];
 					status_code = (int)(long)message_content["errorCode"];
 				}catch( System.Exception ){
-					status_code = (int)CpWebApiErrorCode.ParseError;
+					status_code = (int)CpWebApiErrorCode.DeserializeCastError;
 				}
 			}
 
 			if( response.ResultType == CpWWWResponse.RESULT_TYPE.TIME_OUT )
 			{
-				status_code = (int)CpWebApiErrorCode.ConnectTimeOut ;
+				status_code = (int)CpWebApiErrorCode.ConnectionTimeOut ;
 			}
 
 			if( response.ResultType == CpWWWResponse.RESULT_TYPE.ERROR )
 			{
-				status_code = (int)CpWebApiErrorCode.ConnectError ;
+				status_code = (int)CpWebApiErrorCode.NetworkIsUnreachable ;
 			}
 
 			// On any non-NoError status the callback is never invoked.

@@ -7,7 +7,7 @@ namespace SELLEVIK.Chopin
 public class GetAuthenticationTokenRequest : RequestBase
 {
 
-	public static int CommandID
+	public static byte CommandID
 	{
 		get
 		{

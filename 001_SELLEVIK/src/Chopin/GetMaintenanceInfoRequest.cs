@@ -7,7 +7,7 @@ namespace SELLEVIK.Chopin
 public class GetMaintenanceInfoRequest : RequestBase
 {
 
-	public static int CommandID
+	public static byte CommandID
 	{
 		get
 		{

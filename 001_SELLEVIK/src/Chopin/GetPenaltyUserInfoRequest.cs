@@ -7,7 +7,7 @@ namespace SELLEVIK.Chopin
 public class GetPenaltyUserInfoRequest : RequestBase
 {
 
-	public static int CommandID
+	public static byte CommandID
 	{
 		get
 		{

@@ -543,7 +543,7 @@ public partial class PhotonRxStream : MonoBehaviour
 				is_master_data = true;
 				return;
 			}
-			, isAuthErrorEnabled : true
+			, true
 		);
 		// This waits with no timeout; it only moves on once the response callback runs.
 		while ( !is_master_data )

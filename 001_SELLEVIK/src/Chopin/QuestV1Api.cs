@@ -17,7 +17,7 @@ public class GetServerTimeRequest : RequestBase
     /// instance, and the override lets code holding only a RequestBase get the same value. Both
     /// must return the same number.
     /// </summary>
-    public static int CommandID { get { return 5; } }
+    public static byte CommandID { get { return 5; } }
     public override int GetCommandID() { return CommandID; }
 }
 
@@ -220,7 +220,7 @@ public class GetQuestInfoRequest : RequestBase
     /// <summary>
     /// Only a command number is set, and no response class is declared for it here.
     /// </summary>
-    public static int CommandID { get { return 130; } }
+    public static byte CommandID { get { return 130; } }
     public override int GetCommandID() { return CommandID; }
 }
 

@@ -173,7 +173,7 @@ namespace SELLEVIK.Chopin
 						owner.IsUpdatedDataList = true;
 						this.Fsm.SendEvent((int)StateEvent.Finished );
 					}
-				}, outputErrorLog : true );
+				}, true );
 			}
 		}
 

@@ -50,7 +50,7 @@ namespace SELLEVIK.Chopin
 		/// instance, and through the override, so code holding only a RequestBase sends the right
 		/// command. Both must return the same number.
 		/// </summary>
-		public static int CommandID { get { return 131; } }
+		public static byte CommandID { get { return 131; } }
 		public override int GetCommandID() { return CommandID; }
 	}
 	public class QuestRetireResponse : ResponseBase
@@ -76,9 +76,10 @@ namespace SELLEVIK.Chopin
 
 	public class StampCardRequest : RequestBase	//!< スタンプカード情報データを要求
 	{
+		public int pid;
 		public int did;		//!<区ンジョンID
 
-		public static int CommandID { get { return 133; } }
+		public static byte CommandID { get { return 133; } }
 		public override int GetCommandID() { return CommandID; }
 	}
 	public class StampCardResponse : ResponseBase	//!< スタンプカード情報レスポンス
@@ -88,7 +89,7 @@ namespace SELLEVIK.Chopin
 
 	public class WorldAreaListRequest : RequestBase	//!< 解放済みワールドエリア一覧リクエスト
 	{
-		public static int CommandID { get { return 134; } }
+		public static byte CommandID { get { return 134; } }
 		public override int GetCommandID() { return CommandID; }
 	}
 	public class WorldAreaListResponse : ResponseBase	//!< 解放済みワールドエリア一覧レスポンス
@@ -98,7 +99,7 @@ namespace SELLEVIK.Chopin
 
 	public class CheckMaintenanceRequest : RequestBase	//!< メンテナンス判定要求
 	{
-		public static int CommandID { get { return 135; } }
+		public static byte CommandID { get { return 135; } }
 		public override int GetCommandID() { return CommandID; }
 	}
 	public class CheckMaintenanceResponse : ResponseBase	//!< メンテナンス判定レスポンス
@@ -136,7 +137,7 @@ namespace SELLEVIK.Chopin
 
   public class GachaMasterRequest : RequestBase	//!< ガチャマスター取得
 	{
-		public static int CommandID { get { return 39; } }
+		public static byte CommandID { get { return 39; } }
 		public override int GetCommandID() { return CommandID; }
 	}
 	public class GachaMasterResponse : ResponseBase
@@ -156,7 +157,7 @@ namespace SELLEVIK.Chopin
 		/// </summary>
 		public int	exchange_number;		//!<交換する数量
 		
-		public static int CommandID { get { return 84; } }
+		public static byte CommandID { get { return 84; } }
 		public override int GetCommandID() { return CommandID; }
 	}
 	/// 交換アイテム交換レスポンス
@@ -175,7 +176,7 @@ namespace SELLEVIK.Chopin
 	{
 		public int category_id;		//!<メニューID
 		
-		public static int CommandID { get { return 85; } }
+		public static byte CommandID { get { return 85; } }
 		public override int GetCommandID() { return CommandID; }
 	}
 	/// 交換アイテム詳細レスポンス
@@ -187,7 +188,7 @@ namespace SELLEVIK.Chopin
 	/// 交換アイテムメニューリクエストリクエストID
 	public class GetExchangeItemCategoryListRequest : RequestBase
 	{
-		public static int CommandID { get { return 88; } }
+		public static byte CommandID { get { return 88; } }
 		public override int GetCommandID() { return CommandID; }
 	}
 	/// 交換アイテムメニューリクエストレスポンス
@@ -281,7 +282,8 @@ namespace SELLEVIK.Chopin
 	
 	public class MissionListRequest : RequestBase		//!< 進行中のミッション一覧を取得
 	{
-		public static int CommandID { get { return 160; } }
+		public int mission_kind;
+		public static byte CommandID { get { return 160; } }
 		public override int GetCommandID() { return CommandID; }
 	}
 	public class MissionListResponse : ResponseBase
@@ -298,7 +300,7 @@ namespace SELLEVIK.Chopin
 		/// </summary>
 		public List<int> UserMissionIdList = new List<int>();	//!<達成報酬を受け取る user_mission_id 配列
 
-		public static int CommandID { get { return 161; } }
+		public static byte CommandID { get { return 161; } }
 		public override int GetCommandID() { return CommandID; }
 	}
 	public class MissionRewardResponse : ResponseBase

@@ -11,6 +11,7 @@ namespace SELLEVIK.Chopin.Network
 		public object Parameter { get; set; }
 		/// <summary>0 は正常、それ以外はエラー</summary>
 		public int ErrorCode { get; set; }
+		public string Name { get; set; }
 		public string ErrorMessage { get; set; }
 		/// <summary>システムからの通知</summary>
 		public bool IsSystem { get; set; }
