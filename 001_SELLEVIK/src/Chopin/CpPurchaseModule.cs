@@ -584,7 +584,8 @@ namespace SELLEVIK.Chopin
             (PurchaseStartResponse response) =>
             {
                 callback.Invoke(response);
-            });
+            },
+            true);
         }
 
         private void ServerPurchaseCommit()
@@ -599,7 +600,8 @@ namespace SELLEVIK.Chopin
                 request.purchaseData = mNpPurchaseReceiptData.Receipt;
                 request.dataSignature = mNpPurchaseReceiptData.Signature;
             },
-            OnPurchaseCommitResponse);
+            OnPurchaseCommitResponse,
+            true);
         }
 
         private void ServerPurchaseInquiry(string productId, Action<PurchaseInquiryResponse> callback)
@@ -612,7 +614,8 @@ namespace SELLEVIK.Chopin
             (PurchaseInquiryResponse response) =>
             {
                 callback.Invoke(response);
-            });
+            },
+            true);
         }
         #endregion
 
