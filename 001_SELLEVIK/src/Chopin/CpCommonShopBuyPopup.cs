@@ -55,7 +55,7 @@ namespace SELLEVIK.Chopin
 			// The counter is created once and reused on later SetUp calls.
 			ui_.counter = ui_.counter ?? CpUINumberCounter.Create(ui_.counter_attachpoint.gameObject, fsm);
 			// The count starts at one sales unit and moves in steps of sales_unit.
-			ui_.counter.SetUp(buy_item_info.ShopData.sales_unit, buy_item_info.BuyLimitCount, buy_item_info.ShopData.sales_unit, buy_item_info.BuyLimitCountByGem, buy_item_info.ShopData.sales_unit);
+			ui_.counter.SetUp(buy_item_info.ShopData.sales_unit, (int)buy_item_info.BuyLimitCount, buy_item_info.ShopData.sales_unit, (int)buy_item_info.BuyLimitCountByGem, buy_item_info.ShopData.sales_unit);
 			// Assigning, not adding, replaces the handler from any earlier SetUp.
 			ui_.counter.OnUpdateCount = count =>
 			{

@@ -622,7 +622,7 @@ public class CpCrystalBuySceneFsm : CpSceneBaseWithTitlePanelFsm
 			fsm_.JemPurchaseInfoList.Clear();
 			fsm_.PurchaseDatas.ForEach(data => {
 				fsm_.JemPurchaseInfoList.Add(
-					new JemPurchaseInfo(data, GetPurchaseData(data.ProductId), isPURCHASE: true));
+					new JemPurchaseInfo(data, GetPurchaseData(data.ProductId), buy_flag: true));
 			});
 
 			// replace event handler
@@ -1135,7 +1135,7 @@ public class CpCrystalBuySceneFsm : CpSceneBaseWithTitlePanelFsm
 			fsm_.ShopCrystalDetailUI.OnClickCancelEvent += OnCancel;
 			// Back key acts like cancel while the detail is shown and is cleared when the state
 			// leaves.
-			fsm_.SetOnPressBackKeyCallback(OnBack, isPlaySe: false);
+			fsm_.SetOnPressBackKeyCallback(OnBack);
 		}
 
 		public override void Exit() {
@@ -1174,7 +1174,7 @@ public class CpCrystalBuySceneFsm : CpSceneBaseWithTitlePanelFsm
 		}
 
 		private void ClearEvents() {
-			fsm_.SetOnPressBackKeyCallback(null, isPlaySe: false);
+			fsm_.SetOnPressBackKeyCallback(null);
 			fsm_.ShopCrystalDetailUI.OnClickOkEvent -= OnBuy;
 			fsm_.ShopCrystalDetailUI.OnClickCancelEvent -= OnCancel;
 		}

@@ -196,7 +196,7 @@ public class CpGachaContentsListPop : CpApplicationPopupUIBase
 		}
 		
 		c.transform.TryGetComponent<AbilityListCell>(ability =>{
-			ability.SetupParamater(inf);
+			ability.SetupParamater(inf, false);
 			ability.ChangeShowType(AbilityListCell.CELL_TYPE.TYPE_B);
 			ability.SetItemImage(inf.AssetCategory, inf.AbilityId);
 			ability.gameObject.SetActive(true);

@@ -91,7 +91,7 @@ namespace SELLEVIK.Chopin
                         // a rarity; 19 and 20 leave the rarity blank.
                         if (h.acid == 3)
                         {
-                            var equip = new CpEquipmentStatusInfo(h.aid, global::EnumDefine.Element.INVALID);
+                            var equip = new CpEquipmentStatusInfo(h.aid, EnumDefine.Element.INVALID);
                             info.assetName = equip.EquipmentData.Name;
                             info.assetRarity = ((EnumDefine.RARITY)equip.RarityId).ToString();
                         }

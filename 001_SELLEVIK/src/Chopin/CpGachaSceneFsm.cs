@@ -3832,7 +3832,7 @@ namespace SELLEVIK.Chopin
             {
                 return;
             }
-            SELLEVIK.Chopin.Core.CpCharacterModelBuilder model_builder = (SELLEVIK.Chopin.Core.CpCharacterModelBuilder)user_data;
+            CpCharacterModelBuilder model_builder = (CpCharacterModelBuilder)user_data;
             SELLEVIK.Chopin.Graphic.CpCharacter character = model_builder.Character;
             if (character == null)
             {
@@ -3871,6 +3871,8 @@ namespace SELLEVIK.Chopin
 			public int gacha_id;
 			public int equipment_id;
 			public EnumDefine.Element element = EnumDefine.Element.INVALID;
+			public int a1;
+			public int a2;
 		}
 
 		public List<GachaPickupData> GachaPickupDataList { get; set; }

@@ -21,7 +21,7 @@ namespace SELLEVIK.Chopin
 			silver.SetActive(false);
 			bronze.SetActive(false);
 
-			if(res_info.BallType == CpGachaResultInfo.EFFECT_BALL_TYPE.NORMAL)
+			if(res_info.BallType == CpGachaResultInfo.EFFECT_BALL_TYPE.BRONZE)
 			{
 				bronze.SetActive(true);
 			}

@@ -34,6 +34,9 @@ namespace SELLEVIK.Chopin
 
         List<CpGachaTopPanelDetail> detail_list_;
 
+        // True from the start of a page drag until the page settles.
+        bool now_draging_;
+
         public System.Action<string, System.Action<Sprite[]>> SpriteLoadRequest;
 
         void Start()
@@ -50,7 +53,7 @@ namespace SELLEVIK.Chopin
 
             // Panels from a previous Setup are destroyed before the new list is built, so calling
             // Setup again replaces the pages instead of adding to them.
-            if (content_rects != null && content_rects.Length > 0)
+            if (content_rects != null && content_rects.Count > 0)
             {
                 foreach (var content in content_rects)
                 {
@@ -87,7 +90,7 @@ namespace SELLEVIK.Chopin
                 detail_list_.Add(detail);
             }
             // content_rects must be filled before base.Setup, which lays out these rects as pages.
-            content_rects = rect_transform_list.ToArray();
+            content_rects = rect_transform_list;
 
             base.Setup();
 
@@ -121,6 +124,7 @@ namespace SELLEVIK.Chopin
         /// </summary>
         protected override void OnBeginChange()
         {
+            now_draging_ = true;
             if (this.OnBeginChangePanel != null)
             {
                 this.OnBeginChangePanel();
@@ -132,6 +136,7 @@ namespace SELLEVIK.Chopin
         /// </summary>
         protected override void OnChangeIndex(int index)
         {
+            now_draging_ = false;
             if (this.OnChangePanel != null)
             {
                 // Reports the gacha of the page that was settled on. The index comes from the base

@@ -483,7 +483,7 @@ namespace SELLEVIK.Chopin
 								//  消費アイテム獲得
 								//  ギルド経験値獲得
 								//  ギルドポイント獲得
-								game_main_.UserInfo.ItemContainer.AddItemCount((long)reward_info.aid, (EnumDefine.ASSET_CATEGORY)reward_info.acid, reward_info.num);
+								game_main_.UserInfo.ItemContainer.AddItemCount(reward_info.aid, (EnumDefine.ASSET_CATEGORY)reward_info.acid, reward_info.num);
 							}
 							break;
 						}

@@ -47,6 +47,8 @@ namespace SELLEVIK.Chopin
 
 			public FUNCTION_TYPE FunctionType { get; set; }
 			public System.Action CompleteCallback { get; set; }
+			public int SelectedWorldId { get; set; }
+			public int SelectedAreaId { get; set; }
 		}
 
 		//==================================================================

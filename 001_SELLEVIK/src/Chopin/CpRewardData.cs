@@ -89,6 +89,11 @@ namespace SELLEVIK.Chopin
         /// <value>The asset number.</value>
         public long AssetNum { get; set; }
 
+        /// <summary>The category, id and number under the names the quest reward lists read.</summary>
+        public int ItemType { get { return (int)AssetCategory; } }
+        public int ItemId { get { return AssetId; } }
+        public long ItemNum { get { return AssetNum; } }
+
         /// <summary>
         /// Equipment情報
         /// </summary>

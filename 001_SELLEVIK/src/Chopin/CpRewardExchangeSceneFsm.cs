@@ -236,7 +236,7 @@ namespace SELLEVIK.Chopin
 
 			// Turns the sorted keys back into detail infos by matching UniqueId to ExchangeId; a
 			// key with no match adds null.
-			CurrentExchangeItemInfoList = SortAndFilterKeyInfo_list.Select(key_info => origin_exhange_item_list.Find(item_info => item_info.ExchangeId == key_info.UniqueId)).ToList();
+			CurrentExchangeItemInfoList = SortAndFilterKeyInfo_list.Select(key_info => origin_exhange_item_list.Find(item_info => (ulong)item_info.ExchangeId == key_info.UniqueId)).ToList();
 
 			return CurrentExchangeItemInfoList;
 		}

@@ -952,7 +952,7 @@ namespace SELLEVIK.Chopin {
             }
         }
 
-        public void SetOnPressBackKeyCallback(Action callback, bool force_call = false) {
+        public void SetOnPressBackKeyCallback(Action callback = null, bool force_call = false) {
             // The force flag stays set until the back key is next handled, and it lets that
             // handling run even while the common loading screen is showing.
             force_call_backkeyevent_callback = force_call;

@@ -22,7 +22,7 @@ namespace SELLEVIK.Chopin{
         {
             public override void Enter()
             {
-                // Runs once when the scene starts or is entered again through TransIn: builds the
+                // Runs once when the scene starts or is entered again through Resume: builds the
                 // title panel and the scout prefab, hooks the back key, then moves straight to
                 // Main.
                 CpScoutSceneFsm scene = Owner as CpScoutSceneFsm;
@@ -274,7 +274,7 @@ namespace SELLEVIK.Chopin{
 
                         scene.scout_top_.SetActive(true);
                     });
-                } , continuePopup: true );
+                } , is_detect_connect_error: true );
             }
 
 
@@ -379,7 +379,7 @@ namespace SELLEVIK.Chopin{
                         ps_list_.AddCell(res.userList.Count);
                     }
 
-                } ,continuePopup: true );
+                } ,is_detect_connect_error: true );
 
             }
 
@@ -406,7 +406,7 @@ namespace SELLEVIK.Chopin{
                     }
                     // The URL is only used once the user confirms, through action(url).
                     Confirm(txt, action, res.url);
-                } , continuePopup: true );
+                } , is_detect_connect_error: true );
 
             }
 
@@ -509,8 +509,8 @@ namespace SELLEVIK.Chopin{
         {
             state_machine_.AddTransition<Initialize,    Main>               ((int)StateEvent.Next);
             state_machine_.SetStartState<               Initialize>         ();
-            // Any TransIn event restarts the scene at Initialize, whatever state it is in.
-            state_machine_.AddAnyTransition<            Initialize>         ((int)StateMachine.Event.TransIn);
+            // Any Resume event restarts the scene at Initialize, whatever state it is in.
+            state_machine_.AddAnyTransition<            Initialize>         ((int)CpSceneBaseFsm.StateEvent.Resume);
         }
 
 

@@ -331,7 +331,7 @@ namespace SELLEVIK.Chopin
                 fsm.SceneTitleBinderScript.Closed();
 
                 //BGM
-                fsm.ChangeBGM(CpSoundEnum.kHomeBgmId, fadeOut: 0f, fadeIn: 1f);
+                fsm.ChangeBGM(CpSoundEnum.kHomeBgmId, fade_out_sec: 0f, fade_in_sec: 1f);
                 // Starts empty so Idle never sees null, even before the first fetch.
                 fsm.ShopDataList = new System.Collections.Generic.List<ShopData>();
                 // Makes the first Idle entry jump straight to gem purchase.

@@ -53,6 +53,8 @@ namespace SELLEVIK.Chopin
         public const int MISSION_GROUP_DAY = 1;
         /** mission_group of the extra missions */
         public const int MISSION_GROUP_EXTRA = 2;
+        /** userData.end_status (the clear flag) of a cleared mission */
+        public const int MISSION_END = 1;
         /** ミッショングループ */
         public int mission_group;
         /** ミッション種別 */

@@ -77,11 +77,11 @@ namespace SELLEVIK.Chopin
 			this.AddTransition<PresentBoxScene.ClosePresentDetailState, PresentBoxScene.OpenPresentBoxState>((int)StateEvent.Finished);
 
 			// backキー
-			this.AddTransition<PresentBoxScene.OpenPresentBoxState, PresentBoxScene.ClosePresentBoxState>((int)CpSceneBaseFsm.CommonEvent.BackKeyCloseScene);  
-			this.AddTransition<PresentBoxScene.OpenPresentDetailState, PresentBoxScene.ClosePresentDetailState>((int)CpSceneBaseFsm.CommonEvent.BackKeyCloseScene);
+			this.AddTransition<PresentBoxScene.OpenPresentBoxState, PresentBoxScene.ClosePresentBoxState>((int)CpSceneBaseFsm.StateEvent.Back);  
+			this.AddTransition<PresentBoxScene.OpenPresentDetailState, PresentBoxScene.ClosePresentDetailState>((int)CpSceneBaseFsm.StateEvent.Back);
 
 			// シーン破棄
-			this.AddAnyTransition<PresentBoxScene.SceneDestroy>((int)CpSceneBaseFsm.CommonEvent.EnterSceneFinished);
+			this.AddAnyTransition<PresentBoxScene.SceneDestroy>((int)CpSceneBaseFsm.StateEvent.Destroy);
 
 			// スタートステートを設定.
 			this.SetStartState<InitializeState>();
@@ -170,7 +170,7 @@ namespace SELLEVIK.Chopin
 
 						// Any non-success result shows the server's message and leaves the scene
 						// through Exit.
-						if (response.result != (int)ResultCode.SUCCESS)
+						if (response.result != (int)ResultCode.RESULT_OK)
 						{
 							fsm.ShowCommonPopS1Btn(
 								response.detail,
@@ -370,7 +370,7 @@ namespace SELLEVIK.Chopin
 
 						// Results at or above SUCCESS update the holdings. The message is shown in
 						// every case and then the list is refetched.
-						if (response.result >= (int)ResultCode.SUCCESS)
+						if (response.result >= (int)ResultCode.RESULT_OK)
 						{
 							// ユーザ情報更新
 							this.UpdateUserInfo(response.acceptList);

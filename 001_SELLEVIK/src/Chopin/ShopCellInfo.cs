@@ -50,5 +50,8 @@ namespace SELLEVIK.Chopin
         public int          Price       { get; private set; }
         public string       PriceString { get; private set; }
         public bool         BuyFlag     { get; private set; }
+        public string       ItemName        { get { return PurchaseData != null ? PurchaseData.ProductTitle : null; } }
+        public string       TitleColorCode  { get { return PurchaseData != null ? PurchaseData.TitleColor : null; } }
+        public string       ThumbPath       { get { return PurchaseData != null ? PurchaseData.ThumbnailPath : null; } }
     }
 }

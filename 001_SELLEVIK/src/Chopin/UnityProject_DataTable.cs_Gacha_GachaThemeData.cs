@@ -231,11 +231,8 @@ namespace SELLEVIK.Chopin
                 }
 				
 				SELLEVIK.Chopin.GachaThemeTable.GachaThemeData val = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.GachaThemeTable.GachaThemeData;
-                // The time value is cast to ulong before pushing. Under an unchecked cast, a
-                // negative value would arrive in Lua as a very large unsigned number, for example
-                // -1 becoming 18446744073709551615. Every *Time getter in this class uses the same
-                // cast.
-                lua.PushUInt64((ulong)val.ValidOpenTime);
+                // The validity times are strings in the table, so they reach Lua as strings.
+                lua.PushString(val.ValidOpenTime);
                 return 1;
 			}
 			 private static int Get_ValidCloseTime(ILuaState lua)
@@ -246,7 +243,7 @@ namespace SELLEVIK.Chopin
                 }
 				
 				SELLEVIK.Chopin.GachaThemeTable.GachaThemeData val = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.GachaThemeTable.GachaThemeData;
-                lua.PushUInt64((ulong)val.ValidCloseTime);
+                lua.PushString(val.ValidCloseTime);
                 return 1;
 			}
 			 private static int Get_CreateTime(ILuaState lua)
