@@ -249,7 +249,7 @@ public class CpManagedScene
 
     // uiGroup内の値の設定を復元する
     // keywordsが指定された場合は、指定されたキーワードで設定内容を復元する
-    public void RestoreUISettings(int groupType, params string[] keywords)
+    public void RestoreUISettings(int groupType = -1, params string[] keywords)
     {
         List<CpManagedUIGroup> uiGroupList = _uiGroupList;
         if (groupType > -1)

@@ -18,4 +18,9 @@ public static class Extensions
         // returns true, because IndexOf of "" is 0.
         return source != null && toCheck != null && source.IndexOf(toCheck, comp) >= 0;
     }
+
+    public static void AddOrReplace<TKey, TValue>(this System.Collections.Generic.IDictionary<TKey, TValue> source, TKey key, TValue value)
+    {
+        source[key] = value;
+    }
 }

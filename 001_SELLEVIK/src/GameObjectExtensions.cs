@@ -18,4 +18,13 @@ public static class GameObjectExtensions {
 		T component = target.GetComponent<T>();
 		return component != null ? component : target.AddComponent<T>();
 	}
+
+	public static void SetLayer(this GameObject target, int layer, bool include_children = false) {
+		target.layer = layer;
+		if (include_children) {
+			foreach (Transform child in target.transform) {
+				child.gameObject.SetLayer(layer, true);
+			}
+		}
+	}
 }

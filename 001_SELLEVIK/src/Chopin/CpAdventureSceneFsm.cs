@@ -170,8 +170,8 @@ namespace SELLEVIK.Chopin
 		protected override void InitStateTableImpl_()
 		{
 			// Order of the flow: load the script, play it, then save and call the finish callback.
-			this.state_machine_.AddTransition<CpAdventureSceneFsm.InitState, CpAdventureSceneFsm.RunState>(0, false);
-			this.state_machine_.AddTransition<CpAdventureSceneFsm.RunState, CpAdventureSceneFsm.PostSaveState>(0, false);
+			this.state_machine_.AddTransition<CpAdventureSceneFsm.InitState, CpAdventureSceneFsm.RunState>(0);
+			this.state_machine_.AddTransition<CpAdventureSceneFsm.RunState, CpAdventureSceneFsm.PostSaveState>(0);
 			this.state_machine_.SetStartState<CpAdventureSceneFsm.InitState>();
 			this.lua_.enabled = true;
 		}

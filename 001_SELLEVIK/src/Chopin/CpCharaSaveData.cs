@@ -374,7 +374,7 @@ namespace SELLEVIK.Chopin
     /// <summary>
     /// バトルシーン情報
     /// </summary>
-    public class CpBattleSceneInfo
+    public partial class CpBattleSceneInfo
     {
         public CpBattleSceneInfo(CpMasterData master_data)
         {

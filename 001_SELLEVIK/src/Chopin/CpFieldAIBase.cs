@@ -104,6 +104,8 @@ namespace SELLEVIK.Chopin
         // 自動移動しているかどうか
         public bool IsAuto { get; set; }
 
+        public Vector3 Rotation { get { return transform.localEulerAngles; } }
+
         #endregion
 
         void OnDestroy()
@@ -165,7 +167,7 @@ namespace SELLEVIK.Chopin
         }
 
 
-        public virtual void Idle(float wait)
+        public virtual void Idle(float wait = IDLE_WAIT_NON_LIMIT)
         {
             context_.Strategy = new AI_Idle();
             object[] param = { animator_, wait };
@@ -194,8 +196,8 @@ namespace SELLEVIK.Chopin
         /// </summary>
         /// <param name="transform">インスタン</param>
         /// <param name="move_type">1:通常、2:上へジャンプ</param>
-        public void Move(Transform transform, Vector3 target_pos, bool next_idle, int move_type,
-            bool is_player, CpFieldAIBase ai = null)
+        public void Move(Transform transform, Vector3 target_pos, bool next_idle, int move_type = 1,
+            bool is_player = false, CpFieldAIBase ai = null)
         {
             // While a level-up (context_ex_) is running, move requests are dropped, not queued.
             // The caller's target is then lost.

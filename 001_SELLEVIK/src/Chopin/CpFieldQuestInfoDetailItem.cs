@@ -252,7 +252,7 @@ namespace SELLEVIK.Chopin
                 // ItemType 8 rewards are skipped, and index only advances for shown icons, so
                 // icons pack without gaps. There must not be more non-8 rewards than entries in
                 // qd3901_eq_icon_list_.
-                if (reward[i].ItemType == 8)
+                if ((int)reward[i].AssetCategory == 8)
                 {
                     // クリスタルは表示しない
                     num++;
@@ -260,7 +260,7 @@ namespace SELLEVIK.Chopin
                 else
                 {
 
-                    uri = maker_.FindURI(reward[i].ItemType, reward[i].ItemId,
+                    uri = maker_.FindURI((int)reward[i].AssetCategory, reward[i].AssetId,
                                          this.qd3901_eq_icon_list_[index],
                                          out equipment,
                                          out material);

@@ -26,10 +26,10 @@ namespace SELLEVIK.Chopin
         public void SetUpData(CpRewardData data)
         {
             // テキスト
-            if (data.ItemNum > 1)
+            if (data.AssetNum > 1)
             {
                 // The count appears only above 1, so a count of 1 or 0 shows no text.
-                qd3901_eq_icon_txt.text = string.Format("x{0}", data.ItemNum);
+                qd3901_eq_icon_txt.text = string.Format("x{0}", data.AssetNum);
             }
             else
             {

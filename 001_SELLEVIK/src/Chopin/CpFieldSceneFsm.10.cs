@@ -427,7 +427,7 @@ namespace SELLEVIK.Chopin
 				{
 					// is_battle_ is true only on the fade-out started by BattleStart, so the
 					// battle begins once the screen is dark.
-					battle_.StartBattle(fsm_.FieldManager.BattleEnemyID);
+					battle_.StartBattle(fsm_.FieldManager.BattleEnemyID, CpLuaTransitionEffect.TransitionMode.Normal);
 				}
 
 				// フィールドのめちゃくちゃLUAをここで呼ぶ

@@ -326,7 +326,7 @@ namespace SELLEVIK.Chopin
                 }
                 this.EndManagedScene();
                 base.StopCurrentBGM(null, 0f, true);
-                base.UnLoadBgm();
+                this.UnLoadBgm();
                 this.ExitLua();
                 this.SkyModel = null;
                 if (this.CameraTarget != null)

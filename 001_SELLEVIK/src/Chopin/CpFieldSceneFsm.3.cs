@@ -364,7 +364,7 @@ namespace SELLEVIK.Chopin
 				// conditions.
 				SetupQuestInfoToNormal();
 
-				fsm_.GetHeader().SetUp( fsm_.GetGameMain().UserInfo, fsm_.IsTutorial == false ? CpHeader.HeaderType.PartyOpen : CpHeader.HeaderType.RightInfoOpen );
+				fsm_.GetHeader().SetUp( fsm_.GetGameMain().UserInfo, fsm_.IsTutorial == false ? CpHeader.HeaderType.Field : CpHeader.HeaderType.FieldTutorial );
 				
 				fsm_.GetHeader().Open();
 				fsm_.GetHeader().SetOptionBtnCallback( fsm_.OnClickOptionButton );
@@ -385,7 +385,7 @@ namespace SELLEVIK.Chopin
 				fsm_.GetCommonLoading().Hide();
 
 				//semi-private
-				Fsm.SendEvent( (int)DefaultState.StateMachine.OK );
+				Fsm.SendEvent( eStateEvent.END );
 			}
 
 			private void DestroyObject()
@@ -424,7 +424,7 @@ namespace SELLEVIK.Chopin
 			private void Next()
 			{
 				// semi-private
-				Fsm.SendEvent( (int)DefaultState.StateMachine.OK );
+				Fsm.SendEvent( eStateEvent.END );
 			}
 
 		}//ChallengeInfoState.

@@ -6,6 +6,7 @@ using System.Linq;
 using UnityEngine;
 
 using UniRx;
+using PhotonRx;
 using UnityEngine.SceneManagement;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
@@ -617,7 +618,7 @@ namespace SELLEVIK.Chopin
 				// resume path, which skipped the effect, starts it directly.
 				if (!do_start_effect_)
 				{
-					battle_.StartBattle(fsm_.FieldManager.BattleEnemyID);
+					battle_.StartBattle(fsm_.FieldManager.BattleEnemyID, CpLuaTransitionEffect.TransitionMode.Normal);
 				}
 				fsm_.EventSystem.enabled = true;
 			}

@@ -150,12 +150,12 @@ namespace SELLEVIK.Chopin
 								// resolved target actor number is passed.
 								if(event_data.event_code_ == 17){
 									se_ai.Chase(m.model_.transform, chase_target_obj, true, se_ai.Movetype, false, -1,
-                                                         session_data.ChaseElapsedTime, is_forced,se_ai.ChainType == CpFieldSymbolAI.ChainTypeEnum.Chase,
+                                                         session_data.ChaseElapsedTime, is_forced,se_ai.ChainType == (int)CpFieldSymbolAI.ChainTypeEnum.Chase,
                                                         se_ai.SpawnPosition,se_ai.ChainRenge);
 								}
 								else {
 									se_ai.Chase(m.model_.transform, chase_target_obj, true, se_ai.Movetype, false, chase_target_actor_nr,
-                                                        session_data.ChaseElapsedTime, is_forced, se_ai.ChainType == CpFieldSymbolAI.ChainTypeEnum.Chase,
+                                                        session_data.ChaseElapsedTime, is_forced, se_ai.ChainType == (int)CpFieldSymbolAI.ChainTypeEnum.Chase,
                                                         se_ai.SpawnPosition, se_ai.ChainRenge);
 								}
 								break;
@@ -747,7 +747,7 @@ namespace SELLEVIK.Chopin
                     
 					// Long-tapping a character opens its user detail popup, and OnClosePopup runs
 					// on close.
-					fsm_.ShowUserDetail((uint)c.SharedData.save_data_photon_.UserId, null, mIsLongTap:true, mIsTargetFaithList:false, mHasNextPopup:true, mOnClosedCallback:new Action(OnClosePopup));
+					fsm_.ShowUserDetail((uint)c.SharedData.save_data_photon_.UserId, null, closed_callback:new Action(OnClosePopup));
 				}
                 else
                 {
@@ -755,7 +755,7 @@ namespace SELLEVIK.Chopin
                     // Any target that is not a character is treated as a gimmick, and a
                     // non-gimmick target makes this throw. Its Data is passed where the user id
                     // goes.
-                    fsm_.ShowUserDetail((int)gimmick.Data, null, mIsLongTap:true, mIsTargetFaithList:false, mHasNextPopup:true, mOnClosedCallback:null);
+                    fsm_.ShowUserDetail((int)gimmick.Data, null);
 				}
 			}
 		}

@@ -59,7 +59,7 @@ namespace SELLEVIK.Chopin
                     param.CategoryId = fsm_.ResultResponse.NewPopupCategoryID;
                     param.CompleteCallback = (complete_type) =>
                     {
-                        if (complete_type == CpNoticePopupScene.COMPLETE_TYPE.CLOSE)
+                        if (complete_type == CpNoticePopupScene.COMPLETE_TYPE.POP_SCENE)
                         {
                             Next();
                         }
@@ -182,7 +182,7 @@ namespace SELLEVIK.Chopin
                 // cleared field.
                 fsm_.DataDestroy();
                 fsm_.ClientDestruct();
-                fsm_.SendEvent(eStateEvent.RETRY);
+                Fsm.SendEvent(eStateEvent.RETRY);
             }
         }
 

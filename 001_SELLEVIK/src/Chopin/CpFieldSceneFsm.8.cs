@@ -122,7 +122,7 @@ public partial class CpFieldSceneFsm : CpSceneBaseWithTitlePanelFsm
 
 			// 表情パネルの初期化
             Owner.GetFooter().RemoveChatEmotionListenerAll();
-			Owner.GetFooter().AttachToScene(Owner);
+			Owner.GetFooter().AttachToScene(fsm_);
 
             //	フィールド内のフッター設定
             fsm_.SetupFooterSetting();
@@ -158,7 +158,7 @@ public partial class CpFieldSceneFsm : CpSceneBaseWithTitlePanelFsm
             //  Photonのイベントタスクを取得
             pun_event_ = GameObject.FindObjectOfType<CpFieldPunEvents>();
 
-			fsm_.GetHeader().SetUp(gamemain_fsm_.UserInfo, fsm_.IsTutorial ? CpHeader.HeaderType.FIELD_TUTORIAL : CpHeader.HeaderType.FIELD);
+			fsm_.GetHeader().SetUp(gamemain_fsm_.UserInfo, fsm_.IsTutorial ? CpHeader.HeaderType.FieldTutorial : CpHeader.HeaderType.Field);
 			fsm_.GetHeader().Open();
 			fsm_.GetHeader().SetOptionBtnCallback(fsm_.OnClickOptionButton);
 
@@ -794,7 +794,7 @@ public partial class CpFieldSceneFsm : CpSceneBaseWithTitlePanelFsm
                     }
 		            fsm_.DataDestroy();
 
-                    fsm_.ReleaseGlowCamera(isReleaseToon:false);
+                    fsm_.ReleaseGlowCamera();
                     // Home opens directly on the raid list.
                     fsm_.StartScene("Home", new CpHomeSceneFsm.SceneParameter { FoceOpenType = CpHomeSceneFsm.FOCE_OPEN_TYPE.RAID_LIST });
                 }

@@ -138,7 +138,7 @@ namespace SELLEVIK.Chopin
                 CpHappyPowerScene.CloseScene();
 
                 // 停止
-                fsm_.StopCurrentBGM(fileEnd: true);
+                fsm_.StopCurrentBGM();
                 // クエスト完了演出中止
                 fsm_.StageEffects.Skip();
                 // オプションボタン削除
@@ -167,7 +167,7 @@ namespace SELLEVIK.Chopin
 
                 // Hands control to the sibling state only after every listener above has been
                 // detached.
-                Fsm.SendEvent(CpFsmEvent.kExecEvent_Sibling);
+                Fsm.SendEvent(eStateEvent.END);
             }
             // ↑のfinishを待つ
             IEnumerator FinishWaitScene(Action callback)
@@ -268,7 +268,7 @@ namespace SELLEVIK.Chopin
                     // 演出開始
                     fsm_.StageEffects.SetAction(CpStageEffects.StageEffectsType.StageEffectsClear);
                     // BGM停止
-                    fsm_.StopCurrentBGM(fileEnd: true);
+                    fsm_.StopCurrentBGM();
 
                     // BGM完了終了
                     string bgm_file_name = string.Format("{0}.akb", CpSoundEnum.kQuestClearBgmId);
@@ -404,7 +404,7 @@ namespace SELLEVIK.Chopin
             {
                 // All teardown runs inside the fade-out callback, so the screen is already black
                 // before the field is destroyed.
-                fsm_.FadeOut(function: () =>
+                fsm_.FadeOut(() =>
                 {
                     int NS = LayerMask.NameToLayer("UI");
                     // Adds the UI layer back to the main camera's culling mask so the Home scene's
@@ -424,7 +424,7 @@ namespace SELLEVIK.Chopin
 
                     fsm_.DataDestroy();
                     fsm_.ReleaseGlowCamera(false);
-                    fsm_.StartScene("Home", parameter_: new CpHomeSceneFsm.SceneParameter()
+                    fsm_.StartScene("Home", new CpHomeSceneFsm.SceneParameter()
                     {
                         FoceOpenType = CpHomeSceneFsm.FOCE_OPEN_TYPE.RAID_LIST
                     });
@@ -783,7 +783,7 @@ namespace SELLEVIK.Chopin
 
                 fsm_.PlaySE(CpSoundEnum.kTapSoundId);
 
-                fsm_.StopCurrentBGM(fileEnd: true);
+                fsm_.StopCurrentBGM();
                 is_fadein_ = false;
                 fsm_.is_battle_ = false;
                 fsm_.GetCommonLoading().Show(CpCommonLoading.CpBaseType.Transparent, CpCommonLoading.CpStateTextType.Loading);
@@ -792,7 +792,7 @@ namespace SELLEVIK.Chopin
                 // IsResume makes the restarted StartOwn state rejoin the quest instead of starting
                 // a new one.
                 main_fsm_.BattleSceneInfo.IsResume = true;
-                Fsm.SendEvent(CpFsmEvent.kExecEvent_StartOwn);
+                Fsm.SendEvent(eStateEvent.SKIP);
             }
 
             private void OnSelected_Reward(CpRewardData reward_data)

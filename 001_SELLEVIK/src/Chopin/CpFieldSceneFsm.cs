@@ -540,15 +540,15 @@ namespace SELLEVIK.Chopin {
             // that node is missing, the list is null and the loop is skipped.
             CpSizeFitter[] gimmickList = gimmickObject != null ? gimmickObject.GetComponentsInChildren<CpSizeFitter>() : null;
            
-            AddManagedModels(fieldObject, isActive, (int)CpManagedData.Model.Priority.Field);
-            AddManagedModels(playerObject, isActive, (int)CpManagedData.Model.Priority.Player);
+            AddManagedModels(fieldObject, isActive, (int)CpManagedData.Model.GroupType.Field);
+            AddManagedModels(playerObject, isActive, (int)CpManagedData.Model.GroupType.Player);
             // The enemy model is registered at Player priority, not at a separate enemy priority.
-            AddManagedModels(enemyObject, isActive, (int)CpManagedData.Model.Priority.Player);
-            AddManagedModels(effectObject, isActive, (int)CpManagedData.Model.Priority.Effect); 
+            AddManagedModels(enemyObject, isActive, (int)CpManagedData.Model.GroupType.Player);
+            AddManagedModels(effectObject, isActive, (int)CpManagedData.Model.GroupType.Effect); 
             if (gimmickList != null) {
                 foreach (CpSizeFitter gimmick in gimmickList) {
                     GameObject gimmickEffObject = gimmick.gameObject;
-                    AddManagedModels(gimmickEffObject, isActive, (int)CpManagedData.Model.Priority.Gimmick);
+                    AddManagedModels(gimmickEffObject, isActive, (int)CpManagedData.Model.GroupType.Effect);
                 }
             }
         }
@@ -567,7 +567,7 @@ namespace SELLEVIK.Chopin {
                 Transform trans = canvas != null ? canvas.transform : null;
                 GameObject uiObj = trans != null ? trans.gameObject : null;
                 bool isActive = true;
-                AddManagedUI(uiObj, isActive, (int)CpManagedData.UI.Priority.Field);
+                AddManagedUI(uiObj, isActive, (int)CpManagedData.UI.GroupType.Main);
             }
         }
 
@@ -702,7 +702,7 @@ namespace SELLEVIK.Chopin {
             GameObject uiObj = trans != null ? trans.gameObject : null;
             bool isActive = true;
             if (uiObj != null ) {
-                sc.AddUI(uiObj, isActive, (int)CpManagedData.UI.Priority.Field);
+                sc.AddUI(uiObj, isActive, (int)CpManagedData.UI.GroupType.Main);
             }
         }
 
@@ -769,19 +769,19 @@ namespace SELLEVIK.Chopin {
             GameObject shipAreaObj = ship_area_canvas != null ? ship_area_canvas.gameObject : null;
             bool isActive = true;
             if (uiObj != null ) {
-                sc.AddUI(uiObj, isActive, (int)CpManagedData.UI.Priority.Field);
+                sc.AddUI(uiObj, isActive, (int)CpManagedData.UI.GroupType.Main);
             }
             if (stUiObj != null ) {
-                sc.AddUI(stUiObj, isActive, (int)CpManagedData.UI.Priority.Field);
+                sc.AddUI(stUiObj, isActive, (int)CpManagedData.UI.GroupType.Main);
             }
             if (lastUiObj != null ) {
-                sc.AddUI(lastUiObj, isActive, (int)CpManagedData.UI.Priority.Field);
+                sc.AddUI(lastUiObj, isActive, (int)CpManagedData.UI.GroupType.Main);
             }
             if (shipObj != null ) {
-                sc.AddUI(shipObj, isActive, (int)CpManagedData.UI.Priority.Field);
+                sc.AddUI(shipObj, isActive, (int)CpManagedData.UI.GroupType.Main);
             }
             if (shipAreaObj != null ) {
-                sc.AddUI(shipAreaObj, isActive, (int)CpManagedData.UI.Priority.Field);
+                sc.AddUI(shipAreaObj, isActive, (int)CpManagedData.UI.GroupType.Main);
             }
         }
 
@@ -817,14 +817,14 @@ namespace SELLEVIK.Chopin {
             if (scene != null) {
                 // Battle UI enabling and restoring is limited to the Field UI priority, the same
                 // priority that SetupManagedUI_Battle registers BattleCanvas with.
-                scene.EnableUISettings(enable, (int)CpManagedData.UI.Priority.Field);
+                scene.EnableUISettings(enable, (int)CpManagedData.UI.GroupType.Main);
             }
         }
 
         protected void RestoreManagedUI_Battle() {
             CpManagedScene scene = SceneManager.GetScene((int)CpManagedData.Scene.Type.Battle);
             if (scene != null) {
-                scene.RestoreUISettings((int)CpManagedData.UI.Priority.Field);
+                scene.RestoreUISettings((int)CpManagedData.UI.GroupType.Main);
             }
         }
 
@@ -857,7 +857,7 @@ namespace SELLEVIK.Chopin {
             GameObject battleCanvas = GameObject.Find("BattleCanvas");
             bool isActive = true;
             if (battleCanvas != null) {
-                sc.AddUI(battleCanvas, isActive, (int)CpManagedData.UI.Priority.Field);
+                sc.AddUI(battleCanvas, isActive, (int)CpManagedData.UI.GroupType.Main);
             }
         }
 
@@ -897,10 +897,10 @@ namespace SELLEVIK.Chopin {
             this.EnableManagedScene(false);
 
             //クエストUI処理
-            this.RestoreManagedUI((int)CpManagedData.UI.Priority.Field, "FieldCanvas");
+            this.RestoreManagedUI((int)CpManagedData.UI.GroupType.Main, "FieldCanvas");
             // Only these two field UI objects are restored by name when the battle view opens. The
             // rest of the field UI stays disabled.
-            this.RestoreManagedUI((int)CpManagedData.UI.Priority.Field, "FieldInputLayer(Clone)");
+            this.RestoreManagedUI((int)CpManagedData.UI.GroupType.Main, "FieldInputLayer(Clone)");
 
             // バトルシーン表示
             this.RestoreManagedModels_Battle();

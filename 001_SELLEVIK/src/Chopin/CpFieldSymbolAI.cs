@@ -26,6 +26,26 @@ namespace SELLEVIK.Chopin
             Chase,
         }
 
+        // A symbol's action type in the encounter table: the move types, then the rescue targets.
+        public enum SYMBOL_ACTION_TYPE
+        {
+            NORMAL = 1,
+            NONE,
+            HIGH_SPEED,
+            TALK,
+            TALK_AND_MOVE,
+            CHASE,
+            ESCORT,
+            PROTECT,
+        }
+
+        // ChainType 1 tethers a chasing symbol to its spawn point.
+        public enum ChainTypeEnum
+        {
+            None = 0,
+            Chase = 1,
+        }
+
         private ActionType                          action_type_;
 
         private CpBattleLuaRandom                   random_;
@@ -437,7 +457,7 @@ namespace SELLEVIK.Chopin
         /// flg is not read. Puts the symbol into an untimed battle idle, with in-battle on and
         /// full-house off, and sends the battle idle RPC.
         /// </summary>
-        public void SetBattleIdle(bool flg,bool efect_enable)
+        public void SetBattleIdle(bool flg,bool efect_enable = true)
         {
             ChangeRender(meshrenderer_inbattle_, efect_enable);
             ChangeRender(meshrenderer_fullhouse_, efect_enable);
@@ -464,7 +484,7 @@ namespace SELLEVIK.Chopin
         /// Switches between the full-party and in-battle effect. Unlike SetBattleIdle, it sends no
         /// RPC.
         /// </summary>
-        public void PartyMax(bool flg, bool efect_enable)
+        public void PartyMax(bool flg, bool efect_enable = true)
         {
             BattleIdle(-1.0f);
             action_type_ = ActionType.ActionBattleIdle;
@@ -565,7 +585,7 @@ namespace SELLEVIK.Chopin
         /// <summary>
         /// Clears do_hit_ and the active icon so an idle symbol no longer counts as engaging.
         /// </summary>
-        public override void Idle(float wait)
+        public override void Idle(float wait = IDLE_WAIT_NON_LIMIT)
         {
             action_type_ = ActionType.ActionIdle;
             context_.Strategy = new AI_Idle();

@@ -229,7 +229,7 @@ namespace SELLEVIK.Chopin
 				{
 					fsm.ShowCommonPopS1Btn("装備品の所持枠がいっぱいです\nホームに戻ります", () =>
 					{
-						fsm.FadeOut(() => fsm.StartScene(CpSceneDatTableData.KEY.HOME), is_save_ui: false);
+						fsm.FadeOut(() => fsm.StartScene(CpSceneDatTableData.KEY.HOME));
 					});
 				}
 			}
@@ -252,7 +252,7 @@ namespace SELLEVIK.Chopin
 			{
 				this.fsm_.GetCommonLoading().Hide();
 
-				if (response.result != (int)SELLEVIK.Chopin.API.CpAPIResultID.Success)
+				if (response.result != (int)ApiResult.SUCCESS)
 				{
 					// On the room select path Photon is already connected to the lobby, so the
 					// connection is torn down before leaving for maintenance. The quick-enter path
@@ -284,7 +284,7 @@ namespace SELLEVIK.Chopin
 			{
 				this.fsm_.GetCommonLoading().Hide();
 				
-				if (response.result != (int)SELLEVIK.Chopin.API.CpAPIResultID.Success)
+				if (response.result != (int)ApiResult.SUCCESS)
 				{
 					// メンテナンス中.
 					this.Fsm.SendEvent((int)StateEvent.QuestMaintenance, response.detail);
@@ -315,7 +315,7 @@ namespace SELLEVIK.Chopin
 				},
 				delegate (CheckRaidConditionResponse response)
 				{
-					if (response.result != (int)SELLEVIK.Chopin.API.CpAPIResultID.Success)
+					if (response.result != (int)ApiResult.SUCCESS)
 					{
 						fsm.ShowCommonPopS1Btn(response.detail, () => this.Fsm.SendEvent((int)StateEvent.Error));
 					}
@@ -344,7 +344,7 @@ namespace SELLEVIK.Chopin
 					return;
 				}
 
-				CpGameEventFlagAccessor.SetFlag(this.kEventFlagSearchKey);
+				CpGameEventFlagAccessor.SetFlag(this.kEventFlagSearchKey, true);
 				scene.SaveEventFlg(() =>
 				{
 					scene.ShowTutorialPopup(this.kPopupSearchKey, () => this.Fsm.SendEvent((int)StateEvent.Finished));
@@ -584,7 +584,7 @@ namespace SELLEVIK.Chopin
 					{
 						fsm.GetCommonLoading().Hide();
 
-						if (response.result != (int)API.CpAPIResultID.Success)
+						if (response.result != (int)ApiResult.SUCCESS)
 						{
 							this.Fsm.SendEvent((int)StateEvent.Error, response.detail);
 							return;
@@ -620,7 +620,7 @@ namespace SELLEVIK.Chopin
 			{
 				fsm_.GetCommonLoading().Hide();
 
-				if (response.result != (int)API.CpAPIResultID.Success)
+				if (response.result != (int)ApiResult.SUCCESS)
 				{
 					this.Fsm.SendEvent((int)StateEvent.Error, response.detail);
 					return;
@@ -651,7 +651,7 @@ namespace SELLEVIK.Chopin
 			{
 				fsm_.GetCommonLoading().Hide();
 
-				if (response.result != (int)API.CpAPIResultID.Success)
+				if (response.result != (int)ApiResult.SUCCESS)
 				{
 					this.Fsm.SendEvent((int)StateEvent.Error, response.detail);
 					return;
@@ -698,7 +698,7 @@ namespace SELLEVIK.Chopin
 			{
 				fsm_.GetCommonLoading().Hide();
 
-				if (response.result != (int)API.CpAPIResultID.Success)
+				if (response.result != (int)ApiResult.SUCCESS)
 				{
 					this.Fsm.SendEvent((int)StateEvent.Error, response.detail);
 					return;
@@ -1336,7 +1336,7 @@ namespace SELLEVIK.Chopin
 
 					user_info.CurrentCharacter.CurrentFaithSetNo.Value = scene.SelectedFaithSetInfo.SetNo;
 
-					if (response.result != (int)API.CpAPIResultID.Success)
+					if (response.result != (int)ApiResult.SUCCESS)
 					{
 						scene.ShowCommonPopS1Btn(response.detail, () => Fsm.SendEvent((int)StateEvent.Error));
 					}
@@ -1488,7 +1488,7 @@ namespace SELLEVIK.Chopin
 				// 通信中
 				this.fsm_.GetCommonLoading().Hide();
 
-				if (response.result != (int)API.CpAPIResultID.Success)
+				if (response.result != (int)ApiResult.SUCCESS)
 				{
 					// On failure the popup returns to room select without changing the local
 					// server values.

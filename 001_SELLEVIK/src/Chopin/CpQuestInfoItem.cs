@@ -391,7 +391,7 @@ namespace SELLEVIK.Chopin
 
             for (int reward_count = 0; reward_count < reward_count_; reward_count++)
             {
-                url = item_thumbnail.FindURI(reward[reward_count].ItemType, reward[reward_count].ItemId, thumbnail_list_[reward_count], out equipment_data, out matetial_data);
+                url = item_thumbnail.FindURI((int)reward[reward_count].AssetCategory, reward[reward_count].AssetId, thumbnail_list_[reward_count], out equipment_data, out matetial_data);
                 // An empty URI means there is nothing to load, so that icon keeps its current
                 // image.
                 if (url != string.Empty)

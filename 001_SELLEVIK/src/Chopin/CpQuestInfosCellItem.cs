@@ -207,9 +207,9 @@ namespace SELLEVIK.Chopin
             // quest don't stay visible when this one has fewer or none.
             for (int i = 0; i < event_reword_list_.Count; ++i)
             {
-                for (int j = 0; j < event_reword_list_[i].TumbnailItem.Count; ++j)
+                for (int j = 0; j < event_reword_list_[i].ThumbnailItem.Count; ++j)
                 {
-                    event_reword_list_[i].TumbnailItem[j].gameObject.SetActive(false);
+                    event_reword_list_[i].ThumbnailItem[j].gameObject.SetActive(false);
                 }
                 event_reword_list_[i].SetActive(false);
             }
@@ -217,7 +217,7 @@ namespace SELLEVIK.Chopin
             if ( area_data != null )
             {
                 //Eventフラグ
-                if ( area_data.EventType == 1 )
+                if ( (int)area_data.EventType == 1 )
                 {
                     if ( response.enemyPickup.enemy_pickup_id > 0 )// ←BOSS表示
                     {
@@ -276,25 +276,25 @@ namespace SELLEVIK.Chopin
                             {
                                 event_reword_list_[row].SetActive(true);
                             }
-                            event_reword_list_[row].TumbnailItem[column].gameObject.SetActive(true);
+                            event_reword_list_[row].ThumbnailItem[column].gameObject.SetActive(true);
 
                             string reward_img = maker_.FindURI(
                                 response.enemyPickup.reward_list[ k ].acid,
                                 response.enemyPickup.reward_list[ k ].aid,
-                                event_reword_list_[row].TumbnailItem[ column ].ThumbnailObject,
+                                event_reword_list_[row].ThumbnailItem[ column ].ThumbnailObject,
                                 out eq,
                                 out ma
                             );
                             if ( reward_img != string.Empty )
                             {
-                                SpriteLoadRequest( reward_img, event_reword_list_[ row ].TumbnailItem[ column ].ThumbnailObject );
+                                SpriteLoadRequest( reward_img, event_reword_list_[ row ].ThumbnailItem[ column ].ThumbnailObject );
                             }
 
                             int attribute_type = -1;
                             if ( eq != null )
                             {
                                 attribute_type = CheckAttribute( eq );
-                                InternalSpriteLoadRequest( event_reword_list_[ row ].TumbnailItem[ column ].IconAttribute.gameObject, string.Format( "attribute{0}", attribute_type ) );
+                                InternalSpriteLoadRequest( event_reword_list_[ row ].ThumbnailItem[ column ].IconAttribute.gameObject, string.Format( "attribute{0}", attribute_type ) );
                             }
 
                             // When both eq and ma are set, this request runs second, so the
@@ -302,7 +302,7 @@ namespace SELLEVIK.Chopin
                             if ( ma != null ) 
                             {
                                 attribute_type = ma.ErementarKindId;
-                                InternalSpriteLoadRequest( event_reword_list_[ row ].TumbnailItem[ column ].IconAttribute.gameObject, string.Format( "attribute{0}", attribute_type ) );
+                                InternalSpriteLoadRequest( event_reword_list_[ row ].ThumbnailItem[ column ].IconAttribute.gameObject, string.Format( "attribute{0}", attribute_type ) );
                             }
                         }
                     }
@@ -532,7 +532,7 @@ namespace SELLEVIK.Chopin
             {
                 // A lone type 8 reward is never drawn below, so the header is hidden to avoid an
                 // empty section.
-                if ( reward_data.Count == 1 && reward_data[ 0 ].ItemType == 8 )
+                if ( reward_data.Count == 1 && (int)reward_data[ 0 ].AssetCategory == 8 )
                 {
                     qd3901_03_title.gameObject.SetActive( false );
                 }
@@ -553,14 +553,14 @@ namespace SELLEVIK.Chopin
                 if (current_index < total_lines)
                 {
                     icon_list_[current_index].img_.gameObject.SetActive(true);
-                    if (reward_data[current_index].ItemType == 8)//金は表示しない
+                    if ((int)reward_data[current_index].AssetCategory == 8)//金は表示しない
                     {
                         continue;
                     }
 
                     img = maker_.FindURI(
-                        reward_data[current_index].ItemType,
-                        reward_data[current_index].ItemId,
+                        (int)reward_data[current_index].AssetCategory,
+                        reward_data[current_index].AssetId,
                         icon_list_[current_index].img_.gameObject,
                         out eq,
                         out ma
@@ -569,9 +569,9 @@ namespace SELLEVIK.Chopin
                     {
                         SpriteLoadRequest(img, icon_list_[current_index].img_.gameObject);
                     }
-					if (reward_data[current_index].ItemNum > 1)
+					if (reward_data[current_index].AssetNum > 1)
                     {
-                        icon_list_[current_index].text_.text = string.Format("x{0}", reward_data[current_index].ItemNum);
+                        icon_list_[current_index].text_.text = string.Format("x{0}", reward_data[current_index].AssetNum);
                     }
                     else
                     {
@@ -598,7 +598,7 @@ namespace SELLEVIK.Chopin
         {
             for ( int i = 0; i < event_reword_list_.Count; ++i )
             {
-                for ( int j = 0; j < event_reword_list_[ i ].TumbnailItem.Count; ++j )
+                for ( int j = 0; j < event_reword_list_[ i ].ThumbnailItem.Count; ++j )
                 {
                     // The inner loop sets the same row-level callback once for each thumbnail; the
                     // result is the same as setting it once per row.

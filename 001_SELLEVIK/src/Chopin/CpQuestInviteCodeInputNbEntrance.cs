@@ -80,7 +80,7 @@ namespace SELLEVIK.Chopin
                 var condition_list_cell = CpQuestDetailConditionListCell.Create(enter_conditon_title_.transform.parent.gameObject, this, string.Format("EnterCondition_{0}", i), enter_conditon_title_.transform.GetSiblingIndex() + i + 1);
                 // Only the third colour is set: white when the condition is met, red when it is
                 // not. The other colours are left at null.
-                condition_list_cell.SetUp(condition.discription_text, default(Color?), default(Color?), condition.ok ? Color.white : Color.red);
+                condition_list_cell.SetUp(condition.discription_text, null, null, condition.ok ? Color.white : Color.red);
             }
 
             // Clearing first means repeated SetUp calls leave exactly one handler per button.

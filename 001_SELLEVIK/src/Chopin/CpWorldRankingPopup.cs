@@ -927,11 +927,17 @@ namespace SELLEVIK.Chopin
 			}
 		}
 		//バックします
+		public event Action OnClosedEvent;
+
 		public void OnClick_CloseButton()
 		{
 			fsm_.PlaySE( CpSoundEnum.kCancelSoundId );
 			Close();
 			game_main_.PopScene();
+			if (OnClosedEvent != null)
+			{
+				OnClosedEvent();
+			}
 		}
 
 		//右回転ボタンを押した時

@@ -65,6 +65,11 @@ namespace SELLEVIK.Chopin
         public int is_challenge;
         /** 説明文 */
         public string description;
+
+        // The cell and invite screens read the same values under these names.
+        public bool ok { get { return is_challenge != 0; } set { is_challenge = value ? 1 : 0; } }
+        public int num { get { return numerics; } set { numerics = value; } }
+        public string discription_text { get { return description; } set { description = value; } }
     }
 
     /// <summary>アイテムの経験値情報</summary>

@@ -14,7 +14,7 @@ namespace SELLEVIK.Chopin.Core
 
 
 		//* Transformを探す *//
-		public static Transform FindTransform(Transform parent, string name)
+		public static Transform FindTransform(this Transform parent, string name)
 		{
 			//*
 			//* 親チェック

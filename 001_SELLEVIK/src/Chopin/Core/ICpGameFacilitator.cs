@@ -163,7 +163,7 @@ namespace SELLEVIK.Chopin.Core
 		/// <param name="start_param"></param>
 		/// <param name="is_sleep"></param>
 
-		public void PushScene(string name, object start_param, bool is_sleep)
+		public void PushScene(string name, object start_param, bool is_sleep = false)
 		{
 			// タスクをキューに入れる.
 
