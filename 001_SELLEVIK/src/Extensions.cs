@@ -31,4 +31,9 @@ public static class Extensions
         list.Add(item);
         return true;
     }
+
+    public static void AddOrReplace<TKey, TValue>(this System.Collections.Generic.IDictionary<TKey, TValue> source, TKey key, TValue value)
+    {
+        source[key] = value;
+    }
 }

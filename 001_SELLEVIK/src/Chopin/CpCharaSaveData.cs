@@ -375,7 +375,6 @@ namespace SELLEVIK.Chopin
     /// バトルシーン情報
     /// </summary>
     public partial class CpBattleSceneInfo
-
     {
         public CpBattleSceneInfo(CpMasterData master_data)
         {
