@@ -682,8 +682,8 @@ namespace SELLEVIK
 					attr_light_var.text = equip_.ResistLight.ToString();
 					attr_dark_var.text = equip_.ResistDark.ToString();
 					//START 限界突破回数に応じて星を表示する
-					star1_var.gameObject.SetActive((equip_.LimitBreakRank > 0));
-					star2_var.gameObject.SetActive((equip_.LimitBreakRank > 1));
+					star1_var.gameObject.SetActive((equip_.LimitBreakRank.Value > 0));
+					star2_var.gameObject.SetActive((equip_.LimitBreakRank.Value > 1));
 					//END 限界突破回数に応じて星を表示する
 
 					// 装備ステータスの比較データ設定
@@ -691,7 +691,7 @@ namespace SELLEVIK
 					{
 						//ステータスが増減する場合は色を変える
 
-						SetTextColor(equipment_lv_var, before_equip_.Level, equip_.Level, equipment_level_up_var, equipmentlevel_down_var);
+						SetTextColor(equipment_lv_var, before_equip_.Level.Value, equip_.Level.Value, equipment_level_up_var, equipmentlevel_down_var);
 
 						// 総合戦力
 						SetTextColor(equipment_total_pow_var, before_equip_.Total, equip_.Total, total_val_up_var, total_val_down_var);
@@ -1553,7 +1553,7 @@ namespace SELLEVIK
 			/// <returns>変更後装備レベル</returns>
 			protected int GetAfterLevel()
 			{
-				return this.equip_.Level;
+				return this.equip_.Level.Value;
 			}
 
 			/// <summary>
@@ -1562,7 +1562,7 @@ namespace SELLEVIK
 			/// <returns>比較前の装備レベル</returns>
 			protected int GetBeforeLevel()
 			{
-				return this.before_equip_.Level;
+				return this.before_equip_.Level.Value;
 			}
 
 			/// <summary>
@@ -1573,7 +1573,7 @@ namespace SELLEVIK
 			{
 				// Unlike the other getters, this always reads the equipment, even in
 				// character-status mode.
-				return equip_.LimitBreakRank;
+				return equip_.LimitBreakRank.Value;
 			}
 
 			/// <summary>

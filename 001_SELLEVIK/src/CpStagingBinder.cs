@@ -177,6 +177,8 @@ public class CpStagingBinder
 	}
 	
 	//! 属性をテクスチャで設定する
+	public void SetAttr(EnumDefine.ATTRIBUTE attribute) { SetAttr((EnumDefine.Element)attribute); }
+
 	public void SetAttr(EnumDefine.Element element)
 	{
 		// Elements without a mapped texture hide the icon instead of keeping the previous one.

@@ -148,14 +148,14 @@ public class JobIconListView : CpApplicationUIBase
 				(
 					(user_character.MainJobId.Value) == job.JobId
 					?
-					CpJobChangeIcon.AttachType.MAIN
+					CpJobChangeIcon.AttachType.Main
 					:
 					(
 						user_character.SubJobId.Value == job.JobId
 						?
-						CpJobChangeIcon.AttachType.SUB
+						CpJobChangeIcon.AttachType.Sub
 						:
-						CpJobChangeIcon.AttachType.NON
+						CpJobChangeIcon.AttachType.Non
 					)
 				);
 			icon_script.SetAttachType(attach_type);

@@ -154,7 +154,7 @@ namespace SELLEVIK.Chopin
             txt_cost_var.text = need_.ToString();
 
             // コストを満たしているか判定（ギルの満たして且つ、アビリティ継承ツリーが完成していてかつ、アビリティを得られるかどうか
-            if ((pUserInfo.UserGil >= need_) && pMaterial != null && is_ok_ && is_get_ability_) {
+            if ((pUserInfo.UserGil.Value >= need_) && pMaterial != null && is_ok_ && is_get_ability_) {
                 txt_btn_ok_var.text = "継承する";
                 btn_ok_var.interactable = true;
             } else {
@@ -164,9 +164,9 @@ namespace SELLEVIK.Chopin
                     txt_btn_ok_var.text = "継承する";
                 }else if(!is_get_ability_){
                     txt_btn_ok_var.text = "素材のアビリティ\nレベル不足です";
-                }else if((pUserInfo.UserGil < need_) && !is_ok_) {
+                }else if((pUserInfo.UserGil.Value < need_) && !is_ok_) {
                     txt_btn_ok_var.text = "マテリア、ギルが\n不足しています";
-                }else if(pUserInfo.UserGil < need_) {
+                }else if(pUserInfo.UserGil.Value < need_) {
                     txt_btn_ok_var.text = "ギルが不足\nしています";
                 }else if(!is_ok_){
                     txt_btn_ok_var.text = "マテリアが\n不足しています";

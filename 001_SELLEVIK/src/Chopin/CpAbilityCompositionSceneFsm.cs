@@ -317,7 +317,7 @@ namespace SELLEVIK.Chopin
                 pSelectBaseUI = pFsm.SelectBaseUI;
 
                 // あらかじめアビリティ継承に使用できるか確認してる
-                List<CpEquipmentStatusInfo> equip_list = pFsm.SortBase.ExecSortAndFilter(pFsm.GetGameMain().EquipmentContainer.EquipmentList,
+                List<CpEquipmentStatusInfo> equip_list = pFsm.SortBase.ExecSortAndFilter(pFsm.GetGameMain().EquipmentContainer.List,
                                                                                         pFsm.GetGameMain().UserInfo.CurrentCharacter.MainJobId,
                                                                                         pFsm.GetGameMain().UserInfo.CurrentCharacter.SubJobId);
 
@@ -801,7 +801,7 @@ namespace SELLEVIK.Chopin
                 }
 
                 //足りてるか
-                if (pFsm.GetGameMain().UserInfo.UserGil < evo_data.NeedPoint)
+                if (pFsm.GetGameMain().UserInfo.UserGil.Value < evo_data.NeedPoint)
                 {
                     is_ok = false;
                 }
@@ -824,21 +824,18 @@ namespace SELLEVIK.Chopin
                 }
 
                 //通貨をへらす
-                pFsm.GetGameMain().UserInfo.UserGil -= evo_data.NeedPoint;
+                pFsm.GetGameMain().UserInfo.UserGil.Value -= evo_data.NeedPoint;
 
                 // The slot-2 ability (index 1) of the base is overwritten with the material's
                 // slot-1 ability (index 0); the confirmation popup warns about this only when slot
                 // 2 already holds a nonzero id.
                 pFsm.BaseEquip.AbilityStatusIdList[1] = pFsm.MaterialEquip.AbilityStatusIdList[0];
-                // The container index is read before RemoveEquipment, since the closet entries are
-                // keyed by this index and it cannot be looked up after the material leaves the
-                // container.
-                int material_index = pFsm.GetGameMain().EquipmentContainer.GetContainerIndex(pFsm.MaterialEquip);
-                foreach (CpClosetInfo closettInfo in pFsm.GetGameMain().ClosetContainer.ClosetInfoList)
+                ulong material_id = pFsm.MaterialEquip.UserEquipmentId;
+                foreach (CpClosetInfo closettInfo in pFsm.GetGameMain().ClosetContainer.List)
                 {
-                    if (closettInfo.IsContainsIndex(material_index))
+                    if (closettInfo.IsContainsUserEquipmentId(material_id))
                     {
-                        closettInfo.RemoveEquipment(material_index);
+                        closettInfo.RemoveEquipment(material_id);
                     }
                 }
 
@@ -887,10 +884,10 @@ namespace SELLEVIK.Chopin
                         break;
 
                     case EnumDefine.ITEM_TYPE.GIL:
-                        own_num = pFsm.GetGameMain().UserInfo.UserGil;
+                        own_num = (int)pFsm.GetGameMain().UserInfo.UserGil.Value;
                         if (own_num >= need_num)
                         {
-                            pFsm.GetGameMain().UserInfo.UserGil -= need_num;
+                            pFsm.GetGameMain().UserInfo.UserGil.Value -= need_num;
                         }
                         else
                         {
@@ -974,7 +971,7 @@ namespace SELLEVIK.Chopin
                 pFsm.ChangeTitlePanel("アビリティ継承 素材選択");
 
                 //あらかじめアビリティ継承に使用できるか確認してる
-                List<CpEquipmentStatusInfo> equip_list = pFsm.SortMaterial.ExecSortAndFilter(pFsm.GetGameMain().EquipmentContainer.EquipmentList,
+                List<CpEquipmentStatusInfo> equip_list = pFsm.SortMaterial.ExecSortAndFilter(pFsm.GetGameMain().EquipmentContainer.List,
                                                                                          pFsm.GetGameMain().UserInfo.CurrentCharacter.MainJobId,
                                                                                          pFsm.GetGameMain().UserInfo.CurrentCharacter.SubJobId);
 

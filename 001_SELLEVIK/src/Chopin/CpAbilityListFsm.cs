@@ -446,7 +446,7 @@ namespace SELLEVIK.Chopin
                 {
                     ability_list_fsm_.PlaySE(CpSoundEnum.kOkSoundId);
                     CpEquipmentStatusInfo esi = ability_list_fsm_.GetGameMain()
-                        .EquipmentContainer.EquipmentList[equipment_index];
+                        .EquipmentContainer.List[equipment_index];
 
                     is_show_details_ = true;
                     ability_list_fsm_.equipment_fsm_

@@ -1315,7 +1315,7 @@ namespace SELLEVIK.Chopin {
 
 				// Only the local copy of the order flips. It reads from LocalData, so whether the
 				// change is saved depends on that object being shared.
-				sort_filter_info_.OrderType = sort_filter_info_.OrderType == SortAndFilterInfo.ORDER_TYPE.ASCENDING_ORDER ? SortAndFilterInfo.ORDER_TYPE.DESCENDING_ORDER : SortAndFilterInfo.ORDER_TYPE.ASCENDING_ORDER;
+				sort_filter_info_.OrderType = sort_filter_info_.OrderType == SortAndFilterInfo.ORDER_TYPE.ASC ? SortAndFilterInfo.ORDER_TYPE.DESC : SortAndFilterInfo.ORDER_TYPE.ASC;
 
 				CreateIconList();
 			}

@@ -13,6 +13,12 @@ public partial class CpCharacterModelBuilderAdapter_LoadEyePalette : CpCharacter
 	{
 
 	}
+	/// <summary>The avatar's eye colours.</summary>
+	public static bool GetPaletteInfo(CpAvatarInfo avatar_info, ref UnityEngine.Color main_color, ref UnityEngine.Color sub_color)
+	{
+		return GetPaletteInfo(avatar_info.EyePalette, ref main_color, ref sub_color);
+	}
+
 	/// <summary>
 	/// Reads the avatar's eye palette and applies it; both colours default to white until
 	/// GetPaletteInfo fills them.

@@ -13,6 +13,12 @@ public partial class CpCharacterModelBuilderAdapter_LoadHairPalette : CpCharacte
 	{
 
 	}
+	/// <summary>The avatar's hair colours.</summary>
+	public static bool GetPaletteInfo(CpAvatarInfo avatar_info, ref UnityEngine.Color main_color, ref UnityEngine.Color sub_color)
+	{
+		return GetPaletteInfo(avatar_info.HairPalette, ref main_color, ref sub_color);
+	}
+
 	/// <summary>
 	/// Reads the avatar's hair palette and applies it; a failed lookup leaves the hair colour
 	/// unchanged and reports failure.

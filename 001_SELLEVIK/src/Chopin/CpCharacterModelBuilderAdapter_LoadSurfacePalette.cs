@@ -13,6 +13,12 @@ public partial class CpCharacterModelBuilderAdapter_LoadSurfacePalette : CpChara
 	{
 		
 	}
+	/// <summary>The avatar's surface colours.</summary>
+	public static bool GetPaletteInfo(CpAvatarInfo avatar_info, ref UnityEngine.Color main_color, ref UnityEngine.Color sub_color)
+	{
+		return GetPaletteInfo(avatar_info.SurfacePalette, ref main_color, ref sub_color);
+	}
+
 	/// <summary>
 	/// Executes this instance.
 	/// </summary>

@@ -44,27 +44,27 @@ namespace SELLEVIK.Chopin
                 return false;
             }
 
-            if (index >= closet_container_.ClosetInfoList.Count)
+            if (index >= closet_container_.List.Count)
             {
                 return false;
             }
 
-            return closet_container_.ClosetInfoList[index].IsValid();
+            return closet_container_.List[index].IsValid();
         }
 
         public string GetSetNameAtIndex(int index)
         {
-            return closet_container_.ClosetInfoList[index].ClosetName;
+            return closet_container_.List[index].ClosetName;
         }
 
         public string GetJobNameAtIndex(int index)
         {
-            return closet_container_.ClosetInfoList[index].MainJobName;
+            return closet_container_.List[index].MainJobName;
         }
 
         public string GetTotalValueAtIndex(int index)
         {
-            return closet_container_.ClosetInfoList[index].TotalValue.ToString();
+            return closet_container_.List[index].TotalPower.ToString();
         }
         
         public void RequestThumbnail(int index, Action<Sprite, object> callback)
@@ -85,7 +85,7 @@ namespace SELLEVIK.Chopin
 
             // get_thumbnail_path_function_ is called without a null check, so it must be set
             // whenever RequestThumbnailFunction is set.
-            var info = new CpBaseItemThumbnailInfo(get_thumbnail_path_function_(closet_container_.ClosetInfoList[index].MainJobId), callback, null);
+            var info = new CpBaseItemThumbnailInfo(get_thumbnail_path_function_(closet_container_.List[index].MainJobId), callback, null);
             request_thumbnail_func_(info);
         }
 

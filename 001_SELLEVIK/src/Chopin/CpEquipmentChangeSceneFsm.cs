@@ -1219,6 +1219,28 @@ namespace SELLEVIK.Chopin
 				callback_func_ = callback;
 			}
 		}
+
+		// Public doors for the ability list that this scene holds (the base's are protected or take other arguments).
+		public void ShowTutorialPopupCall(string image_key, Action closed_callback)
+		{
+			ShowTutorialPopup(image_key, closed_callback);
+		}
+
+		public void RequestEventFlgSaveCall()
+		{
+			RequestEventFlgSave((bool success, string message) => { });
+		}
+
+		public void ShowEquipmentDetailCall(CpEquipmentStatusInfo esi, Action closed_callback, bool is_sleep, bool can_strengthening, string back_scene_name)
+		{
+			ShowEquipmentDetail(esi, closed_callback, is_sleep, can_strengthening, back_scene_name);
+		}
+
+		public void ShowAbilityDetailCall(int ability_status_id, Action closed_callback, bool is_sleep)
+		{
+			var status = CpAbilityTableAccessor.GetAbilityStatusInfoAtAbilityId(ability_status_id);
+			ShowAbilityDetail(status.AbilityId, status.AssetCategory, closed_callback, is_sleep);
+		}
 	}
 
 }

@@ -117,6 +117,17 @@ namespace SELLEVIK.Chopin
              } );
         }
 
+        /// <summary>Position of the item in the list; -1 when it is not held.</summary>
+        public int GetContainerIndex( CpEquipmentStatusInfo info )
+        {
+            return List.IndexOf( info );
+        }
+
+        public CpEquipmentStatusInfo GetEquipmentStatusInfoAtIndex( int index )
+        {
+            return index >= 0 && index < List.Count ? List[ index ] : new CpEquipmentStatusInfo();
+        }
+
         /// <summary>
         /// On failure list_index is -1. On success it is the first matching index.
         /// </summary>

@@ -156,7 +156,7 @@ namespace SELLEVIK.Chopin
 						
 						
 						// 武器ソート
-						var equip_status_list = scene.SortInfo.ExecSortAndFilter(scene.GetGameMain().EquipmentContainer.EquipmentList,
+						var equip_status_list = scene.SortInfo.ExecSortAndFilter(scene.GetGameMain().EquipmentContainer.List,
 																				 scene.GetGameMain().UserInfo.CurrentCharacter.MainJobId,
 																				 scene.GetGameMain().UserInfo.CurrentCharacter.SubJobId);
 

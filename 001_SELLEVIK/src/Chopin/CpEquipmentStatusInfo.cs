@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using UniRx;
 using SELLEVIK.Chopin.Script;
@@ -27,14 +28,21 @@ namespace SELLEVIK.Chopin
 		public int GetRoute { get; set; }
 		public ulong GetTimestamp { get; set; }
 		public int EquipmentCharaIndex { get; set; }
-		public EnumDefine.Element Element { get; set; }
+		public EnumDefine.Element Element { get { return element_; } set { element_ = value; SetAttribute(); } }
+		EnumDefine.Element element_;
 		public bool IsInCloset { get; set; }
 		public bool IsInAvatar { get; set; }
 		public bool IsInAuxiliary { get; set; }
 		public bool IsCalculated { get; private set; }
 		public CpEquipmentIntensificationPoint PlusPoint { get; private set; } = new CpEquipmentIntensificationPoint();
 		public List<int> AbilityStatusIdList { get; private set; } = new List<int>();
-		public CharacterStatus Status { get; private set; } = new CharacterStatus();
+		/// <summary>The status, worked out again from the tables when the experience or limit break changed.</summary>
+		public CharacterStatus Status
+		{
+			get { if( !IsCalculated ) { RecalculateAllParameter(); } return status_; }
+			private set { status_ = value; }
+		}
+		CharacterStatus status_ = new CharacterStatus();
 
 		public EquipmentTable.EquipmentData EquipmentData { get { return EquipmentTablePeer.GetByPk( EquipmentId ); } }
 		public EquipmentElementTable.EquipmentElementData ElementData
@@ -42,7 +50,15 @@ namespace SELLEVIK.Chopin
 			get { return EquipmentElementTablePeer.GetElementData( EquipmentData.EquipmentElementGroup, Element ); }
 		}
 		public EnumDefine.ASSET_CATEGORY AssetCategory { get { return EnumDefine.ASSET_CATEGORY.EQUIP; } }
-		public int EquipmentKind { get { return EquipmentData.EquipmentKind; } }
+		public EnumDefine.EQUIPMENT_KIND EquipmentKind { get { return (EnumDefine.EQUIPMENT_KIND)EquipmentData.EquipmentKind; } }
+		public EnumDefine.EQUIPMENT_KIND_JOB EquipmentKindJob
+		{
+			get
+			{
+				var kind = EquipmentKindTablePeer.GetByPk( EquipmentData.EquipmentType );
+				return kind == null ? EnumDefine.EQUIPMENT_KIND_JOB.INVALID : (EnumDefine.EQUIPMENT_KIND_JOB)kind.EquipmentKindJob;
+			}
+		}
 		public EnumDefine.EQUIPMENT_KIND_POS EquipmentKindPos { get { return (EnumDefine.EQUIPMENT_KIND_POS)EquipmentData.EquipmentKind; } }
 		public int RarityId { get { return EquipmentData.RarityId; } }
 		public int ModelType { get { return EquipmentData.ModelType; } }
@@ -59,11 +75,187 @@ namespace SELLEVIK.Chopin
 		public int MaxLimitBrakeRank { get { return EquipmentLimitbreakTablePeer.GetMaxLimitbreak( RarityId, Element ); } }
 		public bool IsLimitBrakeRankMax { get { return LimitBreakRank.Value >= MaxLimitBrakeRank; } }
 
+		/// <summary>Order in which the item was picked in a selection list; -1 when not picked.</summary>
+		public int SelectedIndex { get; set; } = -1;
+		public int BeforeSelectedIndex { get; set; } = -1;
+		public EnumDefine.ATTRIBUTE Attribute { get; private set; }
+		public CpSortAndFilterInfo.SORT_TYPE SortType1 { get; set; }
+		/// <summary>Ability lottery candidates of the evolution slots.</summary>
+		public List<int> LotAbilityStatisIds1 { get; set; } = new List<int>();
+		public List<int> LotAbilityStatisIds2 { get; set; } = new List<int>();
+		/// <summary>Set by CheckMaterialsForAbilityComposition.</summary>
+		public bool IsAvailableAbilityCompositeMaterial { get; private set; }
+
+		public int AbilityStatusId { get { return AbilityStatusIdList.Count > 0 ? AbilityStatusIdList[0] : 0; } }
+		public int AbilityId
+		{
+			get
+			{
+				var status = AbilityStatusId > 0 ? CpAbilityTableAccessor.GetAbilityStatusInfoAtAbilityId( AbilityStatusId ) : null;
+				return status == null ? 0 : status.AbilityId;
+			}
+		}
+
+		public int Hp { get { return Status.Hp; } }
+		public int Str { get { return Status.Str; } }
+		public int Int { get { return Status.Int; } }
+		public int Vit { get { return Status.Vit; } }
+		public int Mnd { get { return Status.Mnd; } }
+		public int Agi { get { return Status.Agi; } }
+		public int Hit { get { return Status.Hit; } }
+		public int Dodge { get { return Status.Dodge; } }
+		public int Cri { get { return Status.Cri; } }
+		public int ResistFire { get { return Status.ResistFire; } }
+		public int ResistIce { get { return Status.ResistIce; } }
+		public int ResistWind { get { return Status.ResistWind; } }
+		public int ResistThunder { get { return Status.ResistThunder; } }
+		public int ResistLight { get { return Status.ResistLight; } }
+		public int ResistDark { get { return Status.ResistDark; } }
+		public int Total { get { return Status.TotalPower; } }
+
+		/// <summary>The value the list sorts by under SortType1.</summary>
+		public long SortType1Value
+		{
+			get
+			{
+				switch( SortType1 )
+				{
+					case CpSortAndFilterInfo.SORT_TYPE.LEVEL: return Level.Value;
+					case CpSortAndFilterInfo.SORT_TYPE.CRI: return Cri;
+					case CpSortAndFilterInfo.SORT_TYPE.INT: return Int;
+					case CpSortAndFilterInfo.SORT_TYPE.HIT: return Hit;
+					case CpSortAndFilterInfo.SORT_TYPE.NEW: return (long)GetTimestamp;
+					case CpSortAndFilterInfo.SORT_TYPE.RARITY: return RarityId;
+					case CpSortAndFilterInfo.SORT_TYPE.STR: return Str;
+					case CpSortAndFilterInfo.SORT_TYPE.MND: return Mnd;
+					case CpSortAndFilterInfo.SORT_TYPE.DODGE: return Dodge;
+					case CpSortAndFilterInfo.SORT_TYPE.TYPE: return EquipmentData.EquipmentType;
+					case CpSortAndFilterInfo.SORT_TYPE.HP: return Hp;
+					case CpSortAndFilterInfo.SORT_TYPE.VIT: return Vit;
+					case CpSortAndFilterInfo.SORT_TYPE.AGI: return Agi;
+					case CpSortAndFilterInfo.SORT_TYPE.SKILL: return AbilityStatusIdList.Count;
+					case CpSortAndFilterInfo.SORT_TYPE.FIRE: return ResistFire;
+					case CpSortAndFilterInfo.SORT_TYPE.WIND: return ResistWind;
+					case CpSortAndFilterInfo.SORT_TYPE.THUNDER: return ResistThunder;
+					case CpSortAndFilterInfo.SORT_TYPE.ICE: return ResistIce;
+					case CpSortAndFilterInfo.SORT_TYPE.LIGHT: return ResistLight;
+					case CpSortAndFilterInfo.SORT_TYPE.DARK: return ResistDark;
+					default: return 0;
+				}
+			}
+		}
+
+		/// <summary>Can be used up as a material: not a favourite, not worn, not held in the closet, avatar or auxiliary slots.</summary>
+		public bool CanSelectMaterial { get { return !IsFavorite && !IsEquiped && !IsInCloset && !IsInAvatar && !IsInAuxiliary; } }
+
+		/// <summary>Set by CheckMaterialsForLimitbreak.</summary>
+		public bool HaveMaterialsForLimitbreak { get; private set; }
+
+		/// <summary>Keeps whether the user owns what the limit break to the next rank needs.</summary>
+		public void CheckMaterialsForLimitbreak( ItemContainer items )
+		{
+			var d = IsLimitBrakeRankMax ? null : EquipmentLimitbreakTablePeer.GetByRarityAndElement( RarityId, Element, LimitBreakRank.Value + 1 );
+			HaveMaterialsForLimitbreak = d != null && HasAssets( items, new[] { d.AssetCategoryId1, d.AssetCategoryId2, d.AssetCategoryId3, d.AssetCategoryId4, d.AssetCategoryId5 },
+				new[] { d.AssetId1, d.AssetId2, d.AssetId3, d.AssetId4, d.AssetId5 }, new[] { d.AssetNumber1, d.AssetNumber2, d.AssetNumber3, d.AssetNumber4, d.AssetNumber5 } );
+		}
+
+		/// <summary>The item can evolve and the user owns what its evolution needs.</summary>
+		public bool HaveMaterialsForEvolution
+		{
+			get
+			{
+				var d = EquipmentEvolutionTablePeer.GetEvolutionData( EquipmentId );
+				var game_main = CpGameMain.GetInstance();
+				return d != null && game_main != null && game_main.UserInfo != null && HasAssets( game_main.UserInfo.ItemContainer, new[] { d.ItemType1, d.ItemType2, d.ItemType3, d.ItemType4, d.ItemType5 },
+					new[] { d.ItemId1, d.ItemId2, d.ItemId3, d.ItemId4, d.ItemId5 }, new[] { d.ItemNum1, d.ItemNum2, d.ItemNum3, d.ItemNum4, d.ItemNum5 } );
+			}
+		}
+
+		/// <summary>Items from the container; gil and equipment from the user, when the game runs.</summary>
+		bool HasAssets( ItemContainer items, int[] categories, int[] ids, int[] numbers )
+		{
+			var game_main = CpGameMain.GetInstance();
+			var user = game_main == null ? null : game_main.UserInfo;
+			for( int i = 0; i < categories.Length; i++ )
+			{
+				if( categories[i] == 0 ) { continue; }
+				var category = (EnumDefine.ASSET_CATEGORY)categories[i];
+				long owned;
+				if( user != null && category == EnumDefine.ASSET_CATEGORY.GIL ) { owned = user.UserGil.Value; }
+				else if( user != null && category == EnumDefine.ASSET_CATEGORY.EQUIP ) { owned = user.EquipmentContainer.CountByEquipId( ids[i], true, true, this ); }
+				else { owned = items.CountByItemId( ids[i], category ); }
+				if( owned < numbers[i] ) { return false; }
+			}
+			return true;
+		}
+
+		public CpEquipmentStatusInfo( int equipment_id ) : this( equipment_id, EnumDefine.Element.INVALID ) { }
+
+		public CpEquipmentStatusInfo( ulong user_equipment_id, int equipment_id, EnumDefine.Element element ) : this( equipment_id, element )
+		{
+			UserEquipmentId = user_equipment_id;
+		}
+
+		public CpEquipmentStatusInfo( ulong user_equipment_id, int equipment_id, EnumDefine.Element element, int limit_break, int exp )
+			: this( user_equipment_id, equipment_id, element )
+		{
+			LimitBreakRank.Value = limit_break;
+			Exp.Value = exp;
+		}
+
+		/// <summary>An item not owned (previews): its abilities, at the given level when above 0.</summary>
+		public CpEquipmentStatusInfo( int equipment_id, int level, List<int> ability_status_ids ) : this( equipment_id )
+		{
+			AbilityStatusIdList.AddRange( ability_status_ids );
+			if( level > 0 ) { Exp.Value = GetExpByLevel( level ); }
+		}
+
+		public void SetAttribute()
+		{
+			Attribute = (EnumDefine.ATTRIBUTE)Element;
+		}
+
+		/// <summary>Level from the experience, capped by the limit break.</summary>
+		public void CalculateLevel()
+		{
+			Level.Value = ExperienceTablePeer.CalcLevelByExp( EnumDefine.EXPERIENCE_TYPE.EQUIPMENT_LEVEL, Exp.Value, MaxLevel );
+		}
+
+		/// <summary>
+		/// Keeps whether this item, as material, has an ability to hand on and the user owns the
+		/// items the inheritance of its attribute and rarity needs.
+		/// </summary>
+		public void CheckMaterialsForAbilityComposition( ItemContainer items )
+		{
+			SetAttribute();
+			var d = AbilityInheritanceTablePeer.GetByParam( (int)Attribute, RarityId );
+			IsAvailableAbilityCompositeMaterial = AbilityStatusIdList.Count > 0 && d != null
+				&& HasAssets( items, new[] { d.ItemType1, d.ItemType2, d.ItemType3, d.ItemType4, d.ItemType5 },
+					new[] { d.ItemId1, d.ItemId2, d.ItemId3, d.ItemId4, d.ItemId5 }, new[] { d.ItemNum1, d.ItemNum2, d.ItemNum3, d.ItemNum4, d.ItemNum5 } );
+		}
+
+		/// <summary>Reads a server record (public fields named as in the JSON: ci or ueid, ei, e or exp, lb, f, ec, ts, p*, a1..a5).</summary>
+		public CpEquipmentStatusInfo ImportReflection<T>( T record )
+		{
+			if( record == null ) { return this; }
+			var json = new Dictionary<string, object>();
+			foreach( var field in record.GetType().GetFields() ) { json[field.Name] = field.GetValue( record ); }
+			object obj;
+			if( json.TryGetValue( "ueid", out obj ) ) { json["ci"] = obj; }
+			if( json.TryGetValue( "exp", out obj ) ) { json["e"] = obj; }
+			ImportFromJSON( json );
+			return this;
+		}
+
 		public CpEquipmentStatusInfo()
 		{
 			Exp.Subscribe( _ => IsCalculated = false );
 			LimitBreakRank.Subscribe( _ => IsCalculated = false );
 		}
+
+		public CpEquipmentStatusInfo( int equipment_id, EnumDefine.Element element ) : this() { EquipmentId = equipment_id; Element = element; }
+
+		public CpEquipmentStatusInfo RecalculateLvMaxParameter() { Exp.Value = MaxExp; RecalculateAllParameter(); return this; }
 
 		public bool IsValid()
 		{
@@ -139,7 +331,7 @@ namespace SELLEVIK.Chopin
 			clone.PlusPoint = new CpEquipmentIntensificationPoint();
 			clone.PlusPoint.Import( PlusPoint );
 			clone.AbilityStatusIdList = new List<int>( AbilityStatusIdList );
-			clone.Status = Status.Clone();
+			clone.Status = status_.Clone();
 			return clone;
 		}
 	}

@@ -442,7 +442,7 @@ namespace SELLEVIK.Chopin {
         scene.PlaySE(CpSoundEnum.kTapSoundId);
         // Toggles between ascending and descending order on the saved sort info, then rebuilds the
         // list at once without opening the popup.
-        scene.SortInfo.OrderType = scene.SortInfo.OrderType == SortAndFilterInfo.ORDER_TYPE.ASC ? SortAndFilterInfo.ORDER_TYPE.DES : SortAndFilterInfo.ORDER_TYPE.ASC;
+        scene.SortInfo.OrderType = scene.SortInfo.OrderType == SortAndFilterInfo.ORDER_TYPE.ASC ? SortAndFilterInfo.ORDER_TYPE.DESC : SortAndFilterInfo.ORDER_TYPE.ASC;
         UpdateList();
       }
 

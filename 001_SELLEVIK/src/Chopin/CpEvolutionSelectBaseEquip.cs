@@ -131,7 +131,7 @@ namespace SELLEVIK.Chopin
 
         public void SetOrderType(SortAndFilterInfo.ORDER_TYPE order_type)
         {
-            if (order_type == SortAndFilterInfo.ORDER_TYPE.ASCENT)
+            if (order_type == SortAndFilterInfo.ORDER_TYPE.ASC)
             {
                 tximg_label_up_var.gameObject.SetActive(true);
                 tximg_label_down_var.gameObject.SetActive(false);

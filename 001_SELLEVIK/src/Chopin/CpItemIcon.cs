@@ -401,6 +401,19 @@ namespace SELLEVIK.Chopin
             this.current_image_path_ = image_path;
         }
 
+        /// <summary>Shows a sprite already loaded as the item image.</summary>
+        public void SetItemImage(Sprite sprite)
+        {
+            if (this.item_image_ == null)
+                this.transform.TryFind(this.item_image_name_, (obj) => this.item_image_ = obj.GetComponent<Image>());
+            this.item_image_.sprite = sprite;
+        }
+
+        public void SetAttribute(EnumDefine.ATTRIBUTE attribute)
+        {
+            this.SetElement((EnumDefine.Element)attribute);
+        }
+
         /// <summary>
         /// アイテムイメージリセット.
         /// </summary>

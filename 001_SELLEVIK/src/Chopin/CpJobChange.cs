@@ -23,6 +23,7 @@ namespace SELLEVIK.Chopin
         {
             MAIN,
             SUB,
+            NONE,
         }
         /// <summary>
         /// 所持しているjob一覧からjob_info_を叩いている

@@ -323,7 +323,7 @@ namespace SELLEVIK.Chopin
 				// tutorial text and image are shown in the mask.
 				tfsm.ChangeTutorialNo(new CpTutorialMaskFsm.ParamData(CpTutorialMaskText.TUTORIAL_INDEXES.JOB_CHANGE_MAIN_JOB_Q,
 				true, new System.Action(OnClickSelectedJobInTuto), can_fwd, job.JobData.TutorialDescription, null, job.JobData.TutorialImagePath), true);
-				scene.JobChangeUI.ForTutorialView(true);
+				scene.JobChangeUI.ForTutorialView(true, false);
 			}
 
 			/// <summary>

@@ -63,7 +63,7 @@ namespace SELLEVIK.Chopin
                     // 通信完了待ち.
                     scene.GetCommonLoading().Hide();
 
-                    EquipmentStatusInfo status_info = response.equipmentStatusInfo;
+                    Map77_equipmentStatusInfo status_info = response.equipmentStatusInfo;
                     // A missing record, or a negative ei, ends the scene at once and never shows
                     // the detail view.
                     if (status_info == null || status_info.ei < 0)
@@ -74,7 +74,7 @@ namespace SELLEVIK.Chopin
                     }
 
                     // 装備情報を登録.
-                    CpEquipmentStatusInfo equipment_status = new CpEquipmentStatusInfo().ImportReflection<EquipmentStatusInfo>(status_info);
+                    CpEquipmentStatusInfo equipment_status = new CpEquipmentStatusInfo().ImportReflection(status_info);
 
                     // Converting can still produce no equipment data, so this is checked
                     // separately before the scene moves on.

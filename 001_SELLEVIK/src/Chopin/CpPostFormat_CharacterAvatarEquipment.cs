@@ -29,7 +29,7 @@ namespace SELLEVIK.Chopin
 		/// Takes the look gear that the character save data holds.
 		/// </summary>
 		public CpPostFormat_CharacterAvatarEquipment(CpCharaSaveFormat chara_info)
-			: this(chara_info.LooksInfo)
+			: this(chara_info.EquipmentLooksInfo)
 		{}
 		
 		public CpPostFormat_CharacterAvatarEquipment(CpEquipmentLooksInfo equip_info)
@@ -44,12 +44,8 @@ namespace SELLEVIK.Chopin
 		/// Takes the same four slots from the closet's look fields.
 		/// </summary>
 		public CpPostFormat_CharacterAvatarEquipment(CpClosetInfo closet_info)
-		{
-			avatar_head_equipment_index_ 		= closet_info.LooksHeadEquipIndex;
-			avatar_armor_equipment_index_ 		= closet_info.LooksArmorEquipIndex;
-			avatar_gauntlet_equipment_index_ 	= closet_info.LooksGauntletEquipIndex;
-			avatar_boots_equipment_index_   	= closet_info.LooksBootsEquipIndex;
-		}
+			: this(closet_info.EquipmentLooksInfo)
+		{}
 
 		public int AvatarHeadEquipmentIndex		{ get { return avatar_head_equipment_index_; } }
 		public int AvatarArmorEquipmentIndex	{ get { return avatar_armor_equipment_index_; } }

@@ -1449,7 +1449,7 @@ namespace SELLEVIK.Chopin
                 var scene = Owner as FaithSceneFsm;
                 FROM_TYPE from_type = (FROM_TYPE)(Fsm.TransitionParameter ?? FROM_TYPE.FAITH_SET);
                 SortAndFilterInfo info = from_type == FROM_TYPE.FAITH_SET ? scene.GetGameMain().LocalData.FaithSetSelectSort : scene.GetGameMain().LocalData.FaithLbSelectSort;
-                info.OrderType = info.OrderType == SortAndFilterInfo.ORDER_TYPE.DECENDING ? SortAndFilterInfo.ORDER_TYPE.ACCENDING : SortAndFilterInfo.ORDER_TYPE.DECENDING;
+                info.OrderType = info.OrderType == SortAndFilterInfo.ORDER_TYPE.DESC ? SortAndFilterInfo.ORDER_TYPE.ASC : SortAndFilterInfo.ORDER_TYPE.DESC;
                 scene.GetGameMain().SaveLocalData();
 
                 Fsm.SendEvent(from_type == FROM_TYPE.FAITH_SET ? (int)StateEvent.FaithSelect : (int)StateEvent.LimitBreak);

@@ -392,7 +392,7 @@ namespace SELLEVIK.Chopin
             {
                 // Any sort type other than the two handled here leaves the button text empty.
                 string sort_text = string.Empty;
-                if (info.sort_type_ == PartySortAndFilterInfo.Sort_Type.NEW_TIME)
+                if (info.sort_type_ == PartySortAndFilterInfo.Sort_Type.CREATE_DATE)
                 {
                     sort_text = TextTablePeer.GetText(TextTablePeer.KEY.PARTY_90004);
                 }
@@ -419,7 +419,7 @@ namespace SELLEVIK.Chopin
             /// </summary>
             void SortList()
             {
-                if (sort_and_filer_info_.sort_type_ == PartySortAndFilterInfo.Sort_Type.NEW_TIME)
+                if (sort_and_filer_info_.sort_type_ == PartySortAndFilterInfo.Sort_Type.CREATE_DATE)
                 {
                     if (sort_and_filer_info_.order_type_ == PartySortAndFilterInfo.Order_Type.ASC)
                     {

@@ -47,6 +47,11 @@ namespace SELLEVIK.Chopin.Core
 			set { this.start_parameter_ = value;}
 		}
 
+		public void SendEvent( int event_id )
+		{
+			SendEvent( event_id, null );
+		}
+
 		public virtual void SendEvent( int event_id, object param )
 		{
 			// SendEvent does nothing until the state machine exists.
