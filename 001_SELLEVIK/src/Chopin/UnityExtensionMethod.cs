@@ -25,7 +25,7 @@ namespace SELLEVIK.Chopin
 			TransformToClassBinder.Bind(binder, root);
 		}
 
-		public static void TryFind(this Transform root, string path, Action<Transform> action)
+		public static void TryFind(Transform root, string path, Action<Transform> action)
 		{
 			Transform found = root.Find(path);
 			if (found != null)
@@ -34,12 +34,7 @@ namespace SELLEVIK.Chopin
 			}
 		}
 
-		public static void TryGetComponent<T>(this Component target, Action<T> action) where T : Component
-		{
-			TryGetComponent(target.gameObject, action);
-		}
-
-		public static void TryGetComponent<T>(this GameObject target, Action<T> action) where T : Component
+		public static void TryGetComponent<T>(Transform target, Action<T> action) where T : Component
 		{
 			T component = target.GetComponent<T>();
 			if (component != null)
@@ -58,7 +53,7 @@ namespace SELLEVIK.Chopin
 		}
 
 		/// <summary>Shows "-" where a name is not set.</summary>
-		public static void NotSettingString(this Text text)
+		public static void NotSettingString(Text text)
 		{
 			text.text = "-";
 		}
