@@ -1,7 +1,7 @@
 namespace SELLEVIK.Chopin
 {
     /// <summary>
-    /// The master data and the ids of the quest's world, area and dungeon, set with the quest's data.
+    /// The master data and the ids of the quest's world, area and dungeon, set with the quest's data (the quest entry screens: reconnection, teleport, invite code).
     /// </summary>
     public partial class CpBattleSceneInfo
     {
