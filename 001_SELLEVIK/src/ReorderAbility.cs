@@ -212,7 +212,7 @@ namespace SELLEVIK
 	                        AbilityDataPair infoPair;
 	                        infoPair = new AbilityDataPair();
 							infoPair.ability_ = CpAbilityTableAccessor.GetAbilityInfoAtAbilityStatusId(bca.ability_status_id);
-							infoPair.ability_status_ = CpAbilityTableAccessor.GetAbilityStatusInfoByAbilityStatusId(bca.ability_status_id);
+							infoPair.ability_status_ = CpAbilityTableAccessor.GetAbilityStatusInfoAtAbilityId(bca.ability_status_id);
 							current_ability_list_.Add(infoPair);
 						});
 						var ABILITY_MAX = (int)ConstantNumberTablePeer.GetValue(98);

@@ -177,6 +177,12 @@ namespace SELLEVIK.Chopin
 		}
 
 
+		// The top level row of the ability that the given status row belongs to.
+		public static AbilityStatusTable.AbilityStatusData GetLevelMaxAbilityStatusInfoByStatusID(int ability_status_id)
+		{
+			return GetLevelMaxAbilityStatusInfo(GetAbilityStatusInfoAtAbilityId(ability_status_id).AbilityId);
+		}
+
 		/*------------------------
 		他のテーブルと個々に紐付けている場合に利用
          ------------------------*/

@@ -590,6 +590,10 @@ namespace SELLEVIK.Chopin
             get;
             set;
         }
+        public WorldDungeonConditionsTable WorldDungeonConditionsTable {
+            get;
+            set;
+        }
 
         /// <summary>
         /// 状態異常IDを指定して状態異常データを取得する
@@ -1611,6 +1615,52 @@ namespace SELLEVIK.Chopin
             // Max() throws InvalidOperationException when the table has no rows, so the table must
             // hold at least one entry.
             return this.UserEnhanceTable.GetAllData.Select(x => x.Level).Max();
+        }
+
+        /// <summary>ダンジョンの挑戦条件リスト</summary>
+        public List<DungeonCondition> GetDungeonConditionList(int world_dungeon_id)
+        {
+            return this.WorldDungeonConditionsTable.GetAllData.FindAll(data => data.WorldDungeonId == world_dungeon_id).ConvertAll(data => new DungeonCondition {
+                world_dungeon_id = data.WorldDungeonId, condition_type = data.ConditionType, target_id = data.TargetId, numerics = data.Numerics });
+        }
+
+        public List<DungeonCondition> CheckDungeonCondition(int world_dungeon_id, CpGameMain game_main, CpUserInfo user_info)
+        {
+            return CheckDungeonCondition(world_dungeon_id, game_main.EquipmentContainer, user_info);
+        }
+
+        /// <summary>
+        /// ダンジョンの挑戦条件リスト(is_challenge：条件を満たしているか)
+        /// target_id は条件種別の対象ID、numerics は条件の値。クライアントで判定できない種別は満たしているものとする。
+        /// </summary>
+        public List<DungeonCondition> CheckDungeonCondition(int world_dungeon_id, CpEquipmentContainer equipment_container, CpUserInfo user_info)
+        {
+            var chara = user_info.CurrentCharacter;
+            var equip = chara.EquipmentInfo;
+            var equipped = new List<ulong> { equip.HeadId, equip.ArmorId, equip.GauntletId, equip.BootsId, equip.ShieldId, equip.MainWeaponId };
+            Func<ulong, int> equipment_id = id => { var e = equipment_container.GetEquipment(id); return e == null ? 0 : e.EquipmentId; };
+            var list = GetDungeonConditionList(world_dungeon_id);
+            list.ForEach(condition =>
+            {
+                bool ok;
+                switch ((EnumDefine.QUEST_DUNGEON_CONDITION_TYPE)condition.condition_type)
+                {
+                    case EnumDefine.QUEST_DUNGEON_CONDITION_TYPE.POWER_MORE: ok = chara.Status.TotalPower >= condition.numerics; break;
+                    case EnumDefine.QUEST_DUNGEON_CONDITION_TYPE.POWER_LESS: ok = chara.Status.TotalPower <= condition.numerics; break;
+                    case EnumDefine.QUEST_DUNGEON_CONDITION_TYPE.EQUIP: ok = equipped.Exists(id => equipment_id(id) == condition.target_id); break;
+                    case EnumDefine.QUEST_DUNGEON_CONDITION_TYPE.POSSESSION: ok = equipment_container.CountByEquipId(condition.target_id) > 0; break;
+                    case EnumDefine.QUEST_DUNGEON_CONDITION_TYPE.MAIN_JOB: ok = chara.MainJobId.Value == condition.target_id; break;
+                    case EnumDefine.QUEST_DUNGEON_CONDITION_TYPE.SUB_JOB: ok = chara.SubJobId.Value == condition.target_id; break;
+                    case EnumDefine.QUEST_DUNGEON_CONDITION_TYPE.MAIN_SUB_JOB: ok = chara.MainJobId.Value == condition.target_id || chara.SubJobId.Value == condition.target_id; break;
+                    case EnumDefine.QUEST_DUNGEON_CONDITION_TYPE.RANK: ok = user_info.UserLv.Value >= condition.numerics; break;
+                    case EnumDefine.QUEST_DUNGEON_CONDITION_TYPE.MAIN_JOB_LV: ok = chara.MainJob.JobLevel.Value >= condition.numerics; break;
+                    case EnumDefine.QUEST_DUNGEON_CONDITION_TYPE.JOB_LV: ok = chara.JobContainer.GetJob(condition.target_id).JobLevel.Value >= condition.numerics; break;
+                    case EnumDefine.QUEST_DUNGEON_CONDITION_TYPE.MAIN_WEAPON: ok = equipment_id(equip.MainWeaponId) == condition.target_id; break;
+                    default: ok = true; break;
+                }
+                condition.is_challenge = ok ? 1 : 0;
+            });
+            return list;
         }
 
         public JobTable.JobData GetJobInfoAtJobId(int job_id)

@@ -27,6 +27,10 @@ namespace SELLEVIK.Chopin {
             get { return model_field_tribe_hair_table_; }
             set { model_field_tribe_hair_table_ = value; }
         }
+        public static ModelFieldEquipmentTable ModelFieldEquipmentTable {
+            get { return model_field_equipment_table_; }
+            set { model_field_equipment_table_ = value; }
+        }
 
 
         /// <summary>
@@ -38,5 +42,6 @@ namespace SELLEVIK.Chopin {
         private static ModelEquipmentTable model_equipment_table_ = null;
         private static ModelFieldTribeTable model_field_tribe_table_ = null;
         private static ModelFieldTribeHairTable model_field_tribe_hair_table_ = null;
+        private static ModelFieldEquipmentTable model_field_equipment_table_ = null;
     }
 }

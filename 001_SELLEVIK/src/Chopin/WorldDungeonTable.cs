@@ -6,6 +6,12 @@ using UnityEngine;
 namespace SELLEVIK.Chopin
 {
 	public class WorldDungeonTable : CpMasterTable {
+		/// <summary>Kinds of WorldDungeonData.Type.</summary>
+		public enum Type {
+			Normal = 1,
+			Event = 2,
+		}
+
 		[Serializable]
 		public class WorldDungeonData {
 			[CpSerializeField(0, "0")]
