@@ -4,6 +4,8 @@ namespace SELLEVIK.Chopin
     {
         /// <summary>A request kept in PlayerPrefs: Do when it is to be carried out.</summary>
         public enum CpComplete { Do = 1 }
+        /// <summary>Result codes of the forum password API: empty is success, err7 a character outside half-width alphanumerics, err8 a length outside 8 to 12.</summary>
+        public enum Error { empty = 0, buzinsyo_err7 = 7, buzinsyo_err8 = 8 }
 
         public static string AppStoreUrl
         {
@@ -67,6 +69,8 @@ namespace SELLEVIK.Chopin
         public static readonly string TrackingDeveloperKey = "YOUR_TRACKING_DEVELOPER_KEY";
         public static readonly string TrackingAppID = "com.example_studio.android_googleplay.ffgm";
         public static readonly string TrackingDebugMode = "false";
+        public static readonly int PartyTrackAppId = -1; //未設定（負の値は送信しない）
+        public static readonly int PartyTrackLoginEventId = 0;
         public static readonly string NotSettingString = "-";
 
         public static readonly int UserCharacterMaxCount = 1; //ユーザーキャラの最大数
@@ -75,6 +79,10 @@ namespace SELLEVIK.Chopin
         public static readonly string PhotonGameServerVersion = "1.0.0"; //とりあえずフィルター用
 
         public static readonly string MaxString = "最大";
+
+        /// <summary>通貨名</summary>
+        public static readonly string GemName = "ジェム";
+        public static readonly string GilName = "ギル";
 
         /// <summary>マスクタイプ能力</summary>
         public static readonly string CommandAbilityMaskName = "ability_c_bg";
