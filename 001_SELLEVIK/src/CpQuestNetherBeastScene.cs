@@ -956,7 +956,7 @@ namespace SELLEVIK
 					CpQuestNetherBeastScene fsm = Owner as CpQuestNetherBeastScene;
 
 					//ヘルプの詳細を表示
-					fsm.ShowHelpDetail(kNetherBeastHelpId, ()=>{
+					fsm.ShowHelpDetail((HelpTablePeer.KEY)kNetherBeastHelpId, ()=>{
 						Fsm.SendEvent((int)StateEvent.Finished);
 					}, false);
 				}

@@ -166,6 +166,12 @@ namespace SELLEVIK.Chopin
 			GUILD_MAX_RANK = 176,//ギルドの最大ランクを定義
 			REQUEST_GUILD_LIST_PER_PAGE_COUNT = 177,//申請ギルド一覧取得で1ページに表示する申請ギルド数
 			RAID_LIST_UPDATE_BTN_INTERVAL_TIME = 178,//RaidListScene 「更新」ボタンの押下許容下限秒数
+			WORLD_POS_Y1,
+			WORLD_POS_Y2,
+			WORLD_COORDINATE_X1,
+			WORLD_COORDINATE_X2,
+			WORLD_COORDINATE_Y1,
+			WORLD_COORDINATE_Y2,
 		};
 /// <summary>
 ///		テーブル初期化

@@ -20,6 +20,8 @@ namespace SELLEVIK.Chopin
 
         public const long IGNORE_FAITH_ID = 0;
 
+        public const string Field_Hello = "Field_Hello";
+
         [SerializeField]
         private GameObject child_;
 

@@ -195,7 +195,7 @@ namespace SELLEVIK.Chopin
 						PhotonNetwork.PhotonServerSettings.AppID = host;
 					}
 
-          var find_result = this.fsm_.GetMasterData().FindDungeonId(dungeon_id , game_main.QuestProgress, false, out world_data, out area_data, out world_dungeon_data);
+          var find_result = this.fsm_.GetMasterData().FindDungeonId(dungeon_id , false, out world_data, out area_data, out world_dungeon_data);
           if (find_result)
           {
             this.fsm_.GetFooter().StartChat(game_main.UserInfo.UserId , game_main);

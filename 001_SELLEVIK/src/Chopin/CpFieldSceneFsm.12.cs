@@ -25,6 +25,15 @@ namespace SELLEVIK.Chopin
         }
 
         /// <summary>
+        /// Dungeon types (WorldDungeonData.Type) that the field ends without the clear button.
+        /// </summary>
+        enum Battleground
+        {
+            Raid = (int)EnumDefine.QUEST_DUNGEON_TYPE.RAID,
+            PrincessRoad,
+        }
+
+        /// <summary>
         /// Event ids of the state table (InitStateTableImpl_). END is 0, as StateEvent.Finished
         /// and ScoreResult's SendEvent(0); RETRY is 2, as ChallengeAgainState's SendEvent(2).
         /// </summary>

@@ -647,7 +647,7 @@ namespace SELLEVIK.Chopin
 				this.fsm_.ClientDestruct();
                 ResetFinderID();
                 fsm_.GetTransitionEffect().StartEffect(CpTransitionType.FadeOut, this);
-				this.fsm_.SendEvent((int)CpSceneBaseFsm.EVENT_ID.StartWorldMap, null);
+				this.fsm_.SendEvent(eStateEvent.RETRY, null);
 			}
 			private bool OnVenusError_ErrorPopup(CpPhotonServerRequest.CpVenusErrorReponse error_response)
 			{
@@ -681,7 +681,7 @@ namespace SELLEVIK.Chopin
 				else if (this.fsm_.GetPhotonNetworkManager().photonview_ == null) skip=true;
 				else if (this.fsm_.GetPhotonNetworkManager().photonview_.owner == null) skip=true;
 				if(!skip){
-					CpPhotonServerRequest.OpGenericEventRequest(fsm_.GetPhotonNetworkManager().photonview_.owner.ID, 2, id, string.Empty);
+					CpPhotonServerRequest.OpGenericEventRequest(fsm_.GetPhotonNetworkManager().photonview_.owner.ID, 2, id, string.Empty, null);
 					fsm_.GetFooter().StartEmotionCountDown();
 				}
 				

@@ -24,7 +24,7 @@ namespace SELLEVIK.Chopin
 			{
 				this.fsm_ = this.Owner as CpFieldTelepoFsm;
 
-				this.fsm_.GetFooter().MenuBtnEnable = true;
+				this.fsm_.GetFooter().AllButtonEnable = true;
 
 				this.fsm_.StartScene("Field", null);
 			}

@@ -432,7 +432,7 @@ namespace SELLEVIK.Chopin
 			{
 				this.scene_.GetCommonLoading().Hide();
 
-				if (result_code != (int)CpConnectPhotonSceneFsm.RESULT.SUCCESS)
+				if (result_code != 0)
 				{
 					this.scene_.TerminatePhoton();
 
@@ -506,7 +506,7 @@ namespace SELLEVIK.Chopin
 				// Failure or Back returns to the members entrance. On success the finder id is
 				// kept, and later GotoNextScene reports it as IsUsedContentFinder because it is
 				// greater than 0.
-				if (result_code == (int)ContentFinderSceneFsm.RESULT.FAILED || result_code == (int)ContentFinderSceneFsm.RESULT.BACK)
+				if (result_code == (int)ContentFinderSceneFsm.CALLBACK_CODE.Failed || result_code == (int)ContentFinderSceneFsm.CALLBACK_CODE.Cancel)
 				{
 					Fsm.SendEvent((int)StateEvent.Finished);
 				}
@@ -860,7 +860,7 @@ namespace SELLEVIK.Chopin
 				this.scene_.GetConnectPhotonSceneFsm().InParamater.EndCallback = null;
 				this.scene_.GetCommonLoading().Hide();
 				
-				if (result_code != (int)CpConnectPhotonSceneFsm.RESULT.SUCCESS)
+				if (result_code != 0)
 				{
 					this.scene_.TerminatePhoton();
 

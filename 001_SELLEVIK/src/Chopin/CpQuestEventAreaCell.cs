@@ -175,7 +175,7 @@ namespace SELLEVIK.Chopin
 			if(category_type == EnumDefine.QUEST_AREA_CATEGORY_TYPE.EVENT) 
 			{
 				this.components_.attribute_icon.gameObject.SetActive(true);
-				this.components_.attribute_icon.sprite = owner_.GetSpriteManager().GetSprite(CpItemIcon.GetElementIconSpriteName(info_.Attribute));
+				this.components_.attribute_icon.sprite = owner_.GetSpriteManager().GetSprite(CpItemIcon.GetElementIconSpriteName((EnumDefine.Element)info_.Attribute));
 			}
 			else
 			{

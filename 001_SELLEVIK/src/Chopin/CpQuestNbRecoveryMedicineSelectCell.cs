@@ -85,7 +85,7 @@ namespace SELLEVIK.Chopin
 			});
 			// The held count is read once, when the cell is shown; later purchases appear only
 			// after Show is called again.
-			user_item_num_.text = info.UserRecoveryMedicineInfo.PossessionCount.ToString();
+			user_item_num_.text = info.ItemStatusInfo.Count.ToString();
 		}
 	}
 }

@@ -600,7 +600,7 @@ namespace SELLEVIK.Chopin {
 				drop_reword_.Sort (CompareByRarityID);
 
 				//最後に左上に入る
-				converter.AddGimmickDrop (response, ref drop_reword_);
+				converter.AddGimmickDrop (response, ref drop_reword_, false);
 
 				is_open_ = false;
 				is_opened_ = false;

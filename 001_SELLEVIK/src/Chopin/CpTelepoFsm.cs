@@ -124,7 +124,7 @@ namespace SELLEVIK.Chopin {
                  ここで photon通信の切断が入って自動再接続が入るようになる
                  */
                 PhotonNetwork.LeaveRoom( false );
-                if ( PhotonNetwork.networkingPeer.State != PeerState.PeerCreated ) {
+                if ( PhotonNetwork.networkingPeer.State != ClientState.PeerCreated ) {
                     PhotonNetwork.Disconnect();
                 }
 
@@ -226,7 +226,7 @@ namespace SELLEVIK.Chopin {
 
 
 
-                if ( PhotonNetwork.networkingPeer.State != PeerState.PeerCreated ) {
+                if ( PhotonNetwork.networkingPeer.State != ClientState.PeerCreated ) {
                     PhotonNetwork.Disconnect();
                 }
 
@@ -329,7 +329,7 @@ namespace SELLEVIK.Chopin {
             public void OnCompleteReconnection( int id ) {
                 // The failure handler is removed only here; the other paths keep it subscribed.
                 fsm_.GetPhotonNetworkManager().OnJoinedRoomFailedAction -= OnJoinedRoomFailedAction;
-                fsm_.GetCommonTips().Show();
+                fsm_.GetCommonTips().Show(fsm_.GetGameMain().UserInfo.UserLv.Value);
                 RemoveListener();
                 Fsm.SendEvent( (int)StateEvent.Finished );
             }
@@ -366,7 +366,7 @@ namespace SELLEVIK.Chopin {
                 fsm_.GetCommonPopS1Btn().Close();
                 // Disconnects only when a peer exists beyond its created state, which avoids a
                 // disconnect on a peer never connected.
-                if ( PhotonNetwork.networkingPeer.State != PeerState.PeerCreated ) {
+                if ( PhotonNetwork.networkingPeer.State != ClientState.PeerCreated ) {
                     PhotonNetwork.Disconnect();
                 }
                 fsm_.StartScene( "FieldCheckReconnection" );
@@ -426,7 +426,7 @@ namespace SELLEVIK.Chopin {
                 if ( tmp != null ) {
                     tmp.IsToField = true;
                 }
-                fsm_.GetTransitionEffect().StartEffect( CpTransitionType.kFadeOut, this );
+                fsm_.GetTransitionEffect().StartEffect( CpTransitionType.FadeOut, this );
             }
 
             public void OnTransitionEffectEnd() {

@@ -288,7 +288,7 @@ namespace SELLEVIK.Chopin
 			common_popup_ = (CpCommonPopS1Btn)Instantiate(fsm_.GetCommonPopS1Btn());
 			common_popup_.Closed();
 			common_popup_.OnClickOkEvent += OnClickPopupOkButton;
-			fsm_.AddForeGroundCanvas(common_popup_, false);
+			fsm_.AddForeGroundCanvas(common_popup_);
 
 			isOpen = false;
 			this.Open(
@@ -626,7 +626,7 @@ namespace SELLEVIK.Chopin
 								}
 
 								text_title_job_or_boss_.text = data.JobName;
-							}, false );
+							} );
 				}
 				else
 				{
@@ -636,7 +636,7 @@ namespace SELLEVIK.Chopin
 								{
 									img_title_icon_list_[(int)open_type_].sprite = x[0];
 								}
-							}, false );
+							} );
 					text_title_job_or_boss_.text = "全ジョブ";
 				}
 			}
@@ -650,7 +650,7 @@ namespace SELLEVIK.Chopin
 						}
 						
 						text_title_job_or_boss_.text = area_data_.AreaName;
-					}, false );
+					} );
 			}
 			
 		}
@@ -751,7 +751,7 @@ namespace SELLEVIK.Chopin
 						// The sprite is assigned when loading completes, which can be after the
 						// cell has been recycled for another row.
 						ranking_cell.ImgUserJob.sprite = x[0];
-					}, false
+					}
 				);
 
 			// Only ranks 1 to 3 get a crown. Every other rank hides it, because a recycled cell
@@ -880,7 +880,7 @@ namespace SELLEVIK.Chopin
 			if( world_ranking_change_ == null )
 			{
 				world_ranking_change_ = Instantiate( prefab_world_ranking_change_ ).GetComponent<CpWorldRankingChange>();
-				fsm_.AddForeGroundCanvas( world_ranking_change_, false );
+				fsm_.AddForeGroundCanvas( world_ranking_change_ );
 			}
 
 			List<WorldDungeonTable.WorldDungeonData> send_list = null;

@@ -239,7 +239,7 @@ namespace SELLEVIK.Chopin
         {
             // True from the start of a slide-out until the slide-in tween stops, including while
             // waiting on the server.
-            return is_slide_moving_ || galsalor_.Status == CpTweenStatus.PLAY;
+            return is_slide_moving_ || galsalor_.Status == CpTweenStatus.Running;
         }
 
         /// <summary> ドラッグの初期化処理 </summary>

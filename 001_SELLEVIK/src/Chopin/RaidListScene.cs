@@ -89,11 +89,11 @@ namespace SELLEVIK.Chopin
 			this.AddTransition<CloseList, Exit>( (int)StateEvent.Finished );
 
 			// A cross-fade request also closes the open popup, the same as a Finished event would.
-			this.AddTransition<OpenList, CloseList>( AnotherState_CrossFadeRequest.State_Id );
-			this.AddTransition<OpenSort, CloseSort>( AnotherState_CrossFadeRequest.State_Id );
+			this.AddTransition<OpenList, CloseList>( (int)CpSceneBaseFsm.StateEvent.ChangeScene );
+			this.AddTransition<OpenSort, CloseSort>( (int)CpSceneBaseFsm.StateEvent.ChangeScene );
 
 			// AnyState
-			this.AddAnyTransition<SceneDestroy>( CpSceneBaseFsm.ScenePollingEvent.State_Id );
+			this.AddAnyTransition<SceneDestroy>( (int)CpSceneBaseFsm.StateEvent.Destroy );
 
 			//...初期状態の指定
 			this.SetStartState< Initialize >();
