@@ -129,7 +129,7 @@ namespace SELLEVIK.Chopin
             // with up to two passive skills. Only ids greater than zero are added, so zero or
             // negative ids mean no skill.
             CpEquipmentStatusInfo esi = new CpEquipmentStatusInfo(pedata.equipment_id, -1, passive_skill_ids);
-            esi.LimitBreakRank = CpDefine.LimitBreakMax;
+            esi.LimitBreakRank.Value = esi.MaxLimitBrakeRank;
             // Exp is set from the max level before the recalculation, so the recalculated
             // parameters reflect that level.
             esi.Exp.Value = esi.GetExpByLevel(esi.LevelMax);

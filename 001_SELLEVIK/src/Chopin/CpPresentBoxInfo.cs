@@ -315,8 +315,8 @@ namespace SELLEVIK.Chopin {
             // A new instance on every call; limit break and exp are set before
             // RecalculateAllParameter so they count.
             CpEquipmentStatusInfo ce = new CpEquipmentStatusInfo(item_id_, -1, equipment_ability_status_ids_);
-            ce.LimitBreakRank = this.equipment_limit_break_count_;
-            ce.Exp = this.exp_;
+            ce.LimitBreakRank.Value = this.equipment_limit_break_count_;
+            ce.Exp.Value = this.exp_;
             ce.RecalculateAllParameter();
 
 
