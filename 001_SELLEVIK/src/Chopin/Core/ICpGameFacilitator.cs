@@ -149,7 +149,7 @@ namespace SELLEVIK.Chopin.Core
 		/// <param name="name"></param>
 		/// <param name="start_param"></param>
 
-		public void StartScene(string name, object start_param)
+		public void StartScene(string name, object start_param = null)
 		{
 			// タスクをキューに入れる.
 
@@ -163,7 +163,7 @@ namespace SELLEVIK.Chopin.Core
 		/// <param name="start_param"></param>
 		/// <param name="is_sleep"></param>
 
-		public void PushScene(string name, object start_param, bool is_sleep)
+		public void PushScene(string name, object start_param, bool is_sleep = false)
 		{
 			// タスクをキューに入れる.
 
