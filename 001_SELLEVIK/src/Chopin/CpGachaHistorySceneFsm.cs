@@ -107,7 +107,7 @@ namespace SELLEVIK.Chopin
                         }
                         else
                         {
-                            AbilityInfo aInfo = new AbilityInfo(h.aid, (EnumDefine.ASSET_CATEGORY)h.acid);
+                            AbilityInfo aInfo = new AbilityInfo(h.aid, (EnumDefine.ASSET_CATEGORY)h.acid, AbilityInfo.kInitialExp);
                             info.assetName = aInfo.AbilityData.Name;
                             info.assetRarity = ((EnumDefine.RARITY)aInfo.AbilityData.RarityId).ToString();
                         }

@@ -22,7 +22,7 @@ namespace SELLEVIK.Chopin{
         {
             public override void Enter()
             {
-                // Runs once when the scene starts or is entered again through TransIn: builds the
+                // Runs once when the scene starts or is entered again through Resume: builds the
                 // title panel and the scout prefab, hooks the back key, then moves straight to
                 // Main.
                 CpScoutSceneFsm scene = Owner as CpScoutSceneFsm;
@@ -509,8 +509,8 @@ namespace SELLEVIK.Chopin{
         {
             state_machine_.AddTransition<Initialize,    Main>               ((int)StateEvent.Next);
             state_machine_.SetStartState<               Initialize>         ();
-            // Any TransIn event restarts the scene at Initialize, whatever state it is in.
-            state_machine_.AddAnyTransition<            Initialize>         ((int)StateMachine.Event.TransIn);
+            // Any Resume event restarts the scene at Initialize, whatever state it is in.
+            state_machine_.AddAnyTransition<            Initialize>         ((int)CpSceneBaseFsm.StateEvent.Resume);
         }
 
 

@@ -211,7 +211,7 @@ public class GachaDetails : CpFlickSelector
             }
             else
 			{
-                AbilityInfo aInfo = new AbilityInfo(hitInfo.aid, (EnumDefine.ASSET_CATEGORY)hitInfo.acid);
+                AbilityInfo aInfo = new AbilityInfo(hitInfo.aid, (EnumDefine.ASSET_CATEGORY)hitInfo.acid, AbilityInfo.kInitialExp);
                 rarityId = aInfo.AbilityData.RarityId;
                 abilityKind = aInfo.AbilityData.AbilityKind;
                 abilityKindExtraFlag = 2;

@@ -50,6 +50,7 @@ namespace SELLEVIK.Chopin
 		}
 
 		public static void TryGetComponent<T>(this GameObject target, Action<T> action) where T : Component { TryGetComponent(target.transform, action); }
+
 		public static void TryGetComponentsInChildren<T>(this Component target, Action<T[]> action) where T : Component
 		{
 			T[] components = target.GetComponentsInChildren<T>();
