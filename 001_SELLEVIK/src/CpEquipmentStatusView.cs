@@ -662,7 +662,7 @@ namespace SELLEVIK
 							item_icon_.SetItemImage(this.null_sprite_);
 						}
 
-					}, true);
+					});
 					equipment_total_pow_var.text = equip_.Total.ToString();
 					equipment_lv_var.text = equip_.Level.ToString();
 					equipment_name_var.text = name;
@@ -1168,7 +1168,7 @@ namespace SELLEVIK
 								this.item_icon_.SetItemImage(this.null_sprite_);
 							}
 
-						}, true);
+						});
 					}
 
 					// Total power and the stats below come from the character status when

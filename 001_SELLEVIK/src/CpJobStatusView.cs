@@ -419,7 +419,7 @@ namespace SELLEVIK
                         {
                             job_icon_var.sprite = null;
                         }
-                    }, true);
+                    });
 
                     int total = 0;
                     int level = 0;

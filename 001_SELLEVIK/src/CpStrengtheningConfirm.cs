@@ -75,7 +75,7 @@ namespace SELLEVIK {
 
 			void Awake()
 			{
-				Bind(components_, this.transform);
+				this.Bind(components_, this.transform);
 
 				//アイテムアイコン作成
 				for( int i = 0; i< bonus_count; i++ )
@@ -197,7 +197,7 @@ namespace SELLEVIK {
 			public void SetupBonus( int index, int acid, int aid, long num )
 			{
 				// OnLongTapEvent is invoked without a null check when the icon is long-pressed.
-				bonus_item_icons[index].SetButtonAction( CpItemIcon.BUTTON_ACTION_TYPE.LONG_PRESS, ( (object data) => { OnLongTapEvent( data ); }) ,acid, aid, (int)num);
+				bonus_item_icons[index].SetButtonAction( CpItemIcon.BUTTON_ACTION_TYPE.LONG_PRESS, ( (object data) => { OnLongTapEvent( data ); }) , new int[] { acid, aid, (int)num });
 
 				bonus_item_icons[index].SetActive( true );
 

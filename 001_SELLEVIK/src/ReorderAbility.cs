@@ -337,7 +337,7 @@ namespace SELLEVIK
 				var index = order_[cell_base.DataIndex];
 				if(current_ability_list_.Count > index) {
 					var data = current_ability_list_[index];
-					attached_scene_.ShowAbilityDetail(data.ability_status_.AbilityStatusId, null, false);
+					attached_scene_.ShowAbilityDetail(data.ability_status_.AbilityId, data.ability_status_.AssetCategory, null, false);
 				}
 			}
 

@@ -56,6 +56,8 @@ namespace UniRx
 			set { if (!EqualityComparer<T>.Default.Equals(inner_.Value, value)) inner_.OnNext(value); }
 		}
 
+		public void SetValueAndForceNotify(T value) { inner_.OnNext(value); }
+
 		public IDisposable Subscribe(IObserver<T> observer) { return inner_.Subscribe(observer); }
 		public void Dispose() { inner_.OnCompleted(); inner_.Dispose(); }
 		public override string ToString() { return Value == null ? "(null)" : Value.ToString(); }

@@ -189,7 +189,7 @@ namespace SELLEVIK.Chopin
 				{
 					if (info.UserAbilityId > 0UL)
 					{
-						this.select_slot_pair_.AddOrReplace(info.UserAbilityId, info.SlotId);
+						this.select_slot_pair_[info.UserAbilityId] = info.SlotId;
 					}
 				});
 			}
@@ -225,13 +225,13 @@ namespace SELLEVIK.Chopin
 			this.sort_button_.onClick.RemoveAllListeners();
 			this.sort_button_.onClick.AddListener(delegate()
 			{
-				this.fsm_.PlaySE(CpSoundEnum.kTapSoundId, false);
+				this.fsm_.PlaySE(CpSoundEnum.kTapSoundId);
 				this.ChangeSortAndFilterScene();
 			});
 			this.updown_button_.onClick.RemoveAllListeners();
 			this.updown_button_.onClick.AddListener(delegate()
 			{
-				this.fsm_.PlaySE(CpSoundEnum.kTapSoundId, false);
+				this.fsm_.PlaySE(CpSoundEnum.kTapSoundId);
 				// Flips between ascending and descending. The cached list is reversed in place for
 				// DESC, and UpdateList then rebuilds and re-sorts it from the sort info anyway.
 				this.ability_sort_filter_info_.OrderType = ((this.ability_sort_filter_info_.OrderType != SortAndFilterInfo.ORDER_TYPE.ASC) ? SortAndFilterInfo.ORDER_TYPE.ASC : SortAndFilterInfo.ORDER_TYPE.DESC);
@@ -502,7 +502,7 @@ namespace SELLEVIK.Chopin
 			cell.OnTapCell = delegate(CpScrollRectRecycleCellBase cell_b)
 			{
 				AbilityListCell another_cell = cell_b as AbilityListCell;
-				this.fsm_.PlaySE(CpSoundEnum.kTapSoundId, false);
+				this.fsm_.PlaySE(CpSoundEnum.kTapSoundId);
 				AbilityInfo another_ability_info = this.active_ability_list_[cell_b.DataIndex];
 				if (this.ViewTypeAssetCategory == EnumDefine.ASSET_CATEGORY.PASSIVE_ABILITY)
 				{

@@ -59,7 +59,7 @@ namespace SELLEVIK.Chopin
         {
             var recovery_item_data = RecoveryMedicineTablePeer.GetDataByPrimarykey(ShopData.aid);
             var recovery_item_info = user_info.ItemContainer.GetItem(ShopData.aid, EnumDefine.ASSET_CATEGORY.RECOVERY_MEDICINE);
-            PossessionLimitCount = ConstantNumberTablePeer.GetValue(ConstantNumberTablePeer.KEY.STAMINA_RECOVERY_97);
+            PossessionLimitCount = (long)ConstantNumberTablePeer.GetValue(ConstantNumberTablePeer.KEY.STAMINA_RECOVERY_97);
             // The count is set before subscribing, so the initial value is also delivered to the
             // subscriber and computes the first buy limits.
             PossessionCount.Value = recovery_item_info.Count;
@@ -87,7 +87,7 @@ namespace SELLEVIK.Chopin
         private void SetEquipmentPossessionCountInfo(CpUserInfo user_info)
         {
             PossessionCount.Value = user_info.MaxEquipmentCount;
-            PossessionLimitCount = ConstantNumberTablePeer.GetValue(ConstantNumberTablePeer.KEY.EQUIPMENT_5);
+            PossessionLimitCount = (long)ConstantNumberTablePeer.GetValue(ConstantNumberTablePeer.KEY.EQUIPMENT_5);
             // The comparison uses the user's current maximum, which RecalcMaxEquipmentCount
             // updates after each rise.
             PossessionCount.Subscribe(count =>
@@ -112,7 +112,7 @@ namespace SELLEVIK.Chopin
         private void SetFollowPossessionCountInfo(CpUserInfo user_info)
         {
             PossessionCount.Value = user_info.MaxFollowLimitCount;
-            PossessionLimitCount = ConstantNumberTablePeer.GetValue(ConstantNumberTablePeer.KEY.FOLLOW_USER_59);
+            PossessionLimitCount = (long)ConstantNumberTablePeer.GetValue(ConstantNumberTablePeer.KEY.FOLLOW_USER_59);
             PossessionCount.Subscribe(count =>
             {
                 if (count > user_info.MaxFollowLimitCount)

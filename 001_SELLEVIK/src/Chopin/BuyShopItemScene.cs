@@ -154,7 +154,7 @@ namespace SELLEVIK.Chopin
                 new CpGetShopDataClient().DoRequest(function_key, (response) =>
                 {
                     fsm.GetCommonLoading().Hide();
-                    if (response.result != (int)GetCommonResponse.RESULT_TYPE.SUCCESS)
+                    if (response.result != 0)
                     {
                         fsm.ShowCommonPopS1Btn(response.detail,
                             () => { Fsm.SendEvent((int)StateEvent.ApiError);

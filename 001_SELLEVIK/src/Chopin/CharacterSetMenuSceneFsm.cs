@@ -191,7 +191,7 @@ namespace SELLEVIK.Chopin
                     {
                         CpGameEventFlagAccessor.SetFlag(CpCharacterSetSceneFsm.kAuxEquipUnlockEffectFlagKey, true);
                         menu_pop_.StartUnlockAnimation(CharacterSetMenuPopup.EQUIP_MENU.SUB_EQUIP);
-                        fsm_.RequestEventFlgSave();
+                        fsm_.RequestEventFlgSave((success, message) => { });
                     }
                 }
                 else
@@ -201,7 +201,7 @@ namespace SELLEVIK.Chopin
                     {
                         CpGameEventFlagAccessor.SetFlag(CpCharacterSetSceneFsm.kSubJobUnlockEffectFlagKey, true);
                         menu_pop_.StartUnlockAnimation(CharacterSetMenuPopup.JOB_MENU.SUB_JOB);
-                        fsm_.RequestEventFlgSave();
+                        fsm_.RequestEventFlgSave((success, message) => { });
                     }
                 }
             }
@@ -275,7 +275,7 @@ namespace SELLEVIK.Chopin
                         break;
 
                 }
-                fsm_.StartScene(CpSceneEnum.CharacterSet, param);
+                fsm_.StartScene("CharacterSet", param);
             }
             private void GoJobScene()
             {
@@ -290,7 +290,7 @@ namespace SELLEVIK.Chopin
                         param.Add(CpCharacterSetSceneFsm.kChangeSubJobSceneDirectCallKey, true);
                         break;
                 }
-                fsm_.StartScene(CpSceneEnum.CharacterSet, param);
+                fsm_.StartScene("CharacterSet", param);
             }
 
             private void Back()
@@ -315,7 +315,7 @@ namespace SELLEVIK.Chopin
                 // maximum. The sub equipment unlocks at that user level. For example, levels {15,
                 // 30} give unlock_min_rank_ 15, so the option is locked while UserLv is below 15.
                 var maxLevel = fsm_.GetGameMain().MasterData.GetMaxLevelInUserEnhanceTable();
-                var list = fsm_.GetGameMain().MasterData.GetUserEnhanceInfoAtUserRankOrLess((int)FoundKey.主人公, maxLevel);
+                var list = fsm_.GetGameMain().MasterData.GetUserEnhanceInfoAtUserRankOrLess((int)EnumDefine.USER_ENHANCE_ASSET_CATEGORY.SUPPORT_EQUIP, maxLevel);
                 foreach (var enhanceData in list)
                 {
                     if (unlock_min_rank_ > enhanceData.Level)

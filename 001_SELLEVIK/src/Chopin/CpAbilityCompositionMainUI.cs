@@ -104,7 +104,7 @@ namespace SELLEVIK.Chopin
         /// <summary>
         /// 呼び出しセットアップ.
         /// </summary>
-        public void SetUp(CpMasterData _masterData, CpEquipmentStatusInfo _base, CpEquipmentStatusInfo _material, CpUserInfo _userInfo, CpItemContainer _itemContainer, CpEquipmentContainer _equipContainer)
+        public void SetUp(CpMasterData _masterData, CpEquipmentStatusInfo _base, CpEquipmentStatusInfo _material, CpUserInfo _userInfo, ItemContainer _itemContainer, CpEquipmentContainer _equipContainer)
         {
             pMasterData = _masterData;
             pBase = _base;

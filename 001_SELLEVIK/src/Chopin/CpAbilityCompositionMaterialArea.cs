@@ -25,7 +25,7 @@ namespace SELLEVIK.Chopin
         /// セットアップ.
         /// </summary>
         /// <returns>セットアップ情報ならtrue.</returns>
-        public bool SetUp(CpEquipmentStatusInfo _equip, AbilityInheritanceTable.AbilityInheritanceData _data, CpUserInfo _userInfo , CpItemContainer _itemContainer , CpEquipmentContainer _equipContainer) {
+        public bool SetUp(CpEquipmentStatusInfo _equip, AbilityInheritanceTable.AbilityInheritanceData _data, CpUserInfo _userInfo , ItemContainer _itemContainer , CpEquipmentContainer _equipContainer) {
             // Starts true; any slot whose need exceeds the owned amount clears it through the ref
             // argument.
             bool ret = true;

@@ -28,7 +28,7 @@ namespace SELLEVIK.Chopin
         /// <param name="item_container_">ユーザ持ち素材.</param>
         /// <param name="equipment_container_">ユーザ持ち装備.</param>
         /// <param name="is_ok_">セットされた結果か形成に成功していればtrue</param>
-        public void SetUp(CpAbilityCompositionMaterialArea _parent, int item_type, int item_id, int item_num, CpEquipmentStatusInfo base_equip_ , CpUserInfo user_info_, CpItemContainer item_container_, CpEquipmentContainer equipment_container_, ref bool is_ok_) {
+        public void SetUp(CpAbilityCompositionMaterialArea _parent, int item_type, int item_id, int item_num, CpEquipmentStatusInfo base_equip_ , CpUserInfo user_info_, ItemContainer item_container_, CpEquipmentContainer equipment_container_, ref bool is_ok_) {
             int own_num = 0;
             // For GIL or CRYSTAL types, item_num is the amount of currency needed rather than a
             // count of items.

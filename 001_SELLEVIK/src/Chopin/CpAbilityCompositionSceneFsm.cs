@@ -318,8 +318,8 @@ namespace SELLEVIK.Chopin
 
                 // あらかじめアビリティ継承に使用できるか確認してる
                 List<CpEquipmentStatusInfo> equip_list = pFsm.SortBase.ExecSortAndFilter(pFsm.GetGameMain().EquipmentContainer.List,
-                                                                                        pFsm.GetGameMain().UserInfo.CurrentCharacter.MainJobId,
-                                                                                        pFsm.GetGameMain().UserInfo.CurrentCharacter.SubJobId);
+                                                                                        pFsm.GetGameMain().UserInfo.CurrentCharacter.MainJobId.Value,
+                                                                                        pFsm.GetGameMain().UserInfo.CurrentCharacter.SubJobId.Value);
 
                 //IL2CPP対応でIEnumerableをCopyできないバグnew List<T>（IEnumerable<T>）もできないので追加
                 IEnumerable<CpEquipmentStatusInfo> equipTmp = equip_list.Where(x => x.EquipmentKind == EnumDefine.EQUIPMENT_KIND.WEAPON &&
@@ -370,7 +370,7 @@ namespace SELLEVIK.Chopin
                                 pFsm.GetCommonLoading().Show(CpCommonLoading.CpBaseType.Translucent, CpCommonLoading.CpStateTextType.Communicating);
 
                                 CpGameEventFlagAccessor.SetFlag(pFsm.SUB_TUTO_KEY, true);
-                                pFsm.RequestEventFlgSave((success) =>
+                                pFsm.RequestEventFlgSave((success, message) =>
                                 {
                                     pFsm.GetCommonLoading().Hide();
                                     if (success)
@@ -721,8 +721,8 @@ namespace SELLEVIK.Chopin
                 if (!CpMyEquipmentSceneFsm.Opened)
                 {
                     pFsm.PlaySE(CpSoundEnum.kOkSoundId);
-                    CpItemStatusInfo item_status = new CpItemStatusInfo(_id, 0, _type);
-                    pFsm.ShowMaterialDetail(item_status);
+                    ItemStatusInfo item_status = new ItemStatusInfo(_id, 0, (EnumDefine.ASSET_CATEGORY)_type);
+                    pFsm.ShowMaterialDetail(item_status, null);
                 }
             }
 
@@ -972,8 +972,8 @@ namespace SELLEVIK.Chopin
 
                 //あらかじめアビリティ継承に使用できるか確認してる
                 List<CpEquipmentStatusInfo> equip_list = pFsm.SortMaterial.ExecSortAndFilter(pFsm.GetGameMain().EquipmentContainer.List,
-                                                                                         pFsm.GetGameMain().UserInfo.CurrentCharacter.MainJobId,
-                                                                                         pFsm.GetGameMain().UserInfo.CurrentCharacter.SubJobId);
+                                                                                         pFsm.GetGameMain().UserInfo.CurrentCharacter.MainJobId.Value,
+                                                                                         pFsm.GetGameMain().UserInfo.CurrentCharacter.SubJobId.Value);
 
 
                 // The base weapon is removed so it cannot be picked as its own material.
@@ -1000,7 +1000,7 @@ namespace SELLEVIK.Chopin
                     AbilityStatusTable.AbilityStatusData ability_status = CpAbilityTableAccessor.GetAbilityStatusInfoAtAbilityId(equip_list[i].AbilityStatusIdList[0]);
                     AbilityTable.AbilityData ability = CpAbilityTableAccessor.GetAbilityInfoAtAbilityId(ability_status.AbilityId);
 
-                    if (ability.AbilityCommandTypeId == (int)AbilityDefine.ABILITY_COMMAND_TYPE.PASSIVE && ability.EquipmentKindJob != 0)
+                    if (ability.AbilityCommandTypeId == (int)EnumDefine.ABILITY_COMMAND_TYPE.PASSIVE && ability.EquipmentKindJob != 0)
                     {
                         equip_list.Remove(equip_list[i]);
                     }

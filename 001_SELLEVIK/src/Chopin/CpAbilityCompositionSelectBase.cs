@@ -139,7 +139,7 @@ namespace SELLEVIK.Chopin
             table_controller.TableView.ContentsSizeBias = 80f;
 
             // データの初期設定、更新
-            table_controller.SetRecord(equip_list_, 0, current_view_type_index_);
+            table_controller.SetRecord(equip_list_, 0);
 
             // タップイベントの登録、タップ時に呼びされる関数の設定
             table_controller.OnTapCell -= OnTapCell;
@@ -294,7 +294,7 @@ namespace SELLEVIK.Chopin
                 // The load finishes asynchronously, so the cell is checked again before use.
                 if (obj != null)
                 {
-                    obj.ViewDelay();
+                    obj.ItemICon.ItemImageActive(true);
                     // An empty or failed load clears the image instead of leaving the stale one.
                     if (sp != null && sp.Length > 0)
                     {

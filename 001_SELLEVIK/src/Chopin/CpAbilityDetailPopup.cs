@@ -340,7 +340,7 @@ public class CpAbilityDetailPopup : CpApplicationPopupUIBase {
                 if (sps != null && sps.Length > 0) {
                     // AddOrReplace handles several cells loading the same path at once, where the
                     // first finisher has already stored it.
-                    sprite_pair_.AddOrReplace(path, sps[0]);
+                    sprite_pair_[path] = sps[0];
                     cell.SetupIcon(sps[0]);
                 } else {
                     cell.SetupIcon(null);

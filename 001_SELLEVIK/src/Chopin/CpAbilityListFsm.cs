@@ -152,7 +152,7 @@ namespace SELLEVIK.Chopin
             abilitylist_controller_.ListPositionIcon = list_name_sprite_;
             abilitylist_controller_.ListPositionBGIcon = list_position_bg_sprite_;
             abilitylist_controller_.GetThumbnailPathFunction = GetEquipmentThumbnailSmallPath;
-            abilitylist_controller_.GetAbilityPathFunction = GetAbilityIconPath;
+            abilitylist_controller_.GetAbilityPathFunction = (id) => GetAbilityIconPath(id, CpAbilityTableAccessor.GetAbilityStatusInfoAtAbilityId(id).AssetCategory);
             abilitylist_controller_.RequestThumbnailFunction = AddLoadThumbnail;
             
             abilitylist_controller_.TableView.AreaWidth = trans.rect.width;

@@ -100,7 +100,7 @@ namespace SELLEVIK.Chopin
                     {
                         ability_thumb_.sprite = null;
                     }
-                }, false);
+                });
             }
         }
 

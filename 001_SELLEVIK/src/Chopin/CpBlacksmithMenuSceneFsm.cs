@@ -201,7 +201,7 @@ namespace SELLEVIK.Chopin
 				{
 					mobile_unlit_shader_ = Shader.Find(mobile_unlit_shader_name_);
 				}
-				character.gameObject.AttachShaderForRendererAll(Shader.Find(mobile_unlit_shader_name_));
+				CpChopinGameUtility.AttachShaderForRendererAll(character.gameObject, Shader.Find(mobile_unlit_shader_name_));
                 character.gameObject.SetActive(false);
                 // Put on the UI layer and hidden; Idle parents, positions and shows it under the
                 // menu's locator.

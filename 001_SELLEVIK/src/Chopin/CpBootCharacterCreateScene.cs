@@ -18,7 +18,7 @@ namespace SELLEVIK.Chopin
         protected override void InitStateTableImpl_()
         {
             this.AddTransition<Initialize, Complete>((int)StateEvent.Finished);
-            this.AddAnyTransition<DestroyState>((int)Fsm.CpStateEvent.PopScene);
+            this.AddAnyTransition<DestroyState>((int)CpSceneBaseFsm.StateEvent.Destroy);
             this.SetStartState<Initialize>();
         }
         #endregion

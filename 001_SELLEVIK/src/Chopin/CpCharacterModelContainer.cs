@@ -257,7 +257,7 @@ namespace SELLEVIK.Chopin{
 			// path.
 			CpCharacterModelFactory.BuilderType b = 
 				(build is CpModelBuildingInfomationAvatar) 
-					? (CpCharacterModelFactory.BuilderType.MWResource) : (CpCharacterModelFactory.BuilderType.DirectPath);
+					? (CpCharacterModelFactory.BuilderType.Equipment) : (CpCharacterModelFactory.BuilderType.Monster);
 
 			var model_builder = CpCharacterModelFactory.CreateCharacterModelBuilder(
 				b,
@@ -306,7 +306,7 @@ namespace SELLEVIK.Chopin{
 							// モデルスクリプトの種類設定
 							CpCharacterModelFactory.BuilderType b = 
 								(data is CpModelBuildingInfomationAvatar) 
-									? (CpCharacterModelFactory.BuilderType.MWResource) : (CpCharacterModelFactory.BuilderType.DirectPath);
+									? (CpCharacterModelFactory.BuilderType.Equipment) : (CpCharacterModelFactory.BuilderType.Monster);
 
 							model_builder_ = CpCharacterModelFactory.CreateCharacterModelBuilder(
 								b,
@@ -350,7 +350,7 @@ namespace SELLEVIK.Chopin{
 							// モデルスクリプトの種類設定
 							CpCharacterModelFactory.BuilderType b = 
 								(data is CpModelBuildingInfomationAvatar) 
-									? (CpCharacterModelFactory.BuilderType.MWResource) : (CpCharacterModelFactory.BuilderType.DirectPath);
+									? (CpCharacterModelFactory.BuilderType.Equipment) : (CpCharacterModelFactory.BuilderType.Monster);
 
 							model_builder_ = CpCharacterModelFactory.CreateCharacterModelBuilder(
 								b, 

@@ -913,8 +913,8 @@ namespace SELLEVIK.Chopin
 			{
 				if (data_list.Count > 0)
 				{
-					if (esi.EquipmentData.EquipmentType == (ulong)EnumDefine.EQUIPMENT_TYPE.TARGETING_PERFORMER_2
-						|| esi.EquipmentData.EquipmentType == (ulong)EnumDefine.EQUIPMENT_TYPE.CHERRY_HEART_7)
+					if (esi.EquipmentData.EquipmentType == (int)EnumDefine.EQUIPMENT_TYPE.TARGETING_PERFORMER_2
+						|| esi.EquipmentData.EquipmentType == (int)EnumDefine.EQUIPMENT_TYPE.CHERRY_HEART_7)
 					{
 						return data_list.Find(e => e.JobId == chara_info.MainJobId.Value) != null;
 					}

@@ -88,6 +88,14 @@ namespace SELLEVIK.Chopin
             List.Add( equipment_status_info );
         }
 
+        /// <summary>Adds the item under the user equipment id the server gave it; its position in the list, -1 when not added.</summary>
+        public int AddEquipment( CpEquipmentStatusInfo equipment_status_info, ulong user_equipment_id )
+        {
+            equipment_status_info.UserEquipmentId = user_equipment_id;
+            AddEquipment( equipment_status_info );
+            return GetContainerIndex( equipment_status_info );
+        }
+
         public void RemoveEquipment( CpEquipmentStatusInfo equipment_status_info )
         {
             List.Remove( equipment_status_info );

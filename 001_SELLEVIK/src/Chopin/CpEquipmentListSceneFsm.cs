@@ -54,6 +54,7 @@ namespace SELLEVIK.Chopin
 				Finished,					// 終了
 				GOTO_SORT_POPUP,			// ソートポップアップへ移動
 				GOTO_BACK,					// 前の画面へ戻る
+				GOTO_EXIT,					// シーンを抜ける
 			}
 
 
@@ -67,7 +68,7 @@ namespace SELLEVIK.Chopin
 				state_machine_.AddTransition<SortPopup		, SelectEquip	>((int)StateEvent.GOTO_BACK);
 				// Only SelectEquip can leave the scene; while the sort popup is open the back key
 				// is routed to OnBackEvent instead of this transition.
-				state_machine_.AddTransition<SelectEquip	, ExitScene		>((int)TransitionEvent.kTransitionNextScene);
+				state_machine_.AddTransition<SelectEquip	, ExitScene		>((int)StateEvent.GOTO_EXIT);
 
 				// 開始ステートの登録
 				state_machine_.SetStartState<Initialize>();
@@ -157,8 +158,8 @@ namespace SELLEVIK.Chopin
 						
 						// 武器ソート
 						var equip_status_list = scene.SortInfo.ExecSortAndFilter(scene.GetGameMain().EquipmentContainer.List,
-																				 scene.GetGameMain().UserInfo.CurrentCharacter.MainJobId,
-																				 scene.GetGameMain().UserInfo.CurrentCharacter.SubJobId);
+																				 scene.GetGameMain().UserInfo.CurrentCharacter.MainJobId.Value,
+																				 scene.GetGameMain().UserInfo.CurrentCharacter.SubJobId.Value);
 
 						// Passed by ref, so the list may be replaced or reordered before SetUp
 						// receives it.
@@ -197,7 +198,8 @@ namespace SELLEVIK.Chopin
 					private void HandleOnLongTapAbilityEvent(int status_id)
 					{
 						scene.PlaySE(CpSoundEnum.kOkSoundId);
-						scene.ShowAbilityDetail(status_id, null, false);
+						var status = CpAbilityTableAccessor.GetAbilityStatusInfoAtAbilityId(status_id);
+						scene.ShowAbilityDetail(status.AbilityId, status.AssetCategory, null, false);
 						
 					}
 
@@ -243,7 +245,7 @@ namespace SELLEVIK.Chopin
 					private void OnClickBackScene(GameObject item)
 					{
 						scene.SelectBaseEquip.Close();
-						this.Fsm.SendEvent((int)TransitionEvent.kTransitionNextScene);
+						this.Fsm.SendEvent((int)StateEvent.GOTO_EXIT);
 					}
 
 

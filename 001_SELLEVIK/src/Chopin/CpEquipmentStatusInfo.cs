@@ -35,7 +35,9 @@ namespace SELLEVIK.Chopin
 		public bool IsInAuxiliary { get; set; }
 		public bool IsCalculated { get; private set; }
 		public CpEquipmentIntensificationPoint PlusPoint { get; private set; } = new CpEquipmentIntensificationPoint();
-		public List<int> AbilityStatusIdList { get; private set; } = new List<int>();
+		/// <summary>Ability status id of each of the kAbilitySlotCount slots (a1..a5); 0 where a slot is empty.</summary>
+		public List<int> AbilityStatusIdList { get; private set; } = new List<int>( new int[ kAbilitySlotCount ] );
+		public const int kAbilitySlotCount = 5;
 		/// <summary>The status, worked out again from the tables when the experience or limit break changed.</summary>
 		public CharacterStatus Status
 		{
@@ -86,7 +88,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>Set by CheckMaterialsForAbilityComposition.</summary>
 		public bool IsAvailableAbilityCompositeMaterial { get; private set; }
 
-		public int AbilityStatusId { get { return AbilityStatusIdList.Count > 0 ? AbilityStatusIdList[0] : 0; } }
+		public int AbilityStatusId { get { return AbilityStatusIdList[0]; } }
 		public int AbilityId
 		{
 			get
@@ -133,7 +135,7 @@ namespace SELLEVIK.Chopin
 					case CpSortAndFilterInfo.SORT_TYPE.HP: return Hp;
 					case CpSortAndFilterInfo.SORT_TYPE.VIT: return Vit;
 					case CpSortAndFilterInfo.SORT_TYPE.AGI: return Agi;
-					case CpSortAndFilterInfo.SORT_TYPE.SKILL: return AbilityStatusIdList.Count;
+					case CpSortAndFilterInfo.SORT_TYPE.SKILL: return AbilityStatusIdList.Count( id => id > 0 );
 					case CpSortAndFilterInfo.SORT_TYPE.FIRE: return ResistFire;
 					case CpSortAndFilterInfo.SORT_TYPE.WIND: return ResistWind;
 					case CpSortAndFilterInfo.SORT_TYPE.THUNDER: return ResistThunder;
@@ -206,7 +208,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>An item not owned (previews): its abilities, at the given level when above 0.</summary>
 		public CpEquipmentStatusInfo( int equipment_id, int level, List<int> ability_status_ids ) : this( equipment_id )
 		{
-			AbilityStatusIdList.AddRange( ability_status_ids );
+			for( int i = 0; i < ability_status_ids.Count && i < kAbilitySlotCount; i++ ) { AbilityStatusIdList[i] = ability_status_ids[i]; }
 			if( level > 0 ) { Exp.Value = GetExpByLevel( level ); }
 		}
 
@@ -229,7 +231,7 @@ namespace SELLEVIK.Chopin
 		{
 			SetAttribute();
 			var d = AbilityInheritanceTablePeer.GetByParam( (int)Attribute, RarityId );
-			IsAvailableAbilityCompositeMaterial = AbilityStatusIdList.Count > 0 && d != null
+			IsAvailableAbilityCompositeMaterial = AbilityStatusId > 0 && d != null
 				&& HasAssets( items, new[] { d.ItemType1, d.ItemType2, d.ItemType3, d.ItemType4, d.ItemType5 },
 					new[] { d.ItemId1, d.ItemId2, d.ItemId3, d.ItemId4, d.ItemId5 }, new[] { d.ItemNum1, d.ItemNum2, d.ItemNum3, d.ItemNum4, d.ItemNum5 } );
 		}
@@ -281,10 +283,10 @@ namespace SELLEVIK.Chopin
 			if( json_dic.TryGetValue( "ec", out obj ) ) { EquipmentCharaIndex = Convert.ToInt32( obj ); }
 			if( json_dic.TryGetValue( "f", out obj ) ) { IsFavorite = Convert.ToBoolean( obj ); }
 			PlusPoint.ImportFromJSON( json_dic );
-			AbilityStatusIdList.Clear();
-			foreach( var key in new[] { "a1", "a2", "a3", "a4", "a5" } )
+			var slots = new[] { "a1", "a2", "a3", "a4", "a5" };
+			for( int i = 0; i < kAbilitySlotCount; i++ )
 			{
-				if( json_dic.TryGetValue( key, out obj ) && Convert.ToInt32( obj ) > 0 ) { AbilityStatusIdList.Add( Convert.ToInt32( obj ) ); }
+				AbilityStatusIdList[i] = json_dic.TryGetValue( slots[i], out obj ) ? Convert.ToInt32( obj ) : 0;
 			}
 			IsCalculated = false;
 		}

@@ -80,7 +80,7 @@ namespace SELLEVIK.Chopin
 			this.event_holding_ = 0;
 			// Only event types 1, 3 and 4 show the countdown text. For other types Update does not
 			// touch it.
-			if(data.EventType == 1 || data.EventType == 3 || data.EventType == 4) {
+			if((int)data.EventType == 1 || (int)data.EventType == 3 || (int)data.EventType == 4) {
 				this.event_holding_ = 1;
 				isView = true;
 			}
@@ -96,7 +96,7 @@ namespace SELLEVIK.Chopin
 
 			if(btn_ranking_ != null){
 				// The ranking button appears only for event type 1.
-				btn_ranking_.SetActive(data.EventType == 1);
+				btn_ranking_.SetActive((int)data.EventType == 1);
 			}
 
 
@@ -170,7 +170,7 @@ namespace SELLEVIK.Chopin
 				ranking_popup_ = GameObject.Instantiate(world_ranking_prefab_).GetComponent<CpWorldRankingPopup>();
 				ranking_popup_.Init();
 
-				fsm_.AddForeGroundCanvas((SELLEVIK.Chopin.Graphic.ICpUIBase)ranking_popup_, false);
+				fsm_.AddForeGroundCanvas((SELLEVIK.Chopin.Graphic.ICpUIBase)ranking_popup_);
 
 			}
 

@@ -99,9 +99,8 @@ namespace SELLEVIK.Chopin
 
     void OnChangeThumbnail(CpEvolutionAbilityLotterylistTableViewCell cell, CellInfo info)
     {
-      // Loads the icon through a queue; on an empty or failed load the thumbnail is cleared so a
-      // reused cell shows no previous icon.
-      LoadSpriteQue(info.AbilityIconPath, (sps) =>
+      // On an empty or failed load the thumbnail is cleared so a reused cell shows no previous icon.
+      LoadSprite(info.AbilityIconPath, (sps) =>
       {
         if (sps != null && sps.Length > 0)
         {
@@ -125,7 +124,7 @@ namespace SELLEVIK.Chopin
     void OnDestroy()
     {
       // Clears pending loads so no callback reaches a destroyed cell.
-      ClearLoadSpriteQueue();
+      CancelLoadSpriteAll();
       table_controller.OnTapCell -= OnTapCell;
       table_controller.OnLongTapCell -= OnTapCell;
 

@@ -129,16 +129,16 @@ namespace SELLEVIK.Chopin
 			// Working copy forced to the maximum experience of its current cap, so its parameters
 			// show the item fully levelled without touching the player's item.
 			current_level_max_ = base_target.Clone();
-			current_level_max_.Exp = current_level_max_.GetExpByLevel(current_level_max_.LevelMax);
+			current_level_max_.Exp.Value = current_level_max_.GetExpByLevel(current_level_max_.LevelMax);
 			current_level_max_.RecalculateAllParameter();    // 最大Lv時の statusを計算
 
 			// A second copy with the limit-break rank raised by one; the level is recalculated
 			// before taking the experience for the new LevelMax, because the cap depends on the
 			// rank.
 			this.limitbreaked_ = base_target.Clone();
-			limitbreaked_.LimitBreakRank += 1;
+			limitbreaked_.LimitBreakRank.Value += 1;
 			limitbreaked_.CalculateLevel();
-			limitbreaked_.Exp = limitbreaked_.GetExpByLevel(limitbreaked_.LevelMax);
+			limitbreaked_.Exp.Value = limitbreaked_.GetExpByLevel(limitbreaked_.LevelMax);
 			limitbreaked_.RecalculateAllParameter(); // 上限を＋１した装備時のステータスを計算
 
 
@@ -194,8 +194,8 @@ namespace SELLEVIK.Chopin
 			// 限界突破していることが条件
 			bool is_limitbreaked_ = true;
 			// The confirm button requires the base item to be at the table's maximum limit-break
-			// rank for its limit-break type; any lower rank blocks evolution.
-			if (base_equip_.LimitBreakRank < EquipmentLimitbreakTablePeer.GetMaxLimitbreak(base_equip_.EquipmentData.EquipmentLimitbreakType))
+			// rank for its rarity and element; any lower rank blocks evolution.
+			if (base_equip_.LimitBreakRank.Value < base_equip_.MaxLimitBrakeRank)
 			{
 				is_limitbreaked_ = false;
 			}
@@ -204,7 +204,7 @@ namespace SELLEVIK.Chopin
 			bool is_levelmax_ = true;
 			// Level must have reached LevelMax exactly; a level equal to the cap counts as max, so
 			// an item capped at 50 and sitting at 50 passes.
-			if (base_equip_.Level < base_equip_.LevelMax)
+			if (base_equip_.Level.Value < base_equip_.LevelMax)
 			{
 				is_levelmax_ = false;
 			}
@@ -212,7 +212,7 @@ namespace SELLEVIK.Chopin
 			// Every requirement is checked together, but the message below reports only the first
 			// failure in the order level, limit break, materials, gil, so a player short on
 			// everything sees the level message.
-			if (user_info_.UserGil < evolution_data_.NeedPoint || is_ok_ == false || is_limitbreaked_ == false || is_levelmax_ == false)
+			if (user_info_.UserGil.Value < evolution_data_.NeedPoint || is_ok_ == false || is_limitbreaked_ == false || is_levelmax_ == false)
 			{
 				string error_message_ = string.Empty;
 
@@ -228,7 +228,7 @@ namespace SELLEVIK.Chopin
 				{
 					error_message_ = "進化素材が\n不足しています";
 				}
-				else if (user_info_.UserGil < evolution_data_.NeedPoint)
+				else if (user_info_.UserGil.Value < evolution_data_.NeedPoint)
 				{
 					error_message_ = "ギルが\n不足しています";
 
@@ -526,7 +526,7 @@ namespace SELLEVIK.Chopin
 
 				case EnumDefine.ITEM_TYPE.GIL:
 					name_ = "ギル";
-					user_has = user_info_.UserGil;
+					user_has = (int)user_info_.UserGil.Value;
 					break;
 
 				case EnumDefine.ITEM_TYPE.EQUIP:

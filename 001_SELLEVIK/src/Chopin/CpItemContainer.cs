@@ -25,6 +25,13 @@ namespace SELLEVIK.Chopin
 		public static readonly int CONSTANT_NUMBER_ID_MAX_EVOITEM = 24;
 		public static readonly int CONSTANT_NUMBER_ID_MAX_EXCITEM = 25;
 
+		/// <summary>The cap a constant-number row sets; -1 (no cap) where the table has none.</summary>
+		static float MaxCount( int constant_number_id )
+		{
+			float value = ConstantNumberTablePeer.GetValue( constant_number_id );
+			return value > 0 ? value : -1f;
+		}
+
 		//---------------------------------------------------------------
 		// Properties
 		//---------------------------------------------------------------
@@ -90,15 +97,15 @@ namespace SELLEVIK.Chopin
 			{
 				// A missing table entry falls back to -1, which disables the cap; other item types
 				// are never capped.
-				max_check = System.Convert.ToInt32(ConstantNumberTablePeer.GetValue(CONSTANT_NUMBER_ID_MAX_MATERIA, -1f));
+				max_check = System.Convert.ToInt32(MaxCount(CONSTANT_NUMBER_ID_MAX_MATERIA));
 			}
 			else if (item_type == EnumDefine.ITEM_TYPE.MATERIA_EVOLUTION)
 			{
-				max_check = System.Convert.ToInt32(ConstantNumberTablePeer.GetValue(CONSTANT_NUMBER_ID_MAX_EVOITEM, -1f));
+				max_check = System.Convert.ToInt32(MaxCount(CONSTANT_NUMBER_ID_MAX_EVOITEM));
 			}
 			else if (item_type == EnumDefine.ITEM_TYPE.MATERIA_EXCHANGE)
 			{
-				max_check = System.Convert.ToInt32(ConstantNumberTablePeer.GetValue(CONSTANT_NUMBER_ID_MAX_EXCITEM, -1f));
+				max_check = System.Convert.ToInt32(MaxCount(CONSTANT_NUMBER_ID_MAX_EXCITEM));
 			}
 			
 			// Only the upper bound is enforced; a negative count passed in is kept.
@@ -131,15 +138,15 @@ namespace SELLEVIK.Chopin
 			int max_check = -1;
 			if (item_type == EnumDefine.ITEM_TYPE.MATERIA)
 			{
-				max_check = System.Convert.ToInt32(ConstantNumberTablePeer.GetValue(CONSTANT_NUMBER_ID_MAX_MATERIA, -1f));
+				max_check = System.Convert.ToInt32(MaxCount(CONSTANT_NUMBER_ID_MAX_MATERIA));
 			}
 			else if (item_type == EnumDefine.ITEM_TYPE.MATERIA_EVOLUTION)
 			{
-				max_check = System.Convert.ToInt32(ConstantNumberTablePeer.GetValue(CONSTANT_NUMBER_ID_MAX_EVOITEM, -1f));
+				max_check = System.Convert.ToInt32(MaxCount(CONSTANT_NUMBER_ID_MAX_EVOITEM));
 			}
 			else if (item_type == EnumDefine.ITEM_TYPE.MATERIA_EXCHANGE)
 			{
-				max_check = System.Convert.ToInt32(ConstantNumberTablePeer.GetValue(CONSTANT_NUMBER_ID_MAX_EXCITEM, -1f));
+				max_check = System.Convert.ToInt32(MaxCount(CONSTANT_NUMBER_ID_MAX_EXCITEM));
 			}
 			
 			if (max_check >= 0 && get_item.Count > max_check)

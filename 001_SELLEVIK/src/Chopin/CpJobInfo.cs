@@ -155,7 +155,7 @@ namespace SELLEVIK.Chopin
             }
 
             int growth_type = GetGrowthType(0);
-            JobStatusTypeDetailTable.JobStatusTypeDetailData job_status = JobStatusTypeDetailTablePeer.GetByExp(job_exp_, growth_type, EnumDefine.JOB_STATUS_PARAMETER_TYPE.LEVEL);
+            JobStatusTypeDetailTable.JobStatusTypeDetailData job_status = JobStatusTypeDetailTablePeer.GetByExp(job_exp_, (EnumDefine.JOB_GROWTH_TYPE)growth_type, EnumDefine.JOB_STATUS_PARAMETER_TYPE.LEVEL);
             if(job_status != null) {
                 return job_status.Level;
             }
@@ -176,7 +176,7 @@ namespace SELLEVIK.Chopin
         public int GetExpByLevel(int level)
         {            
             int growth_type = GetGrowthType(0);
-            JobStatusTypeDetailTable.JobStatusTypeDetailData job_status = JobStatusTypeDetailTablePeer.GetByLevel(level, growth_type, EnumDefine.JOB_STATUS_PARAMETER_TYPE.LEVEL);
+            JobStatusTypeDetailTable.JobStatusTypeDetailData job_status = JobStatusTypeDetailTablePeer.GetByLevel(level, (EnumDefine.JOB_GROWTH_TYPE)growth_type, EnumDefine.JOB_STATUS_PARAMETER_TYPE.LEVEL);
             if(job_status != null) {
                 return job_status.GrowthValue;
             }
@@ -419,7 +419,7 @@ namespace SELLEVIK.Chopin
         // 能力参照
         private int GetStatusParameter(int parameter_type, int growth_type, int job_level)
         {
-            JobStatusTypeDetailTable.JobStatusTypeDetailData se = JobStatusTypeDetailTablePeer.GetByLevel(job_level, growth_type, (EnumDefine.JOB_STATUS_PARAMETER_TYPE)parameter_type);
+            JobStatusTypeDetailTable.JobStatusTypeDetailData se = JobStatusTypeDetailTablePeer.GetByLevel(job_level, (EnumDefine.JOB_GROWTH_TYPE)growth_type, (EnumDefine.JOB_STATUS_PARAMETER_TYPE)parameter_type);
             if(se != null) {
                 return se.GrowthValue;
             }
@@ -435,7 +435,7 @@ namespace SELLEVIK.Chopin
             if(job_id_ == 0) {
                 return 1;
             }
-            JobStatusTypeTable.JobStatusTypeData sg = JobStatusTypeTablePeer.GetByIdAndType(job_id_, parameter_type);
+            JobStatusTypeTable.JobStatusTypeData sg = JobStatusTypeTablePeer.GetByIdAndType(job_id_, (EnumDefine.JOB_STATUS_PARAMETER_TYPE)parameter_type);
             if(sg != null) {
                 return sg.GrowthType;
             }

@@ -98,7 +98,7 @@ namespace SELLEVIK.Chopin
         {
           scene.DetailPopup = Instantiate(scene.DetailPopupBase) as CpEvolutionAbilityLotterylist;
           scene.DetailPopup.gameObject.SetActive(false);
-          scene.AddForeGroundCanvas(scene.DetailPopup, false);
+          scene.AddForeGroundCanvas(scene.DetailPopup);
         }
 
         scene.DetailPopup.SetUp(scene.Cells);
@@ -122,11 +122,12 @@ namespace SELLEVIK.Chopin
         // close callback, so the list can't close or open a second detail underneath it.
         scene.DetailPopup.CloseEvent -= HandleOnClickCloseEvent;
         scene.DetailPopup.TapCellEvent -= HandleTapAbilityEvent;
-        scene.SetOnPressBackKeyCallback();
+        scene.SetOnPressBackKeyCallback(null);
 
         scene.PlaySE(CpSoundEnum.kOkSoundId);
         
-        scene.ShowAbilityDetail(ability_satatus_id, () => { 
+        var status = CpAbilityTableAccessor.GetAbilityStatusInfoAtAbilityId(ability_satatus_id);
+        scene.ShowAbilityDetail(status.AbilityId, status.AssetCategory, () => { 
             scene.DetailPopup.CloseEvent += HandleOnClickCloseEvent;
 
             scene.DetailPopup.TapCellEvent += HandleTapAbilityEvent;
@@ -145,7 +146,7 @@ namespace SELLEVIK.Chopin
         scene.DetailPopup.CloseEvent -= HandleOnClickCloseEvent;
 
         scene.DetailPopup.TapCellEvent -= HandleTapAbilityEvent;
-        scene.SetOnPressBackKeyCallback();
+        scene.SetOnPressBackKeyCallback(null);
         scene.DetailPopup.Close(() =>
         {
           // The callback is cleared after it runs, so it fires at most once.
@@ -166,7 +167,7 @@ namespace SELLEVIK.Chopin
         scene.DetailPopup.CloseEvent -= HandleOnClickCloseEvent;
 
         scene.DetailPopup.TapCellEvent -= HandleTapAbilityEvent;
-        scene.SetOnPressBackKeyCallback();
+        scene.SetOnPressBackKeyCallback(null);
       }
     }
 

@@ -34,6 +34,12 @@ namespace SELLEVIK.Chopin
 			kPressedBackKey = Back,
 		}
 
+		/// <summary>Events a scene may get from outside its own flow (the conditions it shows were reloaded).</summary>
+		public enum EventType
+		{
+			SetConditionReloadAfter = -4,
+		}
+
 
 		private CpGameEventFlgChangeClient   event_flg_client_;
 		private Action<bool, string>         request_event_flg_save_callback_;

@@ -196,7 +196,7 @@ namespace SELLEVIK.Chopin {
 			state_machine_.AddTransition<ConfirmCheckRarity,     Confirm      >( (int)StateEvent.Finished );
 			state_machine_.AddTransition<Selling,     Select      >( (int)StateEvent.Finished );
 			// Back from Select is the only path that leaves the scene.
-			state_machine_.AddTransition<Select,     ExitScene      >( (int)StateException.Back );
+			state_machine_.AddTransition<Select,     ExitScene      >( (int)StateEvent.GOTO_BACK );
 
 			state_machine_.SetStartState<Initialize>();
 		}
@@ -315,16 +315,16 @@ namespace SELLEVIK.Chopin {
                 return false;
             }
             // 銃は対象外
-            if (info.EquipmentData.EquipmentType == (int)CpDefine.EquipmentType.GUN) {
+            if (info.EquipmentData.EquipmentType == 3) {
                 return false;
             }
             // 盾は対象外
-            if (info.EquipmentData.EquipmentKind == (int)CpDefine.EquipmentKind.SHIELD) {
+            if (info.EquipmentData.EquipmentKind == 3) {
                 return false;
             }
             // 売却 通常と倍の合成素材
-            if(e.fusion_sell_type != (int)CpDefine.FusionSellBonusFusionSellType.NORMAL &&
-                e.fusion_sell_type != (int)CpDefine.FusionSellBonusFusionSellType.DOUBLE ) {
+            if(e.fusion_sell_type != 1 &&
+                e.fusion_sell_type != 2 ) {
                 return false;
             }
             // 装備種別 0=全部
@@ -862,7 +862,7 @@ namespace SELLEVIK.Chopin {
 
             private void OnClickBackScene(GameObject item) {
                 scene.SelectItemUI.Close();
-                Fsm.SendEvent( (int)StateException.Back );
+                Fsm.SendEvent( (int)StateEvent.GOTO_BACK );
             }
 
             public override void Exit() {

@@ -2034,10 +2034,10 @@ namespace SELLEVIK.Chopin
 				scene.GetFooter().Close();
 				
 				// 音量設定
-				bgm_vol = scene.GetAudioManager().GetVolume (AudioManager.Category.BGM);
+				bgm_vol = scene.GetAudioManager().GetVolume (CpSoundEnum.kCategory_Bgm);
 				// Background music is lowered to 20% during the effect and restored when the gauge
 				// closes.
-				scene.GetAudioManager().SetVolume (bgm_vol * 0.2f, AudioManager.Category.BGM);
+				scene.GetAudioManager().SetVolume (bgm_vol * 0.2f, CpSoundEnum.kCategory_Bgm);
 				
 				if (scene.GetGameMain().BlacksmithEffectModel != null) {
 					scene.GetGameMain().BlacksmithEffectModel.AnimatorList[0].SetBool("MoveEndTrriger", false);
@@ -2181,7 +2181,7 @@ namespace SELLEVIK.Chopin
 						scene.EffectSkipUI.Close();
 						scene.GaugeUI.Close(()=>{
 							//音量をもとに戻す
-							scene.GetAudioManager().SetVolume(bgm_vol, AudioManager.Category.BGM);
+							scene.GetAudioManager().SetVolume(bgm_vol, CpSoundEnum.kCategory_Bgm);
 							
 							if (scene.LotteryResult == 1) {
 								scene.SuccessEffect.gameObject.SetActive(true);

@@ -827,7 +827,7 @@ namespace SELLEVIK.Chopin
 			{
 				GameObject obj = GameObject.Instantiate(tribe_select_bg_prefab_) as GameObject;
 
-				CpUICanvas canvas = GetBGCanvas(kTribeSelectBGCanvasName);
+				var canvas = GetBGCanvas(kTribeSelectBGCanvasName);
 				canvas.AddUI(obj);
 
 				// The same background prefab is instantiated a second time on the main canvas to

@@ -491,8 +491,8 @@ namespace SELLEVIK.Chopin
                 param.AssetCategory = ((bool)obs[ 1 ]) ? ASSET_CATEGORY.COMMAND_ABILITY : ASSET_CATEGORY.PASSIVE_ABILITY;
                 param.SelectSlotID = (int)obs[ 0 ];
                 param.IsCommand = (bool)obs[ 1 ];
-                // A negative slot index opens the list in unequip mode.
-                param.AbilitySelectType = (param.SelectSlotID >= 0 ) ? AbilityListPopup.AbilitySelectType.EQUIP : AbilityListPopup.AbilitySelectType.UNEQUIP;
+                // A slot index picks for that slot; a negative one picks the whole set.
+                param.AbilitySelectType = (param.SelectSlotID >= 0 ) ? AbilityListPopup.AbilitySelectType.Default : AbilityListPopup.AbilitySelectType.Multiple;
                 param.Callback = OnSelectEndEvent;
 
                 fsm_.PushScene("AbilityList", param );

@@ -49,8 +49,8 @@ public class FaithDetailScene : CpSceneBaseWithTitlePanelFsm
 		AddTransition<CloseDetail, Exit>((int)StateEvent.Finished);
 
 		// Backキーで信仰一覧に移行
-		AddTransition<OpenDetail, CloseDetail>((int)TransitionEvent.BackKey);
-		AddAnyTransition<SceneDestroy>((int)TransitionEvent.SceneStackClear);
+		AddTransition<OpenDetail, CloseDetail>((int)CpSceneBaseFsm.StateEvent.Back);
+		AddAnyTransition<SceneDestroy>((int)CpSceneBaseFsm.StateEvent.Destroy);
 
 		SetStartState<Initialize>();
 	}

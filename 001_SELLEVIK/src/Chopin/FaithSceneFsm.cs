@@ -170,9 +170,9 @@ namespace SELLEVIK.Chopin
             state_machine_.AddTransition<Top, Exit>(kSceneEndEvent);               
             state_machine_.AddTransition<Top, Exit>((int)StateEvent.Exit);                
 
-            // Sending StateEndEvent.StateEvent1 from any state enters SyncSetId, which reports the
+            // The scene ending (Destroy) from any state enters SyncSetId, which reports the
             // selected set to the server only once.
-            state_machine_.AddAnyTransition<SyncSetId>((int)StateEndEvent.StateEvent1);                
+            state_machine_.AddAnyTransition<SyncSetId>((int)CpSceneBaseFsm.StateEvent.Destroy);                
 
             state_machine_.SetStartState<Initialize>();
         }

@@ -125,6 +125,17 @@ namespace SELLEVIK.Chopin
             ItemStatusInfo item_info = GetItem( item_id, asset_category );
             return item_info.Count;
         }
+
+        // The item types (EnumDefine.ITEM_TYPE) are the asset categories they stand for.
+        public int CountByItemId( int item_id, EnumDefine.ITEM_TYPE item_type )
+        {
+            return (int)CountByItemId( item_id, (EnumDefine.ASSET_CATEGORY)item_type );
+        }
+
+        public void MinusItem( int item_id, EnumDefine.ITEM_TYPE item_type, int minus_count )
+        {
+            SubtractItemCount( item_id, (EnumDefine.ASSET_CATEGORY)item_type, minus_count );
+        }
     }
 
     /// <summary>

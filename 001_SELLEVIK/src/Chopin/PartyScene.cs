@@ -97,7 +97,7 @@ namespace SELLEVIK.Chopin
             private void RequestPartyInfo()
             {
                 scene_.GetCommonLoading().Show(CpCommonLoading.CpBaseType.Transparent, CpCommonLoading.CpStateTextType.Communicating);
-                GroupInfoRequest.DoRequest(
+                GenericClient<GroupInfoRequest, GroupInfoResponse>.DoRequest(
                 (request) =>
                 {
                 },
@@ -454,7 +454,7 @@ namespace SELLEVIK.Chopin
             {
                 scene_.GetCommonLoading().Show(CpCommonLoading.CpBaseType.Transparent, CpCommonLoading.CpStateTextType.Communicating);
 
-                GroupListRequest.DoRequest(
+                GenericClient<GroupListRequest, GroupListResponse>.DoRequest(
                 (request) =>
                 {
                     // Always requests page 1, with the page size taken from the constant table.
@@ -462,9 +462,9 @@ namespace SELLEVIK.Chopin
                     request.page = kRequestPage;
                     request.cnt = (int)ConstantNumberTablePeer.GetValue(ConstantNumberTablePeer.KEY.PARTY_REQUEST_COUNT);
                     request.category = (int)sort_and_filer_info_.category_;
-                    request.group_type = (int)GroupDefine.Type.PARTY;
+                    request.group_type = (int)EnumDefine.GROUP_TYPE.PARTY;
                     // Only parties that currently accept joins are listed.
-                    request.join = (int)GroupDefine.Join.OK;// 入会希望パーティー
+                    request.join = (int)PartyDefine.JoinType.PUBLIC;// 入会希望パーティー
                 },
                 (response) =>
                 {
@@ -517,10 +517,10 @@ namespace SELLEVIK.Chopin
             {
                 scene_.GetCommonLoading().Show(CpCommonLoading.CpBaseType.Transparent, CpCommonLoading.CpStateTextType.Communicating);
 
-                GroupDetailRequest.DoRequest(
+                GenericClient<GroupDetailRequest, GroupDetailResponse>.DoRequest(
                 (request) =>
                 {
-                    request.group_type = (int)GroupDefine.Type.PARTY;
+                    request.group_type = (int)EnumDefine.GROUP_TYPE.PARTY;
                     request.user_group_id = group_id;
                 },
                 (response) => {
@@ -598,7 +598,7 @@ namespace SELLEVIK.Chopin
             {
                 scene_.GetCommonLoading().Show(CpCommonLoading.CpBaseType.Transparent, CpCommonLoading.CpStateTextType.Communicating);
 
-                GroupCreateRequest.DoRequest(
+                GenericClient<GroupCreateRequest, GroupCreateResponse>.DoRequest(
                     (request) =>
                     {
                         request.name = party_info.name;
@@ -606,7 +606,7 @@ namespace SELLEVIK.Chopin
                         request.join = (int)party_info.join;
                         request.category = (int)party_info.category;
                         request.max_member_cnt = party_info.member_count;
-                        request.group_type = (int)GroupDefine.Type.PARTY;// パーティー
+                        request.group_type = (int)EnumDefine.GROUP_TYPE.PARTY;// パーティー
                     },
                 (response) =>
                 {
@@ -861,10 +861,10 @@ namespace SELLEVIK.Chopin
             {
                 scene_.GetCommonLoading().Show(CpCommonLoading.CpBaseType.Transparent, CpCommonLoading.CpStateTextType.Communicating);
 
-                GroupDetailRequest.DoRequest(
+                GenericClient<GroupDetailRequest, GroupDetailResponse>.DoRequest(
                 (request) =>
                 {
-                    request.group_type = (int)GroupDefine.Type.PARTY;
+                    request.group_type = (int)EnumDefine.GROUP_TYPE.PARTY;
                     request.user_group_id = group_id;
                 },
                 (response) => {
@@ -907,11 +907,11 @@ namespace SELLEVIK.Chopin
             {
                 scene_.GetCommonLoading().Show(CpCommonLoading.CpBaseType.Transparent, CpCommonLoading.CpStateTextType.Communicating);
 
-                GroupJoinRequest.DoRequest(
+                GenericClient<GroupJoinRequest, GroupJoinResponse>.DoRequest(
                     (request) =>
                     {
                         request.user_group_id = party_detail_info_.user_group_id;
-                        request.group_type = (int)GroupDefine.Type.PARTY;
+                        request.group_type = (int)EnumDefine.GROUP_TYPE.PARTY;
                     },
                     (response) =>
                     {
@@ -962,7 +962,7 @@ namespace SELLEVIK.Chopin
             {
                 scene_.GetCommonLoading().Show(CpCommonLoading.CpBaseType.Transparent, CpCommonLoading.CpStateTextType.Communicating);
 
-                GroupWithdrawRequest.DoRequest(
+                GenericClient<GroupWithdrawRequest, GroupWithdrawResponse>.DoRequest(
                     (request) =>
                     {
                         // for_join withdraws from the party the user is in now. Otherwise it
@@ -975,7 +975,7 @@ namespace SELLEVIK.Chopin
                         {
                             request.user_group_id = now_group_id;
                         }
-                        request.group_type = (int)GroupDefine.Type.PARTY;
+                        request.group_type = (int)EnumDefine.GROUP_TYPE.PARTY;
                     },
                     (response) =>
                     {
@@ -1030,14 +1030,14 @@ namespace SELLEVIK.Chopin
             {
                 scene_.GetCommonLoading().Show(CpCommonLoading.CpBaseType.Transparent, CpCommonLoading.CpStateTextType.Communicating);
 
-                GroupChangeAuthorityRequest.DoRequest(
+                GenericClient<GroupChangeAuthorityRequest, GroupChangeAuthorityResponse>.DoRequest(
                     (request) =>
                     {
                         request.user_group_id = party_detail_info_.user_group_id;
                         request.user_id = member.user_id;
                         // This request is sent with SUB_LEADER as the authority level.
-                        request.authority_level = (int)GroupDefine.AuthorityLevel.SUB_LEADER;
-                        request.group_type = (int)GroupDefine.Type.PARTY;
+                        request.authority_level = (int)EnumDefine.UNION_AUTHORITY_LEVEL.SubLeader;
+                        request.group_type = (int)EnumDefine.GROUP_TYPE.PARTY;
                     },
                     (response) =>
                     {
@@ -1076,12 +1076,12 @@ namespace SELLEVIK.Chopin
             {
                 scene_.GetCommonLoading().Show(CpCommonLoading.CpBaseType.Transparent, CpCommonLoading.CpStateTextType.Communicating);
 
-                GroupMemberKickRequest.DoRequest(
+                GenericClient<GroupMemberKickRequest, GroupMemberKickResponse>.DoRequest(
                     (request) =>
                     {
                         request.user_group_id = party_detail_info_.user_group_id;
                         request.user_id = member.user_id;
-                        request.group_type = (int)GroupDefine.Type.PARTY;
+                        request.group_type = (int)EnumDefine.GROUP_TYPE.PARTY;
                     },
                     (response) =>
                     {
@@ -1201,11 +1201,11 @@ namespace SELLEVIK.Chopin
 
             private void RequestDissolution(int group_id)
             {
-                GroupDissolutionRequest.DoRequest(
+                GenericClient<GroupDissolutionRequest, GroupDissolutionResponse>.DoRequest(
                     (request) =>
                     {
                         request.user_group_id = group_id;
-                        request.group_type = (int)GroupDefine.Type.PARTY;
+                        request.group_type = (int)EnumDefine.GROUP_TYPE.PARTY;
                     },
                     (response) =>
                     {
@@ -1248,7 +1248,7 @@ namespace SELLEVIK.Chopin
 
             private void RequestUpdate(int group_id, PartyInfo party_info)
             {
-                GroupUpdateRequest.DoRequest(
+                GenericClient<GroupUpdateRequest, GroupUpdateResponse>.DoRequest(
                 request =>
                 {
                     request.user_group_id = group_id;
@@ -1256,7 +1256,7 @@ namespace SELLEVIK.Chopin
                     request.join = (int)party_info.join;
                     request.category = (int)party_info.category;
                     request.max_member_cnt = party_info.member_count;
-                    request.group_type = (int)GroupDefine.Type.PARTY;
+                    request.group_type = (int)EnumDefine.GROUP_TYPE.PARTY;
                 },
                 response =>
                 {

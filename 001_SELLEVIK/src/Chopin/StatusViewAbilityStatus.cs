@@ -97,7 +97,7 @@ namespace SELLEVIK.Chopin
 		//! 状態異常効果を作成
 		private void AttachActionEffects( List<AbilityInfoBase.AbilityAction> ability_action_list, Transform locator ) {
 			// Only status alteration actions get an icon; other action types are ignored here.
-			ability_action_list.FindAll( e => e.ActionType == ( EnumDefine.BUFF_EFFECT_TYPE )SkillActionType.STATUS_ALTERATION ).ForEach( info => {
+			ability_action_list.FindAll( e => e.ActionType == (int)EnumDefine.ABILITY_ACTION_TYPE.CONDITION_ABNORMALITY ).ForEach( info => {
 
 				// 状態異常アイコンパスから生成
 				this.Owner.LoadSprite( info.IconPath, sprites => {

@@ -75,7 +75,7 @@ namespace SELLEVIK.Chopin
 				// The icon, name, level and limit fields are filled only for valid equipment.
 				// Total power is always updated below.
 				ui_.item_icon.SetItemImage( this.equip_status_info_.AssetCategory, this.equip_status_info_.EquipmentData.ThumbPath );
-				ui_.item_icon.SetElement( equipping_element: this.equip_status_info_.Element );
+				ui_.item_icon.SetElement( this.equip_status_info_.Element );
 
 				// 装備名
 				ui_.equipment_name_var.text = this.equip_status_info_.EquipmentData.Name;

@@ -24,6 +24,12 @@ namespace SELLEVIK.Chopin
         public long replaceable_period;
         /** 交換可能在庫数 */
         public int stock_quantity;
+        /** アビリティステータスID(スロット1〜5) */
+        public int ability_status_id1;
+        public int ability_status_id2;
+        public int ability_status_id3;
+        public int ability_status_id4;
+        public int ability_status_id5;
         /** 交換に必要な装備欄 */
         public List<Map129_require_list> require_list = new List<Map129_require_list>();
     }
@@ -65,6 +71,16 @@ namespace SELLEVIK.Chopin
         public int pc;
         /** 精霊の祝福で追加される特殊効果グループのID */
         public int gr;
+        /** 所持装備のユーザー装備ID */
+        public ulong ci;
+        /** 入手日時 */
+        public long ts;
+        /** アビリティステータスID(スロット1〜5) */
+        public int a1;
+        public int a2;
+        public int a3;
+        public int a4;
+        public int a5;
         /** 新規フラグ　new:1 */
         public bool is_new;
     }
