@@ -238,7 +238,7 @@ namespace SELLEVIK
 					var connect_paramater = new CpConnectPhotonSceneFsm.CpConnectPhotonParamater();
 					// The map id is sent as text, for example asset 1203 becomes "1203".
 					connect_paramater.MapAssetID = invited_quest.DungeonData.FieldMapAssetId.ToString();
-					connect_paramater.UserName = game_main.UserInfo.UserName;
+					connect_paramater.UserName = game_main.UserInfo.UserName.Value;
 					// 接続エラー(忘れ物対策なし)のものは除く
 					connect_paramater.DirtyRoom = game_main.BattleSceneInfo.DirtyRoomList;
 					// 接続成功した場合はroom selectに進む

@@ -3,6 +3,8 @@
 // this process's client of it. As in PUN, answers come later: the callbacks (OnConnectedToMaster,
 // OnJoinedRoom, OnPhotonPlayerConnected ...) are called by name on every live MonoBehaviour, and
 // events (OnEventCall) and RPCs reach this client on the following frames.
+// PUN's older name of ClientState, which the networking peer's State is compared with as well.
+global using PeerState = ClientState;
 using System;
 using System.Collections.Generic;
 using System.Linq;

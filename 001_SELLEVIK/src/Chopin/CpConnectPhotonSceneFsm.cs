@@ -89,6 +89,16 @@ namespace SELLEVIK.Chopin{
 				get;
 				set;
 			}
+			/// <summary>Rooms that failed to connect, to be left out of the choice.</summary>
+			public List<string> DirtyRoom {
+				get;
+				set;
+			}
+		}
+
+		/// <summary>The result code EndCallback is given (-1 when the connect failed).</summary>
+		public enum RESULT {
+			SUCCESS = 0,
 		}
 
 		private PhotonRxStream photonrx_stream_ = null;

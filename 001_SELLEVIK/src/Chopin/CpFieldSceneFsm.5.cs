@@ -388,7 +388,7 @@ namespace SELLEVIK.Chopin
                     fsm_.PlaySE(CpSoundEnum.kSeFieldRankJing);
                     fsm_.GetPhotonNetworkManager().my_chara_.FieldLevelUp.StartLevelUp(is_new_ability);
                     // The last argument is 0 when a new ability was gained and 1 otherwise.
-                    CpPhotonServerRequest.OpGenericEventRequest(fsm_.GetPhotonNetworkManager().photonview_.owner.ID, (int)CpPhotonServerRequest.CpGenericEventCode.LEVEL_UP_ANIM,
+                    CpPhotonServerRequest.OpGenericEventRequest(fsm_.GetPhotonNetworkManager().photonview_.owner.ID, CpPhotonServerRequest.GenericEventCode.JobLvUp,
                                                                    is_new_ability ? 0 : 1);
                 }
             }

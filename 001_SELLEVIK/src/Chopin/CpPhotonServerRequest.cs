@@ -650,7 +650,7 @@ namespace SELLEVIK.Chopin
 			public byte[] EventData;
 		}
 
-		public static void OpGenericEventRequest(int playerid , int eventid , long eventnumber , string eventtext , byte[] eventdata)
+		public static void OpGenericEventRequest(int playerid , int eventid , long eventnumber , string eventtext = "" , byte[] eventdata = null)
 		{
 
 

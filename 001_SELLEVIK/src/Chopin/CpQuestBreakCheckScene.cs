@@ -295,7 +295,7 @@ namespace SELLEVIK.Chopin
                     // A faith flag of TRUE makes the reconnection join the room in leave mode
                     // instead of the normal join.
                     param.NextState = (sceneFsm.QuestInfoResponse.faith_flg == (int)CpStandardDef.FAITH_FLAG.TRUE)
-                        ? CpConnectPhotonSceneFsm.NEXT_STATE.JOIN_ROOM_LEAVE : CpConnectPhotonSceneFsm.NEXT_STATE.JOIN_ROOM_NORMAL;
+                        ? CpConnectPhotonSceneFsm.NEXT_STATE.SoloReconnect : CpConnectPhotonSceneFsm.NEXT_STATE.Reconnect;
 
                     param.BackToHomeScene = sceneFsm.SceneParameter.BackToHomeScene;
                     // When the pushed reconnection scene ends, the quest is retired from here.
