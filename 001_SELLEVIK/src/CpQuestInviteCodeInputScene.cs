@@ -277,7 +277,7 @@ namespace SELLEVIK
 						}
 						// Disconnect is skipped while the peer is still in its freshly created
 						// state, since no connection was ever opened to close.
-						if (PhotonNetwork.networkingPeer.State != PeerState.PeerCreated)
+						if (PhotonNetwork.networkingPeer.State != ClientState.PeerCreated)
 						{
 							PhotonNetwork.Disconnect();
 						}
@@ -460,7 +460,7 @@ namespace SELLEVIK
 					var fsm = Owner as CpQuestInviteCodeInputScene;
 
 					// ヘルプ画面
-					fsm.ShowHelpDetail(kNetherBeastHelpId, delegate ()
+					fsm.ShowHelpDetail((HelpTablePeer.KEY)kNetherBeastHelpId, delegate ()
 					{
 						Fsm.SendEvent((int)StateEvent.Finished);
 					}, false);

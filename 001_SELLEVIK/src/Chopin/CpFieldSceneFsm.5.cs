@@ -389,7 +389,7 @@ namespace SELLEVIK.Chopin
                     fsm_.GetPhotonNetworkManager().my_chara_.FieldLevelUp.StartLevelUp(is_new_ability);
                     // The last argument is 0 when a new ability was gained and 1 otherwise.
                     CpPhotonServerRequest.OpGenericEventRequest(fsm_.GetPhotonNetworkManager().photonview_.owner.ID, CpPhotonServerRequest.GenericEventCode.JobLvUp,
-                                                                   is_new_ability ? 0 : 1);
+                                                                   is_new_ability ? 0 : 1, string.Empty, null);
                 }
             }
 

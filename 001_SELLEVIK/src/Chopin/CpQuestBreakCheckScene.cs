@@ -109,7 +109,7 @@ namespace SELLEVIK.Chopin
                     WorldDungeonTable.WorldDungeonData data = game_main_.MasterData.GetWorldDungeonData(response.world_dungeon_id);
                     // Event quests are never offered for resume and are retired without asking the
                     // player.
-                    if (data.Type == (int)WorldDungeonTable.Type.Event)
+                    if (data.CategoryType == (int)EnumDefine.QUEST_AREA_CATEGORY_TYPE.EVENT)
                     {
                         Fsm.SendEvent((int)CpQuestBreakCheckScene.StateEvent.QuestRetire);
                     }
