@@ -112,7 +112,7 @@ namespace SELLEVIK.Chopin
 	/// </summary>
 	public class GetQuestInviteListResponse : ResponseBase
 	{
-		public List<QuestInviteListUserInfo> userList = new List<QuestInviteListUserInfo>();
+		public List<ResponseUsersList> userList = new List<ResponseUsersList>();
 	}
 
 	/// <summary>
