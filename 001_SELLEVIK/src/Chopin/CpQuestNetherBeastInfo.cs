@@ -106,7 +106,7 @@ namespace SELLEVIK.Chopin
             OpenDateTime = CpGlobalTime.kUnixEpoch.AddSeconds((double)world_area_data.OpenDateTime).ToLocalTime();
             CloseDateTime = CpGlobalTime.kUnixEpoch.AddSeconds((double)world_area_data.CloseDateTime).ToLocalTime();
 
-            IsAreaCleared = master_data.CheckClearedArea(AreaData.WorldId, AreaData.AreaId);
+            IsAreaCleared = master_data.CheckClearedArea(AreaData.WorldAreaId, AreaData.ViewType);
             IsAreaRankingOpen = WorldAreaTablePeer.CheckOpenRanking(AreaData.WorldAreaId, AreaData.AreaId, AreaData.WorldId);
 
             PageData = NetherBeastPageTablePeer.GetDataByWorldAreaId(AreaData.WorldAreaId);
