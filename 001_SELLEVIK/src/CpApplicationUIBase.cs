@@ -390,6 +390,41 @@ namespace SELLEVIK
 					});
 			}
 			
+			private List<LoadSpriteQueInfo> load_sprite_queue_ = new List<LoadSpriteQueInfo>();
+
+			/// <summary>
+			/// Loads a sprite and keeps the request, so it can be cancelled: a cancelled or cleared
+			/// request's callback is not called when its load ends.
+			/// </summary>
+			public LoadSpriteQueInfo LoadSpriteQue(string url, global::System.Action<UnityEngine.Sprite[]> callback)
+			{
+				var info = new LoadSpriteQueInfo { url = url, callback = callback };
+				load_sprite_queue_.Add(info);
+				LoadSprite(url, (sprites) => {
+					info.completed = true;
+					load_sprite_queue_.Remove(info);
+					if (!info.canceled && info.callback != null) {
+						info.callback(sprites);
+					}
+				});
+				return info;
+			}
+
+			public void CancelLoadSpriteQue(LoadSpriteQueInfo info)
+			{
+				if (info == null) {
+					return;
+				}
+				info.canceled = true;
+				load_sprite_queue_.Remove(info);
+			}
+
+			public void ClearLoadSpriteQueue()
+			{
+				load_sprite_queue_.ForEach((info) => { info.canceled = true; });
+				load_sprite_queue_.Clear();
+			}
+
 			/// <summary>
 			/// Cancel load sprite All.
 			/// </summary>

@@ -244,6 +244,18 @@ namespace SELLEVIK.Chopin
             }
         }
 
+        /// <summary>The five menu buttons (home, blacksmith, character, gacha, other) only.</summary>
+        public bool MenuBtnEnable
+        {
+            set
+            {
+                foreach (var button in new[] { menu_btn_home_var, menu_btn_blacksmith_var, menu_btn_char_var, menu_btn_gacha_var, menu_btn_other_var })
+                {
+                    button.enabled = value;
+                }
+            }
+        }
+
         #region 表示フッター関連
         // フッター画像ボタンが押された
         private void OnClickChangeType()
