@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Text;
+using Chopin.Player;
+using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Core;
 using UnityEngine;
 using Xunit;
@@ -106,6 +108,34 @@ namespace Chopin.Tests
         public CoreEngineTests()
         {
             EngineHost.Reset();
+        }
+
+        // ---- the start ----
+
+        [Fact]
+        public void StartBuildsGameMainRegistersItsSingletonsAndStartsBoot()
+        {
+            GameStart.Start();
+            try
+            {
+                EngineHost.RunFrames(5);
+                var main = Object.FindObjectOfType<CpGameMain>();
+                Assert.NotNull(main);
+                Assert.Same(main, CpGameMain.GetInstance());
+                Assert.NotNull(main.MasterData);
+                Assert.NotNull(main.UserInfo);
+                Assert.NotNull(main.GameLoginInfo);
+                Assert.NotNull(main.BattleSceneInfo);
+                Assert.Same(main, CpCharacterModelContainer.Instance.GameMain);
+                Assert.Same(main.UserInfo.GameEventFlag, CpGameEventFlagAccessor.GameEventFlag);
+                Assert.Equal(1, main.SceneStackCount);
+                Assert.IsType<CpBootScene>(main.TopScene);
+                Assert.Equal("Boot", main.TopScene.GameObject.name);
+            }
+            finally
+            {
+                GameStart.GameServer.Dispose();
+            }
         }
 
         // ---- scene stack ----

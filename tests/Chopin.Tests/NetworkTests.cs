@@ -144,6 +144,123 @@ namespace Chopin.Tests
             return listener;
         }
 
+        static void RunFramesUntil(Func<bool> done)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done() && clock.ElapsedMilliseconds < 5000) UnityEngine.EngineHost.Frame();
+        }
+
+        // The field's connect (PhotonRxStream) creates the map's first room when there is none to
+        // join; another player's event then reaches the field's event handler.
+        [Fact]
+        public void FieldJoinsARoomAndGetsTheEventAnotherPlayerSends()
+        {
+            PhotonServer.Reset();
+            var host = new UnityEngine.GameObject("photon");
+            var stream = host.AddComponent<PhotonRxStream>();
+            var pun_events = host.AddComponent<CpFieldPunEvents>();
+            pun_events.RegisterEvent();
+            var received = new List<CpFieldPunEvents.EventCode>();
+            UniRx.ObservableExtensions.Subscribe(pun_events.Subject, received.Add);
+
+            bool joined = false;
+            Exception error = null;
+            UniRx.ObservableExtensions.Subscribe(
+                UniRx.Observable.FromCoroutine<string>(observer => stream.ConnectAndJoinCoroutine(observer, "map1", 4)),
+                _ => { }, e => error = e, () => joined = true);
+            RunFramesUntil(() => joined || error != null);
+            Assert.Null(error);
+            Assert.Equal("map1_1000", PhotonNetwork.room.Name);
+
+            var other = PhotonServer.JoinRemote("map1_1000", "20");
+            var sent = new CpPhotonServerRequest.GenericEventResponse { PlayerId = other.ID, EventId = 3, EventNumber = 7, EventText = "hello" };
+            PhotonServer.RaiseEvent(other, 15, CpPhotonServerRequest.ClassToPack(sent), new RaiseEventOptions { Receivers = ExitGames.Client.Photon.ReceiverGroup.Others });
+            RunFramesUntil(() => received.Count > 0);
+
+            var generic = Assert.IsType<CpPhotonServerRequest.GenericEventResponse>(Assert.Single(received).content_);
+            Assert.Equal((other.ID, 3, 7L, "hello"), (generic.PlayerId, generic.EventId, generic.EventNumber, generic.EventText));
+        }
+
+        // The reconnection and teleport scenes' manager: a missing room ends in the server's error
+        // code; after leaving a room as inactive and reconnecting, ReJoinRoom returns to it.
+        [Fact]
+        public void PhotonManagerReportsAMissingRoomAndRejoinsTheRoomItLeft()
+        {
+            PhotonServer.Reset();
+            PhotonNetwork.autoJoinLobby = false;
+            var manager = new UnityEngine.GameObject("manager").AddComponent<CpPhotonNetworkManager>();
+            int lobbies = 0;
+            var failures = new List<int>();
+            var completed = new List<int>();
+            manager.OnJoinedLobyAction += () => lobbies++;
+            manager.OnJoinedRoomFailedAction += failures.Add;
+            manager.OnCompleteAction += completed.Add;
+
+            manager.StartConectionMasterForTelepo("map1", "player");
+            RunFramesUntil(() => lobbies == 1 && manager.room_list_updateed_);
+            Assert.Equal("map1", PhotonNetwork.lobby.Name);
+            manager.LastRoomName = "map1_1000";
+            manager.StartJoinRoom();
+            RunFramesUntil(() => failures.Count > 0);
+            Assert.Equal(new[] { 32758 }, failures);
+
+            manager.gameObject.AddComponent<PhotonRxStream>().JoinOrCreateRoom("map1_1000", 4, 0);
+            RunFramesUntil(() => completed.Count > 0);
+            PhotonServer.JoinRemote("map1_1000", "20");
+            manager.Exit(null, true);
+            PhotonNetwork.Disconnect();
+            manager.Reconnection("map1", "map1_1000", completed[0]);
+            RunFramesUntil(() => lobbies == 2);
+            Assert.Null(PhotonNetwork.room);
+            Assert.Equal("map1_1000", manager.BeforeRoomName);
+
+            manager.ReJoinRoom();
+            RunFramesUntil(() => completed.Count > 1);
+            Assert.Equal(PhotonNetwork.player.ID, completed[1]);
+            Assert.Equal("map1_1000", manager.JoinRoomName);
+        }
+
+        // The game main saves its local data to ldata.bin with CpInazumaMsgPack and a later start loads
+        // an equal one; a file it cannot unpack is not loaded and the game starts from fresh local data.
+        [Fact]
+        public void GameMainSavesTheLocalDataAndALaterStartLoadsIt()
+        {
+            string path = CpGameMain.GetLocalDataPath();
+            File.Delete(path);
+            try
+            {
+                var game_main = new UnityEngine.GameObject("GameMain").AddComponent<CpGameMain>();
+                var data = game_main.LocalData;
+                Assert.True(game_main.IsSavedLocalData);
+                data.SortEqList.SortType = CpSortAndFilterInfo.SORT_TYPE.LEVEL;
+                data.SortAcMaterial.OrderType = CpSortAndFilterInfo.ORDER_TYPE.ASC;
+                data.ChatTemplateMessage.Add("hello");
+                data.FieldAutoMode = true;
+                game_main.SaveLocalData();
+
+                UnityEngine.EngineHost.Reset();
+                var loaded = new UnityEngine.GameObject("GameMain").AddComponent<CpGameMain>().LocalData;
+                Assert.NotSame(data, loaded);
+                Assert.Equal(CpSortAndFilterInfo.SORT_TYPE.LEVEL, loaded.SortEqList.SortType);
+                Assert.Equal(CpSortAndFilterInfo.ORDER_TYPE.ASC, loaded.SortAcMaterial.OrderType);
+                Assert.Equal(data.SortAcBase.SortType, loaded.SortAcBase.SortType);
+                Assert.Equal(new[] { "hello" }, loaded.ChatTemplateMessage);
+                Assert.True(loaded.FieldAutoMode);
+
+                var saved = File.ReadAllBytes(path);
+                File.WriteAllBytes(path, saved.AsSpan(0, saved.Length / 2).ToArray());
+                UnityEngine.EngineHost.Reset();
+                var restarted = new UnityEngine.GameObject("GameMain").AddComponent<CpGameMain>();
+                Assert.False(restarted.LoadLocalData());
+                Assert.False(restarted.LocalData.FieldAutoMode);
+                Assert.Empty(restarted.LocalData.ChatTemplateMessage);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
         [Fact]
         public void WebDownloaderFetchesAFileAndReportsAMissingOneAsItsError()
         {

@@ -65,5 +65,111 @@ namespace Chopin.Tests
             Assert.Equal(1f, backdrop.color.a);
             Assert.Equal(1, locator.childCount);
         }
+
+        // ---- common popups ----
+
+        [Fact]
+        public void OneButtonPopupShowsItsTextsAndCallsItsOkHandlersUntilClosed()
+        {
+            var popup = new GameObject("PopS1Btn").AddComponent<CpCommonPopS1Btn>();
+            var body = Part<Text>(popup, "body_text_var");
+            var ok = Part<Button>(popup, "btn_ok_var");
+            var ok_text = Part<Text>(popup, "btn_ok_text_var");
+            Child<Image>(popup.gameObject, "bg");
+            Child<RectTransform>(popup.gameObject, "content");
+            int ok_calls = 0, ret_calls = 0;
+
+            // As the scene's GetNewCommonPopS1Btn: closed state, then SetUp.
+            popup.Closed();
+            popup.SetUp("connection lost", "Retry");
+            popup.OnClickOkEvent += () => ok_calls++;
+            popup.OnClickOkEventRet += sender => { Assert.Same(popup, sender); ret_calls++; };
+            ok.onClick.Invoke();
+            ok.onClick.Invoke();
+            Assert.Equal("connection lost", body.text);
+            Assert.Equal("Retry", ok_text.text);
+            // The OK handler runs once; the Ret handler on every click.
+            Assert.Equal(1, ok_calls);
+            Assert.Equal(2, ret_calls);
+
+            // A second SetUp replaces the button's listener rather than adding one.
+            popup.SetUp("again");
+            popup.OnClickOkEvent += () => ok_calls++;
+            ok.onClick.Invoke();
+            Assert.Equal(2, ok_calls);
+            Assert.Equal(3, ret_calls);
+            Assert.Equal("ＯＫ", ok_text.text);
+
+            // Closing drops the handlers: a click during the close reaches no one.
+            popup.OnClickOkEvent += () => ok_calls++;
+            bool closed = false;
+            popup.Close(() => closed = true);
+            ok.onClick.Invoke();
+            Assert.True(closed);
+            Assert.Equal(2, ok_calls);
+            Assert.Equal(3, ret_calls);
+        }
+
+        static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            var part = child.GetComponent<T>();
+            return part != null ? part : child.AddComponent<T>();
+        }
+
+        [Fact]
+        public void TwoButtonPopupBindsItsChildrenAndCallsOkOrCancelHandlers()
+        {
+            var go = new GameObject("PopS2Btn");
+            var popup = go.AddComponent<CpCommonPopS2Btn>();
+            var title = Child<Text>(go, "title_text_var");
+            var body = Child<Text>(go, "body_text_var");
+            var ok = Child<Button>(go, "btn_ok_var");
+            var ok_text = Child<Text>(go, "btn_ok_text");
+            var cancel = Child<Button>(go, "btn_cancel_var");
+            var cancel_text = Child<Text>(go, "btn_cancel_text");
+            var thumbnail = Child<Image>(go, "thumbnail_var");
+            Child<Image>(go, "bg");
+            Child<RectTransform>(go, "content");
+            int ok_calls = 0, cancel_calls = 0;
+            System.Action on_ok = () => ok_calls++, on_cancel = () => cancel_calls++;
+
+            popup.Closed();
+            popup.SetUp("Sell", "Sell 3 items?", "Sell");
+            popup.SetEvent(on_ok, on_cancel);
+            Assert.Equal("Sell", title.text);
+            Assert.Equal("Sell 3 items?", body.text);
+            Assert.Equal("Sell", ok_text.text);
+            Assert.Equal("キャンセル", cancel_text.text);
+            Assert.False(thumbnail.gameObject.activeSelf);
+
+            ok.onClick.Invoke();
+            Assert.Equal(1, ok_calls);
+            Assert.Equal(0, cancel_calls);
+            cancel.onClick.Invoke();
+            Assert.Equal(1, ok_calls);
+            Assert.Equal(1, cancel_calls);
+
+            // SetEvent adds: set twice, each handler runs twice; RemoveEvent takes one back.
+            popup.SetEvent(on_ok, on_cancel);
+            ok.onClick.Invoke();
+            Assert.Equal(3, ok_calls);
+            popup.RemoveEvent(on_ok, on_cancel);
+            cancel.onClick.Invoke();
+            Assert.Equal(2, cancel_calls);
+
+            // A second SetUp does not double the button listeners; closing clears the handlers.
+            popup.SetUp("Sell", "Sell 1 item?");
+            ok.onClick.Invoke();
+            Assert.Equal(4, ok_calls);
+            bool closed = false;
+            popup.Close(() => closed = true);
+            ok.onClick.Invoke();
+            cancel.onClick.Invoke();
+            Assert.True(closed);
+            Assert.Equal(4, ok_calls);
+            Assert.Equal(2, cancel_calls);
+        }
     }
 }
