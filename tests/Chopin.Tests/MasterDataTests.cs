@@ -1,11 +1,14 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Core;
+using UnityEngine;
 using Xunit;
 
 namespace Chopin.Tests
 {
+    [Collection("Engine")]
     public class MasterDataTests
     {
         // A packed table: its row list under the table's field name, each row its columns in CpSerializeField order.
@@ -14,6 +17,18 @@ namespace Chopin.Tests
             var stream = new MemoryStream();
             CpInazumaMsgPack.Pack(new Dictionary<string, object> { { "data_list", new List<object[]>(rows) } }, stream);
             return stream.ToArray();
+        }
+
+        // The program hands the master data on through CpGameMain.MasterData, which MasterDataPeer finds once and keeps.
+        static readonly CpMasterData master_data_ = JoinMasterData();
+
+        static CpMasterData JoinMasterData()
+        {
+            var game_main = Object.FindObjectOfType<CpGameMain>() ?? new GameObject("GameMain").AddComponent<CpGameMain>();
+            var field = typeof(CpGameMain).GetField("master_data_", BindingFlags.NonPublic | BindingFlags.Instance);
+            if (field.GetValue(game_main) == null)
+                field.SetValue(game_main, new CpMasterData());
+            return MasterDataPeer.GetMasterData();
         }
 
         [Fact]
@@ -43,6 +58,45 @@ namespace Chopin.Tests
             // A level no row has gives the empty row.
             Assert.Equal(0, ExperienceTablePeer.GetDataByLevel(EnumDefine.EXPERIENCE_TYPE.USER_RANK, 9).ExperienceId);
             Assert.Empty(ExperienceTablePeer.GetDatas(EnumDefine.EXPERIENCE_TYPE.FAITH_LEVEL));
+        }
+
+        [Fact]
+        public void AbilityActionGroupsOfOneGroupComeInOrderNo()
+        {
+            // columns: ability_action_group_id, ability_action_id, action_group, order_no, delete_flg
+            master_data_.AbilityActionGroupTable = (AbilityActionGroupTable)CpInazumaMsgPack.Unpack(Pack(
+                new object[] { 1, 11, 7, 3, 0 }, new object[] { 2, 12, 8, 1, 0 }, new object[] { 3, 13, 7, 1, 0 }, new object[] { 4, 14, 7, 2, 0 }),
+                typeof(AbilityActionGroupTable));
+
+            var list = AbilityActionGroupTablePeer.GetListByAbilityGroup(7);
+
+            Assert.Equal(new[] { 3, 4, 1 }, list.ConvertAll(x => x.AbilityActionGroupId));
+            Assert.Empty(AbilityActionGroupTablePeer.GetListByAbilityGroup(99));
+        }
+
+        [Fact]
+        public void LookupOfAnIdNoRowHasGivesADefaultRecord()
+        {
+            master_data_.TutorialPopupTable = ScriptableObject.CreateInstance<TutorialPopupTable>();
+
+            var data = TutorialPopupTablePeer.GetByPk(12345);
+
+            Assert.NotNull(data);
+            Assert.Equal(0, data.TutorialPopupId);
+        }
+
+        [Fact]
+        public void TextTableInJaJpGivesTheRowTextOfAKey()
+        {
+            var table = (TextJaJpTable)CpInazumaMsgPack.Unpack(Pack(new object[] { 10001, "通信エラー" }, new object[] { 20000, "{0}を入手" }), typeof(TextJaJpTable));
+
+            TextTablePeer.SetLocale("ja-JP");
+            TextTablePeer.Initialize(table);
+
+            Assert.Equal("通信エラー", TextTablePeer.GetText(TextTablePeer.KEY.SYSTEM_10001));
+            Assert.Equal("ギルを入手", TextTablePeer.GetText(TextTablePeer.KEY.COMMON_20000, "ギル"));
+            // A key no row has reads as empty.
+            Assert.Equal(string.Empty, TextTablePeer.GetText(TextTablePeer.KEY.SYSTEM_10002));
         }
     }
 }

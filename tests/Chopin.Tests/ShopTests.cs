@@ -1,6 +1,17 @@
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
 using SELLEVIK.Chopin;
 using UnityEngine;
+using Valvador;
+using Valvador.MessagePack;
 using Xunit;
 
 namespace Chopin.Tests
@@ -31,6 +42,157 @@ namespace Chopin.Tests
 		public ShopEngineTests()
 		{
 			EngineHost.Reset();
+		}
+
+		// A local stand-in for the game API: answers each GenericClient request, by command id, signed with the fixed key.
+		sealed class ApiServer : IDisposable
+		{
+			readonly HttpListener listener_ = new HttpListener();
+			public Func<int, ResponseBase> Handler;
+			public readonly List<int> Commands = new List<int>();
+			public string Url { get; private set; }
+
+			public ApiServer()
+			{
+				var probe = new TcpListener(IPAddress.Loopback, 0);
+				probe.Start();
+				int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop();
+				Url = "http://127.0.0.1:" + port + "/";
+				listener_.Prefixes.Add(Url);
+				listener_.Start();
+				new Thread(Loop) { IsBackground = true }.Start();
+			}
+
+			void Loop()
+			{
+				try
+				{
+					while (true)
+					{
+						var ctx = listener_.GetContext();
+						string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+						int command = int.Parse(Regex.Match(Uri.UnescapeDataString(body.Replace('+', ' ')), "\"ctrl\":(\\d+)").Groups[1].Value);
+						lock (Commands) Commands.Add(command);
+						var ms = new MemoryStream();
+						new NpMessagePack().Pack(Handler(command), ms);
+						var packed = ms.ToArray();
+						byte[] hash;
+						using (var hmac = new HMACSHA512(Encoding.ASCII.GetBytes(GenericClientSettings.kFixedSecurityKey))) hash = hmac.ComputeHash(packed);
+						var data = new byte[packed.Length + hash.Length];
+						packed.CopyTo(data, 0);
+						hash.CopyTo(data, packed.Length);
+						var json = "{\"content\":[{\"msg\":{\"errorCode\":0,\"response\":{\"data\":\"" + Convert.ToBase64String(data) + "\"}}}]}";
+						var bytes = Encoding.UTF8.GetBytes(json);
+						ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+						ctx.Response.Close();
+					}
+				}
+				catch (Exception) { }
+			}
+
+			public void Dispose() { listener_.Close(); }
+		}
+
+		sealed class PurchaseListener : ICpPurchaseListener, ICpRequestProductsListener
+		{
+			public readonly List<CpPurchaseModuleStatusCode> Errors = new List<CpPurchaseModuleStatusCode>();
+			public int Successes, CommitErrors;
+			public List<CpPurchaseProductData> Products;
+			public void OnPurchaseSuccess(PurchaseCommitResponse response) { Successes++; }
+			public void OnPurchaseError(CpPurchaseModuleStatusCode statusCode, string error_message) { Errors.Add(statusCode); }
+			public void OnPurchaseCommitErr(string bridgeTransId, NpPurchaseReceiptData receiptData, string error_message) { CommitErrors++; }
+			public void OnRequestProductsSuccess(List<CpPurchaseProductData> productDataList) { Products = productDataList; }
+			public void OnRequestProductsError(CpPurchaseModuleStatusCode statusCode, string error_message) { Errors.Add(statusCode); }
+		}
+
+		static ApiServer StartApi()
+		{
+			File.Delete(Path.Combine(Application.persistentDataPath, "Purchase.bin"));
+			NpPurchase.TestProductsJson = null;
+			NpPurchase.TestReceipt = null;
+			new GameObject("Net").AddComponent<CpWWWLoader>().gameObject.AddComponent<CpServerTimeUpdater>();
+			GenericClientSettings.Initialize();
+			var server = new ApiServer();
+			GenericClientSettings.GameApiURL = server.Url;
+			GenericClientSettings.UserID = "user1";
+			return server;
+		}
+
+		static bool Pump(Func<bool> done, int milliseconds = 5000)
+		{
+			var clock = Stopwatch.StartNew();
+			while (!done() && clock.ElapsedMilliseconds < milliseconds) { EngineHost.Frame(); Thread.Sleep(5); }
+			return done();
+		}
+
+		// Crystal purchase: the server opens the purchase, the store (unpaid) refuses it, so the module cancels it on the
+		// server, reports PurchaseErr and never commits or reports a success; the cancelled record leaves the local file.
+		[Fact]
+		public void UnpaidCrystalPurchaseIsCancelledOnTheServerAndGrantsNothing()
+		{
+			using (var server = StartApi())
+			{
+				server.Handler = command => command == PurchaseStartRequest.CommandID
+					? (ResponseBase)new PurchaseStartResponse { bridgeTransId = "b1" }
+					: new PurchaseCancelResponse { bridgeTransId = "b1", productId = "gem_100" };
+				var listener = new PurchaseListener();
+
+				new CpPurchaseModule().PurchaseStart(120, "gem_100", 0, listener);
+
+				Assert.True(Pump(() => listener.Errors.Count > 0));
+				Assert.Equal(new[] { CpPurchaseModuleStatusCode.PurchaseErr }, listener.Errors);
+				Assert.Equal(0, listener.Successes);
+				Assert.Equal(0, listener.CommitErrors);
+				Assert.Equal(new[] { (int)PurchaseStartRequest.CommandID, PurchaseCancelRequest.CommandID }, server.Commands);
+
+				// Nothing abandoned is left on file, so a new module sends no background cancel.
+				new CpPurchaseModule();
+				Assert.False(Pump(() => server.Commands.Count > 2, 1000));
+			}
+		}
+
+		// A refused server start (age limit) reaches the store never; any other failure is a connection error.
+		[Fact]
+		public void RefusedPurchaseStartNeverReachesTheStore()
+		{
+			using (var server = StartApi())
+			{
+				int result = 200;
+				server.Handler = command => new PurchaseStartResponse { result = result };
+				var listener = new PurchaseListener();
+				var module = new CpPurchaseModule();
+
+				module.PurchaseStart(120, "gem_100", 0, listener);
+				Assert.True(Pump(() => listener.Errors.Count == 1));
+				result = 1;
+				module.PurchaseStart(120, "gem_100", 0, listener);
+				Assert.True(Pump(() => listener.Errors.Count == 2));
+
+				Assert.Equal(new[] { CpPurchaseModuleStatusCode.PurchaseStartAgeErr, CpPurchaseModuleStatusCode.ServerStartConnErr }, listener.Errors);
+				Assert.Equal(2, server.Commands.Count);
+				Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "Purchase.bin")));
+			}
+		}
+
+		// The product list: the unpaid store lists nothing (RequestProductsErr); a listed product's price keeps its digits only.
+		[Fact]
+		public void ProductListFailsWithoutAStoreAndParsesPricesWhenListed()
+		{
+			NpPurchase.TestProductsJson = null;
+			var listener = new PurchaseListener();
+			var module = new CpPurchaseModule();
+			module.RequestProductsDetail(new List<string> { "gem_100" }, listener);
+			Assert.Equal(new[] { CpPurchaseModuleStatusCode.RequestProductsErr }, listener.Errors);
+			Assert.Null(listener.Products);
+
+			NpPurchase.TestProductsJson = "[{\"sku\":\"gem_100\",\"price\":\"$1,204.99\",\"title\":\"100 gems\",\"description\":\"d\"}]";
+			try { module.RequestProductsDetail(new List<string> { "gem_100" }, listener); }
+			finally { NpPurchase.TestProductsJson = null; }
+			var product = Assert.Single(listener.Products);
+			Assert.Equal("gem_100", product.ProductId);
+			Assert.Equal("120499", product.PriceNumber);
+			Assert.Equal("100 gems", product.Title);
 		}
 
 		// Login bonus: the list shows one bonus a row, in the server's order, and a tap on a row reports its bonus.
