@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using SELLEVIK.Chopin;
 using UnityEngine;
 using Xunit;
@@ -60,6 +62,125 @@ namespace Chopin.Tests
             int frames = 0;
             do { EngineHost.Frame(dt); frames++; } while (ai.Exec() && frames < limit);
             return frames;
+        }
+
+        // Runs body with master data whose status groups have the given overlap modes (1 None, 2 AddTime, 3 Add, 4 Multi).
+        internal static void WithStatusGroups(Action body, params (int id, int overlap)[] groups)
+        {
+            var table = new StatusAilmentGroupTable();
+            foreach (var g in groups)
+                table.AddData(new StatusAilmentGroupTable.StatusAilmentGroupData { status_ailment_group_id_ = g.id, status_ailment_overlap_id_ = g.overlap });
+            var peer = typeof(MasterDataPeer).GetField("master_data_", BindingFlags.NonPublic | BindingFlags.Static);
+            peer.SetValue(null, new CpMasterData { StatusAilmentGroupTable = table });
+            try { body(); } finally { peer.SetValue(null, null); }
+        }
+
+        internal static CpBattleCharaAccessor MakeChara(long id, int str = 100)
+        {
+            var param = new CpBattleCharaParameter();
+            param.PersonalData.hp_ = 100;
+            param.PersonalData.str_ = str;
+            var current = new CpBattleCharaCurrentParameter();
+            current.SetBaseParameter(param);
+            var chara = new CpBattleCharaAccessor();
+            chara.SetID(id);
+            chara.SetParameter(current);
+            chara.SetStatus(new CpBattleCharaStatus());
+            return chara;
+        }
+
+        static CpBattleCharaStatus.BattleStatusRequest Request(CpBattleCharaStatusExecuter.EnumType id, float time, float value = 0)
+        {
+            var request = new CpBattleCharaStatus.BattleStatusRequest();
+            request.SetID((int)id);
+            request.SetTime(time);
+            request.SetValue(value);
+            return request;
+        }
+
+        [Fact]
+        public void StatusesStackRunOutAndClearByTheirGroupsOverlapRules()
+        {
+            const CpBattleCharaStatusExecuter.EnumType POISON = CpBattleCharaStatusExecuter.EnumType.POISON,
+                SLEEP = CpBattleCharaStatusExecuter.EnumType.SLEEP, CHARGE = CpBattleCharaStatusExecuter.EnumType.CHARGE;
+            WithStatusGroups(() =>
+            {
+                var executer = new CpBattleCharaStatusExecuter(new CpBattleLuaParamCalculator());
+                var chara = MakeChara(1);
+                var status = chara.GetStatus();
+                var cleared = new List<int>();
+                status.OnClearStatus += cleared.Add;
+
+                // Poison takes no second application while it lasts; it has run out after its 3 s.
+                executer.AddStatus(chara, Request(POISON, 3));
+                Assert.False(status.AddStatus(Request(POISON, 10)));
+                status.Update(2);
+                Assert.False(status.GetStatus((int)POISON).IsAllFinish());
+                status.Update(2);
+                Assert.True(status.GetStatus((int)POISON).IsAllFinish());
+                status.ClearStatus((int)POISON);
+
+                // Sleep empties the ATB gauge and stops the character; a second sleep runs the first one on.
+                chara.GetParameter().SetAtbValue(500);
+                executer.AddStatus(chara, Request(SLEEP, 2));
+                Assert.Equal(0, chara.GetParameter().GetAtbValue());
+                Assert.False(executer.ExecStatus(chara, null));
+                Assert.True(status.AddStatus(Request(SLEEP, 3)));
+                Assert.Single(status.GetStatus((int)SLEEP).GetAllData());
+                status.Update(4);
+                Assert.False(status.GetStatus((int)SLEEP).IsAllFinish());
+                status.Update(2);
+                Assert.True(status.GetStatus((int)SLEEP).IsAllFinish());
+                status.ClearStatus((int)SLEEP);
+                Assert.True(executer.ExecStatus(chara, null));
+
+                Assert.Equal(new[] { (int)POISON, (int)SLEEP }, cleared.ToArray());
+
+                // Charge stacks; the endless one outlives a reset that keeps endless statuses.
+                var charged = MakeChara(2).GetStatus();
+                charged.AddStatus(Request(CHARGE, -1));
+                charged.AddStatus(Request(CHARGE, 5));
+                Assert.Equal(2, charged.GetStatus((int)CHARGE).GetAllData().Length);
+                charged.ResetStatus(false);
+                Assert.Single(charged.GetStatus((int)CHARGE).GetAllData());
+                charged.AddRemoveRequest((int)CHARGE);
+                Assert.Equal(new[] { (int)CHARGE }, charged.ExecRemoveRequest());
+                Assert.False(charged.IsValid((int)CHARGE));
+
+            }, ((int)POISON, 1), ((int)SLEEP, 2), ((int)CHARGE, 3));
+        }
+
+        [Fact]
+        public void StatusValuesAddOrMultiplyAndCorrectTheParametersTheyRaise()
+        {
+            const CpBattleCharaStatusExecuter.EnumType ATKUP = CpBattleCharaStatusExecuter.EnumType.ATKUP,
+                ATKDOWN = CpBattleCharaStatusExecuter.EnumType.ATKDOWN, HATEUP = CpBattleCharaStatusExecuter.EnumType.HATEUP;
+            WithStatusGroups(() =>
+            {
+                var calc = new CpBattleLuaParamCalculator();
+                var chara = MakeChara(1, str: 200);
+                var status = chara.GetStatus();
+                status.AddStatus(Request(ATKUP, 10, 20));
+                status.AddStatus(Request(ATKUP, 10, 30));
+                status.AddStatus(Request(ATKDOWN, 10, 10));
+                Assert.Equal(50, status.GetStatusValue((int)ATKUP));
+                // STR 200 with +50% and -10%.
+                Assert.Equal(280f, calc.GetParamCalcMulti(calc.GetSTR(chara), (int)CpBattleLuaParamCalculator.TypeID.STR, chara));
+                Assert.Equal(240, calc.GetParamCalcAdd(calc.GetSTR(chara), (int)CpBattleLuaParamCalculator.TypeID.STR, chara));
+
+                status.AddStatus(Request(HATEUP, 10, 2));
+                status.AddStatus(Request(HATEUP, 10, 3));
+                Assert.Equal(6, status.GetStatusValue((int)HATEUP));
+
+                // Removal by value: one entry of 20, then every entry of 30.
+                status.AddRemoveRequest((int)ATKUP, CpBattleCharaStatus.RemoveType.VALUEONE, 20);
+                status.ExecRemoveRequest();
+                Assert.Equal(30, status.GetStatusValue((int)ATKUP));
+                status.AddRemoveRequest((int)ATKUP, CpBattleCharaStatus.RemoveType.VALUEALL, 30);
+                status.ExecRemoveRequest();
+                Assert.False(status.IsValid((int)ATKUP));
+                Assert.Equal(0, status.GetStatusValue((int)ATKUP));
+            }, ((int)ATKUP, 3), ((int)ATKDOWN, 3), ((int)HATEUP, 4));
         }
 
         [Fact]

@@ -41,6 +41,35 @@ namespace Chopin.Tests
             Object.Destroy(original);
         }
 
+        [Fact]
+        public void ScriptAppliesAStatusAndFillsAnEnemyRecordThroughTheBattleModules()
+        {
+            BattleTests.WithStatusGroups(() =>
+            {
+                CpLuaSandbox sandbox = NewSandbox();
+                Assert.True(sandbox.DoString("require 'CpBattleCharaStatus' require 'BattleStatus'", null), sandbox.LastErrorMessage);
+                CpBattleCharaStatus status = new CpBattleCharaStatus();
+                sandbox["status"] = status;
+                object[] rets = new object[5];
+
+                bool ok = sandbox.DoString(@"
+                    local Request = require 'BattleStatusRequest'
+                    local Enemy = require 'CpBattleCharaEnemyParameter'
+                    local enemy = Enemy.New()
+                    enemy:Set_DropTableID(7)
+                    local request = Request.New()
+                    request:SetID(11)
+                    request:SetTime(-1)
+                    local added = status:AddStatus(request)
+                    local ok, err = pcall(Enemy.Get_DropTableID)
+                    return enemy:Get_DropTableID(), added, status:GetStatus(11):Get_ID(), ok, err", rets);
+
+                Assert.True(ok, sandbox.LastErrorMessage);
+                Assert.Equal(new object[] { 7.0, true, 11.0, false, "Get_DropTableID is function not static." }, rets);
+                Assert.True(status.IsValid(11));
+            }, (11, 3));
+        }
+
         /// <summary>The decrypted lua_pack.bin: file count, then per file the CRC32 of its name without ".lua", length, bytes.</summary>
         private static byte[] Pack(params string[] name_and_text)
         {
