@@ -138,6 +138,48 @@ namespace Chopin.Tests
             }
         }
 
+        // ---- save data ----
+
+        [Fact]
+        public void UserIdMovesFromTheOldFileToPlayerPrefsAndIsSavedAndLoadedThere()
+        {
+            GameStart.Start();
+            try
+            {
+                EngineHost.RunFrames(1);
+                var main = CpGameMain.GetInstance();
+                main.DeleteUserId();
+                Assert.False(main.LoadUserId());
+                Assert.Equal(0, main.UserInfo.UserId);
+
+                // The old cpuid.bin is read once into PlayerPrefs and deleted.
+                CpInazumaMsgPack.Pack(new CpUserId { UserId = 1234, UUID = "uuid-1234" }, CpGameMain.GetSaveUserIdFilePath());
+                Assert.True(main.LoadUserId());
+                Assert.Equal(1234, main.UserInfo.UserId);
+                Assert.Equal("uuid-1234", main.UserInfo.UserUuid);
+                Assert.False(System.IO.File.Exists(CpGameMain.GetSaveUserIdFilePath()));
+
+                // A saved id is kept unless the save is forced.
+                main.UserInfo.UserId = 99;
+                main.UserInfo.UserUuid = "uuid-99";
+                main.SaveUserId();
+                Assert.True(main.LoadUserId());
+                Assert.Equal(1234, main.UserInfo.UserId);
+                main.UserInfo.UserId = 99;
+                main.UserInfo.UserUuid = "uuid-99";
+                main.SaveUserId(is_force_save: true);
+                main.UserInfo.UserId = 0;
+                Assert.True(main.LoadUserId());
+                Assert.Equal(99, main.UserInfo.UserId);
+                Assert.Equal("uuid-99", main.UserInfo.UserUuid);
+                main.DeleteUserId();
+            }
+            finally
+            {
+                GameStart.GameServer.Dispose();
+            }
+        }
+
         // ---- scene stack ----
 
         public class TestFacilitator : ICpGameFacilitator { }
