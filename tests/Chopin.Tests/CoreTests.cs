@@ -148,6 +148,7 @@ namespace Chopin.Tests
             {
                 EngineHost.RunFrames(1);
                 var main = CpGameMain.GetInstance();
+                System.IO.File.Delete(CpGameMain.GetSaveUserIdFilePath());
                 main.DeleteUserId();
                 Assert.False(main.LoadUserId());
                 Assert.Equal(0, main.UserInfo.UserId);
