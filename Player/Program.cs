@@ -64,6 +64,7 @@ namespace Chopin.Player
             SceneManager.LoadScene("Main");
             RegisterAssets();
             StartGameServer();
+            StartGameApi();
             EngineHost.RunInitializeOnLoadMethods(Game);
             ConnectGameServer();
         }
@@ -138,6 +139,23 @@ namespace Chopin.Player
             var handler = Resources.Load<GameObject>("System/GameMain").AddComponent(type);
             type.GetProperty("Protocol").SetValue(handler, GameServer.Url("chopin", ""));
             type.GetProperty("UserId").SetValue(handler, "player");
+        }
+
+        /// <summary>The game's HTTP game API stand-in (Player/GameApi.cs) that the start runs.</summary>
+        public static GameApi GameApi { get; private set; }
+
+        /// <summary>
+        /// Starts the HTTP game API stand-in on 127.0.0.1, on the port the setting CHOPIN_GAME_API_PORT names
+        /// (unset or 0: any free port), and points GenericClientSettings.GameApiURL at it.
+        /// </summary>
+        static void StartGameApi()
+        {
+            int port;
+            int.TryParse(Environment.GetEnvironmentVariable("CHOPIN_GAME_API_PORT"), out port);
+            if (GameApi != null) GameApi.Dispose();
+            GameApi = new GameApi(port);
+            Console.WriteLine("game api stand-in on " + GameApi.Url);
+            SELLEVIK.Chopin.GenericClientSettings.GameApiURL = GameApi.Url;
         }
 
         /// <summary>Connects the game's WebAPI client (CpWebApiHandler.ConnectVenus) to the stand-in.</summary>

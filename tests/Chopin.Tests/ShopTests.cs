@@ -8,6 +8,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using Chopin.Player;
 using SELLEVIK.Chopin;
 using UnityEngine;
 using Valvador;
@@ -44,56 +45,6 @@ namespace Chopin.Tests
 			EngineHost.Reset();
 		}
 
-		// A local stand-in for the game API: answers each GenericClient request, by command id, signed with the fixed key.
-		sealed class ApiServer : IDisposable
-		{
-			readonly HttpListener listener_ = new HttpListener();
-			public Func<int, ResponseBase> Handler;
-			public readonly List<int> Commands = new List<int>();
-			public string Url { get; private set; }
-
-			public ApiServer()
-			{
-				var probe = new TcpListener(IPAddress.Loopback, 0);
-				probe.Start();
-				int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-				probe.Stop();
-				Url = "http://127.0.0.1:" + port + "/";
-				listener_.Prefixes.Add(Url);
-				listener_.Start();
-				new Thread(Loop) { IsBackground = true }.Start();
-			}
-
-			void Loop()
-			{
-				try
-				{
-					while (true)
-					{
-						var ctx = listener_.GetContext();
-						string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
-						int command = int.Parse(Regex.Match(Uri.UnescapeDataString(body.Replace('+', ' ')), "\"ctrl\":(\\d+)").Groups[1].Value);
-						lock (Commands) Commands.Add(command);
-						var ms = new MemoryStream();
-						new NpMessagePack().Pack(Handler(command), ms);
-						var packed = ms.ToArray();
-						byte[] hash;
-						using (var hmac = new HMACSHA512(Encoding.ASCII.GetBytes(GenericClientSettings.kFixedSecurityKey))) hash = hmac.ComputeHash(packed);
-						var data = new byte[packed.Length + hash.Length];
-						packed.CopyTo(data, 0);
-						hash.CopyTo(data, packed.Length);
-						var json = "{\"content\":[{\"msg\":{\"errorCode\":0,\"response\":{\"data\":\"" + Convert.ToBase64String(data) + "\"}}}]}";
-						var bytes = Encoding.UTF8.GetBytes(json);
-						ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-						ctx.Response.Close();
-					}
-				}
-				catch (Exception) { }
-			}
-
-			public void Dispose() { listener_.Close(); }
-		}
-
 		sealed class PurchaseListener : ICpPurchaseListener, ICpRequestProductsListener
 		{
 			public readonly List<CpPurchaseModuleStatusCode> Errors = new List<CpPurchaseModuleStatusCode>();
@@ -106,16 +57,14 @@ namespace Chopin.Tests
 			public void OnRequestProductsError(CpPurchaseModuleStatusCode statusCode, string error_message) { Errors.Add(statusCode); }
 		}
 
-		static ApiServer StartApi()
+		static GameApi StartApi()
 		{
 			File.Delete(Path.Combine(Application.persistentDataPath, "Purchase.bin"));
 			NpPurchase.TestProductsJson = null;
 			NpPurchase.TestReceipt = null;
 			new GameObject("Net").AddComponent<CpWWWLoader>().gameObject.AddComponent<CpServerTimeUpdater>();
-			GenericClientSettings.Initialize();
-			var server = new ApiServer();
-			GenericClientSettings.GameApiURL = server.Url;
-			GenericClientSettings.UserID = "user1";
+			var server = new GameApi();
+			server.Connect();
 			return server;
 		}
 
@@ -133,9 +82,8 @@ namespace Chopin.Tests
 		{
 			using (var server = StartApi())
 			{
-				server.Handler = command => command == PurchaseStartRequest.CommandID
-					? (ResponseBase)new PurchaseStartResponse { bridgeTransId = "b1" }
-					: new PurchaseCancelResponse { bridgeTransId = "b1", productId = "gem_100" };
+				server.On<PurchaseStartRequest, PurchaseStartResponse>(r => new PurchaseStartResponse { bridgeTransId = "b1" });
+				server.On<PurchaseCancelRequest, PurchaseCancelResponse>(r => new PurchaseCancelResponse { bridgeTransId = "b1", productId = "gem_100" });
 				var listener = new PurchaseListener();
 
 				new CpPurchaseModule().PurchaseStart(120, "gem_100", 0, listener);
@@ -144,11 +92,11 @@ namespace Chopin.Tests
 				Assert.Equal(new[] { CpPurchaseModuleStatusCode.PurchaseErr }, listener.Errors);
 				Assert.Equal(0, listener.Successes);
 				Assert.Equal(0, listener.CommitErrors);
-				Assert.Equal(new[] { (int)PurchaseStartRequest.CommandID, PurchaseCancelRequest.CommandID }, server.Commands);
+				Assert.Equal(new[] { (int)PurchaseStartRequest.CommandID, PurchaseCancelRequest.CommandID }, server.Requests.ConvertAll(r => r.GetCommandID()));
 
 				// Nothing abandoned is left on file, so a new module sends no background cancel.
 				new CpPurchaseModule();
-				Assert.False(Pump(() => server.Commands.Count > 2, 1000));
+				Assert.False(Pump(() => server.Requests.Count > 2, 1000));
 			}
 		}
 
@@ -159,7 +107,7 @@ namespace Chopin.Tests
 			using (var server = StartApi())
 			{
 				int result = 200;
-				server.Handler = command => new PurchaseStartResponse { result = result };
+				server.On<PurchaseStartRequest, PurchaseStartResponse>(r => new PurchaseStartResponse { result = result });
 				var listener = new PurchaseListener();
 				var module = new CpPurchaseModule();
 
@@ -170,7 +118,7 @@ namespace Chopin.Tests
 				Assert.True(Pump(() => listener.Errors.Count == 2));
 
 				Assert.Equal(new[] { CpPurchaseModuleStatusCode.PurchaseStartAgeErr, CpPurchaseModuleStatusCode.ServerStartConnErr }, listener.Errors);
-				Assert.Equal(2, server.Commands.Count);
+				Assert.Equal(2, server.Requests.Count);
 				Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "Purchase.bin")));
 			}
 		}

@@ -8,6 +8,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
+using Chopin.Player;
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Core;
 using Xunit;
@@ -17,93 +18,6 @@ namespace Chopin.Tests
     [Collection("Engine")]
     public class SocialTests
     {
-        /// <summary>
-        /// The game's HTTP WebAPI endpoint as GenericClient talks to it: reads the signed request
-        /// from the "message" form field, gives its parameters to the answer set for its command,
-        /// and returns that answer packed and signed with the request's key.
-        /// </summary>
-        sealed class GameApi : IDisposable
-        {
-            public class Envelope<T> { public string key; public T param; }
-
-            readonly HttpListener http_ = new HttpListener();
-            readonly Dictionary<int, Func<byte[], ResponseBase>> answers_ = new Dictionary<int, Func<byte[], ResponseBase>>();
-            public readonly List<object> Requests = new List<object>();
-            public string Url { get; }
-
-            public GameApi()
-            {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                Url = string.Format("http://127.0.0.1:{0}/", port);
-                http_.Prefixes.Add(Url);
-                http_.Start();
-                new Thread(Serve) { IsBackground = true }.Start();
-            }
-
-            public void On<TReq, TRes>(Func<TReq, TRes> answer) where TReq : RequestBase, new() where TRes : ResponseBase
-            {
-                answers_[new TReq().GetCommandID()] = body =>
-                {
-                    var request = ((Envelope<TReq>)new Valvador.MessagePack.NpMessagePack().Unpack(body, typeof(Envelope<TReq>))).param;
-                    lock (Requests) { Requests.Add(request); }
-                    return answer(request);
-                };
-            }
-
-            void Serve()
-            {
-                try
-                {
-                    while (true)
-                    {
-                        var context = http_.GetContext();
-                        string form = new StreamReader(context.Request.InputStream).ReadToEnd();
-                        string message = null;
-                        foreach (var pair in form.Split('&'))
-                        {
-                            var kv = pair.Split('=');
-                            if (kv[0] == "message") message = WebUtility.UrlDecode(kv[1]);
-                        }
-                        using (var json = JsonDocument.Parse(message))
-                        {
-                            int command = json.RootElement.GetProperty("command").GetProperty("ctrl").GetInt32();
-                            var data = Convert.FromBase64String(json.RootElement.GetProperty("content").GetProperty("param").GetProperty("data").GetString());
-                            var body = new byte[data.Length - 64 - 4];
-                            Array.Copy(data, body, body.Length);
-                            var response = answers_[command](body);
-                            var packed = new MemoryStream();
-                            new Valvador.MessagePack.NpMessagePack().Pack(response, packed);
-                            using (var hmac = new HMACSHA512(Encoding.ASCII.GetBytes(GenericClientSettings.SharedSecurityKey)))
-                            {
-                                packed.Write(hmac.ComputeHash(packed.ToArray()), 0, 64);
-                            }
-                            string reply = "{\"content\":[{\"msg\":{\"errorCode\":0,\"response\":{\"data\":\"" + Convert.ToBase64String(packed.ToArray()) + "\"}}}]}";
-                            var bytes = Encoding.UTF8.GetBytes(reply);
-                            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                            context.Response.Close();
-                        }
-                    }
-                }
-                catch (HttpListenerException) { }
-                catch (ObjectDisposedException) { }
-            }
-
-            /// <summary>Points GenericClient at this endpoint, with the loader and clock it finds in the scene.</summary>
-            public void Connect()
-            {
-                if (UnityEngine.Object.FindObjectOfType<CpWWWLoader>() == null) new UnityEngine.GameObject("www").AddComponent<CpWWWLoader>();
-                if (UnityEngine.Object.FindObjectOfType<CpServerTimeUpdater>() == null) new UnityEngine.GameObject("time").AddComponent<CpServerTimeUpdater>();
-                GenericClientSettings.Initialize();
-                GenericClientSettings.GameApiURL = Url;
-                GenericClientSettings.UserID = "1";
-            }
-
-            public void Dispose() { http_.Close(); }
-        }
-
         static void Pump(Func<bool> done)
         {
             var clock = Stopwatch.StartNew();
