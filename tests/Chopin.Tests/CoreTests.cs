@@ -113,7 +113,7 @@ namespace Chopin.Tests
         // ---- the start ----
 
         [Fact]
-        public void StartBuildsGameMainRegistersItsSingletonsAndStartsBoot()
+        public void StartBuildsGameMainRegistersItsSingletonsAndRunsBootIntoTheNextScene()
         {
             GameStart.Start();
             try
@@ -131,6 +131,16 @@ namespace Chopin.Tests
                 Assert.Equal(1, main.SceneStackCount);
                 Assert.IsType<CpBootScene>(main.TopScene);
                 Assert.Equal("Boot", main.TopScene.GameObject.name);
+
+                // Boot's states run (Initialize makes the common overlays from its prefabs and adds the login,
+                // ReadyAudio, LocalAssetDelete, NextScene hides the loading overlay) and it starts the scene it names.
+                EngineHost.RunFrames(25);
+                var loading = Object.FindObjectOfType<CpUICommonManager>().CommonLoading;
+                Assert.NotNull(loading);
+                Assert.False(loading.gameObject.activeSelf);
+                Assert.NotNull(main.GetComponent<CpGameLogin>());
+                Assert.Equal(1, main.SceneStackCount);
+                Assert.IsType<CpSplashSceneFsm>(main.TopScene);
             }
             finally
             {

@@ -37,7 +37,7 @@ namespace SELLEVIK.Chopin
 					continue;
 				}
 
-				Transform found = Find(root, field.Name);
+				Transform found = Find(root, field.Name) ?? root.Find(field.Name);
 				object value = null;
 				if (found != null)
 				{

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
@@ -133,18 +134,29 @@ namespace UnityEngine
             }
         }
 
+        static readonly Regex s_PrefabName = new Regex("prefab|base_?$", RegexOptions.IgnoreCase);
+
+        internal static GameObject BlankChild(string name, GameObject host)
+        {
+            var child = new GameObject(name, host.m_IsAsset) { m_IsPlaceholder = true, m_Scene = host.m_Scene };
+            child.transform.m_Parent = host.transform;
+            host.transform.m_Children.Add(child.transform);
+            return child;
+        }
+
         static Object BlankObject(Type ft, string name, GameObject host, int depth)
         {
             if (depth > 2) return null;
             if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
             {
                 if (ft.IsAbstract && ft != typeof(Component)) return null;
-                var child = new GameObject(name, host.m_IsAsset) { m_IsPlaceholder = true, m_Scene = host.m_Scene };
-                child.transform.m_Parent = host.transform;
-                host.transform.m_Children.Add(child.transform);
+                // A reference named as a prefab (…prefab…, …base) is another prefab: an asset of its own, out of the
+                // scene, whose Awake waits for Instantiate. Any other reference is a child of the object holding it.
+                bool prefab = s_PrefabName.IsMatch(name);
+                var child = prefab ? new GameObject(name, true) { m_IsPlaceholder = true } : BlankChild(name, host);
                 if (ft == typeof(GameObject)) return child;
                 if (ft == typeof(Component) || typeof(Transform).IsAssignableFrom(ft)) return child.transform;
-                return AddBlank(child, ft, depth + 1);
+                return AddBlank(child, ft, prefab ? 0 : depth + 1);
             }
             if (ft.IsAbstract || ft == typeof(Object)) return null;
             try { var o = (Object)Cloner.New(ft); o.name = name; return o; }

@@ -151,8 +151,9 @@ namespace UnityEngine
                 if (part == "..") { cur = cur.m_Parent; if (cur == null) return null; continue; }
                 Transform next = null;
                 foreach (var c in cur.m_Children) if (c.name == part) { next = c; break; }
-                if (next == null) return null;
-                cur = next;
+                // A placeholder (a prefab no repository holds) has the children asked for: blank ones.
+                if (next == null && !cur.gameObject.m_IsPlaceholder) return null;
+                cur = next ?? Placeholders.BlankChild(part, cur.gameObject).transform;
             }
             return cur;
         }
