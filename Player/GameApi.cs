@@ -1,12 +1,16 @@
 // Stand-in for the game's HTTP game API (GenericClient -> CpWWWLoader -> GenericClientSettings.GameApiURL), typed:
 // the transport of stubs/GameServer (GameApiServer) with the game's request and response classes. Not rebuilt: each
 // request is read as the request class of its command; the answer is the one set for that command (On), else the
-// command's response class with its defaults.
+// command's response class with its defaults. Beside it, the endpoints the login reaches first: the game's init
+// (/ctrldispatcher, which names this address as the game API, the asset server and the sign-in service), the sign-in
+// service (/bridge/session: a session and a shared key, which this server then accepts) and the clock (/cgi-bin/json).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text;
 using SELLEVIK.Chopin;
 using Valvador.MessagePack;
 
@@ -30,6 +34,9 @@ namespace Chopin.Player
 
         public string Url { get { return Server.Url; } }
 
+        /// <summary>What the game's init answers (result 0: in service).</summary>
+        public GameInitResponseDetail GameInit { get; }
+
         /// <param name="port">0 takes any free port</param>
         public GameApi(int port = 0)
         {
@@ -42,6 +49,27 @@ namespace Chopin.Player
             request_types_ = new Dictionary<int, Type>(all_request_types_);
             Server = new Chopin.GameServer.GameApiServer(new[] { GenericClientSettings.kFixedSecurityKey }, port);
             Server.Handler = Answer;
+            GameInit = new GameInitResponseDetail { asset_server_domain = Url, session_url = Url + "bridge/session", register_url = Url + "bridge/register",
+                takeover_url = Url + "bridge/takeover", forum_url = Url + "forum", https_url = Url };
+            Server.Routes["/ctrldispatcher"] = body => AnswerGameInit();
+            Server.Routes["/bridge/session"] = body =>
+            {
+                string key = Guid.NewGuid().ToString("N");
+                lock (Server.Keys) { Server.Keys.Add(key); }
+                return Encoding.UTF8.GetBytes("{\"nativeSessionId\":\"" + Guid.NewGuid().ToString("N") + "\",\"sharedSecurityKey\":\"" + key + "\"}");
+            };
+            Server.Routes["/cgi-bin/json"] = body => Encoding.UTF8.GetBytes("{\"st\":" + DateTimeOffset.UtcNow.ToUnixTimeSeconds() + "}");
+        }
+
+        // Signed as the client checks it (CpGameInitClient's own hash of the detail).
+        byte[] AnswerGameInit()
+        {
+            GameInit.server_time = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            var client = new CpGameInitClient();
+            const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            var fields = typeof(CpGameInitClient).GetMethod("ConvertToStringDictionary", flags).Invoke(client, new object[] { GameInit });
+            var key = (string)typeof(CpGameInitClient).GetMethod("CreateHash", flags).Invoke(client, new[] { fields });
+            return SELLEVIK.Chopin.Core.CpRabbitPack.Serialize(new GameInitResponse { key = key, response = GameInit });
         }
 
         /// <summary>Sets the answer to the command of TReq.</summary>

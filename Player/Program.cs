@@ -47,7 +47,8 @@ namespace Chopin.Player
         {
             "SELLEVIK.Chopin.Core.CpResourceManager", "SELLEVIK.Chopin.Audio.CpAudioManager",
             "SELLEVIK.Chopin.Graphic.CpModelManager", "SELLEVIK.Chopin.Graphic.CpSpriteManager",
-            "SELLEVIK.Chopin.Graphic.CpSceneRenderer", "SELLEVIK.Chopin.CpUICommonManager",
+            "SELLEVIK.Chopin.Graphic.CpSceneRenderer", "SELLEVIK.Chopin.Graphic.CpTransitionEffect",
+            "SELLEVIK.Chopin.CpUICommonManager",
             "SELLEVIK.Chopin.CpServerTimeUpdater", "SELLEVIK.Chopin.CpChatClientFsm",
             "SELLEVIK.Chopin.CpAssetDownloadManager", "SELLEVIK.Chopin.CpAssetBundleLoad",
             "SELLEVIK.Chopin.CpWebApiErrorHandler", "SELLEVIK.Chopin.CpWWWLoader",
@@ -146,7 +147,8 @@ namespace Chopin.Player
 
         /// <summary>
         /// Starts the HTTP game API stand-in on 127.0.0.1, on the port the setting CHOPIN_GAME_API_PORT names
-        /// (unset or 0: any free port), and points GenericClientSettings.GameApiURL at it.
+        /// (unset or 0: any free port), and points GenericClientSettings.GameApiURL and every request to another
+        /// machine at it.
         /// </summary>
         static void StartGameApi()
         {
@@ -156,6 +158,8 @@ namespace Chopin.Player
             GameApi = new GameApi(port);
             Console.WriteLine("game api stand-in on " + GameApi.Url);
             SELLEVIK.Chopin.GenericClientSettings.GameApiURL = GameApi.Url;
+            // The addresses the game names (its init endpoint, the clock) are other machines: they go to the stand-in.
+            UnityEngine.Networking.UnityWebRequest.OffMachineRedirect = GameApi.Url;
         }
 
         /// <summary>Connects the game's WebAPI client (CpWebApiHandler.ConnectVenus) to the stand-in.</summary>

@@ -3,7 +3,8 @@
 // field "message" ({"command":{"ctrl":id},"content":{"param":{"data":base64(packed + HMAC-SHA512 + sequence)}}}),
 // checks its signature with the keys it knows, hands the command id and packed request to Handler, and answers
 // {"content":[{"msg":{"errorCode":0,"response":{"data":base64(packed + HMAC-SHA512)}}}]}, signed with the
-// request's key. The packing is the caller's.
+// request's key. The packing is the caller's. Other paths (the game's init endpoint, sign-in, clock) answer
+// through Routes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,6 +29,9 @@ namespace Chopin.GameServer
 
         /// <summary>Answers a request: command id and the packed request give the packed response.</summary>
         public Func<int, byte[], byte[]> Handler { get; set; }
+
+        /// <summary>Answers to other paths: the request body gives the reply body.</summary>
+        public Dictionary<string, Func<byte[], byte[]>> Routes { get; } = new Dictionary<string, Func<byte[], byte[]>>();
 
         public int Port { get; }
 
@@ -73,6 +77,16 @@ namespace Chopin.GameServer
 
         void Answer(HttpListenerContext context)
         {
+            Func<byte[], byte[]> route;
+            lock (Routes) { Routes.TryGetValue(context.Request.Url.AbsolutePath, out route); }
+            if (route != null)
+            {
+                var input = new MemoryStream();
+                context.Request.InputStream.CopyTo(input);
+                var output = route(input.ToArray());
+                context.Response.OutputStream.Write(output, 0, output.Length);
+                return;
+            }
             string form = new StreamReader(context.Request.InputStream).ReadToEnd();
             string message = form.Split('&').Select(p => p.Split('=')).Where(kv => kv[0] == "message").Select(kv => WebUtility.UrlDecode(kv[1])).First();
             int command;

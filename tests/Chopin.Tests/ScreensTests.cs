@@ -171,5 +171,46 @@ namespace Chopin.Tests
             Assert.Equal(4, ok_calls);
             Assert.Equal(2, cancel_calls);
         }
+
+        // Title: while the start runs the splash, the login added at boot reaches the server stand-in: the game's
+        // init names the game API and the sign-in service, then the one-time token, the sign-in (a session and a
+        // shared key), the game start (a new user's id is saved) and the game data, from then on under the shared key.
+        [Fact]
+        public void StartLogsInAgainstTheServerStandIn()
+        {
+            PlayerPrefs.DeleteAll();
+            System.IO.File.Delete(CpGameMain.GetSaveUserIdFilePath());
+            global::Chopin.Player.GameStart.Start();
+            var api = global::Chopin.Player.GameStart.GameApi;
+            try
+            {
+                api.On<GameStartRequest, GameStartResponse>(r => new GameStartResponse { userId = 4021, key = "venus-4021" });
+                var clock = System.Diagnostics.Stopwatch.StartNew();
+                CpGameLogin login = null;
+                while ((login == null || !login.IsComplete) && clock.ElapsedMilliseconds < 15000)
+                {
+                    EngineHost.Frame();
+                    System.Threading.Thread.Sleep(5);
+                    login = Object.FindObjectOfType<CpGameLogin>();
+                }
+                Assert.True(login.IsComplete);
+                Assert.Equal(new[] { typeof(GetAuthenticationTokenRequest), typeof(GameStartRequest), typeof(InitializeGameDataRequest) },
+                    api.Requests.ConvertAll(r => r.GetType()));
+                Assert.Equal(api.Url, GenericClientSettings.GameApiURL);
+                Assert.Equal(api.Server.Keys[1], GenericClientSettings.SharedSecurityKey);
+                Assert.Equal("venus-4021", GenericClientSettings.SessionKey);
+                var main = CpGameMain.GetInstance();
+                main.UserInfo.UserId = 0;
+                Assert.True(main.LoadUserId());
+                Assert.Equal(4021, main.UserInfo.UserId);
+                // The splash stops in its Main: the header ticker's text is a blank Text, not the prefab's UITickerText.
+                Assert.IsType<CpSplashSceneFsm>(main.TopScene);
+            }
+            finally
+            {
+                global::Chopin.Player.GameStart.GameServer.Dispose();
+                api.Dispose();
+            }
+        }
     }
 }

@@ -227,11 +227,23 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation Send() { return SendWebRequest(); }
         public void Abort() { if (!m_Done) { error = "Request aborted"; isNetworkError = true; m_Done = true; } }
 
+        /// <summary>
+        /// Not Unity's: the base address (http://127.0.0.1:port) that requests to any other machine go to instead,
+        /// path and query kept, as a hosts file would send them; set by the start, null sends them as addressed.
+        /// </summary>
+        public static string OffMachineRedirect { get; set; }
+
+        static string Address(string url)
+        {
+            var uri = new Uri(url);
+            return OffMachineRedirect == null || uri.IsLoopback ? url : OffMachineRedirect.TrimEnd('/') + uri.PathAndQuery;
+        }
+
         async Task Run()
         {
             try
             {
-                using (var msg = new HttpRequestMessage(new HttpMethod(method ?? kHttpVerbGET), url))
+                using (var msg = new HttpRequestMessage(new HttpMethod(method ?? kHttpVerbGET), Address(url)))
                 {
                     if (uploadHandler?.data != null)
                     {
