@@ -53,6 +53,7 @@ namespace Chopin.Player
             "SELLEVIK.Chopin.CpWebApiErrorHandler", "SELLEVIK.Chopin.CpWWWLoader",
             "SELLEVIK.Chopin.CpWebViewController", "SELLEVIK.Chopin.CpSaveSyncFsm",
             "SELLEVIK.Chopin.Script.CpScriptEngine", "SELLEVIK.Chopin.CpLuaLoad",
+            "SELLEVIK.Chopin.Graphic.CpTransitionEffect",
             "SELLEVIK.Chopin.CpGameMain",
         };
 

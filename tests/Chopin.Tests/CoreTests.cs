@@ -141,6 +141,8 @@ namespace Chopin.Tests
                 Assert.NotNull(main.GetComponent<CpGameLogin>());
                 Assert.Equal(1, main.SceneStackCount);
                 Assert.IsType<CpSplashSceneFsm>(main.TopScene);
+                // ... which runs: Splash made its UI from its prefab, set it up and opened it.
+                Assert.True(((CpSplashSceneFsm)main.TopScene).SplashUI.gameObject.activeSelf);
             }
             finally
             {

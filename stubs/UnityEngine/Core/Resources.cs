@@ -113,8 +113,39 @@ namespace UnityEngine
             var c = (Component)Cloner.New(type);
             go.AttachComponent(c);
             Fill(c, go, depth);
+            // A button made in the editor draws with the Image beside it.
+            if (c is UI.Selectable s && s.targetGraphic == null) s.targetGraphic = (UI.Graphic)go.GetComponent(typeof(UI.Image));
             Lifecycle.OnAdded(c);
             return c;
+        }
+
+        static readonly Dictionary<Type, Dictionary<FieldInfo, Type>> s_Casts = new Dictionary<Type, Dictionary<FieldInfo, Type>>();
+
+        // The subclass the holder's code casts a reference to (ldfld f, then isinst or castclass): what the prefab held there.
+        static Type CastType(Type host, FieldInfo f)
+        {
+            if (!s_Casts.TryGetValue(host, out var casts))
+            {
+                s_Casts[host] = casts = new Dictionary<FieldInfo, Type>();
+                const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+                for (var t = host; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                    foreach (var m in t.GetMethods(all))
+                    {
+                        var il = m.GetMethodBody()?.GetILAsByteArray();
+                        for (int i = 0; il != null && i + 10 <= il.Length; i++)
+                        {
+                            if (il[i] != 0x7B || (il[i + 5] != 0x74 && il[i + 5] != 0x75)) continue;
+                            try
+                            {
+                                var field = t.Module.ResolveField(BitConverter.ToInt32(il, i + 1));
+                                var cast = t.Module.ResolveType(BitConverter.ToInt32(il, i + 6));
+                                if (field.FieldType != cast && field.FieldType.IsAssignableFrom(cast) && !cast.IsAbstract) casts[field] = cast;
+                            }
+                            catch (Exception) { }
+                        }
+                    }
+            }
+            return casts.TryGetValue(f, out var c) ? c : null;
         }
 
         static void Fill(object target, GameObject host, int depth)
@@ -122,7 +153,7 @@ namespace UnityEngine
             foreach (var f in Cloner.SerializedFields(target.GetType()))
             {
                 if (f.DeclaringType.Assembly == typeof(Object).Assembly) continue;
-                var ft = f.FieldType;
+                var ft = CastType(target.GetType(), f) ?? f.FieldType;
                 var v = f.GetValue(target);
                 if (v != null && !(v is Object o && !o)) continue;
                 object blank = null;
