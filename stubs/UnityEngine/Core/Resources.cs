@@ -124,8 +124,9 @@ namespace UnityEngine
         // The subclass the holder's code casts a reference to (ldfld f, then isinst or castclass): what the prefab held there.
         static Type CastType(Type host, FieldInfo f)
         {
-            if (!s_Casts.TryGetValue(host, out var casts))
+            lock (s_Casts)
             {
+                if (s_Casts.TryGetValue(host, out var casts)) return casts.TryGetValue(f, out var known) ? known : null;
                 s_Casts[host] = casts = new Dictionary<FieldInfo, Type>();
                 const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
                 for (var t = host; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
@@ -144,8 +145,8 @@ namespace UnityEngine
                             catch (Exception) { }
                         }
                     }
+                return casts.TryGetValue(f, out var c) ? c : null;
             }
-            return casts.TryGetValue(f, out var c) ? c : null;
         }
 
         static void Fill(object target, GameObject host, int depth)
