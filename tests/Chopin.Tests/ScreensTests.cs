@@ -175,6 +175,8 @@ namespace Chopin.Tests
         // Title: while the start runs the splash, the login added at boot reaches the server stand-in: the game's
         // init names the game API and the sign-in service, then the one-time token, the sign-in (a session and a
         // shared key), the game start (a new user's id is saved) and the game data, from then on under the shared key.
+        // The splash then starts the title, which pushes the asset download; that stops at unpacking the game's
+        // encrypted Lua pack (CpAesDecryptor has no key), before the master data step and home.
         [Fact]
         public void StartLogsInAgainstTheServerStandIn()
         {
@@ -203,8 +205,10 @@ namespace Chopin.Tests
                 main.UserInfo.UserId = 0;
                 Assert.True(main.LoadUserId());
                 Assert.Equal(4021, main.UserInfo.UserId);
-                // The splash stops in its Main: the header ticker's text is a blank Text, not the prefab's UITickerText.
-                Assert.IsType<CpSplashSceneFsm>(main.TopScene);
+                for (int i = 0; i < 300 && !(main.TopScene is CpAssetDownloadSceneFsm); i++) EngineHost.Frame();
+                Assert.Equal(2, main.SceneStackCount);
+                Assert.IsType<CpAssetDownloadSceneFsm>(main.TopScene);
+                Assert.Contains("1 : Title", main.DumpSceneStack);
             }
             finally
             {
