@@ -6,6 +6,8 @@ namespace SELLEVIK.Chopin
         public enum CpComplete { Do = 1 }
         /// <summary>Result codes of the forum password API: empty is success, err7 a character outside half-width alphanumerics, err8 a length outside 8 to 12.</summary>
         public enum Error { empty = 0, buzinsyo_err7 = 7, buzinsyo_err8 = 8 }
+        /// <summary>A result code of the web API that asks the client to drop what it holds (value a guess: no file gives it).</summary>
+        public enum ApiResultCode { CACHE_INVALIDATION = 900 }
 
         public static string AppStoreUrl
         {

@@ -280,6 +280,12 @@ namespace SELLEVIK.Chopin
         /// <summary>アイコン</summary>
         public CpItemIcon ItemICon { get { return item_icon_; } }
 
+        /// <summary>Shows the thumbnail hidden while it loaded.</summary>
+        public void ViewDelay()
+        {
+            item_icon_.ItemImageActive(true);
+        }
+
         /// <summary>リソース読み込みをキャンセルする</summary>
         public void CancelLoadSprite()
         {

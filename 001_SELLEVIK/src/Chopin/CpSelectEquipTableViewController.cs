@@ -71,8 +71,9 @@ namespace SELLEVIK.Chopin
 
 
         /// <summary> データをセットする</summary>
-        public void SetRecord(List<CpEquipmentStatusInfo> list, int max_select = 0)
+        public void SetRecord(List<CpEquipmentStatusInfo> list, int max_select = 0, int default_view_type_index = 0)
         {
+            current_view_type_index_ = default_view_type_index;
             // Zero or less means no limit; SetSelectedIndex only greys rows when this is positive.
             max_select_ = max_select;
 
@@ -115,6 +116,14 @@ namespace SELLEVIK.Chopin
             {
                 TableView.ReLayout();
             }
+        }
+
+        /// <summary>What the rows show (the list's view switch: 0 ability, 1 status, 2 attribute).</summary>
+        private int current_view_type_index_ = 0;
+
+        public void SetViewTypeIndex(int index)
+        {
+            current_view_type_index_ = index;
         }
 
         /// <summary> UI マネージャから常に呼ばれている</summary>

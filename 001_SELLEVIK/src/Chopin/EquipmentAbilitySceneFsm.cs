@@ -205,21 +205,20 @@ namespace SELLEVIK.Chopin
                     if (tutorial_step_count_ == 0)
                     {
                         SetButtonEvents();
-                        // The touch callback reports progress and then swaps the open mask to the
+                        // The button callback reports progress and then swaps the open mask to the
                         // next step rather than pushing a second mask scene.
-                        fsm_.PushScene( "TutorialMask", new CpTutorialMaskFsm.ParamData( 131, fade: true,
-                                        touch_callback: () =>
+                        fsm_.PushScene( "TutorialMask", new CpTutorialMaskFsm.ParamData( 131,
+                                        button_callback: () =>
                                         {
                                             fsm_.TutorialProgressFsm.Request( TutorialProgress.EquipmentAbility, callback: null );
 
                                             CpTutorialMaskFsm mask_fsm = MonoBehaviour.FindObjectOfType<CpTutorialMaskFsm>();
-                                            mask_fsm.ChangeTutorialNo( new CpTutorialMaskFsm.ParamData( 132, fade: false,
-                                                    touch_callback: () =>
+                                            mask_fsm.ChangeTutorialNo( new CpTutorialMaskFsm.ParamData( 132,
+                                                    button_callback: () =>
                                                     {
                                                         DeleteTutorialPopup();
-                                                    },
-                                                change_pop_up: true ), no_op_transition: true );
-                                        }, change_pop_up: true ), fade: false );
+                                                    } ) );
+                                        } ) );
                     }
                     else
                     {
@@ -271,13 +270,13 @@ namespace SELLEVIK.Chopin
             private void GameCycleTutorialPopUp()
             {
 
-                fsm_.PushScene("TutorialMask", new CpTutorialMaskFsm.ParamData( 133, fade: true,
-                    touch_callback: () => {
+                fsm_.PushScene("TutorialMask", new CpTutorialMaskFsm.ParamData( 133,
+                    button_callback: () => {
                         fsm_.TutorialProgressFsm.Request( TutorialProgress.EquipmentAbilityEnd , callback: null );
 
                         CpTutorialMaskFsm mask_fsm = MonoBehaviour.FindObjectOfType<CpTutorialMaskFsm>();
-                        mask_fsm.ChangeTutorialNo( new CpTutorialMaskFsm.ParamData( 112, fade: true,
-                            touch_callback: () =>
+                        mask_fsm.ChangeTutorialNo( new CpTutorialMaskFsm.ParamData( 112,
+                            button_callback: () =>
                             {
                                 // The pop is guarded because the mask may already be gone when
                                 // this callback runs.
@@ -288,10 +287,8 @@ namespace SELLEVIK.Chopin
                                 fsm_.ShowTutorialPopup( "TUTORIAL_GAME_CYCLE", ()=>{
                                     fsm_.StartCoroutine( ShowSecondDialog() );
                                 } );
-                            },
-                            change_pop_up: true ), no_op_transition: true );
-                    },
-                    change_pop_up: true ), fade: false );
+                            } ) );
+                    } ) );
             }
 
 
@@ -308,7 +305,7 @@ namespace SELLEVIK.Chopin
                         fsm_.PopScene();
                         fsm_.PopScene();
                     }, false);
-                }, button_name: "ホームへ" );
+                }, btn_label: "ホームへ" );
             }
         }
 
