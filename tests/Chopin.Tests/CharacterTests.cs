@@ -38,11 +38,32 @@ namespace Chopin.Tests
             master.JobStatusTypeDetailTable.AddData(new JobStatusTypeDetailTable.JobStatusTypeDetailData { level_ = 1, parameter_type_ = (int)EnumDefine.JOB_STATUS_PARAMETER_TYPE.HP, growth_value_ = 40 });
             master.JobStatusTypeDetailTable.AddData(new JobStatusTypeDetailTable.JobStatusTypeDetailData { level_ = 1, parameter_type_ = (int)EnumDefine.JOB_STATUS_PARAMETER_TYPE.STR, growth_value_ = 7 });
             master.JobAbilityTable = new JobAbilityTable();
+            int command = (int)EnumDefine.ABILITY_TYPE.COMMAND;
+            master.JobAbilityTable.AddData(new JobAbilityTable.JobAbilityData { job_ability_id_ = 31, job_id_ = 1, job_level_ = 1, ability_id_ = 901, ability_type_ = command });
+            master.JobAbilityTable.AddData(new JobAbilityTable.JobAbilityData { job_ability_id_ = 32, job_id_ = 1, job_level_ = 5, ability_id_ = 902, ability_type_ = command });
             master.TribeSurfaceTable = new TribeSurfaceTable();
             master.TribeSurfaceTable.AddData(new TribeSurfaceTable.TribeSurfaceData { surface_id_ = 12, main_r_ = 255, main_g_ = 0, main_b_ = 0, sub_r_ = 0, sub_g_ = 255, sub_b_ = 0 });
+            master.AbilityTable = new AbilityTable();
+            master.AbilityTable.AddData(new AbilityTable.AbilityData(new AbilityCommandTable.AbilityCommandData { ability_command_id_ = 901, ability_install_group_ = 1 }));
+            master.AbilityTable.AddData(new AbilityTable.AbilityData(new AbilityCommandTable.AbilityCommandData { ability_command_id_ = 902, ability_install_group_ = 2 }));
+            master.AbilityInstallTable = new AbilityInstallTable();
+            master.AbilityInstallTable.AddData(new AbilityInstallTable.AbilityInstallData { ability_install_group_ = 1, job_id_ = 1 });
+            master.AbilityInstallTable.AddData(new AbilityInstallTable.AbilityInstallData { ability_install_group_ = 2, job_id_ = 2 });
+            // every other table empty, as the unpacked master data holds them all
+            foreach (var table in typeof(CpMasterData).GetProperties())
+            {
+                if (table.CanWrite && table.GetValue(master) == null && table.PropertyType.Name.EndsWith("Table") && table.PropertyType.GetConstructor(System.Type.EmptyTypes) != null)
+                    table.SetValue(master, System.Activator.CreateInstance(table.PropertyType));
+            }
+            foreach (var table in typeof(CpModelResourceTableAccessor).GetProperties())
+                table.SetValue(null, System.Activator.CreateInstance(table.PropertyType));
             // a new user once the tables are there
             typeof(CpGameMain).GetField("user_info_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game_main, new CpUserInfo());
+            // as CpGameMain joins them at its start
             CpStatusCalculator.Instance.GameMain = game_main;
+            CpEquipmentBuilder.Instance.GameMain = game_main;
+            CpCharacterModelContainer.Instance.GameMain = game_main;
+            CpCharacterModelFactory.MasterData = master;
             return game_main;
         }
 
@@ -137,7 +158,28 @@ namespace Chopin.Tests
             Assert.False(sword.HaveMaterialsForLimitbreak);
         }
 
-        // 4. Ability composition: a material hands on its ability when the user owns the items its attribute and rarity need.
+        // 4. Abilities: the ability list offers the user's abilities that the character's main job can set (the install
+        // table), and the job's own command abilities open as the job level reaches theirs.
+        [Fact]
+        public void AbilityListOffersWhatTheMainJobCanSetAndJobAbilitiesOpenWithTheJobLevel()
+        {
+            var user = GameMain().UserInfo;
+            int command = (int)EnumDefine.ASSET_CATEGORY.COMMAND_ABILITY;
+            user.AbilityContainer.ImportFromJSON(new Dictionary<string, object> { { "list", new List<object> {
+                new Dictionary<string, object> { { "uaid", 71UL }, { "acid", command }, { "aid", 901 } },
+                new Dictionary<string, object> { { "uaid", 72UL }, { "acid", command }, { "aid", 902 } } } } });
+            var chara = new CpCharaSaveFormat("abilities");
+            chara.MainJobId.Value = 1;
+
+            var offered = user.AbilityContainer.GetAbilities(EnumDefine.ASSET_CATEGORY.COMMAND_ABILITY, chara.MainJob.JobId, 0);
+            Assert.Equal(new ulong[] { 71 }, offered.ConvertAll(a => a.UserAbilityId));
+
+            var opened = chara.MainJob.GetAvailableCommandList(); // level 1: the level 5 ability is not open yet
+            Assert.Equal(new[] { 31 }, opened.ConvertAll(a => a.JobAbilityId));
+            Assert.Equal(901, opened[0].AbilityId);
+        }
+
+        // Ability composition: a material hands on its ability when the user owns the items its attribute and rarity need.
         [Fact]
         public void AbilityCompositionMaterialNeedsAnAbilityAndTheInheritanceItems()
         {
@@ -176,7 +218,78 @@ namespace Chopin.Tests
             Assert.Equal(new CharacterStatus().Hp, chara.JobStatus.Hp);
         }
 
-        // 6. Character make: the palette colours of the avatar's choice, from the tribe surface table.
+        sealed class BuildListener : ICpCharacterModelBuilderListener
+        {
+            public int Done, Failed;
+            public void OnComplete_CharacterModelBuild(object user_data) { Done++; }
+            public void OnFaild_CharacterModelBuild(object user_data) { Failed++; }
+        }
+
+        // 6. Closet and character make: the look a character shows (a looks item over the worn one, a hidden slot empty)
+        // becomes its model's build info, and the model builder's adapters build it with the avatar's palette colours.
+        [Fact]
+        public void ChosenLooksAreBuiltIntoTheCharacterModelWithThePaletteColours()
+        {
+            var main = GameMain();
+            var user = main.UserInfo;
+            user.EquipmentContainer.ImportFromJSON(new Dictionary<string, object> { { "list", new List<object> {
+                Item(1, kSword), Item(2, kSword), Item(3, kHelm), Item(4, kSword) } } });
+            var chara = user.CurrentCharacter;
+            chara.EquipmentInfo.HeadId = 2;
+            chara.EquipmentLooksInfo.HeadId = 3;
+            chara.EquipmentInfo.ArmorId = 4;
+            chara.EquipmentInfo.MainWeaponId = 1;
+            chara.EquipmentLooksInfo.IsInvisibleMainWeapon = true;
+            chara.AvatarInfo.HairPalette = 12;
+
+            var info = CpCharacterModelContainer.Instance.CreateModelBuildInfo(chara);
+            Assert.Equal(kHelm, info.EquipmentIdInfo.HeadEquipmentId);
+            Assert.Equal(kSword, info.EquipmentIdInfo.ArmorEquipmentId);
+            Assert.Equal(0, info.EquipmentIdInfo.MainWeaponEquipmentId);
+
+            var builder = (CpCharacterModelBuilder)CpCharacterModelFactory.CreateCharacterModelBuilder(
+                CpCharacterModelFactory.BuilderType.Equipment, "chara", "Root", Resources.Load<RuntimeAnimatorController>("Test/Controller"));
+            var listener = new BuildListener();
+            Assert.True(builder.RequestReload(info, null, listener));
+            Assert.Equal(1, listener.Done);
+            Assert.Equal(Color.red, builder.MainHairColor);
+            Assert.Equal(Color.green, builder.SubHairColor);
+            Assert.Equal(kHelm, builder.EquipmentIdInfo.HeadEquipmentId);
+            Assert.Equal(12, builder.AvatarInfo.HairPalette);
+        }
+
+        // The closet puts a set on through CpEquipmentBuilder: the worn mark moves from the old item to the new one,
+        // a simulation only stores the id, no callback changes nothing, and removing empties the slot.
+        [Fact]
+        public void EquipmentBuilderMovesTheWornMarkWhenASlotChanges()
+        {
+            var user = GameMain().UserInfo;
+            user.EquipmentContainer.ImportFromJSON(new Dictionary<string, object> { { "list", new List<object> { Item(1, kSword), Item(2, kSword) } } });
+            var items = user.EquipmentContainer.List;
+            var builder = CpEquipmentBuilder.Instance;
+            ulong slot = 0;
+
+            Assert.True(builder.ChangeEquipment(0, 1, slot, id => slot = id));
+            Assert.Equal(1UL, slot);
+            Assert.True(items[0].IsEquiped);
+            builder.ChangeEquipment(0, 2, slot, id => slot = id);
+            Assert.Equal(2UL, slot);
+            Assert.False(items[0].IsEquiped);
+            Assert.True(items[1].IsEquiped);
+
+            builder.ChangeEquipment(0, 1, slot, id => slot = id, null, true);
+            Assert.Equal(1UL, slot);
+            Assert.False(items[0].IsEquiped);
+            Assert.False(builder.ChangeEquipment(0, 2, slot, null));
+            Assert.Equal(1UL, slot);
+
+            items[0].IsEquiped = true;
+            Assert.True(builder.RemoveEquipment(0, slot, id => slot = id));
+            Assert.Equal(0UL, slot);
+            Assert.False(items[0].IsEquiped);
+        }
+
+        // Character make: the palette colours of the avatar's choice, from the tribe surface table.
         [Fact]
         public void CharacterMakeReadsPaletteColoursOfTheAvatar()
         {
@@ -194,21 +307,74 @@ namespace Chopin.Tests
             Assert.Equal(Color.white, eye);
         }
 
-        // 7. Selling: the automatic choice takes the lowest rarity first and leaves favourites and worn items alone.
+        // 7. Selling: the sell list leaves worn items out, the automatic choice is selected and priced by the sell scene's
+        // rule, and the confirmation shows the count and the price and hands on its OK.
         [Fact]
-        public void SellAutoSelectionSkipsFavouritesAndWornItems()
+        public void SellSelectionListsUnwornItemsAndTheConfirmationShowsTheirPrice()
         {
             var user = GameMain().UserInfo;
             user.EquipmentContainer.ImportFromJSON(new Dictionary<string, object> { { "list", new List<object> {
                 Item(1, kHelm), Item(2, kSword, 0, true), Item(3, kSword), Item(4, kSword) } } });
             var items = user.EquipmentContainer.List;
             items[3].IsEquiped = true;
+            var scene = new GameObject("SellItem").AddComponent<CpSellItemSceneFsm>();
+            // the list's cells, as the blacksmith menu queues them
+            GameObjectCacher.GetInstance().AddInstantiateQue(Resources.Load<GameObject>("Test/SellCell"), CpSelectEquipTableViewController.CellKey, 1);
+            var select = Resources.Load<SELLEVIK.SERVANT.CpSellItemSelect>("Test/SellSelect");
+            int price = -1;
+
+            select.SetUp(items, 4, 100, () => price = scene.CalcSellCost(select.SelectedMaterials), 4, 100);
+            Assert.Equal(new ulong[] { 1, 2, 3 }, select.EquipmentList.ConvertAll(x => x.UserEquipmentId));
+            Assert.Equal(0, price);
+
+            var auto = new CpAutoSelectInfo { max_rarity_ = EnumDefine.RARITY.S, only_1_level_ = false, only_adaman_ = false };
+            select.SelectMaterials(auto.AutoSelectMaterial(null, null, select.EquipmentList, 10));
+            Assert.Equal(new ulong[] { 3, 1 }, select.SelectedMaterials.ConvertAll(x => x.UserEquipmentId));
+            Assert.Equal(100 + 300, price); // rarity 1 and rarity 2 at level 1
+
+            // the confirmation popup as its prefab holds it: its named parts
+            var template = new GameObject("SellConfirm");
+            template.SetActive(false);
+            foreach (var name in new[] { "notice_text_var", "item_count_var", "item_max_count_var", "cost_var" })
+                new GameObject(name).AddComponent<UnityEngine.UI.Text>().transform.SetParent(template.transform);
+            foreach (var name in new[] { "close_btn_var", "btn_cancel_var", "btn_ok_var" })
+                new GameObject(name).AddComponent<UnityEngine.UI.Button>().transform.SetParent(template.transform);
+            foreach (var name in new[] { "get_item_var", "ItemIcon_locator" })
+                new GameObject(name).transform.SetParent(template.transform);
+            var prefab = template.AddComponent<SELLEVIK.SERVANT.CpSellItemConfirm>();
+            var type = typeof(SELLEVIK.SERVANT.CpSellItemConfirm);
+            type.GetField("item_icon_base_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(prefab, Resources.Load<CpItemIcon>("Test/ItemIcon"));
+            type.GetField("thumbs", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(prefab, new GameObject[0]);
+            var confirm_object = Object.Instantiate(template);
+            confirm_object.SetActive(true);
+            var confirm = confirm_object.GetComponent<SELLEVIK.SERVANT.CpSellItemConfirm>();
+            int ok = 0;
+            confirm.OnClickOKEvent += () => ok++;
+
+            confirm.SetUp(select.SelectedMaterials, 4, 100, price);
+            string Text(string name) => confirm_object.transform.Find(name).GetComponent<UnityEngine.UI.Text>().text;
+            Assert.Equal("400", Text("cost_var"));
+            Assert.Equal("4", Text("item_count_var"));
+            Assert.Equal("100", Text("item_max_count_var"));
+            confirm_object.transform.Find("btn_ok_var").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(1, ok);
+        }
+
+        // Selling: the automatic choice by itself leaves worn items alone, keeps to the rarity cap and stops at the count asked for.
+        [Fact]
+        public void SellAutoSelectionSkipsWornItemsAndKeepsToRarityAndCount()
+        {
+            var user = GameMain().UserInfo;
+            user.EquipmentContainer.ImportFromJSON(new Dictionary<string, object> { { "list", new List<object> {
+                Item(1, kHelm), Item(2, kSword), Item(3, kSword) } } });
+            var items = user.EquipmentContainer.List;
+            items[1].IsEquiped = true;
             var auto = new CpAutoSelectInfo { max_rarity_ = EnumDefine.RARITY.S, only_1_level_ = false, only_adaman_ = false };
 
-            var chosen = auto.AutoSelectMaterial(null, null, items, 10);
-
-            Assert.Equal(new ulong[] { 3, 1 }, chosen.ConvertAll(x => x.UserEquipmentId));
+            Assert.Equal(new ulong[] { 3, 1 }, auto.AutoSelectMaterial(null, null, items, 10).ConvertAll(x => x.UserEquipmentId));
             Assert.Single(auto.AutoSelectMaterial(null, null, items, 1));
+            auto.max_rarity_ = EnumDefine.RARITY.D; // rarity 1: the helm (rarity 2) is left
+            Assert.Equal(new ulong[] { 3 }, auto.AutoSelectMaterial(null, null, items, 10).ConvertAll(x => x.UserEquipmentId));
         }
     }
 }
