@@ -18,10 +18,10 @@ namespace SELLEVIK.Chopin
 				// The model is turned 180° around Y so it faces the camera.
 				model.Character.transform.localRotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
 				// The scale depends on tribe: ORIGIN 200, COSSET 300, others 250.
-				if (model.AvatarInfo.Tribe == (int)CpDefine.TRIBE.ORIGIN)
+				if (model.AvatarInfo.Tribe == (int)EnumDefine.TRIBE.ORIGIN)
 				{
                     model.Character.transform.localScale = new Vector3(200f, 200f, 200f);
-				} else if (model.AvatarInfo.Tribe == (int)CpDefine.TRIBE.COSSET) {
+				} else if (model.AvatarInfo.Tribe == (int)EnumDefine.TRIBE.COSSET) {
 					model.Character.transform.localScale = new Vector3(300f, 300f, 300f);
 				} else {
 					model.Character.transform.localScale = new Vector3(250f, 250f, 250f);

@@ -41,6 +41,8 @@ namespace SELLEVIK.Chopin
             GALKA,
             /// <summary>ミスラ</summary>
             MITHRA,
+            ORIGIN,
+            COSSET,
         }
 
         /// <summary>
