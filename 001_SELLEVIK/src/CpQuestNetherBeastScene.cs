@@ -391,7 +391,7 @@ namespace SELLEVIK
 					if(response == null) {
 						fsm_.ShowCommonPopS1Btn(fsm_.GetNetworkErrMsg() , ()=>{Fsm.SendEvent((int)StateEvent.Error);}, "ＯＫ");
 					} 
-					else if(response.result == RESPONSE_RESULT.SUCCESS || response.result == RESPONSE_RESULT.CONNECT_CROQUIS_NEINVETABLE || response.result == RESPONSE_RESULT.CONNECT_CROQUIS_MAINTENANCE) 
+					else if(response.result == (int)ApiResult.SUCCESS || response.result == (int)ApiResult.CONNECT_CROQUIS_NEINVETABLE || response.result == (int)ApiResult.CONNECT_CROQUIS_MAINTENANCE) 
 					{
 						CpUserInfo user_info = fsm_.GetGameMain().UserInfo;
 						user_info.StaminaContainer.ImportData(response.userStaminaList);
@@ -601,7 +601,7 @@ namespace SELLEVIK
                     {
                         fsm_.ShowCommonPopS1Btn(fsm_.GetNetworkErrMsg(), () => { Fsm.SendEvent((int)StateEvent.Error); }, "ＯＫ");
                     }
-                    else if (response.result != RESPONSE_RESULT.SUCCESS)
+                    else if (response.result != (int)ApiResult.SUCCESS)
                     {
                         fsm_.ShowCommonPopS1Btn(response.detail, () => { Fsm.SendEvent((int)StateEvent.Error); }, "ＯＫ");
                     }
@@ -641,7 +641,7 @@ namespace SELLEVIK
 					for(int i = 0, size = recovery_medicine_info_list.Count;i < size;++i)
 					{
 						CpQuestRecoveryMedicineInfo recovery_medicine_info =
-							new CpQuestRecoveryMedicineInfo(recovery_medicine_info_list[i]);
+							new CpQuestRecoveryMedicineInfo(new ItemStatusInfo(recovery_medicine_info_list[i].RecoveryMedicineId, recovery_medicine_info_list[i].PossessionCount, EnumDefine.ASSET_CATEGORY.RECOVERY_MEDICINE));
 						// A NetherBeastTypeId of 0 marks an item that works in every area.
 						// Otherwise the item's type must equal the selected area's type. For
 						// example, with area type 3, items of type 0 and type 3 are kept and an
@@ -766,11 +766,11 @@ namespace SELLEVIK
 				{
 					CpQuestNetherBeastScene fsm = Owner as CpQuestNetherBeastScene;
 
-					CpQuestDetailScene.CpSceneStartInfo scene_start_parameter = new CpQuestDetailScene.CpSceneStartInfo();
+					CpQuestDetailScene.SceneParameter scene_start_parameter = new CpQuestDetailScene.SceneParameter();
 					// The pushed detail scene calls back through CancelCallback, and that returns
 					// the flow to DungeonSelect.
 					scene_start_parameter.SelectedDungeonId = fsm.SelectedNbDungeonInfo.DungeonData.WorldDungeonId;
-					scene_start_parameter.CancelCallback = () => {
+					scene_start_parameter.CancelCallback = (result) => {
 						Fsm.SendEvent ((int)StateEvent.Finished);
 					};
 					

@@ -86,7 +86,7 @@ namespace SELLEVIK.Chopin
 			dungeon_name_.text = info_.DungeonData.WorldDungeonName;
 
 			//エリアボスは特徴を表示
-			if(info_.DungeonData.Type == (int)BossNetherBeastBattleType.AREA_BOSS)
+			if(info_.DungeonData.Type == (int)EnumDefine.WORLD_DUNGEON_TYPE.BOSS)
 			{
 				dungeon_attribute_icon_.gameObject.SetActive(false);
 				dungeon_adv_icon_.gameObject.SetActive(true);
