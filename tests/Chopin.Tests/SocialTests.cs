@@ -312,5 +312,242 @@ namespace Chopin.Tests
             room.ClearBuffer();
             Assert.Empty(room.GetMessageBuffer());
         }
+
+        static object Field(object owner, string name)
+        {
+            return owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
+        }
+
+        // The game's WebAPI handler on the game main, connected over TCP to the server stand-in.
+        static CpWebApiHandler ConnectTcp(Chopin.GameServer.GameServer server, string user_id)
+        {
+            var go = new UnityEngine.GameObject("GameMain");
+            go.AddComponent<CpWebApiErrorHandler>();
+            var handler = go.AddComponent<CpWebApiHandler>();
+            handler.Protocol = server.Url("chopin", "");
+            handler.UserId = user_id;
+            bool connected = false;
+            handler.ConnectVenus(() => connected = true);
+            Pump(() => connected);
+            return handler;
+        }
+
+        static Dictionary<string, object> Ranked(long user_id, string name, int score, int rank)
+        {
+            return new Dictionary<string, object> { { "user_id", user_id }, { "nickname", name }, { "score", score }, { "rank", rank }, { "jobId", 1 } };
+        }
+
+        // Ranking: the world ranking asks the server over TCP for the segments (one's own total
+        // segment among them), then for the ranking of one's own segment with the "myself" flag,
+        // and gets the list around one's own place.
+        [Fact]
+        public void RankingListAroundOnesOwnPlaceComesOverTheTcpWebApi()
+        {
+            UnityEngine.EngineHost.Reset();
+            using (var server = new Chopin.GameServer.GameServer("YOUR_HMAC_SECRET_KEY_PLACEHOLDER"))
+            {
+                var asked = new List<(byte Command, IDictionary<object, object> Param)>();
+                server.Handler = (id, param) =>
+                {
+                    lock (asked) { asked.Add((id, param)); }
+                    if (id == GetRankingSegmentRequest.CommandID)
+                        return new Dictionary<string, object> { { "result", 0 }, { "myTotalRankingSegmentId", 3 }, { "myJobRankingSegmentId", 4 },
+                            { "rankingSegmentList", new List<object> { new Dictionary<string, object> { { "ranking_segment_id", 5 }, { "description", "gold" } } } } };
+                    return new Dictionary<string, object> { { "result", 0 }, { "description", "copper" }, { "before_start_ranking", 21 }, { "next_start_ranking", 31 },
+                        { "rankingList", new List<object> { Ranked(8, "above", 900, 25), Ranked(7, "me", 880, 26) } } };
+                };
+                ConnectTcp(server, "7");
+
+                GetRankingSegmentResponse segments = null;
+                new CpGetRankingSegmentClient().DoRequest(r => segments = r, 1);
+                Pump(() => segments != null);
+                Assert.Equal((3, 5), (segments.myTotalRankingSegmentId, Assert.Single(segments.rankingSegmentList).ranking_segment_id));
+
+                GetRankingResponse ranking = null;
+                new CpGetRankingClient().DoRequest(r => ranking = r, 1, segments.myTotalRankingSegmentId, 0, 1, 0, 0);
+                Pump(() => ranking != null);
+                var sent = asked[1].Param;
+                Assert.Equal((GetRankingRequest.CommandID, 3, 1), (asked[1].Command, Convert.ToInt32(sent["ranking_segment_id"]), Convert.ToInt32(sent["myself_flg"])));
+                Assert.Equal("copper", ranking.description);
+                Assert.Equal(new[] { ("above", 25), ("me", 26) }, ranking.rankingList.ConvertAll(r => (r.nickname, r.rank)));
+                Assert.Equal((21, 31), (ranking.before_start_ranking, ranking.next_start_ranking));
+            }
+            UnityEngine.EngineHost.Reset();
+        }
+
+        // Ranking: without a connection the client answers null at once and sends nothing.
+        [Fact]
+        public void RankingWithoutAConnectionAnswersNullAtOnce()
+        {
+            UnityEngine.EngineHost.Reset();
+            using (var server = new Chopin.GameServer.GameServer("YOUR_HMAC_SECRET_KEY_PLACEHOLDER"))
+            {
+                var handler = ConnectTcp(server, "7");
+                handler.DisconnectVenus();
+                Pump(() => handler.VenusClient.IsDisconnected);
+                bool answered = false;
+                GetRankingResponse ranking = new GetRankingResponse();
+                new CpGetRankingClient().DoRequest(r => { answered = true; ranking = r; }, 1, 3, 0, 1, 0, 0);
+                Assert.True(answered);
+                Assert.Null(ranking);
+                Assert.Empty(server.Requests);
+            }
+            UnityEngine.EngineHost.Reset();
+        }
+
+        // The user search screen's prefab parts that its Main state reads: a table background
+        // for each tab and the three tab buttons.
+        static void UserSearchPrefab()
+        {
+            var ui = UnityEngine.Resources.Load<UnityEngine.GameObject>("Scene/UserSearch").GetComponent<CpUserSearchSceneFsm>().FollowListUIBase;
+            var backgrounds = (List<UnityEngine.RectTransform>)Field(ui, "table_background_list_");
+            var tab = (CpTab)Field(ui, "follow_tab_");
+            var buttons = new UnityEngine.UI.Button[3];
+            for (int i = 0; i < 3; i++)
+            {
+                backgrounds.Add(new UnityEngine.GameObject("background" + i).AddComponent<UnityEngine.RectTransform>());
+                var button = new UnityEngine.GameObject("tab" + i);
+                button.AddComponent<UnityEngine.RectTransform>();
+                buttons[i] = button.AddComponent<UnityEngine.UI.Button>();
+            }
+            tab.tab_buttons_ = buttons;
+        }
+
+        // Users: the user search screen opens on the recommended users (latest login first); on
+        // the search tab, an id typed in is looked up with the user detail and the found user
+        // is listed.
+        [Fact]
+        public void UserSearchListsRecommendedUsersAndFindsAUserById()
+        {
+            UnityEngine.EngineHost.Reset();
+            Chopin.Player.GameStart.Start();
+            try
+            {
+                using (var api = new GameApi())
+                {
+                    api.Connect();
+                    api.On<ReccomendedUserListRequest, ReccomendedUserListResponse>(r => new ReccomendedUserListResponse { userList = {
+                        new ResponseUsersList { user_id = 11, user_name = "early", last_login_date = 100 },
+                        new ResponseUsersList { user_id = 12, user_name = "late", last_login_date = 200 } } });
+                    api.On<UserDetailRequest, UserDetailResponse>(r => new UserDetailResponse { userList = { Detail(r.userIdList[0], "found", 0) } });
+                    UserSearchPrefab();
+                    UnityEngine.EngineHost.RunFrames(2);
+                    var main = CpGameMain.GetInstance();
+                    main.UserInfo.UserId = 5;
+                    main.FollowUpdateListFlg = true;
+                    main.PushScene("UserSearch", null);
+                    var scene = (CpUserSearchSceneFsm)null;
+                    Pump(() => (scene = main.TopScene as CpUserSearchSceneFsm) != null && scene.ReccomendedList != null);
+                    Assert.Equal(new long[] { 12, 11 }, scene.ReccomendedList.ConvertAll(f => f.UserId));
+
+                    var ui = scene.FollowListUi;
+                    ((CpTab)Field(ui, "follow_tab_")).tab_buttons_[(int)CpUserSearch.FOLLOW_TAB_INDEX.SEARCH].onClick.Invoke();
+                    ((UnityEngine.UI.InputField)Field(ui, "input_field_")).text = "42";
+                    ((UnityEngine.UI.Button)Field(ui, "search_btn_var")).onClick.Invoke();
+                    Pump(() => Field(ui, "info_list_") is List<FollowerInfo> found && found.Count == 1 && found[0].UserId == 42);
+                    Assert.Equal(new List<long> { 42 }, ((UserDetailRequest)api.Requests.FindLast(r => r is UserDetailRequest)).userIdList);
+                    Assert.Equal("found", ((List<FollowerInfo>)Field(ui, "info_list_"))[0].UserName);
+                }
+            }
+            finally
+            {
+                Chopin.Player.GameStart.GameServer.Dispose();
+                UnityEngine.EngineHost.Reset();
+            }
+        }
+
+        // A prefab part that binds its children by name (an ITransformToClassBinder class of
+        // its own): the children it looks for, each with a component of its field's type.
+        static void BoundChildren(UnityEngine.Component part)
+        {
+            foreach (var nested in part.GetType().GetNestedTypes(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
+            {
+                if (!typeof(ITransformToClassBinder).IsAssignableFrom(nested)) continue;
+                foreach (var field in nested.GetFields())
+                {
+                    var child = new UnityEngine.GameObject(field.Name);
+                    child.transform.SetParent(part.transform, false);
+                    if (field.FieldType != typeof(UnityEngine.GameObject) && !typeof(UnityEngine.Transform).IsAssignableFrom(field.FieldType))
+                        child.AddComponent(field.FieldType);
+                }
+            }
+        }
+
+        static void ConstantNumbers(params (ConstantNumberTablePeer.KEY Key, int Value)[] values)
+        {
+            var table = UnityEngine.ScriptableObject.CreateInstance<ConstantNumberTable>();
+            foreach (var v in values)
+                table.AddData(new ConstantNumberTable.ConstantNumberData { constant_number_id_ = (int)v.Key, value_ = v.Value });
+            ConstantNumberTablePeer.Initialize(table);
+        }
+
+        static T Part<T>(UnityEngine.Component ui, string name) where T : UnityEngine.Component
+        {
+            return ui.transform.Find(name).GetComponent<T>();
+        }
+
+        // Guild: a player in no guild opens the guild screen from its entrance, fills in the
+        // creation form and confirms; the guild is created on the server with the member limit
+        // of the constant table and becomes the player's guild.
+        [Fact]
+        public void GuildIsCreatedFromTheEntranceAndBecomesThePlayersGuild()
+        {
+            UnityEngine.EngineHost.Reset();
+            Chopin.Player.GameStart.Start();
+            try
+            {
+                using (var api = new GameApi())
+                {
+                    api.Connect();
+                    GroupCreateResponse created = null;
+                    api.On<GroupInfoRequest, GroupInfoResponse>(r => created == null ? new GroupInfoResponse()
+                        : new GroupInfoResponse { guild_list = { new GroupInfo { user_group_id = created.user_group_id, name = created.name, authority_level = 2 } } });
+                    api.On<GroupCreateRequest, GroupCreateResponse>(r => created = new GroupCreateResponse { user_group_id = 31, name = r.name, authority_level = 2 });
+                    api.On<GroupDetailRequest, GroupDetailResponse>(r => new GroupDetailResponse());
+                    ConstantNumbers((ConstantNumberTablePeer.KEY.CREATE_GUILD_RANK, 0), (ConstantNumberTablePeer.KEY.GUILD_116, 30), (ConstantNumberTablePeer.KEY.GUILD_MAX_RANK, 10));
+                    // the guild tutorial seen and guild creation unlocked before
+                    var flags = UnityEngine.ScriptableObject.CreateInstance<EventFlagTable>();
+                    flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 1, search_key_ = "TUTORIAL_GUILD_000" });
+                    flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 2, search_key_ = "UNLOCK_CREATE_GUILD" });
+                    MasterDataPeer.GetMasterData().EventFlagTable = flags;
+                    CpGameEventFlagAccessor.SetFlag("TUTORIAL_GUILD_000", true);
+                    CpGameEventFlagAccessor.SetFlag("UNLOCK_CREATE_GUILD", true);
+                    var prefab = UnityEngine.Resources.Load<UnityEngine.GameObject>("Scene/Guild");
+                    var guild_scene = prefab.GetComponent<GuildScene>();
+                    BoundChildren((GuildEntrancePopup)Field(guild_scene, "guild_enterance_popup_ui_"));
+                    BoundChildren((SetupGuildPopup)Field(guild_scene, "guild_setup_popup_ui_"));
+                    UnityEngine.Resources.Register("Scene/Guild", prefab);
+                    UnityEngine.EngineHost.RunFrames(2);
+                    BoundChildren(UnityEngine.Object.FindObjectOfType<CpUICommonManager>().CommonPopS2Btn);
+
+                    var main = CpGameMain.GetInstance();
+                    main.PushScene("Guild", null);
+                    GuildScene scene = null;
+                    Pump(() => (scene = main.TopScene as GuildScene) != null && scene.GuildEntrance != null && scene.GuildEntrance.IsOpened);
+                    Assert.False(main.UserInfo.JoinedGuild());
+                    Part<UnityEngine.UI.Button>(scene.GuildEntrance, "btn1_var").onClick.Invoke();
+                    Pump(() => scene.SetupGuild != null && scene.SetupGuild.IsOpened);
+                    Part<UnityEngine.UI.InputField>(scene.SetupGuild, "lsc_msg_btn_name_var").text = "Knights";
+                    // the mood toggles' group turns the first off as the third goes on
+                    Part<UnityEngine.UI.Toggle>(scene.SetupGuild, "mood_type_1").isOn = false;
+                    Part<UnityEngine.UI.Toggle>(scene.SetupGuild, "mood_type_3").isOn = true;
+                    Part<UnityEngine.UI.Button>(scene.SetupGuild, "btn_confirm").onClick.Invoke();
+                    UnityEngine.GameObject confirm = null;
+                    Pump(() => (confirm = UnityEngine.GameObject.Find("SimpleteShowCommonPopS2Btn")) != null);
+                    Part<UnityEngine.UI.Button>(confirm.transform, "btn_ok_var").onClick.Invoke();
+                    Pump(() => created != null);
+
+                    var sent = (GroupCreateRequest)api.Requests.Find(r => r is GroupCreateRequest);
+                    Assert.Equal(("Knights", (int)GuildScene.MoodType.HARD, (int)GuildScene.JoinType.OPEN, 30, 1), (sent.name, sent.mood, sent.join, sent.max_member_cnt, sent.group_type));
+                    Pump(() => main.UserInfo.JoinedGuild());
+                    Assert.Equal((31, "Knights"), (main.UserInfo.Guild.user_group_id, main.UserInfo.Guild.name));
+                }
+            }
+            finally
+            {
+                Chopin.Player.GameStart.GameServer.Dispose();
+                UnityEngine.EngineHost.Reset();
+            }
+        }
     }
 }
