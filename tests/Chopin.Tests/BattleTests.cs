@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using SELLEVIK.Chopin;
+using SELLEVIK.Chopin.Script;
 using UnityEngine;
 using Xunit;
 
@@ -213,6 +214,176 @@ namespace Chopin.Tests
             ai.Init(new object[] { enemy.transform, animator, new Vector3(0, 0, 0), 2, false, 6, null });
             Assert.False(ai.Exec());
             Assert.Equal(new Vector3(4, 0, 0), enemy.transform.position);
+        }
+
+        // The tutorial battle as the battle scene puts it together (one object with the party, command container,
+        // Lua system, event manager and scene; the field marks the tutorial), the player (id 7, one command ability 101)
+        // against one enemy (id 9), and the dummy server that BattleMainState_SetUpEnemy starts for a tutorial.
+        // Runs body inside master data with the Dead status group and ability 101.
+        static void TutorialBattle(int player_hp, int enemy_hp, Action<CpBattleDummyServer, CpBattleLuaSystem, CpBattleCharaAccessor, CpBattleCharaAccessor> body)
+        {
+            EngineHost.Reset();
+            WithStatusGroups(() =>
+            {
+                var ability = new AbilityTable.AbilityData(new AbilityCommandTable.AbilityCommandData { ability_command_id_ = 101, name_ = "Slash" });
+                MasterDataPeer.GetMasterData().AbilityTable = new AbilityTable();
+                MasterDataPeer.GetMasterData().AbilityTable.AddData(ability);
+                new GameObject("ScriptEngine").AddComponent<CpScriptEngine>();
+                var field = new GameObject("Field").AddComponent<CpFieldSceneFsm>();
+                field.IsTutorial = true;
+                var battle = new GameObject("Battle");
+                var party = battle.AddComponent<CpBattleLuaPartyContainer>();
+                var commands = battle.AddComponent<CpBattleCommandContainer>();
+                var system = battle.AddComponent<CpBattleLuaSystem>();
+                battle.AddComponent<CpBattleLuaEventManager>();
+                var scene = battle.AddComponent<CpBattleSceneFsm>();
+                scene.BattleSystem = system;
+                scene.PartyContainer = party;
+                system.UserInfo = new CpUserInfo { UserId = 7 };
+                var updater = new GameObject("Updater");
+                updater.SetActive(false);
+                party.Updater = updater.AddComponent<CpBattleCharaUpdater>();
+                EngineHost.Frame();
+                field.gameObject.SetActive(false);
+                commands.InitliazeCommandClass(system);
+
+                var player = MakeChara(7);
+                player.GetParameter().SetCurrentHp(player_hp);
+                player.GetAbilityContainer().AddAbility(new CpBattleLuaAbilityContainer.BattleLuaAbility { data_ = ability });
+                var enemy = MakeChara(9);
+                enemy.GetParameter().SetCurrentHp(enemy_hp);
+                enemy.GetAbilityContainer().AddAbility(new CpBattleLuaAbilityContainer.BattleLuaAbility { data_ = ability });
+                party.AddMember(1, player);
+                party.AddMember(2, enemy);
+                var server = new CpBattleDummyServer { Party = party, Command = commands, BattleSystem = system };
+                server.Init(new CpBattleLuaParamCalculator(), UnityEngine.Object.FindObjectOfType<CpScriptEngine>(), 7);
+                body(server, system, player, enemy);
+            }, (CpBattleBadStatusConfig.BadStatusIndex.Dead, 1));
+        }
+
+        // Sends actor's ability 101 at target as the command bar does, then runs the ability's damage step.
+        static CpBattleCommand_AbilityResult.DamageInfo UseAbility(CpBattleLuaSystem system, CpBattleCharaAccessor actor, CpBattleCharaAccessor target)
+        {
+            var ability = actor.GetAbilityContainer().GetAbility(101);
+            Assert.True(system.CommandContainer.SendUseAbility(actor.GetID(), ability, new[] { target }, 5, 0));
+            var damage = Assert.Single(actor.GetAbilityResult().DamageList);
+            Assert.Equal(target.GetID(), damage.target_id_);
+            system.CommandContainer.SendAddHP(actor);
+            return damage;
+        }
+
+        // The Dead status that CpBattleCharaUpdater gives a character whose tutorial HP request takes it to 0 or less.
+        static void Fell(CpBattleCharaAccessor chara)
+        {
+            var dead = new CpBattleCharaStatus.BattleStatusRequest();
+            dead.SetID(CpBattleBadStatusConfig.BadStatusIndex.Dead);
+            dead.SetTime(-1);
+            Assert.True(chara.GetStatus().AddStatus(dead));
+        }
+
+        [Fact]
+        public void TutorialCommandIsAnsweredByTheDummyServerAndTheBattleEndsInVictoryWhenTheEnemiesFall()
+        {
+            TutorialBattle(100, 1, (server, system, player, enemy) =>
+            {
+                // The server's result: one hit of 1 on the enemy, which reaches it as a tutorial HP request.
+                var damage = UseAbility(system, player, enemy);
+                Assert.Equal(new long[] { -1, 1 }, new long[] { damage.damage_, damage.hit_ });
+                var request = Assert.Single(enemy.GetRequeset());
+                Assert.Equal(new object[] { "AddParam", "TUTORIAL_HP", -1, 1, 7L },
+                    new object[] { request.GetSignal(), request.GetString("Type"), request.GetInt("D"), request.GetInt("H"), request.GetLong("I") });
+
+                server.UpdateCharacter(false);
+                Assert.Equal(CpBattleLuaSystem.BATTLERESULT_NODEF, system.GetBattleResult());
+                Fell(enemy);
+                server.UpdateCharacter(false);
+                Assert.Equal(CpBattleLuaSystem.BATTLERESULT_WIN, system.GetBattleResult());
+            });
+        }
+
+        [Fact]
+        public void DummyServerNeverFellsThePlayerInOneHitAndEndsInDefeatWhenThePlayerFalls()
+        {
+            TutorialBattle(1, 100, (server, system, player, enemy) =>
+            {
+                // A hit that would take the player's last HP deals nothing and misses.
+                var damage = UseAbility(system, enemy, player);
+                Assert.Equal(new long[] { 0, 0 }, new long[] { damage.damage_, damage.hit_ });
+
+                Fell(player);
+                server.UpdateCharacter(false);
+                Assert.Equal(CpBattleLuaSystem.BATTLERESULT_LOSE, system.GetBattleResult());
+                // The result is sent once.
+                Fell(enemy);
+                server.UpdateCharacter(false);
+                Assert.Equal(CpBattleLuaSystem.BATTLERESULT_LOSE, system.GetBattleResult());
+            });
+        }
+
+        [Fact]
+        public void TutorialSymbolChasesAPlayerItSeesThenIdlesAndMovesOn()
+        {
+            EngineHost.Reset();
+            MakeField();
+            new GameObject("Random").AddComponent<CpBattleLuaRandom>();
+            // The symbol at (0,0,0) looks along +z; chase type, seeing 10 units within 45 degrees.
+            var symbol = new GameObject("Symbol");
+            var ai = symbol.AddComponent<CpFieldSymbolAI>();
+            ai.Gobj = symbol;
+            var animator = symbol.AddComponent<Animator>();
+            animator.SetBool("Move", false);
+            ai.Animator = animator;
+            ai.Movetype = (int)CpFieldSymbolAI.MoveType.Chase;
+            ai.TargetRenge = 10;
+            ai.ViewAngle = 45;
+            ai.IdleWait = 0.5f;
+            ai.IsTutorial = true;
+            EngineHost.Frame(0.1f);
+            Assert.IsType<AI_Idle>(ai.State());
+
+            // A player behind it is not seen; one 4 units ahead is chased into its cell.
+            var player = new GameObject("Player");
+            player.AddComponent<CpCharacterController>().IsCreated = true;
+            var view = player.AddComponent<PhotonView>();
+            view.viewID = 1001;
+            view.ownerId = 1;
+            PhotonNetwork.networkingPeer.photonViewList[view.viewID] = view;
+            try
+            {
+                player.transform.position = new Vector3(0, 0, -4);
+                EngineHost.Frame(0.1f);
+                ai.Exec();
+                Assert.Equal(CpFieldSymbolAI.ActionType.ActionIdle, ai.GetActionType);
+
+                player.transform.position = new Vector3(0, 0, 4);
+                ai.Exec();
+                Assert.Equal(CpFieldSymbolAI.ActionType.ActionChase, ai.GetActionType);
+                Assert.IsType<AI_Chase>(ai.State());
+                Assert.True(ai.Animator.GetBool("Move"));
+                int frames = 0;
+                while (ai.GetActionType == CpFieldSymbolAI.ActionType.ActionChase && ++frames < 100)
+                {
+                    EngineHost.Frame(0.1f);
+                    ai.Exec();
+                }
+                // The chase ends in the player's cell (the path from there is empty).
+                Assert.InRange(Vector3.Distance(symbol.transform.position, player.transform.position), 0f, 0.5f);
+
+                // Caught up: it idles for its wait, then walks off to a point around its start.
+                Assert.IsType<AI_Idle>(ai.State());
+                Assert.False(ai.Animator.GetBool("Move"));
+                for (int i = 0; i < 8 && ai.GetActionType == CpFieldSymbolAI.ActionType.ActionIdle; i++)
+                {
+                    EngineHost.Frame(0.1f);
+                    ai.Exec();
+                }
+                Assert.Equal(CpFieldSymbolAI.ActionType.ActionMove, ai.GetActionType);
+                Assert.IsType<AI_Move>(ai.State());
+            }
+            finally
+            {
+                PhotonNetwork.networkingPeer.photonViewList.Remove(view.viewID);
+            }
         }
     }
 }
