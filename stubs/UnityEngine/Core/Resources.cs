@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
@@ -112,8 +113,39 @@ namespace UnityEngine
             var c = (Component)Cloner.New(type);
             go.AttachComponent(c);
             Fill(c, go, depth);
+            // A button made in the editor draws with the Image beside it.
+            if (c is UI.Selectable s && s.targetGraphic == null) s.targetGraphic = (UI.Graphic)go.GetComponent(typeof(UI.Image));
             Lifecycle.OnAdded(c);
             return c;
+        }
+
+        static readonly Dictionary<Type, Dictionary<FieldInfo, Type>> s_Casts = new Dictionary<Type, Dictionary<FieldInfo, Type>>();
+
+        // The subclass the holder's code casts a reference to (ldfld f, then isinst or castclass): what the prefab held there.
+        static Type CastType(Type host, FieldInfo f)
+        {
+            if (!s_Casts.TryGetValue(host, out var casts))
+            {
+                s_Casts[host] = casts = new Dictionary<FieldInfo, Type>();
+                const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+                for (var t = host; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                    foreach (var m in t.GetMethods(all))
+                    {
+                        var il = m.GetMethodBody()?.GetILAsByteArray();
+                        for (int i = 0; il != null && i + 10 <= il.Length; i++)
+                        {
+                            if (il[i] != 0x7B || (il[i + 5] != 0x74 && il[i + 5] != 0x75)) continue;
+                            try
+                            {
+                                var field = t.Module.ResolveField(BitConverter.ToInt32(il, i + 1));
+                                var cast = t.Module.ResolveType(BitConverter.ToInt32(il, i + 6));
+                                if (field.FieldType != cast && field.FieldType.IsAssignableFrom(cast) && !cast.IsAbstract) casts[field] = cast;
+                            }
+                            catch (Exception) { }
+                        }
+                    }
+            }
+            return casts.TryGetValue(f, out var c) ? c : null;
         }
 
         static void Fill(object target, GameObject host, int depth)
@@ -121,7 +153,7 @@ namespace UnityEngine
             foreach (var f in Cloner.SerializedFields(target.GetType()))
             {
                 if (f.DeclaringType.Assembly == typeof(Object).Assembly) continue;
-                var ft = f.FieldType;
+                var ft = CastType(target.GetType(), f) ?? f.FieldType;
                 var v = f.GetValue(target);
                 if (v != null && !(v is Object o && !o)) continue;
                 object blank = null;
@@ -133,18 +165,29 @@ namespace UnityEngine
             }
         }
 
+        static readonly Regex s_PrefabName = new Regex("prefab|base_?$", RegexOptions.IgnoreCase);
+
+        internal static GameObject BlankChild(string name, GameObject host)
+        {
+            var child = new GameObject(name, host.m_IsAsset) { m_IsPlaceholder = true, m_Scene = host.m_Scene };
+            child.transform.m_Parent = host.transform;
+            host.transform.m_Children.Add(child.transform);
+            return child;
+        }
+
         static Object BlankObject(Type ft, string name, GameObject host, int depth)
         {
             if (depth > 2) return null;
             if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
             {
                 if (ft.IsAbstract && ft != typeof(Component)) return null;
-                var child = new GameObject(name, host.m_IsAsset) { m_IsPlaceholder = true, m_Scene = host.m_Scene };
-                child.transform.m_Parent = host.transform;
-                host.transform.m_Children.Add(child.transform);
+                // A reference named as a prefab (…prefab…, …base) is another prefab: an asset of its own, out of the
+                // scene, whose Awake waits for Instantiate. Any other reference is a child of the object holding it.
+                bool prefab = s_PrefabName.IsMatch(name);
+                var child = prefab ? new GameObject(name, true) { m_IsPlaceholder = true } : BlankChild(name, host);
                 if (ft == typeof(GameObject)) return child;
                 if (ft == typeof(Component) || typeof(Transform).IsAssignableFrom(ft)) return child.transform;
-                return AddBlank(child, ft, depth + 1);
+                return AddBlank(child, ft, prefab ? 0 : depth + 1);
             }
             if (ft.IsAbstract || ft == typeof(Object)) return null;
             try { var o = (Object)Cloner.New(ft); o.name = name; return o; }
