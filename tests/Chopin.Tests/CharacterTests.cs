@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
+using Chopin.Player;
 using SELLEVIK.Chopin;
 using UnityEngine;
 using Xunit;
@@ -307,57 +308,79 @@ namespace Chopin.Tests
             Assert.Equal(Color.white, eye);
         }
 
-        // 7. Selling: the sell list leaves worn items out, the automatic choice is selected and priced by the sell scene's
-        // rule, and the confirmation shows the count and the price and hands on its OK.
+        // 7. Selling, on the sell scene the blacksmith opens: the list leaves the worn item out, the chosen items are
+        // confirmed with their price, and the sale sent to the game API takes them out of the box and sets the gil it
+        // answers. A CACHE_INVALIDATION answer ends the sale with nothing removed. (The scene's buttons are stood for by
+        // the events they send: each tap plays a sound through the native sdlib_android, which has no stand-in.)
         [Fact]
-        public void SellSelectionListsUnwornItemsAndTheConfirmationShowsTheirPrice()
+        public void SellSceneSellsTheConfirmedItemsThroughTheGameApi()
         {
-            var user = GameMain().UserInfo;
-            user.EquipmentContainer.ImportFromJSON(new Dictionary<string, object> { { "list", new List<object> {
-                Item(1, kHelm), Item(2, kSword, 0, true), Item(3, kSword), Item(4, kSword) } } });
-            var items = user.EquipmentContainer.List;
-            items[3].IsEquiped = true;
-            var scene = new GameObject("SellItem").AddComponent<CpSellItemSceneFsm>();
-            // the list's cells, as the blacksmith menu queues them
-            GameObjectCacher.GetInstance().AddInstantiateQue(Resources.Load<GameObject>("Test/SellCell"), CpSelectEquipTableViewController.CellKey, 1);
-            var select = Resources.Load<SELLEVIK.SERVANT.CpSellItemSelect>("Test/SellSelect");
-            int price = -1;
+            EngineHost.Reset();
+            GameStart.Start();
+            try
+            {
+                EngineHost.RunFrames(20); // Boot, then Splash
+                GameStart.GameApi.Connect();
+                var main = GameMain();
+                var user = main.UserInfo;
+                user.IsFinishedTutorial = true;
+                user.EquipmentContainer.ImportFromJSON(new Dictionary<string, object> { { "list", new List<object> {
+                    Item(1, kHelm), Item(2, kSword, 0, true), Item(3, kSword), Item(4, kSword) } } });
+                user.CurrentCharacter.EquipmentInfo.MainWeaponId = 4;
+                var auto = main.LocalData.AutoSelectInfo;
+                auto.only_adaman_ = false;
+                auto.only_1_level_ = false;
+                auto.max_rarity_ = EnumDefine.RARITY.S;
+                int result = 0;
+                GameStart.GameApi.On<ExecuteSellEquipRequest, ExecuteSellEquipResponse>(r => new ExecuteSellEquipResponse { result = result, gil = 5000 });
+                // the list's cells, as the blacksmith menu queues them
+                GameObjectCacher.GetInstance().AddInstantiateQue(Resources.Load<GameObject>("Test/SellCell"), CpSelectEquipTableViewController.CellKey, 1);
 
-            select.SetUp(items, 4, 100, () => price = scene.CalcSellCost(select.SelectedMaterials), 4, 100);
-            Assert.Equal(new ulong[] { 1, 2, 3 }, select.EquipmentList.ConvertAll(x => x.UserEquipmentId));
-            Assert.Equal(0, price);
+                main.ChangeScene("SellItem", null);
+                Pump(100);
+                var scene = main.TopScene.GameObject.GetComponent<CpSellItemSceneFsm>();
+                Assert.Equal(new ulong[] { 3, 2, 1 }, scene.SelectItemUI.EquipmentList.ConvertAll(x => x.UserEquipmentId)); // in the saved sort order
 
-            var auto = new CpAutoSelectInfo { max_rarity_ = EnumDefine.RARITY.S, only_1_level_ = false, only_adaman_ = false };
-            select.SelectMaterials(auto.AutoSelectMaterial(null, null, select.EquipmentList, 10));
-            Assert.Equal(new ulong[] { 3, 1 }, select.SelectedMaterials.ConvertAll(x => x.UserEquipmentId));
-            Assert.Equal(100 + 300, price); // rarity 1 and rarity 2 at level 1
+                Sell(scene, auto.AutoSelectMaterial(null, null, scene.SelectItemUI.EquipmentList, 10));
+                Assert.Equal("400", scene.ConfirmUI.transform.Find("cost_var").GetComponent<UnityEngine.UI.Text>().text); // rarity 1 and 2 at level 1
+                scene.SendEvent(3); // OK: CHECK_CLOSET, then the rarity check and the sale
+                Pump(100);
+                var sold = (ExecuteSellEquipRequest)GameStart.GameApi.Requests.FindLast(r => r is ExecuteSellEquipRequest);
+                Assert.Equal(new ulong[] { 3, 1 }, sold.ueidList);
+                Assert.Equal(new ulong[] { 2, 4 }, user.EquipmentContainer.List.ConvertAll(x => x.UserEquipmentId));
+                Assert.Equal(5000, user.UserGil.Value);
+                Assert.Empty(scene.SelectedMaterials);
 
-            // the confirmation popup as its prefab holds it: its named parts
-            var template = new GameObject("SellConfirm");
-            template.SetActive(false);
-            foreach (var name in new[] { "notice_text_var", "item_count_var", "item_max_count_var", "cost_var" })
-                new GameObject(name).AddComponent<UnityEngine.UI.Text>().transform.SetParent(template.transform);
-            foreach (var name in new[] { "close_btn_var", "btn_cancel_var", "btn_ok_var" })
-                new GameObject(name).AddComponent<UnityEngine.UI.Button>().transform.SetParent(template.transform);
-            foreach (var name in new[] { "get_item_var", "ItemIcon_locator" })
-                new GameObject(name).transform.SetParent(template.transform);
-            var prefab = template.AddComponent<SELLEVIK.SERVANT.CpSellItemConfirm>();
-            var type = typeof(SELLEVIK.SERVANT.CpSellItemConfirm);
-            type.GetField("item_icon_base_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(prefab, Resources.Load<CpItemIcon>("Test/ItemIcon"));
-            type.GetField("thumbs", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(prefab, new GameObject[0]);
-            var confirm_object = Object.Instantiate(template);
-            confirm_object.SetActive(true);
-            var confirm = confirm_object.GetComponent<SELLEVIK.SERVANT.CpSellItemConfirm>();
-            int ok = 0;
-            confirm.OnClickOKEvent += () => ok++;
+                user.UserGil.Value = 10;
+                user.CurrentCharacter.EquipmentInfo.MainWeaponId = 0;
+                user.EquipmentContainer.List[1].IsEquiped = false;
+                result = (int)CpDefine.ApiResultCode.CACHE_INVALIDATION;
+                Sell(scene, new List<CpEquipmentStatusInfo> { user.EquipmentContainer.List[1] });
+                scene.SendEvent(3);
+                Pump(100);
+                Assert.Equal(new ulong[] { 2, 4 }, user.EquipmentContainer.List.ConvertAll(x => x.UserEquipmentId));
+                Assert.Equal(10, user.UserGil.Value);
+                Assert.Empty(scene.SelectedMaterials);
+            }
+            finally
+            {
+                GameStart.GameServer.Dispose();
+            }
+        }
 
-            confirm.SetUp(select.SelectedMaterials, 4, 100, price);
-            string Text(string name) => confirm_object.transform.Find(name).GetComponent<UnityEngine.UI.Text>().text;
-            Assert.Equal("400", Text("cost_var"));
-            Assert.Equal("4", Text("item_count_var"));
-            Assert.Equal("100", Text("item_max_count_var"));
-            confirm_object.transform.Find("btn_ok_var").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            Assert.Equal(1, ok);
+        // A choice on the scene's list, then OK (TO_CONFIRM).
+        static void Sell(CpSellItemSceneFsm scene, List<CpEquipmentStatusInfo> chosen)
+        {
+            scene.SelectItemUI.SelectMaterials(chosen);
+            scene.SelectedMaterials = scene.SelectItemUI.SelectedMaterials;
+            scene.SendEvent(1);
+            Pump(30);
+        }
+
+        // Frames with time for the game API's answers.
+        static void Pump(int frames)
+        {
+            for (int i = 0; i < frames; i++) { EngineHost.Frame(); System.Threading.Thread.Sleep(5); }
         }
 
         // Selling: the automatic choice by itself leaves worn items alone, keeps to the rarity cap and stops at the count asked for.
