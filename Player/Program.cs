@@ -35,7 +35,7 @@ namespace Chopin.Player
             "QuestDetail", "QuestDimension", "QuestInviteCodeInput", "QuestResult", "RaidEmergence", "RaidHistory",
             "RaidList", "RaidResult", "RecoveryMedicineUse", "Review", "RewardExchange", "ScoreEventPopup", "Scout",
             "SellItem", "Shop", "SortAndFilter", "Splash", "StampCard", "StartupPhotonServerSetting",
-            "Strengthening", "Title", "TutorialAssetDownloadCheck", "TutorialMask", "TutorialPopup", "UserSearch",
+            "Strengthening", "Title", "TribeSelect", "TutorialAssetDownloadCheck", "TutorialMask", "TutorialPopup", "UserSearch",
         };
 
         /// <summary>
@@ -47,7 +47,8 @@ namespace Chopin.Player
         {
             "SELLEVIK.Chopin.Core.CpResourceManager", "SELLEVIK.Chopin.Audio.CpAudioManager",
             "SELLEVIK.Chopin.Graphic.CpModelManager", "SELLEVIK.Chopin.Graphic.CpSpriteManager",
-            "SELLEVIK.Chopin.Graphic.CpSceneRenderer", "SELLEVIK.Chopin.CpUICommonManager",
+            "SELLEVIK.Chopin.Graphic.CpSceneRenderer", "SELLEVIK.Chopin.Graphic.CpTransitionEffect",
+            "SELLEVIK.Chopin.CpUICommonManager",
             "SELLEVIK.Chopin.CpServerTimeUpdater", "SELLEVIK.Chopin.CpChatClientFsm",
             "SELLEVIK.Chopin.CpAssetDownloadManager", "SELLEVIK.Chopin.CpAssetBundleLoad",
             "SELLEVIK.Chopin.CpWebApiErrorHandler", "SELLEVIK.Chopin.CpWWWLoader",
@@ -82,6 +83,12 @@ namespace Chopin.Player
             Register("System/GameMain", GameMainComponents.Select(n => Game.GetType(n)).Where(t => t != null));
             foreach (var name in SceneNames)
             {
+                string[] held;
+                if (SceneObjects.TryGetValue(name, out held))
+                {
+                    Join(Register("Scene/" + name, held.Select(n => Game.GetType(n))));
+                    continue;
+                }
                 var type = SceneClass(name);
                 if (type != null)
                 {
@@ -90,7 +97,7 @@ namespace Chopin.Player
             }
         }
 
-        static void Register(string path, IEnumerable<Type> components)
+        static GameObject Register(string path, IEnumerable<Type> components)
         {
             var prefab = Resources.Load<GameObject>(path);
             foreach (var type in components)
@@ -98,6 +105,40 @@ namespace Chopin.Player
                 prefab.GetComponent(type);
             }
             Resources.Register(path, prefab);
+            return prefab;
+        }
+
+        /// <summary>
+        /// Scene names whose object holds more than a class named after it: the components the game
+        /// takes from that one object (the adventure's story runner beside its scene, found by the
+        /// scene's name).
+        /// </summary>
+        static readonly Dictionary<string, string[]> SceneObjects = new Dictionary<string, string[]>
+        {
+            { "AdventureMain", new[] { "SELLEVIK.Chopin.CpAdventureSceneFsm", "SELLEVIK.Chopin.CpAdventureMain" } },
+        };
+
+        /// <summary>
+        /// The parts of one scene object refer to its components: a reference (from it or a child) to
+        /// a type the object holds is that component, in place of the blank object made for it.
+        /// </summary>
+        static void Join(GameObject prefab)
+        {
+            var held = prefab.GetComponents<Component>().Where(c => !(c is Transform)).ToList();
+            foreach (var component in prefab.GetComponentsInChildren<Component>(true))
+            {
+                if (component == null) continue;
+                foreach (var field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var same = held.FirstOrDefault(c => c != component && field.FieldType.IsInstanceOfType(c));
+                    var blank = field.GetValue(component) as Component;
+                    if (same != null && blank != null && blank.gameObject != prefab)
+                    {
+                        field.SetValue(component, same);
+                        UnityEngine.Object.DestroyImmediate(blank.gameObject, true);
+                    }
+                }
+            }
         }
 
         public static Type SceneClass(string name)

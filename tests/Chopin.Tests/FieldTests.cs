@@ -1,7 +1,13 @@
+using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading;
+using Chopin.Player;
 using SELLEVIK.Chopin;
+using SELLEVIK.Chopin.Core;
+using SELLEVIK.Chopin.Script;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Chopin.Tests
@@ -306,6 +312,199 @@ namespace Chopin.Tests
             Assert.Equal(new[] { 101, 102, 103 }, clears.DungeonClearList);
             Assert.True(clears.CheckClearedDungeon(102));
             Assert.False(clears.CheckClearedDungeon(104));
+        }
+    }
+
+    // The scene jobs through the start: the game main, its scene stack and the registered scene prefabs, frames, and
+    // the HTTP game API stand-in answering a new user's save.
+    [Collection("Engine")]
+    public class FieldSceneTests
+    {
+        public FieldSceneTests()
+        {
+            EngineHost.Reset();
+        }
+
+        // The start (Boot stopped), with master data tables that hold no rows and the game API in place of the login.
+        static CpGameMain StartGame()
+        {
+            GameStart.Start();
+            EngineHost.RunFrames(3);
+            var peer = MasterDataPeer.GetMasterData();
+            foreach (var table in typeof(CpMasterData).GetProperties())
+            {
+                if (table.CanWrite && table.PropertyType.Name.EndsWith("Table") && table.GetValue(peer) == null && table.PropertyType.GetConstructor(Type.EmptyTypes) != null)
+                    table.SetValue(peer, Activator.CreateInstance(table.PropertyType));
+            }
+            GameStart.GameApi.Connect();
+            GameStart.GameApi.On<GetSaveDataRequest, GetSaveDataResponse>(r => new GetSaveDataResponse { UserInfo = "{\"u\":\"Hero\"}" });
+            GameStart.GameApi.On<GetSaveData2Request, GetSaveData2Response>(r => new GetSaveData2Response { ClosetContainer = "{\"max_closet_count\":0}" });
+            return CpGameMain.GetInstance();
+        }
+
+        static void Stop()
+        {
+            GameStart.GameServer.Dispose();
+            GameStart.GameApi.Dispose();
+        }
+
+        static string StateOf(CpSceneBaseFsm scene)
+        {
+            var machine = typeof(CpSceneBaseFsm).GetField("state_machine_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene);
+            return ((Type)machine?.GetType().GetProperty("CurrentStateType").GetValue(machine))?.Name;
+        }
+
+        // Runs frames (the game API answers on its own threads) until done. Given a scene, it acts for each screen
+        // pushed over it that stays on top for 10 frames: it ends as such a screen ends, through the finish callback
+        // the tutorial gives it, or by popping itself and calling its CompleteCallback. Returns the screens pushed.
+        static List<string> RunUntil(CpGameMain main, ICpScene under, Func<bool> done, int frames = 3000)
+        {
+            var pushed = new List<string>();
+            ICpScene top = null;
+            int on_top = 0;
+            for (int i = 0; i < frames && !done(); i++)
+            {
+                EngineHost.Frame(0.1f);
+                Thread.Sleep(2);
+                if (main.TopScene != top) { top = main.TopScene; on_top = 0; if (top != null && top != under) pushed.Add(top.GameObject.name); }
+                if (under == null || top == null || top == under || ++on_top != 10) continue;
+                if (top.StartParameter is Dictionary<int, object> info && info.ContainsKey(1))
+                {
+                    ((Action)info[1])();
+                }
+                else if (top.StartParameter?.GetType().GetProperty("CompleteCallback")?.GetValue(top.StartParameter) is Action complete)
+                {
+                    main.PopScene();
+                    complete();
+                }
+            }
+            return pushed;
+        }
+
+        // The decrypted Lua pack as the game loads it (file count, then per file: CRC32 of its name without ".lua",
+        // length, text), given to the game's Lua file loading.
+        static CpLuaPackLoader LuaPack(params string[] name_and_text)
+        {
+            var mem = new System.IO.MemoryStream();
+            var writer = new System.IO.BinaryWriter(mem);
+            writer.Write(name_and_text.Length / 2);
+            for (int i = 0; i < name_and_text.Length; i += 2)
+            {
+                var text = System.Text.Encoding.UTF8.GetBytes(name_and_text[i + 1]);
+                writer.Write(CpCrc32.Compute(name_and_text[i]));
+                writer.Write(text.Length);
+                writer.Write(text);
+            }
+            return new CpLuaPackLoader(mem.ToArray());
+        }
+
+        // The adventure's runner script (the game's Adventure/main.lua, which no repository holds): it takes the
+        // controller, loads the story, and once started plays it from Update, a coroutine the scene resumes every frame.
+        const string kAdventureMain = @"
+require 'CpAdventureControler'
+local adv, story, started
+function SetADVControler(controler) adv = controler adv:Initialize() end
+function SetImageEffect(effect) end
+function LoadEventScript(path) story = require(string.gsub(string.gsub(path, '%.lua$', ''), '/', '.')) adv:Ready() end
+function StartADVEvent() started = true end
+function Finish() adv:Finish() end
+function Update()
+  if not started then return end
+  story(adv)
+  adv:Finish()
+end
+";
+
+        // A story: a line of the guide that waits for a tap, then an effect loaded and played.
+        const string kStory = @"
+return function(adv)
+  adv:OpenMessageWindow()
+  adv:SetSpeakerName('Guide')
+  adv:SetMessage('The gate is open.')
+  while not adv:IsClick() do coroutine.yield() end
+  adv:OffClick()
+  adv:LoadEffect({ i_1 = 3 })
+  while adv:IsLoadingEffect() do coroutine.yield() end
+  adv:EffectSetPosition(3, { x = 1, y = 2, z = 0 })
+  adv:PlayEffect(3)
+  adv:CameraShake(0.5, 0.5)
+end
+";
+
+        static string Text(CpMessageWindowItem window, string field)
+        {
+            return ((UnityEngine.UI.Text)typeof(CpMessageWindowItem).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window)).text;
+        }
+
+        // 4. Adventure: the story scene, given what a quest passes it (the story's name and a finish callback), runs
+        // the story through the game's script engine: the guide's line is shown and waits for a tap, the effect is
+        // loaded from its table row, placed and played, and at the story's end the scene calls back.
+        [Fact]
+        public void AdventureSceneRunsItsStoryCommandsToTheEndAndCallsBack()
+        {
+            var main = StartGame();
+            var pack = LuaPack("Adventure/main", kAdventureMain, "Adventure/quest_story", kStory);
+            CpLuaFileUtility.AddLoader(pack);
+            try
+            {
+                var spark = new GameObject("Spark");
+                Resources.Register("Effect/Spark", spark);
+                MasterDataPeer.GetMasterData().AdvEffectTable.AddData(new AdvEffectTable.AdvEffectData { adv_effect_id_ = 3, adv_effect_category_ = CpAdventureEffectController.effectCategory3d, assetbundle_path_ = "Resources://Effect/Spark.prefab" });
+                bool finished = false;
+                var story = new Dictionary<int, object> { { 0, "quest_story" } };
+                main.StartScene("AdventureMain", new Dictionary<int, object> { { 0, story }, { 1, (Action)(() => finished = true) } });
+
+                var window = (CpMessageWindowItem)null;
+                RunUntil(main, null, () => (window = Object.FindObjectOfType<CpMessageWindowItem>()) != null && main.TopScene is CpAdventureSceneFsm scene && StateOf(scene) == "RunState", 200);
+                RunUntil(main, null, () => false, 20);
+                Assert.False(finished);
+                Assert.Equal("Guide", Text(window, "adv_3300_message_box_02_txt_var"));
+                Assert.Equal("The gate is open.", Text(window, "adv_3300_message_box_01_txt_var"));
+                Assert.Null(GameObject.Find("Spark(Clone)"));
+
+                // the tap area of the message window
+                window.OnClickTapBtn();
+                RunUntil(main, null, () => finished);
+                Assert.True(finished);
+                var effect = GameObject.Find("Spark(Clone)");
+                Assert.True(effect.activeSelf);
+                Assert.Equal(new Vector3(1f, 2f, 0f), effect.transform.position);
+            }
+            finally
+            {
+                CpLuaFileUtility.RemoveLoader(pack);
+                Stop();
+            }
+        }
+
+        // 6. Tutorial: a user who made a character and left the tutorial at step 25 comes back to it: the character
+        // creation screen, the home it passes through, then the steps left (third home visit, ability change, asset
+        // check, Photon set-up), and its end saves the progress on the server, marks the tutorial finished and loads
+        // the save again on the way to the next scene.
+        [Fact]
+        public void ResumedTutorialRunsItsRemainingStepsFromCharacterCreationToItsSavedEnd()
+        {
+            var main = StartGame();
+            try
+            {
+                main.UserInfo.TutorialStepNo = 25;
+                main.StartScene("FirstTutorial", null);
+                RunUntil(main, null, () => main.TopScene is CpFirstTutorialSceneFsm);
+                var tutorial = (CpSceneBaseFsm)main.TopScene;
+                var pushed = RunUntil(main, tutorial, () => StateOf(tutorial) == "NextScene");
+
+                Assert.Equal(new[] { "BootCharacterCreate", "Home", "Home", "CharacterSet", "TutorialAssetDownloadCheck", "StartupPhotonServerSetting" }, pushed);
+                Assert.True(main.UserInfo.IsFinishedTutorial);
+                var progress = GameStart.GameApi.Requests.FindAll(r => r is TutorialProgressRequest).ConvertAll(r => (TutorialProgressRequest)r);
+                Assert.Single(progress);
+                Assert.Equal((int)TutorialProgress.End, progress[0].step);
+                Assert.Equal(2, progress[0].end_flag);
+                Assert.Equal(2, GameStart.GameApi.Requests.FindAll(r => r is GetSaveDataRequest).Count);
+            }
+            finally
+            {
+                Stop();
+            }
         }
     }
 }

@@ -214,7 +214,8 @@ namespace SELLEVIK.Chopin
 
 			CurrentPushSceneName = scene_name;
 
-			PushScene( CurrentPushSceneName, info );
+			// Sleeping under the pushed scene, the tutorial gets the pop's Resume (-1) that moves it on.
+			PushScene( CurrentPushSceneName, info, true );
 
         }
 
