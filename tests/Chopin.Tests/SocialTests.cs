@@ -309,6 +309,34 @@ namespace Chopin.Tests
             UnityEngine.EngineHost.Reset();
         }
 
+        // The game as the program starts it, once Boot has set up the common screens and handed
+        // on (a test then starts its scene in place of what the game went on to); the start's
+        // game API stand-in answers it.
+        static CpGameMain StartGame()
+        {
+            UnityEngine.EngineHost.Reset();
+            Chopin.Player.GameStart.Start();
+            var main = CpGameMain.GetInstance();
+            Pump(() => !(main.TopScene is CpBootScene));
+            Chopin.Player.GameStart.GameApi.Connect();
+            return main;
+        }
+
+        // The device's native sound library has no stand-in: the sound banks the start loaded are
+        // let go, and the screens' sounds find none.
+        static void Silence()
+        {
+            var audio = UnityEngine.Object.FindObjectOfType<SELLEVIK.Chopin.Audio.CpAudioManager>();
+            foreach (var bank in new List<string>(((Dictionary<string, int>)Field(audio, "banks_")).Keys)) audio.Unload(bank);
+        }
+
+        static void StopGame()
+        {
+            Chopin.Player.GameStart.GameServer.Dispose();
+            Chopin.Player.GameStart.GameApi.Dispose();
+            UnityEngine.EngineHost.Reset();
+        }
+
         // The user search screen's prefab parts that its Main state reads: a table background
         // for each tab and the three tab buttons.
         static void UserSearchPrefab()
@@ -333,57 +361,34 @@ namespace Chopin.Tests
         [Fact]
         public void UserSearchListsRecommendedUsersAndFindsAUserById()
         {
-            UnityEngine.EngineHost.Reset();
-            Chopin.Player.GameStart.Start();
             try
             {
-                using (var api = new GameApi())
-                {
-                    api.Connect();
-                    api.On<ReccomendedUserListRequest, ReccomendedUserListResponse>(r => new ReccomendedUserListResponse { userList = {
-                        new ResponseUsersList { user_id = 11, user_name = "early", last_login_date = 100 },
-                        new ResponseUsersList { user_id = 12, user_name = "late", last_login_date = 200 } } });
-                    api.On<UserDetailRequest, UserDetailResponse>(r => new UserDetailResponse { userList = { Detail(r.userIdList[0], "found", 0) } });
-                    UserSearchPrefab();
-                    UnityEngine.EngineHost.RunFrames(2);
-                    var main = CpGameMain.GetInstance();
-                    main.UserInfo.UserId = 5;
-                    main.FollowUpdateListFlg = true;
-                    main.PushScene("UserSearch", null);
-                    var scene = (CpUserSearchSceneFsm)null;
-                    Pump(() => (scene = main.TopScene as CpUserSearchSceneFsm) != null && scene.ReccomendedList != null);
-                    Assert.Equal(new long[] { 12, 11 }, scene.ReccomendedList.ConvertAll(f => f.UserId));
+                var main = StartGame();
+                UserSearchPrefab();
+                var api = Chopin.Player.GameStart.GameApi;
+                api.On<ReccomendedUserListRequest, ReccomendedUserListResponse>(r => new ReccomendedUserListResponse { userList = {
+                    new ResponseUsersList { user_id = 11, user_name = "early", last_login_date = 100 },
+                    new ResponseUsersList { user_id = 12, user_name = "late", last_login_date = 200 } } });
+                api.On<UserDetailRequest, UserDetailResponse>(r => new UserDetailResponse { userList = { Detail(r.userIdList[0], "found", 0) } });
+                main.UserInfo.UserId = 5;
+                main.FollowUpdateListFlg = true;
+                main.StartScene("UserSearch");
+                CpUserSearchSceneFsm scene = null;
+                Pump(() => (scene = main.TopScene as CpUserSearchSceneFsm) != null && scene.ReccomendedList != null);
+                Assert.Equal(new long[] { 12, 11 }, scene.ReccomendedList.ConvertAll(f => f.UserId));
 
-                    var ui = scene.FollowListUi;
-                    ((CpTab)Field(ui, "follow_tab_")).tab_buttons_[(int)CpUserSearch.FOLLOW_TAB_INDEX.SEARCH].onClick.Invoke();
-                    ((UnityEngine.UI.InputField)Field(ui, "input_field_")).text = "42";
-                    ((UnityEngine.UI.Button)Field(ui, "search_btn_var")).onClick.Invoke();
-                    Pump(() => Field(ui, "info_list_") is List<FollowerInfo> found && found.Count == 1 && found[0].UserId == 42);
-                    Assert.Equal(new List<long> { 42 }, ((UserDetailRequest)api.Requests.FindLast(r => r is UserDetailRequest)).userIdList);
-                    Assert.Equal("found", ((List<FollowerInfo>)Field(ui, "info_list_"))[0].UserName);
-                }
+                var ui = scene.FollowListUi;
+                Silence();
+                ((CpTab)Field(ui, "follow_tab_")).tab_buttons_[(int)CpUserSearch.FOLLOW_TAB_INDEX.SEARCH].onClick.Invoke();
+                ((UnityEngine.UI.InputField)Field(ui, "input_field_")).text = "42";
+                ((UnityEngine.UI.Button)Field(ui, "search_btn_var")).onClick.Invoke();
+                Pump(() => Field(ui, "info_list_") is List<FollowerInfo> found && found.Count == 1 && found[0].UserId == 42);
+                Assert.Equal(new List<long> { 42 }, ((UserDetailRequest)api.Requests.FindLast(r => r is UserDetailRequest)).userIdList);
+                Assert.Equal("found", ((List<FollowerInfo>)Field(ui, "info_list_"))[0].UserName);
             }
             finally
             {
-                Chopin.Player.GameStart.GameServer.Dispose();
-                UnityEngine.EngineHost.Reset();
-            }
-        }
-
-        // A prefab part that binds its children by name (an ITransformToClassBinder class of
-        // its own): the children it looks for, each with a component of its field's type.
-        static void BoundChildren(UnityEngine.Component part)
-        {
-            foreach (var nested in part.GetType().GetNestedTypes(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
-            {
-                if (!typeof(ITransformToClassBinder).IsAssignableFrom(nested)) continue;
-                foreach (var field in nested.GetFields())
-                {
-                    var child = new UnityEngine.GameObject(field.Name);
-                    child.transform.SetParent(part.transform, false);
-                    if (field.FieldType != typeof(UnityEngine.GameObject) && !typeof(UnityEngine.Transform).IsAssignableFrom(field.FieldType))
-                        child.AddComponent(field.FieldType);
-                }
+                StopGame();
             }
         }
 
@@ -406,61 +411,48 @@ namespace Chopin.Tests
         [Fact]
         public void GuildIsCreatedFromTheEntranceAndBecomesThePlayersGuild()
         {
-            UnityEngine.EngineHost.Reset();
-            Chopin.Player.GameStart.Start();
             try
             {
-                using (var api = new GameApi())
-                {
-                    api.Connect();
-                    GroupCreateResponse created = null;
-                    api.On<GroupInfoRequest, GroupInfoResponse>(r => created == null ? new GroupInfoResponse()
-                        : new GroupInfoResponse { guild_list = { new GroupInfo { user_group_id = created.user_group_id, name = created.name, authority_level = 2 } } });
-                    api.On<GroupCreateRequest, GroupCreateResponse>(r => created = new GroupCreateResponse { user_group_id = 31, name = r.name, authority_level = 2 });
-                    api.On<GroupDetailRequest, GroupDetailResponse>(r => new GroupDetailResponse());
-                    ConstantNumbers((ConstantNumberTablePeer.KEY.CREATE_GUILD_RANK, 0), (ConstantNumberTablePeer.KEY.GUILD_116, 30), (ConstantNumberTablePeer.KEY.GUILD_MAX_RANK, 10));
-                    // the guild tutorial seen and guild creation unlocked before
-                    var flags = UnityEngine.ScriptableObject.CreateInstance<EventFlagTable>();
-                    flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 1, search_key_ = "TUTORIAL_GUILD_000" });
-                    flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 2, search_key_ = "UNLOCK_CREATE_GUILD" });
-                    MasterDataPeer.GetMasterData().EventFlagTable = flags;
-                    CpGameEventFlagAccessor.SetFlag("TUTORIAL_GUILD_000", true);
-                    CpGameEventFlagAccessor.SetFlag("UNLOCK_CREATE_GUILD", true);
-                    var prefab = UnityEngine.Resources.Load<UnityEngine.GameObject>("Scene/Guild");
-                    var guild_scene = prefab.GetComponent<GuildScene>();
-                    BoundChildren((GuildEntrancePopup)Field(guild_scene, "guild_enterance_popup_ui_"));
-                    BoundChildren((SetupGuildPopup)Field(guild_scene, "guild_setup_popup_ui_"));
-                    UnityEngine.Resources.Register("Scene/Guild", prefab);
-                    UnityEngine.EngineHost.RunFrames(2);
-                    BoundChildren(UnityEngine.Object.FindObjectOfType<CpUICommonManager>().CommonPopS2Btn);
+                var main = StartGame();
+                var api = Chopin.Player.GameStart.GameApi;
+                GroupCreateResponse created = null;
+                api.On<GroupInfoRequest, GroupInfoResponse>(r => created == null ? new GroupInfoResponse()
+                    : new GroupInfoResponse { guild_list = { new GroupInfo { user_group_id = created.user_group_id, name = created.name, authority_level = 2 } } });
+                api.On<GroupCreateRequest, GroupCreateResponse>(r => created = new GroupCreateResponse { user_group_id = 31, name = r.name, authority_level = 2 });
+                ConstantNumbers((ConstantNumberTablePeer.KEY.CREATE_GUILD_RANK, 0), (ConstantNumberTablePeer.KEY.GUILD_116, 30), (ConstantNumberTablePeer.KEY.GUILD_MAX_RANK, 10));
+                // the guild tutorial seen and guild creation unlocked before
+                var flags = UnityEngine.ScriptableObject.CreateInstance<EventFlagTable>();
+                flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 1, search_key_ = "TUTORIAL_GUILD_000" });
+                flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 2, search_key_ = "UNLOCK_CREATE_GUILD" });
+                MasterDataPeer.GetMasterData().EventFlagTable = flags;
+                CpGameEventFlagAccessor.SetFlag("TUTORIAL_GUILD_000", true);
+                CpGameEventFlagAccessor.SetFlag("UNLOCK_CREATE_GUILD", true);
 
-                    var main = CpGameMain.GetInstance();
-                    main.PushScene("Guild", null);
-                    GuildScene scene = null;
-                    Pump(() => (scene = main.TopScene as GuildScene) != null && scene.GuildEntrance != null && scene.GuildEntrance.IsOpened);
-                    Assert.False(main.UserInfo.JoinedGuild());
-                    Part<UnityEngine.UI.Button>(scene.GuildEntrance, "btn1_var").onClick.Invoke();
-                    Pump(() => scene.SetupGuild != null && scene.SetupGuild.IsOpened);
-                    Part<UnityEngine.UI.InputField>(scene.SetupGuild, "lsc_msg_btn_name_var").text = "Knights";
-                    // the mood toggles' group turns the first off as the third goes on
-                    Part<UnityEngine.UI.Toggle>(scene.SetupGuild, "mood_type_1").isOn = false;
-                    Part<UnityEngine.UI.Toggle>(scene.SetupGuild, "mood_type_3").isOn = true;
-                    Part<UnityEngine.UI.Button>(scene.SetupGuild, "btn_confirm").onClick.Invoke();
-                    UnityEngine.GameObject confirm = null;
-                    Pump(() => (confirm = UnityEngine.GameObject.Find("SimpleteShowCommonPopS2Btn")) != null);
-                    Part<UnityEngine.UI.Button>(confirm.transform, "btn_ok_var").onClick.Invoke();
-                    Pump(() => created != null);
+                main.StartScene("Guild");
+                GuildScene scene = null;
+                Pump(() => (scene = main.TopScene as GuildScene) != null && scene.GuildEntrance != null && scene.GuildEntrance.IsOpened);
+                Assert.False(main.UserInfo.JoinedGuild());
+                Silence();
+                Part<UnityEngine.UI.Button>(scene.GuildEntrance, "btn1_var").onClick.Invoke();
+                Pump(() => scene.SetupGuild != null && scene.SetupGuild.IsOpened);
+                Part<UnityEngine.UI.InputField>(scene.SetupGuild, "lsc_msg_btn_name_var").text = "Knights";
+                // the mood toggles' group turns the first off as the third goes on
+                Part<UnityEngine.UI.Toggle>(scene.SetupGuild, "mood_type_1").isOn = false;
+                Part<UnityEngine.UI.Toggle>(scene.SetupGuild, "mood_type_3").isOn = true;
+                Part<UnityEngine.UI.Button>(scene.SetupGuild, "btn_confirm").onClick.Invoke();
+                UnityEngine.GameObject confirm = null;
+                Pump(() => (confirm = UnityEngine.GameObject.Find("SimpleteShowCommonPopS2Btn")) != null);
+                Part<UnityEngine.UI.Button>(confirm.transform, "btn_ok_var").onClick.Invoke();
+                Pump(() => created != null);
 
-                    var sent = (GroupCreateRequest)api.Requests.Find(r => r is GroupCreateRequest);
-                    Assert.Equal(("Knights", (int)GuildScene.MoodType.HARD, (int)GuildScene.JoinType.OPEN, 30, 1), (sent.name, sent.mood, sent.join, sent.max_member_cnt, sent.group_type));
-                    Pump(() => main.UserInfo.JoinedGuild());
-                    Assert.Equal((31, "Knights"), (main.UserInfo.Guild.user_group_id, main.UserInfo.Guild.name));
-                }
+                var sent = (GroupCreateRequest)api.Requests.Find(r => r is GroupCreateRequest);
+                Assert.Equal(("Knights", (int)GuildScene.MoodType.HARD, (int)GuildScene.JoinType.OPEN, 30, 1), (sent.name, sent.mood, sent.join, sent.max_member_cnt, sent.group_type));
+                Pump(() => main.UserInfo.JoinedGuild());
+                Assert.Equal((31, "Knights"), (main.UserInfo.Guild.user_group_id, main.UserInfo.Guild.name));
             }
             finally
             {
-                Chopin.Player.GameStart.GameServer.Dispose();
-                UnityEngine.EngineHost.Reset();
+                StopGame();
             }
         }
     }
