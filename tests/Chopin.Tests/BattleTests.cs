@@ -321,6 +321,19 @@ namespace Chopin.Tests
         }
 
         [Fact]
+        public void WhenBothSidesFallTogetherTheFirstResultTheServerSendsStands()
+        {
+            TutorialBattle(100, 100, (server, system, player, enemy) =>
+            {
+                // The server sends victory (enemies down) and then defeat; a result once set is kept.
+                Fell(enemy);
+                Fell(player);
+                server.UpdateCharacter(false);
+                Assert.Equal(CpBattleLuaSystem.BATTLERESULT_WIN, system.GetBattleResult());
+            });
+        }
+
+        [Fact]
         public void TutorialSymbolChasesAPlayerItSeesThenIdlesAndMovesOn()
         {
             EngineHost.Reset();
