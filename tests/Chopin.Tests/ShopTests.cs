@@ -143,6 +143,157 @@ namespace Chopin.Tests
 			Assert.Equal("100 gems", product.Title);
 		}
 
+		// The start as the program runs it (GameStart: assets, game main and its scene stack, Boot), and its game API.
+		static GameApi StartGame(out CpGameMain main)
+		{
+			GameStart.Start();
+			main = CpGameMain.GetInstance();
+			// until the start has run as far as it goes (its scene stack stays the same for 20 frames)
+			for (int same = 0, i = 0; same < 20 && i < 600; i++)
+			{
+				string stack = main.DumpSceneStack;
+				EngineHost.Frame();
+				same = stack == main.DumpSceneStack ? same + 1 : 0;
+			}
+			GameStart.GameApi.Connect();
+			return GameStart.GameApi;
+		}
+
+		// Frames until done, as long as a busy machine may need.
+		static bool Until(Func<bool> done)
+		{
+			return Pump(done, 20000);
+		}
+
+		static void StopGame()
+		{
+			GameStart.GameServer.Dispose();
+			GameStart.GameApi.Dispose();
+		}
+
+		// The one-button popup the scene shows (completion, error), while it is open.
+		static CpCommonPopS1Btn OpenPopup()
+		{
+			return Array.Find(UnityEngine.Object.FindObjectsOfType<CpCommonPopS1Btn>(), p => p.IsOpened);
+		}
+
+		static void Constants(params (ConstantNumberTablePeer.KEY key, int value)[] values)
+		{
+			var table = ScriptableObject.CreateInstance<ConstantNumberTable>();
+			foreach (var v in values) table.AddData(new ConstantNumberTable.ConstantNumberData { constant_number_id_ = (int)v.key, value_ = v.value });
+			ConstantNumberTablePeer.Initialize(table);
+		}
+
+		// Shop: an amount the gems don't cover shows the shortage popup and sends nothing; the equipment box extension
+		// is then bought with gems, taking the server's gem and box counts.
+		[Fact]
+		public void ShopItemIsBoughtWithGemsAndAShortageSendsNothing()
+		{
+			var api = StartGame(out var main);
+			try
+			{
+				Constants((ConstantNumberTablePeer.KEY.EQUIPMENT_5, 500), (ConstantNumberTablePeer.KEY.EQUIPMENT_6, 100));
+				main.UserInfo.RecalcMaxEquipmentCount();
+				main.UserInfo.UserGem.Value = 100;
+				string box = CpGetShopDataClient.kFunctionKeyExtendEquipmentBox;
+				api.On<GetShopDataRequest, GetShopDataResponse>(r => new GetShopDataResponse { shopList = { new ShopData { name = "box", function_key = box, price = 50, sales_unit = 5 } } });
+				api.On<BuyShopItemRequest, BuyShopItemResponse>(r => new BuyShopItemResponse { function_key = box, gem_number = 50, num = 105 });
+
+				main.PushScene("BuyShopItem", new BuyShopItemScene.SceneParam { BuyType = EnumDefine.SHOP_BUY_ITEM_TYPE.EQUIPMENT_LIMIT_ADD }, false);
+				// The buy popup listens once the shop data is in.
+				Assert.True(Until(() => main.TopScene is BuyShopItemScene s && s.CommonShopBuyPopup != null && s.CommonShopBuyPopup.OnClickOkEvent.HasObservers));
+				var scene = (BuyShopItemScene)main.TopScene;
+				Assert.Equal(box, ((GetShopDataRequest)Assert.Single(api.Requests)).function_key);
+
+				// 15 cost 150 gems: the shortage popup.
+				scene.CommonShopBuyPopup.OnClickOkEvent.OnNext(15);
+				Assert.True(Until(() => scene.JemLackPopup != null));
+				Assert.Single(api.Requests);
+				// The back key cancels it, back to the buy popup.
+				scene.BackKeyAction.Do();
+				Assert.True(Until(() => scene.JemLackPopup == null && scene.CommonShopBuyPopup.OnClickOkEvent.HasObservers));
+
+				scene.CommonShopBuyPopup.OnClickOkEvent.OnNext(5);
+				Assert.True(Until(() => main.UserInfo.UserGem.Value == 50));
+				var bought = (BuyShopItemRequest)api.Requests[1];
+				Assert.Equal((box, 5), (bought.function_key, bought.buy_number));
+				Assert.Equal(105, main.UserInfo.MaxEquipmentCount);
+				Assert.True(Until(() => OpenPopup() != null));
+			}
+			finally { StopGame(); }
+		}
+
+		// What the scene hands a popup to call back (a cell's tap, a button), as the popup keeps it.
+		static T Callback<T>(object popup, string field)
+		{
+			return (T)popup.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(popup);
+		}
+
+		// Present box: a cell's receive sends that present, the all-receive button every present listed; what the
+		// server grants reaches the user (gems and gil as the new totals, items added), and the list is asked for again.
+		[Fact]
+		public void PresentBoxReceivesOnePresentThenAllOfThem()
+		{
+			var api = StartGame(out var main);
+			try
+			{
+				var box = new List<PresentBoxData>
+				{
+					new PresentBoxData { user_present_box_id = 11, acid = (int)EnumDefine.ASSET_CATEGORY.GEM, num = 30, message = "gems" },
+					new PresentBoxData { user_present_box_id = 12, acid = (int)EnumDefine.ASSET_CATEGORY.GIL, num = 500, message = "gil" },
+					new PresentBoxData { user_present_box_id = 13, acid = (int)EnumDefine.ASSET_CATEGORY.RECOVERY_MEDICINE, aid = 2, num = 3, message = "medicine" },
+				};
+				var kind = new Dictionary<int, PresentBoxData>();
+				box.ForEach(p => kind[p.user_present_box_id] = p);
+				main.UserInfo.UserGem.Value = 100;
+				main.UserInfo.UserGil.Value = 1000;
+				Constants((ConstantNumberTablePeer.KEY.STAMINA_RECOVERY_97, 99));
+				// the master data the tables' peers read (kept from the first game main)
+				MasterDataPeer.GetMasterData().RecoveryMedicineTable = new RecoveryMedicineTable();
+				MasterDataPeer.GetMasterData().RecoveryMedicineTable.AddData(new RecoveryMedicineTable.RecoveryMedicineData { recovery_medicine_id_ = 2, name_ = "ether" });
+				api.On<PresentBoxListRequest, PresentBoxListResponse>(r => new PresentBoxListResponse { presentBoxList = new List<PresentBoxData>(box) });
+				api.On<ReceivedPresentsRequest, ReceivedPresentsResponse>(r =>
+				{
+					var res = new ReceivedPresentsResponse();
+					foreach (int id in r.UserPresentBoxIdList)
+					{
+						var p = kind[id];
+						box.Remove(p);
+						long total = p.acid == (int)EnumDefine.ASSET_CATEGORY.GEM ? 100 + p.num : p.acid == (int)EnumDefine.ASSET_CATEGORY.GIL ? 1000 + p.num : p.num;
+						res.acceptList.Add(new PresentAcceptData { acid = p.acid, aid = p.aid, num = total });
+					}
+					return res;
+				});
+
+				main.PushScene("PresentBox", new PresentBoxScene.SceneStartParameter(), false);
+				Assert.True(Until(() => main.TopScene is PresentBoxScene s && s.PresentBoxPopupUI != null));
+				var scene = (PresentBoxScene)main.TopScene;
+				Assert.Equal(new[] { 11, 12, 13 }, scene.PresentInfoList.ConvertAll(p => p.PresentBoxId));
+				Assert.Equal(EnumDefine.ASSET_CATEGORY.GIL, scene.PresentInfoList[1].AssetCategory);
+
+				// one: the gems
+				Callback<Action<List<PresentInfo>>>(scene.PresentBoxPopupUI, "selected_callback_")(new List<PresentInfo> { scene.PresentInfoList[0] });
+				Assert.True(Until(() => OpenPopup() != null));
+				Assert.Equal(new List<int> { 11 }, ((ReceivedPresentsRequest)api.Requests[1]).UserPresentBoxIdList);
+				Assert.Equal(130, main.UserInfo.UserGem.Value);
+				Assert.Equal(1000, main.UserInfo.UserGil.Value);
+				OpenPopup().OnClickOk();
+				Assert.True(Until(() => api.Requests.Count == 3 && scene.PresentInfoList.Count == 2 && OpenPopup() == null));
+				EngineHost.RunFrames(2);
+
+				// all that are left
+				var popup = scene.PresentBoxPopupUI;
+				popup.GetType().GetMethod("OnClick_AllGet", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(popup, new object[] { UniRx.Unit.Default });
+				Assert.True(Until(() => OpenPopup() != null));
+				Assert.Equal(new List<int> { 12, 13 }, ((ReceivedPresentsRequest)api.Requests[3]).UserPresentBoxIdList);
+				Assert.Equal(1500, main.UserInfo.UserGil.Value);
+				Assert.Equal(3, main.UserInfo.ItemContainer.GetItem(2, EnumDefine.ASSET_CATEGORY.RECOVERY_MEDICINE).Count);
+				OpenPopup().OnClickOk();
+				Assert.True(Until(() => api.Requests.Count == 5 && scene.PresentInfoList.Count == 0));
+			}
+			finally { StopGame(); }
+		}
+
 		// Login bonus: the list shows one bonus a row, in the server's order, and a tap on a row reports its bonus.
 		[Fact]
 		public void LoginBonusListShowsEachBonusInItsRowAndReportsATap()
