@@ -159,7 +159,46 @@ namespace Chopin.Tests
             Assert.False(sword.HaveMaterialsForLimitbreak);
         }
 
-        // 4. Abilities: the ability list offers the user's abilities that the character's main job can set (the install
+        // 4. Abilities, on the ability list scene the equipment screens push for a slot: the ability chosen in its popup
+        // goes into that slot of the character and leaves the slot it held, and the scene closes.
+        [Fact]
+        public void AbilityListSceneSetsTheChosenAbilityInTheSlot()
+        {
+            EngineHost.Reset();
+            GameStart.Start();
+            try
+            {
+                EngineHost.RunFrames(20); // Boot, then Splash
+                var main = GameMain();
+                var user = main.UserInfo;
+                user.IsFinishedTutorial = true;
+                int command = (int)EnumDefine.ASSET_CATEGORY.COMMAND_ABILITY;
+                user.AbilityContainer.ImportFromJSON(new Dictionary<string, object> { { "list", new List<object> {
+                    new Dictionary<string, object> { { "uaid", 71UL }, { "acid", command }, { "aid", 901 } } } } });
+                var slots = user.CurrentCharacter.AbilityContainer;
+                slots.ImportFromJSON(new Dictionary<string, object> { { "commandList", new List<object> {
+                    new Dictionary<string, object> { { "slot", 1L }, { "uaid", 0UL } },
+                    new Dictionary<string, object> { { "slot", 2L }, { "uaid", 71UL } } } } });
+                int stack = main.SceneStackCount;
+
+                main.PushScene("AbilityList", new AbilityListSceneFsm.AbilityListSceneParam {
+                    SelectSlotID = 0, IsCommand = true, AssetCategory = EnumDefine.ASSET_CATEGORY.COMMAND_ABILITY }, false);
+                Pump(60);
+                var popup = main.TopScene.GameObject.GetComponent<AbilityListSceneFsm>().AbilityListPopup;
+                popup.OnTapEvent(new Dictionary<ulong, int> { { 71UL, 0 } }); // the popup's OK with the ability picked
+                Pump(60);
+
+                Assert.Equal(71UL, slots.GetCommandAbility(1).UserAbilityId);
+                Assert.Equal(0UL, slots.GetCommandAbility(2).UserAbilityId);
+                Assert.Equal(stack, main.SceneStackCount);
+            }
+            finally
+            {
+                GameStart.GameServer.Dispose();
+            }
+        }
+
+        // Abilities: the ability list offers the user's abilities that the character's main job can set (the install
         // table), and the job's own command abilities open as the job level reaches theirs.
         [Fact]
         public void AbilityListOffersWhatTheMainJobCanSetAndJobAbilitiesOpenWithTheJobLevel()
@@ -308,10 +347,9 @@ namespace Chopin.Tests
             Assert.Equal(Color.white, eye);
         }
 
-        // 7. Selling, on the sell scene the blacksmith opens: the list leaves the worn item out, the chosen items are
-        // confirmed with their price, and the sale sent to the game API takes them out of the box and sets the gil it
-        // answers. A CACHE_INVALIDATION answer ends the sale with nothing removed. (The scene's buttons are stood for by
-        // the events they send: each tap plays a sound through the native sdlib_android, which has no stand-in.)
+        // 7. Selling, on the sell scene the blacksmith opens: the list leaves the worn item out, the automatic choice is
+        // confirmed with its price, and the sale sent to the game API takes the items out of the box and sets the gil it
+        // answers. A CACHE_INVALIDATION answer ends the sale with nothing removed.
         [Fact]
         public void SellSceneSellsTheConfirmedItemsThroughTheGameApi()
         {
@@ -327,7 +365,7 @@ namespace Chopin.Tests
                 user.EquipmentContainer.ImportFromJSON(new Dictionary<string, object> { { "list", new List<object> {
                     Item(1, kHelm), Item(2, kSword, 0, true), Item(3, kSword), Item(4, kSword) } } });
                 user.CurrentCharacter.EquipmentInfo.MainWeaponId = 4;
-                var auto = main.LocalData.AutoSelectInfo;
+                var auto = main.LocalData.AutoSelectInfo; // the user's automatic choice settings
                 auto.only_adaman_ = false;
                 auto.only_1_level_ = false;
                 auto.max_rarity_ = EnumDefine.RARITY.S;
@@ -341,10 +379,9 @@ namespace Chopin.Tests
                 var scene = main.TopScene.GameObject.GetComponent<CpSellItemSceneFsm>();
                 Assert.Equal(new ulong[] { 3, 2, 1 }, scene.SelectItemUI.EquipmentList.ConvertAll(x => x.UserEquipmentId)); // in the saved sort order
 
-                Sell(scene, auto.AutoSelectMaterial(null, null, scene.SelectItemUI.EquipmentList, 10));
+                Tap(scene.SelectItemUI, "btn_omakase_var");
                 Assert.Equal("400", scene.ConfirmUI.transform.Find("cost_var").GetComponent<UnityEngine.UI.Text>().text); // rarity 1 and 2 at level 1
-                scene.SendEvent(3); // OK: CHECK_CLOSET, then the rarity check and the sale
-                Pump(100);
+                Tap(scene.ConfirmUI, "btn_ok_var");
                 var sold = (ExecuteSellEquipRequest)GameStart.GameApi.Requests.FindLast(r => r is ExecuteSellEquipRequest);
                 Assert.Equal(new ulong[] { 3, 1 }, sold.ueidList);
                 Assert.Equal(new ulong[] { 2, 4 }, user.EquipmentContainer.List.ConvertAll(x => x.UserEquipmentId));
@@ -355,9 +392,9 @@ namespace Chopin.Tests
                 user.CurrentCharacter.EquipmentInfo.MainWeaponId = 0;
                 user.EquipmentContainer.List[1].IsEquiped = false;
                 result = (int)CpDefine.ApiResultCode.CACHE_INVALIDATION;
-                Sell(scene, new List<CpEquipmentStatusInfo> { user.EquipmentContainer.List[1] });
-                scene.SendEvent(3);
-                Pump(100);
+                scene.SelectItemUI.SelectMaterials(new List<CpEquipmentStatusInfo> { user.EquipmentContainer.List[1] });
+                Tap(scene.SelectItemUI, "btn_ok_var");
+                Tap(scene.ConfirmUI, "btn_ok_var");
                 Assert.Equal(new ulong[] { 2, 4 }, user.EquipmentContainer.List.ConvertAll(x => x.UserEquipmentId));
                 Assert.Equal(10, user.UserGil.Value);
                 Assert.Empty(scene.SelectedMaterials);
@@ -368,16 +405,13 @@ namespace Chopin.Tests
             }
         }
 
-        // A choice on the scene's list, then OK (TO_CONFIRM).
-        static void Sell(CpSellItemSceneFsm scene, List<CpEquipmentStatusInfo> chosen)
+        // A tap on the named button of a popup, then frames with time for the game API's answers.
+        static void Tap(Component popup, string button)
         {
-            scene.SelectItemUI.SelectMaterials(chosen);
-            scene.SelectedMaterials = scene.SelectItemUI.SelectedMaterials;
-            scene.SendEvent(1);
-            Pump(30);
+            popup.transform.Find(button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Pump(100);
         }
 
-        // Frames with time for the game API's answers.
         static void Pump(int frames)
         {
             for (int i = 0; i < frames; i++) { EngineHost.Frame(); System.Threading.Thread.Sleep(5); }
