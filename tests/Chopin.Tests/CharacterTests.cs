@@ -60,7 +60,7 @@ namespace Chopin.Tests
                 table.SetValue(null, System.Activator.CreateInstance(table.PropertyType));
             // a new user once the tables are there
             typeof(CpGameMain).GetField("user_info_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game_main, new CpUserInfo());
-            // as CpGameMain joins them at its start
+            // as CpGameMain (its start) and CpMasterDataLoad (once the tables are loaded) join them
             CpStatusCalculator.Instance.GameMain = game_main;
             CpEquipmentBuilder.Instance.GameMain = game_main;
             CpCharacterModelContainer.Instance.GameMain = game_main;
