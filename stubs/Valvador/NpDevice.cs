@@ -72,20 +72,36 @@ namespace Valvador.OpenApp
 
 namespace Valvador.UrlScheme
 {
-	// The URL the app was opened with: the app here is never opened by a URL.
+	// The URL the app was opened with: none, unless Open reports one (the app opened by a link).
 	public static class NpUrlScheme
 	{
-		public static bool IsUrlSchemeAction() { return false; }
+		static Uri url_;
 
-		public static string GetScheme() { return string.Empty; }
+		public static void Open(string url) { url_ = new Uri(url); }
 
-		public static string GetHost() { return string.Empty; }
+		public static bool IsUrlSchemeAction() { return url_ != null; }
 
-		public static string GetPath() { return string.Empty; }
+		public static string GetScheme() { return url_ == null ? string.Empty : url_.Scheme; }
 
-		public static Dictionary<string, object> GetQueryParam() { return new Dictionary<string, object>(); }
+		public static string GetHost() { return url_ == null ? string.Empty : url_.Host; }
 
-		public static void Clear() {}
+		public static string GetPath() { return url_ == null ? string.Empty : url_.AbsolutePath; }
+
+		public static Dictionary<string, object> GetQueryParam()
+		{
+			var query = new Dictionary<string, object>();
+			if (url_ != null)
+			{
+				foreach (var pair in url_.Query.TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					var kv = pair.Split(new[] { '=' }, 2);
+					query[Uri.UnescapeDataString(kv[0])] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1]) : string.Empty;
+				}
+			}
+			return query;
+		}
+
+		public static void Clear() { url_ = null; }
 	}
 }
 

@@ -405,6 +405,27 @@ namespace Chopin.Tests
             return ui.transform.Find(name).GetComponent<T>();
         }
 
+        // The guild screen opened by a player in no guild, who has seen its tutorial and may
+        // create guilds, up to its entrance.
+        static GuildScene OpenGuildEntrance(CpGameMain main)
+        {
+            ConstantNumbers((ConstantNumberTablePeer.KEY.CREATE_GUILD_RANK, 0), (ConstantNumberTablePeer.KEY.GUILD_116, 30),
+                (ConstantNumberTablePeer.KEY.GUILD_MAX_RANK, 10), (ConstantNumberTablePeer.KEY.REQUEST_GUILD_LIST_PER_PAGE_COUNT, 20));
+            var flags = UnityEngine.ScriptableObject.CreateInstance<EventFlagTable>();
+            flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 1, search_key_ = "TUTORIAL_GUILD_000" });
+            flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 2, search_key_ = "UNLOCK_CREATE_GUILD" });
+            MasterDataPeer.GetMasterData().EventFlagTable = flags;
+            MasterDataPeer.GetMasterData().GroupJoinTypeTable = UnityEngine.ScriptableObject.CreateInstance<GroupJoinTypeTable>();
+            MasterDataPeer.GetMasterData().GuildMoodTypeTable = UnityEngine.ScriptableObject.CreateInstance<GuildMoodTypeTable>();
+            CpGameEventFlagAccessor.SetFlag("TUTORIAL_GUILD_000", true);
+            CpGameEventFlagAccessor.SetFlag("UNLOCK_CREATE_GUILD", true);
+            main.StartScene("Guild");
+            GuildScene scene = null;
+            Pump(() => (scene = main.TopScene as GuildScene) != null && scene.GuildEntrance != null && scene.GuildEntrance.IsOpened);
+            Silence();
+            return scene;
+        }
+
         // Guild: a player in no guild opens the guild screen from its entrance, fills in the
         // creation form and confirms; the guild is created on the server with the member limit
         // of the constant table and becomes the player's guild.
@@ -419,20 +440,8 @@ namespace Chopin.Tests
                 api.On<GroupInfoRequest, GroupInfoResponse>(r => created == null ? new GroupInfoResponse()
                     : new GroupInfoResponse { guild_list = { new GroupInfo { user_group_id = created.user_group_id, name = created.name, authority_level = 2 } } });
                 api.On<GroupCreateRequest, GroupCreateResponse>(r => created = new GroupCreateResponse { user_group_id = 31, name = r.name, authority_level = 2 });
-                ConstantNumbers((ConstantNumberTablePeer.KEY.CREATE_GUILD_RANK, 0), (ConstantNumberTablePeer.KEY.GUILD_116, 30), (ConstantNumberTablePeer.KEY.GUILD_MAX_RANK, 10));
-                // the guild tutorial seen and guild creation unlocked before
-                var flags = UnityEngine.ScriptableObject.CreateInstance<EventFlagTable>();
-                flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 1, search_key_ = "TUTORIAL_GUILD_000" });
-                flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 2, search_key_ = "UNLOCK_CREATE_GUILD" });
-                MasterDataPeer.GetMasterData().EventFlagTable = flags;
-                CpGameEventFlagAccessor.SetFlag("TUTORIAL_GUILD_000", true);
-                CpGameEventFlagAccessor.SetFlag("UNLOCK_CREATE_GUILD", true);
-
-                main.StartScene("Guild");
-                GuildScene scene = null;
-                Pump(() => (scene = main.TopScene as GuildScene) != null && scene.GuildEntrance != null && scene.GuildEntrance.IsOpened);
+                var scene = OpenGuildEntrance(main);
                 Assert.False(main.UserInfo.JoinedGuild());
-                Silence();
                 Part<UnityEngine.UI.Button>(scene.GuildEntrance, "btn1_var").onClick.Invoke();
                 Pump(() => scene.SetupGuild != null && scene.SetupGuild.IsOpened);
                 Part<UnityEngine.UI.InputField>(scene.SetupGuild, "lsc_msg_btn_name_var").text = "Knights";
@@ -449,6 +458,70 @@ namespace Chopin.Tests
                 Assert.Equal(("Knights", (int)GuildScene.MoodType.HARD, (int)GuildScene.JoinType.OPEN, 30, 1), (sent.name, sent.mood, sent.join, sent.max_member_cnt, sent.group_type));
                 Pump(() => main.UserInfo.JoinedGuild());
                 Assert.Equal((31, "Knights"), (main.UserInfo.Guild.user_group_id, main.UserInfo.Guild.name));
+            }
+            finally
+            {
+                StopGame();
+            }
+        }
+
+        // Friends: when the app is opened by an invitation link, the title's invite registration
+        // on the game main sends the link's campaign and invitation code to the server once, then
+        // forgets the link.
+        [Fact]
+        public void InvitationLinkRegistersItsInvitationCodeOnce()
+        {
+            try
+            {
+                var main = StartGame();
+                var api = Chopin.Player.GameStart.GameApi;
+                Valvador.UrlScheme.NpUrlScheme.Open("chopin://invite/?ct=1&id=2&cc=K7Q2P9&st=3&t=1700000000");
+                var register = main.gameObject.AddComponent<CpInviteRegisterFsm>();
+                register.StartRegister();
+                Pump(() => !Valvador.UrlScheme.NpUrlScheme.IsUrlSchemeAction());
+                var sent = (RegisterInviteRequest)Assert.Single(api.Requests, r => r is RegisterInviteRequest);
+                Assert.Equal((1, 2, "K7Q2P9", 3, 1700000000L), (sent.ct, sent.id, sent.cc, sent.st, sent.t));
+                register.StartRegister();
+                UnityEngine.EngineHost.RunFrames(5);
+                Assert.Single(api.Requests, r => r is RegisterInviteRequest);
+            }
+            finally
+            {
+                Valvador.UrlScheme.NpUrlScheme.Clear();
+                StopGame();
+            }
+        }
+
+        // Guild: from the entrance the player lists the guilds (first page, regular guilds),
+        // taps one, and joins it from its detail; an open guild takes the player at once.
+        [Fact]
+        public void GuildIsListedAndJoinedFromItsDetail()
+        {
+            try
+            {
+                var main = StartGame();
+                var api = Chopin.Player.GameStart.GameApi;
+                api.On<GroupInfoRequest, GroupInfoResponse>(r => new GroupInfoResponse());
+                api.On<GroupListRequest, GroupListResponse>(r => new GroupListResponse { hit_cnt = 1, list = { new GroupSummary { user_group_id = 77, name = "Knights" } } });
+                api.On<GroupDetailRequest, GroupDetailResponse>(r => new GroupDetailResponse { user_group_id = r.user_group_id, name = "Knights", join = (int)GuildScene.JoinType.OPEN });
+                api.On<GroupJoinRequest, GroupJoinResponse>(r => new GroupJoinResponse { status = 2 });
+                var scene = OpenGuildEntrance(main);
+                Part<UnityEngine.UI.Button>(scene.GuildEntrance, "btn2_var").onClick.Invoke();
+                Pump(() => api.Requests.Exists(r => r is GroupListRequest));
+                var listed = (GroupListRequest)api.Requests.Find(r => r is GroupListRequest);
+                Assert.Equal((1, 20, 1), (listed.page, listed.cnt, listed.group_type));
+
+                // the list's cell of the guild is tapped
+                Pump(() => scene.GuildList != null && scene.GuildList.IsOpened);
+                ((Action<GuildListPopup.EventId, int>)Field(scene.GuildList, "EventCallback"))(GuildListPopup.EventId.Select_Guild, 77);
+                GuildDetailScene detail = null;
+                Pump(() => (detail = main.TopScene as GuildDetailScene) != null && detail.GuildDetail != null && detail.GuildDetail.IsOpened);
+                Silence();
+                Part<UnityEngine.UI.Button>(detail.GuildDetail, "lsdp_btn_search").onClick.Invoke();
+                Pump(() => main.UserInfo.JoinedGuild());
+                var joined = (GroupJoinRequest)api.Requests.Find(r => r is GroupJoinRequest);
+                Assert.Equal((77, 1), (joined.user_group_id, joined.group_type));
+                Assert.Equal((77, "Knights"), (main.UserInfo.Guild.user_group_id, main.UserInfo.Guild.name));
             }
             finally
             {
