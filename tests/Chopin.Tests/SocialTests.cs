@@ -337,15 +337,17 @@ namespace Chopin.Tests
             Chopin.Player.GameStart.Start();
             try
             {
-                using (var api = new GameApi())
+                using (var api = Chopin.Player.GameStart.GameApi)
                 {
+                    // the start's server in maintenance holds its login, and so its splash, while the screen runs
+                    api.GameInit.result = 10;
                     api.Connect();
                     api.On<ReccomendedUserListRequest, ReccomendedUserListResponse>(r => new ReccomendedUserListResponse { userList = {
                         new ResponseUsersList { user_id = 11, user_name = "early", last_login_date = 100 },
                         new ResponseUsersList { user_id = 12, user_name = "late", last_login_date = 200 } } });
                     api.On<UserDetailRequest, UserDetailResponse>(r => new UserDetailResponse { userList = { Detail(r.userIdList[0], "found", 0) } });
                     UserSearchPrefab();
-                    UnityEngine.EngineHost.RunFrames(2);
+                    Pump(() => CpGameMain.GetInstance().TopScene is CpSplashSceneFsm);
                     var main = CpGameMain.GetInstance();
                     main.UserInfo.UserId = 5;
                     main.FollowUpdateListFlg = true;
@@ -410,8 +412,10 @@ namespace Chopin.Tests
             Chopin.Player.GameStart.Start();
             try
             {
-                using (var api = new GameApi())
+                using (var api = Chopin.Player.GameStart.GameApi)
                 {
+                    // the start's server in maintenance holds its login, and so its splash, while the screen runs
+                    api.GameInit.result = 10;
                     api.Connect();
                     GroupCreateResponse created = null;
                     api.On<GroupInfoRequest, GroupInfoResponse>(r => created == null ? new GroupInfoResponse()
@@ -431,7 +435,7 @@ namespace Chopin.Tests
                     BoundChildren((GuildEntrancePopup)Field(guild_scene, "guild_enterance_popup_ui_"));
                     BoundChildren((SetupGuildPopup)Field(guild_scene, "guild_setup_popup_ui_"));
                     UnityEngine.Resources.Register("Scene/Guild", prefab);
-                    UnityEngine.EngineHost.RunFrames(2);
+                    Pump(() => CpGameMain.GetInstance().TopScene is CpSplashSceneFsm);
                     BoundChildren(UnityEngine.Object.FindObjectOfType<CpUICommonManager>().CommonPopS2Btn);
 
                     var main = CpGameMain.GetInstance();
