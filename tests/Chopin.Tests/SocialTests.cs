@@ -310,25 +310,19 @@ namespace Chopin.Tests
         }
 
         // The game as the program starts it, once Boot has set up the common screens and handed
-        // on (a test then starts its scene in place of what the game went on to); the start's
-        // game API stand-in answers it.
+        // on to the splash (a test then starts its scene in place of it); the start's game API
+        // stand-in answers it, in maintenance so that the splash's login holds.
         static CpGameMain StartGame()
         {
             UnityEngine.EngineHost.Reset();
             Chopin.Player.GameStart.Start();
+            Chopin.Player.GameStart.GameApi.GameInit.result = 10;
             var main = CpGameMain.GetInstance();
-            Pump(() => !(main.TopScene is CpBootScene));
+            Pump(() => main.TopScene is CpSplashSceneFsm);
             Chopin.Player.GameStart.GameApi.Connect();
             return main;
         }
 
-        // The device's native sound library has no stand-in: the sound banks the start loaded are
-        // let go, and the screens' sounds find none.
-        static void Silence()
-        {
-            var audio = UnityEngine.Object.FindObjectOfType<SELLEVIK.Chopin.Audio.CpAudioManager>();
-            foreach (var bank in new List<string>(((Dictionary<string, int>)Field(audio, "banks_")).Keys)) audio.Unload(bank);
-        }
 
         static void StopGame()
         {
@@ -378,7 +372,6 @@ namespace Chopin.Tests
                 Assert.Equal(new long[] { 12, 11 }, scene.ReccomendedList.ConvertAll(f => f.UserId));
 
                 var ui = scene.FollowListUi;
-                Silence();
                 ((CpTab)Field(ui, "follow_tab_")).tab_buttons_[(int)CpUserSearch.FOLLOW_TAB_INDEX.SEARCH].onClick.Invoke();
                 ((UnityEngine.UI.InputField)Field(ui, "input_field_")).text = "42";
                 ((UnityEngine.UI.Button)Field(ui, "search_btn_var")).onClick.Invoke();
@@ -422,7 +415,6 @@ namespace Chopin.Tests
             main.StartScene("Guild");
             GuildScene scene = null;
             Pump(() => (scene = main.TopScene as GuildScene) != null && scene.GuildEntrance != null && scene.GuildEntrance.IsOpened);
-            Silence();
             return scene;
         }
 
@@ -516,7 +508,6 @@ namespace Chopin.Tests
                 ((Action<GuildListPopup.EventId, int>)Field(scene.GuildList, "EventCallback"))(GuildListPopup.EventId.Select_Guild, 77);
                 GuildDetailScene detail = null;
                 Pump(() => (detail = main.TopScene as GuildDetailScene) != null && detail.GuildDetail != null && detail.GuildDetail.IsOpened);
-                Silence();
                 Part<UnityEngine.UI.Button>(detail.GuildDetail, "lsdp_btn_search").onClick.Invoke();
                 Pump(() => main.UserInfo.JoinedGuild());
                 var joined = (GroupJoinRequest)api.Requests.Find(r => r is GroupJoinRequest);
