@@ -351,7 +351,7 @@ namespace Chopin
 				{
 					bool is_return = false;
 
-					if (user.IsPermitPushNotification != user.IsPermitPushNotification && !string.IsNullOrEmpty(user.DeviceToken))
+					if (user.IsPermitPushNotification != push_on_ && !string.IsNullOrEmpty(user.DeviceToken))
 					{
 						is_return = true;
 					}
@@ -361,7 +361,7 @@ namespace Chopin
 					if (user.FriendOnlyInviteGuild.Value != fo_ig_on_) is_return = true;
 					if (user.FriendOnlyInviteParty.Value != fo_ip_on_) is_return = true;
 
-					return true;
+					return is_return;
 				}
 
 				public void UpdateRequest(PushNotificationSettingRequest request)

@@ -1,7 +1,11 @@
+using System.Collections.Generic;
 using System.Reflection;
 using SELLEVIK.Chopin;
+using SELLEVIK.Chopin.Core;
+using SELLEVIK.Chopin.Script;
 using UnityEngine;
 using UnityEngine.UI;
+using Chopin.Player;
 using Xunit;
 
 namespace Chopin.Tests
@@ -15,7 +19,7 @@ namespace Chopin.Tests
         }
 
         // Puts an object on the component's serialized field, as the prefab would.
-        static T SerializedField<T>(Component owner, string name, T value)
+        static T SerializedField<T>(object owner, string name, T value)
         {
             owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(owner, value);
             return value;
@@ -170,6 +174,239 @@ namespace Chopin.Tests
             Assert.True(closed);
             Assert.Equal(4, ok_calls);
             Assert.Equal(2, cancel_calls);
+        }
+
+        // ---- options ----
+
+        // The master data step's tables, as an empty download gives them; a test sets the rows it needs.
+        static CpMasterData LoadMasterData()
+        {
+            // One master data, as in the program: the peer keeps the first it found (an earlier test's), so GameMain holds that.
+            var master_data = MasterDataPeer.GetMasterData();
+            SerializedField(CpGameMain.GetInstance(), "master_data_", master_data);
+            foreach (var table in typeof(CpMasterData).GetProperties())
+            {
+                if (typeof(ScriptableObject).IsAssignableFrom(table.PropertyType) && table.CanWrite && table.GetValue(master_data) == null)
+                    table.SetValue(master_data, ScriptableObject.CreateInstance(table.PropertyType));
+            }
+            // Then what the step does once the tables are in: the peers and the model table accessors.
+            var step = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(CpMasterDataLoad).GetNestedType("MountMemory", BindingFlags.NonPublic));
+            SerializedField(step, "master_data_", master_data);
+            foreach (var name in new[] { "InitializeMasterDataPeer", "SetTableAccessor" })
+                step.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(step, null);
+            CpCharacterModelFactory.MasterData = master_data;
+            return master_data;
+        }
+
+        // A master table as the master data step unpacks it: its rows, each its columns in CpSerializeField order.
+        static T MasterTable<T>(params object[][] rows)
+        {
+            var stream = new System.IO.MemoryStream();
+            CpInazumaMsgPack.Pack(new Dictionary<string, object> { { "data_list", new List<object[]>(rows) } }, stream);
+            return (T)CpInazumaMsgPack.Unpack(stream.ToArray(), typeof(T));
+        }
+
+        [Fact]
+        public void OptionsPreviewAChangedVolumeKeepItInTheLocalDataOnOkAndCloseWithTheCallback()
+        {
+            System.IO.File.Delete(CpGameMain.GetLocalDataPath());
+            GameStart.Start();
+            try
+            {
+                EngineHost.RunFrames(3);
+                var main = CpGameMain.GetInstance();
+                LoadMasterData();
+                main.GameLoginInfo.PhotonServerList = new List<PhotonServerData> { new PhotonServerData { no = 1, name = "World 1", server_id = "w1" } };
+                main.UserInfo.PhotonServerNo = 1;
+                main.StartScene("Other");
+                EngineHost.RunFrames(10);
+                bool closed = false;
+                // As the other menu opens it: pushed with its closed callback.
+                main.PushScene("Option", (System.Action)(() => closed = true));
+                EngineHost.RunFrames(5);
+                var popup = Assert.IsType<CpOptionSceneFsm>(main.TopScene).OptionPopup;
+
+                FieldOf<Slider>(popup, "bgm_volume_slider_").value = 0.25f;
+                Assert.Equal(0.25f, main.GetComponent<SELLEVIK.Chopin.Audio.CpAudioManager>().GetVolume(SELLEVIK.Chopin.Audio.CpAudioCategory.CpBgm));
+                Assert.Equal(0.5f, main.LocalData.GameConfigration.BgmVolume);
+                EngineHost.RunFrames(10);
+                FieldOf<Button>(popup, "ok_btn_").onClick.Invoke();
+                EngineHost.RunFrames(20);
+
+                Assert.True(closed);
+                // Kept: read back from the saved local data.
+                main.LocalData.GameConfigration.BgmVolume = 1f;
+                Assert.True(main.LoadLocalData());
+                Assert.Equal(0.25f, main.LocalData.GameConfigration.BgmVolume);
+            }
+            finally
+            {
+                GameStart.GameServer.Dispose();
+            }
+        }
+
+        static T FieldOf<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        // ---- help ----
+
+        static string[] ShownHelp(CpHelpSceneFsm scene)
+        {
+            var cells = new List<CpHelpTableViewCell>(scene.HelpListUI.GetComponentsInChildren<CpHelpTableViewCell>());
+            cells.Sort((a, b) => a.CellIndex - b.CellIndex);
+            return cells.ConvertAll(c => FieldOf<Text>(c, "help_title_text_").text).ToArray();
+        }
+
+        static CpHelpTableViewCell Cell(CpHelpSceneFsm scene, string title)
+        {
+            return System.Array.Find(scene.HelpListUI.GetComponentsInChildren<CpHelpTableViewCell>(), c => c.HelpData.HelpTitle == title);
+        }
+
+        [Fact]
+        public void HelpListsTopicsOpensAFolderAndShowsATopicsDetailUntilClosed()
+        {
+            GameStart.Start();
+            try
+            {
+                EngineHost.RunFrames(3);
+                var main = CpGameMain.GetInstance();
+                // columns: help_id, title, detail, parent_help_id, device_type, sort_weight, created/updated time and user, delete_flg
+                LoadMasterData().HelpTable = MasterTable<HelpTable>(
+                    new object[] { 1, "Battle", "", 0, 0, 2, 0L, 0, 0L, 0, 0 }, new object[] { 2, "Quests", "Pick a quest on the map.", 0, 0, 1, 0L, 0, 0L, 0, 0 },
+                    new object[] { 3, "Attacks", "Tap an enemy.", 1, 0, 1, 0L, 0, 0L, 0, 0 });
+                // The list's cell, as the prefab gives it: a title text.
+                var list = FieldOf<CpHelpList>(Resources.Load<GameObject>("Scene/Help").GetComponent<CpHelpSceneFsm>(), "help_list_ui_base_");
+                var cell = new GameObject("HelpCell").AddComponent<CpHelpTableViewCell>();
+                SerializedField(cell, "help_title_text_", Child<Text>(cell.gameObject, "Title"));
+                var controller = FieldOf<CpHelpTableViewController>(list, "table_controller_");
+                SerializedField<Object>(controller, "cell_prefab_", cell.gameObject);
+                SerializedField<CpTableViewController>(controller.TableView, "controller_", controller);
+
+                // The detail's scrolled content, as its prefab gives it.
+                var detail_ui = FieldOf<CpHelpDetail>(Resources.Load<GameObject>("Scene/HelpDetail").GetComponent<CpHelpDetailSceneFsm>(), "help_detail_ui_base_");
+                FieldOf<ScrollRect>(detail_ui, "scroll_rect_").content = Child<RectTransform>(detail_ui.gameObject, "Content");
+
+                // As the other menu opens it.
+                main.StartScene("Help");
+                EngineHost.RunFrames(10);
+                var scene = Assert.IsType<CpHelpSceneFsm>(main.TopScene);
+                Assert.Equal(new[] { 2, 1 }, scene.HelpDatas.ConvertAll(h => h.HelpId));
+                var cells = scene.HelpListUI.GetComponentsInChildren<CpHelpTableViewCell>(true);
+                Assert.Equal(new[] { "Quests", "Battle" }, ShownHelp(scene));
+
+                // A topic without detail is a folder: its topics are listed.
+                Cell(scene, "Battle").OnClick();
+                EngineHost.RunFrames(3);
+                Assert.Equal(new[] { "Attacks" }, ShownHelp(scene));
+
+                // A topic with detail opens it over the list; closing it goes back to the list.
+                Cell(scene, "Attacks").OnClick();
+                EngineHost.RunFrames(10);
+                var detail = Assert.IsType<CpHelpDetailSceneFsm>(main.TopScene);
+                Assert.Equal("Attacks", FieldOf<Text>(detail.HelpDetailUI, "title_label_").text);
+Assert.Contains(detail.HelpDetailUI.GetComponentsInChildren<Text>(), t => t.text == "Tap an enemy.");
+                FieldOf<Button>(detail.HelpDetailUI, "close_big_btn_").onClick.Invoke();
+                EngineHost.RunFrames(20);
+                Assert.Same(scene, main.TopScene);
+                Assert.Equal(1, main.SceneStackCount);
+                Assert.False(CpHelpDetailSceneFsm.NowOpened);
+            }
+            finally
+            {
+                GameStart.GameServer.Dispose();
+            }
+        }
+
+        // ---- home ----
+
+        // Runs frames until done, giving the HTTP game API stand-in time to answer.
+        static bool Pump(System.Func<bool> done, int milliseconds = 10000)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!done() && clock.ElapsedMilliseconds < milliseconds) { EngineHost.Frame(); System.Threading.Thread.Sleep(2); }
+            return done();
+        }
+
+        static string CurrentState(ICpScene scene)
+        {
+            var machine = FieldOf<object>(scene, "state_machine_");
+            return machine == null ? null : ((System.Type)machine.GetType().GetProperty("CurrentStateType").GetValue(machine))?.Name;
+        }
+
+        // The decrypted lua_pack.bin: file count, then per file the CRC32 of its name without ".lua", length, bytes.
+        static byte[] LuaPack(string name, string text)
+        {
+            var stream = new System.IO.MemoryStream();
+            var writer = new System.IO.BinaryWriter(stream);
+            var bytes = System.Text.Encoding.UTF8.GetBytes(text);
+            writer.Write(1);
+            writer.Write(CpCrc32.Compute(name));
+            writer.Write(bytes.Length);
+            writer.Write(bytes);
+            return stream.ToArray();
+        }
+
+        [Fact]
+        public void HomeOpensWithTheUsersHeaderValuesAndAMenuButtonStartsItsScene()
+        {
+            CpLuaPackLoader motion_script = null;
+            GameStart.Start();
+            try
+            {
+                EngineHost.RunFrames(10);
+                var main = CpGameMain.GetInstance();
+                GameStart.GameApi.Connect();
+                // columns: home_asset_id, name, path, position x y z, rotation y, open and close time, delete_flg
+                LoadMasterData().HomeAssetTable = MasterTable<HomeAssetTable>(new object[] { 1, "room", "Package/Home/room_001", 0f, 0f, 0f, 0f, 0L, long.MaxValue, 0 });
+                // The user as the login gives it: a hume man past the tutorial.
+                main.UserInfo.IsFinishedTutorial = true;
+                main.UserInfo.UserName.Value = "Lenna";
+                main.UserInfo.UserLv.Value = 12;
+                main.UserInfo.UserGil.Value = 3400;
+                main.UserInfo.UserGem.Value = 25;
+                main.UserInfo.CurrentCharacter.AvatarInfo.Tribe = 1;
+                main.UserInfo.CurrentCharacter.AvatarInfo.Gender = 1;
+                // The avatar's animator controllers, one a tribe and gender, as the home prefab gives them.
+                var home = Resources.Load<GameObject>("Scene/Home").GetComponent<CpHomeSceneFsm>();
+                var controllers = FieldOf<GameObject>(home, "animator_controller_list_prefab_").GetComponent<CpAnimatorControllerList>();
+                SerializedField(controllers, "list_animator_controller_", new List<RuntimeAnimatorController> { new RuntimeAnimatorController() });
+                // The home UI's bargain balloon texts, found by name as its prefab names them.
+                var balloon = FieldOf<ShopBargainBalloon>(FieldOf<CpHome>(home, "home_ui_base_"), "shop_bargain_balloon_");
+                Child<Text>(balloon.gameObject, "bargain_tx_var");
+                Child<Text>(balloon.gameObject, "bargain_tx2_var");
+                // The equipment motion script, as the Lua step unpacks it, and the motion manager the title readies.
+                CpLuaFileUtility.AddLoader(motion_script = new CpLuaPackLoader(LuaPack("Equipment/equipment_motion",
+                    "function SetupEquipmentMotionEnvironment() end\nfunction GetMotionFileName(kind) return {} end\nfunction SwitchActiveMotion(i) end\n" +
+                    "function GetNowWeaponAnimationName(i) return '' end\nfunction UpdateWeaponMotion(t) end\nfunction GetActiveWeightParam() return {} end\n")));
+                var motion = Object.FindObjectOfType<CpCharacterMotionManager>() ?? main.gameObject.AddComponent<CpCharacterMotionManager>();
+                motion.RequestSetup();
+                EngineHost.RunFrames(3);
+                // No quest was left off.
+                GameStart.GameApi.On<GetQuestInfoRequest, GetQuestInfoResponse>(r => new GetQuestInfoResponse { result = (int)CpStandardDef.APIResult.RES_NOTQUIZ_OR_STAMINA });
+                main.StartScene("Home");
+                Assert.True(Pump(() => main.TopScene is CpHomeSceneFsm && CurrentState(main.TopScene) == "Main"));
+
+                // The header shows the user's values.
+                var header = Object.FindObjectOfType<CpHeaderHome>();
+                Assert.True(header.gameObject.activeInHierarchy);
+                Assert.Equal(new[] { "Lenna", "12", "3400", "25" }, System.Array.ConvertAll(new[] { "user_name_txt_var", "user_rank_txt_var", "user_gil_txt_var", "user_jem_txt_var" },
+                    n => System.Array.Find(header.GetComponentsInChildren<Text>(true), t => t.name == n).text));
+                // A value the user gets later reaches the header too.
+                main.UserInfo.UserGil.Value = 3500;
+                Assert.Equal("3500", System.Array.Find(header.GetComponentsInChildren<Text>(true), t => t.name == "user_gil_txt_var").text);
+
+                // The footer's other-menu button fades out and starts the scene it names.
+                FieldOf<Button>(Object.FindObjectOfType<CpFooter>(), "menu_btn_other_var").onClick.Invoke();
+                Assert.True(Pump(() => main.TopScene is CpOtherSceneFsm));
+                Assert.Equal(1, main.SceneStackCount);
+            }
+            finally
+            {
+                CpLuaFileUtility.RemoveLoader(motion_script);
+                GameStart.GameServer.Dispose();
+            }
         }
     }
 }
