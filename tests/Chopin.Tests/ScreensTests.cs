@@ -245,12 +245,109 @@ namespace Chopin.Tests
             }
         }
 
+        // Saving asks the server only when a friend or push setting differs from the user's; its answer is kept.
+        [Fact]
+        public void OptionsSendTheFriendSettingsOnlyWhenOneChanged()
+        {
+            GameStart.Start();
+            try
+            {
+                EngineHost.RunFrames(3);
+                var main = CpGameMain.GetInstance();
+                GameStart.GameApi.Connect();
+                LoadMasterData();
+                main.GameLoginInfo.PhotonServerList = new List<PhotonServerData> { new PhotonServerData { no = 1, name = "World 1", server_id = "w1" } };
+                main.UserInfo.PhotonServerNo = 1;
+                // The teleport limit's on and off toggles, as the popup prefab gives them.
+                var prefab = Resources.Load<GameObject>("Scene/Option").GetComponent<CpOptionSceneFsm>().OptionPopupBase;
+                var group = FieldOf<ToggleGroup>(prefab, "friend_only_terepo_toggle_group_");
+                foreach (var name in new[] { "Terepo_On", "Terepo_Off" })
+                    Child<Toggle>(group.gameObject, name).group = group;
+                main.StartScene("Other");
+                EngineHost.RunFrames(10);
+
+                int closed = 0;
+                main.PushScene("Option", (System.Action)(() => closed++));
+                EngineHost.RunFrames(5);
+                var popup = Assert.IsType<CpOptionSceneFsm>(main.TopScene).OptionPopup;
+                System.Array.Find(popup.GetComponentsInChildren<Toggle>(true), t => t.name == "Terepo_On").isOn = true;
+                FieldOf<Button>(popup, "ok_btn_").onClick.Invoke();
+                Assert.True(Pump(() => closed == 1));
+                var request = Assert.IsType<PushNotificationSettingRequest>(Assert.Single(GameStart.GameApi.Requests));
+                Assert.Equal(new[] { 1, 0, 0, 0 }, new[] { request.friendOnlyTerepo, request.friendOnlyDirectChat, request.friendOnlyInviteGuild, request.friendOnlyInviteParty });
+                Assert.Equal(1, main.UserInfo.FriendOnlyTerepo.Value);
+
+                // Opened again and kept as it is: nothing is sent.
+                main.PopScene();
+                main.PushScene("Option", (System.Action)(() => closed++));
+                EngineHost.RunFrames(10);
+                FieldOf<Button>(Assert.IsType<CpOptionSceneFsm>(main.TopScene).OptionPopup, "ok_btn_").onClick.Invoke();
+                Assert.True(Pump(() => closed == 2));
+                Assert.Single(GameStart.GameApi.Requests);
+            }
+            finally
+            {
+                GameStart.GameServer.Dispose();
+            }
+        }
+
         static T FieldOf<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
         // ---- help ----
+
+        // Help with three topics (a folder "Battle" holding "Attacks", and "Quests"), started as the other menu starts it.
+        static CpHelpSceneFsm OpenHelp(CpGameMain main)
+        {
+            EngineHost.RunFrames(3);
+            // columns: help_id, title, detail, parent_help_id, device_type, sort_weight, created/updated time and user, delete_flg
+            LoadMasterData().HelpTable = MasterTable<HelpTable>(
+                new object[] { 1, "Battle", "", 0, 0, 2, 0L, 0, 0L, 0, 0 }, new object[] { 2, "Quests", "Pick a quest on the map.", 0, 0, 1, 0L, 0, 0L, 0, 0 },
+                new object[] { 3, "Attacks", "Tap an enemy.", 1, 0, 1, 0L, 0, 0L, 0, 0 });
+            // The list's cell, as the prefab gives it: a title text.
+            var list = FieldOf<CpHelpList>(Resources.Load<GameObject>("Scene/Help").GetComponent<CpHelpSceneFsm>(), "help_list_ui_base_");
+            var cell = new GameObject("HelpCell").AddComponent<CpHelpTableViewCell>();
+            SerializedField(cell, "help_title_text_", Child<Text>(cell.gameObject, "Title"));
+            var controller = FieldOf<CpHelpTableViewController>(list, "table_controller_");
+            SerializedField<Object>(controller, "cell_prefab_", cell.gameObject);
+            SerializedField<CpTableViewController>(controller.TableView, "controller_", controller);
+
+            // The detail's scrolled content, as its prefab gives it.
+            var detail_ui = FieldOf<CpHelpDetail>(Resources.Load<GameObject>("Scene/HelpDetail").GetComponent<CpHelpDetailSceneFsm>(), "help_detail_ui_base_");
+            FieldOf<ScrollRect>(detail_ui, "scroll_rect_").content = Child<RectTransform>(detail_ui.gameObject, "Content");
+
+            main.StartScene("Help");
+            EngineHost.RunFrames(10);
+            return Assert.IsType<CpHelpSceneFsm>(main.TopScene);
+        }
+
+        // Back (the back key's event) goes up one folder, and from the top leaves help for the other menu.
+        [Fact]
+        public void HelpBackGoesUpAFolderThenLeavesForTheOtherMenu()
+        {
+            GameStart.Start();
+            try
+            {
+                var main = CpGameMain.GetInstance();
+                var scene = OpenHelp(main);
+                Cell(scene, "Battle").OnClick();
+                EngineHost.RunFrames(3);
+
+                main.SendEvent(-100, null);
+                EngineHost.RunFrames(3);
+                Assert.Equal(new[] { "Quests", "Battle" }, ShownHelp(scene));
+
+                main.SendEvent(-100, null);
+                Assert.True(Pump(() => main.TopScene is CpOtherSceneFsm));
+                Assert.Equal(1, main.SceneStackCount);
+            }
+            finally
+            {
+                GameStart.GameServer.Dispose();
+            }
+        }
 
         static string[] ShownHelp(CpHelpSceneFsm scene)
         {
@@ -270,30 +367,9 @@ namespace Chopin.Tests
             GameStart.Start();
             try
             {
-                EngineHost.RunFrames(3);
                 var main = CpGameMain.GetInstance();
-                // columns: help_id, title, detail, parent_help_id, device_type, sort_weight, created/updated time and user, delete_flg
-                LoadMasterData().HelpTable = MasterTable<HelpTable>(
-                    new object[] { 1, "Battle", "", 0, 0, 2, 0L, 0, 0L, 0, 0 }, new object[] { 2, "Quests", "Pick a quest on the map.", 0, 0, 1, 0L, 0, 0L, 0, 0 },
-                    new object[] { 3, "Attacks", "Tap an enemy.", 1, 0, 1, 0L, 0, 0L, 0, 0 });
-                // The list's cell, as the prefab gives it: a title text.
-                var list = FieldOf<CpHelpList>(Resources.Load<GameObject>("Scene/Help").GetComponent<CpHelpSceneFsm>(), "help_list_ui_base_");
-                var cell = new GameObject("HelpCell").AddComponent<CpHelpTableViewCell>();
-                SerializedField(cell, "help_title_text_", Child<Text>(cell.gameObject, "Title"));
-                var controller = FieldOf<CpHelpTableViewController>(list, "table_controller_");
-                SerializedField<Object>(controller, "cell_prefab_", cell.gameObject);
-                SerializedField<CpTableViewController>(controller.TableView, "controller_", controller);
-
-                // The detail's scrolled content, as its prefab gives it.
-                var detail_ui = FieldOf<CpHelpDetail>(Resources.Load<GameObject>("Scene/HelpDetail").GetComponent<CpHelpDetailSceneFsm>(), "help_detail_ui_base_");
-                FieldOf<ScrollRect>(detail_ui, "scroll_rect_").content = Child<RectTransform>(detail_ui.gameObject, "Content");
-
-                // As the other menu opens it.
-                main.StartScene("Help");
-                EngineHost.RunFrames(10);
-                var scene = Assert.IsType<CpHelpSceneFsm>(main.TopScene);
+                var scene = OpenHelp(main);
                 Assert.Equal(new[] { 2, 1 }, scene.HelpDatas.ConvertAll(h => h.HelpId));
-                var cells = scene.HelpListUI.GetComponentsInChildren<CpHelpTableViewCell>(true);
                 Assert.Equal(new[] { "Quests", "Battle" }, ShownHelp(scene));
 
                 // A topic without detail is a folder: its topics are listed.
@@ -306,7 +382,7 @@ namespace Chopin.Tests
                 EngineHost.RunFrames(10);
                 var detail = Assert.IsType<CpHelpDetailSceneFsm>(main.TopScene);
                 Assert.Equal("Attacks", FieldOf<Text>(detail.HelpDetailUI, "title_label_").text);
-Assert.Contains(detail.HelpDetailUI.GetComponentsInChildren<Text>(), t => t.text == "Tap an enemy.");
+                Assert.Contains(detail.HelpDetailUI.GetComponentsInChildren<Text>(), t => t.text == "Tap an enemy.");
                 FieldOf<Button>(detail.HelpDetailUI, "close_big_btn_").onClick.Invoke();
                 EngineHost.RunFrames(20);
                 Assert.Same(scene, main.TopScene);
