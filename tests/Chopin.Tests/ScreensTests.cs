@@ -171,5 +171,50 @@ namespace Chopin.Tests
             Assert.Equal(4, ok_calls);
             Assert.Equal(2, cancel_calls);
         }
+
+        // Title: while the start runs the splash, the login added at boot reaches the server stand-in: the game's
+        // init names the game API and the sign-in service, then the one-time token, the sign-in (a session and a
+        // shared key), the game start (a new user's id is saved) and the game data, from then on under the shared key.
+        // The splash then starts the title, which pushes the asset download; that stops at unpacking the game's
+        // encrypted Lua pack (CpAesDecryptor has no key), before the master data step and home.
+        [Fact]
+        public void StartLogsInAgainstTheServerStandIn()
+        {
+            PlayerPrefs.DeleteAll();
+            System.IO.File.Delete(CpGameMain.GetSaveUserIdFilePath());
+            global::Chopin.Player.GameStart.Start();
+            var api = global::Chopin.Player.GameStart.GameApi;
+            try
+            {
+                api.On<GameStartRequest, GameStartResponse>(r => new GameStartResponse { userId = 4021, key = "venus-4021" });
+                var clock = System.Diagnostics.Stopwatch.StartNew();
+                CpGameLogin login = null;
+                while ((login == null || !login.IsComplete) && clock.ElapsedMilliseconds < 15000)
+                {
+                    EngineHost.Frame();
+                    System.Threading.Thread.Sleep(5);
+                    login = Object.FindObjectOfType<CpGameLogin>();
+                }
+                Assert.True(login.IsComplete);
+                Assert.Equal(new[] { typeof(GetAuthenticationTokenRequest), typeof(GameStartRequest), typeof(InitializeGameDataRequest) },
+                    api.Requests.ConvertAll(r => r.GetType()));
+                Assert.Equal(api.Url, GenericClientSettings.GameApiURL);
+                Assert.Equal(api.Server.Keys[1], GenericClientSettings.SharedSecurityKey);
+                Assert.Equal("venus-4021", GenericClientSettings.SessionKey);
+                var main = CpGameMain.GetInstance();
+                main.UserInfo.UserId = 0;
+                Assert.True(main.LoadUserId());
+                Assert.Equal(4021, main.UserInfo.UserId);
+                for (int i = 0; i < 300 && !(main.TopScene is CpAssetDownloadSceneFsm); i++) EngineHost.Frame();
+                Assert.Equal(2, main.SceneStackCount);
+                Assert.IsType<CpAssetDownloadSceneFsm>(main.TopScene);
+                Assert.Contains("1 : Title", main.DumpSceneStack);
+            }
+            finally
+            {
+                global::Chopin.Player.GameStart.GameServer.Dispose();
+                api.Dispose();
+            }
+        }
     }
 }
