@@ -148,14 +148,11 @@ namespace Chopin.Tests
 		{
 			GameStart.Start();
 			main = CpGameMain.GetInstance();
-			// until the start has run as far as it goes (its scene stack stays the same for 20 frames)
-			for (int same = 0, i = 0; same < 20 && i < 600; i++)
-			{
-				string stack = main.DumpSceneStack;
-				EngineHost.Frame();
-				same = stack == main.DumpSceneStack ? same + 1 : 0;
-			}
+			// the start's server in maintenance holds its login, and so its splash, while the screen runs
+			GameStart.GameApi.GameInit.result = 10;
 			GameStart.GameApi.Connect();
+			var m = main;
+			Assert.True(Until(() => m.TopScene is CpSplashSceneFsm));
 			return GameStart.GameApi;
 		}
 
@@ -290,6 +287,69 @@ namespace Chopin.Tests
 				Assert.Equal(3, main.UserInfo.ItemContainer.GetItem(2, EnumDefine.ASSET_CATEGORY.RECOVERY_MEDICINE).Count);
 				OpenPopup().OnClickOk();
 				Assert.True(Until(() => api.Requests.Count == 5 && scene.PresentInfoList.Count == 0));
+			}
+			finally { StopGame(); }
+		}
+
+		// Missions: the list is asked for on opening (its missions unpacked with their constants); receiving all on the
+		// cleared tab asks for the rewards of the cleared missions listed, by their user mission ids.
+		[Fact]
+		public void MissionListAsksForTheRewardsOfTheClearedMissions()
+		{
+			var api = StartGame(out var main);
+			try
+			{
+				Func<int, int, MissionInfo> mission = (id, end) => new MissionInfo { mission_id = id, title = "m" + id, mission_group = MissionInfo.MISSION_GROUP_DAY, mission_number = 1,
+					userData = new MissionUserData { user_mission_id = 100 + id, mission_id = id, end_status = end } };
+				api.On<MissionListRequest, MissionListResponse>(r => new MissionListResponse { missionList = { mission(1, 1), mission(2, 0), mission(3, 1) } });
+
+				main.PushScene("MissionMoguri", new CpMissionMoguriSceneFsm.MissionMoguriSceneParam(), false);
+				CpMissionMoguriPopup popup = null;
+				// (its first visit's tutorial popup may stand above it)
+				Assert.True(Until(() => (popup = UnityEngine.Object.FindObjectOfType<CpMissionMoguriSceneFsm>()?.MissionMoguriPopup) != null && api.Requests.Count == 1));
+				// the list view comes back once the list is in and the popup open
+				Assert.True(Until(() => popup.GetComponentInChildren<CpScrollRectRecycle>(true).gameObject.activeSelf));
+				// The cleared tab; its list view (a blank placeholder prefab: a scroll view without content) can't draw its cells.
+				try { popup.OnToggle_Cleared(true); } catch (NullReferenceException) { }
+				popup.OnClick_GetAll();
+				Assert.True(Until(() => api.Requests.Count == 2));
+				Assert.Equal(new List<int> { 101, 103 }, ((MissionRewardRequest)api.Requests[1]).UserMissionIdList);
+			}
+			finally { StopGame(); }
+		}
+
+		// A tap on the button a popup holds under that name.
+		static void Click(Component popup, string button)
+		{
+			Array.Find(popup.GetComponentsInChildren<UnityEngine.UI.Button>(true), b => b.name == button).onClick.Invoke();
+		}
+
+		// Happy power: starting it while it cools down costs the gems per minute left (10 minutes begun: 30), asked
+		// first; the server's gem count is taken.
+		[Fact]
+		public void HappyPowerStartsForTheGemsOfTheMinutesLeft()
+		{
+			var api = StartGame(out var main);
+			try
+			{
+				main.UserInfo.UserGem.Value = 100;
+				long now = 1700000000;
+				main.GetComponent<CpServerTimeUpdater>().AdjustTheTime(now);
+				api.On<GetHappyPowerDataRequest, GetHappyPowerDataResponse>(r => new GetHappyPowerDataResponse { startDateTime = now - 900, endDateTime = now - 300,
+					canInvocationDateTime = now + 590, gemNumberPerMinute = 3 });
+				api.On<ExecuteHappyPowerRequest, ExecuteHappyPowerResponse>(r => new ExecuteHappyPowerResponse { startDateTime = now, endDateTime = now + 600, canInvocationDateTime = now + 1800, gemNumber = 70 });
+
+				main.PushScene("HappyPower", new CpHappyPowerScene.CpSceneStartParameter(), false);
+				Assert.True(Until(() => main.TopScene is CpHappyPowerScene s && s.HappyPowerDetailPopup != null));
+				var scene = (CpHappyPowerScene)main.TopScene;
+				Assert.Equal(30, scene.UseGemNumber);
+
+				Click(scene.HappyPowerDetailPopup, "execute_button_");
+				Assert.True(Until(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<CpCommonPopS2Btn>(), p => p.IsOpened)));
+				Assert.Single(api.Requests);
+				Click(Array.Find(UnityEngine.Object.FindObjectsOfType<CpCommonPopS2Btn>(), p => p.IsOpened), "btn_ok_var");
+				Assert.True(Until(() => main.UserInfo.UserGem.Value == 70));
+				Assert.Equal(1, ((ExecuteHappyPowerRequest)api.Requests[1]).useGem);
 			}
 			finally { StopGame(); }
 		}

@@ -979,6 +979,8 @@ namespace Valvador.MessagePack
 			List<NpFieldInfo> ret = new List<NpFieldInfo>(data.Length);
 			for (int i = 0; i < data.Length; ++i)
 			{
+				// A constant is no data: it can't be set back when unpacked.
+				if (data[i].IsLiteral) continue;
 				NpFieldInfo info = new NpFieldInfo();
 				info.Name = data[i].Name;
 				info.FieldInfo = data[i];
