@@ -147,6 +147,8 @@ namespace Chopin.Tests
 		static GameApi StartGame(out CpGameMain main)
 		{
 			GameStart.Start();
+			// the start's server in maintenance holds its login, and so its splash, while the screen runs
+			GameStart.GameApi.GameInit.result = 10;
 			main = CpGameMain.GetInstance();
 			// the start's server in maintenance holds its login, and so its splash, while the screen runs
 			GameStart.GameApi.GameInit.result = 10;
