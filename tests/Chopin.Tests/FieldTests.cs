@@ -336,6 +336,8 @@ namespace Chopin.Tests
                 if (table.CanWrite && table.PropertyType.Name.EndsWith("Table") && table.GetValue(peer) == null && table.PropertyType.GetConstructor(Type.EmptyTypes) != null)
                     table.SetValue(peer, Activator.CreateInstance(table.PropertyType));
             }
+            // as the master data load hands its enemy table on
+            CpEnemyDataAccessor.SetEnemyCharacterTable(peer.EnemyCharacterTable);
             GameStart.GameApi.Connect();
             GameStart.GameApi.On<GetSaveDataRequest, GetSaveDataResponse>(r => new GetSaveDataResponse { UserInfo = "{\"u\":\"Hero\"}" });
             GameStart.GameApi.On<GetSaveData2Request, GetSaveData2Response>(r => new GetSaveData2Response { ClosetContainer = "{\"max_closet_count\":0}" });
@@ -473,6 +475,102 @@ end
             finally
             {
                 CpLuaFileUtility.RemoveLoader(pack);
+                Stop();
+            }
+        }
+
+        // 5. Raids: the raid list (opened from home or the field) asks the server for the raids emerging now, newest
+        // first unless a raid is named, sorted by time left, keeps the raid the server names, and opens the list with
+        // each raid's table rows, its boss's HP and close time, and whether it is new and who made it emerge.
+        [Fact]
+        public void RaidListShowsTheEmergingRaidsTheServerSends()
+        {
+            var main = StartGame();
+            try
+            {
+                var master = MasterDataPeer.GetMasterData();
+                master.RaidDetailTable.AddData(new RaidDetailTable.RaidDetailData { raid_detail_id_ = 5, raid_id_ = 9, arrival_world_dungeon_id_ = 501 });
+                master.RaidDetailTable.AddData(new RaidDetailTable.RaidDetailData { raid_detail_id_ = 6, raid_id_ = 9, arrival_world_dungeon_id_ = 502 });
+                master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 501 });
+                master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 502 });
+                main.UserInfo.UserId = 77;
+                GameStart.GameApi.On<GetEmergingRaidListRequest, GetEmergingRaidListResponse>(r => new GetEmergingRaidListResponse
+                {
+                    raidId = 9,
+                    raidList = new List<EmergingRaidData>
+                    {
+                        new EmergingRaidData { raidDetailId = 5, newFlg = 1, lastHp = 1200, bossCloseTime = 86400, arrivalUserId = 77, arrivalUserName = "Hero" },
+                        new EmergingRaidData { raidDetailId = 6, lastHp = 300, arrivalUserId = 12, arrivalUserName = "Ally", guildMemberFlg = 1 },
+                    },
+                });
+
+                main.StartScene("RaidList", new RaidListScene.SceneParameter());
+                RunUntil(main, null, () => main.TopScene is RaidListScene list && list.RaidInfoList != null && list.RaidInfoList.Count == 2);
+                var scene = (RaidListScene)main.TopScene;
+
+                var request = (GetEmergingRaidListRequest)GameStart.GameApi.Requests.Find(r => r is GetEmergingRaidListRequest);
+                Assert.Equal(0, request.raidId);
+                Assert.Equal((int)EnumDefine.QUEST_RAID_LIST_SORT_TYPE.TIME_LEFT, request.type);
+                Assert.Equal(9, scene.RaidId);
+                RaidInfo mine = scene.RaidInfoList[0], ally = scene.RaidInfoList[1];
+                Assert.Equal(501, mine.WorldDungeonData.WorldDungeonId);
+                Assert.True(mine.IsNew && mine.IsArrivalMyself && mine.IsValid());
+                Assert.Equal(1200, mine.EnemyCurrentHp.Value);
+                Assert.Equal(CpGlobalTime.kUnixEpoch.AddDays(1).ToLocalTime(), mine.EnemyCloseTime);
+                Assert.Equal(502, ally.WorldDungeonData.WorldDungeonId);
+                Assert.False(ally.IsNew || ally.IsArrivalMyself);
+                Assert.True(ally.IsArrivalGuildMember);
+                Assert.Equal(DateTime.MinValue, ally.EnemyCloseTime);
+                RunUntil(main, null, () => StateOf(scene) == "OpenList");
+                Assert.Equal("OpenList", StateOf(scene));
+            }
+            finally
+            {
+                Stop();
+            }
+        }
+
+        static string TextOf(Transform row, string name)
+        {
+            return row.Find(name).GetComponent<UnityEngine.UI.Text>().text;
+        }
+
+        // Raid result, as the quest result hands it the server's subjugation detail: the boss's card, then the
+        // players who won the subjugation reward two a row, the MVP damage and players (none here: a "no one" row),
+        // the guild's average damage and its member count.
+        [Fact]
+        public void RaidResultAfterAQuestListsTheRewardedPlayersTwoARowAndTheDamages()
+        {
+            var main = StartGame();
+            try
+            {
+                var result = new GetRaidSubjugateDetailResponse
+                {
+                    raidDetailId = 5, lastHp = 0, mvpUserDamage = 1234567, ownDamage = 8000, guildMemberCnt = 3,
+                    finishUserList = new List<RaidUserInfoList>
+                    {
+                        new RaidUserInfoList { nickname = "Ann" }, new RaidUserInfoList { nickname = "Bo" }, new RaidUserInfoList { nickname = "Cy" },
+                    },
+                };
+                main.StartScene("RaidResult", new RaidResultFsm.RaidResultParam { ShowType = RaidResultFsm.ShowType.QuestResult, Response = result });
+                RaidResultPopup popup = null;
+                RunUntil(main, null, () => (popup = Object.FindObjectOfType<RaidResultPopup>()) != null);
+                RunUntil(main, null, () => false, 5);
+
+                var rows = new List<Transform>();
+                foreach (Transform row in popup.transform.Find("content")) rows.Add(row);
+                Assert.Equal(10, rows.Count);
+                Assert.Equal(new[] { "Ann", "Bo" }, new[] { TextOf(rows[1], "left_text"), TextOf(rows[1], "right_text") });
+                Assert.Equal("Cy", TextOf(rows[2], "left_text"));
+                Assert.False(rows[2].Find("right").gameObject.activeSelf);
+                Assert.Equal("1,234,567", TextOf(rows[4], "text"));
+                Assert.StartsWith("RaidResultCellNonUser", rows[5].name);
+                Assert.Equal("8,000", TextOf(rows[7], "text"));
+                Assert.Equal("3", TextOf(rows[9], "text"));
+                Assert.Empty(GameStart.GameApi.Requests.FindAll(r => r is GetRaidSubjugateDetailRequest));
+            }
+            finally
+            {
                 Stop();
             }
         }
