@@ -47,8 +47,7 @@ namespace Chopin.Player
         {
             "SELLEVIK.Chopin.Core.CpResourceManager", "SELLEVIK.Chopin.Audio.CpAudioManager",
             "SELLEVIK.Chopin.Graphic.CpModelManager", "SELLEVIK.Chopin.Graphic.CpSpriteManager",
-            "SELLEVIK.Chopin.Graphic.CpSceneRenderer", "SELLEVIK.Chopin.Graphic.CpTransitionEffect",
-            "SELLEVIK.Chopin.CpUICommonManager",
+            "SELLEVIK.Chopin.Graphic.CpSceneRenderer", "SELLEVIK.Chopin.CpUICommonManager",
             "SELLEVIK.Chopin.CpServerTimeUpdater", "SELLEVIK.Chopin.CpChatClientFsm",
             "SELLEVIK.Chopin.CpAssetDownloadManager", "SELLEVIK.Chopin.CpAssetBundleLoad",
             "SELLEVIK.Chopin.CpWebApiErrorHandler", "SELLEVIK.Chopin.CpWWWLoader",
