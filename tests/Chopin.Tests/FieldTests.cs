@@ -480,10 +480,10 @@ end
         }
 
         // 5. Raids: the raid list (opened from home or the field) asks the server for the raids emerging now, newest
-        // first unless a raid is named, sorted by time left, keeps the raid the server names, and opens the list with
-        // each raid's table rows, its boss's HP and close time, and whether it is new and who made it emerge.
+        // first unless a raid is named, sorted by time left, and shows each with its table rows, its boss's HP and
+        // close time, and whether it is new and who made it emerge; a reload asks for the raid the server last named.
         [Fact]
-        public void RaidListShowsTheEmergingRaidsTheServerSends()
+        public void RaidListShowsTheServersEmergingRaidsAndReloadsTheRaidItLastNamed()
         {
             var main = StartGame();
             try
@@ -521,8 +521,50 @@ end
                 Assert.False(ally.IsNew || ally.IsArrivalMyself);
                 Assert.True(ally.IsArrivalGuildMember);
                 Assert.Equal(DateTime.MinValue, ally.EnemyCloseTime);
+
+                // the list's update button
                 RunUntil(main, null, () => StateOf(scene) == "OpenList");
-                Assert.Equal("OpenList", StateOf(scene));
+                scene.RaidListPopupUi.OnClickListUpdateEvent.OnNext(UniRx.Unit.Default);
+                RunUntil(main, null, () => GameStart.GameApi.Requests.FindAll(r => r is GetEmergingRaidListRequest).Count == 2);
+                Assert.Equal(9, ((GetEmergingRaidListRequest)GameStart.GameApi.Requests.FindLast(r => r is GetEmergingRaidListRequest)).raidId);
+            }
+            finally
+            {
+                Stop();
+            }
+        }
+
+        // Raid emergence, as the field pushes it when a raid boss appears: once its sound is loaded the warning shows
+        // the raid's level digits; taking it (the right button) closes the warning, and when its close animation ends
+        // the scene pops itself and tells the scene under it that the raid was taken.
+        [Fact]
+        public void RaidEmergenceWarnsOfTheRaidAndReportsItTakenWhenItsCloseAnimationEnds()
+        {
+            var main = StartGame();
+            try
+            {
+                var master = MasterDataPeer.GetMasterData();
+                master.AllSeTable.AddData(new AllSeTable.AllSeData { se_key_ = CpSoundEnum.kRaidEmergence, se_path_ = "Resources://Sound/se_raid_emergence.bytes" });
+                master.RaidDetailTable.AddData(new RaidDetailTable.RaidDetailData { raid_detail_id_ = 5, arrival_world_dungeon_id_ = 501 });
+                master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 501 });
+                var taken = new List<bool>();
+                main.StartScene("Quest", null);
+                RunUntil(main, null, () => main.TopScene is CpQuestSceneFsm, 100);
+                var quest = main.TopScene;
+                main.PushScene("RaidEmergence", new RaidEmergenceFsm.RaidEmergenceParam { world_dungeon_id_ = 501, end_callback = taken.Add });
+                AnimatorTerminationReceiver warning = null;
+                RunUntil(main, null, () => (warning = Object.FindObjectOfType<AnimatorTerminationReceiver>()) != null && warning.Callback != null);
+
+                var ui = warning.transform;
+                Assert.True(ui.Find("tximg_o").gameObject.activeSelf);
+                Assert.False(ui.Find("tximg_t").gameObject.activeSelf);
+                ui.Find("btn_right").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                Assert.Empty(taken);
+                // the close animation's end
+                warning.Callback();
+                RunUntil(main, null, () => main.TopScene == quest, 100);
+                Assert.Equal(new[] { true }, taken);
+                Assert.Same(quest, main.TopScene);
             }
             finally
             {
