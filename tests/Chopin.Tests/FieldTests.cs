@@ -330,6 +330,8 @@ namespace Chopin.Tests
         {
             GameStart.Start();
             EngineHost.RunFrames(3);
+            // a new program: the peer looks up this game main's master data (it keeps the first it finds)
+            typeof(MasterDataPeer).GetField("master_data_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             var peer = MasterDataPeer.GetMasterData();
             foreach (var table in typeof(CpMasterData).GetProperties())
             {
@@ -536,7 +538,7 @@ end
 
         // Raid emergence, as the field pushes it when a raid boss appears: once its sound is loaded the warning shows
         // the raid's level digits; taking it (the right button) closes the warning, and when its close animation ends
-        // the scene pops itself and tells the scene under it that the raid was taken.
+        // the scene pops itself and tells the one that pushed it that the raid was taken.
         [Fact]
         public void RaidEmergenceWarnsOfTheRaidAndReportsItTakenWhenItsCloseAnimationEnds()
         {
@@ -548,10 +550,7 @@ end
                 master.RaidDetailTable.AddData(new RaidDetailTable.RaidDetailData { raid_detail_id_ = 5, arrival_world_dungeon_id_ = 501 });
                 master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 501 });
                 var taken = new List<bool>();
-                main.StartScene("Quest", null);
-                RunUntil(main, null, () => main.TopScene is CpQuestSceneFsm, 100);
-                var quest = main.TopScene;
-                main.PushScene("RaidEmergence", new RaidEmergenceFsm.RaidEmergenceParam { world_dungeon_id_ = 501, end_callback = taken.Add });
+                main.StartScene("RaidEmergence", new RaidEmergenceFsm.RaidEmergenceParam { world_dungeon_id_ = 501, end_callback = taken.Add });
                 AnimatorTerminationReceiver warning = null;
                 RunUntil(main, null, () => (warning = Object.FindObjectOfType<AnimatorTerminationReceiver>()) != null && warning.Callback != null);
 
@@ -562,9 +561,9 @@ end
                 Assert.Empty(taken);
                 // the close animation's end
                 warning.Callback();
-                RunUntil(main, null, () => main.TopScene == quest, 100);
+                RunUntil(main, null, () => main.IsSceneStackEmpty, 100);
                 Assert.Equal(new[] { true }, taken);
-                Assert.Same(quest, main.TopScene);
+                Assert.True(main.IsSceneStackEmpty);
             }
             finally
             {
