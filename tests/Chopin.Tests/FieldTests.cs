@@ -330,12 +330,16 @@ namespace Chopin.Tests
         {
             GameStart.Start();
             EngineHost.RunFrames(3);
+            // a new program: the peer looks up this game main's master data (it keeps the first it finds)
+            typeof(MasterDataPeer).GetField("master_data_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             var peer = MasterDataPeer.GetMasterData();
             foreach (var table in typeof(CpMasterData).GetProperties())
             {
                 if (table.CanWrite && table.PropertyType.Name.EndsWith("Table") && table.GetValue(peer) == null && table.PropertyType.GetConstructor(Type.EmptyTypes) != null)
                     table.SetValue(peer, Activator.CreateInstance(table.PropertyType));
             }
+            // as the master data load hands its enemy table on
+            CpEnemyDataAccessor.SetEnemyCharacterTable(peer.EnemyCharacterTable);
             GameStart.GameApi.Connect();
             GameStart.GameApi.On<GetSaveDataRequest, GetSaveDataResponse>(r => new GetSaveDataResponse { UserInfo = "{\"u\":\"Hero\"}" });
             GameStart.GameApi.On<GetSaveData2Request, GetSaveData2Response>(r => new GetSaveData2Response { ClosetContainer = "{\"max_closet_count\":0}" });
@@ -473,6 +477,141 @@ end
             finally
             {
                 CpLuaFileUtility.RemoveLoader(pack);
+                Stop();
+            }
+        }
+
+        // 5. Raids: the raid list (opened from home or the field) asks the server for the raids emerging now, newest
+        // first unless a raid is named, sorted by time left, and shows each with its table rows, its boss's HP and
+        // close time, and whether it is new and who made it emerge; a reload asks for the raid the server last named.
+        [Fact]
+        public void RaidListShowsTheServersEmergingRaidsAndReloadsTheRaidItLastNamed()
+        {
+            var main = StartGame();
+            try
+            {
+                var master = MasterDataPeer.GetMasterData();
+                master.RaidDetailTable.AddData(new RaidDetailTable.RaidDetailData { raid_detail_id_ = 5, raid_id_ = 9, arrival_world_dungeon_id_ = 501 });
+                master.RaidDetailTable.AddData(new RaidDetailTable.RaidDetailData { raid_detail_id_ = 6, raid_id_ = 9, arrival_world_dungeon_id_ = 502 });
+                master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 501 });
+                master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 502 });
+                main.UserInfo.UserId = 77;
+                GameStart.GameApi.On<GetEmergingRaidListRequest, GetEmergingRaidListResponse>(r => new GetEmergingRaidListResponse
+                {
+                    raidId = 9,
+                    raidList = new List<EmergingRaidData>
+                    {
+                        new EmergingRaidData { raidDetailId = 5, newFlg = 1, lastHp = 1200, bossCloseTime = 86400, arrivalUserId = 77, arrivalUserName = "Hero" },
+                        new EmergingRaidData { raidDetailId = 6, lastHp = 300, arrivalUserId = 12, arrivalUserName = "Ally", guildMemberFlg = 1 },
+                    },
+                });
+
+                main.StartScene("RaidList", new RaidListScene.SceneParameter());
+                RunUntil(main, null, () => main.TopScene is RaidListScene list && list.RaidInfoList != null && list.RaidInfoList.Count == 2);
+                var scene = (RaidListScene)main.TopScene;
+
+                var request = (GetEmergingRaidListRequest)GameStart.GameApi.Requests.Find(r => r is GetEmergingRaidListRequest);
+                Assert.Equal(0, request.raidId);
+                Assert.Equal((int)EnumDefine.QUEST_RAID_LIST_SORT_TYPE.TIME_LEFT, request.type);
+                Assert.Equal(9, scene.RaidId);
+                RaidInfo mine = scene.RaidInfoList[0], ally = scene.RaidInfoList[1];
+                Assert.Equal(501, mine.WorldDungeonData.WorldDungeonId);
+                Assert.True(mine.IsNew && mine.IsArrivalMyself && mine.IsValid());
+                Assert.Equal(1200, mine.EnemyCurrentHp.Value);
+                Assert.Equal(CpGlobalTime.kUnixEpoch.AddDays(1).ToLocalTime(), mine.EnemyCloseTime);
+                Assert.Equal(502, ally.WorldDungeonData.WorldDungeonId);
+                Assert.False(ally.IsNew || ally.IsArrivalMyself);
+                Assert.True(ally.IsArrivalGuildMember);
+                Assert.Equal(DateTime.MinValue, ally.EnemyCloseTime);
+
+                // the list's update button
+                RunUntil(main, null, () => StateOf(scene) == "OpenList");
+                scene.RaidListPopupUi.OnClickListUpdateEvent.OnNext(UniRx.Unit.Default);
+                RunUntil(main, null, () => GameStart.GameApi.Requests.FindAll(r => r is GetEmergingRaidListRequest).Count == 2);
+                Assert.Equal(9, ((GetEmergingRaidListRequest)GameStart.GameApi.Requests.FindLast(r => r is GetEmergingRaidListRequest)).raidId);
+            }
+            finally
+            {
+                Stop();
+            }
+        }
+
+        // Raid emergence, as the field pushes it when a raid boss appears: once its sound is loaded the warning shows
+        // the raid's level digits; taking it (the right button) closes the warning, and when its close animation ends
+        // the scene pops itself and tells the one that pushed it that the raid was taken.
+        [Fact]
+        public void RaidEmergenceWarnsOfTheRaidAndReportsItTakenWhenItsCloseAnimationEnds()
+        {
+            var main = StartGame();
+            try
+            {
+                var master = MasterDataPeer.GetMasterData();
+                master.AllSeTable.AddData(new AllSeTable.AllSeData { se_key_ = CpSoundEnum.kRaidEmergence, se_path_ = "Resources://Sound/se_raid_emergence.bytes" });
+                master.RaidDetailTable.AddData(new RaidDetailTable.RaidDetailData { raid_detail_id_ = 5, arrival_world_dungeon_id_ = 501 });
+                master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 501 });
+                var taken = new List<bool>();
+                main.StartScene("RaidEmergence", new RaidEmergenceFsm.RaidEmergenceParam { world_dungeon_id_ = 501, end_callback = taken.Add });
+                AnimatorTerminationReceiver warning = null;
+                RunUntil(main, null, () => (warning = Object.FindObjectOfType<AnimatorTerminationReceiver>()) != null && warning.Callback != null);
+
+                var ui = warning.transform;
+                Assert.True(ui.Find("tximg_o").gameObject.activeSelf);
+                Assert.False(ui.Find("tximg_t").gameObject.activeSelf);
+                ui.Find("btn_right").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                Assert.Empty(taken);
+                // the close animation's end
+                warning.Callback();
+                RunUntil(main, null, () => main.IsSceneStackEmpty, 100);
+                Assert.Equal(new[] { true }, taken);
+                Assert.True(main.IsSceneStackEmpty);
+            }
+            finally
+            {
+                Stop();
+            }
+        }
+
+        static string TextOf(Transform row, string name)
+        {
+            return row.Find(name).GetComponent<UnityEngine.UI.Text>().text;
+        }
+
+        // Raid result, as the quest result hands it the server's subjugation detail: the boss's card, then the
+        // players who won the subjugation reward two a row, the MVP damage and players (none here: a "no one" row),
+        // the guild's average damage and its member count.
+        [Fact]
+        public void RaidResultAfterAQuestListsTheRewardedPlayersTwoARowAndTheDamages()
+        {
+            var main = StartGame();
+            try
+            {
+                var result = new GetRaidSubjugateDetailResponse
+                {
+                    raidDetailId = 5, lastHp = 0, mvpUserDamage = 1234567, ownDamage = 8000, guildMemberCnt = 3,
+                    finishUserList = new List<RaidUserInfoList>
+                    {
+                        new RaidUserInfoList { nickname = "Ann" }, new RaidUserInfoList { nickname = "Bo" }, new RaidUserInfoList { nickname = "Cy" },
+                    },
+                };
+                main.StartScene("RaidResult", new RaidResultFsm.RaidResultParam { ShowType = RaidResultFsm.ShowType.QuestResult, Response = result });
+                RaidResultPopup popup = null;
+                RunUntil(main, null, () => (popup = Object.FindObjectOfType<RaidResultPopup>()) != null);
+                RunUntil(main, null, () => false, 5);
+
+                var rows = new List<Transform>();
+                foreach (Transform row in popup.transform.Find("content")) rows.Add(row);
+                Assert.Equal(10, rows.Count);
+                Assert.Equal(new[] { "Ann", "Bo" }, new[] { TextOf(rows[1], "left_text"), TextOf(rows[1], "right_text") });
+                Assert.Equal("Cy", TextOf(rows[2], "left_text"));
+                Assert.False(rows[2].Find("right").gameObject.activeSelf);
+                Assert.Equal("1,234,567", TextOf(rows[4], "text"));
+                Assert.StartsWith("RaidResultCellNonUser", rows[5].name);
+                Assert.Equal("8,000", TextOf(rows[7], "text"));
+                Assert.Equal("3", TextOf(rows[9], "text"));
+                Assert.Empty(GameStart.GameApi.Requests.FindAll(r => r is GetRaidSubjugateDetailRequest));
+            }
+            finally
+            {
                 Stop();
             }
         }
