@@ -645,5 +645,35 @@ end
                 Stop();
             }
         }
+
+        // A new user (tutorial step 2 or less) goes from tribe selection and character creation into the first story
+        // instead of the home: that step's progress is sent as the first part's end, and the story it pushes is the
+        // tutorial's first.
+        [Fact]
+        public void NewUsersTutorialGoesFromCharacterCreationIntoTheFirstStory()
+        {
+            var main = StartGame();
+            try
+            {
+                main.UserInfo.TutorialStepNo = 2;
+                main.StartScene("FirstTutorial", null);
+                RunUntil(main, null, () => main.TopScene is CpFirstTutorialSceneFsm);
+                var tutorial = main.TopScene;
+                var pushed = RunUntil(main, tutorial, () => main.TopScene is CpAdventureSceneFsm);
+
+                Assert.Equal(new[] { "TribeSelect", "BootCharacterCreate", "AdventureMain" }, pushed);
+                var story = (Dictionary<int, object>)((Dictionary<int, object>)main.TopScene.StartParameter)[0];
+                Assert.Equal("tutorial/adv1", story[0]);
+                RunUntil(main, null, () => GameStart.GameApi.Requests.Exists(r => r is TutorialProgressRequest), 500);
+                var progress = (TutorialProgressRequest)GameStart.GameApi.Requests.Find(r => r is TutorialProgressRequest);
+                Assert.Equal((int)TutorialProgress.AdventurePartFirst, progress.step);
+                Assert.Equal(1, progress.end_flag);
+                Assert.False(main.UserInfo.IsFinishedTutorial);
+            }
+            finally
+            {
+                Stop();
+            }
+        }
     }
 }
