@@ -571,6 +571,25 @@ end
             }
         }
 
+        // A raid whose warning sound has no table row still shows its warning (nothing to load first).
+        [Fact]
+        public void RaidEmergenceWithoutItsSoundStillShowsTheWarning()
+        {
+            var main = StartGame();
+            try
+            {
+                MasterDataPeer.GetMasterData().WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 501 });
+                main.StartScene("RaidEmergence", new RaidEmergenceFsm.RaidEmergenceParam { world_dungeon_id_ = 501 });
+                AnimatorTerminationReceiver warning = null;
+                RunUntil(main, null, () => (warning = Object.FindObjectOfType<AnimatorTerminationReceiver>()) != null && warning.Callback != null, 200);
+                Assert.NotNull(warning?.Callback);
+            }
+            finally
+            {
+                Stop();
+            }
+        }
+
         static string TextOf(Transform row, string name)
         {
             return row.Find(name).GetComponent<UnityEngine.UI.Text>().text;

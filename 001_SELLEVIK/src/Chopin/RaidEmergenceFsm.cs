@@ -162,7 +162,9 @@ namespace SELLEVIK.Chopin
 				load_audio_queue_ = new System.Collections.Generic.Queue<string> ();
 
 				AddAudio (CpSoundEnum.kRaidEmergence, false);
-				LoadNextQueue ();
+				if (false == LoadNextQueue ()) {
+					CreateUI ();
+				}
 			}
 
 			private void AddAudio(string key, bool is_bgm) {
