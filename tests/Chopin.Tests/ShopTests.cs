@@ -150,8 +150,6 @@ namespace Chopin.Tests
 			// the start's server in maintenance holds its login, and so its splash, while the screen runs
 			GameStart.GameApi.GameInit.result = 10;
 			main = CpGameMain.GetInstance();
-			// the start's server in maintenance holds its login, and so its splash, while the screen runs
-			GameStart.GameApi.GameInit.result = 10;
 			GameStart.GameApi.Connect();
 			var m = main;
 			Assert.True(Until(() => m.TopScene is CpSplashSceneFsm));
