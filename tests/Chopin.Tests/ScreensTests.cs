@@ -424,6 +424,44 @@ namespace Chopin.Tests
             return stream.ToArray();
         }
 
+        // Home started as the title starts it after the login, its startup answered by the game API stand-in, run to Main.
+        static CpGameMain OpenHome(out CpLuaPackLoader motion_script)
+        {
+            EngineHost.RunFrames(10);
+            var main = CpGameMain.GetInstance();
+            GameStart.GameApi.Connect();
+            // columns: home_asset_id, name, path, position x y z, rotation y, open and close time, delete_flg
+            LoadMasterData().HomeAssetTable = MasterTable<HomeAssetTable>(new object[] { 1, "room", "Package/Home/room_001", 0f, 0f, 0f, 0f, 0L, long.MaxValue, 0 });
+            // The user as the login gives it: a hume man past the tutorial.
+            main.UserInfo.IsFinishedTutorial = true;
+            main.UserInfo.UserName.Value = "Lenna";
+            main.UserInfo.UserLv.Value = 12;
+            main.UserInfo.UserGil.Value = 3400;
+            main.UserInfo.UserGem.Value = 25;
+            main.UserInfo.CurrentCharacter.AvatarInfo.Tribe = 1;
+            main.UserInfo.CurrentCharacter.AvatarInfo.Gender = 1;
+            // The avatar's animator controllers, one a tribe and gender, as the home prefab gives them.
+            var home = Resources.Load<GameObject>("Scene/Home").GetComponent<CpHomeSceneFsm>();
+            var controllers = FieldOf<GameObject>(home, "animator_controller_list_prefab_").GetComponent<CpAnimatorControllerList>();
+            SerializedField(controllers, "list_animator_controller_", new List<RuntimeAnimatorController> { new RuntimeAnimatorController() });
+            // The home UI's bargain balloon texts, found by name as its prefab names them.
+            var balloon = FieldOf<ShopBargainBalloon>(FieldOf<CpHome>(home, "home_ui_base_"), "shop_bargain_balloon_");
+            Child<Text>(balloon.gameObject, "bargain_tx_var");
+            Child<Text>(balloon.gameObject, "bargain_tx2_var");
+            // The equipment motion script, as the Lua step unpacks it, and the motion manager the title readies.
+            CpLuaFileUtility.AddLoader(motion_script = new CpLuaPackLoader(LuaPack("Equipment/equipment_motion",
+                "function SetupEquipmentMotionEnvironment() end\nfunction GetMotionFileName(kind) return {} end\nfunction SwitchActiveMotion(i) end\n" +
+                "function GetNowWeaponAnimationName(i) return '' end\nfunction UpdateWeaponMotion(t) end\nfunction GetActiveWeightParam() return {} end\n")));
+            var motion = Object.FindObjectOfType<CpCharacterMotionManager>() ?? main.gameObject.AddComponent<CpCharacterMotionManager>();
+            motion.RequestSetup();
+            EngineHost.RunFrames(3);
+            // No quest was left off.
+            GameStart.GameApi.On<GetQuestInfoRequest, GetQuestInfoResponse>(r => new GetQuestInfoResponse { result = (int)CpStandardDef.APIResult.RES_NOTQUIZ_OR_STAMINA });
+            main.StartScene("Home");
+            Assert.True(Pump(() => main.TopScene is CpHomeSceneFsm && CurrentState(main.TopScene) == "Main"));
+            return main;
+        }
+
         [Fact]
         public void HomeOpensWithTheUsersHeaderValuesAndAMenuButtonStartsItsScene()
         {
@@ -431,38 +469,7 @@ namespace Chopin.Tests
             GameStart.Start();
             try
             {
-                EngineHost.RunFrames(10);
-                var main = CpGameMain.GetInstance();
-                GameStart.GameApi.Connect();
-                // columns: home_asset_id, name, path, position x y z, rotation y, open and close time, delete_flg
-                LoadMasterData().HomeAssetTable = MasterTable<HomeAssetTable>(new object[] { 1, "room", "Package/Home/room_001", 0f, 0f, 0f, 0f, 0L, long.MaxValue, 0 });
-                // The user as the login gives it: a hume man past the tutorial.
-                main.UserInfo.IsFinishedTutorial = true;
-                main.UserInfo.UserName.Value = "Lenna";
-                main.UserInfo.UserLv.Value = 12;
-                main.UserInfo.UserGil.Value = 3400;
-                main.UserInfo.UserGem.Value = 25;
-                main.UserInfo.CurrentCharacter.AvatarInfo.Tribe = 1;
-                main.UserInfo.CurrentCharacter.AvatarInfo.Gender = 1;
-                // The avatar's animator controllers, one a tribe and gender, as the home prefab gives them.
-                var home = Resources.Load<GameObject>("Scene/Home").GetComponent<CpHomeSceneFsm>();
-                var controllers = FieldOf<GameObject>(home, "animator_controller_list_prefab_").GetComponent<CpAnimatorControllerList>();
-                SerializedField(controllers, "list_animator_controller_", new List<RuntimeAnimatorController> { new RuntimeAnimatorController() });
-                // The home UI's bargain balloon texts, found by name as its prefab names them.
-                var balloon = FieldOf<ShopBargainBalloon>(FieldOf<CpHome>(home, "home_ui_base_"), "shop_bargain_balloon_");
-                Child<Text>(balloon.gameObject, "bargain_tx_var");
-                Child<Text>(balloon.gameObject, "bargain_tx2_var");
-                // The equipment motion script, as the Lua step unpacks it, and the motion manager the title readies.
-                CpLuaFileUtility.AddLoader(motion_script = new CpLuaPackLoader(LuaPack("Equipment/equipment_motion",
-                    "function SetupEquipmentMotionEnvironment() end\nfunction GetMotionFileName(kind) return {} end\nfunction SwitchActiveMotion(i) end\n" +
-                    "function GetNowWeaponAnimationName(i) return '' end\nfunction UpdateWeaponMotion(t) end\nfunction GetActiveWeightParam() return {} end\n")));
-                var motion = Object.FindObjectOfType<CpCharacterMotionManager>() ?? main.gameObject.AddComponent<CpCharacterMotionManager>();
-                motion.RequestSetup();
-                EngineHost.RunFrames(3);
-                // No quest was left off.
-                GameStart.GameApi.On<GetQuestInfoRequest, GetQuestInfoResponse>(r => new GetQuestInfoResponse { result = (int)CpStandardDef.APIResult.RES_NOTQUIZ_OR_STAMINA });
-                main.StartScene("Home");
-                Assert.True(Pump(() => main.TopScene is CpHomeSceneFsm && CurrentState(main.TopScene) == "Main"));
+                var main = OpenHome(out motion_script);
 
                 // The header shows the user's values.
                 var header = Object.FindObjectOfType<CpHeaderHome>();
@@ -476,6 +483,52 @@ namespace Chopin.Tests
                 // The footer's other-menu button fades out and starts the scene it names.
                 FieldOf<Button>(Object.FindObjectOfType<CpFooter>(), "menu_btn_other_var").onClick.Invoke();
                 Assert.True(Pump(() => main.TopScene is CpOtherSceneFsm));
+                Assert.Equal(1, main.SceneStackCount);
+            }
+            finally
+            {
+                CpLuaFileUtility.RemoveLoader(motion_script);
+                GameStart.GameServer.Dispose();
+            }
+        }
+
+        // ---- information ----
+
+        [Fact]
+        public void HomeInformationListsTheServersNoticesAndOpensOnesDetail()
+        {
+            CpLuaPackLoader motion_script = null;
+            GameStart.Start();
+            try
+            {
+                GameStart.GameApi.On<InfoListRequest, InfoListResponse>(r => new InfoListResponse { informationList = {
+                    new Map84_informationList { information_id = 7, title = "Maintenance", category_title = "Notice", sort_weight = 1 },
+                    new Map84_informationList { information_id = 8, title = "New quest", category_title = "Event", sort_weight = 2 } } });
+                GameStart.GameApi.On<InfoDetailRequest, InfoDetailResponse>(r => new InfoDetailResponse { informationDetail = { information_id = r.informationId, information_detail = "Servers stop at 3:00." } });
+                // The list's cell and scrolled content, as the popup prefab gives them.
+                var list = FieldOf<CpInformationListPopup>(Resources.Load<GameObject>("Scene/Home").GetComponent<CpHomeSceneFsm>(), "info_list_ui_base_");
+                FieldOf<ScrollRect>(list, "scroll_rect_").content = Child<RectTransform>(list.gameObject, "Content");
+                FieldOf<CpInformationListCell>(list, "cell_base_").gameObject.AddComponent<Button>();
+                var detail_ui = FieldOf<CpInformationDetailPopup>(Resources.Load<GameObject>("Scene/InformationDetail").GetComponent<CpInformationDetailScene>(), "info_detail_list_ui_base_");
+                FieldOf<ScrollRect>(detail_ui, "scroll_rect_").content = Child<RectTransform>(detail_ui.gameObject, "Content");
+                var main = OpenHome(out motion_script);
+
+                FieldOf<Button>(((CpHomeSceneFsm)main.TopScene).HomeUI, "btn_info_var").onClick.Invoke();
+                Assert.True(Pump(() => CurrentState(main.TopScene) == "ViewInfo" && ((CpHomeSceneFsm)main.TopScene).InformationListUI.IsOpened));
+                var cells = ((CpHomeSceneFsm)main.TopScene).InformationListUI.GetComponentsInChildren<CpInformationListCell>();
+                Assert.Equal(new[] { "New quest", "Maintenance" }, System.Array.ConvertAll(cells, c => FieldOf<Text>(c, "title_text_").text));
+
+                // A notice's cell opens its detail over home, as the server gives it.
+                cells[1].GetComponent<Button>().onClick.Invoke();
+                Assert.True(Pump(() => main.TopScene is CpInformationDetailScene));
+                var detail = (CpInformationDetailScene)main.TopScene;
+                Pump(() => detail.InformationDetailUi != null && detail.InformationDetailUi.IsOpened);
+                Assert.Contains(detail.InformationDetailUi.GetComponentsInChildren<Text>(), t => t.text == "Servers stop at 3:00.");
+                Assert.Equal(7, ((InfoDetailRequest)GameStart.GameApi.Requests.FindLast(r => r is InfoDetailRequest)).informationId);
+
+                // Closing the detail goes back to the list.
+                FieldOf<Button>(detail.InformationDetailUi, "close_btn_2_").onClick.Invoke();
+                Assert.True(Pump(() => main.TopScene is CpHomeSceneFsm && CurrentState(main.TopScene) == "ViewInfo"));
                 Assert.Equal(1, main.SceneStackCount);
             }
             finally
