@@ -309,6 +309,28 @@ namespace Chopin.Tests
             UnityEngine.EngineHost.Reset();
         }
 
+        // The game as the program starts it, once Boot has set up the common screens and handed
+        // on to the splash (a test then starts its scene in place of it); the start's game API
+        // stand-in answers it, in maintenance so that the splash's login holds.
+        static CpGameMain StartGame()
+        {
+            UnityEngine.EngineHost.Reset();
+            Chopin.Player.GameStart.Start();
+            Chopin.Player.GameStart.GameApi.GameInit.result = 10;
+            var main = CpGameMain.GetInstance();
+            Pump(() => main.TopScene is CpSplashSceneFsm);
+            Chopin.Player.GameStart.GameApi.Connect();
+            return main;
+        }
+
+
+        static void StopGame()
+        {
+            Chopin.Player.GameStart.GameServer.Dispose();
+            Chopin.Player.GameStart.GameApi.Dispose();
+            UnityEngine.EngineHost.Reset();
+        }
+
         // The user search screen's prefab parts that its Main state reads: a table background
         // for each tab and the three tab buttons.
         static void UserSearchPrefab()
@@ -333,57 +355,33 @@ namespace Chopin.Tests
         [Fact]
         public void UserSearchListsRecommendedUsersAndFindsAUserById()
         {
-            UnityEngine.EngineHost.Reset();
-            Chopin.Player.GameStart.Start();
             try
             {
-                using (var api = new GameApi())
-                {
-                    api.Connect();
-                    api.On<ReccomendedUserListRequest, ReccomendedUserListResponse>(r => new ReccomendedUserListResponse { userList = {
-                        new ResponseUsersList { user_id = 11, user_name = "early", last_login_date = 100 },
-                        new ResponseUsersList { user_id = 12, user_name = "late", last_login_date = 200 } } });
-                    api.On<UserDetailRequest, UserDetailResponse>(r => new UserDetailResponse { userList = { Detail(r.userIdList[0], "found", 0) } });
-                    UserSearchPrefab();
-                    UnityEngine.EngineHost.RunFrames(2);
-                    var main = CpGameMain.GetInstance();
-                    main.UserInfo.UserId = 5;
-                    main.FollowUpdateListFlg = true;
-                    main.PushScene("UserSearch", null);
-                    var scene = (CpUserSearchSceneFsm)null;
-                    Pump(() => (scene = main.TopScene as CpUserSearchSceneFsm) != null && scene.ReccomendedList != null);
-                    Assert.Equal(new long[] { 12, 11 }, scene.ReccomendedList.ConvertAll(f => f.UserId));
+                var main = StartGame();
+                UserSearchPrefab();
+                var api = Chopin.Player.GameStart.GameApi;
+                api.On<ReccomendedUserListRequest, ReccomendedUserListResponse>(r => new ReccomendedUserListResponse { userList = {
+                    new ResponseUsersList { user_id = 11, user_name = "early", last_login_date = 100 },
+                    new ResponseUsersList { user_id = 12, user_name = "late", last_login_date = 200 } } });
+                api.On<UserDetailRequest, UserDetailResponse>(r => new UserDetailResponse { userList = { Detail(r.userIdList[0], "found", 0) } });
+                main.UserInfo.UserId = 5;
+                main.FollowUpdateListFlg = true;
+                main.StartScene("UserSearch");
+                CpUserSearchSceneFsm scene = null;
+                Pump(() => (scene = main.TopScene as CpUserSearchSceneFsm) != null && scene.ReccomendedList != null);
+                Assert.Equal(new long[] { 12, 11 }, scene.ReccomendedList.ConvertAll(f => f.UserId));
 
-                    var ui = scene.FollowListUi;
-                    ((CpTab)Field(ui, "follow_tab_")).tab_buttons_[(int)CpUserSearch.FOLLOW_TAB_INDEX.SEARCH].onClick.Invoke();
-                    ((UnityEngine.UI.InputField)Field(ui, "input_field_")).text = "42";
-                    ((UnityEngine.UI.Button)Field(ui, "search_btn_var")).onClick.Invoke();
-                    Pump(() => Field(ui, "info_list_") is List<FollowerInfo> found && found.Count == 1 && found[0].UserId == 42);
-                    Assert.Equal(new List<long> { 42 }, ((UserDetailRequest)api.Requests.FindLast(r => r is UserDetailRequest)).userIdList);
-                    Assert.Equal("found", ((List<FollowerInfo>)Field(ui, "info_list_"))[0].UserName);
-                }
+                var ui = scene.FollowListUi;
+                ((CpTab)Field(ui, "follow_tab_")).tab_buttons_[(int)CpUserSearch.FOLLOW_TAB_INDEX.SEARCH].onClick.Invoke();
+                ((UnityEngine.UI.InputField)Field(ui, "input_field_")).text = "42";
+                ((UnityEngine.UI.Button)Field(ui, "search_btn_var")).onClick.Invoke();
+                Pump(() => Field(ui, "info_list_") is List<FollowerInfo> found && found.Count == 1 && found[0].UserId == 42);
+                Assert.Equal(new List<long> { 42 }, ((UserDetailRequest)api.Requests.FindLast(r => r is UserDetailRequest)).userIdList);
+                Assert.Equal("found", ((List<FollowerInfo>)Field(ui, "info_list_"))[0].UserName);
             }
             finally
             {
-                Chopin.Player.GameStart.GameServer.Dispose();
-                UnityEngine.EngineHost.Reset();
-            }
-        }
-
-        // A prefab part that binds its children by name (an ITransformToClassBinder class of
-        // its own): the children it looks for, each with a component of its field's type.
-        static void BoundChildren(UnityEngine.Component part)
-        {
-            foreach (var nested in part.GetType().GetNestedTypes(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public))
-            {
-                if (!typeof(ITransformToClassBinder).IsAssignableFrom(nested)) continue;
-                foreach (var field in nested.GetFields())
-                {
-                    var child = new UnityEngine.GameObject(field.Name);
-                    child.transform.SetParent(part.transform, false);
-                    if (field.FieldType != typeof(UnityEngine.GameObject) && !typeof(UnityEngine.Transform).IsAssignableFrom(field.FieldType))
-                        child.AddComponent(field.FieldType);
-                }
+                StopGame();
             }
         }
 
@@ -400,67 +398,125 @@ namespace Chopin.Tests
             return ui.transform.Find(name).GetComponent<T>();
         }
 
+        // The guild screen opened by a player in no guild, who has seen its tutorial and may
+        // create guilds, up to its entrance.
+        static GuildScene OpenGuildEntrance(CpGameMain main)
+        {
+            ConstantNumbers((ConstantNumberTablePeer.KEY.CREATE_GUILD_RANK, 0), (ConstantNumberTablePeer.KEY.GUILD_116, 30),
+                (ConstantNumberTablePeer.KEY.GUILD_MAX_RANK, 10), (ConstantNumberTablePeer.KEY.REQUEST_GUILD_LIST_PER_PAGE_COUNT, 20));
+            var flags = UnityEngine.ScriptableObject.CreateInstance<EventFlagTable>();
+            flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 1, search_key_ = "TUTORIAL_GUILD_000" });
+            flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 2, search_key_ = "UNLOCK_CREATE_GUILD" });
+            MasterDataPeer.GetMasterData().EventFlagTable = flags;
+            MasterDataPeer.GetMasterData().GroupJoinTypeTable = UnityEngine.ScriptableObject.CreateInstance<GroupJoinTypeTable>();
+            MasterDataPeer.GetMasterData().GuildMoodTypeTable = UnityEngine.ScriptableObject.CreateInstance<GuildMoodTypeTable>();
+            CpGameEventFlagAccessor.SetFlag("TUTORIAL_GUILD_000", true);
+            CpGameEventFlagAccessor.SetFlag("UNLOCK_CREATE_GUILD", true);
+            main.StartScene("Guild");
+            GuildScene scene = null;
+            Pump(() => (scene = main.TopScene as GuildScene) != null && scene.GuildEntrance != null && scene.GuildEntrance.IsOpened);
+            return scene;
+        }
+
         // Guild: a player in no guild opens the guild screen from its entrance, fills in the
         // creation form and confirms; the guild is created on the server with the member limit
         // of the constant table and becomes the player's guild.
         [Fact]
         public void GuildIsCreatedFromTheEntranceAndBecomesThePlayersGuild()
         {
-            UnityEngine.EngineHost.Reset();
-            Chopin.Player.GameStart.Start();
             try
             {
-                using (var api = new GameApi())
-                {
-                    api.Connect();
-                    GroupCreateResponse created = null;
-                    api.On<GroupInfoRequest, GroupInfoResponse>(r => created == null ? new GroupInfoResponse()
-                        : new GroupInfoResponse { guild_list = { new GroupInfo { user_group_id = created.user_group_id, name = created.name, authority_level = 2 } } });
-                    api.On<GroupCreateRequest, GroupCreateResponse>(r => created = new GroupCreateResponse { user_group_id = 31, name = r.name, authority_level = 2 });
-                    api.On<GroupDetailRequest, GroupDetailResponse>(r => new GroupDetailResponse());
-                    ConstantNumbers((ConstantNumberTablePeer.KEY.CREATE_GUILD_RANK, 0), (ConstantNumberTablePeer.KEY.GUILD_116, 30), (ConstantNumberTablePeer.KEY.GUILD_MAX_RANK, 10));
-                    // the guild tutorial seen and guild creation unlocked before
-                    var flags = UnityEngine.ScriptableObject.CreateInstance<EventFlagTable>();
-                    flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 1, search_key_ = "TUTORIAL_GUILD_000" });
-                    flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 2, search_key_ = "UNLOCK_CREATE_GUILD" });
-                    MasterDataPeer.GetMasterData().EventFlagTable = flags;
-                    CpGameEventFlagAccessor.SetFlag("TUTORIAL_GUILD_000", true);
-                    CpGameEventFlagAccessor.SetFlag("UNLOCK_CREATE_GUILD", true);
-                    var prefab = UnityEngine.Resources.Load<UnityEngine.GameObject>("Scene/Guild");
-                    var guild_scene = prefab.GetComponent<GuildScene>();
-                    BoundChildren((GuildEntrancePopup)Field(guild_scene, "guild_enterance_popup_ui_"));
-                    BoundChildren((SetupGuildPopup)Field(guild_scene, "guild_setup_popup_ui_"));
-                    UnityEngine.Resources.Register("Scene/Guild", prefab);
-                    UnityEngine.EngineHost.RunFrames(2);
-                    BoundChildren(UnityEngine.Object.FindObjectOfType<CpUICommonManager>().CommonPopS2Btn);
+                var main = StartGame();
+                var api = Chopin.Player.GameStart.GameApi;
+                GroupCreateResponse created = null;
+                api.On<GroupInfoRequest, GroupInfoResponse>(r => created == null ? new GroupInfoResponse()
+                    : new GroupInfoResponse { guild_list = { new GroupInfo { user_group_id = created.user_group_id, name = created.name, authority_level = 2 } } });
+                api.On<GroupCreateRequest, GroupCreateResponse>(r => created = new GroupCreateResponse { user_group_id = 31, name = r.name, authority_level = 2 });
+                var scene = OpenGuildEntrance(main);
+                Assert.False(main.UserInfo.JoinedGuild());
+                Part<UnityEngine.UI.Button>(scene.GuildEntrance, "btn1_var").onClick.Invoke();
+                Pump(() => scene.SetupGuild != null && scene.SetupGuild.IsOpened);
+                Part<UnityEngine.UI.InputField>(scene.SetupGuild, "lsc_msg_btn_name_var").text = "Knights";
+                // the mood toggles' group turns the first off as the third goes on
+                Part<UnityEngine.UI.Toggle>(scene.SetupGuild, "mood_type_1").isOn = false;
+                Part<UnityEngine.UI.Toggle>(scene.SetupGuild, "mood_type_3").isOn = true;
+                Part<UnityEngine.UI.Button>(scene.SetupGuild, "btn_confirm").onClick.Invoke();
+                UnityEngine.GameObject confirm = null;
+                Pump(() => (confirm = UnityEngine.GameObject.Find("SimpleteShowCommonPopS2Btn")) != null);
+                Part<UnityEngine.UI.Button>(confirm.transform, "btn_ok_var").onClick.Invoke();
+                Pump(() => created != null);
 
-                    var main = CpGameMain.GetInstance();
-                    main.PushScene("Guild", null);
-                    GuildScene scene = null;
-                    Pump(() => (scene = main.TopScene as GuildScene) != null && scene.GuildEntrance != null && scene.GuildEntrance.IsOpened);
-                    Assert.False(main.UserInfo.JoinedGuild());
-                    Part<UnityEngine.UI.Button>(scene.GuildEntrance, "btn1_var").onClick.Invoke();
-                    Pump(() => scene.SetupGuild != null && scene.SetupGuild.IsOpened);
-                    Part<UnityEngine.UI.InputField>(scene.SetupGuild, "lsc_msg_btn_name_var").text = "Knights";
-                    // the mood toggles' group turns the first off as the third goes on
-                    Part<UnityEngine.UI.Toggle>(scene.SetupGuild, "mood_type_1").isOn = false;
-                    Part<UnityEngine.UI.Toggle>(scene.SetupGuild, "mood_type_3").isOn = true;
-                    Part<UnityEngine.UI.Button>(scene.SetupGuild, "btn_confirm").onClick.Invoke();
-                    UnityEngine.GameObject confirm = null;
-                    Pump(() => (confirm = UnityEngine.GameObject.Find("SimpleteShowCommonPopS2Btn")) != null);
-                    Part<UnityEngine.UI.Button>(confirm.transform, "btn_ok_var").onClick.Invoke();
-                    Pump(() => created != null);
-
-                    var sent = (GroupCreateRequest)api.Requests.Find(r => r is GroupCreateRequest);
-                    Assert.Equal(("Knights", (int)GuildScene.MoodType.HARD, (int)GuildScene.JoinType.OPEN, 30, 1), (sent.name, sent.mood, sent.join, sent.max_member_cnt, sent.group_type));
-                    Pump(() => main.UserInfo.JoinedGuild());
-                    Assert.Equal((31, "Knights"), (main.UserInfo.Guild.user_group_id, main.UserInfo.Guild.name));
-                }
+                var sent = (GroupCreateRequest)api.Requests.Find(r => r is GroupCreateRequest);
+                Assert.Equal(("Knights", (int)GuildScene.MoodType.HARD, (int)GuildScene.JoinType.OPEN, 30, 1), (sent.name, sent.mood, sent.join, sent.max_member_cnt, sent.group_type));
+                Pump(() => main.UserInfo.JoinedGuild());
+                Assert.Equal((31, "Knights"), (main.UserInfo.Guild.user_group_id, main.UserInfo.Guild.name));
             }
             finally
             {
-                Chopin.Player.GameStart.GameServer.Dispose();
-                UnityEngine.EngineHost.Reset();
+                StopGame();
+            }
+        }
+
+        // Friends: when the app is opened by an invitation link, the title's invite registration
+        // on the game main sends the link's campaign and invitation code to the server once, then
+        // forgets the link.
+        [Fact]
+        public void InvitationLinkRegistersItsInvitationCodeOnce()
+        {
+            try
+            {
+                var main = StartGame();
+                var api = Chopin.Player.GameStart.GameApi;
+                Valvador.UrlScheme.NpUrlScheme.Open("chopin://invite/?ct=1&id=2&cc=K7Q2P9&st=3&t=1700000000");
+                var register = main.gameObject.AddComponent<CpInviteRegisterFsm>();
+                register.StartRegister();
+                Pump(() => !Valvador.UrlScheme.NpUrlScheme.IsUrlSchemeAction());
+                var sent = (RegisterInviteRequest)Assert.Single(api.Requests, r => r is RegisterInviteRequest);
+                Assert.Equal((1, 2, "K7Q2P9", 3, 1700000000L), (sent.ct, sent.id, sent.cc, sent.st, sent.t));
+                register.StartRegister();
+                UnityEngine.EngineHost.RunFrames(5);
+                Assert.Single(api.Requests, r => r is RegisterInviteRequest);
+            }
+            finally
+            {
+                Valvador.UrlScheme.NpUrlScheme.Clear();
+                StopGame();
+            }
+        }
+
+        // Guild: from the entrance the player lists the guilds (first page, regular guilds),
+        // taps one, and joins it from its detail; an open guild takes the player at once.
+        [Fact]
+        public void GuildIsListedAndJoinedFromItsDetail()
+        {
+            try
+            {
+                var main = StartGame();
+                var api = Chopin.Player.GameStart.GameApi;
+                api.On<GroupInfoRequest, GroupInfoResponse>(r => new GroupInfoResponse());
+                api.On<GroupListRequest, GroupListResponse>(r => new GroupListResponse { hit_cnt = 1, list = { new GroupSummary { user_group_id = 77, name = "Knights" } } });
+                api.On<GroupDetailRequest, GroupDetailResponse>(r => new GroupDetailResponse { user_group_id = r.user_group_id, name = "Knights", join = (int)GuildScene.JoinType.OPEN });
+                api.On<GroupJoinRequest, GroupJoinResponse>(r => new GroupJoinResponse { status = 2 });
+                var scene = OpenGuildEntrance(main);
+                Part<UnityEngine.UI.Button>(scene.GuildEntrance, "btn2_var").onClick.Invoke();
+                Pump(() => api.Requests.Exists(r => r is GroupListRequest));
+                var listed = (GroupListRequest)api.Requests.Find(r => r is GroupListRequest);
+                Assert.Equal((1, 20, 1), (listed.page, listed.cnt, listed.group_type));
+
+                // the list's cell of the guild is tapped
+                Pump(() => scene.GuildList != null && scene.GuildList.IsOpened);
+                ((Action<GuildListPopup.EventId, int>)Field(scene.GuildList, "EventCallback"))(GuildListPopup.EventId.Select_Guild, 77);
+                GuildDetailScene detail = null;
+                Pump(() => (detail = main.TopScene as GuildDetailScene) != null && detail.GuildDetail != null && detail.GuildDetail.IsOpened);
+                Part<UnityEngine.UI.Button>(detail.GuildDetail, "lsdp_btn_search").onClick.Invoke();
+                Pump(() => main.UserInfo.JoinedGuild());
+                var joined = (GroupJoinRequest)api.Requests.Find(r => r is GroupJoinRequest);
+                Assert.Equal((77, 1), (joined.user_group_id, joined.group_type));
+                Assert.Equal((77, "Knights"), (main.UserInfo.Guild.user_group_id, main.UserInfo.Guild.name));
+            }
+            finally
+            {
+                StopGame();
             }
         }
     }
