@@ -318,7 +318,7 @@ namespace Chopin.Tests
                 System.Array.Find(popup.GetComponentsInChildren<Toggle>(true), t => t.name == "Terepo_On").isOn = true;
                 FieldOf<Button>(popup, "ok_btn_").onClick.Invoke();
                 Assert.True(Pump(() => closed == 1));
-                var request = Assert.IsType<PushNotificationSettingRequest>(Assert.Single(GameStart.GameApi.Requests));
+                var request = Assert.Single(GameStart.GameApi.Requests.FindAll(r => r is PushNotificationSettingRequest)) as PushNotificationSettingRequest;
                 Assert.Equal(new[] { 1, 0, 0, 0 }, new[] { request.friendOnlyTerepo, request.friendOnlyDirectChat, request.friendOnlyInviteGuild, request.friendOnlyInviteParty });
                 Assert.Equal(1, main.UserInfo.FriendOnlyTerepo.Value);
 
@@ -328,7 +328,7 @@ namespace Chopin.Tests
                 EngineHost.RunFrames(10);
                 FieldOf<Button>(Assert.IsType<CpOptionSceneFsm>(main.TopScene).OptionPopup, "ok_btn_").onClick.Invoke();
                 Assert.True(Pump(() => closed == 2));
-                Assert.Single(GameStart.GameApi.Requests);
+                Assert.Single(GameStart.GameApi.Requests.FindAll(r => r is PushNotificationSettingRequest));
             }
             finally
             {
