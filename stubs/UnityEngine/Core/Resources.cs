@@ -1,7 +1,6 @@
 // Stands in for the Unity engine: Resources, loading what the start registers; anything else is a blank placeholder.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 
@@ -150,61 +149,8 @@ namespace UnityEngine
             }
         }
 
-        static readonly Dictionary<Type, HashSet<Type>> s_Asks = new Dictionary<Type, HashSet<Type>>();
-
-        // The component types that the code of a class (and of its nested classes) asks for with GetComponent<T>.
-        static HashSet<Type> Asks(Type host)
-        {
-            lock (s_Asks)
-            {
-                if (s_Asks.TryGetValue(host, out var asks)) return asks;
-                s_Asks[host] = asks = new HashSet<Type>();
-                const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-                var types = new List<Type>();
-                for (var t = host; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType) types.Add(t);
-                for (int k = 0; k < types.Count; k++) types.AddRange(types[k].GetNestedTypes(all));
-                foreach (var t in types)
-                    foreach (var m in t.GetMethods(all))
-                    {
-                        var il = m.GetMethodBody()?.GetILAsByteArray();
-                        for (int i = 0; il != null && i + 5 <= il.Length; i++)
-                        {
-                            if (il[i] != 0x28 && il[i] != 0x6F) continue;
-                            try
-                            {
-                                if (t.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1)) is MethodInfo call && call.IsGenericMethod
-                                    && call.Name.StartsWith("GetComponent", StringComparison.Ordinal) && call.DeclaringType.Assembly == typeof(Object).Assembly)
-                                    asks.Add(call.GetGenericArguments()[0]);
-                            }
-                            catch (Exception) { }
-                        }
-                    }
-                return asks;
-            }
-        }
-
-        // The references that stand on the holder's own object: their types and the holder's (or its object's other
-        // components') ask for each other by GetComponent (the code looks them up on its own object), and so on.
-        static List<Type> SameObject(object target, GameObject host)
-        {
-            var same = new List<Type> { target.GetType() };
-            same.AddRange(host.GetComponents<MonoBehaviour>().Select(c => c.GetType()));
-            for (bool grew = true; grew;)
-            {
-                grew = false;
-                foreach (var f in Cloner.SerializedFields(target.GetType()))
-                {
-                    var t = f.FieldType;
-                    if (!typeof(MonoBehaviour).IsAssignableFrom(t) || same.Contains(t) || s_PrefabName.IsMatch(f.Name)) continue;
-                    if (same.Exists(s => Asks(s).Contains(t) || Asks(t).Any(x => x.Assembly != typeof(Object).Assembly && x.IsAssignableFrom(s)))) { same.Add(t); grew = true; }
-                }
-            }
-            return same;
-        }
-
         static void Fill(object target, GameObject host, int depth)
         {
-            var same = SameObject(target, host);
             foreach (var f in Cloner.SerializedFields(target.GetType()))
             {
                 if (f.DeclaringType.Assembly == typeof(Object).Assembly) continue;
@@ -212,8 +158,7 @@ namespace UnityEngine
                 var v = f.GetValue(target);
                 if (v != null && !(v is Object o && !o)) continue;
                 object blank = null;
-                if (same.IndexOf(ft) > 0 && host.m_IsPlaceholder) blank = host.GetComponent(ft);
-                else if (ft == typeof(string)) blank = "";
+                if (ft == typeof(string)) blank = "";
                 else if (ft.IsArray) blank = Array.CreateInstance(ft.GetElementType(), 0);
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) blank = Activator.CreateInstance(ft);
                 else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsInstanceOfType(target)) blank = BlankObject(ft, f.Name, host, depth);
