@@ -470,7 +470,7 @@ namespace Chopin.Tests
         }
 
         // Home started as the title starts it after the login, its startup answered by the game API stand-in, run to Main.
-        static CpGameMain OpenHome(out CpLuaPackLoader motion_script)
+        static CpGameMain OpenHome(out CpLuaPackLoader motion_script, bool to_main = true)
         {
             EngineHost.RunFrames(10);
             var main = CpGameMain.GetInstance();
@@ -503,7 +503,7 @@ namespace Chopin.Tests
             // No quest was left off.
             GameStart.GameApi.On<GetQuestInfoRequest, GetQuestInfoResponse>(r => new GetQuestInfoResponse { result = (int)CpStandardDef.APIResult.RES_NOTQUIZ_OR_STAMINA });
             main.StartScene("Home");
-            Assert.True(Pump(() => main.TopScene is CpHomeSceneFsm && CurrentState(main.TopScene) == "Main"));
+            Assert.True(!to_main || Pump(() => main.TopScene is CpHomeSceneFsm && CurrentState(main.TopScene) == "Main"));
             return main;
         }
 
@@ -575,6 +575,39 @@ namespace Chopin.Tests
                 FieldOf<Button>(detail.InformationDetailUi, "close_btn_2_").onClick.Invoke();
                 Assert.True(Pump(() => main.TopScene is CpHomeSceneFsm && CurrentState(main.TopScene) == "ViewInfo"));
                 Assert.Equal(1, main.SceneStackCount);
+            }
+            finally
+            {
+                CpLuaFileUtility.RemoveLoader(motion_script);
+                GameStart.GameServer.Dispose();
+            }
+        }
+
+        // A new notice the home info names opens once over home: here one that shows an information's detail.
+        [Fact]
+        public void HomeOpensTheNewNoticeTheServerNamesThenGoesOnToMain()
+        {
+            CpLuaPackLoader motion_script = null;
+            PlayerPrefs.DeleteKey(CpHomeSceneFsm.kNoticePopupKey);
+            GameStart.Start();
+            try
+            {
+                GameStart.GameApi.On<HomeInfoRequest, HomeInfoResponse>(r => new HomeInfoResponse { new_popup_category_id = 4 });
+                GameStart.GameApi.On<GetNoticePopupDataRequest, GetNoticePopupDataResponse>(r => new GetNoticePopupDataResponse { list = {
+                    new NoticePopupData { action_type = (int)EnumDefine.NOTICE_POPUP_ACTION_TYPE.INFORMATION_DETAIL, action_id = 7 } } });
+                GameStart.GameApi.On<InfoDetailRequest, InfoDetailResponse>(r => new InfoDetailResponse { informationDetail = { information_id = r.informationId, information_detail = "Servers stop at 3:00." } });
+                var detail_ui = FieldOf<CpInformationDetailPopup>(Resources.Load<GameObject>("Scene/InformationDetail").GetComponent<CpInformationDetailScene>(), "info_detail_list_ui_base_");
+                FieldOf<ScrollRect>(detail_ui, "scroll_rect_").content = Child<RectTransform>(detail_ui.gameObject, "Content");
+                var main = OpenHome(out motion_script, false);
+
+                Assert.True(Pump(() => main.TopScene is CpInformationDetailScene detail && detail.InformationDetailUi != null && detail.InformationDetailUi.IsOpened));
+                Assert.Equal(4, ((GetNoticePopupDataRequest)GameStart.GameApi.Requests.Find(r => r is GetNoticePopupDataRequest)).category_id);
+                Assert.Equal(7, ((InfoDetailRequest)GameStart.GameApi.Requests.Find(r => r is InfoDetailRequest)).informationId);
+
+                FieldOf<Button>(((CpInformationDetailScene)main.TopScene).InformationDetailUi, "close_btn_2_").onClick.Invoke();
+                Assert.True(Pump(() => main.TopScene is CpHomeSceneFsm && CurrentState(main.TopScene) == "Main"));
+                Assert.Equal(1, main.SceneStackCount);
+                Assert.Equal(0, PlayerPrefs.GetInt(CpHomeSceneFsm.kNoticePopupKey, 0));
             }
             finally
             {
