@@ -537,6 +537,52 @@ namespace Chopin.Tests
             }
         }
 
+        // Title: the game's init reply counts only when its key is the hash of its detail: a forged one stops the
+        // login as an init error before anything is asked of the game API; a server in maintenance stops it as such.
+        [Fact]
+        public void LoginStopsOnAForgedInitReplyAndForMaintenance()
+        {
+            foreach (var forged in new[] { true, false })
+            {
+                EngineHost.Reset();
+                global::Chopin.Player.GameStart.Start();
+                var api = global::Chopin.Player.GameStart.GameApi;
+                try
+                {
+                    var answer = api.Server.Routes["/ctrldispatcher"];
+                    if (forged)
+                    {
+                        api.Server.Routes["/ctrldispatcher"] = body =>
+                        {
+                            var reply = SELLEVIK.Chopin.Core.CpRabbitPack.Deserialize<GameInitResponse>(answer(body));
+                            reply.key = "x" + reply.key.Substring(1);
+                            return SELLEVIK.Chopin.Core.CpRabbitPack.Serialize(reply);
+                        };
+                    }
+                    else
+                    {
+                        api.GameInit.result = 10;
+                    }
+                    var clock = System.Diagnostics.Stopwatch.StartNew();
+                    CpGameLogin login = null;
+                    while ((login == null || !login.IsSuspended) && clock.ElapsedMilliseconds < 10000)
+                    {
+                        EngineHost.Frame();
+                        System.Threading.Thread.Sleep(5);
+                        login = Object.FindObjectOfType<CpGameLogin>();
+                    }
+                    Assert.True(login.IsSuspended);
+                    Assert.Equal(forged ? CpGameLogin.CpSuspendedType.ApiInitError : CpGameLogin.CpSuspendedType.Maintenance, login.SuspendedType);
+                    Assert.Empty(api.Requests);
+                }
+                finally
+                {
+                    global::Chopin.Player.GameStart.GameServer.Dispose();
+                    api.Dispose();
+                }
+            }
+        }
+
         // ---- information ----
 
         [Fact]
