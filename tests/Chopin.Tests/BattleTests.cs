@@ -282,26 +282,6 @@ namespace Chopin.Tests
         }
 
         [Fact]
-        public void TutorialCommandIsAnsweredByTheDummyServerAndTheBattleEndsInVictoryWhenTheEnemiesFall()
-        {
-            TutorialBattle(100, 1, (server, system, player, enemy) =>
-            {
-                // The server's result: one hit of 1 on the enemy, which reaches it as a tutorial HP request.
-                var damage = UseAbility(system, player, enemy);
-                Assert.Equal(new long[] { -1, 1 }, new long[] { damage.damage_, damage.hit_ });
-                var request = Assert.Single(enemy.GetRequeset());
-                Assert.Equal(new object[] { "AddParam", "TUTORIAL_HP", -1, 1, 7L },
-                    new object[] { request.GetSignal(), request.GetString("Type"), request.GetInt("D"), request.GetInt("H"), request.GetLong("I") });
-
-                server.UpdateCharacter(false);
-                Assert.Equal(CpBattleLuaSystem.BATTLERESULT_NODEF, system.GetBattleResult());
-                Fell(enemy);
-                server.UpdateCharacter(false);
-                Assert.Equal(CpBattleLuaSystem.BATTLERESULT_WIN, system.GetBattleResult());
-            });
-        }
-
-        [Fact]
         public void DummyServerNeverFellsThePlayerInOneHitAndEndsInDefeatWhenThePlayerFalls()
         {
             TutorialBattle(1, 100, (server, system, player, enemy) =>
@@ -396,6 +376,123 @@ namespace Chopin.Tests
             finally
             {
                 PhotonNetwork.networkingPeer.photonViewList.Remove(view.viewID);
+            }
+        }
+
+        // Points a prefab component's serialized reference at the component of its type on the prefab's own root, in
+        // place of the blank child the placeholder made for it.
+        static void OnRoot(Component owner, string name)
+        {
+            var field = owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+            var blank = (Component)field.GetValue(owner);
+            field.SetValue(owner, owner.GetComponent(field.FieldType));
+            if (blank && blank.gameObject != owner.gameObject) UnityEngine.Object.DestroyImmediate(blank.gameObject, true);
+        }
+
+        // The name of the battle's inner state (BattleMainState_*).
+        static string MainState(CpBattleSceneFsm scene)
+        {
+            var state = (CpBattleSceneFsm.CpBattleMainState)typeof(CpBattleSceneFsm).GetField("battle_main_state_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene);
+            return state?.CurrentState?.GetType().Name;
+        }
+
+        // The tutorial battle through the scene the start registers: pushed over an idle tutorial field, it sets up on the
+        // master rows given, starts on the field's StartBattle and makes the dummy server; a command sent through its
+        // command container is answered by the server, whose TUTORIAL_HP request CpBattleCharaUpdater turns into lost HP
+        // and death, and the battle ends in victory.
+        [Fact]
+        public void TutorialBattleSceneSendsACommandTheDummyServerAnswersAndEndsInVictory()
+        {
+            EngineHost.Reset();
+            Chopin.Player.GameStart.Start();
+            // What the real Battle prefab holds on its root beside the scene: its containers, Lua system and controllers.
+            var prefab = Resources.Load<GameObject>("Scene/Battle");
+            var root = prefab.GetComponent<CpBattleSceneFsm>();
+            foreach (var name in new[] { "motion_container_", "tresure_creator_", "encount_data_accessor_", "command_container_reserve_", "battle_system_", "party_container_", "audio_container_", "chat_controller_" })
+                OnRoot(root, name);
+            OnRoot(prefab.GetComponent<CpBattleLuaSystem>(), "enemy_model_container_");
+            var scripts = new CpLuaPackLoader(LuaTests.Pack("Battle/BindClassHeader", "", "Battle/System/SystemMethod", "",
+                "Battle/System/CalcurateParam", "PhysicalSealStatus, MagicSealStatus, SealActionStatus, IsRemoveDeadStatus, IsSelectTargetByAnyOne, IsSelectTargetFromFriend = {}, {}, {}, {}, {}, {}"));
+            CpLuaFileUtility.AddLoader(scripts);
+            try
+            {
+                EngineHost.RunFrames(30);
+                var main = CpGameMain.GetInstance();
+                main.UserInfo.UserId = 7;
+                var footer = UnityEngine.Object.Instantiate(Resources.Load<CpFooter>("UI/Footer"), main.transform);
+                EngineHost.Frame();
+                footer.gameObject.SetActive(true);
+                // The tutorial field, idle under the battle.
+                var field_prefab = Resources.Load<GameObject>("Scene/Field");
+                field_prefab.SetActive(false);
+                var field = UnityEngine.Object.Instantiate(field_prefab).GetComponent<CpFieldSceneFsm>();
+                field.IsTutorial = true;
+                field.enabled = false;
+                field.FieldInfoItem = UnityEngine.Object.Instantiate(Resources.Load<CpFieldInfoItem>("UI/FieldInfoItem"));
+                field.QuestDetailUi = UnityEngine.Object.Instantiate(Resources.Load<CpQuestDetailPopup>("UI/QuestDetail"));
+                field.gameObject.SetActive(true);
+                foreach (var m in UnityEngine.Object.FindObjectsOfType<CpFieldManager>()) m.FaithInfoList = new List<FaithInfo>();
+
+                main.PushScene("Battle", UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Field/BattleMap")).transform, false);
+                var master = main.MasterData;
+                foreach (var table in typeof(CpMasterData).GetProperties())
+                    if (typeof(CpMasterTable).IsAssignableFrom(table.PropertyType) && table.CanWrite && table.GetValue(master) == null)
+                        table.SetValue(master, ScriptableObject.CreateInstance(table.PropertyType));
+                master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 1, field_map_asset_id_ = 1 });
+                master.WorldEnemyEncountTable.AddData(new WorldEnemyEncountTable.WorldEnemyEncountData { world_enemy_encount_id_ = 1, map_asset_id_ = 1, battle_formation_id_ = 1 });
+                master.MapAssetTable.AddData(new MapAssetTable.MapAssetData { map_asset_id_ = 1 });
+                master.BattleSystemPathTable.AddData(new BattleSystemPathTable.BattleSystemPathData { path_ = "Battle/Character/" });
+                master.BattleSystemPathTable.AddData(new BattleSystemPathTable.BattleSystemPathData { path_ = "Battle/Field/" });
+                master.StatusAilmentGroupTable.AddData(new StatusAilmentGroupTable.StatusAilmentGroupData { status_ailment_group_id_ = CpBattleBadStatusConfig.BadStatusIndex.Dead, status_ailment_overlap_id_ = 1 });
+                var ability = new AbilityTable.AbilityData(new AbilityCommandTable.AbilityCommandData { ability_command_id_ = 101, name_ = "Slash" });
+                master.AbilityTable = new AbilityTable();
+                master.AbilityTable.AddData(ability);
+                main.BattleSceneInfo.WorldDungeonData = master.WorldDungeonTable.GetAllData[0];
+                main.BattleSceneInfo.PhotonView = new GameObject("View").AddComponent<PhotonView>();
+                EngineHost.RunFrames(5);
+
+                // One battle scene, whose party and command containers are the ones its Lua system uses.
+                var scene = Assert.Single(UnityEngine.Object.FindObjectsOfType<CpBattleSceneFsm>());
+                var system = scene.BattleSystem;
+                Assert.Same(scene.PartyContainer, scene.GetComponent<CpBattleLuaPartyContainer>());
+                Assert.Same(scene.CommandContainerRes, system.CommandContainer);
+                Assert.Same(scene.GetComponent<CpBattleCharaUpdater>(), scene.PartyContainer.Updater);
+
+                // The battle UI's enemy and damage panels, started as the UI prefab's would be.
+                foreach (var panel in new MonoBehaviour[] { scene.BattleUI.GetUI<CpBattleUIEnemyStatusContainer>(), scene.BattleUI.GetUI<CpBattleUIDamageContainer>(), scene.BattleUI.GetUI<CpBattleUIPlayerStatusContainer>(), scene.BattleUI.GetUI<CpBattleUITargetingContainer>() })
+                    panel.GetType().GetMethod("Start", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(panel, null);
+                scene.BattleSessionResponse = new CpPhotonServerRequest.CpJoinBattleSessionResponse { SpawnId = 1, EncountId = 1 };
+                scene.StartBattle(1, CpLuaTransitionEffect.TransitionMode.Normal);
+                for (int i = 0; i < 20 && MainState(scene) != "BattleMainState_Update"; i++) EngineHost.Frame(0.1f);
+                Assert.Equal("BattleMainState_Update", MainState(scene));
+                Assert.NotNull(scene.DummyServer);
+
+                var player = MakeChara(7);
+                var enemy = MakeChara(9);
+                enemy.GetParameter().SetCurrentHp(1);
+                foreach (var c in new[] { player, enemy })
+                {
+                    var model = UnityEngine.Object.Instantiate(Resources.Load<SELLEVIK.Chopin.Graphic.CpEnemyCharacter>("Chara/Model"));
+                    model.GetComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Chara/Motion");
+                    c.SetModel(model);
+                    var idle_action = new GameObject("Slash");
+                    idle_action.SetActive(false);
+                    c.GetAbilityContainer().AddAbility(new CpBattleLuaAbilityContainer.BattleLuaAbility { data_ = ability, lua_function_ = idle_action.AddComponent<CpBattleActionLuaObject>() });
+                }
+                scene.PartyContainer.AddMember((int)CpBattleSceneFsm.TeamIndex.Player, player);
+                scene.PartyContainer.AddMember((int)CpBattleSceneFsm.TeamIndex.Enemy, enemy);
+                UseAbility(system, player, enemy);
+                for (int i = 0; i < 10 && system.GetBattleResult() != CpBattleLuaSystem.BATTLERESULT_WIN; i++) EngineHost.Frame(0.1f);
+                Assert.Equal(0, enemy.GetParameter().GetCurrentHp());
+                Assert.True(enemy.GetStatus().IsValid(CpBattleBadStatusConfig.BadStatusIndex.Dead));
+                Assert.Equal(CpBattleLuaSystem.BATTLERESULT_WIN, system.GetBattleResult());
+                Assert.Equal("BattleMainState_Save", MainState(scene));
+            }
+            finally
+            {
+                CpLuaFileUtility.RemoveLoader(scripts);
+                Chopin.Player.GameStart.GameServer.Dispose();
+                EngineHost.Reset();
             }
         }
     }

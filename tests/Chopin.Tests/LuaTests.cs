@@ -71,7 +71,7 @@ namespace Chopin.Tests
         }
 
         /// <summary>The decrypted lua_pack.bin: file count, then per file the CRC32 of its name without ".lua", length, bytes.</summary>
-        private static byte[] Pack(params string[] name_and_text)
+        internal static byte[] Pack(params string[] name_and_text)
         {
             MemoryStream mem = new MemoryStream();
             BinaryWriter writer = new BinaryWriter(mem);
