@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using UniRx;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
 
@@ -183,14 +184,13 @@ namespace SELLEVIK.Chopin
 					return;
 				}
 
-				fsm_.RecoveryMedicineShopData = response.shop_data;
+				fsm_.RecoveryMedicineShopData = response.shopList.Find(data => data.function_key == CpGetShopDataClient.kFunctionKeyRecoveryMedicine);
 
-				// The server sends function_parameter2 as the item id and function_parameter1 as
-				// the quantity per purchase. Convert.ToInt32 throws if either is not numeric.
-				int recovery_medicine_id = Convert.ToInt32(fsm_.RecoveryMedicineShopData.function_parameter2);
+				// The server sends aid as the item id and sales_unit as the quantity per purchase.
+				int recovery_medicine_id = Convert.ToInt32(fsm_.RecoveryMedicineShopData.aid);
 				fsm_.BuyRecoveryMedicineData = RecoveryMedicineTablePeer.GetDataByPrimarykey(recovery_medicine_id);
 				fsm_.UserRecoveryMedicineInfo = fsm_.GetGameMain().UserInfo.RecoveryMedicineContainer.GetRecoveryMedicineInfo(recovery_medicine_id);
-				fsm_.BuyRecoveryMedicineCount = Convert.ToInt32(fsm_.RecoveryMedicineShopData.function_parameter1);
+				fsm_.BuyRecoveryMedicineCount = Convert.ToInt32(fsm_.RecoveryMedicineShopData.sales_unit);
 
 				Fsm.SendEvent((int)StateEvent.Finished);
 			}
@@ -201,28 +201,20 @@ namespace SELLEVIK.Chopin
 		protected class Idle : StateBase
 		{
 			private CpRecoveryMedicineBuyFsm fsm_;
-		
-			private readonly string kPopupTitleFormat = "{0} の購入";
-			private readonly string kPopupDescriptionFormat = "ジェムｘ{0}を消費して\n{1} を{2}個購入しますか？";
-			private readonly string kPopupPossessionNote = "現在の所持数";
-			private readonly string kPopupOkButtonLabel = "購入する";
+			private IDisposable disposable_OnClickOkEvent_;
+			private IDisposable disposable_OnClickCancelEvent_;
 
 			public override void Enter()
 			{
 				fsm_ = Owner as CpRecoveryMedicineBuyFsm;
 
 				// 購入ポップアップの設定
-				fsm_.CommonShopBuyPopup.SetUp(
-					string.Format(kPopupTitleFormat, fsm_.BuyRecoveryMedicineData.Name),
-					string.Format(kPopupDescriptionFormat, fsm_.RecoveryMedicineShopData.asset_number, fsm_.BuyRecoveryMedicineData.Name, fsm_.BuyRecoveryMedicineCount),
-					kPopupPossessionNote,
-					fsm_.UserRecoveryMedicineInfo.PossessionCount,
-					fsm_.RecoveryMedicineCountLimit,
-					kPopupOkButtonLabel);
+				fsm_.CommonShopBuyPopup.SetUp(fsm_,
+					new BuyShopItemInfo(EnumDefine.SHOP_BUY_ITEM_TYPE.STAMINA_RECOVERY_ITEM, fsm_.GetGameMain().UserInfo, fsm_.RecoveryMedicineShopData));
 				// Handlers are added on every Enter and removed in Exit. Both must stay paired, or
 				// returning to Idle would fire each click more than once.
-				fsm_.CommonShopBuyPopup.OnClickOkEvent += OnClick_OkBtn;
-				fsm_.CommonShopBuyPopup.OnClickCancelEvent += OnClick_CancelBtn;
+				disposable_OnClickOkEvent_ = fsm_.CommonShopBuyPopup.OnClickOkEvent.Subscribe(_ => OnClick_OkBtn());
+				disposable_OnClickCancelEvent_ = fsm_.CommonShopBuyPopup.OnClickCancelEvent.Subscribe(_ => OnClick_CancelBtn());
 
 				// 購入ポップアップを開く
 				if (!fsm_.CommonShopBuyPopup.IsOpened)
@@ -235,8 +227,8 @@ namespace SELLEVIK.Chopin
 			{
 				if (null != fsm_.CommonShopBuyPopup)
 				{
-					fsm_.CommonShopBuyPopup.OnClickOkEvent -= OnClick_OkBtn;
-					fsm_.CommonShopBuyPopup.OnClickCancelEvent -= OnClick_CancelBtn;
+					disposable_OnClickOkEvent_.Dispose();
+					disposable_OnClickCancelEvent_.Dispose();
 				}
 			}
 
@@ -259,7 +251,7 @@ namespace SELLEVIK.Chopin
 				
 				// Local pre-check against the shop price. The server checks again and may answer
 				// NOT_ENOUGH_MONEY.
-				if(fsm_.GetGameMain().UserInfo.CurrentCrystal < fsm_.RecoveryMedicineShopData.asset_number)
+				if(fsm_.GetGameMain().UserInfo.CurrentCrystal < fsm_.RecoveryMedicineShopData.price)
 				{
 					Fsm.SendEvent((int)StateEvent.CrystalLack);
 					return;
@@ -529,9 +521,9 @@ namespace SELLEVIK.Chopin
 				CpRecoveryMedicineBuyFsm fsm = Owner as CpRecoveryMedicineBuyFsm;
 				
 				CpCrystalBuySceneFsm.SceneParam param = new CpCrystalBuySceneFsm.SceneParam();
-				param.callback = OnFinishCrystalBuy;
-				param.executeType = CpCrystalBuySceneFsm.SceneParam.EXECUTE_TYPE.LIST;
-				param.displayType = CpCrystalBuySceneFsm.SceneParam.DISPLAY_TYPE.NORMAL;
+				param.CompleteCallback = OnFinishCrystalBuy;
+				param.ExecuteType = CpCrystalBuySceneFsm.SceneParam.EXECUTE_TYPE.LIST;
+				param.DisplayType = CpCrystalBuySceneFsm.SceneParam.DISPLAY_TYPE.NORMAL;
 
 				// The gem shop is pushed on top of this scene. The callback brings the flow back
 				// to Idle, where the buy popup is still open.
