@@ -2,6 +2,7 @@ using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Graphic;
 using MiniJSON;
 using System;
+using UniRx;
 using UnityEngine;
 
 namespace SELLEVIK.Chopin
@@ -193,9 +194,9 @@ namespace SELLEVIK.Chopin
 			{
 				var fsm = Owner as CpFollowLimitExtendFsm;
 				var param = new CpCrystalBuySceneFsm.SceneParam();
-				param.callback = OnFinishCrystalBuy;
-				param.executeType = CpCrystalBuySceneFsm.SceneParam.EXECUTE_TYPE.LIST;
-				param.displayType = CpCrystalBuySceneFsm.SceneParam.DISPLAY_TYPE.NORMAL;
+				param.CompleteCallback = OnFinishCrystalBuy;
+				param.ExecuteType = CpCrystalBuySceneFsm.SceneParam.EXECUTE_TYPE.LIST;
+				param.DisplayType = CpCrystalBuySceneFsm.SceneParam.DISPLAY_TYPE.NORMAL;
 				// The gem shop scene is pushed over this one; its callback returns to Idle, where
 				// the player can try again with the new balance.
 				fsm.PushScene("CrystalBuy", param);
@@ -234,7 +235,7 @@ namespace SELLEVIK.Chopin
 				// applied the increase first. Example: limit 55 after adding 5 shows "50→55".
 				popup_.SetUp(String.Format(
 					kExtendCompleteText,
-					user_info.MaxFollowLimitCount - System.Convert.ToInt32(fsm_.ExtendShopData.function_parameter1),
+					user_info.MaxFollowLimitCount - System.Convert.ToInt32(fsm_.ExtendShopData.sales_unit),
 					user_info.MaxFollowLimitCount
 					), "ＯＫ");
 				popup_.OnClickOkEvent += OnClick_PopupOkBtn;
@@ -379,7 +380,7 @@ namespace SELLEVIK.Chopin
 					{
 						// The server is sent the amount from the shop data, not from ExpandType,
 						// so the price and amount always come from the same record.
-						request.extend_number = System.Convert.ToInt32(fsm_.ExtendShopData.function_parameter1);
+						request.extend_number = System.Convert.ToInt32(fsm_.ExtendShopData.sales_unit);
 					},
 					OnExtendFollowLimitResponse,
 					true
@@ -408,8 +409,8 @@ namespace SELLEVIK.Chopin
 						// The server accepted the purchase; the local gem count and follow limit
 						// are updated here to match, since nothing else in this scene refreshes
 						// them. The header is redrawn from the same user info.
-						user_info.CurrentCrystal -= fsm_.ExtendShopData.asset_number;
-						user_info.UserFollowLimitNumber += System.Convert.ToInt32(fsm_.ExtendShopData.function_parameter1);
+						user_info.CurrentCrystal -= fsm_.ExtendShopData.price;
+						user_info.UserFollowLimitNumber += System.Convert.ToInt32(fsm_.ExtendShopData.sales_unit);
 						user_info.RecalcMaxFollowCount();
 						fsm_.GetHeader().UpdateParam(user_info);
 						Fsm.SendEvent((int)StateEvent.Finished);
@@ -468,7 +469,7 @@ namespace SELLEVIK.Chopin
 				}
 				else
 				{
-					fsm_.ExtendShopData = response.shop_data;
+					fsm_.ExtendShopData = response.shopList.Find(d => d.function_key == (fsm_.Param.ExpandType == CpSceneStartParameter.EXTEND_TYPE.ADD_5 ? CpGetShopDataClient.kFunctionKeyExtendFollow5 : CpGetShopDataClient.kFunctionKeyExtendFollow25));
 					Fsm.SendEvent((int)StateEvent.Finished);
 				}
 			}
@@ -479,6 +480,8 @@ namespace SELLEVIK.Chopin
 			private CpFollowLimitExtendFsm fsm_;
 			private CpUserInfo user_info_;
 			int extend_follow_count_;
+			IDisposable ok_event_;
+			IDisposable cancel_event_;
 
 			readonly string kPopupTitleFormat = "フォロー上限数の拡張";
 			readonly string kPopupDescriptionFormat = "ジェムｘ{0}を消費して\nフォロー上限数を{1}人拡張しますか？";
@@ -489,20 +492,13 @@ namespace SELLEVIK.Chopin
 			{
 				fsm_ = Owner as CpFollowLimitExtendFsm;
 				user_info_ = fsm_.GetGameMain().UserInfo;
-				extend_follow_count_ = Convert.ToInt32(fsm_.ExtendShopData.function_parameter1);
+				extend_follow_count_ = Convert.ToInt32(fsm_.ExtendShopData.sales_unit);
 
 				// ポップアップへ表示内容を設定
-				fsm_.CommonShopBuyPopup.SetUp(
-					kPopupTitleFormat,
-					String.Format(kPopupDescriptionFormat, fsm_.ExtendShopData.asset_number, extend_follow_count_),
-					kPopupPossessionNote,
-					user_info_.MaxFollowLimitCount,
-					fsm_.GameFollowLimitCount,
-					kPopupOkButtonLabel
-				);
+				fsm_.CommonShopBuyPopup.SetUp(fsm_, new BuyShopItemInfo(EnumDefine.SHOP_BUY_ITEM_TYPE.FOLLOW_LIMIT_ADD, user_info_, fsm_.ExtendShopData));
 
-				fsm_.CommonShopBuyPopup.OnClickOkEvent += OnClick_OkBtn;
-				fsm_.CommonShopBuyPopup.OnClickCancelEvent += OnClick_CancelBtn;
+				ok_event_ = fsm_.CommonShopBuyPopup.OnClickOkEvent.Subscribe(_ => OnClick_OkBtn());
+				cancel_event_ = fsm_.CommonShopBuyPopup.OnClickCancelEvent.Subscribe(_ => OnClick_CancelBtn());
 
 				// Idle is re-entered after Confirm, BuyGem, CrystalLackClose and ApiError while
 				// the popup is still up, so it is only opened when closed. Its handlers are added
@@ -517,8 +513,8 @@ namespace SELLEVIK.Chopin
 			{
 				if (fsm_.CommonShopBuyPopup != null)
 				{
-					fsm_.CommonShopBuyPopup.OnClickOkEvent -= OnClick_OkBtn;
-					fsm_.CommonShopBuyPopup.OnClickCancelEvent -= OnClick_CancelBtn;
+					ok_event_.Dispose();
+					cancel_event_.Dispose();
 				}
 			}
 
@@ -537,7 +533,7 @@ namespace SELLEVIK.Chopin
 				{
 					Fsm.SendEvent((int)StateEvent.MaxFollowLimitOver);
 				}
-				else if (user_info_.CurrentCrystal < fsm_.ExtendShopData.asset_number)
+				else if (user_info_.CurrentCrystal < fsm_.ExtendShopData.price)
 				{
 					Fsm.SendEvent((int)StateEvent.CrystalLack);
 				}

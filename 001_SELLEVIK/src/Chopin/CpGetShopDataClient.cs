@@ -13,6 +13,8 @@ namespace SELLEVIK.Chopin
         public static readonly string kFunctionKeyEditAvatar = "EDIT_AVATAR";
         public static readonly string kFunctionKeyEditUserName = "EDIT_USER_NAME";
         public static readonly string kFunctionKeyExtendFollow = "EXTEND_FOLLOW_LIST";
+        public static readonly string kFunctionKeyExtendFollow5 = "EXTEND_FOLLOW_LIST_5";
+        public static readonly string kFunctionKeyExtendFollow25 = "EXTEND_FOLLOW_LIST_25";
         public static readonly string kFunctionKeyRecoveryMedicine = "BUY_RECOVERY_MEDICINE";
 
         public enum RESULT_TYPE
