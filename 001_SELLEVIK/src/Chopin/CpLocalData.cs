@@ -143,6 +143,12 @@ namespace SELLEVIK.Chopin
 		/// </summary>
 		CpSortAndFilterInfo sort_ac_material_;
 
+		[CpSerializeField(24, "v24")]
+		/// <summary>
+		/// S-rare exchange material selection sort settings
+		/// </summary>
+		CpSortAndFilterInfo sort_srare_exchange_;
+
 		/// <summary>
 		/// Every sort setting starts sorted by GET_DATE and every reference field starts non-null,
 		/// so a screen reading a setting never saved gets a usable default.
@@ -172,6 +178,7 @@ namespace SELLEVIK.Chopin
 			sort_eq_list_ = new CpSortAndFilterInfo();
 			sort_ac_base_ = new CpSortAndFilterInfo();
 			sort_ac_material_ = new CpSortAndFilterInfo();
+			sort_srare_exchange_ = new CpSortAndFilterInfo();
 		}
 
 
@@ -278,6 +285,11 @@ namespace SELLEVIK.Chopin
 		{
 			get { return sort_ac_material_; }
 			set { sort_ac_material_ = value; }
+		}
+		public CpSortAndFilterInfo SortSRareExchange
+		{
+			get { return sort_srare_exchange_; }
+			set { sort_srare_exchange_ = value; }
 		}
 
 

@@ -56,14 +56,14 @@ namespace SELLEVIK.Chopin
             {
                 if (sort_info_2_ == null)
                 {
-                    sort_info_2_ = GetGameMain().LocalData.SortSt2;
+                    sort_info_2_ = GetGameMain().LocalData.SortSRareExchange;
                 }
                 return this.sort_info_2_;
             }
             set
             {
                 this.sort_info_2_ = value;
-                GetGameMain().LocalData.SortSt2 = value;
+                GetGameMain().LocalData.SortSRareExchange = value;
                 GetGameMain().SaveLocalData();
             }
         }
@@ -231,7 +231,7 @@ namespace SELLEVIK.Chopin
                     btn_help.onClick.AddListener(() =>
                     {
                         Permit(false);
-                        scene.ShowHelpDetail2(CpHelpNumberEnum.kHelpSRareExchange, () =>
+                        scene.ShowHelpDetail(HelpTablePeer.KEY.WHAT_IS_SRARE_EXCHANGE, () =>
                         {
                             Permit(true);
                         });
@@ -329,11 +329,7 @@ namespace SELLEVIK.Chopin
                     scene.ShowEquipmentDetail(
                         info,
                         () => { },
-                        item_detail_wake_status: false, // 潜在覚醒表示を行なうか
-                        lottery_detail: false,          // 抽選対象候補表示を行なうか
-                        tutorial: null,                 // チュートリアルID
-                        help_number: null,              // ヘルプ番号
-                        make_popup_action: popup => popup.ShowLvMaxAttension()
+                        opened_callback: popup => popup.ShowLvMaxAttension()
                     );
                 }
             }
@@ -542,9 +538,9 @@ namespace SELLEVIK.Chopin
                 List<CpEquipmentStatusInfo> list = null;
 
                 list = scene.SortInfo2.ExecSortAndFilter(
-                    scene.GetGameMain().EquipmentContainer.EquipmentList,
-                    scene.GetGameMain().UserInfo.CurrentCharacter.MainJobId,
-                    scene.GetGameMain().UserInfo.CurrentCharacter.SubJobId
+                    scene.GetGameMain().EquipmentContainer.List,
+                    scene.GetGameMain().UserInfo.CurrentCharacter.MainJobId.Value,
+                    scene.GetGameMain().UserInfo.CurrentCharacter.SubJobId.Value
                 );
 
                 scene.SetUpEquipType(ref list);
@@ -562,7 +558,8 @@ namespace SELLEVIK.Chopin
                     scene.GetGameMain().EquipmentContainer.EquipmentCount,
                     scene.GetGameMain().UserInfo.MaxEquipmentCount,
                     () => { },
-                    scene.GetGameMain().UserInfo);
+                    scene.GetGameMain().UserInfo,
+                    false);
             }
 
             void PopupSort()
@@ -770,7 +767,8 @@ namespace SELLEVIK.Chopin
                         scene.PlaySE(CpSoundEnum.kCancelSoundId);
 
                         Permit(true);
-                    },
+                    });
+                popup.OnClickCloseEvent += (
                     () => {
                         popup.ClearEvent();
                         popup.Close();
@@ -911,11 +909,7 @@ namespace SELLEVIK.Chopin
                     scene.ShowEquipmentDetail(
                         info,
                         () => { },
-                        item_detail_wake_status: false, // 潜在覚醒表示を行なうか
-                        lottery_detail: false,          // 抽選対象候補表示を行なうか
-                        tutorial: null,                 // チュートリアルID
-                        help_number: null,              // ヘルプ番号
-                        make_popup_action: popup => popup.ShowLvMaxAttension()
+                        opened_callback: popup => popup.ShowLvMaxAttension()
                     );
                 }
             }
@@ -1037,11 +1031,7 @@ namespace SELLEVIK.Chopin
                                 {
                                     OnOK();
                                 },
-                                item_detail_wake_status: false, // 潜在覚醒表示を行なうか
-                                lottery_detail: false,          // 抽選対象候補表示を行なうか
-                                tutorial: "SRareExchange",         // チュートリアルID
-                                help_number: "交換結果",   // ヘルプ番号
-                                make_popup_action: null
+                                opened_callback: null
                             );
                             scene.SetOnPressBackKeyCallback(OnOK);
                         }

@@ -110,6 +110,19 @@ namespace SELLEVIK.Chopin
 
         public event Action OnClickAutoSelectEvent;
 
+        public event Action OnTapChangeViewModeEvent;
+
+        private int current_view_type_index_;
+
+        /// <summary>
+        /// Cycles the table's view type 0 → 1 → 2 → 0.
+        /// </summary>
+        public void ChangeViewType()
+        {
+            current_view_type_index_ = (current_view_type_index_ + 1) % 3;
+            table_controller.SetViewTypeIndex(current_view_type_index_);
+        }
+
         CpUserInfo user_info_;
 
         System.Action calc_strengthen_method_;

@@ -99,6 +99,7 @@ namespace SELLEVIK.Chopin
 			WHAT_IS_FAITH_94		= 94,	//信仰とは
 			WHAT_IS_GUILD_95		= 95,	//ギルドとは
 			WHAT_IS_RAID            = 96,   //共闘とは
+			WHAT_IS_SRARE_EXCHANGE	= 97,
 			EQUIP_MAIN_JOB_50		= 50,
 			EQUIP_SUPPORT_JOB_51	= 51,
 
