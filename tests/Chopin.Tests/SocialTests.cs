@@ -229,7 +229,7 @@ namespace Chopin.Tests
 
         static object Field(object owner, string name)
         {
-            return owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
+            return owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(owner);
         }
 
         // The game's WebAPI handler on the game main, connected over TCP to the server stand-in.
@@ -513,6 +513,54 @@ namespace Chopin.Tests
                 var joined = (GroupJoinRequest)api.Requests.Find(r => r is GroupJoinRequest);
                 Assert.Equal((77, 1), (joined.user_group_id, joined.group_type));
                 Assert.Equal((77, "Knights"), (main.UserInfo.Guild.user_group_id, main.UserInfo.Guild.name));
+            }
+            finally
+            {
+                StopGame();
+            }
+        }
+
+        // Guild: the leader opens the members' management from the detail of the own guild; the
+        // popup lists the members of the guild's detail and the applicants of the member list
+        // answer, and approving an applicant sends the applicant's id and moves it to the members.
+        [Fact]
+        public void GuildLeaderApprovesAnApplicantFromTheManagement()
+        {
+            try
+            {
+                var main = StartGame();
+                var api = Chopin.Player.GameStart.GameApi;
+                MasterDataPeer.GetMasterData().GroupJoinTypeTable = UnityEngine.ScriptableObject.CreateInstance<GroupJoinTypeTable>();
+                MasterDataPeer.GetMasterData().GuildMoodTypeTable = UnityEngine.ScriptableObject.CreateInstance<GuildMoodTypeTable>();
+                main.UserInfo.UserId = 5;
+                main.UserInfo.Guild = new CpGroupInfo { user_group_id = 77, authority_level = 2 };
+                api.On<GroupDetailRequest, GroupDetailResponse>(r => new GroupDetailResponse { user_group_id = 77, name = "Knights", own_authority_level = 2,
+                    member_list = { new GroupMember { user_id = 5, user_name = "me", authority_level = 2 }, new GroupMember { user_id = 12, user_name = "rin" } } });
+                api.On<GroupMembersListRequest, GroupMembersListResponse>(r => new GroupMembersListResponse { user_group_id = 77, max_member_cnt = 30,
+                    approval_list = { new GroupApplicant { user_id = 21, user_name = "newbie" } } });
+                api.On<GroupJoinAllowRequest, GroupJoinAllowResponse>(r => new GroupJoinAllowResponse());
+                main.StartScene("GuildDetail", new GuildDetailScene.SceneStartParameter { guild_id = 77, group_type = 1 });
+                GuildDetailScene scene = null;
+                Pump(() => (scene = main.TopScene as GuildDetailScene) != null && scene.GuildDetail != null && scene.GuildDetail.IsOpened);
+                Part<UnityEngine.UI.Button>(scene.GuildDetail, "lsdp_memberconf_btn").onClick.Invoke();
+                Pump(() => scene.GuildManagement != null && Field(scene.GuildManagement, "EventCallback") != null);
+                var popup = scene.GuildManagement;
+                Assert.Equal(77, ((GroupMembersListRequest)api.Requests.Find(r => r is GroupMembersListRequest)).user_group_id);
+                Assert.Equal((2, 1), (popup.GetMemberCount(GuildManagementPopup.Tab.MEMBER_LIST), popup.GetMemberCount(GuildManagementPopup.Tab.WAIT_CONFIRM_LIST)));
+                Assert.Equal("rin", popup.GetMember(GuildManagementPopup.Tab.MEMBER_LIST, 12).user_name);
+
+                // the applicants' tab, its cell of the applicant tapped, then the approve button
+                ((UnityEngine.UI.Toggle)Field(Field(popup, "main_components_"), "lsmcp_btn_appuserlist")).isOn = true;
+                var cell = new UnityEngine.GameObject("applicant").AddComponent<PlayerSummary>();
+                cell.info_ = new FollowerInfo { UserId = 21, UserName = "newbie" };
+                typeof(GuildManagementPopup).GetField("select_member_user_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(popup, cell);
+                typeof(GuildManagementPopup).GetMethod("SetupConfirmUI", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(popup, null);
+                ((UnityEngine.UI.Button)Field(Field(popup, "wait_confirm_components_"), "lsmcp_c2_action_btn_1")).onClick.Invoke();
+                Pump(() => popup.GetMemberCount(GuildManagementPopup.Tab.WAIT_CONFIRM_LIST) == 0);
+                var sent = (GroupJoinAllowRequest)api.Requests.Find(r => r is GroupJoinAllowRequest);
+                Assert.Equal((77, 21L, 1), (sent.user_group_id, sent.user_id, sent.group_type));
+                Assert.Equal("newbie", popup.GetMember(GuildManagementPopup.Tab.MEMBER_LIST, 21).user_name);
+                Assert.Equal(3, popup.GetMemberCount(GuildManagementPopup.Tab.MEMBER_LIST));
             }
             finally
             {
