@@ -165,7 +165,7 @@ namespace SELLEVIK.Chopin
 			CpCharaSaveFormat csf = new CpCharaSaveFormat(game_main.UserInfo.CurrentCharacter);
 
 			// ●クローゼットデータ
-			foreach (var closet in game_main.ClosetContainer.ClosetInfoList)
+			foreach (var closet in game_main.ClosetContainer.List)
 			{
 				// #. MainJobが存在するならJobNameを再構築する.
 				if (closet.MainJobId > 0)
@@ -192,39 +192,39 @@ namespace SELLEVIK.Chopin
 				// #. 戦力値
 				if (closet.IsValid() == true)
 				{
-					csf.MainJob = csf.GetJobAtJobId(closet.MainJobId);
-					csf.SubJob = csf.GetJobAtJobId(closet.SubJobId);
-					csf.EquipmentInfo.MainWeaponIndex = closet.EquipmentInfo.MainWeaponIndex;
-					csf.EquipmentInfo.SubWeaponIndex1 = closet.EquipmentInfo.SubWeaponIndex1;
-					csf.EquipmentInfo.SubWeaponIndex2 = closet.EquipmentInfo.SubWeaponIndex2;
-					csf.EquipmentInfo.SubWeaponIndex3 = closet.EquipmentInfo.SubWeaponIndex3;
-					csf.EquipmentInfo.SubWeaponIndex4 = closet.EquipmentInfo.SubWeaponIndex4;
-					csf.EquipmentInfo.HeadEquipIndex = closet.EquipmentInfo.HeadEquipIndex;
-					csf.EquipmentInfo.ArmorEquipIndex = closet.EquipmentInfo.ArmorEquipIndex;
-					csf.EquipmentInfo.GauntletEquipIndex = closet.EquipmentInfo.GauntletEquipIndex;
-					csf.EquipmentInfo.BootsEquipIndex = closet.EquipmentInfo.BootsEquipIndex;
-					csf.LooksInfo.HeadEquipIndex = closet.LooksHeadEquipIndex;
-					csf.LooksInfo.ArmorEquipIndex = closet.LooksArmorEquipIndex;
-					csf.LooksInfo.GauntletEquipIndex = closet.LooksGauntletEquipIndex;
-					csf.LooksInfo.BootsEquipIndex = closet.LooksBootsEquipIndex;
-					csf.EquipmentInfo.ShieldEquipIndex = closet.EquipmentInfo.ShieldEquipIndex;
+					csf.MainJobId.Value = closet.MainJobId;
+					csf.SubJobId.Value = closet.SubJobId;
+					csf.EquipmentInfo.MainWeaponId = closet.EquipmentInfo.MainWeaponId;
+					csf.EquipmentInfo.SubWeapon1Id = closet.EquipmentInfo.SubWeapon1Id;
+					csf.EquipmentInfo.SubWeapon2Id = closet.EquipmentInfo.SubWeapon2Id;
+					csf.EquipmentInfo.SubWeapon3Id = closet.EquipmentInfo.SubWeapon3Id;
+					csf.EquipmentInfo.SubWeapon4Id = closet.EquipmentInfo.SubWeapon4Id;
+					csf.EquipmentInfo.HeadId = closet.EquipmentInfo.HeadId;
+					csf.EquipmentInfo.ArmorId = closet.EquipmentInfo.ArmorId;
+					csf.EquipmentInfo.GauntletId = closet.EquipmentInfo.GauntletId;
+					csf.EquipmentInfo.BootsId = closet.EquipmentInfo.BootsId;
+					csf.EquipmentLooksInfo.HeadId = closet.EquipmentLooksInfo.HeadId;
+					csf.EquipmentLooksInfo.ArmorId = closet.EquipmentLooksInfo.ArmorId;
+					csf.EquipmentLooksInfo.GauntletId = closet.EquipmentLooksInfo.GauntletId;
+					csf.EquipmentLooksInfo.BootsId = closet.EquipmentLooksInfo.BootsId;
+					csf.EquipmentInfo.ShieldId = closet.EquipmentInfo.ShieldId;
 					// Cleared before copying because the list is shared across loop passes.
 					// Without this, auxiliary items from earlier closets would be added to this
 					// one.
-					csf.EquipmentInfo.AuxiliaryEquipmentIndexList.Clear();
-					for (int i = 0; i < closet.EquipmentInfo.AuxiliaryEquipmentIndexList.Count; ++i)
+					csf.EquipmentInfo.ClearAuxiliaryEquipmentInfoList();
+					for (int i = 0; i < closet.EquipmentInfo.AuxiliaryEquipmentInfoList.Count; ++i)
 					{
-						csf.EquipmentInfo.AuxiliaryEquipmentIndexList.Add(closet.EquipmentInfo.AuxiliaryEquipmentIndexList[i]);
+						csf.EquipmentInfo.SetAuxiliaryEquipment(closet.EquipmentInfo.AuxiliaryEquipmentInfoList[i].SlotId, closet.EquipmentInfo.AuxiliaryEquipmentInfoList[i].UserEquipmentId);
 					}
 					// Job parameters are recalculated before the status calculation so that
 					// TotalPower reflects the closet's jobs and not the character's current ones.
 					csf.CalculationJobParameter();
 					var sp = CpStatusCalculator.Instance.CalculateStatusParameter(csf);
-					closet.TotalValue = sp.TotalPower;
+					closet.TotalPower = sp.TotalPower;
 				}
 				else
 				{
-					closet.TotalValue = 0;
+					closet.TotalPower = 0;
 				}
 			}
 		}
@@ -353,7 +353,7 @@ namespace SELLEVIK.Chopin
 			// An empty CpClosetInfo builds placeholder blocks, so the controller's Setup and its
 			// first visible-count call find the three blocks already present before any closet is
 			// chosen.
-			CreateClosetBlockParam(new CpClosetInfo());
+			CreateClosetBlockParam(new CpClosetInfo(0));
 
 			// 描画領域を指定
 			cool_view_controller.TableView.AreaWidth = trans.rect.width;
@@ -381,33 +381,33 @@ namespace SELLEVIK.Chopin
 			CpClosetDetailViewCellBlockParam param_normal = new CpClosetDetailViewCellBlockParam();
 			param_normal.SetBlockTitle("通常装備");
 
-			param_normal.EquipmentList.Add(new CpClosetDetailViewCellBlockParam.CpClosetDetailEquipmentInfo(closet_info.EquipmentInfo.MainWeaponIndex, SpriteNull, list_bg_icon_[(int)EquipTypeBg.Weapon], list_attribute_icon_[GetAttributeIconIndex(closet_info.EquipmentInfo.MainWeaponIndex)], list_position_icon_[(int)EquipPosition.RightHand] ));
-			param_normal.EquipmentList.Add(new CpClosetDetailViewCellBlockParam.CpClosetDetailEquipmentInfo(closet_info.EquipmentInfo.SubWeaponIndex1, SpriteNull, list_bg_icon_[(int)EquipTypeBg.Weapon], list_attribute_icon_[GetAttributeIconIndex(closet_info.EquipmentInfo.SubWeaponIndex1)], list_position_icon_[(int)EquipPosition.SubWeapon1] ));
-			param_normal.EquipmentList.Add(new CpClosetDetailViewCellBlockParam.CpClosetDetailEquipmentInfo(closet_info.EquipmentInfo.SubWeaponIndex2, SpriteNull, list_bg_icon_[(int)EquipTypeBg.Weapon], list_attribute_icon_[GetAttributeIconIndex(closet_info.EquipmentInfo.SubWeaponIndex2)], list_position_icon_[(int)EquipPosition.SubWeapon2] ));
-			param_normal.EquipmentList.Add(new CpClosetDetailViewCellBlockParam.CpClosetDetailEquipmentInfo(closet_info.EquipmentInfo.SubWeaponIndex3, SpriteNull, list_bg_icon_[(int)EquipTypeBg.Weapon], list_attribute_icon_[GetAttributeIconIndex(closet_info.EquipmentInfo.SubWeaponIndex3)], list_position_icon_[(int)EquipPosition.SubWeapon3] ));
-			param_normal.EquipmentList.Add(new CpClosetDetailViewCellBlockParam.CpClosetDetailEquipmentInfo(closet_info.EquipmentInfo.SubWeaponIndex4, SpriteNull, list_bg_icon_[(int)EquipTypeBg.Weapon], list_attribute_icon_[GetAttributeIconIndex(closet_info.EquipmentInfo.SubWeaponIndex4)], list_position_icon_[(int)EquipPosition.SubWeapon4] ));
-			param_normal.EquipmentList.Add(new CpClosetDetailViewCellBlockParam.CpClosetDetailEquipmentInfo(closet_info.EquipmentInfo.ShieldEquipIndex, SpriteNull, list_bg_icon_[(int)EquipTypeBg.Shield], list_attribute_icon_[GetAttributeIconIndex(closet_info.EquipmentInfo.ShieldEquipIndex)], list_position_icon_[(int)EquipPosition.LeftHand] ));
-			param_normal.EquipmentList.Add(new CpClosetDetailViewCellBlockParam.CpClosetDetailEquipmentInfo(closet_info.EquipmentInfo.HeadEquipIndex, SpriteNull, list_bg_icon_[(int)EquipTypeBg.Head], list_attribute_icon_[GetAttributeIconIndex(closet_info.EquipmentInfo.HeadEquipIndex)], list_position_icon_[(int)EquipPosition.Head] ));
-			param_normal.EquipmentList.Add(new CpClosetDetailViewCellBlockParam.CpClosetDetailEquipmentInfo(closet_info.EquipmentInfo.ArmorEquipIndex, SpriteNull, list_bg_icon_[(int)EquipTypeBg.Armor], list_attribute_icon_[GetAttributeIconIndex(closet_info.EquipmentInfo.ArmorEquipIndex)], list_position_icon_[(int)EquipPosition.Armor] ));
-			param_normal.EquipmentList.Add(new CpClosetDetailViewCellBlockParam.CpClosetDetailEquipmentInfo(closet_info.EquipmentInfo.GauntletEquipIndex, SpriteNull, list_bg_icon_[(int)EquipTypeBg.Gauntlet], list_attribute_icon_[GetAttributeIconIndex(closet_info.EquipmentInfo.GauntletEquipIndex)], list_position_icon_[(int)EquipPosition.Gauntlet] ));
-			param_normal.EquipmentList.Add(new CpClosetDetailViewCellBlockParam.CpClosetDetailEquipmentInfo(closet_info.EquipmentInfo.BootsEquipIndex, SpriteNull, list_bg_icon_[(int)EquipTypeBg.Boots], list_attribute_icon_[GetAttributeIconIndex(closet_info.EquipmentInfo.BootsEquipIndex)], list_position_icon_[(int)EquipPosition.Boots] ));
+			param_normal.EquipmentList.Add(NewEquipmentInfo(EquipIndex(closet_info.EquipmentInfo.MainWeaponId), list_bg_icon_[(int)EquipTypeBg.Weapon], CpItemIcon.EQUIP_TYPE.MAIN_WEAPON, SpriteNull));
+			param_normal.EquipmentList.Add(NewEquipmentInfo(EquipIndex(closet_info.EquipmentInfo.SubWeapon1Id), list_bg_icon_[(int)EquipTypeBg.Weapon], CpItemIcon.EQUIP_TYPE.SUB_WEAPON1, SpriteNull));
+			param_normal.EquipmentList.Add(NewEquipmentInfo(EquipIndex(closet_info.EquipmentInfo.SubWeapon2Id), list_bg_icon_[(int)EquipTypeBg.Weapon], CpItemIcon.EQUIP_TYPE.SUB_WEAPON2, SpriteNull));
+			param_normal.EquipmentList.Add(NewEquipmentInfo(EquipIndex(closet_info.EquipmentInfo.SubWeapon3Id), list_bg_icon_[(int)EquipTypeBg.Weapon], CpItemIcon.EQUIP_TYPE.SUB_WEAPON3, SpriteNull));
+			param_normal.EquipmentList.Add(NewEquipmentInfo(EquipIndex(closet_info.EquipmentInfo.SubWeapon4Id), list_bg_icon_[(int)EquipTypeBg.Weapon], CpItemIcon.EQUIP_TYPE.SUB_WEAPON4, SpriteNull));
+			param_normal.EquipmentList.Add(NewEquipmentInfo(EquipIndex(closet_info.EquipmentInfo.ShieldId), list_bg_icon_[(int)EquipTypeBg.Shield], CpItemIcon.EQUIP_TYPE.LEFT_WEAPON, SpriteNull));
+			param_normal.EquipmentList.Add(NewEquipmentInfo(EquipIndex(closet_info.EquipmentInfo.HeadId), list_bg_icon_[(int)EquipTypeBg.Head], CpItemIcon.EQUIP_TYPE.HEAD, SpriteNull));
+			param_normal.EquipmentList.Add(NewEquipmentInfo(EquipIndex(closet_info.EquipmentInfo.ArmorId), list_bg_icon_[(int)EquipTypeBg.Armor], CpItemIcon.EQUIP_TYPE.ARMOR, SpriteNull));
+			param_normal.EquipmentList.Add(NewEquipmentInfo(EquipIndex(closet_info.EquipmentInfo.GauntletId), list_bg_icon_[(int)EquipTypeBg.Gauntlet], CpItemIcon.EQUIP_TYPE.GAUNTLET, SpriteNull));
+			param_normal.EquipmentList.Add(NewEquipmentInfo(EquipIndex(closet_info.EquipmentInfo.BootsId), list_bg_icon_[(int)EquipTypeBg.Boots], CpItemIcon.EQUIP_TYPE.BOOTS, SpriteNull));
 
 
 			CpClosetDetailViewCellBlockParam param_avatar = new CpClosetDetailViewCellBlockParam();
 			param_avatar.SetBlockTitle("アバター装備");
 
-			param_avatar.EquipmentList.Add(new CpClosetDetailViewCellBlockParam.CpClosetDetailEquipmentInfo(closet_info.LooksHeadEquipIndex,     SpriteNull, list_bg_icon_[(int)EquipTypeBg.Head], list_attribute_icon_[GetAttributeIconIndex(closet_info.LooksHeadEquipIndex)],     list_position_icon_[(int)EquipPosition.Head] ));
-			param_avatar.EquipmentList.Add(new CpClosetDetailViewCellBlockParam.CpClosetDetailEquipmentInfo(closet_info.LooksArmorEquipIndex,    SpriteNull, list_bg_icon_[(int)EquipTypeBg.Armor], list_attribute_icon_[GetAttributeIconIndex(closet_info.LooksArmorEquipIndex)],    list_position_icon_[(int)EquipPosition.Armor] ));
-			param_avatar.EquipmentList.Add(new CpClosetDetailViewCellBlockParam.CpClosetDetailEquipmentInfo(closet_info.LooksGauntletEquipIndex,  SpriteNull, list_bg_icon_[(int)EquipTypeBg.Gauntlet], list_attribute_icon_[GetAttributeIconIndex(closet_info.LooksGauntletEquipIndex)],  list_position_icon_[(int)EquipPosition.Gauntlet] ));
-			param_avatar.EquipmentList.Add(new CpClosetDetailViewCellBlockParam.CpClosetDetailEquipmentInfo(closet_info.LooksBootsEquipIndex,     SpriteNull, list_bg_icon_[(int)EquipTypeBg.Boots], list_attribute_icon_[GetAttributeIconIndex(closet_info.LooksBootsEquipIndex)],     list_position_icon_[(int)EquipPosition.Boots] ));
+			param_avatar.EquipmentList.Add(NewEquipmentInfo(EquipIndex(closet_info.EquipmentLooksInfo.HeadId),     list_bg_icon_[(int)EquipTypeBg.Head], CpItemIcon.EQUIP_TYPE.HEAD,     SpriteNull));
+			param_avatar.EquipmentList.Add(NewEquipmentInfo(EquipIndex(closet_info.EquipmentLooksInfo.ArmorId),    list_bg_icon_[(int)EquipTypeBg.Armor], CpItemIcon.EQUIP_TYPE.ARMOR,    SpriteNull));
+			param_avatar.EquipmentList.Add(NewEquipmentInfo(EquipIndex(closet_info.EquipmentLooksInfo.GauntletId),  list_bg_icon_[(int)EquipTypeBg.Gauntlet], CpItemIcon.EQUIP_TYPE.GAUNTLET,  SpriteNull));
+			param_avatar.EquipmentList.Add(NewEquipmentInfo(EquipIndex(closet_info.EquipmentLooksInfo.BootsId),     list_bg_icon_[(int)EquipTypeBg.Boots], CpItemIcon.EQUIP_TYPE.BOOTS,     SpriteNull));
 
 
 			CpClosetDetailViewCellBlockParam param_aux = new CpClosetDetailViewCellBlockParam();
 			param_aux.SetBlockTitle("補助装備");
 
-			foreach (var index in closet_info.EquipmentInfo.AuxiliaryEquipmentIndexList)
+			foreach (var aux in closet_info.EquipmentInfo.AuxiliaryEquipmentInfoList)
 			{
-				param_aux.EquipmentList.Add(new CpClosetDetailViewCellBlockParam.CpClosetDetailEquipmentInfo(index, SpriteNull, list_bg_icon_[(int)EquipTypeBg.Equip], list_attribute_icon_[GetAttributeIconIndex(index)], SpriteNull));
+				param_aux.EquipmentList.Add(NewEquipmentInfo(EquipIndex(aux.UserEquipmentId), list_bg_icon_[(int)EquipTypeBg.Equip], CpItemIcon.EQUIP_TYPE.NON, SpriteNull));
 			}
 			// The auxiliary block's parameter is shifted down by kAuxEquipAdjustHeight, while
 			// CreateClosetBlockInnerCell sets the row-2 cell to +kAuxEquipAdjustHeight.
@@ -428,9 +428,54 @@ namespace SELLEVIK.Chopin
 			// EquipmentList, so it must be in range.
 			if (equipment_index != -1)
 			{
-				esi = GetGameMain().EquipmentContainer.EquipmentList[equipment_index];
+				esi = GetGameMain().EquipmentContainer.List[equipment_index];
 			}
 			return GetAttributeIconIndex(esi);
+		}
+
+		// --------------------------------------------
+		// The closet and character hold user equipment ids; the helpers below take a position in
+		// EquipmentContainer.List, -1 for no equipment.
+		public int EquipIndex(ulong user_equipment_id)
+		{
+			int list_index;
+			GetGameMain().EquipmentContainer.TryGetListIndex(user_equipment_id, out list_index);
+			return list_index;
+		}
+
+
+		// --------------------------------------------
+		// The built cell info takes the user equipment id, thumbnail path, equip type and element
+		// in place of an index and icon sprites. -1 marks an empty slot.
+		protected CpClosetDetailViewCellBlockParam.CpClosetDetailEquipmentInfo NewEquipmentInfo(int equipment_index, Sprite spr_bg, CpItemIcon.EQUIP_TYPE type, Sprite spr_lock)
+		{
+			if (equipment_index == -1)
+			{
+				return new CpClosetDetailViewCellBlockParam.CpClosetDetailEquipmentInfo(0, spr_bg, EnumDefine.ASSET_CATEGORY.EQUIP, string.Empty, type, EnumDefine.Element.INVALID, spr_lock);
+			}
+			var esi = GetGameMain().EquipmentContainer.List[equipment_index];
+			return new CpClosetDetailViewCellBlockParam.CpClosetDetailEquipmentInfo(esi.UserEquipmentId, spr_bg, EnumDefine.ASSET_CATEGORY.EQUIP, esi.ThumbnailPath, type, esi.Element, spr_lock);
+		}
+
+
+		// --------------------------------------------
+		// The built detail cells load thumbnails from ThumbnailPath themselves, so of a delivered
+		// sprite only the lock sprite of a closed slot is kept, on the icon the request names.
+		private static readonly CpItemIcon.EQUIP_TYPE[] kPositionEquipType = {
+			CpItemIcon.EQUIP_TYPE.HEAD, CpItemIcon.EQUIP_TYPE.ARMOR, CpItemIcon.EQUIP_TYPE.GAUNTLET, CpItemIcon.EQUIP_TYPE.BOOTS,
+			CpItemIcon.EQUIP_TYPE.MAIN_WEAPON, CpItemIcon.EQUIP_TYPE.LEFT_WEAPON, CpItemIcon.EQUIP_TYPE.SUB_WEAPON1,
+			CpItemIcon.EQUIP_TYPE.SUB_WEAPON2, CpItemIcon.EQUIP_TYPE.SUB_WEAPON3, CpItemIcon.EQUIP_TYPE.SUB_WEAPON4 };
+		public void OnCompleteLoadThumbnail(Sprite sprite, object user_data)
+		{
+			var param = (ThumbnailRequestParam)user_data;
+			var list = closet_detail_view_controller_.ListBlockParam[param.Block].EquipmentList;
+			var info = (param.Block == (int)BlockCategory.AuxEquip)
+				? (param.Category < list.Count ? list[param.Category] : null)
+				: list.Find(e => e.EquipType == kPositionEquipType[param.Category]);
+			if (info != null && sprite == SpriteLock)
+			{
+				info.SpriteLock = sprite;
+			}
 		}
 
 
@@ -470,7 +515,7 @@ namespace SELLEVIK.Chopin
 
 			rt.SetParent(parent, false);
 
-			closet_listview_controller_ = CpClosetListViewController.AddComponentTo(obj, prefab_tableview_cell_, game_main_.ClosetContainer.GetLimitCount());
+			closet_listview_controller_ = CpClosetListViewController.AddComponentTo(obj, prefab_tableview_cell_, game_main_.ClosetContainer.List.Count);
 			closet_listview_controller_.InValidJobIcon = invalid_job_icon_;
 			closet_listview_controller_.ClosetContainer = GetGameMain().ClosetContainer;
 
@@ -486,7 +531,7 @@ namespace SELLEVIK.Chopin
 			closet_listview_controller_.Setup();
 
 			// インデックスリストを作成する
-			for (int i = 0; i < game_main_.ClosetContainer.GetLimitCount(); ++i)
+			for (int i = 0; i < game_main_.ClosetContainer.List.Count; ++i)
 			{
 				closet_listview_controller_.IndexList.Add(i);
 			}
@@ -513,7 +558,7 @@ namespace SELLEVIK.Chopin
 					{
 						info.CallbackDelegater(null, true);
 					}
-				}, false);
+				});
 			}
 
 
@@ -567,7 +612,7 @@ namespace SELLEVIK.Chopin
 		// --------------------------------------------
 		protected CpClosetInfo GetNowSelectedCloset()
 		{
-			return GetGameMain().ClosetContainer.ClosetInfoList[SelectClosetIndex];
+			return GetGameMain().ClosetContainer.List[SelectClosetIndex];
 		}
 
 
@@ -736,7 +781,7 @@ namespace SELLEVIK.Chopin
 				// OnCompleteLoad_Sprite removes it, so the callback is matched to the request
 				// currently in flight, and is_requesting_ allows only one load at a time.
 				var info = queue_load_thumbnail_.Peek();
-				LoadSprite(info.ResourceURI, OnCompleteLoad_Sprite, false);
+				LoadSprite(info.ResourceURI, OnCompleteLoad_Sprite);
 			}
 		}
 
@@ -1029,7 +1074,7 @@ namespace SELLEVIK.Chopin
 
 				// #. セット情報の取得.
 				var game_main = closetdialog_fsm_.GetGameMain();
-				closet_info_ = game_main.ClosetContainer.ClosetInfoList[closetdialog_fsm_.SelectClosetIndex];
+				closet_info_ = game_main.ClosetContainer.List[closetdialog_fsm_.SelectClosetIndex];
 				prev_set_name_ = set_name_ = closet_info_.ClosetName;
 
 				// #. ユーザ入力の取得.
@@ -1239,14 +1284,14 @@ namespace SELLEVIK.Chopin
 			IEnumerator DelayEnter()
 			{
 				var game_main = closet_dialog_fsm_.GetGameMain();
-				CpClosetInfo info = game_main.ClosetContainer.ClosetInfoList[closet_dialog_fsm_.SelectClosetIndex];
+				CpClosetInfo info = game_main.ClosetContainer.List[closet_dialog_fsm_.SelectClosetIndex];
 				if (info.IsValid() == true)
 				{
-					closet_dialog_fsm_.ClosetDetailBinder.ToValidSet();
+					closet_dialog_fsm_.ClosetDetailBinder.ChangeInteractableButton(true, true, true, true);
 				}
 				else
 				{
-					closet_dialog_fsm_.ClosetDetailBinder.ToInvalidSet();
+					closet_dialog_fsm_.ClosetDetailBinder.ChangeInteractableButton(true, false, false, true);
 				}
 
 				yield return new WaitForEndOfFrame();
@@ -1313,7 +1358,7 @@ namespace SELLEVIK.Chopin
 
 				closet_dialog_fsm_.DetailDialogButtonEventBinder.onlongtap_delegater_ -= callback_longtap_func;
 				closet_dialog_fsm_.DetailDialogButtonEventBinder.onclick_delegater_ -= callback_func;
-				closet_dialog_fsm_.closet_detail_view_controller_.OnLongTapCell -= OnLongTap;
+				closet_dialog_fsm_.closet_detail_view_controller_.SetOnLongTapCell(null);
 			}
 
 
@@ -1326,7 +1371,7 @@ namespace SELLEVIK.Chopin
 
 				closet_dialog_fsm_.DetailDialogButtonEventBinder.onclick_delegater_ += callback_func;
 				closet_dialog_fsm_.DetailDialogButtonEventBinder.onlongtap_delegater_ += callback_longtap_func;
-				closet_dialog_fsm_.closet_detail_view_controller_.OnLongTapCell += OnLongTap;
+				closet_dialog_fsm_.closet_detail_view_controller_.SetOnLongTapCell((ulong id) => { int i; if (closet_dialog_fsm_.GetGameMain().EquipmentContainer.TryGetListIndex(id, out i)) OnLongTap(i); });
 			}
 
 
@@ -1505,7 +1550,7 @@ namespace SELLEVIK.Chopin
 					if (null != scene)
 					{
 						is_show_details_ = true;
-						CpEquipmentStatusInfo esi = closet_dialog_fsm_.GetGameMain().EquipmentContainer.EquipmentList[index];
+						CpEquipmentStatusInfo esi = closet_dialog_fsm_.GetGameMain().EquipmentContainer.List[index];
                         scene.ShowEquipmentDetailCall(esi, ClosedDetailUI);
 					}
 				}
@@ -1515,40 +1560,40 @@ namespace SELLEVIK.Chopin
 			// --------------------------------------------
 			private void OnLongTap_MainWepon()
 			{
-				var closet = closet_dialog_fsm_.GetGameMain().ClosetContainer.ClosetInfoList[closet_dialog_fsm_.SelectClosetIndex];
-				ShowEquipmentDetail(closet.EquipmentInfo.MainWeaponIndex);
+				var closet = closet_dialog_fsm_.GetGameMain().ClosetContainer.List[closet_dialog_fsm_.SelectClosetIndex];
+				ShowEquipmentDetail(closet_dialog_fsm_.EquipIndex(closet.EquipmentInfo.MainWeaponId));
 			}
 
 
 			// --------------------------------------------
 			private void OnLongTap_EquipHead()
 			{
-				var closet = closet_dialog_fsm_.GetGameMain().ClosetContainer.ClosetInfoList[closet_dialog_fsm_.SelectClosetIndex];
-				ShowEquipmentDetail(closet.EquipmentInfo.HeadEquipIndex);
+				var closet = closet_dialog_fsm_.GetGameMain().ClosetContainer.List[closet_dialog_fsm_.SelectClosetIndex];
+				ShowEquipmentDetail(closet_dialog_fsm_.EquipIndex(closet.EquipmentInfo.HeadId));
 			}
 
 
 			// --------------------------------------------
 			private void OnLongTap_EquipArmor()
 			{
-				var closet = closet_dialog_fsm_.GetGameMain().ClosetContainer.ClosetInfoList[closet_dialog_fsm_.SelectClosetIndex];
-				ShowEquipmentDetail(closet.EquipmentInfo.ArmorEquipIndex);
+				var closet = closet_dialog_fsm_.GetGameMain().ClosetContainer.List[closet_dialog_fsm_.SelectClosetIndex];
+				ShowEquipmentDetail(closet_dialog_fsm_.EquipIndex(closet.EquipmentInfo.ArmorId));
 			}
 
 
 			// --------------------------------------------
 			private void OnLongTap_EquipGauntlet()
 			{
-				var closet = closet_dialog_fsm_.GetGameMain().ClosetContainer.ClosetInfoList[closet_dialog_fsm_.SelectClosetIndex];
-				ShowEquipmentDetail(closet.EquipmentInfo.GauntletEquipIndex);
+				var closet = closet_dialog_fsm_.GetGameMain().ClosetContainer.List[closet_dialog_fsm_.SelectClosetIndex];
+				ShowEquipmentDetail(closet_dialog_fsm_.EquipIndex(closet.EquipmentInfo.GauntletId));
 			}
 
 
 			// --------------------------------------------
 			private void OnLongTap_EquipBoots()
 			{
-				var closet = closet_dialog_fsm_.GetGameMain().ClosetContainer.ClosetInfoList[closet_dialog_fsm_.SelectClosetIndex];
-				ShowEquipmentDetail(closet.EquipmentInfo.BootsEquipIndex);
+				var closet = closet_dialog_fsm_.GetGameMain().ClosetContainer.List[closet_dialog_fsm_.SelectClosetIndex];
+				ShowEquipmentDetail(closet_dialog_fsm_.EquipIndex(closet.EquipmentInfo.BootsId));
 			}
 
 
@@ -1569,7 +1614,7 @@ namespace SELLEVIK.Chopin
         protected class IdleState : StateBase
         {
 			/// <summary>
-			/// Help page id passed to ShowHelpDetailCall.
+			/// Help page id passed to ShowHelpDetail.
 			/// </summary>
 			private static readonly int kClosetHelpId = 56;
 
@@ -1628,7 +1673,7 @@ namespace SELLEVIK.Chopin
 
 				// #. クローゼット情報の設定
 				var game_main = closet_dialog_fsm_.GetGameMain();
-				var closet_info = game_main.ClosetContainer.ClosetInfoList[closet_dialog_fsm_.SelectClosetIndex];
+				var closet_info = game_main.ClosetContainer.List[closet_dialog_fsm_.SelectClosetIndex];
 
 				// #. [通常装備, アバター装備, 補助装備]リストビューを生成
 				closet_dialog_fsm_.CreateClosetBlockParam(closet_info);
@@ -1652,7 +1697,7 @@ namespace SELLEVIK.Chopin
 				closet_dialog_fsm_.ClosetDetailBinder.SetSubJobName(closet_info.SubJobName);
 
 				// #. 詳細パネルの装着値?に打ち込む
-				closet_dialog_fsm_.ClosetDetailBinder.SetTotalPower(closet_info.TotalValue);
+				closet_dialog_fsm_.ClosetDetailBinder.SetTotalPower(closet_info.TotalPower);
 
 				// #. 詳細パネルの [ 職業 ] : メイン職業アイコン
 				if (0 < closet_info.MainJobId)
@@ -1674,20 +1719,20 @@ namespace SELLEVIK.Chopin
 				// #. 詳細パネルの [ セット装備アイコン ]
 				var equip_avaiable_count = game_main.UserInfo.SubWeaponEquipableCount;
 				RequestEquipmentThumbnail(
-					closet_info.EquipmentInfo.MainWeaponIndex, 
+					closet_dialog_fsm_.EquipIndex(closet_info.EquipmentInfo.MainWeaponId), 
 					(int)BlockCategory.Normal, 
 					(int)EquipPosition.RightHand,
-					closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+					closet_dialog_fsm_.OnCompleteLoadThumbnail,
 					closet_dialog_fsm_.SpriteNull);
 
 				// #. 詳細パネルの 利用可能な [ セット装備アイコン ]
 				if (0 < equip_avaiable_count)
 				{
 					RequestEquipmentThumbnail(
-						closet_info.EquipmentInfo.SubWeaponIndex1, 
+						closet_dialog_fsm_.EquipIndex(closet_info.EquipmentInfo.SubWeapon1Id), 
 						(int)BlockCategory.Normal, 
 						(int)EquipPosition.SubWeapon1,
-						closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+						closet_dialog_fsm_.OnCompleteLoadThumbnail,
 						closet_dialog_fsm_.SpriteNull);
 				}
 				else
@@ -1696,7 +1741,7 @@ namespace SELLEVIK.Chopin
 						-1, 
 						(int)BlockCategory.Normal, 
 						(int)EquipPosition.SubWeapon1,
-						closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+						closet_dialog_fsm_.OnCompleteLoadThumbnail,
 						closet_dialog_fsm_.SpriteLock);
 				}
 
@@ -1704,10 +1749,10 @@ namespace SELLEVIK.Chopin
 				if (1 < equip_avaiable_count)
 				{
 					RequestEquipmentThumbnail(
-						closet_info.EquipmentInfo.SubWeaponIndex2, 
+						closet_dialog_fsm_.EquipIndex(closet_info.EquipmentInfo.SubWeapon2Id), 
 						(int)BlockCategory.Normal, 
 						(int)EquipPosition.SubWeapon2,
-						closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+						closet_dialog_fsm_.OnCompleteLoadThumbnail,
 						closet_dialog_fsm_.SpriteNull);
 				}
 				else
@@ -1716,7 +1761,7 @@ namespace SELLEVIK.Chopin
 						-1, 
 						(int)BlockCategory.Normal, 
 						(int)EquipPosition.SubWeapon2,
-						closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+						closet_dialog_fsm_.OnCompleteLoadThumbnail,
 						closet_dialog_fsm_.SpriteLock);
 				}
 
@@ -1724,10 +1769,10 @@ namespace SELLEVIK.Chopin
 				if (2 < equip_avaiable_count)
 				{
 					RequestEquipmentThumbnail(
-						closet_info.EquipmentInfo.SubWeaponIndex3, 
+						closet_dialog_fsm_.EquipIndex(closet_info.EquipmentInfo.SubWeapon3Id), 
 						(int)BlockCategory.Normal, 
 						(int)EquipPosition.SubWeapon3,
-						closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+						closet_dialog_fsm_.OnCompleteLoadThumbnail,
 						closet_dialog_fsm_.SpriteNull);
 				}
 				else
@@ -1736,7 +1781,7 @@ namespace SELLEVIK.Chopin
 						-1, 
 						(int)BlockCategory.Normal, 
 						(int)EquipPosition.SubWeapon3,
-						closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+						closet_dialog_fsm_.OnCompleteLoadThumbnail,
 						closet_dialog_fsm_.SpriteLock);
 				}
 
@@ -1744,10 +1789,10 @@ namespace SELLEVIK.Chopin
 				if (3 < equip_avaiable_count)
 				{
 					RequestEquipmentThumbnail(
-						closet_info.EquipmentInfo.SubWeaponIndex4, 
+						closet_dialog_fsm_.EquipIndex(closet_info.EquipmentInfo.SubWeapon4Id), 
 						(int)BlockCategory.Normal, 
 						(int)EquipPosition.SubWeapon4,
-						closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+						closet_dialog_fsm_.OnCompleteLoadThumbnail,
 						closet_dialog_fsm_.SpriteNull);
 				}
 				else
@@ -1756,48 +1801,48 @@ namespace SELLEVIK.Chopin
 						-1, 
 						(int)BlockCategory.Normal, 
 						(int)EquipPosition.SubWeapon4,
-						closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+						closet_dialog_fsm_.OnCompleteLoadThumbnail,
 						closet_dialog_fsm_.SpriteLock);
 				}
 
 				// #. 詳細パネルの [ セット装備アイコン ]
 				RequestEquipmentThumbnail(
-					closet_info.EquipmentInfo.ShieldEquipIndex, 
+					closet_dialog_fsm_.EquipIndex(closet_info.EquipmentInfo.ShieldId), 
 					(int)BlockCategory.Normal, 
 					(int)EquipPosition.LeftHand,
-					closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+					closet_dialog_fsm_.OnCompleteLoadThumbnail,
 					closet_dialog_fsm_.SpriteNull);
 
 				// #. 詳細パネルの [ セット装備アイコン ]
 				RequestEquipmentThumbnail(
-					closet_info.EquipmentInfo.HeadEquipIndex, 
+					closet_dialog_fsm_.EquipIndex(closet_info.EquipmentInfo.HeadId), 
 					(int)BlockCategory.Normal, 
 					(int)EquipPosition.Head,
-					closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+					closet_dialog_fsm_.OnCompleteLoadThumbnail,
 					closet_dialog_fsm_.SpriteNull);
 
 				// #. 詳細パネルの [ セット装備アイコン ]
 				RequestEquipmentThumbnail(
-					closet_info.EquipmentInfo.ArmorEquipIndex, 
+					closet_dialog_fsm_.EquipIndex(closet_info.EquipmentInfo.ArmorId), 
 					(int)BlockCategory.Normal, 
 					(int)EquipPosition.Armor,
-					closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+					closet_dialog_fsm_.OnCompleteLoadThumbnail,
 					closet_dialog_fsm_.SpriteNull);
 
 				// #. 詳細パネルの [ セット装備アイコン ]
 				RequestEquipmentThumbnail(
-					closet_info.EquipmentInfo.GauntletEquipIndex, 
+					closet_dialog_fsm_.EquipIndex(closet_info.EquipmentInfo.GauntletId), 
 					(int)BlockCategory.Normal, 
 					(int)EquipPosition.Gauntlet,
-					closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+					closet_dialog_fsm_.OnCompleteLoadThumbnail,
 					closet_dialog_fsm_.SpriteNull);
 
 				// #. 詳細パネルの [ セット装備アイコン ] : ブーツ
 				RequestEquipmentThumbnail(
-					closet_info.EquipmentInfo.BootsEquipIndex, 
+					closet_dialog_fsm_.EquipIndex(closet_info.EquipmentInfo.BootsId), 
 					(int)BlockCategory.Normal, 
 					(int)EquipPosition.Boots,
-					closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+					closet_dialog_fsm_.OnCompleteLoadThumbnail,
 					closet_dialog_fsm_.SpriteNull);
 
 				// #. 詳細パネルの [ セットアバター装備 ] : 頭アイコン
@@ -1805,7 +1850,7 @@ namespace SELLEVIK.Chopin
 				// Hidden avatar parts get the invisible sprite as their fallback. It appears only
 				// when the stored looks index is -1, because any real index loads the item
 				// thumbnail instead.
-				if (closet_info.IsInvisibleLooksHead == true)
+				if (closet_info.EquipmentLooksInfo.IsInvisibleHead == true)
 				{
 					sprite = closet_dialog_fsm_.SpriteInvisible;
 				}
@@ -1814,14 +1859,14 @@ namespace SELLEVIK.Chopin
 					sprite = closet_dialog_fsm_.SpriteNull;
 				}
 				RequestEquipmentThumbnail(
-					closet_info.LooksHeadEquipIndex, 
+					closet_dialog_fsm_.EquipIndex(closet_info.EquipmentLooksInfo.HeadId), 
 					(int)BlockCategory.Avatar, 
 					(int)EquipPosition.Head,
-					closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+					closet_dialog_fsm_.OnCompleteLoadThumbnail,
 					sprite);
 
 				// #. 詳細パネルの [ セットアバター装備 ] : 防具アイコン
-				if (closet_info.IsInvisibleLooksArmor == true)
+				if (closet_info.EquipmentLooksInfo.IsInvisibleArmor == true)
 				{
 					sprite = closet_dialog_fsm_.SpriteInvisible;
 				}
@@ -1830,14 +1875,14 @@ namespace SELLEVIK.Chopin
 					sprite = closet_dialog_fsm_.SpriteNull;
 				}
 				RequestEquipmentThumbnail(
-					closet_info.LooksArmorEquipIndex, 
+					closet_dialog_fsm_.EquipIndex(closet_info.EquipmentLooksInfo.ArmorId), 
 					(int)BlockCategory.Avatar, 
 					(int)EquipPosition.Armor,
-					closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+					closet_dialog_fsm_.OnCompleteLoadThumbnail,
 					sprite);
 
 				// #. 詳細パネルの [ セットアバター装備 ] : 篭手アイコン
-				if (closet_info.IsInvisibleLooksGauntlet == true)
+				if (closet_info.EquipmentLooksInfo.IsInvisibleGauntlet == true)
 				{
 					sprite = closet_dialog_fsm_.SpriteInvisible;
 				}
@@ -1846,14 +1891,14 @@ namespace SELLEVIK.Chopin
 					sprite = closet_dialog_fsm_.SpriteNull;
 				}
 				RequestEquipmentThumbnail(
-					closet_info.LooksGauntletEquipIndex, 
+					closet_dialog_fsm_.EquipIndex(closet_info.EquipmentLooksInfo.GauntletId), 
 					(int)BlockCategory.Avatar, 
 					(int)EquipPosition.Gauntlet,
-					closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+					closet_dialog_fsm_.OnCompleteLoadThumbnail,
 					sprite);
 
 				// #. 詳細パネルの [ セットアバター装備 ] : ブーツアイコン
-				if (closet_info.IsInvisibleLooksBoots == true)
+				if (closet_info.EquipmentLooksInfo.IsInvisibleBoots == true)
 				{
 					sprite = closet_dialog_fsm_.SpriteInvisible;
 				}
@@ -1862,10 +1907,10 @@ namespace SELLEVIK.Chopin
 					sprite = closet_dialog_fsm_.SpriteNull;
 				}
 				RequestEquipmentThumbnail(
-					closet_info.LooksBootsEquipIndex, 
+					closet_dialog_fsm_.EquipIndex(closet_info.EquipmentLooksInfo.BootsId), 
 					(int)BlockCategory.Avatar, 
 					(int)EquipPosition.Boots,
-					closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+					closet_dialog_fsm_.OnCompleteLoadThumbnail,
 					sprite);
 
 				// A frame passes between the normal or avatar requests and the auxiliary requests.
@@ -1876,17 +1921,17 @@ namespace SELLEVIK.Chopin
 
 				// #. 詳細パネルの [ 補助装備 ]
 				var is_open_aux_equip_count = game_main.UserInfo.AuxiliaryEquipmentEquipableCount;
-				int aux_equip_index_size = closet_info.EquipmentInfo.AuxiliaryEquipmentIndexList.Count;
+				int aux_equip_index_size = closet_info.EquipmentInfo.AuxiliaryEquipmentInfoList.Count;
 				for (int i = 0; i < aux_equip_index_size; ++i)
 				{
 					// #. 開かれているスロットリスト
 					if (i < is_open_aux_equip_count)
 					{
 						RequestEquipmentThumbnail(
-							closet_info.EquipmentInfo.AuxiliaryEquipmentIndexList[i], 
+							closet_dialog_fsm_.EquipIndex(closet_info.EquipmentInfo.AuxiliaryEquipmentInfoList[i].UserEquipmentId), 
 							(int)BlockCategory.AuxEquip, 
 							(int)i,
-							closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+							closet_dialog_fsm_.OnCompleteLoadThumbnail,
 							closet_dialog_fsm_.SpriteNull);
 					}
 					// #. 開かれていないスロットリスト
@@ -1896,7 +1941,7 @@ namespace SELLEVIK.Chopin
 							-1, 
 							(int)BlockCategory.AuxEquip, 
 							(int)i,
-							closet_dialog_fsm_.closet_detail_view_controller_.OnCompleteLoadThumbnail,
+							closet_dialog_fsm_.OnCompleteLoadThumbnail,
 							closet_dialog_fsm_.SpriteLock);
 					}
 				}
@@ -1924,7 +1969,7 @@ namespace SELLEVIK.Chopin
 				}
 
 				var game_main = closet_dialog_fsm_.GetGameMain();
-				var esi = game_main.EquipmentContainer.EquipmentList[equipment_index];
+				var esi = game_main.EquipmentContainer.List[equipment_index];
 
 				var info = new CpBaseItemThumbnailInfo(closet_dialog_fsm_.GetEquipmentThumbnailSmallPath(esi.EquipmentId), callback, user_data);
 				closet_dialog_fsm_.AddLoadThumbnail(info);
@@ -1945,7 +1990,7 @@ namespace SELLEVIK.Chopin
 
 
 				var game_main = closet_dialog_fsm_.GetGameMain();
-				var esi = game_main.EquipmentContainer.EquipmentList[container_index];
+				var esi = game_main.EquipmentContainer.List[container_index];
 
 				closet_dialog_fsm_.LoadSprite(
 					closet_dialog_fsm_.GetEquipmentThumbnailSmallPath(esi.EquipmentId), 
@@ -1979,7 +2024,7 @@ namespace SELLEVIK.Chopin
 				var scene = closet_dialog_fsm_.owner_scene_ as CpClosetSceneFsm;
 				if (null != scene)
 				{
-					scene.ShowHelpDetailCall(kClosetHelpId, OnClick_HelpClose);
+					scene.ShowHelpDetail((HelpTablePeer.KEY)kClosetHelpId, OnClick_HelpClose);
 				}
 			}
 
@@ -2089,7 +2134,7 @@ namespace SELLEVIK.Chopin
 			IEnumerator DelayOk()
 			{
 				var game_main = closetdialog_fsm_.GetGameMain();
-				var closet = game_main.ClosetContainer.ClosetInfoList[closetdialog_fsm_.SelectClosetIndex];
+				var closet = game_main.ClosetContainer.List[closetdialog_fsm_.SelectClosetIndex];
 
 				// #. クローゼットのセットデータを破棄します.
 				closet.Reset();// #. syncは既に行われている
@@ -2144,7 +2189,7 @@ namespace SELLEVIK.Chopin
 			// --------------------------------------------
 			CpClosetInfo GetNowSelectedCloset()
 			{
-				return closetdialog_fsm_.GetGameMain().ClosetContainer.ClosetInfoList[closetdialog_fsm_.SelectClosetIndex];
+				return closetdialog_fsm_.GetGameMain().ClosetContainer.List[closetdialog_fsm_.SelectClosetIndex];
 			}
 
 
@@ -2269,7 +2314,7 @@ namespace SELLEVIK.Chopin
 				}
 
 				// #. 戦力値のアップデート
-				closet_info.TotalValue = game_main.UserInfo.CurrentCharacter.StatusParameter.TotalPower;
+				closet_info.TotalPower = game_main.UserInfo.CurrentCharacter.Status.TotalPower;
 
 				// #. フレームを挟んでから、次のStateへ飛ばす.
 				yield return new WaitForEndOfFrame();
@@ -2418,56 +2463,57 @@ namespace SELLEVIK.Chopin
 			{
 				var game_main = closetdialog_fsm_.GetGameMain();
 				CpCharaSaveFormat csf = game_main.UserInfo.CurrentCharacter;
-				var closet = game_main.ClosetContainer.ClosetInfoList[closetdialog_fsm_.SelectClosetIndex];
+				var closet = game_main.ClosetContainer.List[closetdialog_fsm_.SelectClosetIndex];
 				// Block 0 is used for every ChangeEquipment call in this state.
 				int block_no = 0;
 
 				// #. 職業の変更
-				csf.MainJob = csf.GetJobAtJobId(closet.MainJobId);
-				csf.SubJob = csf.GetJobAtJobId(closet.SubJobId);
+				csf.MainJobId.Value = closet.MainJobId;
+				csf.SubJobId.Value = closet.SubJobId;
 
 				// #. 主武器
-				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.MainWeaponIndex, csf.EquipmentInfo.MainWeaponIndex, csf.SetMainWeapon );
+				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.MainWeaponId, csf.EquipmentInfo.MainWeaponId, id => csf.EquipmentInfo.MainWeaponId = id );
 
 				// #. 左右の手
-				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.SubWeaponIndex1, csf.EquipmentInfo.SubWeaponIndex1, csf.SetSubWeapon1 );
-				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.SubWeaponIndex2, csf.EquipmentInfo.SubWeaponIndex2, csf.SetSubWeapon2 );
-				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.SubWeaponIndex3, csf.EquipmentInfo.SubWeaponIndex3, csf.SetSubWeapon3 );
-				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.SubWeaponIndex4, csf.EquipmentInfo.SubWeaponIndex4, csf.SetSubWeapon4 );
-				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.ShieldEquipIndex, csf.EquipmentInfo.ShieldEquipIndex, csf.SetShieldEquipment );
+				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.SubWeapon1Id, csf.EquipmentInfo.SubWeapon1Id, id => csf.EquipmentInfo.SubWeapon1Id = id );
+				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.SubWeapon2Id, csf.EquipmentInfo.SubWeapon2Id, id => csf.EquipmentInfo.SubWeapon2Id = id );
+				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.SubWeapon3Id, csf.EquipmentInfo.SubWeapon3Id, id => csf.EquipmentInfo.SubWeapon3Id = id );
+				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.SubWeapon4Id, csf.EquipmentInfo.SubWeapon4Id, id => csf.EquipmentInfo.SubWeapon4Id = id );
+				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.ShieldId, csf.EquipmentInfo.ShieldId, id => csf.EquipmentInfo.ShieldId = id );
 
 				// #. 防具
-				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.HeadEquipIndex, csf.EquipmentInfo.HeadEquipIndex, csf.SetHeadEquipment );
-				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.ArmorEquipIndex, csf.EquipmentInfo.ArmorEquipIndex, csf.SetArmorEquipment );
-				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.GauntletEquipIndex, csf.EquipmentInfo.GauntletEquipIndex, csf.SetGauntletEquipment );
-				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.BootsEquipIndex, csf.EquipmentInfo.BootsEquipIndex, csf.SetBootsEquipment );
+				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.HeadId, csf.EquipmentInfo.HeadId, id => csf.EquipmentInfo.HeadId = id );
+				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.ArmorId, csf.EquipmentInfo.ArmorId, id => csf.EquipmentInfo.ArmorId = id );
+				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.GauntletId, csf.EquipmentInfo.GauntletId, id => csf.EquipmentInfo.GauntletId = id );
+				CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.BootsId, csf.EquipmentInfo.BootsId, id => csf.EquipmentInfo.BootsId = id );
 
 				// #. アバター装備
-				csf.SetHeadLooksEquipment(closet.LooksHeadEquipIndex);
-				csf.SetArmorLooksEquipment(closet.LooksArmorEquipIndex);
-				csf.SetGauntletLooksEquipment(closet.LooksGauntletEquipIndex);
-				csf.SetBootsLooksEquipment(closet.LooksBootsEquipIndex);
+				csf.EquipmentLooksInfo.HeadId = closet.EquipmentLooksInfo.HeadId;
+				csf.EquipmentLooksInfo.ArmorId = closet.EquipmentLooksInfo.ArmorId;
+				csf.EquipmentLooksInfo.GauntletId = closet.EquipmentLooksInfo.GauntletId;
+				csf.EquipmentLooksInfo.BootsId = closet.EquipmentLooksInfo.BootsId;
 
 				// #. アバター装備の非表示フラグ
-				csf.LooksInfo.IsInVisibleHead = closet.IsInvisibleLooksHead;
-				csf.LooksInfo.IsInVisibleArmor = closet.IsInvisibleLooksArmor;
-				csf.LooksInfo.IsInVisibleGauntlet = closet.IsInvisibleLooksGauntlet;
-				csf.LooksInfo.IsInVisibleBoots = closet.IsInvisibleLooksBoots;
+				csf.EquipmentLooksInfo.IsInvisibleHead = closet.EquipmentLooksInfo.IsInvisibleHead;
+				csf.EquipmentLooksInfo.IsInvisibleArmor = closet.EquipmentLooksInfo.IsInvisibleArmor;
+				csf.EquipmentLooksInfo.IsInvisibleGauntlet = closet.EquipmentLooksInfo.IsInvisibleGauntlet;
+				csf.EquipmentLooksInfo.IsInvisibleBoots = closet.EquipmentLooksInfo.IsInvisibleBoots;
 
 
 				// #. 補助装備の設定
-				int aux_equip_index_size = closet.EquipmentInfo.AuxiliaryEquipmentIndexList.Count;
+				int aux_equip_index_size = closet.EquipmentInfo.AuxiliaryEquipmentInfoList.Count;
 				for (int i = 0; i < aux_equip_index_size; ++i)
 				{
 					// Indexes the character's auxiliary list with the closet's count, so the
 					// character's list must be at least as long as the closet's.
-					CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.AuxiliaryEquipmentIndexList[i], csf.EquipmentInfo.AuxiliaryEquipmentIndexList[i], i, csf.SetAuxiliaryEquipment );
+					var aux = csf.EquipmentInfo.AuxiliaryEquipmentInfoList[i];
+					CpEquipmentBuilder.Instance.ChangeEquipment(block_no, closet.EquipmentInfo.AuxiliaryEquipmentInfoList[i].UserEquipmentId, aux.UserEquipmentId, id => aux.UserEquipmentId = id );
 				}
 
 				// #. 計算し直してもらう
 				csf.CalculationJobParameter();
 
-				game_main.UserInfo.CurrentCharacter.StatusParameter = CpStatusCalculator.Instance.CalculateStatusParameter(game_main.UserInfo.CurrentCharacter);
+				game_main.UserInfo.CurrentCharacter.Status = CpStatusCalculator.Instance.CalculateStatusParameter(game_main.UserInfo.CurrentCharacter);
 
 				// #. フレームを挟んでから、次のStateへ飛ばす.
 				yield return new WaitForEndOfFrame();
@@ -2514,7 +2560,7 @@ namespace SELLEVIK.Chopin
 			// --------------------------------------------
 			private CpClosetInfo GetNowSelectedCloset()
 			{
-				return closetdialog_fsm_.GetGameMain().ClosetContainer.ClosetInfoList[closetdialog_fsm_.SelectClosetIndex];
+				return closetdialog_fsm_.GetGameMain().ClosetContainer.List[closetdialog_fsm_.SelectClosetIndex];
 			}
 
 
