@@ -2,6 +2,7 @@ using UnityEngine;
 using SELLEVIK.Chopin.Core;
 using static SELLEVIK.Chopin.Context;
 using System;
+using UniRx;
 
 namespace SELLEVIK.Chopin
 {
@@ -175,9 +176,9 @@ namespace SELLEVIK.Chopin
       {
         CpEquipBoxExtendFsm fsm = Owner as CpEquipBoxExtendFsm;
         CpCrystalBuySceneFsm.SceneParam sceneParam = new CpCrystalBuySceneFsm.SceneParam();
-        sceneParam.callback = OnFinishCrystalBuy;
-        sceneParam.executeType = CpCrystalBuySceneFsm.SceneParam.EXECUTE_TYPE.LIST;
-        sceneParam.displayType = CpCrystalBuySceneFsm.SceneParam.DISPLAY_TYPE.NORMAL;
+        sceneParam.CompleteCallback = OnFinishCrystalBuy;
+        sceneParam.ExecuteType = CpCrystalBuySceneFsm.SceneParam.EXECUTE_TYPE.LIST;
+        sceneParam.DisplayType = CpCrystalBuySceneFsm.SceneParam.DISPLAY_TYPE.NORMAL;
         // On return from the gem shop the callback fires Finished and goes back to Idle. Idle then
         // re-reads the balance before the next purchase attempt.
         fsm.PushScene("CrystalBuy", sceneParam, false);
@@ -204,7 +205,7 @@ namespace SELLEVIK.Chopin
         fsm_ = Owner as CpEquipBoxExtendFsm;
         fsm_.GetCommonLoading().Show(CpCommonLoading.CpBaseType.Translucent, CpCommonLoading.CpStateTextType.Communicating);
         api_client_ = new CpGetShopDataClient();
-        api_client_.DoRequest(CpGetShopDataClient.kFunctionKeyExtendUserBox5, OnComplete_Request);
+        api_client_.DoRequest(CpGetShopDataClient.kFunctionKeyExtendEquipmentBox, OnComplete_Request);
       }
 
       public override void Exit()
@@ -222,7 +223,7 @@ namespace SELLEVIK.Chopin
         // through ApiError, because without a price nothing else here can work.
         if ( response != null && response.result == 0 )
         {
-          fsm_.ExtendShopData = response.shop_data;
+          fsm_.ExtendShopData = response.shopList.Find(data => data.function_key == CpGetShopDataClient.kFunctionKeyExtendEquipmentBox);
           Fsm.SendEvent((int)StateEvent.Finished);
         }
         else      
@@ -251,10 +252,10 @@ namespace SELLEVIK.Chopin
           fsm_.AddForeGroundCanvas( popup_ );
         }
         // The old size is the current maximum minus the storage amount just added. For example,
-        // with a maximum of 120 and function_parameter1 of 5 the text shows 115→120. This relies
+        // with a maximum of 120 and sales_unit of 5 the text shows 115→120. This relies
         // on ExtendRequest having already recalculated MaxEquipmentCount.
         popup_.SetUp(String.Format(kExtendCompleteText,
-          userInfo.MaxEquipmentCount - Convert.ToInt32(fsm_.ExtendShopData.function_parameter1),
+          userInfo.MaxEquipmentCount - Convert.ToInt32(fsm_.ExtendShopData.sales_unit),
           userInfo.MaxEquipmentCount), "ＯＫ");
         // The handler is added on every Enter and removed in Exit. Keeping that pairing avoids
         // stacked handlers that would fire Finished twice.
@@ -392,8 +393,8 @@ namespace SELLEVIK.Chopin
           // Local gems and storage are updated from the shop data, not from the response. Changing
           // the order would break things: RecalcMaxEquipmentCount has to follow the possession
           // change before the header and the Confirm text read the new maximum.
-          userInfo.CurrentCrystal -= fsm_.ExtendShopData.asset_number;
-          userInfo.UserEquipmentPossessionNumber += Convert.ToInt32(fsm_.ExtendShopData.function_parameter1);
+          userInfo.CurrentCrystal -= fsm_.ExtendShopData.price;
+          userInfo.UserEquipmentPossessionNumber += Convert.ToInt32(fsm_.ExtendShopData.sales_unit);
           userInfo.RecalcMaxEquipmentCount();
           fsm_.GetHeader().UpdateParam(userInfo);
           Fsm.SendEvent((int)StateEvent.Finished);
@@ -453,6 +454,8 @@ namespace SELLEVIK.Chopin
       private CpEquipBoxExtendFsm fsm_;
       private CpUserInfo user_info_;
       private int game_equopment_box_count_;
+      private IDisposable ok_event_;
+      private IDisposable cancel_event_;
 
       readonly string kPopupTitleFormat = "装備品所持枠の拡張";
       readonly string kPopupDescriptionFormat = "ジェムｘ{0}を消費して\n装備品所持枠を{1}個拡張しますか？";
@@ -474,15 +477,10 @@ namespace SELLEVIK.Chopin
 
         // Idle is re-entered after Confirm, BuyGem, CrystalLackClose and ApiError, so the text and
         // the current count are refreshed each time.
-        fsm_.CommonShopBuyPopup.SetUp(kPopupTitleFormat,
-                                      String.Format(kPopupDescriptionFormat, fsm_.ExtendShopData.asset_number, Convert.ToInt32(fsm_.ExtendShopData.function_parameter1)),
-                                      kPopupPossessionNote,
-                                      user_info_.MaxEquipmentCount,
-                                      game_equopment_box_count_,
-                                      kPopupOkButtonLabel);
+        fsm_.CommonShopBuyPopup.SetUp(fsm_, new BuyShopItemInfo(EnumDefine.SHOP_BUY_ITEM_TYPE.EQUIPMENT_LIMIT_ADD, user_info_, fsm_.ExtendShopData));
 
-        fsm_.CommonShopBuyPopup.OnClickOkEvent += OnClick_OkBtn;
-        fsm_.CommonShopBuyPopup.OnClickCancelEvent += OnClick_CancelBtn;
+        ok_event_ = fsm_.CommonShopBuyPopup.OnClickOkEvent.Subscribe(_ => OnClick_OkBtn());
+        cancel_event_ = fsm_.CommonShopBuyPopup.OnClickCancelEvent.Subscribe(_ => OnClick_CancelBtn());
         // The popup may still be open from an earlier Idle visit. In that case only its contents
         // and handlers are renewed.
         if (!fsm_.CommonShopBuyPopup.IsOpened)
@@ -494,8 +492,8 @@ namespace SELLEVIK.Chopin
       {
         if (fsm_.CommonShopBuyPopup != null)
         {
-          fsm_.CommonShopBuyPopup.OnClickOkEvent -= OnClick_OkBtn;
-          fsm_.CommonShopBuyPopup.OnClickCancelEvent -= OnClick_CancelBtn;
+          ok_event_.Dispose();
+          cancel_event_.Dispose();
         }
       }
 
@@ -513,7 +511,7 @@ namespace SELLEVIK.Chopin
         {
           Fsm.SendEvent((int)StateEvent.MaxEquipBoxOver);
         }
-        else if (user_info_.CurrentCrystal < fsm_.ExtendShopData.asset_number)
+        else if (user_info_.CurrentCrystal < fsm_.ExtendShopData.price)
         {
           Fsm.SendEvent((int)StateEvent.CrystalLack);
         }
