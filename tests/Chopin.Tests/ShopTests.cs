@@ -385,5 +385,163 @@ namespace Chopin.Tests
 			((CpLoginBonusListTableViewCell)controller.GetCellAtIndex(1)).OnClick();
 			Assert.Equal(new[] { bonuses[1] }, tapped);
 		}
+
+		// Puts an object on the component's serialized field, as the prefab would.
+		static T Serialized<T>(object owner, string name, T value)
+		{
+			owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(owner, value);
+			return value;
+		}
+
+		// A child object at the path under the parent (made as needed), with the component.
+		static T Child<T>(GameObject parent, string path) where T : Component
+		{
+			var t = parent.transform;
+			foreach (var name in path.Split('/'))
+			{
+				var c = t.Find(name);
+				if (c == null) { c = new GameObject(name).transform; c.SetParent(t, false); }
+				t = c;
+			}
+			return t.GetComponent<T>() ?? t.gameObject.AddComponent<T>();
+		}
+
+		// The state a scene's machine is in.
+		static string State(object scene)
+		{
+			var f = typeof(CpSceneBaseFsm).GetField("state_machine_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+			return ((dynamic)f.GetValue(scene)).CurrentStateType.Name;
+		}
+
+		// A reward thumbnail as its prefab holds it: an item icon (button, picture, count, badges), stamp number and clear mark.
+		static CpResultThumbnailItem Thumbnail(Transform parent)
+		{
+			var thumb = new GameObject("Thumb");
+			thumb.transform.SetParent(parent, false);
+			var icon = Child<UnityEngine.UI.Button>(thumb, "ItemIcon").gameObject;
+			foreach (var path in new[] { "lock_icon_var", "equiped_icon_var", "item_image_var", "attribute_icon_var", "free_text_area/tximg_x_var", "free_text_area/tximg_lv_var", "free_text_area/getexp_label_var" })
+				Child<UnityEngine.UI.Image>(icon, path);
+			Child<UnityEngine.UI.Text>(icon, "selected_num_var/txt_count_var");
+			Child<UnityEngine.UI.Text>(icon, "free_text_area/free_text");
+			Child<RectTransform>(icon, "free_text_area/txplus");
+			icon.AddComponent<CpItemIcon>();
+			Child<UnityEngine.UI.Text>(thumb, "no_badge/no_text");
+			Child<UnityEngine.UI.Image>(thumb, "clear_stamp_img");
+			return thumb.AddComponent<CpResultThumbnailItem>();
+		}
+
+		// Stamp card: the card is asked for (its dungeon), its stamps are shown five a row with their numbers and the
+		// pressed ones marked; a tap on a stamp shows its reward's detail.
+		[Fact]
+		public void StampCardShowsTheServersStampsAndATapShowsItsReward()
+		{
+			var api = StartGame(out var main);
+			try
+			{
+				// The card's row, as its prefab gives it: five thumbnails, under the card's scrolled content.
+				var fsm = Resources.Load<GameObject>("Scene/StampCard").GetComponent<CpStampCardFsm>();
+				var item = (CpStampCardItem)fsm.GetType().GetField("ui_stampcard_prefab_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(fsm);
+				var row = Child<RectTransform>(item.gameObject, "Scroll/Content/Row").gameObject;
+				var thumbs = new List<CpResultThumbnailItem>();
+				for (int i = 0; i < 5; i++) thumbs.Add(Thumbnail(row.transform));
+				Serialized(row.AddComponent<CpResultUiCellItem>(), "tumbnail_item_", thumbs);
+				Serialized(item, "cell_item_", row);
+
+				Func<int, int, StampCardDetailData> stamp = (no, pressed) => new StampCardDetailData { stamp_no = no, pressed = pressed,
+					reward = { new Map106_reward { acid = (int)EnumDefine.ASSET_CATEGORY.GIL, num = 100 * no } } };
+				api.On<StampCardRequest, StampCardResponse>(r => new StampCardResponse { stampCard = new StampCard { stamp_card_id = 4, stamp_thumbnail = "stamp",
+					stamp_detail = { stamp(1, 1), stamp(2, 1), stamp(3, 0), stamp(4, 0), stamp(5, 0), stamp(6, 0), stamp(7, 0) } } });
+
+				main.PushScene("StampCard", new CpStampCardFsm.SceneStartParameter { WorldDungeonId = 9 }, false);
+				CpStampCardFsm scene = null;
+				Assert.True(Until(() => (scene = main.TopScene as CpStampCardFsm) != null && scene.UIStampCard != null && scene.UIStampCard.ThumbnailItemList.Count > 0));
+				Assert.Equal(9, ((StampCardRequest)Assert.Single(api.Requests)).did);
+				Assert.True(Until(() => State(scene) == "Idle"));
+				var shown = scene.UIStampCard.CellList;
+				Assert.Equal(new[] { true, true, false }, new[] { shown[0].gameObject.activeSelf, shown[1].gameObject.activeSelf, shown[2].gameObject.activeSelf });
+				Assert.Equal(new[] { true, true, false, false, false }, shown[1].ThumbnailItem.ConvertAll(t => t.gameObject.activeSelf));
+				Func<int, int, string, Transform> part = (y, x, path) => shown[y].ThumbnailItem[x].transform.Find(path);
+				Assert.Equal("7", part(1, 1, "no_badge/no_text").GetComponent<UnityEngine.UI.Text>().text);
+				Assert.Equal(new[] { true, true, false }, new[] { part(0, 0, "clear_stamp_img").gameObject.activeSelf, part(0, 1, "clear_stamp_img").gameObject.activeSelf, part(0, 2, "clear_stamp_img").gameObject.activeSelf });
+
+				// A tap on the third stamp: its reward's detail.
+				part(0, 2, "ItemIcon").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+				Assert.True(Until(() => main.TopScene is CpMyEquipmentSceneFsm));
+				var detail = (CpMyEquipmentSceneFsm.CpMyEquipmentSceneParam)((CpMyEquipmentSceneFsm)main.TopScene).StartParameter;
+				Assert.Equal((EnumDefine.ASSET_CATEGORY.GIL, 300L), (detail.ItemStatusInfo.AssetCategory, detail.AvailableCount));
+			}
+			finally { StopGame(); }
+		}
+
+		// Exchange: the categories and the first category's items are asked for and shown; exchanging an item sends it with
+		// its count, takes its materials and grants what the server gives.
+		[Fact]
+		public void RewardExchangeListsTheServersItemsAndExchangingGrantsTheReward()
+		{
+			var api = StartGame(out var main);
+			try
+			{
+				// The top screen's parts, as its prefab gives them, found by name.
+				var fsm = Resources.Load<GameObject>("Scene/RewardExchange").GetComponent<CpRewardExchangeSceneFsm>();
+				var top = (CpRewardExchangeTop)fsm.GetType().GetField("reward_exchange_top_ui_base_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(fsm);
+				var categories = new GameObject("category_icon_list");
+				categories.transform.SetParent(top.transform, false);
+				var icon = Child<UnityEngine.UI.Button>(categories, "base_category_icon").gameObject;
+				icon.AddComponent<UnityEngine.UI.Image>();
+				Child<RectTransform>(icon, "selected");
+				icon.AddComponent<CpRewardExchangeCategoryIcon>();
+				Child<UnityEngine.UI.ScrollRect>(categories, "scroll").content = Child<RectTransform>(categories, "scroll/content");
+				categories.AddComponent<CpRewardExchangeCategoryList>();
+				var items = new GameObject("item_list_table_view_ctrl");
+				items.transform.SetParent(top.transform, false);
+				Child<RectTransform>(items, "table_attachpoint");
+				Child<UnityEngine.UI.Text>(items, "notice_text");
+				items.AddComponent<CpRewardExchangeItemTableViewController>();
+				Child<UnityEngine.UI.Text>(top.gameObject, "item_list_title");
+				Child<UnityEngine.UI.Text>(top.gameObject, "sort_and_filter_button_label");
+				Child<RectTransform>(top.gameObject, "order_button_asc_label");
+				Child<RectTransform>(top.gameObject, "order_button_desc_label");
+				foreach (var name in new[] { "order_button", "sort_and_filter_button", "material_list_button", "help_button" }) Child<UnityEngine.UI.Button>(top.gameObject, name);
+
+				// its guide seen
+				var flags = ScriptableObject.CreateInstance<EventFlagTable>();
+				flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 1, search_key_ = "TUTORIAL_EXCHANGE" });
+				MasterDataPeer.GetMasterData().EventFlagTable = flags;
+				flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 2, search_key_ = "EXISTING_USER_EXCHANGE" });
+				CpGameEventFlagAccessor.SetFlag("TUTORIAL_EXCHANGE", true);
+				CpGameEventFlagAccessor.SetFlag("EXISTING_USER_EXCHANGE", true);
+				main.UserInfo.UserGil.Value = 1000;
+				main.UserInfo.UserGem.Value = 5;
+				api.On<GetExchangeItemCategoryListRequest, GetExchangeItemCategoryListResponse>(r => new GetExchangeItemCategoryListResponse { menu_list = {
+					new ExchangeItemCategoryInfo { exchange_category_id = 3, title = "later", display_order = 2 }, new ExchangeItemCategoryInfo { exchange_category_id = 2, title = "first", display_order = 1 } } });
+				api.On<GetExchangeItemListRequest, GetExchangeItemListResponse>(r => new GetExchangeItemListResponse { item_list = {
+					new ExchangeItemInfo { exchange_prize_id = 21, acid = (int)EnumDefine.ASSET_CATEGORY.GEM, num = 10, replaceable_number = 5,
+						require_list = { new ExchangeMaterialInfo { acid = (int)EnumDefine.ASSET_CATEGORY.GIL, aid = 1, num = 300 } } } } });
+				api.On<ExchangeItemRequest, ExchangeItemResponse>(r => new ExchangeItemResponse { exchange_number = r.exchange_number,
+					exchangeList = { new RecievedExchangeItemInfo { acid = (int)EnumDefine.ASSET_CATEGORY.GEM, num = 10 * r.exchange_number } } });
+
+				main.PushScene("RewardExchange", null, false);
+				CpRewardExchangeSceneFsm scene = null;
+				Assert.True(Until(() => (scene = main.TopScene as CpRewardExchangeSceneFsm) != null && scene.RewardExchangeTopUi != null && scene.RewardExchangeTopUi.IsOpened));
+				Assert.Equal(2, ((GetExchangeItemListRequest)api.Requests[1]).category_id);
+				Assert.Equal("first", scene.RewardExchangeTopUi.transform.Find("item_list_title").GetComponent<UnityEngine.UI.Text>().text);
+				Assert.Equal(new[] { 21 }, scene.CurrentExchangeItemInfoList.ConvertAll(i => i.ExchangeId));
+				Assert.True(Until(() => State(scene) == "SelectExchangeItem"));
+
+				// The item chosen; its confirm popup (a blank placeholder: no counter, icon or material thumbnails to set up)
+				// held open, its execute answers with a count of 2.
+				scene.RewardExchangeConfirmUi.Open();
+				scene.RewardExchangeTopUi.OnSelectedExchangeItem.OnNext(scene.CurrentExchangeItemInfoList[0]);
+				Assert.True(Until(() => State(scene) == "ConfirmExchangeItem"));
+				scene.RewardExchangeConfirmUi.OnExecuteExchange.OnNext(2);
+				Assert.True(Until(() => State(scene) == "ConfirmSaveExchangeItem" && OpenPopup() != null));
+				var exchanged = (ExchangeItemRequest)api.Requests.Find(r => r is ExchangeItemRequest);
+				Assert.Equal((21, 2), (exchanged.exchange_prize_id, exchanged.exchange_number));
+				Assert.Equal(400, main.UserInfo.UserGil.Value);
+				Assert.Equal(25, main.UserInfo.UserGem.Value);
+				Assert.Equal(2, scene.CurrentExchangeItemInfoList[0].UserExchangeNumber);
+			}
+			finally { StopGame(); }
+		}
 	}
 }
