@@ -543,5 +543,45 @@ namespace Chopin.Tests
 			}
 			finally { StopGame(); }
 		}
+
+		// Gacha: the draw step sends the gacha, its action and event menu, adds the drawn equipment to the user's box,
+		// hands it to the result step and takes the server's gem count.
+		[Fact]
+		public void GachaDrawSendsTheGachaAndAddsTheDrawnEquipment()
+		{
+			var api = StartGame(out var main);
+			try
+			{
+				main.UserInfo.UserGem.Value = 300;
+				api.On<GachaRequest, GachaResponse>(r => new GachaResponse { gem = 50, gil = 10, gachaHitList = {
+					new GachaHitInfo { acid = (int)EnumDefine.ASSET_CATEGORY.EQUIP, aid = 7, num = 1, equipment = new Map2_equipment { ueid = 901, ei = 7 } } } });
+				main.PushScene("Gacha", new CpGachaSceneFsm.SceneStartParameter { init_gacha_type = CpGachaSceneFsm.GACHA_TYPE.EQUIPMENT }, false);
+				CpGachaSceneFsm scene = null;
+				Assert.True(Until(() => (scene = main.TopScene as CpGachaSceneFsm) != null && scene.NowGachaType == CpGachaSceneFsm.GACHA_TYPE.EQUIPMENT));
+
+				// Its loads from asset bundles (not shipped) hold it there; what the master, the top screen and the confirm would
+				// leave is set: the chosen gacha (no box) and its ten-draw action for gems.
+				var details = new GameObject("details").AddComponent<GachaDetails>();
+				typeof(CpGachaTop).GetProperty("GachaDetails").SetValue(scene.GachaTopUI, details);
+				((IGachaScene)scene).GachaMaster = new GachaMasterResponse { gachaOpenList = { gachaMenuList = { new GachaMenuInfo { gacha_menu_id = 2, gacha_event_menu_id = 6 } } } };
+				scene.ExecuteGachaInfo = new GachaInfo { gacha_id = 4, gacha_menu_id = 2, boxInfo = null };
+				scene.ExecuteGachaAction = new GachaActionInfo { gacha_action_id = 5, lot_times = 10, acid = (int)EnumDefine.ASSET_CATEGORY.GEM, num = 250 };
+				// The draw step entered, as the confirm enters it by its event.
+				var machine = typeof(CpSceneBaseFsm).GetField("state_machine_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(scene);
+				var current = (Type)((dynamic)machine).CurrentStateType;
+				var execute = typeof(CpGachaSceneFsm).GetNestedType("Execute", System.Reflection.BindingFlags.NonPublic);
+				machine.GetType().GetMethod("AddTransition").MakeGenericMethod(current, execute).Invoke(machine, new object[] { 1000 });
+				((dynamic)machine).SendEvent(1000);
+
+				Assert.True(Until(() => scene.GachaResults != null));
+				var sent = (GachaRequest)api.Requests.Find(r => r is GachaRequest);
+				Assert.Equal((4, 5, 6), (sent.gacha_id, sent.gacha_action_id, sent.gacha_event_menu_id));
+				Assert.Equal(50, main.UserInfo.UserGem.Value);
+				var drawn = Assert.Single(scene.GachaResults).EquipmentStatusInfo;
+				Assert.Equal((7, 901UL), (drawn.EquipmentId, drawn.UserEquipmentId));
+				Assert.Contains(drawn, main.UserInfo.EquipmentContainer.List);
+			}
+			finally { StopGame(); }
+		}
 	}
 }
