@@ -111,11 +111,16 @@ namespace Chopin.Player
         /// <summary>
         /// Scene names whose object holds more than a class named after it: the components the game
         /// takes from that one object (the adventure's story runner beside its scene, found by the
-        /// scene's name).
+        /// scene's name; the battle's Lua system and containers beside its scene).
         /// </summary>
         static readonly Dictionary<string, string[]> SceneObjects = new Dictionary<string, string[]>
         {
             { "AdventureMain", new[] { "SELLEVIK.Chopin.CpAdventureSceneFsm", "SELLEVIK.Chopin.CpAdventureMain" } },
+            { "Battle", new[] { "SELLEVIK.Chopin.CpBattleSceneFsm", "SELLEVIK.Chopin.CpBattleLuaSystem",
+                "SELLEVIK.Chopin.CpBattleLuaPartyContainer", "SELLEVIK.Chopin.CpBattleCommandContainer",
+                "SELLEVIK.Chopin.CpBattleLuaMotionContainer", "SELLEVIK.Chopin.CpBattleAudioContainer",
+                "SELLEVIK.Chopin.CpBattleChatController", "SELLEVIK.Chopin.CpBattleTresureCreator",
+                "SELLEVIK.Chopin.CpBattleEncountDataAccessor", "SELLEVIK.Chopin.CpBattleEnemyPartyModelContainer" } },
         };
 
         /// <summary>

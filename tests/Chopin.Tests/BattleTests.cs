@@ -379,16 +379,6 @@ namespace Chopin.Tests
             }
         }
 
-        // Points a prefab component's serialized reference at the component of its type on the prefab's own root, in
-        // place of the blank child the placeholder made for it.
-        static void OnRoot(Component owner, string name)
-        {
-            var field = owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
-            var blank = (Component)field.GetValue(owner);
-            field.SetValue(owner, owner.GetComponent(field.FieldType));
-            if (blank && blank.gameObject != owner.gameObject) UnityEngine.Object.DestroyImmediate(blank.gameObject, true);
-        }
-
         // The name of the battle's inner state (BattleMainState_*).
         static string MainState(CpBattleSceneFsm scene)
         {
@@ -405,12 +395,6 @@ namespace Chopin.Tests
         {
             EngineHost.Reset();
             Chopin.Player.GameStart.Start();
-            // What the real Battle prefab holds on its root beside the scene: its containers, Lua system and controllers.
-            var prefab = Resources.Load<GameObject>("Scene/Battle");
-            var root = prefab.GetComponent<CpBattleSceneFsm>();
-            foreach (var name in new[] { "motion_container_", "tresure_creator_", "encount_data_accessor_", "command_container_reserve_", "battle_system_", "party_container_", "audio_container_", "chat_controller_" })
-                OnRoot(root, name);
-            OnRoot(prefab.GetComponent<CpBattleLuaSystem>(), "enemy_model_container_");
             var scripts = new CpLuaPackLoader(LuaTests.Pack("Battle/BindClassHeader", "", "Battle/System/SystemMethod", "",
                 "Battle/System/CalcurateParam", "PhysicalSealStatus, MagicSealStatus, SealActionStatus, IsRemoveDeadStatus, IsSelectTargetByAnyOne, IsSelectTargetFromFriend = {}, {}, {}, {}, {}, {}"));
             CpLuaFileUtility.AddLoader(scripts);
