@@ -19,7 +19,7 @@ namespace Chopin.Tests
         }
 
         // Puts an object on the component's serialized field, as the prefab would.
-        static T SerializedField<T>(object owner, string name, T value)
+        internal static T SerializedField<T>(object owner, string name, T value)
         {
             owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(owner, value);
             return value;
@@ -443,7 +443,7 @@ namespace Chopin.Tests
         // ---- home ----
 
         // Runs frames until done, giving the HTTP game API stand-in time to answer.
-        static bool Pump(System.Func<bool> done, int milliseconds = 10000)
+        internal static bool Pump(System.Func<bool> done, int milliseconds = 10000)
         {
             var clock = System.Diagnostics.Stopwatch.StartNew();
             while (!done() && clock.ElapsedMilliseconds < milliseconds) { EngineHost.Frame(); System.Threading.Thread.Sleep(2); }

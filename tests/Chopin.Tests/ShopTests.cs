@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Chopin.Player;
 using SELLEVIK.Chopin;
 using UnityEngine;
@@ -68,13 +66,6 @@ namespace Chopin.Tests
 			return server;
 		}
 
-		static bool Pump(Func<bool> done, int milliseconds = 5000)
-		{
-			var clock = Stopwatch.StartNew();
-			while (!done() && clock.ElapsedMilliseconds < milliseconds) { EngineHost.Frame(); Thread.Sleep(5); }
-			return done();
-		}
-
 		// Crystal purchase: the server opens the purchase, the store (unpaid) refuses it, so the module cancels it on the
 		// server, reports PurchaseErr and never commits or reports a success; the cancelled record leaves the local file.
 		[Fact]
@@ -88,7 +79,7 @@ namespace Chopin.Tests
 
 				new CpPurchaseModule().PurchaseStart(120, "gem_100", 0, listener);
 
-				Assert.True(Pump(() => listener.Errors.Count > 0));
+				Assert.True(ScreensTests.Pump(() => listener.Errors.Count > 0, 5000));
 				Assert.Equal(new[] { CpPurchaseModuleStatusCode.PurchaseErr }, listener.Errors);
 				Assert.Equal(0, listener.Successes);
 				Assert.Equal(0, listener.CommitErrors);
@@ -96,7 +87,7 @@ namespace Chopin.Tests
 
 				// Nothing abandoned is left on file, so a new module sends no background cancel.
 				new CpPurchaseModule();
-				Assert.False(Pump(() => server.Requests.Count > 2, 1000));
+				Assert.False(ScreensTests.Pump(() => server.Requests.Count > 2, 1000));
 			}
 		}
 
@@ -112,10 +103,10 @@ namespace Chopin.Tests
 				var module = new CpPurchaseModule();
 
 				module.PurchaseStart(120, "gem_100", 0, listener);
-				Assert.True(Pump(() => listener.Errors.Count == 1));
+				Assert.True(ScreensTests.Pump(() => listener.Errors.Count == 1, 5000));
 				result = 1;
 				module.PurchaseStart(120, "gem_100", 0, listener);
-				Assert.True(Pump(() => listener.Errors.Count == 2));
+				Assert.True(ScreensTests.Pump(() => listener.Errors.Count == 2, 5000));
 
 				Assert.Equal(new[] { CpPurchaseModuleStatusCode.PurchaseStartAgeErr, CpPurchaseModuleStatusCode.ServerStartConnErr }, listener.Errors);
 				Assert.Equal(2, server.Requests.Count);
@@ -159,7 +150,7 @@ namespace Chopin.Tests
 		// Frames until done, as long as a busy machine may need.
 		static bool Until(Func<bool> done)
 		{
-			return Pump(done, 20000);
+			return ScreensTests.Pump(done, 20000);
 		}
 
 		static void StopGame()
@@ -386,12 +377,6 @@ namespace Chopin.Tests
 			Assert.Equal(new[] { bonuses[1] }, tapped);
 		}
 
-		// Puts an object on the component's serialized field, as the prefab would.
-		static T Serialized<T>(object owner, string name, T value)
-		{
-			owner.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(owner, value);
-			return value;
-		}
 
 		// A child object at the path under the parent (made as needed), with the component.
 		static T Child<T>(GameObject parent, string path) where T : Component
@@ -444,8 +429,8 @@ namespace Chopin.Tests
 				var row = Child<RectTransform>(item.gameObject, "Scroll/Content/Row").gameObject;
 				var thumbs = new List<CpResultThumbnailItem>();
 				for (int i = 0; i < 5; i++) thumbs.Add(Thumbnail(row.transform));
-				Serialized(row.AddComponent<CpResultUiCellItem>(), "tumbnail_item_", thumbs);
-				Serialized(item, "cell_item_", row);
+				ScreensTests.SerializedField(row.AddComponent<CpResultUiCellItem>(), "tumbnail_item_", thumbs);
+				ScreensTests.SerializedField(item, "cell_item_", row);
 
 				Func<int, int, StampCardDetailData> stamp = (no, pressed) => new StampCardDetailData { stamp_no = no, pressed = pressed,
 					reward = { new Map106_reward { acid = (int)EnumDefine.ASSET_CATEGORY.GIL, num = 100 * no } } };
