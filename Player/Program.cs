@@ -53,7 +53,10 @@ namespace Chopin.Player
             "SELLEVIK.Chopin.CpWebApiErrorHandler", "SELLEVIK.Chopin.CpWWWLoader",
             "SELLEVIK.Chopin.CpWebViewController", "SELLEVIK.Chopin.CpSaveSyncFsm",
             "SELLEVIK.Chopin.Script.CpScriptEngine", "SELLEVIK.Chopin.CpLuaLoad",
-            "SELLEVIK.Chopin.Graphic.CpTransitionEffect",
+            "SELLEVIK.Chopin.Graphic.CpTransitionEffect", "SELLEVIK.Chopin.CpWebApiHandler",
+            "SELLEVIK.Chopin.CpWebApiErrorFsm", "SELLEVIK.Chopin.CpPhotonNetworkManager",
+            "SELLEVIK.Chopin.CpMasterDataLoad", "SELLEVIK.Chopin.CpCharacterMotionManager",
+            "SELLEVIK.Chopin.CpMakeItemThumbnailURI",
             "SELLEVIK.Chopin.CpGameMain",
         };
 
@@ -167,8 +170,7 @@ namespace Chopin.Player
 
         /// <summary>
         /// Starts the game server stand-in on 127.0.0.1, on the port the setting CHOPIN_GAME_SERVER_PORT
-        /// names (unset or 0: any free port), and points the WebAPI handler of GameMain at it (its
-        /// Protocol and UserId, which the engine's scene would set), when that class is in the build.
+        /// names (unset or 0: any free port).
         /// </summary>
         static void StartGameServer()
         {
@@ -177,14 +179,6 @@ namespace Chopin.Player
             // The key the client's CpVrmpTcpProtocol signs with.
             GameServer = new Chopin.GameServer.GameServer("YOUR_HMAC_SECRET_KEY_PLACEHOLDER", port);
             Console.WriteLine("game server stand-in on 127.0.0.1:" + GameServer.Port);
-            var type = Game.GetType("SELLEVIK.Chopin.CpWebApiHandler");
-            if (type == null)
-            {
-                return;
-            }
-            var handler = Resources.Load<GameObject>("System/GameMain").AddComponent(type);
-            type.GetProperty("Protocol").SetValue(handler, GameServer.Url("chopin", ""));
-            type.GetProperty("UserId").SetValue(handler, "player");
         }
 
         /// <summary>The game's HTTP game API stand-in (Player/GameApi.cs) that the start runs.</summary>
@@ -207,15 +201,16 @@ namespace Chopin.Player
             UnityEngine.Networking.UnityWebRequest.OffMachineRedirect = GameApi.Url;
         }
 
-        /// <summary>Connects the game's WebAPI client (CpWebApiHandler.ConnectVenus) to the stand-in.</summary>
+        /// <summary>
+        /// Points the running game's WebAPI handler at the server stand-in (its Protocol and UserId, which
+        /// the engine's scene would set) and connects it (CpWebApiHandler.ConnectVenus).
+        /// </summary>
         static void ConnectGameServer()
         {
-            var type = Game.GetType("SELLEVIK.Chopin.CpWebApiHandler");
-            var handler = type == null ? null : UnityEngine.Object.FindObjectOfType(type);
-            if (handler != null)
-            {
-                type.GetMethod("ConnectVenus").Invoke(handler, new object[] { null });
-            }
+            var handler = UnityEngine.Object.FindObjectOfType<SELLEVIK.Chopin.CpWebApiHandler>();
+            handler.Protocol = GameServer.Url("chopin", "");
+            handler.UserId = "player";
+            handler.ConnectVenus();
         }
     }
 

@@ -112,7 +112,10 @@ namespace Chopin.GameServer
 
             object request_param = null;
             if (request != null) request.TryGetValue("param", out request_param);
-            var payload = MessagePackSerializer.Serialize<object>(Handler(id, request_param as IDictionary<object, object>), kOptions);
+            var answer = Handler(id, request_param as IDictionary<object, object>);
+            object error_code; // an answer holding "errorCode" is sent as the server's error for the command
+            answer.TryGetValue("errorCode", out error_code);
+            var payload = MessagePackSerializer.Serialize<object>(answer, kOptions);
             byte[] signed;
             using (var hmac = new HMACSHA512(key_)) {
                 var hash = hmac.ComputeHash(payload);
@@ -122,7 +125,7 @@ namespace Chopin.GameServer
             }
             var response = new Dictionary<string, object> {
                 { "body", new Dictionary<string, object> {
-                    { "command", id }, { "errorCode", 0 },
+                    { "command", id }, { "errorCode", error_code ?? 0 },
                     { "response", new Dictionary<string, object> { { "data", Convert.ToBase64String(signed) } } } } } };
             Write(stream, kTypeMsgPack, MessagePackSerializer.Serialize<object>(response, kOptions));
             return true;

@@ -188,7 +188,8 @@ namespace Chopin.Tests
         {
             PhotonServer.Reset();
             PhotonNetwork.autoJoinLobby = false;
-            var manager = new UnityEngine.GameObject("manager").AddComponent<CpPhotonNetworkManager>();
+            Chopin.Player.GameStart.Start();
+            var manager = UnityEngine.Object.FindObjectOfType<CpPhotonNetworkManager>();
             int lobbies = 0;
             var failures = new List<int>();
             var completed = new List<int>();
@@ -218,6 +219,38 @@ namespace Chopin.Tests
             RunFramesUntil(() => completed.Count > 1);
             Assert.Equal(PhotonNetwork.player.ID, completed[1]);
             Assert.Equal("map1_1000", manager.JoinRoomName);
+            Chopin.Player.GameStart.GameServer.Dispose();
+        }
+
+        // The start connects the game's WebAPI handler over TCP to the server stand-in: a game client's
+        // request is answered; an error answer opens the WebAPI error popup for that error.
+        [Fact]
+        public void StartConnectsTheWebApiAndAnErrorAnswerOpensTheErrorPopup()
+        {
+            Chopin.Player.GameStart.Start();
+            var server = Chopin.Player.GameStart.GameServer;
+            try
+            {
+                var handler = UnityEngine.Object.FindObjectOfType<CpWebApiHandler>();
+                RunFramesUntil(() => handler.VenusClient.IsReady);
+                server.Handler = (id, param) => new Dictionary<string, object> { { "result", 0 }, { "informationDetail",
+                    new Dictionary<string, object> { { "information_id", param["informationId"] }, { "information_detail", "Servers stop at 3:00." } } } };
+                InfoDetailResponse detail = null;
+                new CpInfoDetailClient().DoRequest(7, 0, r => detail = r);
+                RunFramesUntil(() => detail != null);
+                Assert.Equal((7, "Servers stop at 3:00."), (detail.informationDetail.information_id, detail.informationDetail.information_detail));
+
+                server.Handler = (id, param) => new Dictionary<string, object> { { "errorCode", 250 } };
+                new CpInfoDetailClient().DoRequest(7, 0, r => { });
+                Func<CpCommonPopS1Btn> popup = () => Array.Find(UnityEngine.Object.FindObjectsOfType<CpCommonPopS1Btn>(), p => p.name.StartsWith("ErrorPopup_250"));
+                RunFramesUntil(() => popup() != null && popup().IsOpened);
+                Assert.True(popup().IsOpened);
+                Assert.Equal(CpWebApiErrorFsm.ERROR_TYPE.REBOOT, UnityEngine.Object.FindObjectOfType<CpWebApiErrorFsm>().ErrorType);
+            }
+            finally
+            {
+                server.Dispose();
+            }
         }
 
         // The game main saves its local data to ldata.bin with CpInazumaMsgPack and a later start loads

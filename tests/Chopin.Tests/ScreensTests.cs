@@ -497,7 +497,7 @@ namespace Chopin.Tests
             CpLuaFileUtility.AddLoader(motion_script = new CpLuaPackLoader(LuaPack("Equipment/equipment_motion",
                 "function SetupEquipmentMotionEnvironment() end\nfunction GetMotionFileName(kind) return {} end\nfunction SwitchActiveMotion(i) end\n" +
                 "function GetNowWeaponAnimationName(i) return '' end\nfunction UpdateWeaponMotion(t) end\nfunction GetActiveWeightParam() return {} end\n")));
-            var motion = Object.FindObjectOfType<CpCharacterMotionManager>() ?? main.gameObject.AddComponent<CpCharacterMotionManager>();
+            var motion = Object.FindObjectOfType<CpCharacterMotionManager>();
             motion.RequestSetup();
             EngineHost.RunFrames(3);
             // No quest was left off.

@@ -232,17 +232,12 @@ namespace Chopin.Tests
             return owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(owner);
         }
 
-        // The game's WebAPI handler on the game main, connected over TCP to the server stand-in.
-        static CpWebApiHandler ConnectTcp(Chopin.GameServer.GameServer server, string user_id)
+        // The game's WebAPI handler on the game main, as the start connects it over TCP to the server stand-in.
+        static CpWebApiHandler ConnectTcp()
         {
-            var go = new UnityEngine.GameObject("GameMain");
-            go.AddComponent<CpWebApiErrorHandler>();
-            var handler = go.AddComponent<CpWebApiHandler>();
-            handler.Protocol = server.Url("chopin", "");
-            handler.UserId = user_id;
-            bool connected = false;
-            handler.ConnectVenus(() => connected = true);
-            Pump(() => connected);
+            StartGame();
+            var handler = UnityEngine.Object.FindObjectOfType<CpWebApiHandler>();
+            Pump(() => handler.VenusClient.IsConnected);
             return handler;
         }
 
@@ -257,9 +252,10 @@ namespace Chopin.Tests
         [Fact]
         public void RankingListAroundOnesOwnPlaceComesOverTheTcpWebApi()
         {
-            UnityEngine.EngineHost.Reset();
-            using (var server = new Chopin.GameServer.GameServer("YOUR_HMAC_SECRET_KEY_PLACEHOLDER"))
+            try
             {
+                ConnectTcp();
+                var server = GameStart.GameServer;
                 var asked = new List<(byte Command, IDictionary<object, object> Param)>();
                 server.Handler = (id, param) =>
                 {
@@ -270,7 +266,6 @@ namespace Chopin.Tests
                     return new Dictionary<string, object> { { "result", 0 }, { "description", "copper" }, { "before_start_ranking", 21 }, { "next_start_ranking", 31 },
                         { "rankingList", new List<object> { Ranked(8, "above", 900, 25), Ranked(7, "me", 880, 26) } } };
                 };
-                ConnectTcp(server, "7");
 
                 GetRankingSegmentResponse segments = null;
                 new CpGetRankingSegmentClient().DoRequest(r => segments = r, 1);
@@ -286,17 +281,20 @@ namespace Chopin.Tests
                 Assert.Equal(new[] { ("above", 25), ("me", 26) }, ranking.rankingList.ConvertAll(r => (r.nickname, r.rank)));
                 Assert.Equal((21, 31), (ranking.before_start_ranking, ranking.next_start_ranking));
             }
-            UnityEngine.EngineHost.Reset();
+            finally
+            {
+                StopGame();
+            }
         }
 
         // Ranking: without a connection the client answers null at once and sends nothing.
         [Fact]
         public void RankingWithoutAConnectionAnswersNullAtOnce()
         {
-            UnityEngine.EngineHost.Reset();
-            using (var server = new Chopin.GameServer.GameServer("YOUR_HMAC_SECRET_KEY_PLACEHOLDER"))
+            try
             {
-                var handler = ConnectTcp(server, "7");
+                var handler = ConnectTcp();
+                var server = GameStart.GameServer;
                 handler.DisconnectVenus();
                 Pump(() => handler.VenusClient.IsDisconnected);
                 bool answered = false;
@@ -306,7 +304,10 @@ namespace Chopin.Tests
                 Assert.Null(ranking);
                 Assert.Empty(server.Requests);
             }
-            UnityEngine.EngineHost.Reset();
+            finally
+            {
+                StopGame();
+            }
         }
 
         // The game as the program starts it, once Boot has set up the common screens and handed
