@@ -159,6 +159,48 @@ namespace Chopin.Tests
             Assert.False(sword.HaveMaterialsForLimitbreak);
         }
 
+        // Strengthening, on the scene the blacksmith opens with a base item: the confirmed materials go to the game API, the
+        // server's item and gil are taken, and the result popup shows the levels before and after from the experience.
+        [Fact]
+        public void StrengtheningSceneResultShowsTheLevelsOfTheServersExperience()
+        {
+            EngineHost.Reset();
+            GameStart.Start();
+            try
+            {
+                EngineHost.RunFrames(20); // Boot, then Splash
+                GameStart.GameApi.Connect();
+                var main = GameMain();
+                var user = main.UserInfo;
+                user.IsFinishedTutorial = true;
+                EquipmentLevels();
+                user.EquipmentContainer.ImportFromJSON(new Dictionary<string, object> { { "list", new List<object> {
+                    Item(61, kSword, 60), Item(62, kHelm), Item(63, kHelm), Item(64, kSword) } } });
+                GameStart.GameApi.On<ExecuteStrengtheningRequest, ExecuteStrengtheningResponse>(r => new ExecuteStrengtheningResponse {
+                    gil = 7520, equipment = new Map86_equipment { ueid = 61, ei = kSword, exp = 260 } });
+
+                main.ChangeScene("Strengthening", new CpBlacksmithMenuSceneFsm.SceneParam { equip = user.EquipmentContainer.List[0] });
+                Pump(100);
+                var scene = main.TopScene.GameObject.GetComponent<CpStrengtheningSceneFsm>();
+                scene.SelectedMaterials = user.EquipmentContainer.List.GetRange(1, 2); // as the materials screen leaves them
+                ScreensTests.SerializedField(scene.ResultUIBase, "param_views_", new[] { new GameObject("Page") }); // the popup's status page
+                Tap(scene.ConfirmUI, "btn_ok_var");
+
+                var sent = (ExecuteStrengtheningRequest)GameStart.GameApi.Requests.FindLast(r => r is ExecuteStrengtheningRequest);
+                Assert.Equal(new ulong[] { 62, 63 }, sent.materialUeidList);
+                Assert.Equal(new ulong[] { 64, 61 }, user.EquipmentContainer.List.ConvertAll(x => x.UserEquipmentId));
+                Assert.Equal(7520, user.UserGil.Value);
+                var result = scene.ResultUI.transform; // exp 60 is level 1; 260, level 2
+                Assert.Equal("1", result.Find("txt_current_lv_var").GetComponent<UnityEngine.UI.Text>().text);
+                Assert.Equal("2", result.Find("txt_next_lv_var").GetComponent<UnityEngine.UI.Text>().text);
+                Assert.True(result.Find("level_up_arrow_var").gameObject.activeSelf);
+            }
+            finally
+            {
+                GameStart.GameServer.Dispose();
+            }
+        }
+
         // 4. Abilities, on the ability list scene the equipment screens push for a slot: the ability chosen in its popup
         // goes into that slot of the character and leaves the slot it held, and the scene closes.
         [Fact]

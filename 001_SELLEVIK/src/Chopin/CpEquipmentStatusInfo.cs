@@ -251,8 +251,14 @@ namespace SELLEVIK.Chopin
 
 		public CpEquipmentStatusInfo()
 		{
-			Exp.Subscribe( _ => IsCalculated = false );
-			LimitBreakRank.Subscribe( _ => IsCalculated = false );
+			FollowExp();
+		}
+
+		/// <summary>The level and status follow the experience and limit break.</summary>
+		void FollowExp()
+		{
+			Exp.Skip( 1 ).Subscribe( _ => { IsCalculated = false; CalculateLevel(); } );
+			LimitBreakRank.Skip( 1 ).Subscribe( _ => { IsCalculated = false; CalculateLevel(); } );
 		}
 
 		public CpEquipmentStatusInfo( int equipment_id, EnumDefine.Element element ) : this() { EquipmentId = equipment_id; Element = element; }
@@ -330,6 +336,7 @@ namespace SELLEVIK.Chopin
 			clone.LimitBreakRank = new ReactiveProperty<int>( LimitBreakRank.Value );
 			clone.Exp = new ReactiveProperty<int>( Exp.Value );
 			clone.Level = new ReactiveProperty<int>( Level.Value );
+			clone.FollowExp();
 			clone.PlusPoint = new CpEquipmentIntensificationPoint();
 			clone.PlusPoint.Import( PlusPoint );
 			clone.AbilityStatusIdList = new List<int>( AbilityStatusIdList );
