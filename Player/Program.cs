@@ -56,7 +56,7 @@ namespace Chopin.Player
             "SELLEVIK.Chopin.Graphic.CpTransitionEffect", "SELLEVIK.Chopin.CpWebApiHandler",
             "SELLEVIK.Chopin.CpWebApiErrorFsm", "SELLEVIK.Chopin.CpPhotonNetworkManager",
             "SELLEVIK.Chopin.CpMasterDataLoad", "SELLEVIK.Chopin.CpCharacterMotionManager",
-            "SELLEVIK.Chopin.CpMakeItemThumbnailURI",
+            "SELLEVIK.Chopin.CpMakeItemThumbnailURI", "SELLEVIK.Chopin.CpEmotionControllerTimeOut",
             "SELLEVIK.Chopin.CpGameMain",
         };
 
@@ -114,11 +114,13 @@ namespace Chopin.Player
         /// <summary>
         /// Scene names whose object holds more than a class named after it: the components the game
         /// takes from that one object (the adventure's story runner beside its scene, found by the
-        /// scene's name; the battle's Lua system and containers beside its scene).
+        /// scene's name; the field's UI camera, found by type; the battle's Lua system and containers
+        /// beside its scene).
         /// </summary>
         static readonly Dictionary<string, string[]> SceneObjects = new Dictionary<string, string[]>
         {
             { "AdventureMain", new[] { "SELLEVIK.Chopin.CpAdventureSceneFsm", "SELLEVIK.Chopin.CpAdventureMain" } },
+            { "Field", new[] { "SELLEVIK.Chopin.CpFieldSceneFsm", "CpUICamera" } },
             { "Battle", new[] { "SELLEVIK.Chopin.CpBattleSceneFsm", "SELLEVIK.Chopin.CpBattleLuaSystem",
                 "SELLEVIK.Chopin.CpBattleLuaPartyContainer", "SELLEVIK.Chopin.CpBattleCommandContainer",
                 "SELLEVIK.Chopin.CpBattleLuaMotionContainer", "SELLEVIK.Chopin.CpBattleAudioContainer",

@@ -130,7 +130,9 @@ public static class PhotonServer
 	public static void LeaveRemote(PhotonPlayer player) { LeaveRoom(player); }
 
 	// Sends an event from a player of a room to that room's receivers; this client gets it through
-	// PhotonNetwork.OnEventCall when it is one of them.
+	// PhotonNetwork.OnEventCall when it is one of them. An event that this client sends to the others
+	// with itself as the only target is a request to the game's server on the room (not rebuilt): it is
+	// kept in SentEvents, and a test answers it.
 	public static void RaiseEvent(PhotonPlayer sender, byte eventCode, object content, RaiseEventOptions options)
 	{
 		options = options ?? new RaiseEventOptions();
@@ -138,6 +140,7 @@ public static class PhotonServer
 		PhotonPlayer local = PhotonNetwork.player;
 		Room room = PhotonNetwork.room;
 		if (room == null || !room.Players.Contains(sender)) return;
+		if (sender == local && options.Receivers == ReceiverGroup.Others && options.TargetActors != null && options.TargetActors.SequenceEqual(new[] { local.ID })) return;
 		bool receives = options.TargetActors != null ? options.TargetActors.Contains(local.ID)
 			: options.Receivers == ReceiverGroup.All || (options.Receivers == ReceiverGroup.Others && sender != local)
 			|| (options.Receivers == ReceiverGroup.MasterClient && room.MasterClient == local);

@@ -694,5 +694,127 @@ end
                 Stop();
             }
         }
+
+        // The master data step's mounting of the tables it loaded (its peers and table accessors).
+        static void Mount(CpMasterData master)
+        {
+            var step = typeof(CpMasterDataLoad).GetNestedType("MountMemory", BindingFlags.NonPublic);
+            var mount = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(step);
+            step.GetField("master_data_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mount, master);
+            foreach (var name in new[] { "InitializeMasterDataPeer", "SetTableAccessor" })
+                step.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mount, null);
+            CpCharacterModelFactory.MasterData = master;
+        }
+
+        // 7. Field set-up, as a quest that the content finder starts reaches it (past the title, with what the download
+        // would bring given as data): ConnectPhoton joins the dungeon map's room and starts the field, which loads its
+        // map, sky and character, then sends its entry to the game's server on the room (dungeon, map, user, spawn
+        // point) and waits; once the server answers, the field leaves its set-up with the camera on the player.
+        [Fact]
+        public void FieldFromTheContentFinderSendsItsEntryAndStartsOnceTheServerAnswers()
+        {
+            PhotonServer.Reset();
+            var main = StartGame();
+            var errors = new List<string>();
+            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Exception) errors.Add(text); };
+            Application.logMessageReceived += log;
+            var pack = LuaPack("Field/ini", "local Ini = require 'CpFieldIni'\nfunction Initialize() return Ini.New() end");
+            CpLuaFileUtility.AddLoader(pack);
+            try
+            {
+                RunUntil(main, null, () => main.TopScene is CpAssetDownloadSceneFsm && errors.Exists(e => e.Contains("CpAesDecryptor")));
+                errors.Clear();
+                var master = MasterDataPeer.GetMasterData();
+                master.WorldTable.AddData(new WorldTable.WorldData { world_id_ = 4 });
+                master.WorldAreaTable.AddData(new WorldAreaTable.WorldAreaData { world_area_id_ = 40, world_id_ = 4 });
+                master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 402, world_id_ = 4, world_area_id_ = 40, field_map_asset_id_ = 9402, map_asset_id_ = 9402 });
+                master.MapAssetTable.AddData(new MapAssetTable.MapAssetData { map_asset_id_ = 9402, asset_bundle_name_ = "AssetBundle://map9402", prefab_name_ = "Map/F9402/field.prefab", locator_prefab_name_ = "locator", skydome_id_ = 2 });
+                master.SkydomeTable.AddData(new SkydomeTable.SkydomeData { asset_id_ = (int)EnumDefine.SKYDOME.BATTLE, asset_bundle_name_ = "AssetBundle://sky", prefab_name_ = "Sky/dome.prefab" });
+                master.SkydomeTable.AddData(new SkydomeTable.SkydomeData { asset_id_ = 2, asset_bundle_name_ = "AssetBundle://sky", prefab_name_ = "Sky/sky.mat" });
+                master.WorldEnemyEncountTable.AddData(new WorldEnemyEncountTable.WorldEnemyEncountData { type_ = 1, world_enemy_party_group_ = 3, spawn_point_ = 1, map_asset_id_ = 9402 });
+                master.WorldEnemyPartyTable.AddData(new WorldEnemyPartyTable.WorldEnemyPartyData { world_enemy_party_group_ = 3, level_ = 2, symbol_ = 5 });
+                master.ModelSymbolTable.AddData(new ModelSymbolTable.ModelSymbolData { model_id_ = 5, asset_bundle_name_ = "AssetBundle://symbol", prefab_name_ = "Symbol/s5_LOD.prefab" });
+                master.AllSeTable.AddData(new AllSeTable.AllSeData { se_key_ = CpSoundEnum.kSeFieldStartJing, se_path_ = "Resources://Audio/Se/se_quest_start_jingle.akb.bytes" });
+                master.BattleSystemPathTable.AddData(new BattleSystemPathTable.BattleSystemPathData { path_ = "Battle/Character/" });
+                master.BattleSystemPathTable.AddData(new BattleSystemPathTable.BattleSystemPathData { path_ = "Battle/Field/" });
+                master.ConstantNumberTable.AddData(new ConstantNumberTable.ConstantNumberData { constant_number_id_ = (int)ConstantNumberTablePeer.KEY.ROOM_PLAYER_MAX, value_ = 4 });
+                Mount(master);
+                master.InitializeQuest(main.UserInfo);
+                var resources = Object.FindObjectOfType<CpResourceManager>();
+                foreach (var bundle in new[] { "map9402", "sky", "symbol" })
+                    System.IO.File.WriteAllBytes(resources.CreateAssetBundlePath(bundle), new byte[0]);
+
+                // prefab parts: the quest detail's button labels and lose condition rows, the treasure popup under its
+                // root, the field character's own view, the map's walkable grid and the locator's spawn point
+                var detail = (CpQuestDetailPopup)typeof(CpFieldSceneFsm).GetField("quest_detail_ui_base_", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .GetValue(Resources.Load<GameObject>("Scene/Field").GetComponent<CpFieldSceneFsm>());
+                foreach (var button in new[] { "enter_btn", "members_btn", "solo_btn" })
+                    new GameObject("label").AddComponent<UnityEngine.UI.Text>().transform.SetParent(detail.transform.Find(button), false);
+                foreach (var name in new[] { "LoseCondition_0", "LoseCondition_1" })
+                {
+                    var row = new GameObject(name);
+                    row.transform.SetParent(Resources.Load<CpQuestDetailContents>("UI/Common/QuestDetailContents").transform, false);
+                    foreach (var part in new[] { "enemy_icon", "icon", "condition_text", "condition_sub_text" })
+                    {
+                        var child = new GameObject(part);
+                        child.transform.SetParent(row.transform, false);
+                        if (part.EndsWith("icon")) child.AddComponent<UnityEngine.UI.Image>(); else child.AddComponent<UnityEngine.UI.Text>();
+                    }
+                    row.AddComponent<CpQuestDetailConditionListCell>();
+                }
+                Resources.Load<GameObject>("UI/QuestField/TresureBoxGetPop").transform.Find("popup").GetComponent<CpFieldGimmickGetItemPopup>();
+                var chara = Resources.Load<GameObject>("FieldCharaObject");
+                typeof(CpCharacterController).GetField("photonview_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(chara.GetComponent<CpCharacterController>(), chara.GetComponent<PhotonView>());
+                chara.GetComponent<CpFieldAIBase>();
+                chara.GetComponent<CpFieldLevelUp>();
+                ((GameObject)Resources.Load("Map/F9402/field")).GetComponent<Pathfinder>().MapEndPosition = new Vector2(10f, 10f);
+                ((GameObject)Resources.Load("Map/F9402/locator")).transform.Find("pl_spawn_001").position = new Vector3(3f, 0f, 4f);
+
+                // the user (its save as the game syncs it) and its own model, as NextScene makes it
+                main.UserInfo.UserId = 77;
+                bool saved = false;
+                Object.FindObjectOfType<CpSaveSyncFsm>().Request((ok, message, data) => saved = ok);
+                CpCharacterModelContainer.Instance.EquipChangeContainer.Add(0);
+                CpCharacterModelContainer.Instance.RequestModelReload();
+                RunUntil(main, null, () => saved && CpCharacterModelContainer.Instance.IsFinishedLoadModel());
+
+                // the content finder's step to the field
+                WorldTable.WorldData world; WorldAreaTable.WorldAreaData area; WorldDungeonTable.WorldDungeonData dungeon;
+                master.FindDungeonId(402, out world, out area, out dungeon);
+                main.BattleSceneInfo.WorldData = world;
+                main.BattleSceneInfo.WorldAreaData = area;
+                main.BattleSceneInfo.WorldDungeonData = dungeon;
+                main.PushScene("ConnectPhoton", new CpConnectPhotonSceneFsm.CpConnectPhotonParamater
+                {
+                    MapAssetID = dungeon.FieldMapAssetId.ToString(), UserName = main.UserInfo.UserName.Value, EndCallback = code => { },
+                    NextState = CpConnectPhotonSceneFsm.NEXT_STATE.ContentFinder, BeforeMapAssetId = dungeon.FieldMapAssetId.ToString(),
+                }, false);
+                RunUntil(main, null, () => PhotonServer.SentEvents.Exists(e => e.Code == 6), 600);
+                var field = (CpFieldSceneFsm)main.TopScene;
+                var entry = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpInitFieldRequest>((byte[])PhotonServer.SentEvents.Find(e => e.Code == 6).Content);
+                Assert.Equal((402, 9402, 77L, "9402_1000"), (entry.DungeonId, entry.FieldId, entry.UserId, entry.RoomName));
+                Assert.Equal(new Vector2(3f, 4f), entry.InitPosition);
+                RunUntil(main, null, () => false, 20);
+                Assert.Equal("SetupState", StateOf(field));
+
+                // the game's server answers the entry
+                var server = PhotonServer.JoinRemote(PhotonNetwork.room.Name, "server");
+                var answer = new CpPhotonServerRequest.CpInitFieldResponse { WinningList = new CpPhotonServerRequest.CpQuestWinning[0], EventScoreTypeList = new CpPhotonServerRequest.EventScoreTypeList[0] };
+                PhotonServer.RaiseEvent(server, 6, CpPhotonServerRequest.ClassToPack(answer), new RaiseEventOptions { TargetActors = new[] { PhotonNetwork.player.ID } });
+                RunUntil(main, null, () => StateOf(field) != "SetupState", 600);
+                Assert.Equal("StartState", StateOf(field));
+                var player = field.GetPhotonNetworkManager().my_chara_;
+                Assert.Equal(new Vector3(3f, 0f, 4f), player.transform.position);
+                Assert.Same(field.CameraTarget.transform, field.ThirdpersonCamera.OriginObject);
+                Assert.Equal(player.transform.position, field.CameraTarget.transform.position);
+                Assert.Empty(errors);
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+                CpLuaFileUtility.RemoveLoader(pack);
+                Stop();
+            }
+        }
     }
 }

@@ -72,7 +72,12 @@ namespace UnityEngine
         public string[] GetAllScenePaths() { return new string[0]; }
         public Object LoadAsset(string name) { return Resources.Load(ResourcePath(name)); }
         public T LoadAsset<T>(string name) where T : Object { return Resources.Load<T>(ResourcePath(name)); }
-        public Object LoadAsset(string name, Type type) { return Resources.Load(ResourcePath(name), type); }
+        // An asset asked for as any Object is of the kind its file names (a blank ".mat" is a material).
+        public Object LoadAsset(string name, Type type)
+        {
+            bool material = type == typeof(Object) && name != null && name.EndsWith(".mat", StringComparison.OrdinalIgnoreCase);
+            return Resources.Load(ResourcePath(name), material ? typeof(Material) : type);
+        }
         public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
         public AssetBundleRequest LoadAssetAsync(string name, Type type)

@@ -159,7 +159,7 @@ namespace UnityEngine
                 if (v != null && !(v is Object o && !o)) continue;
                 object blank = null;
                 if (ft == typeof(string)) blank = "";
-                else if (ft.IsArray) blank = Array.CreateInstance(ft.GetElementType(), 0);
+                else if (ft.IsArray && ft.GetArrayRank() == 1) blank = Array.CreateInstance(ft.GetElementType(), 0); // Unity serializes no other arrays
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) blank = Activator.CreateInstance(ft);
                 else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsInstanceOfType(target)) blank = BlankObject(ft, f.Name, host, depth);
                 if (blank != null) f.SetValue(target, blank);

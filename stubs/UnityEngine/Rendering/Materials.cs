@@ -38,6 +38,8 @@ namespace UnityEngine
     {
         private readonly Dictionary<int, object> props_ = new Dictionary<int, object>();
 
+        // A material asset always has a shader; a blank one has the editor's default.
+        Material() : this(Shader.Find("Standard")) { }
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : string.Empty; }
         public Material(Material source) { CopyPropertiesFromMaterial(source); shader = source.shader; name = source.name; }
 
