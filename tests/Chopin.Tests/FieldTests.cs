@@ -797,9 +797,14 @@ end
                 RunUntil(main, null, () => false, 20);
                 Assert.Equal("SetupState", StateOf(field));
 
-                // the game's server answers the entry
+                // the game's server answers the entry: a refusal has it sent again, an acceptance ends the set-up
                 var server = PhotonServer.JoinRemote(PhotonNetwork.room.Name, "server");
-                var answer = new CpPhotonServerRequest.CpInitFieldResponse { WinningList = new CpPhotonServerRequest.CpQuestWinning[0], EventScoreTypeList = new CpPhotonServerRequest.EventScoreTypeList[0] };
+                var answer = new CpPhotonServerRequest.CpInitFieldResponse { Result = false, WinningList = new CpPhotonServerRequest.CpQuestWinning[0], EventScoreTypeList = new CpPhotonServerRequest.EventScoreTypeList[0] };
+                PhotonServer.RaiseEvent(server, 6, CpPhotonServerRequest.ClassToPack(answer), new RaiseEventOptions { TargetActors = new[] { PhotonNetwork.player.ID } });
+                RunUntil(main, null, () => PhotonServer.SentEvents.FindAll(e => e.Code == 6 && e.Sender.IsLocal).Count == 2, 100);
+                Assert.Equal(2, PhotonServer.SentEvents.FindAll(e => e.Code == 6 && e.Sender.IsLocal).Count);
+                Assert.Equal("SetupState", StateOf(field));
+                answer.Result = true;
                 PhotonServer.RaiseEvent(server, 6, CpPhotonServerRequest.ClassToPack(answer), new RaiseEventOptions { TargetActors = new[] { PhotonNetwork.player.ID } });
                 RunUntil(main, null, () => StateOf(field) != "SetupState", 600);
                 Assert.Equal("StartState", StateOf(field));
