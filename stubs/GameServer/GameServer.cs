@@ -64,6 +64,7 @@ namespace Chopin.GameServer
             }
             catch (SocketException) { }
             catch (ObjectDisposedException) { }
+            catch (InvalidOperationException) { } // stopped (Dispose) between two accepts
         }
 
         void Serve(TcpClient client)
@@ -85,6 +86,8 @@ namespace Chopin.GameServer
             }
             catch (IOException) { }
             catch (ObjectDisposedException) { }
+            catch (InvalidOperationException) { } // closed (Dispose) before GetStream
+            catch (ArgumentNullException) { } // closed (Dispose) during GetStream
         }
 
         // Returns false when the client asked to quit.
