@@ -789,9 +789,10 @@ end
                     MapAssetID = dungeon.FieldMapAssetId.ToString(), UserName = main.UserInfo.UserName.Value, EndCallback = code => { },
                     NextState = CpConnectPhotonSceneFsm.NEXT_STATE.ContentFinder, BeforeMapAssetId = dungeon.FieldMapAssetId.ToString(),
                 }, false);
-                RunUntil(main, null, () => PhotonServer.SentEvents.Exists(e => e.Code == 6), 600);
+                Func<List<PhotonServer.SentEvent>> entries = () => PhotonServer.SentEvents.FindAll(e => e.Code == 6 && e.Sender.IsLocal);
+                RunUntil(main, null, () => entries().Count > 0, 600);
                 var field = (CpFieldSceneFsm)main.TopScene;
-                var entry = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpInitFieldRequest>((byte[])PhotonServer.SentEvents.Find(e => e.Code == 6).Content);
+                var entry = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpInitFieldRequest>((byte[])entries()[0].Content);
                 Assert.Equal((402, 9402, 77L, "9402_1000"), (entry.DungeonId, entry.FieldId, entry.UserId, entry.RoomName));
                 Assert.Equal(new Vector2(3f, 4f), entry.InitPosition);
                 RunUntil(main, null, () => false, 20);
@@ -799,13 +800,15 @@ end
 
                 // the game's server answers the entry: a refusal has it sent again, an acceptance ends the set-up
                 var server = PhotonServer.JoinRemote(PhotonNetwork.room.Name, "server");
-                var answer = new CpPhotonServerRequest.CpInitFieldResponse { Result = false, WinningList = new CpPhotonServerRequest.CpQuestWinning[0], EventScoreTypeList = new CpPhotonServerRequest.EventScoreTypeList[0] };
-                PhotonServer.RaiseEvent(server, 6, CpPhotonServerRequest.ClassToPack(answer), new RaiseEventOptions { TargetActors = new[] { PhotonNetwork.player.ID } });
-                RunUntil(main, null, () => PhotonServer.SentEvents.FindAll(e => e.Code == 6 && e.Sender.IsLocal).Count == 2, 100);
-                Assert.Equal(2, PhotonServer.SentEvents.FindAll(e => e.Code == 6 && e.Sender.IsLocal).Count);
+                Action<bool> answer = result => PhotonServer.RaiseEvent(server, 6, CpPhotonServerRequest.ClassToPack(new CpPhotonServerRequest.CpInitFieldResponse
+                {
+                    Result = result, WinningList = new CpPhotonServerRequest.CpQuestWinning[0], EventScoreTypeList = new CpPhotonServerRequest.EventScoreTypeList[0],
+                }), new RaiseEventOptions { TargetActors = new[] { PhotonNetwork.player.ID } });
+                answer(false);
+                RunUntil(main, null, () => entries().Count == 2, 100);
+                Assert.Equal(2, entries().Count);
                 Assert.Equal("SetupState", StateOf(field));
-                answer.Result = true;
-                PhotonServer.RaiseEvent(server, 6, CpPhotonServerRequest.ClassToPack(answer), new RaiseEventOptions { TargetActors = new[] { PhotonNetwork.player.ID } });
+                answer(true);
                 RunUntil(main, null, () => StateOf(field) != "SetupState", 600);
                 Assert.Equal("StartState", StateOf(field));
                 var player = field.GetPhotonNetworkManager().my_chara_;
