@@ -68,6 +68,16 @@ namespace Chopin.Tests
             return game_main;
         }
 
+        // The start (Boot, then Splash) joined to the game API, with a user past the tutorial.
+        static CpGameMain StartedGame()
+        {
+            EngineHost.RunFrames(20);
+            GameStart.GameApi.Connect();
+            var main = GameMain();
+            main.UserInfo.IsFinishedTutorial = true;
+            return main;
+        }
+
         // Equipment level experience: level 2 at 100, level 3 at 300. Set just before use (the peer's cache is shared).
         static void EquipmentLevels()
         {
@@ -168,11 +178,8 @@ namespace Chopin.Tests
             GameStart.Start();
             try
             {
-                EngineHost.RunFrames(20); // Boot, then Splash
-                GameStart.GameApi.Connect();
-                var main = GameMain();
+                var main = StartedGame();
                 var user = main.UserInfo;
-                user.IsFinishedTutorial = true;
                 EquipmentLevels();
                 user.EquipmentContainer.ImportFromJSON(new Dictionary<string, object> { { "list", new List<object> {
                     Item(61, kSword, 60), Item(62, kHelm), Item(63, kHelm), Item(64, kSword) } } });
@@ -399,11 +406,8 @@ namespace Chopin.Tests
             GameStart.Start();
             try
             {
-                EngineHost.RunFrames(20); // Boot, then Splash
-                GameStart.GameApi.Connect();
-                var main = GameMain();
+                var main = StartedGame();
                 var user = main.UserInfo;
-                user.IsFinishedTutorial = true;
                 user.EquipmentContainer.ImportFromJSON(new Dictionary<string, object> { { "list", new List<object> {
                     Item(1, kHelm), Item(2, kSword, 0, true), Item(3, kSword), Item(4, kSword) } } });
                 user.CurrentCharacter.EquipmentInfo.MainWeaponId = 4;
