@@ -70,7 +70,7 @@ namespace UnityEngine
         public bool Contains(string name) { return true; }
         public string[] GetAllAssetNames() { return new string[0]; }
         public string[] GetAllScenePaths() { return new string[0]; }
-        public Object LoadAsset(string name) { return Resources.Load(ResourcePath(name)); }
+        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public T LoadAsset<T>(string name) where T : Object { return Resources.Load<T>(ResourcePath(name)); }
         // An asset asked for as any Object is of the kind its file names (a blank ".mat" is a material).
         public Object LoadAsset(string name, Type type)
