@@ -125,7 +125,8 @@ namespace Chopin.Player
                 "SELLEVIK.Chopin.CpBattleLuaPartyContainer", "SELLEVIK.Chopin.CpBattleCommandContainer",
                 "SELLEVIK.Chopin.CpBattleLuaMotionContainer", "SELLEVIK.Chopin.CpBattleAudioContainer",
                 "SELLEVIK.Chopin.CpBattleChatController", "SELLEVIK.Chopin.CpBattleTresureCreator",
-                "SELLEVIK.Chopin.CpBattleEncountDataAccessor", "SELLEVIK.Chopin.CpBattleEnemyPartyModelContainer" } },
+                "SELLEVIK.Chopin.CpBattleEncountDataAccessor", "SELLEVIK.Chopin.CpBattleEnemyPartyModelContainer",
+                "SELLEVIK.Chopin.BattleActionContainer" } },
         };
 
         /// <summary>

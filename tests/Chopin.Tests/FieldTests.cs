@@ -706,6 +706,105 @@ end
             CpCharacterModelFactory.MasterData = master;
         }
 
+        // Past the title with what the download would bring given as data (the dungeon 402 on map 9402 with one enemy
+        // encounter, the blank art bundles, prefab parts), the user 77 and its model: the content finder's step to the
+        // field through ConnectPhoton.
+        static CpMasterData ToTheField(CpGameMain main, List<string> errors)
+        {
+            server_ = null;
+            RunUntil(main, null, () => main.TopScene is CpAssetDownloadSceneFsm && errors.Exists(e => e.Contains("CpAesDecryptor")));
+            errors.Clear();
+            var master = MasterDataPeer.GetMasterData();
+            master.WorldTable.AddData(new WorldTable.WorldData { world_id_ = 4 });
+            master.WorldAreaTable.AddData(new WorldAreaTable.WorldAreaData { world_area_id_ = 40, world_id_ = 4 });
+            master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 402, world_id_ = 4, world_area_id_ = 40, field_map_asset_id_ = 9402, map_asset_id_ = 9402 });
+            master.MapAssetTable.AddData(new MapAssetTable.MapAssetData { map_asset_id_ = 9402, asset_bundle_name_ = "AssetBundle://map9402", prefab_name_ = "Map/F9402/field.prefab", locator_prefab_name_ = "locator", skydome_id_ = 2 });
+            master.SkydomeTable.AddData(new SkydomeTable.SkydomeData { asset_id_ = (int)EnumDefine.SKYDOME.BATTLE, asset_bundle_name_ = "AssetBundle://sky", prefab_name_ = "Sky/dome.prefab" });
+            master.SkydomeTable.AddData(new SkydomeTable.SkydomeData { asset_id_ = 2, asset_bundle_name_ = "AssetBundle://sky", prefab_name_ = "Sky/sky.mat" });
+            master.WorldEnemyEncountTable.AddData(new WorldEnemyEncountTable.WorldEnemyEncountData { type_ = 1, world_enemy_party_group_ = 3, spawn_point_ = 1, map_asset_id_ = 9402 });
+            master.WorldEnemyPartyTable.AddData(new WorldEnemyPartyTable.WorldEnemyPartyData { world_enemy_party_group_ = 3, level_ = 2, symbol_ = 5 });
+            master.ModelSymbolTable.AddData(new ModelSymbolTable.ModelSymbolData { model_id_ = 5, asset_bundle_name_ = "AssetBundle://symbol", prefab_name_ = "Symbol/s5_LOD.prefab" });
+            master.AllSeTable.AddData(new AllSeTable.AllSeData { se_key_ = CpSoundEnum.kSeFieldStartJing, se_path_ = "Resources://Audio/Se/se_quest_start_jingle.akb.bytes" });
+            master.BattleSystemPathTable.AddData(new BattleSystemPathTable.BattleSystemPathData { path_ = "Battle/Character/" });
+            master.BattleSystemPathTable.AddData(new BattleSystemPathTable.BattleSystemPathData { path_ = "Battle/Field/" });
+            master.ConstantNumberTable.AddData(new ConstantNumberTable.ConstantNumberData { constant_number_id_ = (int)ConstantNumberTablePeer.KEY.ROOM_PLAYER_MAX, value_ = 4 });
+            Mount(master);
+            master.InitializeQuest(main.UserInfo);
+            var resources = Object.FindObjectOfType<CpResourceManager>();
+            foreach (var bundle in new[] { "map9402", "sky", "symbol" })
+                System.IO.File.WriteAllBytes(resources.CreateAssetBundlePath(bundle), new byte[0]);
+
+            // prefab parts: the quest detail's button labels and lose condition rows, the treasure popup under its
+            // root, the field character's own view, the map's walkable grid and the locator's spawn point
+            var detail = (CpQuestDetailPopup)typeof(CpFieldSceneFsm).GetField("quest_detail_ui_base_", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(Resources.Load<GameObject>("Scene/Field").GetComponent<CpFieldSceneFsm>());
+            foreach (var button in new[] { "enter_btn", "members_btn", "solo_btn" })
+                new GameObject("label").AddComponent<UnityEngine.UI.Text>().transform.SetParent(detail.transform.Find(button), false);
+            foreach (var name in new[] { "LoseCondition_0", "LoseCondition_1" })
+            {
+                var row = new GameObject(name);
+                row.transform.SetParent(Resources.Load<CpQuestDetailContents>("UI/Common/QuestDetailContents").transform, false);
+                foreach (var part in new[] { "enemy_icon", "icon", "condition_text", "condition_sub_text" })
+                {
+                    var child = new GameObject(part);
+                    child.transform.SetParent(row.transform, false);
+                    if (part.EndsWith("icon")) child.AddComponent<UnityEngine.UI.Image>(); else child.AddComponent<UnityEngine.UI.Text>();
+                }
+                row.AddComponent<CpQuestDetailConditionListCell>();
+            }
+            Resources.Load<GameObject>("UI/QuestField/TresureBoxGetPop").transform.Find("popup").GetComponent<CpFieldGimmickGetItemPopup>();
+            var chara = Resources.Load<GameObject>("FieldCharaObject");
+            typeof(CpCharacterController).GetField("photonview_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(chara.GetComponent<CpCharacterController>(), chara.GetComponent<PhotonView>());
+            chara.GetComponent<CpFieldAIBase>();
+            chara.GetComponent<CpFieldLevelUp>();
+            ((GameObject)Resources.Load("Map/F9402/field")).GetComponent<Pathfinder>().MapEndPosition = new Vector2(10f, 10f);
+            ((GameObject)Resources.Load("Map/F9402/locator")).transform.Find("pl_spawn_001").position = new Vector3(3f, 0f, 4f);
+
+            // the user (its save as the game syncs it) and its own model, as NextScene makes it
+            main.UserInfo.UserId = 77;
+            bool saved = false;
+            Object.FindObjectOfType<CpSaveSyncFsm>().Request((ok, message, data) => saved = ok);
+            CpCharacterModelContainer.Instance.EquipChangeContainer.Add(0);
+            CpCharacterModelContainer.Instance.RequestModelReload();
+            RunUntil(main, null, () => saved && CpCharacterModelContainer.Instance.IsFinishedLoadModel());
+
+            // the content finder's step to the field
+            WorldTable.WorldData world; WorldAreaTable.WorldAreaData area; WorldDungeonTable.WorldDungeonData dungeon;
+            master.FindDungeonId(402, out world, out area, out dungeon);
+            main.BattleSceneInfo.WorldData = world;
+            main.BattleSceneInfo.WorldAreaData = area;
+            main.BattleSceneInfo.WorldDungeonData = dungeon;
+            main.PushScene("ConnectPhoton", new CpConnectPhotonSceneFsm.CpConnectPhotonParamater
+            {
+                MapAssetID = dungeon.FieldMapAssetId.ToString(), UserName = main.UserInfo.UserName.Value, EndCallback = code => { },
+                NextState = CpConnectPhotonSceneFsm.NEXT_STATE.ContentFinder, BeforeMapAssetId = dungeon.FieldMapAssetId.ToString(),
+            }, false);
+            return master;
+        }
+
+        // The client's requests with this event code to the game's server on the room.
+        static List<PhotonServer.SentEvent> Sent(byte code)
+        {
+            return PhotonServer.SentEvents.FindAll(e => e.Code == code && e.Sender.IsLocal);
+        }
+
+        // The server's answer to the field's entry.
+        static CpPhotonServerRequest.CpInitFieldResponse Entry(bool result)
+        {
+            return new CpPhotonServerRequest.CpInitFieldResponse
+            {
+                Result = result, WinningList = new CpPhotonServerRequest.CpQuestWinning[0], EventScoreTypeList = new CpPhotonServerRequest.EventScoreTypeList[0],
+            };
+        }
+
+        // The game's server on the room (joined with the first answer) answers the client alone.
+        static PhotonPlayer server_;
+        static void ServerAnswers(byte code, object response)
+        {
+            if (server_ == null) server_ = PhotonServer.JoinRemote(PhotonNetwork.room.Name, "server");
+            PhotonServer.RaiseEvent(server_, code, CpPhotonServerRequest.ClassToPack(response), new RaiseEventOptions { TargetActors = new[] { PhotonNetwork.player.ID } });
+        }
+
         // 7. Field set-up, as a quest that the content finder starts reaches it (past the title, with what the download
         // would bring given as data): ConnectPhoton joins the dungeon map's room and starts the field, which loads its
         // map, sky and character, then sends its entry to the game's server on the room (dungeon, map, user, spawn
@@ -722,99 +821,87 @@ end
             CpLuaFileUtility.AddLoader(pack);
             try
             {
-                RunUntil(main, null, () => main.TopScene is CpAssetDownloadSceneFsm && errors.Exists(e => e.Contains("CpAesDecryptor")));
-                errors.Clear();
-                var master = MasterDataPeer.GetMasterData();
-                master.WorldTable.AddData(new WorldTable.WorldData { world_id_ = 4 });
-                master.WorldAreaTable.AddData(new WorldAreaTable.WorldAreaData { world_area_id_ = 40, world_id_ = 4 });
-                master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 402, world_id_ = 4, world_area_id_ = 40, field_map_asset_id_ = 9402, map_asset_id_ = 9402 });
-                master.MapAssetTable.AddData(new MapAssetTable.MapAssetData { map_asset_id_ = 9402, asset_bundle_name_ = "AssetBundle://map9402", prefab_name_ = "Map/F9402/field.prefab", locator_prefab_name_ = "locator", skydome_id_ = 2 });
-                master.SkydomeTable.AddData(new SkydomeTable.SkydomeData { asset_id_ = (int)EnumDefine.SKYDOME.BATTLE, asset_bundle_name_ = "AssetBundle://sky", prefab_name_ = "Sky/dome.prefab" });
-                master.SkydomeTable.AddData(new SkydomeTable.SkydomeData { asset_id_ = 2, asset_bundle_name_ = "AssetBundle://sky", prefab_name_ = "Sky/sky.mat" });
-                master.WorldEnemyEncountTable.AddData(new WorldEnemyEncountTable.WorldEnemyEncountData { type_ = 1, world_enemy_party_group_ = 3, spawn_point_ = 1, map_asset_id_ = 9402 });
-                master.WorldEnemyPartyTable.AddData(new WorldEnemyPartyTable.WorldEnemyPartyData { world_enemy_party_group_ = 3, level_ = 2, symbol_ = 5 });
-                master.ModelSymbolTable.AddData(new ModelSymbolTable.ModelSymbolData { model_id_ = 5, asset_bundle_name_ = "AssetBundle://symbol", prefab_name_ = "Symbol/s5_LOD.prefab" });
-                master.AllSeTable.AddData(new AllSeTable.AllSeData { se_key_ = CpSoundEnum.kSeFieldStartJing, se_path_ = "Resources://Audio/Se/se_quest_start_jingle.akb.bytes" });
-                master.BattleSystemPathTable.AddData(new BattleSystemPathTable.BattleSystemPathData { path_ = "Battle/Character/" });
-                master.BattleSystemPathTable.AddData(new BattleSystemPathTable.BattleSystemPathData { path_ = "Battle/Field/" });
-                master.ConstantNumberTable.AddData(new ConstantNumberTable.ConstantNumberData { constant_number_id_ = (int)ConstantNumberTablePeer.KEY.ROOM_PLAYER_MAX, value_ = 4 });
-                Mount(master);
-                master.InitializeQuest(main.UserInfo);
-                var resources = Object.FindObjectOfType<CpResourceManager>();
-                foreach (var bundle in new[] { "map9402", "sky", "symbol" })
-                    System.IO.File.WriteAllBytes(resources.CreateAssetBundlePath(bundle), new byte[0]);
-
-                // prefab parts: the quest detail's button labels and lose condition rows, the treasure popup under its
-                // root, the field character's own view, the map's walkable grid and the locator's spawn point
-                var detail = (CpQuestDetailPopup)typeof(CpFieldSceneFsm).GetField("quest_detail_ui_base_", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .GetValue(Resources.Load<GameObject>("Scene/Field").GetComponent<CpFieldSceneFsm>());
-                foreach (var button in new[] { "enter_btn", "members_btn", "solo_btn" })
-                    new GameObject("label").AddComponent<UnityEngine.UI.Text>().transform.SetParent(detail.transform.Find(button), false);
-                foreach (var name in new[] { "LoseCondition_0", "LoseCondition_1" })
-                {
-                    var row = new GameObject(name);
-                    row.transform.SetParent(Resources.Load<CpQuestDetailContents>("UI/Common/QuestDetailContents").transform, false);
-                    foreach (var part in new[] { "enemy_icon", "icon", "condition_text", "condition_sub_text" })
-                    {
-                        var child = new GameObject(part);
-                        child.transform.SetParent(row.transform, false);
-                        if (part.EndsWith("icon")) child.AddComponent<UnityEngine.UI.Image>(); else child.AddComponent<UnityEngine.UI.Text>();
-                    }
-                    row.AddComponent<CpQuestDetailConditionListCell>();
-                }
-                Resources.Load<GameObject>("UI/QuestField/TresureBoxGetPop").transform.Find("popup").GetComponent<CpFieldGimmickGetItemPopup>();
-                var chara = Resources.Load<GameObject>("FieldCharaObject");
-                typeof(CpCharacterController).GetField("photonview_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(chara.GetComponent<CpCharacterController>(), chara.GetComponent<PhotonView>());
-                chara.GetComponent<CpFieldAIBase>();
-                chara.GetComponent<CpFieldLevelUp>();
-                ((GameObject)Resources.Load("Map/F9402/field")).GetComponent<Pathfinder>().MapEndPosition = new Vector2(10f, 10f);
-                ((GameObject)Resources.Load("Map/F9402/locator")).transform.Find("pl_spawn_001").position = new Vector3(3f, 0f, 4f);
-
-                // the user (its save as the game syncs it) and its own model, as NextScene makes it
-                main.UserInfo.UserId = 77;
-                bool saved = false;
-                Object.FindObjectOfType<CpSaveSyncFsm>().Request((ok, message, data) => saved = ok);
-                CpCharacterModelContainer.Instance.EquipChangeContainer.Add(0);
-                CpCharacterModelContainer.Instance.RequestModelReload();
-                RunUntil(main, null, () => saved && CpCharacterModelContainer.Instance.IsFinishedLoadModel());
-
-                // the content finder's step to the field
-                WorldTable.WorldData world; WorldAreaTable.WorldAreaData area; WorldDungeonTable.WorldDungeonData dungeon;
-                master.FindDungeonId(402, out world, out area, out dungeon);
-                main.BattleSceneInfo.WorldData = world;
-                main.BattleSceneInfo.WorldAreaData = area;
-                main.BattleSceneInfo.WorldDungeonData = dungeon;
-                main.PushScene("ConnectPhoton", new CpConnectPhotonSceneFsm.CpConnectPhotonParamater
-                {
-                    MapAssetID = dungeon.FieldMapAssetId.ToString(), UserName = main.UserInfo.UserName.Value, EndCallback = code => { },
-                    NextState = CpConnectPhotonSceneFsm.NEXT_STATE.ContentFinder, BeforeMapAssetId = dungeon.FieldMapAssetId.ToString(),
-                }, false);
-                Func<List<PhotonServer.SentEvent>> entries = () => PhotonServer.SentEvents.FindAll(e => e.Code == 6 && e.Sender.IsLocal);
-                RunUntil(main, null, () => entries().Count > 0, 600);
+                var master = ToTheField(main, errors);
+                RunUntil(main, null, () => Sent(6).Count > 0, 600);
                 var field = (CpFieldSceneFsm)main.TopScene;
-                var entry = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpInitFieldRequest>((byte[])entries()[0].Content);
+                var entry = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpInitFieldRequest>((byte[])Sent(6)[0].Content);
                 Assert.Equal((402, 9402, 77L, "9402_1000"), (entry.DungeonId, entry.FieldId, entry.UserId, entry.RoomName));
                 Assert.Equal(new Vector2(3f, 4f), entry.InitPosition);
                 RunUntil(main, null, () => false, 20);
                 Assert.Equal("SetupState", StateOf(field));
 
                 // the game's server answers the entry: a refusal has it sent again, an acceptance ends the set-up
-                var server = PhotonServer.JoinRemote(PhotonNetwork.room.Name, "server");
-                Action<bool> answer = result => PhotonServer.RaiseEvent(server, 6, CpPhotonServerRequest.ClassToPack(new CpPhotonServerRequest.CpInitFieldResponse
-                {
-                    Result = result, WinningList = new CpPhotonServerRequest.CpQuestWinning[0], EventScoreTypeList = new CpPhotonServerRequest.EventScoreTypeList[0],
-                }), new RaiseEventOptions { TargetActors = new[] { PhotonNetwork.player.ID } });
-                answer(false);
-                RunUntil(main, null, () => entries().Count == 2, 100);
-                Assert.Equal(2, entries().Count);
+                ServerAnswers(6, Entry(false));
+                RunUntil(main, null, () => Sent(6).Count == 2, 100);
+                Assert.Equal(2, Sent(6).Count);
                 Assert.Equal("SetupState", StateOf(field));
-                answer(true);
+                ServerAnswers(6, Entry(true));
                 RunUntil(main, null, () => StateOf(field) != "SetupState", 600);
                 Assert.Equal("StartState", StateOf(field));
                 var player = field.GetPhotonNetworkManager().my_chara_;
                 Assert.Equal(new Vector3(3f, 0f, 4f), player.transform.position);
                 Assert.Same(field.CameraTarget.transform, field.ThirdpersonCamera.OriginObject);
                 Assert.Equal(player.transform.position, field.CameraTarget.transform.position);
+                Assert.Empty(errors);
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+                CpLuaFileUtility.RemoveLoader(pack);
+                Stop();
+            }
+        }
+
+        // 8. Battle from the field: past the set-up the start overlay opens and closes (as its animation would), and
+        // the field runs. The player meets the map's enemy symbol: the field asks the game's server on the room to join
+        // that symbol's battle, once; the server's answer takes the field into the battle, which loads the user's
+        // character and its ability's action, and runs with the user in the party. Closing the battle's action
+        // container ends its loading thread.
+        [Fact]
+        public void FieldHitOnAnEnemySymbolJoinsItsBattleWhichLoadsTheUsersCharacter()
+        {
+            PhotonServer.Reset();
+            var main = StartGame();
+            var errors = new List<string>();
+            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Exception) errors.Add(text + trace); };
+            Application.logMessageReceived += log;
+            var pack = LuaPack("Field/ini", "local Ini = require 'CpFieldIni'\nfunction Initialize() return Ini.New() end");
+            CpLuaFileUtility.AddLoader(pack);
+            try
+            {
+                var master = ToTheField(main, errors);
+                // the stage overlays (start, clear, failed), each with its animator
+                var effects = (CpStageEffects)typeof(CpFieldSceneFsm).GetField("stage_effect_", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .GetValue(Resources.Load<GameObject>("Scene/Field").GetComponent<CpFieldSceneFsm>());
+                var overlays = new List<GameObject>();
+                foreach (var name in new[] { "start", "clear", "failed" })
+                {
+                    var overlay = new GameObject(name);
+                    overlay.AddComponent<Animator>();
+                    overlays.Add(overlay);
+                }
+                typeof(CpStageEffects).GetField("ui_prefab_list_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(effects, overlays);
+                RunUntil(main, null, () => Sent(6).Count > 0, 600);
+                var field = (CpFieldSceneFsm)main.TopScene;
+                ServerAnswers(6, Entry(true));
+                RunUntil(main, null, () => field.StageEffects.EffectType == 0, 600);
+                var start = GameObject.Find("start(Clone)").GetComponent<Animator>();
+                start.Play("Idle");
+                RunUntil(main, null, () => false, 5);
+                start.Play("CloseEnd");
+                RunUntil(main, null, () => StateOf(field) == "ExecState", 600);
+                Assert.Equal("ExecState", StateOf(field));
+
+                // the player meets the symbol (list index 0, spawned at point 1): a join request, sent once
+                var ai = field.GetPhotonNetworkManager().my_chara_.AI;
+                var hit = (Action<int>)typeof(CpFieldAIBase).GetField("OnHitTrigger", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ai);
+                hit(0);
+                RunUntil(main, null, () => Sent(1).Count > 0, 20);
+                var join = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpJoinBattleSessionRequest>((byte[])Sent(1)[0].Content);
+                Assert.Equal((1, 0), (join.SpawnId, join.JoinType));
+                hit(0);
+                RunUntil(main, null, () => false, 10);
+                Assert.Single(Sent(1));
                 Assert.Empty(errors);
             }
             finally

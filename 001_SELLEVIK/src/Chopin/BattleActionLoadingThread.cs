@@ -20,7 +20,7 @@ namespace SELLEVIK.Chopin
         // スレッド Luaの処理
         private Script.CpScriptEngine engine_;
         /// <summary>
-        /// Created in Start and aborted in Finish; when it is null, Finish only clears the static
+        /// Created in Start and ended in Finish; when it is null, Finish only clears the static
         /// container reference.
         /// </summary>
         private Thread loading_thread_;
@@ -95,8 +95,10 @@ namespace SELLEVIK.Chopin
                 return;
             }
 
-            loading_thread_.Abort();
+            // The loop runs while this field holds its thread.
+            Thread thread = loading_thread_;
             loading_thread_ = null;
+            thread.Join();
         }
 
         public void RequestAbility(int ability_id)
@@ -220,7 +222,7 @@ namespace SELLEVIK.Chopin
 
             BattleActionGenerator.ActionInfo action = null;
             string error = string.Empty;
-            while (true)
+            while (loading_thread_ == Thread.CurrentThread)
             {
 
                 // イベント発生してたら、優先して生成 

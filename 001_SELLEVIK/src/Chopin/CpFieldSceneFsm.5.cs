@@ -557,7 +557,7 @@ namespace SELLEVIK.Chopin
                     if (!do_battle_)
                     {
                         var enemy_id = hit_queue_.Peek();
-                        OnHitTrigger(enemy_id);
+                        OnHitTrigger(enemy_id, 0);
                     }
                     hit_queue_.Clear();
                 }
