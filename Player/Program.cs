@@ -114,8 +114,8 @@ namespace Chopin.Player
         /// <summary>
         /// Scene names whose object holds more than a class named after it: the components the game
         /// takes from that one object (the adventure's story runner beside its scene, found by the
-        /// scene's name; the field's UI camera, found by type; the battle's Lua system and containers
-        /// beside its scene).
+        /// scene's name; the field's UI camera, found by type; the battle's Lua system, containers and
+        /// Photon event handler beside its scene, the action container shared with the field under it).
         /// </summary>
         static readonly Dictionary<string, string[]> SceneObjects = new Dictionary<string, string[]>
         {
@@ -126,7 +126,7 @@ namespace Chopin.Player
                 "SELLEVIK.Chopin.CpBattleLuaMotionContainer", "SELLEVIK.Chopin.CpBattleAudioContainer",
                 "SELLEVIK.Chopin.CpBattleChatController", "SELLEVIK.Chopin.CpBattleTresureCreator",
                 "SELLEVIK.Chopin.CpBattleEncountDataAccessor", "SELLEVIK.Chopin.CpBattleEnemyPartyModelContainer",
-                "SELLEVIK.Chopin.BattleActionContainer" } },
+                "SELLEVIK.Chopin.BattleActionContainer", "SELLEVIK.Chopin.CpBattlePunEvents" } },
         };
 
         /// <summary>

@@ -380,7 +380,7 @@ namespace Chopin.Tests
         }
 
         // The name of the battle's inner state (BattleMainState_*).
-        static string MainState(CpBattleSceneFsm scene)
+        internal static string MainState(CpBattleSceneFsm scene)
         {
             var state = (CpBattleSceneFsm.CpBattleMainState)typeof(CpBattleSceneFsm).GetField("battle_main_state_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene);
             return state?.CurrentState?.GetType().Name;

@@ -328,6 +328,8 @@ namespace Chopin.Tests
         // The start (Boot stopped), with master data tables that hold no rows and the game API in place of the login.
         static CpGameMain StartGame()
         {
+            // a new program: no character models built yet
+            typeof(CpCharacterModelContainer).GetField("instance_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             GameStart.Start();
             EngineHost.RunFrames(3);
             // a new program: the peer looks up this game main's master data (it keeps the first it finds)
@@ -725,8 +727,8 @@ end
             master.WorldEnemyPartyTable.AddData(new WorldEnemyPartyTable.WorldEnemyPartyData { world_enemy_party_group_ = 3, level_ = 2, symbol_ = 5 });
             master.ModelSymbolTable.AddData(new ModelSymbolTable.ModelSymbolData { model_id_ = 5, asset_bundle_name_ = "AssetBundle://symbol", prefab_name_ = "Symbol/s5_LOD.prefab" });
             master.AllSeTable.AddData(new AllSeTable.AllSeData { se_key_ = CpSoundEnum.kSeFieldStartJing, se_path_ = "Resources://Audio/Se/se_quest_start_jingle.akb.bytes" });
-            master.BattleSystemPathTable.AddData(new BattleSystemPathTable.BattleSystemPathData { path_ = "Battle/Character/" });
-            master.BattleSystemPathTable.AddData(new BattleSystemPathTable.BattleSystemPathData { path_ = "Battle/Field/" });
+            master.BattleSystemPathTable.AddData(new BattleSystemPathTable.BattleSystemPathData { path_ = "Resources://Battle/Character/" });
+            master.BattleSystemPathTable.AddData(new BattleSystemPathTable.BattleSystemPathData { path_ = "Resources://Battle/Field/" });
             master.ConstantNumberTable.AddData(new ConstantNumberTable.ConstantNumberData { constant_number_id_ = (int)ConstantNumberTablePeer.KEY.ROOM_PLAYER_MAX, value_ = 4 });
             Mount(master);
             master.InitializeQuest(main.UserInfo);
@@ -780,6 +782,20 @@ end
                 NextState = CpConnectPhotonSceneFsm.NEXT_STATE.ContentFinder, BeforeMapAssetId = dungeon.FieldMapAssetId.ToString(),
             }, false);
             return master;
+        }
+
+        // A panel of the battle UI holding its one component, its lists empty and its prefabs blank.
+        static T Panel<T>() where T : Component
+        {
+            var panel = new GameObject(typeof(T).Name, typeof(RectTransform)).AddComponent<T>();
+            foreach (var field in typeof(T).GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
+            {
+                if (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>) && field.GetValue(panel) == null)
+                    field.SetValue(panel, Activator.CreateInstance(field.FieldType));
+                if (field.Name.EndsWith("prefab_") && typeof(Component).IsAssignableFrom(field.FieldType))
+                    field.SetValue(panel, Resources.Load("UI/Battle/" + field.FieldType.Name, field.FieldType));
+            }
+            return panel;
         }
 
         // The client's requests with this event code to the game's server on the room.
@@ -865,7 +881,10 @@ end
             var errors = new List<string>();
             Application.LogCallback log = (text, trace, type) => { if (type == LogType.Exception) errors.Add(text + trace); };
             Application.logMessageReceived += log;
-            var pack = LuaPack("Field/ini", "local Ini = require 'CpFieldIni'\nfunction Initialize() return Ini.New() end");
+            var pack = LuaPack("Field/ini", "local Ini = require 'CpFieldIni'\nfunction Initialize() return Ini.New() end",
+                "Battle/BindClassHeader", "", "Battle/System/SystemMethod", "",
+                "Battle/Ability/Ability_0101", "function OnUpdate() end",
+                "Battle/System/CalcurateParam", "PhysicalSealStatus, MagicSealStatus, SealActionStatus, IsRemoveDeadStatus, IsSelectTargetByAnyOne, IsSelectTargetFromFriend = {}, {}, {}, {}, {}, {}");
             CpLuaFileUtility.AddLoader(pack);
             try
             {
@@ -881,6 +900,21 @@ end
                     overlays.Add(overlay);
                 }
                 typeof(CpStageEffects).GetField("ui_prefab_list_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(effects, overlays);
+                // the battle's formation 0: one place for each side
+                var formation = ScriptableObject.CreateInstance<CpBattleMapPlaceObject>();
+                formation.AddPlayerPlaceData(new CpBattleMapPlaceObject.PlaceData());
+                formation.AddEnemyPlaceData(new CpBattleMapPlaceObject.PlaceData());
+                Resources.Register("Battle/Field/FieldSet_000", formation);
+                // the battle UI's panels: the enemies' and the party's name plates, the wave count, the cured ailments' icons
+                var battle_ui = (CpBattleUI)typeof(CpBattleSceneFsm).GetField("ui_prefab_", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .GetValue(Resources.Load<GameObject>("Scene/Battle").GetComponent<CpBattleSceneFsm>());
+                typeof(CpBattleUI).GetField("prefab_list_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(battle_ui, new[]
+                    { Panel<CpBattleUIEnemyStatusContainer>().gameObject, Panel<CpBattleUIPlayerStatusContainer>().gameObject, Panel<CpBattleUIChainCount>().gameObject,
+                      Panel<CpBattleUIStatusCloseLabel>().gameObject });
+                // the command UI's window of type A, the ability sheet
+                var command = ((GameObject)typeof(CpBattleUI).GetField("battle_ui_command_prefab_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(battle_ui)).GetComponent<CpBattleUICommandControl>();
+                typeof(CpBattleUICommandControl).GetField("command_prefab_list_", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .SetValue(command, new List<GameObject> { ((Component)Resources.Load("UI/Battle/AbilitySheet", typeof(CpBattleUI).Assembly.GetType("SELLEVIK.Chopin.CpBattleAbilitySheet"))).gameObject });
                 RunUntil(main, null, () => Sent(6).Count > 0, 600);
                 var field = (CpFieldSceneFsm)main.TopScene;
                 ServerAnswers(6, Entry(true));
@@ -903,6 +937,40 @@ end
                 RunUntil(main, null, () => false, 10);
                 Assert.Single(Sent(1));
                 Assert.Empty(errors);
+
+                // the server lets the user into the symbol's battle
+                ServerAnswers(1, new CpPhotonServerRequest.CpJoinBattleSessionResponse
+                {
+                    Result = true, SpawnId = 1, EncountId = 1, PlayerList = new[] { new CpPhotonServerRequest.PlayerList(77, 0, 0) },
+                    VisitedActorList = new long[0], WaveInfo = new CpPhotonServerRequest.BattleSessionResponseWaveInfo { WaveMax = 1 },
+                });
+                // the battle loads the user's character: its looks from the game API, its HP and ability from the server
+                GameStart.GameApi.On<UserDetailRequest, UserDetailResponse>(r => new UserDetailResponse { userList = { new UserDetailUserList { user_id = r.userIdList[0], user_name = "Hero", main_job_id = 1 } } });
+                var battle = Object.FindObjectOfType<CpBattleSceneFsm>();
+                RunUntil(main, null, () => Sent(38).Count > 0 || errors.Count > 0, 300);
+                var setup = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpRequestUserSetUpData>((byte[])Sent(38)[0].Content);
+                Assert.Equal((1, 77L), (setup.SpawnId, setup.UserId));
+                Assert.NotNull(Object.FindObjectOfType<BattleCharaLoader>());
+                ServerAnswers(38, new CpPhotonServerRequest.CpResponseUserSetUpData { SpawnId = 1, UserId = 77, Hp = 120, PhotonID = PhotonNetwork.player.ID, ability_command_id_list_ = new[] { 101 } });
+                RunUntil(main, null, () => BattleTests.MainState(battle) == "BattleMainState_Update" && battle.PartyContainer.GetParty((int)CpBattleSceneFsm.TeamIndex.Player).GetMember().Length > 0 || errors.Count > 0, 300);
+                Assert.Empty(errors);
+                Assert.Equal("BattleMainState_Update", BattleTests.MainState(battle));
+                Assert.Null(Object.FindObjectOfType<BattleCharaLoader>());
+                var hero = Assert.Single(battle.PartyContainer.GetParty((int)CpBattleSceneFsm.TeamIndex.Player).GetMember());
+                var parameter = hero.GetParameter().GetBaseParameter();
+                Assert.Equal((77L, "Hero", 120), (hero.GetID(), parameter.PersonalData.GetName(), (int)parameter.PersonalData.hp_));
+                Assert.Equal(1, parameter.GetAbilityNum());
+                Assert.Equal(101, parameter.GetAbilityData(0).AbilityID);
+                var actions = Object.FindObjectOfType<BattleActionContainer>();
+                Assert.True(actions.IsLoaded(101));
+
+                // closing the battle's action container ends its loading thread
+                var loading = typeof(BattleActionContainer).GetField("thread_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(actions);
+                var thread = (Thread)typeof(BattleActionLoadingThread).GetField("loading_thread_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(loading);
+                Assert.True(thread.IsAlive);
+                Object.Destroy(actions);
+                EngineHost.Frame(0.1f);
+                Assert.False(thread.IsAlive);
             }
             finally
             {

@@ -156,6 +156,12 @@ namespace UnityEngine
                 if (f.DeclaringType.Assembly == typeof(Object).Assembly) continue;
                 var ft = CastType(target.GetType(), f) ?? f.FieldType;
                 var v = f.GetValue(target);
+                // A serializable class of the game's is serialized inline: its references are blanks too.
+                if (v != null && !(v is Object) && !(v is Delegate) && v.GetType().IsSerializable && v.GetType().Assembly == f.DeclaringType.Assembly && depth < 2)
+                {
+                    Fill(v, host, depth + 1);
+                    continue;
+                }
                 if (v != null && !(v is Object o && !o)) continue;
                 object blank = null;
                 if (ft == typeof(string)) blank = "";
