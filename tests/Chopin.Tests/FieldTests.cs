@@ -888,7 +888,7 @@ end
             CpLuaFileUtility.AddLoader(pack);
             try
             {
-                var master = ToTheField(main, errors);
+                ToTheField(main, errors);
                 // the stage overlays (start, clear, failed), each with its animator
                 var effects = (CpStageEffects)typeof(CpFieldSceneFsm).GetField("stage_effect_", BindingFlags.NonPublic | BindingFlags.Instance)
                     .GetValue(Resources.Load<GameObject>("Scene/Field").GetComponent<CpFieldSceneFsm>());
