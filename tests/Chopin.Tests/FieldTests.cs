@@ -391,17 +391,7 @@ namespace Chopin.Tests
         // length, text), given to the game's Lua file loading.
         static CpLuaPackLoader LuaPack(params string[] name_and_text)
         {
-            var mem = new System.IO.MemoryStream();
-            var writer = new System.IO.BinaryWriter(mem);
-            writer.Write(name_and_text.Length / 2);
-            for (int i = 0; i < name_and_text.Length; i += 2)
-            {
-                var text = System.Text.Encoding.UTF8.GetBytes(name_and_text[i + 1]);
-                writer.Write(CpCrc32.Compute(name_and_text[i]));
-                writer.Write(text.Length);
-                writer.Write(text);
-            }
-            return new CpLuaPackLoader(mem.ToArray());
+            return new CpLuaPackLoader(LuaTests.Pack(name_and_text));
         }
 
         // The adventure's runner script (the game's Adventure/main.lua, which no repository holds): it takes the
@@ -711,7 +701,7 @@ end
         // Past the title with what the download would bring given as data (the dungeon 402 on map 9402 with one enemy
         // encounter, the blank art bundles, prefab parts), the user 77 and its model: the content finder's step to the
         // field through ConnectPhoton.
-        static CpMasterData ToTheField(CpGameMain main, List<string> errors)
+        static void ToTheField(CpGameMain main, List<string> errors)
         {
             server_ = null;
             RunUntil(main, null, () => main.TopScene is CpAssetDownloadSceneFsm && errors.Exists(e => e.Contains("CpAesDecryptor")));
@@ -781,7 +771,6 @@ end
                 MapAssetID = dungeon.FieldMapAssetId.ToString(), UserName = main.UserInfo.UserName.Value, EndCallback = code => { },
                 NextState = CpConnectPhotonSceneFsm.NEXT_STATE.ContentFinder, BeforeMapAssetId = dungeon.FieldMapAssetId.ToString(),
             }, false);
-            return master;
         }
 
         // A panel of the battle UI holding its one component, its lists empty and its prefabs blank.
@@ -837,7 +826,7 @@ end
             CpLuaFileUtility.AddLoader(pack);
             try
             {
-                var master = ToTheField(main, errors);
+                ToTheField(main, errors);
                 RunUntil(main, null, () => Sent(6).Count > 0, 600);
                 var field = (CpFieldSceneFsm)main.TopScene;
                 var entry = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpInitFieldRequest>((byte[])Sent(6)[0].Content);

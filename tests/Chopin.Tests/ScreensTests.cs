@@ -456,19 +456,6 @@ namespace Chopin.Tests
             return machine == null ? null : ((System.Type)machine.GetType().GetProperty("CurrentStateType").GetValue(machine))?.Name;
         }
 
-        // The decrypted lua_pack.bin: file count, then per file the CRC32 of its name without ".lua", length, bytes.
-        static byte[] LuaPack(string name, string text)
-        {
-            var stream = new System.IO.MemoryStream();
-            var writer = new System.IO.BinaryWriter(stream);
-            var bytes = System.Text.Encoding.UTF8.GetBytes(text);
-            writer.Write(1);
-            writer.Write(CpCrc32.Compute(name));
-            writer.Write(bytes.Length);
-            writer.Write(bytes);
-            return stream.ToArray();
-        }
-
         // Home started as the title starts it after the login, its startup answered by the game API stand-in, run to Main.
         static CpGameMain OpenHome(out CpLuaPackLoader motion_script, bool to_main = true)
         {
@@ -494,7 +481,7 @@ namespace Chopin.Tests
             Child<Text>(balloon.gameObject, "bargain_tx_var");
             Child<Text>(balloon.gameObject, "bargain_tx2_var");
             // The equipment motion script, as the Lua step unpacks it, and the motion manager the title readies.
-            CpLuaFileUtility.AddLoader(motion_script = new CpLuaPackLoader(LuaPack("Equipment/equipment_motion",
+            CpLuaFileUtility.AddLoader(motion_script = new CpLuaPackLoader(LuaTests.Pack("Equipment/equipment_motion",
                 "function SetupEquipmentMotionEnvironment() end\nfunction GetMotionFileName(kind) return {} end\nfunction SwitchActiveMotion(i) end\n" +
                 "function GetNowWeaponAnimationName(i) return '' end\nfunction UpdateWeaponMotion(t) end\nfunction GetActiveWeightParam() return {} end\n")));
             var motion = Object.FindObjectOfType<CpCharacterMotionManager>();
