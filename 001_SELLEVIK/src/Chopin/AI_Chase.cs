@@ -29,6 +29,7 @@ namespace SELLEVIK.Chopin
         private int limit_;
         
         private float move_speed_ = 6.0f;
+        private float base_move_speed_ = 6.0f;
 
         private Vector3 spawn_position_ = Vector3.zero;
         private Vector3 old_target_position_ = Vector3.zero;
@@ -49,19 +50,13 @@ namespace SELLEVIK.Chopin
             is_player_ = (bool)data[4];
             if (!is_player_)
             {
-                move_speed_ = (int)data[5];
+                base_move_speed_ = (int)data[5];
             }
+            move_speed_ = base_move_speed_;
             target_num_ = (int)data[6];
             do_limit_ = (bool)data[7];
             spawn_position_ = (Vector3)data[8];
             limit_ = (int)data[9];
-
-            // If the target has not moved since the last Init, the path setup below is skipped.
-            // The fields read above are still overwritten.
-            if (target_transform_.position == old_target_position_) return;
-            old_target_position_ = target_transform_.position;
-
-            target_controller_ = target_transform_.gameObject.GetComponent<CpCharacterController>();
 
             if (move_type_ == 2 || move_type_ == 4)
             {
@@ -69,10 +64,17 @@ namespace SELLEVIK.Chopin
             }
             else if (move_type_ == 3)
             {
-                // Repeated Inits with a moved target multiply the speed again only for
-                // non-players, because players keep the previous value.
+                // Each Init starts again from the base speed, so the speed is multiplied
+                // only once.
                 move_speed_ *= 2.5f;
             }
+
+            // If the target has not moved since the last Init, the path setup below is skipped.
+            // The fields read above are still overwritten.
+            if (target_controller_ != null && target_transform_.position == old_target_position_) return;
+            old_target_position_ = target_transform_.position;
+
+            target_controller_ = target_transform_.gameObject.GetComponent<CpCharacterController>();
 
             target_index_ = 0;
             is_searchpath_ = false;
