@@ -30,7 +30,9 @@ namespace SELLEVIK.Chopin
 
         bool is_move_ = true;
 
-        public AI_Move() { }
+        private readonly float player_move_speed_;
+
+        public AI_Move() { player_move_speed_ = move_speed_; }
 
 
         /// <summary>
@@ -48,6 +50,10 @@ namespace SELLEVIK.Chopin
             if (!is_player_)
             {
                 move_speed_ = (int)data[5];
+            }
+            else
+            {
+                move_speed_ = player_move_speed_;
             }
             string trigger_name = data[6] as string;
 
