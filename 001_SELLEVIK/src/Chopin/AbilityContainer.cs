@@ -191,13 +191,13 @@ public class AbilityContainer : CpSaveData {
       return e.EquippedJobIds.Contains(main_job_id);
     });
 
-    // A positive sub job ID makes the result the sub job's abilities only; zero or a negative
-    // value returns the main job's list.
+    // A positive sub job ID adds the sub job's abilities not already in the main job's list; zero
+    // or a negative value returns the main job's list alone.
     if (sub_job_id > 0) {
       List<AbilityInfo> sub_abilities = category_limit_ab_list.FindAll((e) => {
         return e.EquippedJobIds.Contains(sub_job_id);
       });
-      return sub_abilities;
+      main_abilities.AddRange(sub_abilities.FindAll((e) => { return !main_abilities.Contains(e); }));
     }
 
     return main_abilities;
