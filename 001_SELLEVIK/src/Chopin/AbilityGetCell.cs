@@ -107,6 +107,9 @@ namespace SELLEVIK.Chopin
 		private void OnDestroy() {
 			foreach(var pair in se_dic_) {
 				CpAudioController controller = pair.Value;
+				if(controller == null) {
+					continue;
+				}
 				controller.Stop();
 				audio_manager_.Destroy(controller);
 			}
@@ -243,7 +246,7 @@ namespace SELLEVIK.Chopin
 		public void StopSE(string sound_id) {
 			CpAudioController controller;
 			// Stopping a sound that was never played is a no-op.
-			if(!se_dic_.TryGetValue(sound_id, out controller)) {
+			if(!se_dic_.TryGetValue(sound_id, out controller) || controller == null) {
 				return;
 			}
 			controller.Stop();
