@@ -153,6 +153,10 @@ public class AbilityInfo : AbilityInfoBase {
       // Derived from the rise list and max level; it is only recalculated when the ability ID
       // changes.
       MaxLevelExp = AbilityUtil.CalculateExperience(AbilityRiseLevelDataList, MaxLevel);
+      // Resets the stored level and makes the stored experience differ, so the Exp and Level
+      // setters recalculate against the new tables.
+      Level = kInvalidLevel;
+      exp_ = ~exp;
     }
     // Set last so the level is derived from the freshly loaded tables.
     Exp = exp;
