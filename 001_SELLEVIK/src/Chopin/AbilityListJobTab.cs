@@ -42,6 +42,8 @@ namespace SELLEVIK.Chopin {
                 components_.toggle_job_sub.gameObject.SetActive(false);
                 components_.toggle_job_bg.gameObject.SetActive(false);
             } else {
+                components_.toggle_job_sub.gameObject.SetActive(true);
+                components_.toggle_job_bg.gameObject.SetActive(true);
                 path = user_character.SubJob.JobData.ThumbPath; 
                 LoadSprite(path, (Sprite[] sps) => {
                     if (sps != null && sps.Length > 0) {
