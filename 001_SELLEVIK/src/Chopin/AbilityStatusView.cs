@@ -116,6 +116,7 @@ namespace SELLEVIK.Chopin
 		{
 			ui_.ability_basic_panel.Setup(ablity_info);
 			ui_.ability_status_panel.Setup(ablity_info);
+			ui_.parameter_panel.gameObject.SetActive(false);
 
 			ui_.flick_selector.Setup(
 				new List<RectTransform>()
