@@ -210,12 +210,12 @@ namespace SELLEVIK.Chopin
 			}
 			else if( args_.IsEvent(BattleActionGenerator.ActionExecuter.ActionEvent.ELSE))
 			{
-				exec_index_ = GetNextElseOrEnd( exec_index_ , true);
+				exec_index_ = GetNextElseOrEnd( exec_index_ - 1 , true);
 				args_.SetEvent(BattleActionGenerator.ActionExecuter.ActionEvent.NONE);
 			}
 			else if( args_.IsEvent(BattleActionGenerator.ActionExecuter.ActionEvent.END))
 			{
-				exec_index_ = GetNextElseOrEnd( exec_index_ , false);
+				exec_index_ = GetNextElseOrEnd( exec_index_ - 1 , false);
 				args_.SetEvent(BattleActionGenerator.ActionExecuter.ActionEvent.NONE);
 			}
 			
