@@ -28,7 +28,7 @@ namespace SELLEVIK.Chopin
         {
             CpResultUiItem result = FindObjectOfType<CpResultUiItem>();
             if (result == null) { return; }
-            if (!result.activeSelf) { return; }
+            if (!result.gameObject.activeSelf) { return; }
             result.OnClickCloseBtn();
         }
         public override string BotDescription() { return "アドベンチャー自動化"; }
