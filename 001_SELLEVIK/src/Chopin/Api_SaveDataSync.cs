@@ -24,6 +24,7 @@ namespace SELLEVIK.Chopin
 
 		private Queue<ISaveDataSyncCommand> command_queue_;
 		private SaveDataSyncResponse response_;
+		private bool is_canceled_;
 
 		public SaveDataSyncRequest()
 		{
@@ -60,7 +61,13 @@ namespace SELLEVIK.Chopin
 				response_.ImportReflection(response);
 
 				// Cancelling empties the queue, so a step that is still running ends the chain
-				// with a success report.
+				// with a failure report.
+				if (this.is_canceled_)
+				{
+					this.CompleteCallback(false, "canceled", response_);
+					return;
+				}
+
 				if (0 < this.command_queue_.Count)
 				{
 					ExecuteRequest();
@@ -74,6 +81,7 @@ namespace SELLEVIK.Chopin
 
 		public void CancelRequest()
 		{
+			this.is_canceled_ = true;
 			this.command_queue_.Clear();
 		}
 
