@@ -36,21 +36,22 @@ namespace SELLEVIK.Chopin
 			{
 				var chara_list = act.GetCharacterList(data_.target_category_);
 
-				var request = new CpBattleLuaRequest();
-				request.SetSignal("Anime");
-
-				request.AddParam("Anime", "Ability");
 				var slot_index = 0;
 
 				foreach (var chara in chara_list)
 				{
-					// The character is dereferenced here, before the null check below.
+					if (chara == null)
+					{
+						continue;
+					}
+					var request = new CpBattleLuaRequest();
+					request.SetSignal("Anime");
+
+					request.AddParam("Anime", "Ability");
+					// The slot index is looked up in this character's own container.
 					slot_index = chara.GetAbilityContainer().GetAbilityIndex(data_.ability_id_);
 					request.AddParamNumber("Index", slot_index);
-					if (chara != null)
-					{
-						chara.AddRequest(request);
-					}
+					chara.AddRequest(request);
 				}
 				return true;
 			}
