@@ -45,13 +45,12 @@ namespace SELLEVIK.Chopin
 				foreach (var chara in chara_list)
 				{
 					// An event value of 0 sends ID -1; any other value sends the character's own
-					// ID. The ID is added to the same shared request once per character, before
-					// the null check.
+					// ID. The ID is added to the same shared request once per character.
 					if (data_.event_ == 0)
 					{
 						request.AddParamNumber("ID", -1.0f);
 					}
-					else
+					else if (chara != null)
 					{
 						request.AddParamNumber("ID", chara.GetID());
 					}
