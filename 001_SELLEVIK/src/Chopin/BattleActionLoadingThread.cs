@@ -240,7 +240,10 @@ namespace SELLEVIK.Chopin
 
                     // OnFinish is called before the event leaves the queue.
                     event_args.OnFinish(get_event);
-                    request_event_queue_.Dequeue();
+                    lock (request_event_queue_)
+                    {
+                        request_event_queue_.Dequeue();
+                    }
                 }
 
                 // Reqest Ability
@@ -271,7 +274,10 @@ namespace SELLEVIK.Chopin
 
                             // Add throws if the ID is present. This is avoided because only this
                             // thread adds entries and the key was checked just above.
-                            container_.Add(ability_id, action);
+                            lock (container_)
+                            {
+                                container_.Add(ability_id, action);
+                            }
 
                             lua = null;
                         }
@@ -446,7 +452,10 @@ namespace SELLEVIK.Chopin
 
                     // The group is cached even when it holds no actions, and only when the file
                     // loaded.
-                    event_container_.Add(ev.GetEventID(), get_event);
+                    lock (event_container_)
+                    {
+                        event_container_.Add(ev.GetEventID(), get_event);
+                    }
                 }
                 else
                 {
