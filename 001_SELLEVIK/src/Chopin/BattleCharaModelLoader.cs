@@ -568,12 +568,16 @@ namespace SELLEVIK.Chopin
                 user.avatar.sp = chara_info_before.AvatarInfo.SurfacePalette;
                 user.avatar.hp = chara_info_before.AvatarInfo.HairPalette;
                 user.avatar.ep = chara_info_before.AvatarInfo.EyePalette;
-                user.equipmentInfo.he.ueid = chara_info_before.EquipmentInfo.HeadId;
-                user.equipmentInfo.ae.ueid = chara_info_before.EquipmentInfo.ArmorId;
-                user.equipmentInfo.ge.ueid = chara_info_before.EquipmentInfo.GauntletId;
-                user.equipmentInfo.be.ueid = chara_info_before.EquipmentInfo.BootsId;
-                user.equipmentInfo.rw.ueid = chara_info_before.EquipmentInfo.MainWeaponId;
-                user.equipmentInfo.lw.ueid = chara_info_before.EquipmentInfo.ShieldId;
+                // The setter reads the base equipment ids (ei), as the Photon data carries them.
+                CpEquipmentIdInfo equipment_ids = new CpCharaSaveFormatForPhoton(chara_info_before, userinfo.EquipmentContainer).EquipmentIdInfo;
+                user.battleEquipmentInfo.he.ei = equipment_ids.HeadEquipmentId;
+                user.battleEquipmentInfo.ae.ei = equipment_ids.ArmorEquipmentId;
+                user.battleEquipmentInfo.ge.ei = equipment_ids.GauntletEquipmentId;
+                user.battleEquipmentInfo.be.ei = equipment_ids.BootsEquipmentId;
+                user.battleEquipmentInfo.rw.ueid = chara_info_before.EquipmentInfo.MainWeaponId;
+                user.battleEquipmentInfo.rw.ei = equipment_ids.MainWeaponEquipmentId;
+                user.battleEquipmentInfo.lw.ueid = chara_info_before.EquipmentInfo.ShieldId;
+                user.battleEquipmentInfo.lw.ei = equipment_ids.ShieldEquipmentId;
                 response.userList.Add(user);
                 return response;
             }
