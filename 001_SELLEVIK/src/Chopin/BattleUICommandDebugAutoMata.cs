@@ -20,6 +20,7 @@ public class BattleUICommandDebugAutoMata : MonoBehaviour {
 		// The command id comes from the Inspector, so one component can send any request command.
 		req_data.command_id_ = request_command_;
 		req_data.command_data_ = pack_data;
+		SendCommand(req_data);
 	}
 	
 	/*! @brief	BattleLoaderにデータ送信 */
