@@ -16,6 +16,8 @@ public class BattleUICommandDebugLevelValue : BattleUICommandDebugValue {
 	/*! @brief	値加算 */
 	public override void Add(int value) {
 		value_ += value;
+		CalcCommandAbilityRange();
+		UpdateText(value_);
 	}
 	
 	/*! @brief	レンジ計算 */
