@@ -34,6 +34,7 @@ public class BattleUICommandDebugRemoveStatus : MonoBehaviour {
 		CpBattleCommand_DebugRequest.SendData req_data = new CpBattleCommand_DebugRequest.SendData();
 		req_data.command_id_ = (int)DEBUG_COMMAND.RemoveStatus;
 		req_data.command_data_ = pack_data;
+		SendCommand(req_data);
 	}
 
 	/*! @brief	BattleLoaderにデータ送信 */
