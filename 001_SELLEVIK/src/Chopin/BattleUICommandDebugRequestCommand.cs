@@ -18,6 +18,7 @@ public class BattleUICommandDebugRequestCommand : MonoBehaviour {
 		// The command id is taken unchanged from the Inspector value.
 		req_data.command_id_ = request_command_;
 		req_data.command_data_ = pack_data;
+		SendCommand( req_data );
 	}
 	
 	/*! @brief	BattleLoaderにデータ送信 */
