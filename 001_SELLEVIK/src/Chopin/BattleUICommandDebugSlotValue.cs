@@ -8,6 +8,8 @@ public class BattleUICommandDebugSlotValue : BattleUICommandDebugValue {
 	/*! @brief	値加算 */
 	public override void Add(int value) {
 		value_ += value;
+		CalcCommandSlotRange();
+		UpdateText(value_);
 	}
 
 	/*! @brief	レンジ計算 */
