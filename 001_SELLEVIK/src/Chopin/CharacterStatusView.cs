@@ -21,9 +21,12 @@ namespace SELLEVIK.Chopin
                 // 子孫のGameObjectから名前で検索
                 Traverse(this.transform);
             }
-            
-            // Clearing first keeps a repeated Awake from stacking a second listener on each
-            // button.
+        }
+
+        // Runs after Awake and on each reactivation, so the listeners OnDisable removes come back.
+        void OnEnable()
+        {
+            // Clearing first keeps a second listener from stacking on each button.
             eq_btn_arrow_r.onClick.RemoveAllListeners();
             eq_btn_arrow_l.onClick.RemoveAllListeners();
             eq_btn_arrow_r.onClick.AddListener(() => OnClickNext());
