@@ -459,6 +459,8 @@ namespace SELLEVIK.Chopin
 			}
 
 
+			ChatEmoDropComponent source_slot = go_draging_cell.transform.parent.GetComponent<ChatEmoDropComponent>();
+			int source_emo_id = Cell.INVALID_EMO_ID;
 			ChatEmoDragComponent existing_cell = go_slot.GetComponentInChildren<ChatEmoDragComponent>();
 			if (existing_cell != null && drag.Use)
 			{
@@ -468,6 +470,7 @@ namespace SELLEVIK.Chopin
 				if (parent != null && is_empty)
 				{
 					existing_cell.transform.SetParent(parent.gameObject.transform, false);
+					source_emo_id = existing_cell.EmoId;
 				}
 				else
 				{
@@ -512,6 +515,10 @@ namespace SELLEVIK.Chopin
 			{
 				// Any existing entry for the slot is overwritten, and the whole map is written to
 				// PlayerPrefs after every drop.
+				if (source_slot != null && source_slot.Mode == ChatEmoDropComponent.ComponentMode.Favorite)
+				{
+					this.favorite_dic_[source_slot.SlotId] = source_emo_id;
+				}
 				this.favorite_dic_[obj.SlotId] = drag.EmoId;
 
 				this.SaveFavorite();
