@@ -354,10 +354,16 @@ namespace SELLEVIK.Chopin
 			//ability
 			for(var list_index = 0; list_index < 6; list_index++)
 			{
+				// The writer pads the list with a plain -1, which is not an ability record.
+				if (stream.ReadByte() == 0xFF)
+				{
+					continue;
+				}
+				stream.Seek(-1, SeekOrigin.Current);
 				var ability_data	= CpInazumaMsgPack.Unpack<CpBattleCharaParameter.AbilityData>(stream);
 				if (ability_data.AbilityID != -1)
 				{
-					data.AbilityIDList[list_index] = ability_data;
+					data.AbilityIDList.Add(ability_data);
 				}
 			}
 
