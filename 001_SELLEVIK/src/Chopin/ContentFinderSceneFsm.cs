@@ -1356,7 +1356,7 @@ public class ContentFinderSceneFsm : CpSceneBaseWithTitlePanelFsm
 			// continues to ApiJoinPartyState.
 			if(param.NextState == NEXT_STATE.DungeonList) {
 				if (is_host) {
-					Fsm.SendEvent((int)StateEvent.Cancel);
+					Fsm.SendEvent((int)StateEvent.Cancel, true);
 				} else {
 					Fsm.SendEvent((int)StateEvent.Finished);
 				}
@@ -1431,7 +1431,9 @@ public class ContentFinderSceneFsm : CpSceneBaseWithTitlePanelFsm
 
 		private void OnClickOk() {
 			// Resets the description in the join popup when returning after a failed recruit.
-			fsm_.UIJoinPartyPopup.RestDescription();
+			if(fsm_.UIJoinPartyPopup != null) {
+				fsm_.UIJoinPartyPopup.RestDescription();
+			}
 			fsm_.PlaySE(CpSoundEnum.kOkSoundId);
 			fsm_.CommonPopup.OnClickOkEvent -= OnClickOk;
 			fsm_.CommonPopup.Close();
@@ -1685,7 +1687,7 @@ public class ContentFinderSceneFsm : CpSceneBaseWithTitlePanelFsm
 		}
 
 		private void Closed() {
-			fsm_.PreExit(CALLBACK_CODE.Success, -1);
+			fsm_.PreExit(CALLBACK_CODE.Cancel, -1);
 		}
 	}
 
