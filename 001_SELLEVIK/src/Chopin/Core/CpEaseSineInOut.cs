@@ -45,10 +45,10 @@ namespace SELLEVIK.Chopin.Core {
 
             // Time is normalised to 0..2 here. The first half follows a sine and reaches end/2 at
             // t = 1.
-            if ((current_time = current_time / (duration_time / 2.0)) < 1) return end / 2 * Math.Sin(Math.PI * current_time / 2) + start;
+            if ((current_time = current_time / (duration_time / 2.0)) < 1) return end / 2 * (1 - Math.Cos(Math.PI * current_time / 2)) + start;
             // Time is shifted to 0..1 here. t = 0 gives end/2, matching the first half, and t = 1
             // gives end.
-            return -end / 2 * ((Math.Cos(Math.PI * (current_time = current_time - 1) / 2)) - 2) + start;
+            return end / 2 * (Math.Sin(Math.PI * (current_time = current_time - 1) / 2) + 1) + start;
         }
         
         /**
