@@ -218,14 +218,15 @@ namespace SELLEVIK.Chopin.Core
 			// A second Play while running is ignored, so the start time is not reset mid-run.
 			if( this.Status == CpTweenStatus.Running ) return;
 			if( tween_object_ == null || ease_object_ == null ) return;
-			if( offset_time < 0 ) offset_time = 0;
+			// A resume keeps a negative offset, so a tween paused inside its delay waits out the rest.
+			if( offset_time < 0 && this.Status != CpTweenStatus.Pausing ) offset_time = 0;
 			// This must be read before enabled is set below, because setting it turns Status into
 			// Running.
 			bool is_resume = this.Status == CpTweenStatus.Pausing;
 			// The start is moved back by the offset and forward by the delay. For example,
 			// Time.time 10, offset 0.5 and delay 2 give a start of 11.5, so the elapsed time stays
 			// negative for 1.5 seconds.
-			start_time_ = Time.time - offset_time + delay_time_;
+			start_time_ = Time.time - offset_time + (is_resume ? 0.0f : delay_time_);
 			this.enabled = true;
 			// On resume, StartTween and the start event are skipped, so a listener sees one start
 			// per run.
@@ -294,16 +295,16 @@ namespace SELLEVIK.Chopin.Core
 			if( loop_type_ == CpTweenLoopType.PingPong )
 			{
 				// 2周目になったら0に戻して処理を止める
-				if( t >= 2.0f )
+				if( t >= 2.0f * duration_time_ )
 				{
 					t = 0.0f;
 				}else{
 					// 折り返しであれば戻す
-					if( t > 1f ) t = 1.0f-Mathf.Clamp(t, 0.0f, 2.0f) % 1.0f;
+					if( t > duration_time_ ) t = duration_time_ - Mathf.Clamp(t, 0.0f, 2.0f * duration_time_) % duration_time_;
 				}
 			}else if( loop_type_ == CpTweenLoopType.Loop ){
 				// ループ（普通に1からセットする）
-				if( t > 1.0f ) t %= 1.0f;
+				if( t > duration_time_ ) t %= duration_time_;
 			}
 			
 			// 遅延時間が指定されていたら、遅れて発火させる
@@ -329,7 +330,7 @@ namespace SELLEVIK.Chopin.Core
 			}
 			
 			// 折り返しであり、２周したら終わる
-			if( Time.time - start_time_ >= 2.0f && loop_type_ == CpTweenLoopType.PingPong )
+			if( Time.time - start_time_ >= 2.0f * duration_time_ && loop_type_ == CpTweenLoopType.PingPong )
 			{
 				this.enabled = false;
 				// コンプリートのイベントを送出します。
