@@ -242,7 +242,9 @@ namespace SELLEVIK.Chopin.Core
 		static PackFormat GetPackFormat( Stream stream, out sbyte param )
 		{
 			param = 0;
-			var format = (byte)stream.ReadByte();
+			var read_byte = stream.ReadByte();
+			if( read_byte < 0 ) throw new EndOfStreamException( "CpInazumaMsgPack: Unexpected end of stream." );
+			var format = (byte)read_byte;
 
 			// Top three bits 110 cover 0xC0-0xDF, whose byte value is used directly as the
 			// PackFormat, so this test must stay ahead of the fix-range tests below.
@@ -254,7 +256,7 @@ namespace SELLEVIK.Chopin.Core
 			else if( (format >> 5) == 0x05  ) { param = (sbyte)(format & 0x1F); return PackFormat.FixStr;    } // StringFormat
 
 			// Bytes that match no branch, such as 0xE0-0xFF that fail the first test, fall through
-			// to NeverUsed; at end of stream ReadByte gives -1, which casts to 0xFF.
+			// to NeverUsed; the end of the stream throws before any test.
 			return PackFormat.NeverUsed;
 		}
 
@@ -697,7 +699,7 @@ namespace SELLEVIK.Chopin.Core
 			// A missing file gives default(T) instead of an exception.
 			if( !System.IO.File.Exists( file_path ) ) return default(T);
 
-			var fs  = new FileStream( file_path, System.IO.FileMode.Open );
+			var fs  = new FileStream( file_path, System.IO.FileMode.Open, System.IO.FileAccess.Read );
 			var ret = Unpack<T>( fs );
 			fs.Close();
 			return ret;
@@ -717,7 +719,7 @@ namespace SELLEVIK.Chopin.Core
 			var in_info = new CpSerializeInfo();
 			// Types that analyze as records are read as user data before any format byte is taken,
 			// since UnpackUserData reads the header itself.
-			if( Analyze( type, ref in_info ) ) return UnpackUserData( stream, ref in_info );
+			if( Nullable.GetUnderlyingType( type ) == null && Analyze( type, ref in_info ) ) return UnpackUserData( stream, ref in_info );
 
 			sbyte param = 0;
 			PackFormat format = GetPackFormat( stream, out param );
@@ -807,7 +809,7 @@ namespace SELLEVIK.Chopin.Core
 				var key   = Unpack( stream, result_key_type );
 				var value = Unpack( stream, result_value_type );
 				// Duplicate keys in the data make Add throw an ArgumentException.
-				result.Add( key, value );
+				result.Add( CastPrimitive( key, Type.GetTypeCode( result_key_type ) ), CastPrimitive( value, Type.GetTypeCode( result_value_type ) ) );
 			}
 			return result;
 		}
@@ -838,7 +840,7 @@ namespace SELLEVIK.Chopin.Core
 			// The record type needs a public parameterless constructor for
 			// Activator.CreateInstance.
 			var result = Activator.CreateInstance( info.DataType );
-			if( IsMapFormat( format ) ) 
+			if( (int)pack_mode_ != 0 && IsMapFormat( format ) ) 
 			{
 				int length = ReadLength( stream, format, param );
 				for( int i = 0; i < length; i++ ) 
@@ -861,10 +863,10 @@ namespace SELLEVIK.Chopin.Core
 
 					try
 					{
-						var type_code = Type.GetTypeCode( field_info.FieldInfo.FieldType );
+						var type_code = Type.GetTypeCode( Nullable.GetUnderlyingType( field_info.FieldInfo.FieldType ) ?? field_info.FieldInfo.FieldType );
 	
 						var unpack_data = Unpack( stream, field_info.FieldInfo.FieldType );
-						field_info.FieldInfo.SetValue( result, CastPrimitive( unpack_data, type_code ) );
+						field_info.FieldInfo.SetValue( result, unpack_data == null ? null : CastPrimitive( unpack_data, type_code ) );
 					}
 					catch(FormatException e )
 					{
@@ -878,13 +880,11 @@ namespace SELLEVIK.Chopin.Core
 				}
 				return result;
 			}
-			else if( IsArrayFormat( format ) ) 
+			else if( (int)pack_mode_ != 0 && IsArrayFormat( format ) ) 
 			{
-				// An array header is skipped by its length field and the record is read again;
-				// with FixArray nothing extra is skipped, and the next byte is then taken as the
-				// record's own header.
+				// An array header is skipped by its length field and the field values that follow
+				// are read by position below.
 				stream.Seek( GetNeedNextSize( format, param ), SeekOrigin.Current );
-				return UnpackUserData( stream, ref info );
 			}
 			else
 			{
@@ -894,17 +894,17 @@ namespace SELLEVIK.Chopin.Core
 				// A Nil header makes the whole record null, and the instance made above is
 				// dropped.
 				if( format == PackFormat.Nil ) return null;
-
-				for( int i = 0; i < info.FieldList.Count; i++ ) 
-				{
-					var field_info = info.FieldList[ i ].FieldInfo;
-					var data = Unpack( stream, field_info.FieldType );
-					// Null fields keep the value given by the constructor.
-					if( data == null ) continue;
-					field_info.SetValue( result, Convert.ChangeType( data, field_info.FieldType ) );
-				}
-				return result;
 			}
+
+			for( int i = 0; i < info.FieldList.Count; i++ ) 
+			{
+				var field_info = info.FieldList[ i ].FieldInfo;
+				var data = Unpack( stream, field_info.FieldType );
+				// Null fields keep the value given by the constructor.
+				if( data == null ) continue;
+				field_info.SetValue( result, Convert.ChangeType( data, Nullable.GetUnderlyingType( field_info.FieldType ) ?? field_info.FieldType ) );
+			}
+			return result;
 		}
 
 
