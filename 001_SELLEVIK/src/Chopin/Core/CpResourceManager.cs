@@ -477,7 +477,14 @@ namespace SELLEVIK.Chopin.Core
                 return;
             }
             resource_cache_.Clear(uri);
-            assetbundle_cache_.Close(uri);
+            CpResourceURI uri_object = new CpResourceURI(uri);
+            if (uri_object.IsValid &&
+                (uri_object.StorageType == CpResourceStorageType.AssetBundle ||
+                 uri_object.StorageType == CpResourceStorageType.CompAssetBundle ||
+                 uri_object.StorageName == "AssetBundleS"))
+            {
+                assetbundle_cache_.Close(CreateAssetBundlePath(uri_object.PackageName));
+            }
         }
         /// <summary>
         /// 全てのリソースのアンロード
