@@ -111,14 +111,14 @@ namespace SELLEVIK.Chopin.Core
 			//*
 			//* クラス名を CRC32 に変換
 			//*
-			var crc = CpCrc32.Compute(type.Name);
+			var crc = CpCrc32.Compute(type.AssemblyQualifiedName ?? type.ToString());
 
 			//*
 			//* CRC32 値から、既に情報を保持しているどうかチェック
 			//*
 			RpTypeInfo info = null;
 			// Basic types returned null above and are never cached; other types are analysed once
-			// and served from this map afterwards, keyed by the CRC32 of the type's simple Name.
+			// and served from this map afterwards, keyed by the CRC32 of the type's assembly-qualified name.
 			if (type_list_.TryGetValue(crc, out info))
 			{
 				return info;
@@ -186,7 +186,7 @@ namespace SELLEVIK.Chopin.Core
 				info[CpCrc32.Compute(field_info.Name)] = data;
 			}
 
-			return ret;
+			return info;
 		}
 	}
 }
