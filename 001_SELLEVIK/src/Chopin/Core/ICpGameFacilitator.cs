@@ -471,6 +471,13 @@ namespace SELLEVIK.Chopin.Core
 				// current scene in place.
 				var top_scene = facilitator_.TopScene;
 
+				if (top_scene == null)
+				{
+					is_complete_ = true;
+					facilitator_.PushTopScene(facilitator_.CreateScene(scene_object, start_param_));
+					yield break;
+				}
+
 				// Destroyイベントを送る.
 
 				top_scene.SendEvent((int)StateEvent.Destroy, null);
@@ -500,11 +507,11 @@ namespace SELLEVIK.Chopin.Core
 
 				// 次のシーンを起動してスタック にプッシュします.
 
-				facilitator_.PushTopScene(facilitator_.CreateScene(scene_object, start_param_));
-
 				// 完了フラグを立てます.
 
 				is_complete_ = true;
+
+				facilitator_.PushTopScene(facilitator_.CreateScene(scene_object, start_param_));
 			}
 
 			#endregion
@@ -688,9 +695,9 @@ namespace SELLEVIK.Chopin.Core
 
 				// 次のシーンを起動してスタックにプッシュします.
 
-				facilitator_.PushTopScene(facilitator_.CreateScene(scene_object, start_param_));
 				// No yield follows the load, so the whole push finishes inside Start.
 				is_complete_ = true;
+				facilitator_.PushTopScene(facilitator_.CreateScene(scene_object, start_param_));
 			}
 			private ICpGameFacilitator facilitator_;
 
@@ -799,11 +806,11 @@ namespace SELLEVIK.Chopin.Core
 
 				// 次のシーンを起動してスタック にプッシュします.
 
-				facilitator_.PushTopScene(facilitator_.CreateScene(scene_object, start_param_));
-
 				// 完了フラグを立てます.
 
 				is_complete_ = true;
+
+				facilitator_.PushTopScene(facilitator_.CreateScene(scene_object, start_param_));
 			}
 
 			#endregion
