@@ -191,20 +191,14 @@ namespace SELLEVIK.Chopin
             btn_ok_var.onClick.AddListener(OnClickOk);
             mBaseCell.ThumbBgBtn.onClick.AddListener(OnClickBase);
 
-            LongTapHandler component = mBaseCell.ThumbBgBtn.GetComponent<LongTapHandler>() as LongTapHandler;
-            if (component == null) {
-                component = mBaseCell.ThumbBgBtn.gameObject.AddComponent<LongTapHandler>() as LongTapHandler;
-                component.SetUp(OnLongClickBase, 0.5f, false);
-            }
+            LongTapHandler component = mBaseCell.ThumbBgBtn.gameObject.AddComponent<LongTapHandler>() as LongTapHandler;
+            component.SetUp(OnLongClickBase, 0.5f, false);
 
             //素材が装備されている場合
             if (pMaterial != null) {
                 // The material icon gets a long-press handler only when a material is present.
-                component = mMaterialCell.ThumbBgBtn.GetComponent<LongTapHandler>() as LongTapHandler;
-                if (component == null) {
-                    component = mMaterialCell.ThumbBgBtn.gameObject.AddComponent<LongTapHandler>() as LongTapHandler;
-                    component.SetUp(OnLongClickMaterialEquip, 0.5f, false);
-                }
+                component = mMaterialCell.ThumbBgBtn.gameObject.AddComponent<LongTapHandler>() as LongTapHandler;
+                component.SetUp(OnLongClickMaterialEquip, 0.5f, false);
             }
 
             mMaterialArea.OnLongTapMateria = OnLongClickMaterial;
