@@ -126,7 +126,7 @@ namespace SELLEVIK.Chopin
             // ポップ情報
             var _before = job_ability_info;
             // The preview is the next level: a level 3 ability shows level 4 as the result.
-            var _after = new JobAbilityInfo(job_ability_info.JobAbilityId, _before.Level + 1);
+            var _after = job_ability_info != null ? new JobAbilityInfo(job_ability_info.JobAbilityId, _before.Level + 1) : null;
 
             // アビリティ情報
             if (job_ability_info != null && job_ability_info.AbilityData != null)
@@ -183,8 +183,11 @@ namespace SELLEVIK.Chopin
             has_meripo_var.text = user_info.UserMeritPoint.Value.ToString();
 
             // 消費メリポ取得
-            var _table = MeripoConsumeTablePeer.GetMeripoConsumeDataByGroupStage(job_ability_info.JobAbilityData.MeripoConsumeGroup, _before.Level);
-            need_meripo_var.text = _table.MeripoNumber.ToString();
+            if (job_ability_info != null)
+            {
+                var _table = MeripoConsumeTablePeer.GetMeripoConsumeDataByGroupStage(job_ability_info.JobAbilityData.MeripoConsumeGroup, _before.Level);
+                need_meripo_var.text = _table.MeripoNumber.ToString();
+            }
 
             // Listeners are removed before they are added, so repeated SetUp calls do not stack
             // handlers.
