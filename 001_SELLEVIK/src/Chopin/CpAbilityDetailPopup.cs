@@ -283,7 +283,7 @@ public class CpAbilityDetailPopup : CpApplicationPopupUIBase {
 
     /// <summary>
     /// Lists only actions with ActionType 4. The table view is created asynchronously once; later
-    /// calls just repaint it against the refreshed ability_action_.
+    /// calls rebuild its cells against the refreshed ability_action_.
     /// </summary>
     private void SetBuff(AbilityInfoBase ability_status) {
 
@@ -293,11 +293,13 @@ public class CpAbilityDetailPopup : CpApplicationPopupUIBase {
             ui_.adpp_buff.gameObject.SetActive(false);
             return;
         }
+        ui_.adpp_buff.gameObject.SetActive(true);
 
-        // A repaint does not change the cell count, so a later level with a different buff count
-        // keeps the old number of cells.
+        // The cells are rebuilt so a later level with a different buff count gets the matching
+        // number of cells.
         if (ui_.buff_table_view != null) {
-            ui_.buff_table_view.RepaintAllCell();
+            ui_.buff_table_view.ClearCell();
+            ui_.buff_table_view.AddCell(ability_action_.Count, false, 0.0f);
             return;
         }
 
