@@ -385,7 +385,14 @@ namespace SELLEVIK.Chopin
                 // rewired afterwards, so the user can retry or cancel.
                 if (_res.result != 0)
                 {
-                    scene_.ShowCommonPopS1Btn(_res.detail, AddConfirmPopEvent);
+                    if (scene_.JobAbility.AbilityType == (int)EnumDefine.JOB_ABILITY_TYPE.MYTHIC)
+                    {
+                        scene_.ShowCommonPopS1Btn(_res.detail, AddMythicConfirmPopEvent);
+                    }
+                    else
+                    {
+                        scene_.ShowCommonPopS1Btn(_res.detail, AddConfirmPopEvent);
+                    }
                     return;
                 }
 
