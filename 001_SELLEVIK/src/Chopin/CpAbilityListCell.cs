@@ -24,6 +24,9 @@ namespace SELLEVIK.Chopin
 		/// アイテム番号の設定先. CaptainAbilityはCromemoryEquipmentよりもセル数が多く、この番号に差がある。
 		protected int index00_ = kNotSetting;
 
+		/// Layout毎に増やす番号. 古い非同期要求の結果を見分けるために使う。
+		protected int layout_serial_ = 0;
+
 		public event System.Action<int> OnTapCell = null;
 		public event System.Action<int> OnLongTapCell = null;
 
@@ -96,13 +99,14 @@ namespace SELLEVIK.Chopin
 		public override void Layout()
 		{
 			// Image
+			int serial = ++layout_serial_;
 			abilitylist_cell_binder_.SetEquipBGIcon( itemlist_controller_.GetPositionBGIcon( index00_ ) );
 			// Shows the null sprite first, so a recycled cell never shows the previous row's
 			// thumbnail while the new one loads.
 			abilitylist_cell_binder_.SetEquipmentIcon( itemlist_controller_.GetNullSprite() );
 			// Asynchronous request. The callback may arrive after the cell has been reused or
 			// hidden.
-			itemlist_controller_.RequestEquipmentThumbnail( index00_, OnComplete_ThumbnailIcon );
+			itemlist_controller_.RequestEquipmentThumbnail( index00_, ( s, d ) => { if (serial == layout_serial_) OnComplete_ThumbnailIcon( s, d ); } );
 			abilitylist_cell_binder_.SetEquipAttributeIcon( itemlist_controller_.GetAttributeIcon( index00_ ) );
 			abilitylist_cell_binder_.SetEquipPositionIcon( itemlist_controller_.GetPositionIcon( index00_ ) );
 
@@ -111,7 +115,7 @@ namespace SELLEVIK.Chopin
 			abilitylist_cell_binder_.SetAbility1Icon( itemlist_controller_.GetNullSprite() );
 			// The icon is still requested when the row is hidden, because the id test above does
 			// not gate this call.
-			itemlist_controller_.RequestAbilityIcon( cell_param_info_.AbilityStatusId1, OnComplete_Ability1Icon );
+			itemlist_controller_.RequestAbilityIcon( cell_param_info_.AbilityStatusId1, ( s, d ) => { if (serial == layout_serial_) OnComplete_Ability1Icon( s, d ); } );
 			abilitylist_cell_binder_.SetAbility1Level( cell_param_info_.AbilityLevel1 );
 			abilitylist_cell_binder_.SetAbility1Name( cell_param_info_.AbilityName1 );
 			abilitylist_cell_binder_.SetAbility1Description( cell_param_info_.AbilityDescription1 );
@@ -119,7 +123,7 @@ namespace SELLEVIK.Chopin
 			// ability2
 			abilitylist_cell_binder_.SetAbility2( 0 < cell_param_info_.AbilityId2 );
 			abilitylist_cell_binder_.SetAbility2Icon( itemlist_controller_.GetNullSprite() );
-			itemlist_controller_.RequestAbilityIcon( cell_param_info_.AbilityStatusId2, OnComplete_Ability2Icon );
+			itemlist_controller_.RequestAbilityIcon( cell_param_info_.AbilityStatusId2, ( s, d ) => { if (serial == layout_serial_) OnComplete_Ability2Icon( s, d ); } );
 			abilitylist_cell_binder_.SetAbility2Level( cell_param_info_.AbilityLevel2 );
 			abilitylist_cell_binder_.SetAbility2Name( cell_param_info_.AbilityName2 );
 			abilitylist_cell_binder_.SetAbility2Description( cell_param_info_.AbilityDescription2 );
@@ -133,7 +137,7 @@ namespace SELLEVIK.Chopin
 		private void OnComplete_ThumbnailIcon( Sprite sprite, object user_data )
 		{
 			// Skips late results that arrive while the cell is inactive. A result for a different
-			// row on a reused, active cell is not filtered out.
+			// row on a reused, active cell is filtered out in Layout.
 			if (this.gameObject.activeSelf && null != sprite) {
 				abilitylist_cell_binder_.SetEquipmentIcon( sprite );
 			}
