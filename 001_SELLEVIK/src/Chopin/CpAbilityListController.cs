@@ -368,6 +368,16 @@ namespace SELLEVIK.Chopin
 				return null;
 			}
 			cell00.ScrollRectScript = scroll_rect_script_;
+			cell00.OnTapCell -= OnCellTaped;
+			cell00.OnTapCell += OnCellTaped;
+			cell00.OnLongTapCell -= OnCellLongTaped;
+			cell00.OnLongTapCell += OnCellLongTaped;
+			cell00.OnLongTapEquipment -= OnLongTapped_Equipment;
+			cell00.OnLongTapEquipment += OnLongTapped_Equipment;
+			cell00.OnLongTapAbility1 -= OnLongTapped_Ability1;
+			cell00.OnLongTapAbility1 += OnLongTapped_Ability1;
+			cell00.OnLongTapAbility2 -= OnLongTapped_Ability2;
+			cell00.OnLongTapAbility2 += OnLongTapped_Ability2;
 			// Converts a row to its first item index. For example, row 3 at 1 per line gives item
 			// 3.
 			int index01 = index * kNumberOfIconsInLine;
