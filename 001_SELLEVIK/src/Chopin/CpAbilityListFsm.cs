@@ -47,6 +47,8 @@ namespace SELLEVIK.Chopin
         private bool is_requesting_;
         // サムネイルロード数
         private int thumbnail_load_count_;
+        // サムネイルロード要求の世代
+        private int load_generation_;
 
         //--------------------------------
         // Public functions.
@@ -358,7 +360,14 @@ namespace SELLEVIK.Chopin
 
                 CpBaseItemThumbnailInfo info = queue_load_thumbnail_.Peek();
 
-                LoadSprite(info.ResourceURI, OnCompleteLoad_Sprite);
+                int generation = load_generation_;
+                LoadSprite(info.ResourceURI, (array_sprite) =>
+                {
+                    if (generation == load_generation_)
+                    {
+                        OnCompleteLoad_Sprite(array_sprite);
+                    }
+                });
             }
         }
 
@@ -392,6 +401,7 @@ namespace SELLEVIK.Chopin
         public void ClearThmbnailLoadRequestAll()
         {
             queue_load_thumbnail_.Clear();
+            load_generation_++;
             is_requesting_ = false;
         }
 
