@@ -126,8 +126,9 @@ namespace SELLEVIK.Chopin {
 
             if (null != tweenCompleteCallback_)
             {
-                tweenCompleteCallback_();
+                System.Action callback = tweenCompleteCallback_;
                 tweenCompleteCallback_ = null;
+                callback();
             }
         }
 
