@@ -17,6 +17,10 @@ namespace SELLEVIK.Chopin
 		/// </summary> 
 		private bool is_loading_ = false;
 		/// <summary>
+		/// ロード中の件数
+		/// </summary> 
+		private int loading_count_ = 0;
+		/// <summary>
 		/// ロード済みの音声コントローラー
 		/// </summary> 
 		private Dictionary<string, CpAudioController> controller_dic_ = new Dictionary<string, CpAudioController>();
@@ -64,8 +68,9 @@ namespace SELLEVIK.Chopin
 			if (controller_dic_.ContainsKey(file_name) == false)
 			{
 				string bgm_path = GetGameMain().MasterData.GetBgmUriPath(name);
-				// One shared flag rather than a counter: with two loads in flight, the first
-				// callback clears it while the second is still pending.
+				// A counter backs the flag, so it stays set until every load in flight has
+				// completed or failed.
+				loading_count_++;
 				is_loading_ = true;
 				// The category id travels as user data and comes back in OnAudioLoadSuccess, which
 				// unboxes it as uint.
@@ -82,6 +87,7 @@ namespace SELLEVIK.Chopin
 			if (controller_dic_.ContainsKey(file_name) == false)
 			{
 				string se_path = GetGameMain().MasterData.GetSeUriPath(name);
+				loading_count_++;
 				is_loading_ = true;
 				GetAudioManager().Load(se_path, category_id, this);
 			}
@@ -332,14 +338,18 @@ namespace SELLEVIK.Chopin
 			// This cast holds only for loads started by LoadBgm or LoadSe, which pass a uint
 			// category id.
 			uint category_id = (uint)user_data;
-			var controller = GetAudioManager().Create(audio_name, category_id);
-			if (controller != null)
+			// When two loads of one key were started before either finished, only the first
+			// completion creates and stores a controller.
+			if (controller_dic_.ContainsKey(audio_name) == false)
 			{
-				// Dictionary.Add throws if the same name completes twice, for example when two
-				// loads of one key were started before either finished.
-				controller_dic_.Add(audio_name, controller);
+				var controller = GetAudioManager().Create(audio_name, category_id);
+				if (controller != null)
+				{
+					controller_dic_.Add(audio_name, controller);
+				}
 			}
-			is_loading_ = false;
+			loading_count_--;
+			is_loading_ = loading_count_ > 0;
 		}
 
 		/// <summary>
@@ -348,7 +358,8 @@ namespace SELLEVIK.Chopin
 		public void OnAudioLoadFailed(string uri, object user_data)
 		{
 			// On failure nothing is stored, so a later Load call for that key will try again.
-			is_loading_ = false;
+			loading_count_--;
+			is_loading_ = loading_count_ > 0;
 		}
 		#endregion
 	}
