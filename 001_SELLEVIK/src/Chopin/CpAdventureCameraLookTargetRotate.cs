@@ -66,7 +66,7 @@ namespace SELLEVIK.Chopin
             this.from_distance_ = Get2XZPointDistance(camera_.transform.position, target);
             this.to_distance_ = this.from_distance_ + add_distance;
             // Only the yaw of the look rotation is kept as the start angle.
-            this.from_angle_ = GetDistanseAngle(target,camera_.transform.position ,from_distance_).y;
+            this.from_angle_ = GetDistanseAngle(target,camera_.transform.position ,from_distance_).eulerAngles.y;
             this.to_angle_ = from_angle_ + add_angle;
             from_y_ = camera_.transform.position.y;
             to_y_ = camera_.transform.position.y + add_y;
@@ -119,10 +119,10 @@ namespace SELLEVIK.Chopin
 
         public Vector3 GetAngleDistanseXZ (Vector3 tpos, Vector3 pos, float angle, float distance){
 
-            // Places the camera at angle degrees around the target with cos on X and sin on Z,
+            // Places the camera behind the target along the look yaw (angle degrees from +Z), sin on X and cos on Z,
             // using the interpolated height y_ instead of pos.y.
-            float dx = Mathf.Cos((float)angle * Mathf.PI / (float)180) * (float)distance;
-            float dz = Mathf.Sin((float)angle * Mathf.PI / (float)180) * (float)distance;
+            float dx = -Mathf.Sin((float)angle * Mathf.PI / (float)180) * (float)distance;
+            float dz = -Mathf.Cos((float)angle * Mathf.PI / (float)180) * (float)distance;
 
             Vector3 a_pos = pos;
             a_pos.x = tpos.x + dx;
