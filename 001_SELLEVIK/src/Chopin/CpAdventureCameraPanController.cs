@@ -36,6 +36,7 @@ namespace SELLEVIK.Chopin
 
             if (sec <= 0)
             {
+                Stop();
                 angle.y = to_pna_euler_angle;
                 camera_.transform.rotation = Quaternion.Euler(angle);
                 if( null != callback ) { callback(); }
