@@ -35,6 +35,7 @@ namespace SELLEVIK.Chopin
 
             if (sec <= 0)
             {
+                Stop();
                 angle.x = to_pna_euler_angle;
                 camera_.transform.rotation = Quaternion.Euler(angle);
                 if( null != callback ) { callback(); }
@@ -49,10 +50,10 @@ namespace SELLEVIK.Chopin
             }
 
             callback_ = callback;
-            // Unity returns X in 0 to 360, so a tilt written as -10 from 350 sweeps 360 degrees
-            // minus the gap instead of the short way.
+            // Unity returns X in 0 to 360, so the target is taken along the short way
+            // from the current angle.
             from_tilt_euler_angle_ = angle.x;
-            to_tilt_euler_angle_ = to_pna_euler_angle ;
+            to_tilt_euler_angle_ = from_tilt_euler_angle_ + Mathf.DeltaAngle(from_tilt_euler_angle_, to_pna_euler_angle);
 
             CpGalsalorTweenValueTo tw = new CpGalsalorTweenValueTo();
             tw.From = 0;
@@ -69,11 +70,12 @@ namespace SELLEVIK.Chopin
 
         public void OnTweenComplete(CpGalsalorTween context)
         {
-            // Cleared after firing so a reused tween cannot call it twice.
+            // Cleared before firing so a reused tween cannot call it twice.
             if( null != callback_ )
             {
-                callback_();
+                System.Action cb = callback_;
                 callback_ = null;
+                cb();
             }
         }
         public void OnTweenPause(CpGalsalorTween context){}
