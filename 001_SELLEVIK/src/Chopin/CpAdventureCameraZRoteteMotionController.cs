@@ -35,6 +35,7 @@ namespace SELLEVIK.Chopin
 
             if (sec <= 0)
             {
+                Stop();
                 angle.z = to_euler_angle;
                 camera_.transform.rotation = Quaternion.Euler(angle);
                 if( null != callback ) { callback(); }
@@ -68,11 +69,12 @@ namespace SELLEVIK.Chopin
 
         public void OnTweenComplete(CpGalsalorTween context)
         {
-            // Cleared after firing so a reused tween cannot call it twice.
+            // Cleared before firing so a reused tween cannot call it twice.
             if( null != callback_ )
             {
-                callback_();
+                System.Action cb = callback_;
                 callback_ = null;
+                cb();
             }
         }
         public void OnTweenPause(CpGalsalorTween context){}
