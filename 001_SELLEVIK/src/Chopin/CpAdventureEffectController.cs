@@ -148,19 +148,21 @@ namespace SELLEVIK.Chopin
 				return;
 			}
 
-			// The counter is never reset here, so a second LoadEffect call counts on from the
-			// previous total and may never equal the new list's Count.
+			// The counter is reset here, so each LoadEffect call counts its own list from zero.
+			load_complete_counter_ = 0;
 			effect_id_request_list_ = effect_id_list;
 
 			for ( int i = 0; i < effect_id_request_list_.Count; ++i ) {
 				int effect_id = effect_id_request_list_[i];
 
 				var effect_table_data = AdvEffectTablePeer.GetByPk(effect_id);
-				// IDs with no table row issue no load and therefore never count as complete, so
-				// LoadComplete cannot fire for a list containing one.
+				// IDs with no table row issue no load and count as complete at once, so
+				// LoadComplete can still fire for a list containing one.
 				if ( null != effect_table_data ) {
 					string effect_uri = effect_table_data.AssetbundlePath;
 					this.resource_manager_.LoadAsync<GameObject>( effect_uri, new EffectLoadInfo( effect_id, effect_table_data.AdvEffectCategory, effect_uri ), this );
+				} else {
+					CountLoadComplete();
 				}
 			}
 		}
@@ -293,14 +295,14 @@ namespace SELLEVIK.Chopin
 			GameObject effect_object = effect_dic_[ effect_id ];
 			// Speed is applied to every particle system and animator under the effect so all parts
 			// stay in step.
-			ParticleSystem[] list = effect_object.GetComponentsInChildren<ParticleSystem>();
+			ParticleSystem[] list = effect_object.GetComponentsInChildren<ParticleSystem>( true );
 			foreach( ParticleSystem ps in list )
 			{
 				ParticleSystem.MainModule main = ps.main;
 				main.simulationSpeed = speed;
 			}
 			
-			Animator[] list2 = effect_object.GetComponentsInChildren<Animator>();
+			Animator[] list2 = effect_object.GetComponentsInChildren<Animator>( true );
 			foreach( Animator ps2 in list2 )
 			{
 				ps2.speed = speed;
@@ -392,6 +394,10 @@ namespace SELLEVIK.Chopin
 		public void OnResourceLoadSuccess( object resource, object user_data )
 		{
 			EffectLoadInfo info = (EffectLoadInfo)user_data;
+			if ( this.effect_dic_.ContainsKey( info.AssetId ) ) {
+				CountLoadComplete();
+				return;
+			}
 			var effect_table_data = AdvEffectTablePeer.GetByPk(info.AssetId);
 	
 			// Each load produces its own instance; the dictionary owns it and OnDestroy destroys
@@ -415,8 +421,7 @@ namespace SELLEVIK.Chopin
 				adv_image.SetUp();
 			}
 
-			// Add throws if the same ID loads twice, for example from a duplicate in the request
-			// list.
+			// An ID already present was counted and skipped above, so Add only receives new IDs.
 			this.effect_dic_.Add( info.AssetId, load_image );
 			// Loaded effects start hidden; Play activates them.
 			load_image.SetActive( false );
