@@ -133,9 +133,10 @@ namespace SELLEVIK.Chopin
 
 			// コールバックがあるなら実行。
 			if ( this.callback_ != null ) {
-				this.callback_();
-				// Cleared after the call so the callback runs once per fade.
+				var callback = this.callback_;
+				// Cleared before the call so the callback runs once per fade.
 				this.callback_ = null;
+				callback();
 			}
 		}
 
