@@ -15,6 +15,7 @@ namespace SELLEVIK.Chopin
 
 		private Color from_color_;
 		private Color to_color_;
+		private bool is_color_tween_;
 
 		/// <summary>
 		/// One move description is reused for every position tween on this image.
@@ -63,13 +64,17 @@ namespace SELLEVIK.Chopin
 			move_to_tween_.IsLocal = true;
 			move_to_tween_.Start = move_to_tween_.IsLocal ? gameObject.transform.localPosition : gameObject.transform.position;
 			move_to_tween_.End = to_pos;
-			// Assumes a tween component already exists, which only ChangeColor with a positive
-			// duration creates.
+			// The tween component is created on first use by either kind of tween.
+			if ( null == this.tween_ ) {
+				this.tween_ = gameObject.AddComponent<CpGalsalorTween>();
+			}
+			// A colour fade still running keeps its colour steps; Play below does not restart it.
+			if ( tween_.Status != CpTweenStatus.Running ) { this.is_color_tween_ = false; }
 			tween_.DurationTime = sec;
 			tween_.Ease = ease;
 			tween_.Tween = move_to_tween_;
-			// The callback argument is not stored, so position tweens reuse whatever completion
-			// callback ChangeColor left set.
+			// Position tweens replace any completion callback left by ChangeColor.
+			this.tweenCompleteCallback_ = callback;
 			tween_.Listener = this;
 			tween_.Play();
 		}
@@ -108,6 +113,7 @@ namespace SELLEVIK.Chopin
 
 			// 記憶
 			this.tweenCompleteCallback_ = callback;
+			this.is_color_tween_ = true;
 			this.from_color_ = from_color;
 			this.to_color_ = to_color;
 			
@@ -140,10 +146,10 @@ namespace SELLEVIK.Chopin
 		public void OnTweenComplete( CpGalsalorTween context )
 		{	
 			// カラーを代入
-			this.image_.color = this.to_color_;
+			if ( this.is_color_tween_ ) { this.image_.color = this.to_color_; }
 			
 			// アルファ値が0以下だったら非アクティブにする
-			if ( this.image_.color.a <= 0 ) {
+			if ( this.is_color_tween_ && this.image_.color.a <= 0 ) {
 				// Fading to alpha 0 hides the object; OnTweenStart reactivates it on the next
 				// tween.
 				gameObject.SetActive(false);
@@ -180,6 +186,7 @@ namespace SELLEVIK.Chopin
 		/// <param name="context">ツイーンコンテキスト</param>
 		public void OnTweenUpdate( float value, CpGalsalorTween context )
 		{
+			if ( !this.is_color_tween_ ) { return; }
 			this.image_.color = ( this.to_color_ - this.from_color_ ) * value + this.from_color_;
 		}
 		
