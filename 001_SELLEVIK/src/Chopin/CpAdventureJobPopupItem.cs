@@ -35,7 +35,7 @@ namespace SELLEVIK.Chopin
         }
 
         /// <summary>
-        /// Loading is complete when the success count reaches the number of ids passed to Setup.
+        /// Loading is complete when the success count reaches the number of sprite requests issued by Setup.
         /// </summary>
         private int load_icon_max_num = 0;
         private int load_icon_count = 0;
@@ -46,10 +46,9 @@ namespace SELLEVIK.Chopin
 
         public void Setup(List<int> uri, string job_text)
         {
-            // The expected count includes ids that have no effect table entry, but those are
-            // skipped, so load_icon_count never reaches load_icon_max_num and IsLoadEnd stays
-            // false.
-            load_icon_max_num = uri.Count;
+            // The expected count covers only the sprite requests actually issued; ids with no
+            // effect table entry and ids beyond the icon slots are not counted.
+            load_icon_max_num = 0;
             load_icon_count = 0;
             is_animation_ = false;
 
@@ -65,6 +64,7 @@ namespace SELLEVIK.Chopin
                     if (effect_table == null) continue;
 
                     var effect_uri = effect_table.AssetbundlePath;
+                    load_icon_max_num++;
 
                     SpriteLoadRequest(
                         effect_uri,
