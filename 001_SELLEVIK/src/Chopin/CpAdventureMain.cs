@@ -260,13 +260,19 @@ public class CpAdventureMain : MonoBehaviour, ICpTransitionEventListener
     }
 
     Dictionary<int, bool> list_callback_id = new Dictionary<int, bool>();
+    Dictionary<int, Coroutine> list_callback_routine = new Dictionary<int, Coroutine>();
 
     public void SetAdvCallbackWait(float time, int id)
     {
-        // Setting the id again while a wait is pending starts a second coroutine, but the flag is
-        // cleared on the first firing, so the callback reaches Lua only once.
+        // Setting the id again while a wait is pending stops the earlier wait, so only the latest
+        // wait time applies and the callback reaches Lua only once.
+        Coroutine old_routine;
+        if (list_callback_routine.TryGetValue(id, out old_routine) && old_routine != null)
+        {
+            StopCoroutine(old_routine);
+        }
         list_callback_id[id] = true;
-        StartCoroutine(CallbackWait(time, id));
+        list_callback_routine[id] = StartCoroutine(CallbackWait(time, id));
     }
 
     public void CancelAdvCallbackWait(int id)
