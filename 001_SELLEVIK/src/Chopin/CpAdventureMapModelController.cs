@@ -36,8 +36,7 @@ public class CpAdventureMapModelController : MonoBehaviour, ICpResourceEventList
     public event AdventureMapEvent OnAdventureMapEvent;
     private List<int> map_id_request_list_;
     /// <summary>
-    /// Counts finished requests, success or failure. It is never reset, so a second LoadMap call
-    /// compares a running total against the new list's count.
+    /// Counts finished requests, success or failure. Each LoadMap call starts it again from zero.
     /// </summary>
     private int load_complete_counter_ = 0;
 
@@ -54,6 +53,7 @@ public class CpAdventureMapModelController : MonoBehaviour, ICpResourceEventList
         // The list is kept by reference, and CountLoadComplete compares against its Count when
         // each load ends, so changing it mid-load shifts the completion point.
         map_id_request_list_ = map_id_list;
+        load_complete_counter_ = 0;
         for (int i = 0; i < map_id_request_list_.Count; ++i)
         {
             int map_id = map_id_request_list_[i];
