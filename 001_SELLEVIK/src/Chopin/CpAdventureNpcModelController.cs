@@ -242,8 +242,8 @@ namespace SELLEVIK.Chopin
             NpcTable.NpcData npc_data = NpcTablePeer.GetByPk(npc_id);
 
             // The loading flag goes in before the coroutine starts, so IsLoading reports true at
-            // once. It is removed only by RunCompleteLoadEvent, and a second Add for the same ID
-            // throws.
+            // once. It is removed by RunCompleteLoadEvent or UnLoadAll, and a second Add for the same
+            // ID throws.
             npc_loading_state_dic_.Add(npc_id, true);
 
             CpNpcInfo npc_info = new CpNpcInfo(npc_data, animation_id_list);
@@ -253,8 +253,8 @@ namespace SELLEVIK.Chopin
 
         public void UnLoadAll()
         {
-            // Models and voice players are destroyed, but npc_loading_state_dic_ is not cleared,
-            // so an NPC still loading keeps reporting IsLoading.
+            // Models and voice players are destroyed, and npc_loading_state_dic_ is cleared,
+            // so an NPC still loading can be loaded again.
             foreach (KeyValuePair<int, CpNpcInfo> data in npc_info_dic_)
             {
                 int key = data.Key;
@@ -267,6 +267,7 @@ namespace SELLEVIK.Chopin
             }
 
             npc_info_dic_.Clear();
+            npc_loading_state_dic_.Clear();
         }
 
         public bool IsLoading(int npc_id)
@@ -416,6 +417,11 @@ namespace SELLEVIK.Chopin
                     AdvMotionTable.AdvMotionData motion = AdvMotionTablePeer.GetByPk(animation_id);
                     if (motion == null)
                     {
+                        ++npc_info.AnimationLoadCount;
+                        if (npc_info.AnimationLoadCount >= len)
+                        {
+                            RunCompleteLoadEvent(npc_info);
+                        }
                         continue;
                     }
 
@@ -649,8 +655,8 @@ namespace SELLEVIK.Chopin
             ++npc_info.AnimationLoadCount;
 
             // Completion counts both successes and failures (see OnResourceLoadFailed), so one bad
-            // asset still lets LoadComplete fire. IDs skipped for a missing motion row are never
-            // counted, so if any are skipped the count can fall short of the list size.
+            // asset still lets LoadComplete fire. IDs skipped for a missing motion row are also
+            // counted when they are skipped.
             if (npc_info.AnimationLoadCount >= npc_info.AnimationIdList.Count)
             {
                 RunCompleteLoadEvent(npc_info);
@@ -667,7 +673,7 @@ namespace SELLEVIK.Chopin
             // NPC goes down that branch.
             ++npc_info.AnimationLoadCount;
 
-            if (npc_info.AnimationLoadCount >= npc_info.AnimationIdList.Count)
+            if (npc_info.AnimationIdList == null || npc_info.AnimationLoadCount >= npc_info.AnimationIdList.Count)
             {
                 RunCompleteLoadEvent(npc_info);
             }
