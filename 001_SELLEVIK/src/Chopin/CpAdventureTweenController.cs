@@ -84,8 +84,7 @@ namespace SELLEVIK.Chopin
         }
 
         /// <summary>
-        /// Does nothing for an actor never tweened; for a known actor with no move tween yet,
-        /// move_to is null and Stop is called on it.
+        /// Does nothing for an actor never tweened or for a known actor with no move tween yet.
         /// </summary>
         public void MoveStop(GameObject actor)
         {
@@ -102,7 +101,7 @@ namespace SELLEVIK.Chopin
             // The component stays on the actor and in the dictionary after stopping; only a later
             // MoveTo or Clear destroys it.
             CpGalsalorTween galsalor = info.move_to;
-            galsalor.Stop();
+            if (galsalor != null) galsalor.Stop();
         }
 
         /// <summary>
@@ -155,7 +154,7 @@ namespace SELLEVIK.Chopin
             }
 
             CpGalsalorTween galsalor = info.rotate_to;
-            galsalor.Stop();
+            if (galsalor != null) galsalor.Stop();
         }
 
         /// <summary>
@@ -206,7 +205,7 @@ namespace SELLEVIK.Chopin
             }
 
             CpGalsalorTween galsalor = info.scale_to;
-            galsalor.Stop();
+            if (galsalor != null) galsalor.Stop();
         }
 
         /// <summary>
