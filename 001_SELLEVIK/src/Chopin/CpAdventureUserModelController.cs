@@ -282,7 +282,7 @@ namespace SELLEVIK.Chopin
 
         private void LoadAnimation(List<int> animation_id_list = null)
         {
-            if (animation_id_list != null)
+            if (animation_id_list != null && animation_id_list.Count > 0)
             {
                 //アニメーションIDよりアニメーションクリップファイルを取得する
                 for (int i = 0, animation_num = animation_id_list.Count; i < animation_num; i++)
@@ -314,7 +314,7 @@ namespace SELLEVIK.Chopin
         public void LoadAnimationWeaponAttack(string path)
         {
             isWeaponAttackAnimLoading = true;
-            resource_manager_.LoadAsync<UnityEngine.Object>(path, new CpAnimationLoadInfo(0, null, path), this);
+            resource_manager_.LoadAsync<UnityEngine.Object>(path, new CpAnimationLoadInfo(1, null, path), this);
 
         }
 
@@ -379,13 +379,13 @@ namespace SELLEVIK.Chopin
             CpAnimationLoadInfo load_info = (CpAnimationLoadInfo)user_data;
 
             //アニメーション読み込み完了確認
-            if (isWeaponIdleAnimLoading)
+            if (load_info.MotionData == null && load_info.LoadIndex == 0)
             {
                 isWeaponIdleAnimLoading = false;
                 character_model_builder_.Character.Overrider.OverrideAnimation(DEFAULT_ANIM_WEAPON_IDLE_CLIP_NAME, (AnimationClip)resource);
                 RunCompleteLoadEvent();
             }
-            else if (isWeaponAttackAnimLoading)
+            else if (load_info.MotionData == null)
             {
                 isWeaponAttackAnimLoading = false;
                 character_model_builder_.Character.Overrider.OverrideAnimation(DEFAULT_ANIM_WEAPON_ATTACK_CLIP_NAME, (AnimationClip)resource);
