@@ -65,8 +65,8 @@ namespace SELLEVIK.Chopin
 		{
 			ui_.area_icon_list.ForEach((icon) =>
 			{
-				// Unload empties the pool, but area_icon_origin was destroyed when the pool was
-				// built, so a later Setup would try to instantiate from a destroyed template.
+				// Unload empties the pool; area_icon_origin is kept hidden, so a later Setup
+				// builds the pool again from it.
 				GameObject.DestroyObject(icon.gameObject);
 			});
 			ui_.area_icon_list.Clear();
@@ -107,18 +107,19 @@ namespace SELLEVIK.Chopin
 			{
 				if (ui_.area_icon_list.Count <= 0)
 				{
-					// The pool is built once from the template, and the template is then destroyed
+					// The pool is built from the template, and the template is then hidden
 					// so it is never shown.
 					for (int i = 0; i < ICON_MAX; ++i)
 					{
 						CpAreaIconButtonItem area_icon = Instantiate(ui_.area_icon_origin) as CpAreaIconButtonItem;
+						area_icon.gameObject.SetActive(true);
 
 						area_icon.GetComponent<RectTransform>().SetParent(ui_.area_icon_root.transform, false);
 						area_icon.Close();
 						ui_.area_icon_list.Add(area_icon);
 					}
 
-					GameObject.DestroyObject(ui_.area_icon_origin.gameObject);
+					ui_.area_icon_origin.gameObject.SetActive(false);
 				}
 
 				// 表示をリセット.
@@ -157,7 +158,7 @@ namespace SELLEVIK.Chopin
 					{
 						// The child name comes from the area's Locator value; for example, Locator
 						// 3 looks for "locator_3". An area with no matching child is skipped.
-						Transform locator = ui_.area_icon_locator.Find(string.Format("locator_{0}", area_data.Locator));
+						Transform locator = (ui_.area_icon_locator != null) ? ui_.area_icon_locator.Find(string.Format("locator_{0}", area_data.Locator)) : null;
 
 						if (locator != null)
 						{
@@ -290,6 +291,7 @@ namespace SELLEVIK.Chopin
 			if (ui_.area_icon_locator != null)
 			{
 				GameObject.Destroy(ui_.area_icon_locator.gameObject);
+				ui_.area_icon_locator = null;
 			}
 
 			// 生成.
@@ -314,8 +316,8 @@ namespace SELLEVIK.Chopin
 				callback();
 			}, (uri, user_data) =>
 			{
-				// Failure still calls back, but area_icon_locator was destroyed above, so Find in
-				// the callback would fail.
+				// Failure still calls back; area_icon_locator was cleared above, so no pool icons
+				// are placed.
 				callback();
 			});
 		}
