@@ -327,6 +327,7 @@ namespace SELLEVIK.Chopin
             this.AddTransition<IdleState,          HashCheckState>((int)StateEvent.HashCheck);
             this.AddTransition<DownloadCheckState, ExecState>((int)StateEvent.DownloadStart);
             this.AddTransition<DownloadCheckState, CompleteState>((int)StateEvent.Complete);
+            this.AddTransition<DownloadCheckState, ErrorState>((int)StateEvent.Error);
             this.AddTransition<HashCheckState,     DownloadCheckState>((int)StateEvent.DownloadCheck);
             this.AddTransition<HashCheckState,     CompleteState>((int)StateEvent.Complete);
             this.AddTransition<ExecState,          DownloadCheckState>((int)StateEvent.DownloadCheck);
@@ -570,6 +571,7 @@ namespace SELLEVIK.Chopin
         {
             result_type_ = result_type;
             this.EnqueueRequest(asset_data);
+            state_machine_.SendEvent((int)StateEvent.Error);
         }
         /// <summary>
         /// A null argument keeps the list set earlier. The progress counters are reset before the
