@@ -37,6 +37,7 @@ namespace SELLEVIK.Chopin
 
         private bool   is_open_;
         private bool   is_animation_;
+        private int    close_from_state_hash_;
 
         private RectTransform   parent_transform_;
         private System.Action<CpBalloonChatItem> OnClosed;
@@ -104,7 +105,10 @@ namespace SELLEVIK.Chopin
             if (is_animation_)
             {
                 // アニメーションの終わりを刺す
-                if (animator_.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.95f)
+                AnimatorStateInfo state_info = animator_.GetCurrentAnimatorStateInfo(0);
+                if (state_info.normalizedTime >= 0.95f
+                    && !animator_.IsInTransition(0)
+                    && (is_open_ || state_info.fullPathHash != close_from_state_hash_))
                 {
                     is_animation_ = false;
 
@@ -175,6 +179,7 @@ namespace SELLEVIK.Chopin
         {
             is_open_ = false;
             is_animation_ = true;
+            close_from_state_hash_ = animator_.GetCurrentAnimatorStateInfo(0).fullPathHash;
             animator_.SetTrigger( "Close" );
         }
 
