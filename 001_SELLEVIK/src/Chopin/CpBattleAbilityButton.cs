@@ -302,8 +302,8 @@ namespace SELLEVIK.Chopin
             {
                 if (args.ability_ == null)
                 {
-                    // Never set back to false, so a later Init with an ability still keeps
-                    // SetCount and TextEnable switched off.
+                    // Keeps SetCount and TextEnable switched off until a later Init with an
+                    // ability.
                     none_draw_ = true;
                     if (ability_name_ != null)
                     {
@@ -315,6 +315,7 @@ namespace SELLEVIK.Chopin
                     }
                     return;
                 }
+                none_draw_ = false;
                 // Restarts the swap timer so the name shows for a full interval before the first
                 // swap.
                 interval_ = kChangeInterval;
@@ -449,6 +450,7 @@ namespace SELLEVIK.Chopin
             {
                 if (tp > 0.0f)
                 {
+                    none_draw_ = false;
                     // tp_ has no null check here and must be assigned.
                     tp_.text = tp.ToString();
                     tp_.gameObject.SetActive(true);
@@ -459,8 +461,8 @@ namespace SELLEVIK.Chopin
                 }
                 else
                 {
-                    // Once a zero cost has been seen, none_draw_ stays true, so TextEnable keeps
-                    // hiding it even after a later positive SetTp.
+                    // A zero cost sets none_draw_, so TextEnable keeps hiding it until a later
+                    // positive SetTp.
                     none_draw_ = true;
                     tp_.gameObject.SetActive(false);
                     if (root_ != null)
