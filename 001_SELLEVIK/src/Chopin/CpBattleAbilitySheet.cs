@@ -63,7 +63,7 @@ namespace SELLEVIK.Chopin
             }
 
             // When several buttons share an index, only the first one found is changed.
-            var button = Array.Find(list, (x) => x.GetData().Index == index);
+            var button = Array.Find(list, (x) => x.GetData() != null && x.GetData().Index == index);
             if (button == null)
             {
                 return;
@@ -165,8 +165,8 @@ namespace SELLEVIK.Chopin
 
             for (int i = 0; i < button_list.Length; ++i)
             {
-                // GetData is not null-checked here, unlike in SetTp and SetLevel.
-                if (button_list[i].GetData().Index != index)
+                // GetData is null-checked here, as in SetTp and SetLevel.
+                if (button_list[i].GetData() == null || button_list[i].GetData().Index != index)
                 {
                     continue;
                 }
