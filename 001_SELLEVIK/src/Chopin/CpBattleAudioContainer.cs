@@ -32,8 +32,8 @@ namespace SELLEVIK.Chopin
 		CpMasterData master_data_       = null;
 
 		/// <summary>
-		/// Stores names with the extension appended, while IsContaine is called with bare names, so
-		/// the two only match when a caller passes an already-extended name.
+		/// Stores names with the extension appended; IsContaine is called with the extended name so
+		/// the two match.
 		/// </summary>
 		[SerializeField]Dictionary<int,List<string>> audio_list_ = new Dictionary<int,List<string>>();//ロードしたサウンド一覧
 		
@@ -202,7 +202,7 @@ namespace SELLEVIK.Chopin
 			
 			// Not yet stored: record it and start an asynchronous load; playback then happens in
 			// OnAudioLoadSuccess.
-			if(!IsContaine(audio))
+			if(!IsContaine(_audio))
 			{
 				_path = GetAudioPath(audio,category);
 				// GetAudioPath returns non-empty text on errors, so only an empty path from master
@@ -224,11 +224,11 @@ namespace SELLEVIK.Chopin
 				// Already stored: play at once; categories other than BGM and SE are ignored.
 				if(category == CpAudioCategory.TYPE_BGM)
 				{
-					PlayBGM(_audio,fade);	
+					PlayBGM(audio,fade);	
 				}
 				else if(category == CpAudioCategory.TYPE_SE)
 				{
-					PlaySE(_audio);
+					PlaySE(audio);
 				}
 			}
 		}
@@ -263,6 +263,13 @@ namespace SELLEVIK.Chopin
 			CpAudioController _temp = audio_manager_.Create(bgm_name + AUDIO_EXTENTION, CpAudioCategory.TYPE_BGM);
 			if(_temp == null)
 			{
+				// Stored but still loading (or failed): load it again and play it on completion, as
+				// LoadAudio would only call back here.
+				if(IsContaine(bgm_name + AUDIO_EXTENTION))
+				{
+					audio_manager_.Load(GetAudioPath(bgm_name,CpAudioCategory.TYPE_BGM),new AudioLoadCompleteRequest(CpAudioCategory.TYPE_BGM,true,fade,1),this);
+					return;
+				}
 				LoadAudio(bgm_name,true,CpAudioCategory.TYPE_BGM,SaveMode.Cache,fade,1);
 				return;
 			}
