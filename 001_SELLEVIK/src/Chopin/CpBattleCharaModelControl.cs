@@ -298,6 +298,7 @@ namespace SELLEVIK.Chopin
 
 			look_to_tween_.LookPosition = target_pos;
 
+			tween_.DurationTime = time;
 			tween_.Tween = look_to_tween_;
 			tween_.Ease = ease_;
 			listner_.EventID = -1;
