@@ -77,6 +77,7 @@ public class CpBattleCommandBtn : MonoBehaviour {
 	GameObject cursor_ui_ = null;
 	CpBattleSceneFsm battle_scene_fsm_ = null;
 	CpApplicationUIBase.LongTapHandler ability_detail_long_tap_handler_ = null;
+	CpBattleLuaAbilityContainer.BattleLuaAbility bound_ability_ = null;
 
 	public int StatusID{ get{ return (ability_status_ != null) ? ability_status_.AbilityStatusId : -1; } }
 	
@@ -120,9 +121,9 @@ public class CpBattleCommandBtn : MonoBehaviour {
         if (ability_image_ == null)
         {
             ability_image_ = transform.FindChild("IconAbility").GetComponent<Image>();
-            // The sprite is set only on the first SetUp, so a reused button keeps its old icon.
-            ability_image_.sprite = sp;
         }
+        // The sprite is set on every SetUp, so a reused button shows the current icon.
+        ability_image_.sprite = sp;
 
 		if( ability_lock_image_ == null)
 		{
@@ -148,11 +149,20 @@ public class CpBattleCommandBtn : MonoBehaviour {
 			cursor_ui_.SetActive(false);
 		}
 
+		if( bound_ability_ != null)
+		{
+			if( label_ != null)
+			{
+				bound_ability_.OnUseCountChanged -= label_.SetCount;
+			}
+			bound_ability_.OnUseTpChanged -= SetTp;
+		}
+		bound_ability_ = btl_lua_ability;
 		if( label_ != null)
 		{
 			label_.Initialize(ability_name_text_, ability_use_count_text_, btl_lua_ability.used_, btl_lua_ability.max_);
-			// These handlers are added on every SetUp and never removed here, so a reused button
-			// keeps getting updates from abilities it showed before.
+			// These handlers are added on every SetUp; those of the ability shown before are
+			// removed first.
 			btl_lua_ability.OnUseCountChanged += label_.SetCount;
 		}
 		btl_lua_ability.OnUseTpChanged += SetTp;
@@ -270,6 +280,15 @@ public class CpBattleCommandBtn : MonoBehaviour {
 		if( _button != null)
 		{
 			_button.onClick.RemoveAllListeners();
+		}
+		if( bound_ability_ != null)
+		{
+			if( label_ != null)
+			{
+				bound_ability_.OnUseCountChanged -= label_.SetCount;
+			}
+			bound_ability_.OnUseTpChanged -= SetTp;
+			bound_ability_ = null;
 		}
 	}
 
