@@ -46,8 +46,8 @@ namespace SELLEVIK.Chopin
             var command_data = request_data.Data;
             //ターゲットが敵か味方か判定
             CpBattleCharaAccessor character = party_.GetCharacterByID(command_data.target_id_, false);
-            var party = party_.GetPartyByCharacter(character);
-            if (party.IsMemberByID(system_.GetSelfID()))
+            var party = character == null ? null : party_.GetPartyByCharacter(character);
+            if (party == null || party.IsMemberByID(system_.GetSelfID()))
             {
                 return;
             }
