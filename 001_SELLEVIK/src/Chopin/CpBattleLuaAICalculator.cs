@@ -226,6 +226,8 @@ namespace SELLEVIK.Chopin
             CpBattleLuaAbilityContainer.BattleLuaAbility   ability = container.GetAbility(abilitydata.AbilityID);
 
             ret         = ability.GetData();
+            if (null != ret && ret.AbilityId != abilitydata.AbilityID)
+                ret = null;
 
             return ret; 
         }
