@@ -13,7 +13,7 @@ namespace SELLEVIK.Chopin
 		void Start () {
 		
 			// セットアップ
-			SetRandomSeed( Time.frameCount );
+			SetRandomSeed( System.Environment.TickCount );
 
 		}
 		
@@ -59,10 +59,10 @@ namespace SELLEVIK.Chopin
 		/// <param name="max"></param>
 		public int GetRandomRangeInt( int min, int max )
 		{
-			// The cast truncates toward zero, and the clamp keeps the result from min to max-1.
+			// The value is floored, and the clamp keeps the result from min to max-1.
 			// Example: min 0, max 3, with ran 1.0 gives 3, which is clamped to 2. If max is not
 			// above min, the result is max-1.
-			int ret = (int)GetRandomRangeFloat(min, max );
+			int ret = Mathf.FloorToInt(GetRandomRangeFloat(min, max ));
 			ret = Mathf.Min(max-1, Mathf.Max(min, ret));
 			return ret;
 		}
