@@ -466,9 +466,8 @@ namespace SELLEVIK.Chopin{
 
 			CpBattleCharaModelControl control = target.GetModelControl();
 
-			// The system effect is reset before control is null-checked, so a target without model
-			// control fails here.
-			if(system_effect_container_ != null){
+			// The system effect is reset only when the target has model control.
+			if(system_effect_container_ != null && control != null){
 				system_effect_container_.Reset(control.GetModelObject());
 			}
 
