@@ -160,8 +160,8 @@ namespace SELLEVIK.Chopin
             if (field_manager_ == null)
             {
                 // ThrowBattleException always throws, so the lines after this call never run. The
-                // coroutine ends with the exception, and loading_ is left as it was when the throw
-                // happened.
+                // coroutine ends with the exception, and ThrowBattleException clears loading_
+                // before it throws.
                 ThrowBattleException(player_id, "FieldManager Not Found", PacketStructBattle.BTL_EXCEPTION_CODE.FIELD_CONTROLLER_NOT_FOUND);
                 loading_ = false;
                 yield break;
@@ -481,6 +481,7 @@ namespace SELLEVIK.Chopin
             {
                 exception_callback_((int)exception_code);// 送信
             }
+            loading_ = false;
             throw new CpBattleException(_EXCEPTKEEPMESS);
         }
     }
