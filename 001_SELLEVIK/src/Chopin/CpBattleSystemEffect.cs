@@ -115,9 +115,9 @@ namespace SELLEVIK.Chopin
 				// 差し替え
 				play_index_ =  (play_index_ + 1 >= effect_list_.Count)? 0 : play_index_ + 1;
 				ResetTime ();
-				// With a single entry the index does not change, so the effect stays on and only
+				// With a single entry the index does not change; while the effect is still on only
 				// the timer restarts.
-				if (tmp_play_idx == play_index_)
+				if (tmp_play_idx == play_index_ && effect_list_[play_index_].effect_.activeSelf)
 				{
 					return;
 				}
