@@ -113,13 +113,13 @@ namespace SELLEVIK.Chopin
         {
             if(animator_ != null)
             {
-                // This compares the clip length in seconds with normalizedTime, which counts
-                // loops. Any state named "open" always counts as playing.
-                if (animator_.GetCurrentAnimatorStateInfo(0).length > animator_.GetCurrentAnimatorStateInfo(0).normalizedTime)
+                // normalizedTime reaches 1 when the current clip has played through once.
+                // The "open" state counts as playing only until its clip has finished.
+                if (1.0f > animator_.GetCurrentAnimatorStateInfo(0).normalizedTime)
                 {
                     return true;
                 }
-                else if(animator_.GetCurrentAnimatorStateInfo(0).IsName("open"))
+                else if(animator_.GetCurrentAnimatorStateInfo(0).IsName("open") && 1.0f > animator_.GetCurrentAnimatorStateInfo(0).normalizedTime)
                 {
                     return true;
                 }
