@@ -155,6 +155,7 @@ namespace SELLEVIK.Chopin
             /// </summary>
             public void SetParam( CpBattleCharaAccessor enemy, CpBattleUI battle_ui, string enemy_name, Transform trans, long targetid )
             {
+                RemoveCharacter();
                 var param = enemy.GetParameter().GetBaseParameter() as CpBattleCharaEnemyParameter;
                 // Only enemies whose base parameter is an enemy parameter flagged as boss get the
                 // extra boss plate.
