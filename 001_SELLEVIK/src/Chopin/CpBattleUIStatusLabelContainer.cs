@@ -109,12 +109,11 @@ namespace SELLEVIK.Chopin
         }
 
         /// <summary>
-        /// target is dereferenced inside GetRequestData before the null check below, so a null
-        /// target fails there rather than clearing the queue.
+        /// A null target yields no queue, so the call returns before the null check below.
         /// </summary>
         public void AddStatus(CpBattleCharaAccessor target, int groupid, int ailmentid, bool regist)
         {
-            StatusRequestQueue request = GetRequestData(target);
+            StatusRequestQueue request = target != null ? GetRequestData(target) : null;
             if (request == null)
                 return;
 
@@ -161,20 +160,40 @@ namespace SELLEVIK.Chopin
             }
 
             StatusAilmentTable.StatusAilmentData ailment_data = CpAilmentTableAccessor.GetStatusAilmentData(ailmentid);
-            // These early returns leave the entry at the head with no label subscribed, so that
-            // target's queue stops advancing.
+            // These early returns drop the head entry and move on, so that target's queue keeps
+            // advancing.
             if (ailment_data == null)
+            {
+                SkipHead(request);
                 return;
+            }
 
             StatusAilmentGroupTable.StatusAilmentGroupData ail_group_data = CpAilmentTableAccessor.GetStatusAilmentGroupData(ailment_data.StatusAilmentGroupId);
             if (ail_group_data.IconShow == 0)
+            {
+                SkipHead(request);
                 return;
+            }
 
             CpBattleUIStatusLabel status_label = GetLabel(ail_group_data.Type);
             status_label.OnFinishAnimation += request.OnFinishAnimation;
 
             Vector3 position = CalcPosition(target);
             status_label.Open(ailment_data.Name, position, regist);
+        }
+
+        private void SkipHead(StatusRequestQueue request)
+        {
+            if (request.request_.Count > 0)
+            {
+                request.request_.Dequeue();
+            }
+
+            if (request.request_.Count > 0)
+            {
+                RequestData data = request.request_.Peek();
+                GenerateUI(request, data.ailmentid_, data.regist_);
+            }
         }
 
         /// <summary>
