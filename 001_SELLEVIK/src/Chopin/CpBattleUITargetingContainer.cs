@@ -46,8 +46,8 @@ namespace SELLEVIK.Chopin
         }
 
         /// <summary>
-        /// TrasitionMax equals IDLE, so Player's Event() queues IDLE and CHANGED, and lets only
-        /// NEXT go to the transition table.
+        /// TrasitionMax equals IDLE, so Player's Event() queues only CHANGED, and lets NEXT and
+        /// IDLE go to the transition table.
         /// </summary>
         private enum StateEvent : int
         {
@@ -414,7 +414,7 @@ namespace SELLEVIK.Chopin
 
             public override bool Event(int event_id)
             {
-                if(event_id >= (int)StateEvent.TrasitionMax)
+                if(event_id > (int)StateEvent.TrasitionMax)
                 {
                     event_quque_.Enqueue(event_id);
                     return true;
