@@ -17,12 +17,14 @@ namespace SELLEVIK.Chopin {
 	    public event Action OnComplete;
 		private bool check_anime_finish_;
 		private string state_ = string.Empty;
+		private int start_frame_ = -1;
 		public void StartAnime(string state) {
 			if(this.animator_ != null) {
 				this.animator_.SetTrigger(state);
 			}
 			state_ = state;
-			// From this point Update polls the animator each frame until the state is no longer
+			start_frame_ = Time.frameCount;
+			// From the next frame Update polls the animator each frame until the state is no longer
 			// playing.
 			this.check_anime_finish_ = true;
 		}
@@ -82,6 +84,9 @@ namespace SELLEVIK.Chopin {
 		}
 		public void Update() {
 			if(this.check_anime_finish_ == false) {
+				return;
+			}
+			if(Time.frameCount == this.start_frame_) {
 				return;
 			}
 			if(this.IsAnime(state_,0) == false) {
