@@ -64,17 +64,23 @@ namespace SELLEVIK.Chopin
                 // same reused invite cell.
                 this.input_invite_cell_.OnClickInviteEvent -= this.OnSendInviteCode;
                 this.input_invite_cell_.OnClickInviteEvent += this.OnSendInviteCode;
+                this.input_invite_cell_.gameObject.SetActive(true);
                 count++;
             }
+            else if (this.input_invite_cell_ != null)
+            {
+                this.input_invite_cell_.gameObject.SetActive(false);
+            }
 
+            var used = 0;
             foreach (var campaign in campaign_list)
             {
                 CpCampaignCell cell;
-                // count already includes the invite row when one is shown, so it is also the reuse
+                // count includes the invite row when one is shown, so used is the reuse
                 // index into cell_list_.
-                if (count < this.cell_list_.Count)
+                if (used < this.cell_list_.Count)
                 {
-                    cell = this.cell_list_[count];
+                    cell = this.cell_list_[used];
                 }
                 else
                 {
@@ -96,7 +102,14 @@ namespace SELLEVIK.Chopin
                 // ボタン押したときのイベント登録
                 cell.OnClickEvent -= OnSendCode;
                 cell.OnClickEvent += OnSendCode;
+                cell.gameObject.SetActive(true);
+                used++;
                 count++;
+            }
+
+            for (var i = used; i < this.cell_list_.Count; i++)
+            {
+                this.cell_list_[i].gameObject.SetActive(false);
             }
 
             // The content height is one (height + 10) slot per row, plus one slot for the invite
