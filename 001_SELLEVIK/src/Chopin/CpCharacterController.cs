@@ -190,7 +190,7 @@ namespace SELLEVIK.Chopin
             }
             init_position_ = fsm_.SpawnLocator.position;
             //介入者がきたときのみ行う処理&二重生成防止//
-            var player = fsm_.FieldManager.CharaControllerList.Find((data) => data.photonview_.ownerId == photonview_.ownerId);
+            var player = fsm_.FieldManager.CharaControllerList.Find((data) => data != this && data.photonview_.ownerId == photonview_.ownerId);
             if (player != null)
             {
                 Destroy(player.gameObject);
@@ -202,9 +202,9 @@ namespace SELLEVIK.Chopin
         {
             if (creater_ != null)
             {
-                // The comparison is on an unsigned value against 0, so it is never true and the ID
-                // is always used.
-                fsm_.LeavCharacter(FaithID < IGNORE_FAITH_ID ? backup_data_.GetCharaSaveFormatForPhoton().UserId : this.ID);
+                // A player has no faith ID and leaves by its user ID, which keys its glow model;
+                // otherwise the ID is used.
+                fsm_.LeavCharacter(FaithID == IGNORE_FAITH_ID ? backup_data_.GetCharaSaveFormatForPhoton().UserId : this.ID);
                 creater_.DestroyBuilder(backup_data_.transform_);
                 if (creater_.ModelBuildingInfoList != null)
                 {
@@ -276,6 +276,10 @@ namespace SELLEVIK.Chopin
                 fsm_ = FindObjectOfType<CpFieldSceneFsm>();
             }
             CpGameMain gameMain = FindObjectOfType<CpGameMain>();
+            if (backup_data_ != null)
+            {
+                creater_.ModelBuildingInfoList.Remove(backup_data_);
+            }
             backup_data_ = new CpFieldCharaModelCreater.CreateData();
             backup_data_.transform_ = transform.Find("PlaceData");
 
