@@ -1787,7 +1787,7 @@ namespace SELLEVIK.Chopin
 			{
 				charamake_fsm_ = Owner as CpCharacterMakeSceneFsm;
 				charamake_fsm_.DumpNowState();
-				charamake_fsm_.DialogObjectScript.SetUp(charamake_fsm_.StrDialogFinishedBody, charamake_fsm_.StrDialogFinishedOK);
+				charamake_fsm_.DialogObjectScript.SetUp("キャラクターの変更に失敗しました", charamake_fsm_.StrDialogFinishedOK);
 				charamake_fsm_.DialogObjectScript.OnClickOkEvent += OnClick_CommonDialogFailed;
 				charamake_fsm_.CommonDialog.SetActive(true);
 			}
