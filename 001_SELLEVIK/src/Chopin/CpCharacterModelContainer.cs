@@ -147,12 +147,14 @@ namespace SELLEVIK.Chopin{
 		//強制ビルド (スクロール退避モデルでは扱わない)
 		public void ForceUpdateBuildInfo(int index, FaithTable.FaithData faith_info){
 			CpModelBuildingInfomation data = CreateModelBuildInfo(faith_info);
+			if (null == data) return;
 			data.ID = index;
 			friend_container_.Enqueue(data);
 		}
 		//強制ビルド (スクロール退避モデルでは扱わない)
 		public void ForceUpdateBuildInfo(int index, FaithGuestTable.FaithGuestData faith_info){
 			CpModelBuildingInfomation data = CreateModelBuildInfo(faith_info);
+			if (null == data) return;
 			data.ID = index;
 			friend_container_.Enqueue(data);
 		}
@@ -562,8 +564,7 @@ namespace SELLEVIK.Chopin{
 
 			CpModelBuildingInfomation result = null;
 
-			// Returns null when the model id is unknown; the callers then set ID on it without a
-			// check.
+			// Returns null when the model id is unknown; the callers then skip the request.
 			if (null == model) {
 				return result;
 			}
@@ -639,6 +640,7 @@ namespace SELLEVIK.Chopin{
 
 			public void Add(int idx, FaithTable.FaithData faith_info){
 				CpModelBuildingInfomation data = parent_.CreateModelBuildInfo(faith_info);
+				if (null == data) return;
 
 				data.ID = idx;
 				list_.Enqueue(data);
