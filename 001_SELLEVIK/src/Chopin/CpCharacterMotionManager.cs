@@ -208,8 +208,8 @@ namespace SELLEVIK.Chopin
                 if(null == this.motion_load_coroutine_) {
                     this.motion_load_coroutine_ = this.LoadMotionRoutine();
                     StartCoroutine(motion_load_coroutine_);
-                    return;
                 }
+                return;
             }
 
             // With nothing queued, the callback runs here at once.
@@ -229,8 +229,8 @@ namespace SELLEVIK.Chopin
                 CpLuaTable weapon_cell_table = pair.Value as CpLuaTable;
 
                 if(!dict_weapon_motion_.ContainsKey(pair.Key)) {
-                    // The entry must exist before its loads finish, since the load callbacks index
-                    // it directly.
+                    // The entry must exist before its loads finish, since the load callbacks drop
+                    // a clip whose entry is missing.
                     this.dict_weapon_motion_.Add(pair.Key, new CpCharacterMotionStateInfo(null, null, null));
 
                     // ローディングするデータを記録
@@ -312,17 +312,23 @@ namespace SELLEVIK.Chopin
 
         protected void Callback_LoadMotionStateA(string container_key, AnimationClip clip)
         {
-            this.dict_weapon_motion_[container_key].AnimationClipStateA = clip;
+            if(this.dict_weapon_motion_.ContainsKey(container_key)) {
+                this.dict_weapon_motion_[container_key].AnimationClipStateA = clip;
+            }
         }
 
         protected void Callback_LoadMotionStateB(string container_key, AnimationClip clip)
         {
-            this.dict_weapon_motion_[container_key].AnimationClipStateB = clip;
+            if(this.dict_weapon_motion_.ContainsKey(container_key)) {
+                this.dict_weapon_motion_[container_key].AnimationClipStateB = clip;
+            }
         }
 
         protected void Callback_LoadMotionStateC(string container_key, AnimationClip clip)
         {
-            this.dict_weapon_motion_[container_key].AnimationClipStateC = clip;
+            if(this.dict_weapon_motion_.ContainsKey(container_key)) {
+                this.dict_weapon_motion_[container_key].AnimationClipStateC = clip;
+            }
         }
 
         protected void SetupLuaEnvironment()
