@@ -228,6 +228,7 @@ namespace SELLEVIK.Chopin {
 				if (characterset_fsm_.AuxiliaryEquipmentFsm.IsSelecting())
 				{
 					characterset_fsm_.AuxiliaryEquipmentFsm.SelectCancel();
+					characterset_fsm_.SetOnPressBackKeyCallback(OnClick_Back);
 				}
 				else
 				{
@@ -2135,6 +2136,7 @@ namespace SELLEVIK.Chopin {
 			state_machine_.AddTransition<IdleState, ClosetState>((int)StateEvent.Closet);
 			state_machine_.AddTransition<IdleState, EquipmentAbilityState>((int)StateEvent.EquipmentAbility);
 			state_machine_.AddTransition<IdleState, BackState>((int)StateEvent.Back);
+			state_machine_.AddTransition<GoClosetState, BackState>((int)StateEvent.Back);
 			// Any state can be forced into the save sync with -2, or into resume with -1. These
 			// are sent from outside, for example when a pushed sub-scene returns.
 			state_machine_.AddAnyTransition<ForceSyncImplState>(-2);
