@@ -63,7 +63,7 @@ namespace SELLEVIK.Chopin
 			// Must run after both the auxiliary and equipment list setups, because it hands their
 			// results to the auxiliary panel; null fields are passed as they are.
 			if(null != auxiliary_equipment_fsm_){
-				auxiliary_equipment_fsm_.EquipmentListTop = equipment_list_;
+				auxiliary_equipment_fsm_.EquipmentListTop = equipment_list_top_;
 				auxiliary_equipment_fsm_.EquipmentListFsm = equipment_list_fsm_;
 			}
 
