@@ -33,8 +33,9 @@ namespace SELLEVIK.Chopin
 		
 		protected List<ICpChatClientListener> list_listener_ ;
 		/// <summary>
-		/// Keyed by command ID, so only one resendable request per command can be pending; calling
-		/// Add again with the same key before the response clears it throws.
+		/// Keyed by command ID, so only one resendable request per command can be pending. A request
+		/// sent again before its response replaces the entry where it is stored by index, and
+		/// throws where it is stored with Add.
 		/// </summary>
 		protected Dictionary<int, RequestInfo> request_queue_ ;
 		
@@ -120,7 +121,7 @@ namespace SELLEVIK.Chopin
 			request.notice_message	= notice;
 			// PostSendMessage runs here and sends right away; its return value (always 0) is saved
 			// as the issue ID that is passed back on resend.
-			request_queue_.Add( (int)ChatSnedMessageRequest.CommandID , new RequestInfo(request, this.PostSendMessage , PostSendMessage(request)) );
+			request_queue_[(int)ChatSnedMessageRequest.CommandID] = new RequestInfo(request, this.PostSendMessage , PostSendMessage(request));
 		}
 		
 		/// <summary>
