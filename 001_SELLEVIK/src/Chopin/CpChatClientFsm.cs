@@ -663,10 +663,10 @@ namespace SELLEVIK.Chopin
         {
             if (saved_last_confirmed_direct_chat_date_ != last_confirmed_direct_chat_date_)
             {
-                UnityEngine.PlayerPrefs.SetString(kDirectChatRecievedTimeKey, received_direct_time_.ToString());
+                UnityEngine.PlayerPrefs.SetString(kDirectChatRecievedTimeKey, last_confirmed_direct_chat_date_.ToString());
                 UnityEngine.PlayerPrefs.Save();
 
-                saved_last_confirmed_direct_chat_date_ = received_direct_time_;
+                saved_last_confirmed_direct_chat_date_ = last_confirmed_direct_chat_date_;
             }
         }
 
