@@ -37,7 +37,14 @@ namespace SELLEVIK.Chopin
 			cell_binder_.SetLastRemarkDate( controller_.GetLastRemarkDate(index_) );
 			// The thumbnail arrives later through a callback, so the icon may update after Layout
 			// returns.
-			controller_.RequestThumbnail( index_, OnComplete_ThumbnailJobIcon );
+			int requested_index = index_;
+			controller_.RequestThumbnail( index_, ( sprite, user_data ) =>
+			{
+				if( requested_index == index_ )
+				{
+					OnComplete_ThumbnailJobIcon( sprite, user_data );
+				}
+			} );
 		}
 		private void OnComplete_ThumbnailJobIcon( Sprite sprite, object user_data )
 		{
