@@ -113,7 +113,6 @@ namespace SELLEVIK.Chopin
         /// </summary>
         public void OnUp_Icon00( PointerEventData event_data )
         {
-            this.is_long_tap_ = false;
             this.delay_function_ = null;
         }
 
