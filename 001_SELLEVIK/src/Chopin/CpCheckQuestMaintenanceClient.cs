@@ -75,12 +75,15 @@ namespace SELLEVIK.Chopin
 			{
 				EndTimeoutCount();
 				
-				// callback_ is called without a null check here, so an error arriving after a
-				// timeout already cleared it throws.
+				// callback_ may already have been cleared by a timeout or an earlier reply, so it is
+				// checked before the call.
 				if( 0 != command.ErrorCode)
 				{
 					//エラー処理
-					callback_( null );
+					if( null != callback_ )
+					{
+						callback_( null );
+					}
 					callback_ = null;
 					return true;
 				}
