@@ -662,15 +662,18 @@ namespace SELLEVIK.Chopin
 				fsm_.ClosetDetailBinder.SetMainJobName(closet_info.MainJobName);
 				fsm_.ClosetDetailBinder.SetSubJobName(closet_info.SubJobName);
 				fsm_.ClosetDetailBinder.SetTotalPower(closet_info.TotalPower);
-				// MainJobId goes straight to the job table here, unlike the list cells, which skip
-				// the lookup for ids of zero or below.
-				fsm_.LoadSprite(JobTablePeer.GetByPrimaryKey(closet_info.MainJobId).ThumbPath, (Sprite[] sprite_list) => {
-					if (sprite_list != null && sprite_list.Length > 0) {
-						fsm_.ClosetDetailBinder.SetJobIcon(sprite_list[0]);
-					} else {
-						fsm_.ClosetDetailBinder.SetJobIcon(fsm_.GetSpriteManager().GetSprite(INVALID_JOB_NAME));
-					}
-				});
+				// Like the list cells, the job table lookup is skipped for ids of zero or below.
+				if (0 >= closet_info.MainJobId) {
+					fsm_.ClosetDetailBinder.SetJobIcon(fsm_.GetSpriteManager().GetSprite(INVALID_JOB_NAME));
+				} else {
+					fsm_.LoadSprite(JobTablePeer.GetByPrimaryKey(closet_info.MainJobId).ThumbPath, (Sprite[] sprite_list) => {
+						if (sprite_list != null && sprite_list.Length > 0) {
+							fsm_.ClosetDetailBinder.SetJobIcon(sprite_list[0]);
+						} else {
+							fsm_.ClosetDetailBinder.SetJobIcon(fsm_.GetSpriteManager().GetSprite(INVALID_JOB_NAME));
+						}
+					});
+				}
 				// An empty set can still be renamed and registered, but equipping and reset are
 				// disabled, since there is nothing to apply or clear.
 				if (closet_info.IsValid()) {
