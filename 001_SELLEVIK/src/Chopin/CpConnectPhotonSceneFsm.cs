@@ -526,14 +526,16 @@ namespace SELLEVIK.Chopin{
             CpConnectPhotonSceneFsm fsm_ = null;
 
 			/// <summary>
-			/// This flag is never set to true here, so a failure only hides the loading screen and
-			/// leaves the scene in place.
+			/// This flag is set on Enter when a previous room was given. On failure it picks between
+			/// going Home and returning to the caller.
 			/// </summary>
 			bool berore_field = false;
 
             public override void Enter()
             {
                 fsm_ = Owner as CpConnectPhotonSceneFsm;
+
+				berore_field = !string.IsNullOrEmpty(fsm_.InParamater.BeforeRoomName);
 
 				fsm_.FadeOut(() => {
 					Connect();
@@ -589,6 +591,19 @@ namespace SELLEVIK.Chopin{
                 if (berore_field)
                 {
                     fsm_.StartScene("Home", null);
+                }
+                else
+                {
+                    fsm_.FadeIn(() =>
+                    {
+                        if (fsm_.GetGameMain().TopScene is CpConnectPhotonSceneFsm){
+                            fsm_.PopScene();
+                        }
+
+                        if (fsm_.InParamater.EndCallback != null) {
+                            fsm_.InParamater.EndCallback( -1 );
+                        }
+                    }, false);
                 }
             }
 		}
