@@ -97,8 +97,8 @@ namespace SELLEVIK.Chopin {
         /// </summary>
         /// <param name="progress_max">どれだけ進めるか<!--(0.5で50%) --></param>
         public void SetUp(double progress_max) {
-            // Each call to SetUp adds the handler again, and OnDestroy removes only one copy.
-            // Calling SetUp twice makes every event fire the handler twice.
+            // The handler is removed before it is added, so repeated calls keep a single copy.
+            this.ui_.progress_bar.OnProgressEvent -= OnProgressEvent;
             this.ui_.progress_bar.OnProgressEvent += OnProgressEvent;
             // ValueMax is clamped to at least 0.0001 in CpUtilRate, so a max of 0 does not divide
             // by zero.
