@@ -73,8 +73,9 @@ namespace SELLEVIK.Chopin
 		
 		public void OnClick()
 		{
-			// A release after a long tap fires no tap event. Nothing cancels the scheduled Invoke,
-			// so a release earlier than 0.5 s still lets OnLongTap fire afterwards.
+			// A release after a long tap fires no tap event. The scheduled Invoke is cancelled
+			// here, so a release earlier than 0.5 s stops OnLongTap from firing afterwards.
+			CancelInvoke("OnLongTap");
 			if (!is_long_tap_ && OnTapCell != null)
 			{
 				OnTapCell(CellIndex);
