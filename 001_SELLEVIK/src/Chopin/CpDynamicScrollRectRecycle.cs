@@ -270,6 +270,9 @@ namespace SELLEVIK.Chopin
 			if (CellList.Count * cell_height_ < scroll_trans_.rect.height + scroll_cell_height_buffer_ * 2.0f)
 			{
 				GameObject go = Instantiate (cell_prefab_.gameObject) as GameObject;
+				if (cell_instantiate_callback_ != null) {
+					cell_instantiate_callback_ (go);
+				}
 				go.transform.SetParent (content_trans_, false);
 				CpScrollRectRecycleCellBase spcb = go.GetComponent<CpScrollRectRecycleCellBase> ();
 				spcb.DataIndex = 0;
@@ -342,7 +345,8 @@ namespace SELLEVIK.Chopin
 			float target = cell_height_ * (target_cell_count - 1);
 			if (target > content_trans_.sizeDelta.y - scroll_trans_.rect.height) {
 				target = content_trans_.sizeDelta.y - scroll_trans_.rect.height;
-			} else if( target < 0 ) {
+			}
+			if( target < 0 ) {
 				target = 0.0f;
 			}
 
