@@ -247,7 +247,7 @@ namespace SELLEVIK.Chopin
 			// エモーションが複数表示できるように格納
 			emotion_stack_dic_.Add(emotion_view_id, emotion);
 
-			if (is_position_update)
+			if (is_position_update && emotion_show_object != null)
 			{
 				// World座標を追跡するエモーションをリストに格納
 				update_emotion_list_.Add(emotion);
@@ -318,8 +318,12 @@ namespace SELLEVIK.Chopin
 					Destroy(item.Value.EmotionObject);
 				}
 			}
-			// Only emotion_stack_dic_ is cleared here; the tracking list keeps its entries.
+			// Both emotion_stack_dic_ and the tracking list are cleared here.
 			emotion_stack_dic_.Clear();
+			if (update_emotion_list_ != null)
+			{
+				update_emotion_list_.Clear();
+			}
 		}
 
 		/// <summary>
