@@ -1024,7 +1024,7 @@ namespace SELLEVIK.Chopin
 				{
 					equipment_fsm_.PlaySE(CpSoundEnum.kTapSoundId);
 				}
-				var text_key = equipment_fsm_.IsLooksMode ? TextTablePeer.KEY.GAME_40052 : TextTablePeer.KEY.GAME_40053;
+				var text_key = equipment_fsm_.IsLooksMode ? TextTablePeer.KEY.GAME_40053 : TextTablePeer.KEY.GAME_40052;
 				equipment_fsm_.ChangeTitlePanel(TextTablePeer.GetText(text_key));
 			}
 
