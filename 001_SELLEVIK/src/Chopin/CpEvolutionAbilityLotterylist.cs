@@ -57,7 +57,9 @@ namespace SELLEVIK.Chopin
       table_controller.SetRecord(abstat_list_);
 
       // Removes before adding so repeated SetUp calls keep exactly one subscription. Taps arrive
-      // from the controller's long-tap event.
+      // from the controller's tap and long-tap events.
+      table_controller.OnTapCell -= OnTapCell;
+      table_controller.OnTapCell += OnTapCell;
       table_controller.OnLongTapCell -= OnTapCell;
       table_controller.OnLongTapCell += OnTapCell;
 
