@@ -368,7 +368,7 @@ namespace SELLEVIK.Chopin
 
                     // Only a part that was actually shown gets a long-tap handler; a hidden slot
                     // with an empty lottery list stays inactive and keeps no new data.
-                    if (this.evoluted_ability_1_var.activeSelf)
+                    if (this.evoluted_ability_1_var.gameObject.activeSelf)
                     {
                         var long_tap_ = this.evoluted_ability_1_var.GetComponent<CpApplicationUIBase.LongTapHandler>();
                         if (long_tap_ == null)
@@ -415,7 +415,7 @@ namespace SELLEVIK.Chopin
 					    this.evoluted_ability_2_var.gameObject.SetActive(true);
                     }
                     
-                    if (this.evoluted_ability_2_var.activeSelf)
+                    if (this.evoluted_ability_2_var.gameObject.activeSelf)
                     {
                         var long_tap_ = this.evoluted_ability_2_var.GetComponent<CpApplicationUIBase.LongTapHandler>();
                         if (long_tap_ == null)
