@@ -692,8 +692,8 @@ namespace SELLEVIK.Chopin {
 
       /// <summary>
       /// A null response means a network failure; a nonzero result carries a server message in
-      /// detail. Both open a single-button dialog whose OK resends the same request, so this state
-      /// is left only on success.
+      /// detail. Both open a single-button dialog; OK resends the request after a network failure
+      /// and returns to the select list after a server rejection.
       /// </summary>
       private void OnCompleteRequest(ExecuteLimitbreakResponse res) {
         scene_.GetCommonLoading().Hide();
@@ -706,7 +706,7 @@ namespace SELLEVIK.Chopin {
           common_dialog_.Open ();
         } else if (res.result != 0) {
           common_dialog_.SetUp(res.detail, "ＯＫ");
-          common_dialog_.OnClickOkEvent += HandleOnClickOkRetryEvent;
+          common_dialog_.OnClickOkEvent += HandleOnClickOkErrorEvent;
           common_dialog_.Open();
         } else {
           // Runs while BaseEquip still holds the pre-upgrade item, so the cost row is looked up at
@@ -729,6 +729,12 @@ namespace SELLEVIK.Chopin {
         common_dialog_.OnClickOkEvent -= HandleOnClickOkRetryEvent;
         common_dialog_.Close();
         EvolutionRequest();
+      }
+
+      private void HandleOnClickOkErrorEvent() {
+        common_dialog_.OnClickOkEvent -= HandleOnClickOkErrorEvent;
+        common_dialog_.Close();
+        Fsm.SendEvent((int)StateEvent.ErrorFinished);
       }
 
       /// <summary>
@@ -998,7 +1004,7 @@ namespace SELLEVIK.Chopin {
             scene.GetHeader().Open();
             scene.GetFooter().Open();
             scene.SceneTitleBinderScript.SetActive(true);
-            Fsm.SendEvent((int)StateEvent.GOTO_CONFIRM);
+            Fsm.SendEvent(scene.BaseEquip.IsLimitBrakeRankMax ? (int)StateEvent.GOTO_EXIT : (int)StateEvent.GOTO_CONFIRM);
           }
           ,
           false
