@@ -111,10 +111,11 @@ namespace SELLEVIK.Chopin
 
         private void DispatchListenerEvent( ExchangeItemResponse response)
         {
-            // The size is read once, so listeners added during dispatch do not get this event.
-            for( int i = 0 , size = listener_list_.Count ; i < size ; i++ )
+            // The list is copied once, so listeners added during dispatch do not get this event.
+            ICpExchangeItemListener[] listeners = listener_list_.ToArray();
+            for( int i = 0 , size = listeners.Length ; i < size ; i++ )
 			{
-                listener_list_[i].OnExchangeItemResponse( response );
+                listeners[i].OnExchangeItemResponse( response );
 			}
         }
     }
