@@ -89,7 +89,10 @@ namespace SELLEVIK.Chopin
 				{
 					// A non-zero error code also reports null, so callers cannot tell a server
 					// error from a timeout.
-					this.callback_(null);
+					if (this.callback_ != null)
+					{
+						this.callback_(null);
+					}
 					this.callback_ = null;
 
 					return true;
