@@ -228,7 +228,9 @@ namespace SELLEVIK.Chopin
 
                 if (all_data.Count == 0)
                 {
-                    return;
+                    // Also dropped from the survivors, so later ids stay in step with symbol_list_.
+                    encount_list.Remove(symbol_data);
+                    continue;
                 }
                 
                 EnemySymbolData enemy_symbol_data = new EnemySymbolData();
@@ -529,12 +531,25 @@ namespace SELLEVIK.Chopin
                 {
                     return;
                 }
-                SetParamater(symbol_list_[id].id_,
-                             spawn_point_[id].position,
-                             spawn_point_[id].rotation,
-                             symbol_list_[id].show_,
-                             encount_data_[id].Type,
-                             symbol_list_[id]);
+                if (synch_datas_ != null)
+                {
+                    // 再戦闘の場合、保存された位置に配置する.
+                    SetParamater(synch_datas_[id].id_,
+                                 synch_datas_[id].position_,
+                                 spawn_point_[id].rotation,
+                                 synch_datas_[id].show_,
+                                 encount_data_[id].Type,
+                                 symbol_list_[id]);
+                }
+                else
+                {
+                    SetParamater(symbol_list_[id].id_,
+                                 spawn_point_[id].position,
+                                 spawn_point_[id].rotation,
+                                 symbol_list_[id].show_,
+                                 encount_data_[id].Type,
+                                 symbol_list_[id]);
+                }
 
                 CpFieldSymbolAI ai = new_model.GetComponent<CpSymbolData>().AiComponent;
                 if (ai == null)
@@ -571,6 +586,18 @@ namespace SELLEVIK.Chopin
         // ロード失敗したら.
         public void OnModelLoadFailed(CpResourceURI uri, object user_data)
         {
+            // シンボルのロード要求のみカウントを減らす.
+            CpSymbolModelContainer.ModelData model_data = (CpSymbolModelContainer.ModelData)user_data;
+            if (string.IsNullOrEmpty(model_data.uri_))
+            {
+                return;
+            }
+            load_request_symbol_counter_--;
+            if (load_request_symbol_counter_ <= 0 &&
+                OnLoadCompleteEnemyModel != null)
+            {
+                OnLoadCompleteEnemyModel();
+            }
         }
         #endregion
 

@@ -430,7 +430,7 @@ namespace SELLEVIK.Chopin
             for (int i = 0; i < enemy_manager_.EnemySymbolDataList.Count; i++) {
                 ModelSymbolTable.ModelSymbolData data = null;
                 CpSymbolModelContainer.ModelData model_data = container.GetModelData(i);
-                if (model_data == null) continue;
+                if (model_data == null || model_data.model_ == null) continue;
                 GameObject a_model = model_data.model_;
 
                 CpFieldSymbolAI ai = a_model.GetComponent<CpSymbolData>().AiComponent;
