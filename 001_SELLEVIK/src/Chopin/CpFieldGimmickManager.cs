@@ -31,6 +31,8 @@ namespace SELLEVIK.Chopin
 
         private List<GameObject> name_plate_pool_ = new List<GameObject>();
 
+        private Dictionary<ICpFieldGimmick, CpFieldCharaInfoItem> name_plates_ = new Dictionary<ICpFieldGimmick, CpFieldCharaInfoItem>();
+
         private static string kPrefabPath = "UI/QuestField/TresureBoxGetPop";
 
         private GameObject obj_item_popup_base_;
@@ -127,13 +129,18 @@ namespace SELLEVIK.Chopin
 
         private void UseNamePlate(ICpFieldGimmick gimmick)
         {
-            var nameplate = Instantiate(name_plate_);
-            var charainfo = nameplate.gameObject.GetComponent<CpFieldCharaInfoItem>();
-            canvas_.AddUI(charainfo.gameObject);
-            charainfo.transform.SetParent(ui_root_object_.transform);
-            name_plate_pool_.Add(charainfo.gameObject);
-            // Every gimmick gets a plate labelled "ギミック" set up as the Player info type; plates
-            // are kept in the pool list and are not released here.
+            CpFieldCharaInfoItem charainfo;
+            if (!name_plates_.TryGetValue(gimmick, out charainfo))
+            {
+                var nameplate = Instantiate(name_plate_);
+                charainfo = nameplate.gameObject.GetComponent<CpFieldCharaInfoItem>();
+                canvas_.AddUI(charainfo.gameObject);
+                charainfo.transform.SetParent(ui_root_object_.transform);
+                name_plate_pool_.Add(charainfo.gameObject);
+                name_plates_.Add(gimmick, charainfo);
+            }
+            // Every gimmick gets a plate labelled "ギミック" set up as the Player info type; a pooled
+            // gimmick that is used again keeps the plate made for it.
             charainfo.SetUp("ギミック", gimmick.Transform.gameObject, CpFieldCharaInfoItem.InfoType.Player);
             charainfo.IsActive = true;
             charainfo.OnModelCreated(gimmick.Transform);
