@@ -27,7 +27,7 @@ namespace SELLEVIK.Chopin
 
         /// <summary>
         /// Data must be a KeyValuePair&lt;int, string&gt;, and only its key is kept; the callback
-        /// argument is not stored, so the hit callback below never fires.
+        /// argument is stored and fired by the hit callback below.
         /// </summary>
         public void Initialize(int sp_spawn_id, object data, int open_timeing, int spawn_point, Vector3 pos, Quaternion rot, System.Action<int, int, ICpFieldGimmick> callback)
         {
@@ -43,6 +43,7 @@ namespace SELLEVIK.Chopin
             SpawnPoint = spawn_point;
             Index = sp_spawn_id;
             OpenTimeing = open_timeing;
+            callback_ = callback;
         }
 
         public void Exec()
