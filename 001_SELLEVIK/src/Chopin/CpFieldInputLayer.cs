@@ -78,12 +78,15 @@ namespace SELLEVIK.Chopin
             if (is_long_tap_)
             {
                 longtap_time_ = longtap_time_ + Time.deltaTime;
-                // Fires once after the press has been held for more than 0.5 s, then clears the
-                // flag so it does not repeat.
+                // Fires once after the press has been held for more than 0.5 s as a plain tap, then
+                // clears the flag so it does not repeat.
                 if (longtap_time_ > kLongTapJudgeTime)
                 {
                     is_long_tap_ = false;
-                    OnLongTap();
+                    if (input_mode_ == InputMode.Tap)
+                    {
+                        OnLongTap();
+                    }
                 }
             }
         }
