@@ -52,8 +52,10 @@ namespace SELLEVIK.Chopin {
 		}
 
 		public void UserLevelUp() {
+			if (animation_list_.Count == 0) {
+				return;
+			}
 			is_animation_ = true;
-			// Peek throws if the queue is empty.
 			animation_list_.Peek().gameObject.SetActive(true);
 			animation_list_.Peek().SetTrigger("LevelUp");
 		}
