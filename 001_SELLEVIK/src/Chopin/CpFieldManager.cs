@@ -307,13 +307,13 @@ namespace SELLEVIK.Chopin
                     FaithInfo info = FaithInfoList.Find(data => {
                         return data.UserFaithId == controller.FaithID;
                     });
+                    int slot = i;
                     sprite_manager_.Load(info.FaithData.SmallThumbPath
                                       , info.FaithData.SmallThumbPath
                                       , success_result => {
-                                          // The lambda captures the loop variable i, so it reads
-                                          // whatever value i holds when the load finishes, not the
-                                          // slot index.
-                                          ChangeIcon(info_item,i, success_result);
+                                          // The lambda captures slot, a copy of the slot index
+                                          // taken for this iteration.
+                                          ChangeIcon(info_item,slot, success_result);
                                       }
                                       , failed_result => {
                                       });
@@ -523,6 +523,7 @@ namespace SELLEVIK.Chopin
                     ExitGames.Client.Photon.Hashtable otherProperties = view.Value.owner.CustomProperties;
                     if ((string)otherProperties["UserId"] == pllist[i].ToString()) {
                         chara_controller = view.Value.GetComponent<CpCharacterController>();
+                        if (chara_controller == null) continue;
                         if (chara_controller != null) {
                             if (chara_controller.SharedData == null) continue;
                             if (chara_controller.SharedData.save_data_photon_ == null) continue;
