@@ -109,6 +109,7 @@ namespace SELLEVIK.Chopin
                 {
                     if (i < condition_count_)
                     {
+                        this.win_terms_[i].Text.transform.parent.gameObject.SetActive(true);
                         win_terms_[i].Text.gameObject.SetActive(true);
                         this.win_terms_[i].Text.text = winning_data[i].WorldDungeonWinningDescription;
 
