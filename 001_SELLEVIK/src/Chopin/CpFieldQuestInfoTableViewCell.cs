@@ -85,6 +85,7 @@ namespace SELLEVIK.Chopin
 
         public void OnClick()
         {
+            CancelInvoke("OnLongTap");
             if (false == this.is_long_tap_ && null != this.OnTapCell)
             {
                 this.OnTapCell(this.CellIndex);
