@@ -128,7 +128,9 @@ namespace SELLEVIK.Chopin {
 				fsm_.SetupGlowScene();
 				fsm_.GetHeader().HeaderField.FieldInfoItem.SetTutorial();
 
-				win_count_++;
+				if (battle_result == 1) {
+					win_count_++;
+				}
 
 				if (win_count_ == 1) {
 					OnBattleFinish();
@@ -803,7 +805,9 @@ namespace SELLEVIK.Chopin {
 				fsm_.SetupGlowScene();
 				fsm_.GetHeader().HeaderField.FieldInfoItem.SetTutorial();
 
-				win_count_++;
+				if (battle_result == 1) {
+					win_count_++;
+				}
 
 				// Only the first win clears the tutorial; any later battle result just restores
 				// the field through the else branch.
