@@ -348,6 +348,11 @@ namespace SELLEVIK.Chopin
 				// An empty handler is set rather than null, so the footer can call it after exit
 				// without a null check.
 				fsm_.GetFooter().AutoBtnChangeEvent = (flg) => { };
+				battle_.OnBattleFinish -= OnBattleFinish;
+				if (fsm_.GetPhotonNetworkManager().my_chara_ != null)
+				{
+					fsm_.GetPhotonNetworkManager().my_chara_.AI.OnHitTrigger -= OnHitTrigger ;
+				}
 				fsm_.FieldInfoItem.OnClickTargetIcon = null;
 				ClearQuestDetailUiCallback(true);
 				fsm_.GetFooter().RemoveChatEmotionListener(this);
@@ -532,9 +537,8 @@ namespace SELLEVIK.Chopin
 					var model_data = model_contaner.GetModelData(fsm_.FieldManager.FieldEnemyManager.EnemySymbolDataList[i].id_);
 					CpFieldSymbolAI ai = model_data.ai_;
 					if (ai == null) {
-						// This returns from the whole method, not just the loop: a symbol without
-						// AI skips every later step of battle setup.
-						return ;
+						// A symbol without AI is skipped; the rest of battle setup continues.
+						continue ;
 					}
 					ai.HideEffect(false);
 					ai.Attach(false);
