@@ -132,10 +132,13 @@ namespace SELLEVIK.Chopin
 								Transform chase_target_obj = null;
 								foreach(KeyValuePair<int, PhotonView> pair in PhotonNetwork.networkingPeer.photonViewList){
 									
-									// When the local player is the target, every view is skipped,
-									// chase_target_obj stays null, and the break below means no
-									// chase is started.
-									if(fsm_.GetPhotonNetworkManager().photonview_.OwnerActorNr == session_data.ChaseTargetID) continue;
+									// When the local player is the target, the local player's own
+									// view is used as the chase target.
+									if(fsm_.GetPhotonNetworkManager().photonview_.OwnerActorNr == session_data.ChaseTargetID) {
+										chase_target_actor_nr = (int)session_data.ChaseTargetID;
+										chase_target_obj = fsm_.GetPhotonNetworkManager().photonview_.transform;
+										break;
+									}
 									
 									if(pair.Value.OwnerActorNr == session_data.ChaseTargetID) {
 										chase_target_actor_nr = pair.Value.OwnerActorNr;
