@@ -247,6 +247,8 @@ namespace SELLEVIK.Chopin
         {
             private static readonly int BATTLE_CLEAR_WINTYPE = 4;
 
+            private IDisposable auto_move_interval_;
+
             private struct CharaData
             {
                 public int test_index_;
@@ -377,6 +379,8 @@ namespace SELLEVIK.Chopin
                 }
                 auto_mode_time_out_ = false;
                 is_automode_ = auto;
+                auto_move_interval_?.Dispose();
+                auto_move_interval_ = null;
                 // The AI is enabled only when a target mode is also set. USE_AUTO on its own does
                 // nothing for field movement.
                 fsm_.GetPhotonNetworkManager().my_chara_.AI.IsAuto = auto &&
@@ -404,10 +408,9 @@ namespace SELLEVIK.Chopin
                             fsm_.GetPhotonNetworkManager().RequestRPC(CpPhotonNetworkManager.CommandType.CommandMove, PhotonTargets.All, move_param, fsm_.IsTutorial);
                         }
                         // Every 2 seconds the move command is re-sent toward the camera's target
-                        // enemy while auto stays on. Each call to SetAutoMode(true) adds another
-                        // interval. The Where filter makes the older ones idle once the mode
-                        // changes, but they are only disposed with the character.
-                        Observable.Interval(TimeSpan.FromSeconds(2))
+                        // enemy while auto stays on. Each call to SetAutoMode disposes the
+                        // previous interval, so only one is active at a time.
+                        auto_move_interval_ = Observable.Interval(TimeSpan.FromSeconds(2))
                             .Where(_ => is_automode_ && CheckAutoFlag(EnumDefine.QUEST_AUTO_MODE.TARGET_CLEAR) && !fsm_.is_battle_ && fsm_.Exittype == ExitType.None)
                             .Subscribe(_ =>
                             {
@@ -430,7 +433,7 @@ namespace SELLEVIK.Chopin
                             object[] move_param = new object[] { AutoTarget.position };
                             fsm_.GetPhotonNetworkManager().RequestRPC(CpPhotonNetworkManager.CommandType.CommandMove, PhotonTargets.All, move_param, fsm_.IsTutorial);
                         }
-                        Observable.Interval(TimeSpan.FromSeconds(2))
+                        auto_move_interval_ = Observable.Interval(TimeSpan.FromSeconds(2))
                             .Where(_ => is_automode_ && CheckAutoFlag(EnumDefine.QUEST_AUTO_MODE.TARGET_NEAR) && !fsm_.is_battle_ && fsm_.Exittype == ExitType.None)
                             .Subscribe(_ =>
                             {
