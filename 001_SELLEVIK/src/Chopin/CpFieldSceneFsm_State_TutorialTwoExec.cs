@@ -238,6 +238,11 @@ namespace SELLEVIK.Chopin
                     return;
                 }
 
+                if (target_symbol != null)
+                {
+                    target_pos = target_symbol.transform.position;
+                }
+
                 var script2 = (target_symbol != null) ? target_symbol.GetComponent<CpSymbolData>() : target_symbol2.GetComponent<CpSymbolData>();
                 if (script2 == null)
                 {
