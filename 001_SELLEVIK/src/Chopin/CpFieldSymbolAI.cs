@@ -339,16 +339,17 @@ namespace SELLEVIK.Chopin
                     return;
                 }
 
+                var target_point = TargetPoint();
                 if (gobj_ != null)
                 {
-                    // TargetPoint is called twice and draws new random numbers each time, so the
-                    // moved-to point and the point sent by RPC can differ.
-                    Move(gobj_.transform, TargetPoint(), false, move_type_, false);
+                    // TargetPoint is drawn once, so the moved-to point and the point sent by RPC
+                    // are the same.
+                    Move(gobj_.transform, target_point, false, move_type_, false);
                 }
 
                 action_type_ = ActionType.ActionMove;
 
-                var param = new object[] { action_type_, ID, TargetPoint() };
+                var param = new object[] { action_type_, ID, target_point };
                 if (ExecRpc != null)
                 {
                     ExecRpc(param);
