@@ -361,7 +361,7 @@ namespace SELLEVIK.Chopin
 				}
 
 				// Empty input is ignored, so a password can never be set to empty from here.
-				if( !string.IsNullOrEmpty( remark_ ) )
+				if( keyboard_.done && !keyboard_.wasCanceled && !string.IsNullOrEmpty( remark_ ) )
 					OnCompleteInput(remark_);
 				remark_ = string.Empty;
 				keyboard_ = null;
