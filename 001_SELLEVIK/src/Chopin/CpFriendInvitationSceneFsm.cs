@@ -104,12 +104,13 @@ namespace SELLEVIK.Chopin {
 			}
 
 			/// <summary>
-			/// The client is destructed but not set to null, so the next Enter reuses that
-			/// destructed instance.
+			/// The client is destructed and set to null, so the next Enter creates a fresh
+			/// instance.
 			/// </summary>
 			public override void Exit(){
 				if (client_ != null) {
 					client_.Destruct();
+					client_ = null;
 				}
 			}
 		}
@@ -478,14 +479,14 @@ namespace SELLEVIK.Chopin {
 					return;
 				}
 
-				// Unlike mail, Twitter and Facebook, the LINE text does not get the invite code
+				// Like mail, Twitter and Facebook, the LINE text gets the invite code
 				// substituted.
 				SnsShareMessageTable.SnsShareMessageData messageData = SnsShareMessageTablePeer.GetBySnsType(EnumDefine.SnsType.Line);
 				string setText = string.Empty;
 				if (messageData != null)
 				{
 					setText = messageData.Title + "\n";
-					setText += messageData.Description + "\n\n";
+					setText += messageData.Description.Replace("{invite_code}", fsm_.GetGameMain().UserInfo.InviteCode.ToString()) + "\n\n";
 					setText += messageData.LinkUrl + "\n";
 				}
 				// The text is escaped as UTF-8 so Japanese characters reach LINE's message URL
