@@ -104,7 +104,10 @@ namespace SELLEVIK.Chopin
 				if (command.ErrorCode != 0)
 				{
 					// Any non-zero code gives null; the ErrorCode values are not passed on.
-					this.callback_(null);
+					if (this.callback_ != null)
+					{
+						this.callback_(null);
+					}
 					this.callback_ = null;
 
 					return true;
