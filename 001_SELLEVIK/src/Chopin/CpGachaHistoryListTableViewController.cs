@@ -161,6 +161,7 @@ namespace SELLEVIK.Chopin
             // Removing before adding keeps a reused cell at one subscription to the tap handler.
             cell.OnTapCell -= OnCellTaped;
             cell.OnTapCell += OnCellTaped;
+            cell.OnLongTapCell -= OnCellLongTaped;
             cell.OnLongTapCell += OnCellLongTaped;
 
             return cell;
