@@ -128,8 +128,7 @@ public class CpGachaResult : CpApplicationPopupUIBase
 		ok_btn_var.onClick.RemoveAllListeners();
 		ok_btn_var.onClick.AddListener(OnClickOk);
 
-		// Icons beyond the result count stay inactive. AllOpen skips them, but NextOpen still
-		// counts them.
+		// Icons beyond the result count stay inactive. AllOpen and NextOpen skip them.
 		icons_.ForEach(i => i.gameObject.SetActive(false));
 		for(int i = 0; i < result_infos.Length; i++){
 			icons_[i].gameObject.SetActive(true);
@@ -155,12 +154,11 @@ public class CpGachaResult : CpApplicationPopupUIBase
 		// ガチャアイテム開封.
 		current_opened_index_ ++;
 
-		if(icons_.Count > current_opened_index_){
+		if(icons_.Count > current_opened_index_ && icons_[current_opened_index_].gameObject.activeSelf){
 			var icon = icons_[current_opened_index_];
 			icon.OpenItem(() => {
-				// Reports true only for the last pooled icon. With fewer than ten results this
-				// never happens inside the results.
-				complete_callback(current_opened_index_ == icons_.Count - 1);
+				// Reports true for the last active icon, which is the last result.
+				complete_callback(current_opened_index_ >= icons_.Count - 1 || !icons_[current_opened_index_ + 1].gameObject.activeSelf);
 			},
 			new_item_get_callback);
 
