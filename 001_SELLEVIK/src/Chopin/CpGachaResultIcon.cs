@@ -175,11 +175,12 @@ namespace SELLEVIK.Chopin
 				ss_rare_effect_.SetActive(false);
 			}
 
+			box_icon_.overrideSprite = null;
 			if (info.ItemType == EnumDefine.ASSET_CATEGORY.COMMAND_ABILITY
 				|| info.ItemType == EnumDefine.ASSET_CATEGORY.PASSIVE_ABILITY)
 			{
-				// Books use overrideSprite while balls and faith use sprite; a book override stays
-				// set unless something later clears it.
+				// Books use overrideSprite while balls and faith use sprite; the override is cleared
+				// above, so a reused icon does not keep a book.
 				box_icon_.overrideSprite = book_close_sprite_;
 				if (info.Rarity >= EnumDefine.RARITY.SS)
 				{
