@@ -2288,7 +2288,7 @@ namespace SELLEVIK.Chopin
                     mog_param = RandMogParam();
                     special_param = SpecialParam.None;
                 }
-                else if (max_rarity.Rarity == EnumDefine.RARITY.S)
+                else if (max_rarity.Rarity >= EnumDefine.RARITY.S)
                 {
                     room_param = RoomParam.White;
                     mog_param = MogParam.Mog1;
