@@ -126,10 +126,11 @@ public class CpGachaTicketSelectPopupTableViewController : CpTableViewController
         cell.ItemContainer = item_container_;
         cell.CellIndex = index;
               
-        // Tap is unsubscribed first so a reused cell does not fire twice.
+        // Tap and long tap are unsubscribed first so a reused cell does not fire twice.
         cell.OnTapCell -= OnCellTaped;
         cell.OnTapCell += OnCellTaped;
 
+        cell.OnLongTapCell -= OnCellLongTaped;
         cell.OnLongTapCell += OnCellLongTaped;
 		return cell;
     }
