@@ -333,11 +333,11 @@ namespace SELLEVIK.Chopin
                 {
                     if (ten_theme.AssetCategoryId == 1)
                     {
-                        ten_btn_str = "1回" + ten_theme.AssetPrice + "ギル";
+                        ten_btn_str = ten_theme.LotTimes + "回" + ten_theme.AssetPrice + "ギル";
                     }
                     else if (ten_theme.AssetCategoryId == 2)
                     {
-                        ten_btn_str = "1回" + ten_theme.AssetPrice + "ジェム";
+                        ten_btn_str = ten_theme.LotTimes + "回" + ten_theme.AssetPrice + "ジェム";
                     }
                 }
                 exec_ten_jem_txt_var.text = ten_btn_str;
