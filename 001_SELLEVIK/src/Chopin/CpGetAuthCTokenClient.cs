@@ -111,11 +111,12 @@ namespace SELLEVIK.Chopin
 
 		private void DispatchListenerEvent(GetAuthenticationTokenResponse response)
 		{
-			// The count is read once, so listeners added during dispatch are not called in this
+			// A copy of the list is read once, so listeners added during dispatch are not called in this
 			// pass.
-			for (int i = 0, len = this.listener_list_.Count; i < len; i ++)
+			ICpGetAuthCTokenListener[] listeners = this.listener_list_.ToArray();
+			for (int i = 0, len = listeners.Length; i < len; i ++)
 			{
-				this.listener_list_[i].OnGetAuthCResponse(response);
+				listeners[i].OnGetAuthCResponse(response);
 			}
 		}
 	}
