@@ -64,11 +64,12 @@ namespace SELLEVIK.Chopin
 		#region private function
 		private void DispatchGetDeviceTokenEvent( string device_token )
 		{
-			// The count is read once before the loop, so listeners added during dispatch are not
+			// The list is copied once before the loop, so listeners added during dispatch are not
 			// called this round.
-			for (int i = 0, size = listener_list_.Count; i < size;++i )
+			ICpGetDeviceTokenClientListener[] listeners = listener_list_.ToArray();
+			for (int i = 0, size = listeners.Length; i < size;++i )
 			{
-				listener_list_[i].OnGetDeviceToken( device_token );
+				listeners[i].OnGetDeviceToken( device_token );
 			}
 		}
 
