@@ -87,7 +87,10 @@ namespace SELLEVIK.Chopin
 				if (command.ErrorCode != 0)
 				{
 					// A non-zero error code gives null in the same way as a timeout.
-					this.callback_(null);
+					if (this.callback_ != null)
+					{
+						this.callback_(null);
+					}
 					this.callback_ = null;
 
 					return true;
