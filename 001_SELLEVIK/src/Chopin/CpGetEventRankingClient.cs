@@ -92,7 +92,10 @@ namespace SELLEVIK.Chopin
 				if (command.ErrorCode != 0)
 				{
 					// A server error reports null and drops the callback.
-					this.callback_(null);
+					if (this.callback_ != null)
+					{
+						this.callback_(null);
+					}
 					this.callback_ = null;
 
 					return true;
