@@ -113,10 +113,11 @@ namespace SELLEVIK.Chopin
 
 		private void DispatchListenerEvent(GetExchangeItemCategoryListResponse response)
 		{
-			// Length is read once, so listeners added during dispatch wait until the next event.
-			for (int i = 0, len = this.listener_list_.Count; i < len; i ++)
+			// The list is copied once, so listeners added during dispatch wait until the next event.
+			ICpGetExchangeItemCategoryListListener[] listeners = this.listener_list_.ToArray();
+			for (int i = 0, len = listeners.Length; i < len; i ++)
 			{
-				this.listener_list_[i].OnGetExchangeItemCategoryListResponse(response);
+				listeners[i].OnGetExchangeItemCategoryListResponse(response);
 			}
 		}
 	}
