@@ -112,11 +112,11 @@ namespace SELLEVIK.Chopin
 
 		private void DispatchListenerEvent(GetExchangeItemListResponse response)
 		{
-			// The count is taken once; removing a listener during the loop can push the index past
-			// the end.
-			for (int i = 0, len = this.listener_list_.Count; i < len; i ++)
+			// The listeners are copied first, so one may remove itself during the loop.
+			ICpGetExchangeItemListListener[] listeners = this.listener_list_.ToArray();
+			for (int i = 0, len = listeners.Length; i < len; i ++)
 			{
-				this.listener_list_[i].OnGetExchangeItemListResponse(response);
+				listeners[i].OnGetExchangeItemListResponse(response);
 			}
 		}
 	}
