@@ -88,8 +88,11 @@ namespace SELLEVIK.Chopin
 
         if ( command.ErrorCode != 0 )
         {
-          // This error branch calls the callback without a null check.
-          callback_(null);
+          // This error branch answers the callback with null if one is pending.
+          if ( callback_ != null )
+          {
+            callback_(null);
+          }
           callback_ = null;
           return true;
         }
