@@ -85,7 +85,10 @@ namespace SELLEVIK.Chopin
 
 				if (command.ErrorCode != 0)
 				{
-					this.callback_(null);
+					if (this.callback_ != null)
+					{
+						this.callback_(null);
+					}
 					this.callback_ = null;
 
 					return true;
