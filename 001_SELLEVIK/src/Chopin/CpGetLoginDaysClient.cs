@@ -84,7 +84,10 @@ namespace SELLEVIK.Chopin
 
 				if (command.ErrorCode != 0)
 				{
-					this.callback_(null);
+					if (this.callback_ != null)
+					{
+						this.callback_(null);
+					}
 					this.callback_ = null;
 
 					return true;
@@ -103,7 +106,7 @@ namespace SELLEVIK.Chopin
 				// A negative app id turns tracking off; zero still counts as on.
 				if (appId >= 0)
 				{
-					if (response.first_login)
+					if (response != null && response.first_login)
 					{
 						// Runs before the callback, and only when first_login is true.
 						Partytrack.sendEvent(CpDefine.PartyTrackLoginEventId);
