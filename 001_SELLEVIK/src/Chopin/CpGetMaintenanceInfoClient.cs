@@ -113,11 +113,12 @@ namespace SELLEVIK.Chopin
 
 		private void DispatchListenerEvent(GetMaintenanceInfoResponse response)
 		{
-			// Uses the count from the start of dispatch; removing a listener inside a callback can
-			// break the loop.
-			for (int i = 0, len = this.listener_list_.Count; i < len; i ++)
+			// Uses a copy of the list taken at the start of dispatch, so a listener may remove
+			// itself inside a callback.
+			List<ICpGetMaintenanceInfoListener> listeners = new List<ICpGetMaintenanceInfoListener>(this.listener_list_);
+			for (int i = 0, len = listeners.Count; i < len; i ++)
 			{
-				this.listener_list_[i].OnGetMaintenanceInfoResponse(response);
+				listeners[i].OnGetMaintenanceInfoResponse(response);
 			}
 		}
 	}
