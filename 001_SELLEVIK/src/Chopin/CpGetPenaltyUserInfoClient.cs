@@ -111,11 +111,12 @@ namespace SELLEVIK.Chopin
 
 		private void DispatchListenerEvent(GetPenaltyUserInfoResponse response)
 		{
-			// The count is fixed at the start, so listeners added during dispatch are skipped this
+			// The list is copied at the start, so listeners added during dispatch are skipped this
 			// time.
-			for (int i = 0, len = this.listener_list_.Count; i < len; i ++)
+			List<ICpGetPenaltyUserInfoListener> listeners = new List<ICpGetPenaltyUserInfoListener>(this.listener_list_);
+			for (int i = 0, len = listeners.Count; i < len; i ++)
 			{
-				this.listener_list_[i].OnGetPenaltyUserInfoResponse(response);
+				listeners[i].OnGetPenaltyUserInfoResponse(response);
 			}
 		}
 	}
