@@ -136,8 +136,9 @@ namespace SELLEVIK.Chopin
 
                 if (complete_callback_ != null)
                 {
-                    complete_callback_(this);
+                    var callback = complete_callback_;
                     complete_callback_ = null;
+                    callback(this);
                 }
             }
         }
@@ -146,8 +147,9 @@ namespace SELLEVIK.Chopin
         {
             if (complete_callback_ != null)
             {
-                complete_callback_(this);
+                var callback = complete_callback_;
                 complete_callback_ = null;
+                callback(this);
             }
         }
 
