@@ -139,11 +139,12 @@ namespace SELLEVIK.Chopin
     /// </summary>
     private void DispatchListenerEvent(SetPhotonServerResponse response)
     {
-      // The count is read once, so listeners added during dispatch are not called in this pass.
-      var count = listener_list_.Count;
+      // The list is copied once, so listeners added during dispatch are not called in this pass.
+      var listeners = listener_list_.ToArray();
+      var count = listeners.Length;
       for (var i = 0; i < count; ++i)
       {
-        listener_list_[i].OnSetPhotonServerResponse(response);
+        listeners[i].OnSetPhotonServerResponse(response);
       }
     }
     #endregion // Listener
