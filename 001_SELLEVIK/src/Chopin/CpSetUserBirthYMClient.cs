@@ -139,11 +139,12 @@ namespace SELLEVIK.Chopin
     /// </summary>
     private void DispatchListenerEvent(SetUserBirthYMResponse response)
     {
-      // The count is read once, so listeners added during dispatch are not called in this pass.
-      var count = listener_list_.Count;
+      // The list is copied once, so listeners added during dispatch are not called in this pass.
+      var listeners = listener_list_.ToArray();
+      var count = listeners.Length;
       for (var i = 0; i < count; ++i)
       {
-        listener_list_[i].OnSetUserBirthYMResponse(response);
+        listeners[i].OnSetUserBirthYMResponse(response);
       }
     }
     #endregion // Listener
