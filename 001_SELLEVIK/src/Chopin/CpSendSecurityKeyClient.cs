@@ -126,14 +126,15 @@ namespace SELLEVIK.Chopin
         }
 
         /// <summary>
-        /// The count is taken once. Listeners added during dispatch are skipped, and removals
-        /// during dispatch can overrun the list.
+        /// The list is copied once. Listeners added during dispatch are skipped, and a listener
+        /// may remove itself during dispatch.
         /// </summary>
         private void DispatchListenerEvent(SendSecurityKeyResponse response)
         {
-            for (int i = 0, unsafe_list_length = listener_list_.Count; i < unsafe_list_length; i++)
+            var listeners = listener_list_.ToArray();
+            for (int i = 0, unsafe_list_length = listeners.Length; i < unsafe_list_length; i++)
              {
-                listener_list_[i].OnSendSecurityKeyResponse(response);
+                listeners[i].OnSendSecurityKeyResponse(response);
              }
         }
     }
