@@ -128,14 +128,15 @@ namespace SELLEVIK.Chopin
         }
 
         /// <summary>
-        /// The listener count is fixed before the loop. Removing a listener inside its own handler
-        /// can index past the end.
+        /// The listeners are copied before the loop, so a listener may remove itself inside its
+        /// own handler.
         /// </summary>
         private void DispatchListenerEvent(QuestRetireResponse response)
         {
-            for (int i = 0, unsafe_list_length = listener_list_.Count; i < unsafe_list_length; i++)
+            var listeners = listener_list_.ToArray();
+            for (int i = 0, unsafe_list_length = listeners.Length; i < unsafe_list_length; i++)
              {
-                listener_list_[i].OnQuestRetireResponse(response);
+                listeners[i].OnQuestRetireResponse(response);
              }
         }
     }
