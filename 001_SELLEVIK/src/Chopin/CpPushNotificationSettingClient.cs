@@ -132,14 +132,15 @@ namespace SELLEVIK.Chopin
         }
 
         /// <summary>
-        /// The count is captured once. Listeners added during dispatch are skipped, and removing
-        /// one during dispatch can go out of range.
+        /// The list is copied once. Listeners added during dispatch are skipped, and one may be
+        /// removed during dispatch.
         /// </summary>
         private void DispatchListenerEvent(PushNotificationSettingResponse response)
         {
-            for (int i = 0, unsafe_list_length = listener_list_.Count; i < unsafe_list_length; i++)
+            var listeners = listener_list_.ToArray();
+            for (int i = 0, unsafe_list_length = listeners.Length; i < unsafe_list_length; i++)
              {
-                listener_list_[i].OnPushNotificationSettingResponse(response);
+                listeners[i].OnPushNotificationSettingResponse(response);
              }
         }
     }
