@@ -54,9 +54,10 @@ namespace SELLEVIK.Chopin {
         }
 
         private void DispatchListenerEvent(CpWWWResponse.RESULT_TYPE result_type, DateTime response) {
-            var n = listener_list_.Count;
+            var listeners = listener_list_.ToArray();
+            var n = listeners.Length;
             for (int i = 0; i < n; ++i) {
-                listener_list_[i].OnTimeReaderResponse(result_type, response);
+                listeners[i].OnTimeReaderResponse(result_type, response);
             }
         }
 
