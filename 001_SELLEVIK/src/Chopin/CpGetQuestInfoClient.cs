@@ -96,10 +96,11 @@ namespace SELLEVIK.Chopin
 
 		private void DispatchListenerEvent(GetQuestInfoResponse response)
 		{
-			int size = listener_list_.Count;
+			var listeners = listener_list_.ToArray();
+			int size = listeners.Length;
 			for(int i=0; i<size; ++i)
 			{
-				listener_list_[i].OnGetQuestInfoResponse(response);
+				listeners[i].OnGetQuestInfoResponse(response);
 			}
 		}
 
