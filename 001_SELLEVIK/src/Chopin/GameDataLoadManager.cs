@@ -82,28 +82,30 @@ public class CpGameDataLoadBase : CpStateMachineBehaviourBase
 
     public void DispatchProgress( object sender,int count, int rmax )
 	{
-        // The count is read before the loop. A listener that removes itself during a dispatch can
-        // cause a skip or an out-of-range index.
-        for (int i = listener_list_.Count, max = 0; max < i; ++max)
+        // The list is copied before the loop, so a listener may remove itself during a dispatch.
+        var listeners = listener_list_.ToArray();
+        for (int i = listeners.Length, max = 0; max < i; ++max)
         {
 			// Whole-load progress carries the stored phase. Single-item progress carries the phase
 			// the caller passes in.
-			listener_list_[max].OnProgress(sender, count, rmax, load_state_);
+			listeners[max].OnProgress(sender, count, rmax, load_state_);
         }
 	}
     public void DispatchSingleProgress(object sender, double progress_rate, CpGameDataLoadBase.LOAD_STATE ls )
     {
-        for (int i = listener_list_.Count, max = 0; max < i; ++max)
+        var listeners = listener_list_.ToArray();
+        for (int i = listeners.Length, max = 0; max < i; ++max)
         {
-            listener_list_[max].OnSingleProgress(sender, progress_rate, ls);
+            listeners[max].OnSingleProgress(sender, progress_rate, ls);
         }
     }
 
     public void DispatchComplete(object sender, RESULT_TYPE result)
     {
-        for( int i = listener_list_.Count,max=0;max<i;++max)
+        var listeners = listener_list_.ToArray();
+        for( int i = listeners.Length,max=0;max<i;++max)
         {
-			listener_list_[max].OnComplete( sender, result );
+			listeners[max].OnComplete( sender, result );
 		}
 	}
 
