@@ -161,9 +161,10 @@ namespace SELLEVIK.Chopin
         private void Downloader_OnProgress(object sender, int progress_rate, int rmax)
         {
             CalcCurrentProgress(progress_rate);
-            for (int i = 0, imax = listener_list_.Count; i < imax; ++i)
+            var listeners = listener_list_.ToArray();
+            for (int i = 0, imax = listeners.Length; i < imax; ++i)
             {
-                listener_list_[i].OnProgressAll(current_progress_rate_);
+                listeners[i].OnProgressAll(current_progress_rate_);
             }
         }
         /// <summary>
@@ -199,9 +200,10 @@ namespace SELLEVIK.Chopin
                     current_progress_rate_  = 0.0;
                     complete_progress_rate_ = 0.0;
                     this.downloader_list_.Clear();
-                    for (int i = 0, imax = listener_list_.Count; i < imax; ++i)
+                    var listeners = listener_list_.ToArray();
+                    for (int i = 0, imax = listeners.Length; i < imax; ++i)
                     {
-                        listener_list_[i].OnCompleteAll(download_result_);
+                        listeners[i].OnCompleteAll(download_result_);
                     }
                     is_complete_all_ = true;
                 }
@@ -214,17 +216,19 @@ namespace SELLEVIK.Chopin
             else if (result == CpAssetDownloader.RESULT_TYPE.ERROR)
             {
                 download_result_ = RESULT_TYPE.ERROR;
-                for (int i = 0, imax = listener_list_.Count; i < imax; ++i)
+                var listeners = listener_list_.ToArray();
+                for (int i = 0, imax = listeners.Length; i < imax; ++i)
                 {
-                    listener_list_[i].OnCompleteAll(download_result_);
+                    listeners[i].OnCompleteAll(download_result_);
                 }
             }
             else if (result == CpAssetDownloader.RESULT_TYPE.CAPACITY_SHORTAGE_ERROR)
             {
                 download_result_ = RESULT_TYPE.CAPACITY_SHORTAGE_ERROR;
-                for (int i = 0, imax = listener_list_.Count; i < imax; ++i)
+                var listeners = listener_list_.ToArray();
+                for (int i = 0, imax = listeners.Length; i < imax; ++i)
                 {
-                    listener_list_[i].OnCompleteAll(download_result_);
+                    listeners[i].OnCompleteAll(download_result_);
                 }
             }
         }
