@@ -75,9 +75,10 @@ namespace SELLEVIK.Chopin
 
 		private void DispatchPushErrorEvent( string error_message )
 		{
-			for (int i = 0, size = listener_list_.Count; i < size;++i )
+			ICpGetDeviceTokenClientListener[] listeners = listener_list_.ToArray();
+			for (int i = 0, size = listeners.Length; i < size;++i )
 			{
-				listener_list_[i].OnPushError( error_message );
+				listeners[i].OnPushError( error_message );
 			}
 		}
 		#endregion
