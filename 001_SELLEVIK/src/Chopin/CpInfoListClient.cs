@@ -78,7 +78,10 @@ namespace SELLEVIK.Chopin
 			{
 				if (command.ErrorCode != 0)
 				{
-					callback_(null);
+					if (callback_ != null)
+					{
+						callback_(null);
+					}
 					callback_ = null;
 					return true;
 				}
