@@ -136,6 +136,7 @@ namespace SELLEVIK.Chopin.Unity5
       cell.OnChangeThumbnail += OnChangeThumbnail;
       cell.OnTapCell -= OnCellTaped;
       cell.OnTapCell += OnCellTaped;
+      cell.OnLongTapCell -= OnCellLongTaped;
       cell.OnLongTapCell += OnCellLongTaped;
       return cell;
     }
