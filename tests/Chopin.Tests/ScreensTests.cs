@@ -394,6 +394,31 @@ namespace Chopin.Tests
             }
         }
 
+        // The title bar's back button takes the back key's path: one folder up per press, then out of help.
+        [Fact]
+        public void HelpTitleBackButtonGoesUpOneFolderPerPress()
+        {
+            GameStart.Start();
+            try
+            {
+                var main = CpGameMain.GetInstance();
+                var scene = OpenHelp(main);
+                Cell(scene, "Battle").OnClick();
+                EngineHost.RunFrames(3);
+
+                scene.ButtonEventBinderTitle.OnPressed(null);
+                Assert.False(Pump(() => main.TopScene is CpOtherSceneFsm, 3000));
+                Assert.Equal(new[] { "Quests", "Battle" }, ShownHelp(scene));
+
+                scene.ButtonEventBinderTitle.OnPressed(null);
+                Assert.True(Pump(() => main.TopScene is CpOtherSceneFsm));
+            }
+            finally
+            {
+                GameStart.GameServer.Dispose();
+            }
+        }
+
         static string[] ShownHelp(CpHelpSceneFsm scene)
         {
             var cells = new List<CpHelpTableViewCell>(scene.HelpListUI.GetComponentsInChildren<CpHelpTableViewCell>());
