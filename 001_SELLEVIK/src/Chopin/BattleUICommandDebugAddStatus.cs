@@ -40,6 +40,7 @@ public class BattleUICommandDebugAddStatus : MonoBehaviour {
 		CpBattleCommand_DebugRequest.SendData req_data = new CpBattleCommand_DebugRequest.SendData();
 		req_data.command_id_ = (int)DEBUG_COMMAND.AddStatus;
 		req_data.command_data_ = pack_data;
+		SendCommand(req_data);
 	}
 
 	/*! @brief	BattleLoaderにデータ送信 */
