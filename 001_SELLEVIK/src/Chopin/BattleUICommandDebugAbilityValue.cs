@@ -16,6 +16,9 @@ public class BattleUICommandDebugAbilityValue : BattleUICommandDebugValue {
 	/*! @brief	値加算 */
 	public override void Add(int value) {
 		value_ += value;
+		CalcCommandAbilityRange(value < 0);
+		UpdateAbiiltyButtonText();
+		UpdateText(value_);
 	}
 
 	/*! @brief	レンジ計算 */
