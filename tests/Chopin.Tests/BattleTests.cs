@@ -379,6 +379,51 @@ namespace Chopin.Tests
             }
         }
 
+        // A player standing at the origin is chased like any other.
+        [Fact]
+        public void TutorialSymbolChasesAPlayerStandingAtTheOrigin()
+        {
+            EngineHost.Reset();
+            MakeField();
+            new GameObject("Random").AddComponent<CpBattleLuaRandom>();
+            // The symbol at (0,0,4) looks along -z, towards the player at (0,0,0).
+            var symbol = new GameObject("Symbol");
+            symbol.transform.position = new Vector3(0, 0, 4);
+            symbol.transform.rotation = Quaternion.Euler(0, 180, 0);
+            var ai = symbol.AddComponent<CpFieldSymbolAI>();
+            ai.Gobj = symbol;
+            var animator = symbol.AddComponent<Animator>();
+            ai.Animator = animator;
+            ai.Movetype = (int)CpFieldSymbolAI.MoveType.Chase;
+            ai.TargetRenge = 10;
+            ai.ViewAngle = 45;
+            ai.IdleWait = 0.5f;
+            ai.IsTutorial = true;
+            EngineHost.Frame(0.1f);
+
+            var player = new GameObject("Player");
+            player.AddComponent<CpCharacterController>().IsCreated = true;
+            var view = player.AddComponent<PhotonView>();
+            view.viewID = 1001;
+            view.ownerId = 1;
+            PhotonNetwork.networkingPeer.photonViewList[view.viewID] = view;
+            try
+            {
+                ai.Exec();
+                Assert.Equal(CpFieldSymbolAI.ActionType.ActionChase, ai.GetActionType);
+                for (int frames = 0; ai.GetActionType == CpFieldSymbolAI.ActionType.ActionChase && frames < 100; frames++)
+                {
+                    EngineHost.Frame(0.1f);
+                    ai.Exec();
+                }
+                Assert.InRange(Vector3.Distance(symbol.transform.position, player.transform.position), 0f, 0.5f);
+            }
+            finally
+            {
+                PhotonNetwork.networkingPeer.photonViewList.Remove(view.viewID);
+            }
+        }
+
         // The name of the battle's inner state (BattleMainState_*).
         internal static string MainState(CpBattleSceneFsm scene)
         {
