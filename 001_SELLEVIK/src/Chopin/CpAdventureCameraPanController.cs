@@ -72,10 +72,11 @@ namespace SELLEVIK.Chopin
 
         public void OnTweenComplete(CpGalsalorTween context)
         {
-            // Cleared after firing so a reused tween cannot call it twice.
+            // Cleared before firing so a reused tween cannot call it twice.
             if( null != callback_ ){
-                callback_();
+                System.Action cb = callback_;
                 callback_ = null;
+                cb();
             }
         }
         public void OnTweenPause(CpGalsalorTween context){}
