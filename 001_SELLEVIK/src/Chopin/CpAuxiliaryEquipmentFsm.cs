@@ -1866,6 +1866,7 @@ namespace SELLEVIK.Chopin {
 
 		private Queue<AuxiliaryEquipmentSlotThumbnail> queue_load_thumbnail_;
 		private bool is_requesting_ = false;
+		private int load_generation_ = 0;
 
 
 		public void SetupThmbnailLoadEnvironment() {
@@ -1889,13 +1890,15 @@ namespace SELLEVIK.Chopin {
 			// The sprite handed out is whatever is cached for that slot at the moment the request
 			// is served, not when it was queued.
 			Sprite sprite = list_thumbnail_[info.SlotIndex].sprite;
+			int generation = load_generation_;
 			info.CallbackDelegater( sprite, true );
 			yield return new WaitForEndOfFrame();
 
 
-			// The request is dequeued a frame after its callback. A ClearThmbnailLoadRequestAll
-			// during that frame would make this Dequeue remove a later request, or throw on an
-			// empty queue.
+			// The request is dequeued a frame after its callback. After a
+			// ClearThmbnailLoadRequestAll during that frame the queue holds only later requests,
+			// so nothing is dequeued here.
+			if (generation != load_generation_) yield break;
 			queue_load_thumbnail_.Dequeue();
 			is_requesting_ = false;
 		}
@@ -1907,6 +1910,7 @@ namespace SELLEVIK.Chopin {
 
 		public void ClearThmbnailLoadRequestAll() {
 			queue_load_thumbnail_.Clear();
+			load_generation_++;
 			is_requesting_ = false;
 		}
 
