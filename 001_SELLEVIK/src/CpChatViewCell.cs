@@ -96,8 +96,10 @@ namespace SELLEVIK
 					cell_binder_.SetRank(controller_.GetChatRank(index01_));
 					cell_binder_.SetToUser(controller_.GetChatTargetName(index01_));
 					// The icon arrives through a callback that may fire after the cell was reused
-					// or hidden; OnComplete_JobIcon checks activeSelf before applying it.
-					controller_.RequestJobIcon(index01_, OnComplete_JobIcon);
+					// or hidden; OnComplete_JobIcon checks activeSelf before applying it, and a
+					// result for an earlier request is dropped.
+					int serial = ++job_icon_serial_;
+					controller_.RequestJobIcon(index01_, (s, d) => { if (serial == job_icon_serial_) OnComplete_JobIcon(s, d); });
 
 					var size = controller_.GetChatBounceSize(index01_);
 					// The controller gives the inner text size; SetBallonSize adds the frame
@@ -195,6 +197,7 @@ namespace SELLEVIK
 
 			// index01_
 			int index01_ = kNotSetting;
+			int job_icon_serial_ = 0;
 			public int Index01 {
 				get { return index01_;}
 				set { index01_ = value;}
