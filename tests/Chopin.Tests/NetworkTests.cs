@@ -108,6 +108,15 @@ namespace Chopin.Tests
             AssertSameRequest(SampleRequest(), CpInazumaMsgPack.Unpack<GetPresentsRequest>(stream.ToArray()));
             AssertSameRequest(SampleRequest(), CpRabbitPack.Deserialize<GetPresentsRequest>(CpRabbitPack.Serialize(SampleRequest())));
         }
+
+        [Fact]
+        public void InazumaMsgPackUnpacksADictionaryOfIntsHoldingSmallAndNegativeValues()
+        {
+            var table = new Dictionary<string, int> { { "down", -1 }, { "one", 1 }, { "many", 300 } };
+            var stream = new MemoryStream();
+            CpInazumaMsgPack.Pack(table, stream);
+            Assert.Equal(table, CpInazumaMsgPack.Unpack<Dictionary<string, int>>(stream.ToArray()));
+        }
     }
 }
 
