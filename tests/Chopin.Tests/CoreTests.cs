@@ -254,6 +254,23 @@ namespace Chopin.Tests
             Assert.Equal("Scene stack is empty.", facilitator.DumpSceneStack);
         }
 
+        [Fact]
+        public void ChangeSceneAsTheFirstRequestStartsTheSceneAndLaterRequestsStillRun()
+        {
+            foreach (var name in new[] { "A", "B" }) { RegisterScene(name); }
+            var facilitator = new GameObject("Facilitator").AddComponent<TestFacilitator>();
+
+            facilitator.ChangeScene("A", "start");
+            EngineHost.RunFrames(3);
+            Assert.Equal("A", facilitator.TopScene.GameObject.name);
+            Assert.Equal("start", facilitator.TopScene.StartParameter);
+
+            facilitator.PushScene("B", null);
+            EngineHost.RunFrames(3);
+            Assert.Equal(2, facilitator.SceneStackCount);
+            Assert.Equal("B", facilitator.TopScene.GameObject.name);
+        }
+
         // ---- tweens ----
 
         class TweenListener : ICpGalsalorTweenListener
@@ -287,6 +304,30 @@ namespace Chopin.Tests
 
             EngineHost.RunFrames(6, 0.1f);
             Assert.Equal(8f, go.transform.position.x, 4);
+            Assert.Equal(CpTweenStatus.Stopping, tween.Status);
+            Assert.Equal(new[] { "start", "complete" }, listener.Log);
+        }
+
+        [Fact]
+        public void PingPongTweenOfTwoSecondsTurnsAtItsEndAndCompletesAfterTheWayBack()
+        {
+            var go = new GameObject("Bobbing");
+            var tween = go.AddComponent<CpGalsalorTween>();
+            var listener = new TweenListener();
+            tween.Tween = new CpGalsalorTweenMoveTo { End = new Vector3(8f, 0f, 0f) };
+            tween.Ease = new CpEaseLinear();
+            tween.DurationTime = 2f;
+            tween.Loop = CpTweenLoopType.PingPong;
+            tween.Listener = listener;
+
+            tween.Play();
+            EngineHost.RunFrames(15, 0.1f);
+            Assert.Equal(6f, go.transform.position.x, 2);
+            EngineHost.RunFrames(10, 0.1f);
+            Assert.Equal(6f, go.transform.position.x, 2);
+            Assert.Equal(CpTweenStatus.Running, tween.Status);
+
+            EngineHost.RunFrames(16, 0.1f);
             Assert.Equal(CpTweenStatus.Stopping, tween.Status);
             Assert.Equal(new[] { "start", "complete" }, listener.Log);
         }
