@@ -921,7 +921,10 @@ public class CpAddJoinedUsersClient : CpClientBase, ICpWebApiResponseResolver
             // not read in that case.
             if (command.ErrorCode != 0)
             {
-                callback_(null);
+                if (callback_ != null)
+                {
+                    callback_(null);
+                }
                 callback_ = null;
                 return true;
             }
@@ -1038,7 +1041,10 @@ public class CpCampaignCodeClient : CpClientBase, ICpWebApiResponseResolver
             // A rejected or failed redemption reaches the caller as null, with no further detail.
             if (command.ErrorCode != 0)
             {
-                callback_(null);
+                if (callback_ != null)
+                {
+                    callback_(null);
+                }
                 callback_ = null;
                 return true;
             }
