@@ -331,6 +331,7 @@ namespace SELLEVIK.Chopin
         /// </summary>
         public void OnClick()
         {
+            CancelInvoke("OnLongTap");
             if (!is_long_tap_)
             {
                 if (OnTapCell != null)
