@@ -97,6 +97,7 @@ namespace SELLEVIK.Chopin
 
         private void OnClick()
         {
+            CancelInvoke("OnLongTap");
             // Once OnLongTap has set the flag, the click that follows on release does not also
             // count as a tap.
             if (false == this.is_long_tap_ && null != this.OnTapCell)
