@@ -299,7 +299,10 @@ namespace SELLEVIK.Chopin
 				fsm_.SetupGlowScene();
 
 				// Only the first win clears the stage. Later wins just restore the field.
-				win_count_ += 1;
+				if (battle_result == 1)
+				{
+					win_count_ += 1;
+				}
 
 				if (win_count_ == 1)
 				{
