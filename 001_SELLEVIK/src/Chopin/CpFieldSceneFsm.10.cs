@@ -538,6 +538,11 @@ namespace SELLEVIK.Chopin
 					return;
 				}
 
+				if (go != null)
+				{
+					target_pos = go.transform.position;
+				}
+
 				// The symbol that passes the visibility check wins over the fallback.
 				var cpsymboldata = go != null ? go.GetComponent<CpSymbolData>() : otherGo.GetComponent<CpSymbolData>();
 				if (cpsymboldata == null)
