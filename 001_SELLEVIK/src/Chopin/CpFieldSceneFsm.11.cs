@@ -313,9 +313,7 @@ namespace SELLEVIK.Chopin {
 								nearest_target_symbol = symbol;
 								min = distance;
 							}
-							// Any symbol closer than min sets the fallback target, so
-							// target_position can come from a symbol other than
-							// nearest_target_symbol.
+							// Any symbol closer than min sets the fallback target.
 							nearest_symbol = symbol;
 							target_position = symbol.transform.position;
 						}
@@ -325,6 +323,10 @@ namespace SELLEVIK.Chopin {
 					fsm_.GuidelineUI.SetEnableArrow(false);
 					fsm_.GuidelineUI.SetEnableHeadUpArrow(false);
 					return;
+				}
+
+				if (nearest_target_symbol != null) {
+					target_position = nearest_target_symbol.transform.position;
 				}
 
 				// The preferred target wins; otherwise the nearest fallback symbol is used.
