@@ -424,6 +424,31 @@ namespace Chopin.Tests
             }
         }
 
+        // A tutorial symbol that walks off after its idle sends the point it walks to.
+        [Fact]
+        public void TutorialSymbolSendsThePointItWalksToAfterItsIdle()
+        {
+            EngineHost.Reset();
+            MakeField();
+            new GameObject("Random").AddComponent<CpBattleLuaRandom>();
+            var symbol = new GameObject("Symbol");
+            var ai = symbol.AddComponent<CpFieldSymbolAI>();
+            ai.Gobj = symbol;
+            ai.Animator = symbol.AddComponent<Animator>();
+            ai.Movetype = (int)CpFieldSymbolAI.MoveType.MoveNormal;
+            ai.IdleWait = 0.5f;
+            ai.IsTutorial = true;
+            object[] sent = null;
+            ai.ExecRpc = param => sent = param;
+            for (int i = 0; i < 100 && ai.GetActionType != CpFieldSymbolAI.ActionType.ActionMove; i++)
+            {
+                EngineHost.Frame(0.1f);
+                ai.Exec();
+            }
+            Assert.IsType<AI_Move>(ai.State());
+            Assert.Equal(typeof(AI_Move).GetField("target_position_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ai.State()), sent[2]);
+        }
+
         // The name of the battle's inner state (BattleMainState_*).
         internal static string MainState(CpBattleSceneFsm scene)
         {
