@@ -78,7 +78,10 @@ namespace SELLEVIK.Chopin
 				if( 0 != command.ErrorCode)
 				{
 					//エラー処理
-					callback_( null );
+					if( null != callback_ )
+					{
+						callback_( null );
+					}
 					callback_ = null;
 					return true;
 				}
