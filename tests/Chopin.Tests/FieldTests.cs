@@ -857,6 +857,38 @@ end
             }
         }
 
+        // An encounter row whose party group has no parties, ahead of the map's symbol row: the field still places
+        // the later symbol and loads its model.
+        [Fact]
+        public void FieldSkipsAnEncounterWithoutPartiesAndStillPlacesTheNextSymbol()
+        {
+            PhotonServer.Reset();
+            var main = StartGame();
+            var errors = new List<string>();
+            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Exception) errors.Add(text); };
+            Application.logMessageReceived += log;
+            var pack = LuaPack("Field/ini", "local Ini = require 'CpFieldIni'\nfunction Initialize() return Ini.New() end");
+            CpLuaFileUtility.AddLoader(pack);
+            try
+            {
+                ToTheField(main, errors);
+                MasterDataPeer.GetMasterData().WorldEnemyEncountTable.GetAllData.Insert(0, new WorldEnemyEncountTable.WorldEnemyEncountData { type_ = 1, world_enemy_party_group_ = 99, spawn_point_ = 2, map_asset_id_ = 9402 });
+                RunUntil(main, null, () => Sent(6).Count > 0, 600);
+                var enemies = ((CpFieldSceneFsm)main.TopScene).FieldManager.FieldEnemyManager;
+                var symbol = Assert.Single(enemies.EnemySymbolDataList);
+                Assert.Equal((1, 5), (symbol.spawn_id_, symbol.symbol_id_));
+                RunUntil(main, null, () => enemies.SymbolModelContainer.GetModelData(symbol.id_).model_ != null || errors.Count > 0, 300);
+                Assert.NotNull(enemies.SymbolModelContainer.GetModelData(symbol.id_).model_);
+                Assert.Empty(errors);
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+                CpLuaFileUtility.RemoveLoader(pack);
+                Stop();
+            }
+        }
+
         // 8. Battle from the field: past the set-up the start overlay opens and closes (as its animation would), and
         // the field runs. The player meets the map's enemy symbol: the field asks the game's server on the room to join
         // that symbol's battle, once; the server's answer takes the field into the battle, which loads the user's
