@@ -857,6 +857,35 @@ end
             }
         }
 
+        // The content finder's room can't be joined: ConnectPhoton shows the error, and its OK returns to the caller.
+        [Fact]
+        public void FieldFromTheContentFinderReturnsAfterTheErrorWhenTheRoomCannotBeJoined()
+        {
+            PhotonServer.Reset();
+            var main = StartGame();
+            var errors = new List<string>();
+            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Exception) errors.Add(text); };
+            Application.logMessageReceived += log;
+            try
+            {
+                PhotonServer.Rooms.Add((Room)Activator.CreateInstance(typeof(Room), BindingFlags.NonPublic | BindingFlags.Instance, null,
+                    new object[] { "9402_1000", new RoomOptions { IsOpen = false, IsVisible = false }, "other" }, null));
+                ToTheField(main, errors);
+                RunUntil(main, null, () => main.TopScene is CpConnectPhotonSceneFsm connect && connect.GetErrorPopup().IsOpened, 600);
+                var popup = ((CpConnectPhotonSceneFsm)main.TopScene).GetErrorPopup();
+                Assert.True(popup.IsOpened);
+                ((UnityEngine.UI.Button)typeof(CpCommonPopS1Btn).GetField("btn_ok_var", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(popup)).onClick.Invoke();
+                RunUntil(main, null, () => !(main.TopScene is CpConnectPhotonSceneFsm), 300);
+                Assert.False(main.TopScene is CpConnectPhotonSceneFsm);
+                Assert.Empty(errors);
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+                Stop();
+            }
+        }
+
         // An encounter row whose party group has no parties, ahead of the map's symbol row: the field still places
         // the later symbol and loads its model.
         [Fact]
