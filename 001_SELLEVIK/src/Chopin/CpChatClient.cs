@@ -208,7 +208,7 @@ namespace SELLEVIK.Chopin
 			ExitChatRoomRequest request = new ExitChatRoomRequest();
 			request.commandkey = CpTcpClientUtil.GetCommandKey();
 			request.room_id = room_id;
-			request_queue_.Add( (int)ExitChatRoomRequest.CommandID , new RequestInfo(request, this.PostExitChatRoom , PostExitChatRoom(request)) );
+			request_queue_[(int)ExitChatRoomRequest.CommandID] = new RequestInfo(request, this.PostExitChatRoom , PostExitChatRoom(request));
 		}
 		
 		protected uint PostExitChatRoom( object user_data , uint issue_id = 0 )
