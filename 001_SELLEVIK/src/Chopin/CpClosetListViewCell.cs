@@ -83,7 +83,12 @@ public class CpClosetListViewCell : CpTableViewCell
 		}
 
 		// A thumbnail is requested on every layout, so a recycled cell may ask more than once.
-		closet_list_controller_.RequestThumbnail( closet_index_, OnComplete_ThumbnailJob);
+		int requested_index = closet_index_;
+		closet_list_controller_.RequestThumbnail( closet_index_, ( sprite, user_data ) => {
+			if( requested_index == closet_index_ ){
+				OnComplete_ThumbnailJob( sprite, user_data );
+			}
+		});
 	}
 
 	/// <summary>
