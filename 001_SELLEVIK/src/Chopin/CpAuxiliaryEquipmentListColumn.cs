@@ -275,7 +275,6 @@ namespace SELLEVIK.Chopin
 		/// <summary>Up時</summary>
 		protected void OnUp_Icon(PointerEventData event_data)
 		{
-			is_long_tap_ = false;
 			StopCoroutine("OnLongTap_Icon");
 		}
 	}
