@@ -52,6 +52,7 @@ namespace SELLEVIK.Chopin
             /// </summary>
             public void SetCharacter( CpBattleCharaAccessor chara )
             {
+                RemoveCharacter();
                 ui_.RemoveAllAbnormalStatus();
 
                 character_ = chara;
