@@ -549,5 +549,42 @@ namespace Chopin.Tests
                 EngineHost.Reset();
             }
         }
+
+        // The battle UI's target cursors: the enemy cursor follows the first party made selectable, the ally cursors a
+        // second one; a reset (as the battle's forced result makes) takes the cursors back to idle.
+        [Fact]
+        public void TargetCursorsResetFromTheAllyCursorsGoBackToIdle()
+        {
+            EngineHost.Reset();
+            new GameObject("Targets").AddComponent<CpBattleLuaTargetSystem>();
+            var cursor = new GameObject("Cursor", typeof(RectTransform)).AddComponent<CpBattleUITargetingContainer>();
+            // the enemy cursor and one ally cursor, as the prefab lists them
+            var resources = typeof(CpBattleUITargetingContainer).GetField("resource_data_", BindingFlags.NonPublic | BindingFlags.Instance);
+            var list = (System.Collections.IList)Activator.CreateInstance(resources.FieldType);
+            foreach (var name in new[] { "EnemyCursor", "AllyCursor" })
+            {
+                var data = Activator.CreateInstance(resources.FieldType.GetGenericArguments()[0]);
+                data.GetType().GetField("prefab_").SetValue(data, new GameObject(name));
+                data.GetType().GetField("num_").SetValue(data, 1);
+                list.Add(data);
+            }
+            resources.SetValue(cursor, list);
+            var machine = typeof(CpBattleUITargetingContainer).GetField("state_machine_", BindingFlags.NonPublic | BindingFlags.Instance);
+            Func<string> state = () => ((Type)machine.FieldType.GetProperty("CurrentStateType").GetValue(machine.GetValue(cursor))).Name;
+            var change_enable = typeof(CpBattleUITargetingContainer).GetMethod("OnChangeEnable", BindingFlags.NonPublic | BindingFlags.Instance);
+            EngineHost.Frame(0.1f);
+            Assert.Equal("CpTargetCursorStateIdle", state());
+
+            change_enable.Invoke(cursor, new object[] { (int)CpBattleSceneFsm.TeamIndex.Enemy });
+            EngineHost.RunFrames(2);
+            Assert.Equal("CpTargetCursorStateEnemy", state());
+            change_enable.Invoke(cursor, new object[] { (int)CpBattleSceneFsm.TeamIndex.Player });
+            EngineHost.RunFrames(2);
+            Assert.Equal("CpTargetCursorStatePlayer", state());
+
+            cursor.Reset();
+            EngineHost.RunFrames(2);
+            Assert.Equal("CpTargetCursorStateIdle", state());
+        }
     }
 }
