@@ -918,6 +918,38 @@ end
             }
         }
 
+        // The field's own character, hidden and shown again past the set-up, stays in the field (its re-enable looks
+        // for a double of its owner and must not find itself).
+        [Fact]
+        public void FieldPlayerHiddenAndShownAgainStaysInTheField()
+        {
+            PhotonServer.Reset();
+            var main = StartGame();
+            var errors = new List<string>();
+            var pack = LuaPack("Field/ini", "local Ini = require 'CpFieldIni'\nfunction Initialize() return Ini.New() end");
+            CpLuaFileUtility.AddLoader(pack);
+            try
+            {
+                ToTheField(main, errors);
+                RunUntil(main, null, () => Sent(6).Count > 0, 600);
+                var field = (CpFieldSceneFsm)main.TopScene;
+                ServerAnswers(6, Entry(true));
+                RunUntil(main, null, () => StateOf(field) != "SetupState", 600);
+                var player = field.GetPhotonNetworkManager().my_chara_;
+                Assert.Contains(player, field.FieldManager.CharaControllerList);
+                player.gameObject.SetActive(false);
+                player.gameObject.SetActive(true);
+                RunUntil(main, null, () => false, 5);
+                Assert.True(player != null);
+                Assert.Contains(player, field.FieldManager.CharaControllerList);
+            }
+            finally
+            {
+                CpLuaFileUtility.RemoveLoader(pack);
+                Stop();
+            }
+        }
+
         // 8. Battle from the field: past the set-up the start overlay opens and closes (as its animation would), and
         // the field runs. The player meets the map's enemy symbol: the field asks the game's server on the room to join
         // that symbol's battle, once; the server's answer takes the field into the battle, which loads the user's
