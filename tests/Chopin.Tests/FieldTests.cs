@@ -473,6 +473,42 @@ end
             }
         }
 
+        // A story that loads an effect list naming an id with no table row, then loads an effect it already has, and
+        // builds a map twice (its asset fails to load, which counts as done), still sees each load end and goes on.
+        [Fact]
+        public void AdventureEffectAndMapLoadsEndWithARowlessIdAndOnAReload()
+        {
+            var main = StartGame();
+            var pack = LuaPack("Adventure/main", kAdventureMain, "Adventure/quest_story", @"
+return function(adv)
+  adv:LoadEffect({ i_1 = 3, i_2 = 99 })
+  while adv:IsLoadingEffect() do coroutine.yield() end
+  adv:LoadEffect({ i_1 = 3 })
+  while adv:IsLoadingEffect() do coroutine.yield() end
+  for i = 1, 2 do
+    adv:CreateMapModel({ i_1 = 5 })
+    while adv:IsLoadingMap() do coroutine.yield() end
+  end
+end
+");
+            CpLuaFileUtility.AddLoader(pack);
+            try
+            {
+                Resources.Register("Effect/Spark", new GameObject("Spark"));
+                MasterDataPeer.GetMasterData().AdvEffectTable.AddData(new AdvEffectTable.AdvEffectData { adv_effect_id_ = 3, adv_effect_category_ = CpAdventureEffectController.effectCategory3d, assetbundle_path_ = "Resources://Effect/Spark.prefab" });
+                MasterDataPeer.GetMasterData().MapAssetTable.AddData(new MapAssetTable.MapAssetData { map_asset_id_ = 5, asset_bundle_name_ = "Missing", prefab_name_ = "Town.prefab" });
+                bool finished = false;
+                main.StartScene("AdventureMain", new Dictionary<int, object> { { 0, new Dictionary<int, object> { { 0, "quest_story" } } }, { 1, (Action)(() => finished = true) } });
+                RunUntil(main, null, () => finished, 400);
+                Assert.True(finished);
+            }
+            finally
+            {
+                CpLuaFileUtility.RemoveLoader(pack);
+                Stop();
+            }
+        }
+
         // 5. Raids: the raid list (opened from home or the field) asks the server for the raids emerging now, newest
         // first unless a raid is named, sorted by time left, and shows each with its table rows, its boss's HP and
         // close time, and whether it is new and who made it emerge; a reload asks for the raid the server last named.
