@@ -409,7 +409,7 @@ namespace SELLEVIK.Chopin
         public void OnResourceLoadFailed(string uri, object user_data)
         {
             // データの読み込み完了回数をカウントして、全てのデータの読み込みが完了したらイベントを実行
-            if (++animation_load_complete_count_ >= animation_id_list_.Count)
+            if (animation_id_list_ == null || ++animation_load_complete_count_ >= animation_id_list_.Count)
             {
                 RunCompleteLoadEvent();
             }
