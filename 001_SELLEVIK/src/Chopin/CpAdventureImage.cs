@@ -157,8 +157,9 @@ namespace SELLEVIK.Chopin
 
 			// コールバックがあるなら実行。
 			if ( this.tweenCompleteCallback_ != null ) {
-				this.tweenCompleteCallback_();
+				Action callback = this.tweenCompleteCallback_;
 				this.tweenCompleteCallback_ = null;
+				callback();
 			}
 		}
 		
