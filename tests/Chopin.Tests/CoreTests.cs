@@ -282,6 +282,37 @@ namespace Chopin.Tests
             public void OnTweenPause(CpGalsalorTween tween) { Log.Add("pause"); }
         }
 
+        // A story image moved after it faded out shows again, ends its move and calls back; a move asked for while a
+        // fade runs leaves the fade to end at its colour.
+        [Fact]
+        public void AdventureImageMovesAfterAFadeOutAndAlongARunningFade()
+        {
+            var go = new GameObject("Portrait");
+            go.AddComponent<UnityEngine.UI.Image>();
+            var image = go.AddComponent<CpAdventureImage>();
+            image.SetUp();
+            bool moved = false;
+            image.ChangePositionTween(new Vector3(5f, 0f, 0f), 0.5f, new CpEaseLinear(), () => moved = true);
+            EngineHost.RunFrames(8, 0.1f);
+            Assert.True(moved);
+            Assert.Equal(5f, go.transform.localPosition.x, 4);
+
+            image.ChangeColor(Color.white, new Color(1f, 1f, 1f, 0f), 0.5f);
+            EngineHost.RunFrames(8, 0.1f);
+            Assert.False(go.activeSelf);
+            image.Image.color = Color.white;
+            image.ChangePositionTween(Vector3.zero, 0.5f, new CpEaseLinear());
+            EngineHost.RunFrames(8, 0.1f);
+            Assert.True(go.activeSelf);
+            Assert.Equal(1f, image.Image.color.a, 4);
+
+            image.ChangeColor(new Color(1f, 1f, 1f, 0f), Color.white, 1f, null, new CpEaseLinear());
+            EngineHost.RunFrames(3, 0.1f);
+            image.ChangePositionTween(new Vector3(5f, 0f, 0f), 1f, new CpEaseLinear());
+            EngineHost.RunFrames(15, 0.1f);
+            Assert.Equal(1f, image.Image.color.a, 4);
+        }
+
         [Fact]
         public void TweenMovesItsTransformAlongItsEaseOverFrames()
         {
