@@ -316,31 +316,16 @@ namespace Chopin.Tests
         [Fact]
         public void TutorialSymbolChasesAPlayerItSeesThenIdlesAndMovesOn()
         {
-            EngineHost.Reset();
-            MakeField();
-            new GameObject("Random").AddComponent<CpBattleLuaRandom>();
-            // The symbol at (0,0,0) looks along +z; chase type, seeing 10 units within 45 degrees.
-            var symbol = new GameObject("Symbol");
-            var ai = symbol.AddComponent<CpFieldSymbolAI>();
-            ai.Gobj = symbol;
-            var animator = symbol.AddComponent<Animator>();
-            animator.SetBool("Move", false);
-            ai.Animator = animator;
-            ai.Movetype = (int)CpFieldSymbolAI.MoveType.Chase;
-            ai.TargetRenge = 10;
-            ai.ViewAngle = 45;
-            ai.IdleWait = 0.5f;
-            ai.IsTutorial = true;
+            // The symbol at (0,0,0) looks along +z.
+            var ai = TutorialSymbol(CpFieldSymbolAI.MoveType.Chase, Vector3.zero, 0);
+            var symbol = ai.Gobj;
+            ai.Animator.SetBool("Move", false);
             EngineHost.Frame(0.1f);
             Assert.IsType<AI_Idle>(ai.State());
 
             // A player behind it is not seen; one 4 units ahead is chased into its cell.
-            var player = new GameObject("Player");
-            player.AddComponent<CpCharacterController>().IsCreated = true;
-            var view = player.AddComponent<PhotonView>();
-            view.viewID = 1001;
-            view.ownerId = 1;
-            PhotonNetwork.networkingPeer.photonViewList[view.viewID] = view;
+            var view = FieldPlayer();
+            var player = view.gameObject;
             try
             {
                 player.transform.position = new Vector3(0, 0, -4);
@@ -383,30 +368,13 @@ namespace Chopin.Tests
         [Fact]
         public void TutorialSymbolChasesAPlayerStandingAtTheOrigin()
         {
-            EngineHost.Reset();
-            MakeField();
-            new GameObject("Random").AddComponent<CpBattleLuaRandom>();
             // The symbol at (0,0,4) looks along -z, towards the player at (0,0,0).
-            var symbol = new GameObject("Symbol");
-            symbol.transform.position = new Vector3(0, 0, 4);
-            symbol.transform.rotation = Quaternion.Euler(0, 180, 0);
-            var ai = symbol.AddComponent<CpFieldSymbolAI>();
-            ai.Gobj = symbol;
-            var animator = symbol.AddComponent<Animator>();
-            ai.Animator = animator;
-            ai.Movetype = (int)CpFieldSymbolAI.MoveType.Chase;
-            ai.TargetRenge = 10;
-            ai.ViewAngle = 45;
-            ai.IdleWait = 0.5f;
-            ai.IsTutorial = true;
+            var ai = TutorialSymbol(CpFieldSymbolAI.MoveType.Chase, new Vector3(0, 0, 4), 180);
+            var symbol = ai.Gobj;
             EngineHost.Frame(0.1f);
 
-            var player = new GameObject("Player");
-            player.AddComponent<CpCharacterController>().IsCreated = true;
-            var view = player.AddComponent<PhotonView>();
-            view.viewID = 1001;
-            view.ownerId = 1;
-            PhotonNetwork.networkingPeer.photonViewList[view.viewID] = view;
+            var view = FieldPlayer();
+            var player = view.gameObject;
             try
             {
                 ai.Exec();
@@ -428,16 +396,7 @@ namespace Chopin.Tests
         [Fact]
         public void TutorialSymbolSendsThePointItWalksToAfterItsIdle()
         {
-            EngineHost.Reset();
-            MakeField();
-            new GameObject("Random").AddComponent<CpBattleLuaRandom>();
-            var symbol = new GameObject("Symbol");
-            var ai = symbol.AddComponent<CpFieldSymbolAI>();
-            ai.Gobj = symbol;
-            ai.Animator = symbol.AddComponent<Animator>();
-            ai.Movetype = (int)CpFieldSymbolAI.MoveType.MoveNormal;
-            ai.IdleWait = 0.5f;
-            ai.IsTutorial = true;
+            var ai = TutorialSymbol(CpFieldSymbolAI.MoveType.MoveNormal, Vector3.zero, 0);
             object[] sent = null;
             ai.ExecRpc = param => sent = param;
             for (int i = 0; i < 100 && ai.GetActionType != CpFieldSymbolAI.ActionType.ActionMove; i++)
@@ -447,6 +406,38 @@ namespace Chopin.Tests
             }
             Assert.IsType<AI_Move>(ai.State());
             Assert.Equal(typeof(AI_Move).GetField("target_position_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ai.State()), sent[2]);
+        }
+
+        // A tutorial field symbol on a new field: at position, turned yaw degrees, seeing 10 units within 45 degrees.
+        static CpFieldSymbolAI TutorialSymbol(CpFieldSymbolAI.MoveType type, Vector3 position, float yaw)
+        {
+            EngineHost.Reset();
+            MakeField();
+            new GameObject("Random").AddComponent<CpBattleLuaRandom>();
+            var symbol = new GameObject("Symbol");
+            symbol.transform.position = position;
+            symbol.transform.rotation = Quaternion.Euler(0, yaw, 0);
+            var ai = symbol.AddComponent<CpFieldSymbolAI>();
+            ai.Gobj = symbol;
+            ai.Animator = symbol.AddComponent<Animator>();
+            ai.Movetype = (int)type;
+            ai.TargetRenge = 10;
+            ai.ViewAngle = 45;
+            ai.IdleWait = 0.5f;
+            ai.IsTutorial = true;
+            return ai;
+        }
+
+        // A created player character with its registered view (the caller removes it from the view list).
+        static PhotonView FieldPlayer()
+        {
+            var player = new GameObject("Player");
+            player.AddComponent<CpCharacterController>().IsCreated = true;
+            var view = player.AddComponent<PhotonView>();
+            view.viewID = 1001;
+            view.ownerId = 1;
+            PhotonNetwork.networkingPeer.photonViewList[view.viewID] = view;
+            return view;
         }
 
         // The name of the battle's inner state (BattleMainState_*).
