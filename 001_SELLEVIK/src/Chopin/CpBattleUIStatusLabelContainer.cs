@@ -57,8 +57,12 @@ namespace SELLEVIK.Chopin
             public void OnFinishAnimation(CpBattleUIStatusLabel label)
             {
                 label.OnFinishAnimation -= OnFinishAnimation;
+                Next();
+            }
 
-                // Removes the finished head, then opens the next entry, if any, on a fresh label.
+            // Removes the finished head, then opens the next entry, if any, on a fresh label.
+            public void Next()
+            {
                 if (request_.Count > 0)
                 {
                     request_.Dequeue();
@@ -164,14 +168,14 @@ namespace SELLEVIK.Chopin
             // advancing.
             if (ailment_data == null)
             {
-                SkipHead(request);
+                request.Next();
                 return;
             }
 
             StatusAilmentGroupTable.StatusAilmentGroupData ail_group_data = CpAilmentTableAccessor.GetStatusAilmentGroupData(ailment_data.StatusAilmentGroupId);
             if (ail_group_data.IconShow == 0)
             {
-                SkipHead(request);
+                request.Next();
                 return;
             }
 
@@ -180,20 +184,6 @@ namespace SELLEVIK.Chopin
 
             Vector3 position = CalcPosition(target);
             status_label.Open(ailment_data.Name, position, regist);
-        }
-
-        private void SkipHead(StatusRequestQueue request)
-        {
-            if (request.request_.Count > 0)
-            {
-                request.request_.Dequeue();
-            }
-
-            if (request.request_.Count > 0)
-            {
-                RequestData data = request.request_.Peek();
-                GenerateUI(request, data.ailmentid_, data.regist_);
-            }
         }
 
         /// <summary>

@@ -568,13 +568,7 @@ namespace SELLEVIK.Chopin
                     }
                 }
 
-                // シンボルのロードが終わったらフィールドのロードに進む.
-                load_request_symbol_counter_--;
-                if (load_request_symbol_counter_ <= 0 &&
-                    OnLoadCompleteEnemyModel != null)
-                {
-                    OnLoadCompleteEnemyModel();
-                }
+                EndSymbolLoad();
             }
             else
             {
@@ -592,6 +586,13 @@ namespace SELLEVIK.Chopin
             {
                 return;
             }
+            EndSymbolLoad();
+        }
+        #endregion
+
+        // シンボルのロードが終わったらフィールドのロードに進む.
+        void EndSymbolLoad()
+        {
             load_request_symbol_counter_--;
             if (load_request_symbol_counter_ <= 0 &&
                 OnLoadCompleteEnemyModel != null)
@@ -599,7 +600,6 @@ namespace SELLEVIK.Chopin
                 OnLoadCompleteEnemyModel();
             }
         }
-        #endregion
 
         public void OnFinishdFade(int id)
         {
