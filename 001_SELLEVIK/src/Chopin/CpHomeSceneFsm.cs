@@ -1131,10 +1131,16 @@ namespace SELLEVIK.Chopin
             {
                 CpHomeSceneFsm scene_ = (CpHomeSceneFsm)Owner;
                 scene_.GetCommonLoading().Hide();
-                // On failure the present and info badges are set to 0, HomeInfo keeps its previous
-                // value, and the chain still moves on with Finished.
+                // On failure with no earlier HomeInfo, a popup offers the request again. Otherwise
+                // the present and info badges are set to 0, HomeInfo keeps its previous value, and
+                // the chain still moves on with Finished.
                 if (home_info_response.result != (int)PacketStatus.OK)
                 {
+                    if (scene_.HomeInfo == null)
+                    {
+                        scene_.ShowCommonPopS1Btn(home_info_response.detail, () => { Enter(); }, "ＯＫ");
+                        return;
+                    }
                     scene_.HomeUI.SetPresentNum(0);
                     scene_.HomeUI.SetInfoNum(0);
                 }
@@ -1719,7 +1725,16 @@ namespace SELLEVIK.Chopin
                 }
                 else
                 {
-                    scene_.ShowCommonPopS1Btn(CpDefine.NetworkErrMsg, OnClickClose, "ＯＫ");
+                    scene_.ShowCommonPopS1Btn(CpDefine.NetworkErrMsg, () =>
+                    {
+                        if (scene_.InformationListUI.IsOpened)
+                        {
+                            OnClickClose();
+                            return;
+                        }
+                        inited_ = false;
+                        Fsm.SendEvent((int)StateEvent.Finished);
+                    }, "ＯＫ");
                 }
             }
 
@@ -2471,6 +2486,11 @@ namespace SELLEVIK.Chopin
 
                 // Only the first pickup entry in the response is used.
                 var info_data = response.enemyPickupList.FirstOrDefault();
+                if (info_data == null)
+                {
+                    Fsm.SendEvent((int)StateEvent.Back);
+                    return;
+                }
                 var info_data2 = new EnemyPickupTable.EnemyPickupData();
                 info_data2.enemy_pickup_id_ = info_data.enemy_pickup_id;
                 info_data2.world_dungeon_id_ = info_data.world_dungeon_id;
