@@ -52,6 +52,7 @@ namespace SELLEVIK.Chopin
 				btn_link_.gameObject.SetActive(false);
 				btn_back_.transform.localPosition = Vector3.zero;
 			} else {
+				btn_link_.gameObject.SetActive(true);
 				btn_back_.transform.localPosition = new Vector3(-120, 0, 0);
 			}
 			// 情報をセット
@@ -158,12 +159,13 @@ namespace SELLEVIK.Chopin
 				if(! string.IsNullOrEmpty(str)) {
 					var t = Instantiate(base_text_.gameObject).GetComponent<Text>();
 					t.transform.parent = inner_container_.transform;
-					// Every piece is placed at begin_pos_y, which stays 0, so the pieces share one
-					// position.
+					// Every piece is placed at begin_pos_y, which moves down by the height of each
+					// piece.
 					t.transform.localPosition = new Vector3(0, begin_pos_y, 0);
 					t.transform.localScale = Vector3.one;
 					t.gameObject.SetActive(true);
 					t.text = str;
+					begin_pos_y -= t.preferredHeight;
 				}
 			}
 		}
