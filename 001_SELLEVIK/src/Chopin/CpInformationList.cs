@@ -48,6 +48,7 @@ namespace SELLEVIK.Chopin
 			
 			foreach(var data in list_data_) {
 				go = Instantiate(cell_base_.gameObject);
+				go.SetActive(true);
 				go.transform.parent = anchor_container_.transform;
 				
 				cell = go.GetComponent<CpInformationCell>();
