@@ -357,13 +357,14 @@ namespace SELLEVIK.Chopin
             if (this.current_image_path_ == image_path) { load_complete_callback(); return; }
 
             // Job pictures come back as a list of sprites and only the first is used. The
-            // completion callback is not invoked on this branch.
+            // completion callback is invoked once the sprite is set.
             if (asset_category == EnumDefine.ASSET_CATEGORY.JOB )
             {
                 // ジョブアイコンはコンバインした1枚の画像を切り分けて使用する.
                 this.LoadSprite(image_path, (sprites) =>
                 {
                     this.item_image_.sprite = sprites[0];
+                    load_complete_callback();
                 });
             }
             else
