@@ -95,6 +95,7 @@ namespace SELLEVIK.Chopin
         {
             job_exp_ = 0;
             RecalculateAllParameter();
+            is_dirty_ = true;
         }
 
 
