@@ -606,10 +606,9 @@ namespace SELLEVIK.Chopin
             StatusAilmentTable.StatusAilmentData retval = new StatusAilmentTable.StatusAilmentData();
             if (this.StatusAilmentTable != null) {
                 table = StatusAilmentTable.GetAllData;
-                // This needs the id to be in the table, because indexing [0] on an empty FindAll
-                // result throws ArgumentOutOfRangeException. If the table is not loaded, a new
-                // empty entry is returned instead of null.
-                retval = table.FindAll(x => x.status_ailment_id_ == statusid)[0];
+                // An id that is not in the table also returns a new empty entry. If the table is
+                // not loaded, a new empty entry is returned instead of null.
+                retval = table.Find(x => x.status_ailment_id_ == statusid) ?? retval;
             }
             
             return retval;
@@ -627,9 +626,9 @@ namespace SELLEVIK.Chopin
             if (this.StatusAilmentGroupTable != null)
             {
                 table = StatusAilmentGroupTable.GetAllData;
-                // This needs the group id to be in the table, because [0] on an empty result
-                // throws. If the table is not loaded, a new empty entry is returned.
-                retval = table.FindAll(x => x.status_ailment_group_id_ == groupid)[0];
+                // A group id that is not in the table also returns a new empty entry. If the
+                // table is not loaded, a new empty entry is returned.
+                retval = table.Find(x => x.status_ailment_group_id_ == groupid) ?? retval;
             }
 
             return retval;
