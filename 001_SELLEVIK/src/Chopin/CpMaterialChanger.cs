@@ -71,15 +71,24 @@ namespace SELLEVIK.Chopin
 		private void SetMaterial(Renderer renderer, int mode)
 		{
 			Material material = null;
-			// Reading renderer.material gives this renderer its own material instance, and the
+			// Reading renderer.materials gives this renderer its own material instances, and the
 			// lookup matches by name containment, so instance names that only add a suffix still
 			// match.
-			material = this.controller_.GetMaterial(renderer.material.name, mode);
-			if (material == null)
+			Material[] materials = renderer.materials;
+			for (int j = 0; j < materials.Length; j++)
 			{
-				return;
+				if (materials[j] == null)
+				{
+					continue;
+				}
+				material = this.controller_.GetMaterial(materials[j].name, mode);
+				if (material == null)
+				{
+					continue;
+				}
+				materials[j] = material;
 			}
-			renderer.material = material;
+			renderer.materials = materials;
 		}
 
 		public void RenderEnable(bool flg)
