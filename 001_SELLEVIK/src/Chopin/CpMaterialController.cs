@@ -105,7 +105,7 @@ namespace SELLEVIK.Chopin
 						mat_name = material.name;
 						// A material is registered once; later renderers that share a matching
 						// name reuse the first entry.
-						int materialNameIndex = this.material_list_.FindIndex((MaterialInfo x) => x.IsMaterial(mat_name) == true);
+						int materialNameIndex = this.material_list_.FindIndex((MaterialInfo x) => x.IsMaterial(mat_name) == true && this.IsSameSource(x, mat_name));
 						if (materialNameIndex == -1)
 						{
 							materialInfo = new MaterialInfo();
@@ -128,12 +128,33 @@ namespace SELLEVIK.Chopin
 
 		public Material GetMaterial(string name, int index)
 		{
-			MaterialInfo materialInfo = this.material_list_.Find((MaterialInfo x) => x.IsMaterial(name));
+			MaterialInfo materialInfo = null;
+			int bestLength = -1;
+			foreach (MaterialInfo info in this.material_list_)
+			{
+				Material original = info.GetMaterial(0);
+				if (info.IsMaterial(name) && original != null && original.name.Length > bestLength)
+				{
+					materialInfo = info;
+					bestLength = original.name.Length;
+				}
+			}
 			if (materialInfo == null)
 			{
 				return null;
 			}
 			return materialInfo.GetMaterial(index);
+		}
+
+		private bool IsSameSource(MaterialInfo info, string name)
+		{
+			Material original = info.GetMaterial(0);
+			if (original == null)
+			{
+				return false;
+			}
+			string source = original.name;
+			return name == source || name.StartsWith(source + " (") || name.StartsWith(source + this.COPY_EXTENSION);
 		}
 
 		public CpMaterialChanger AddMaterialChanger(GameObject target)
