@@ -57,11 +57,11 @@ namespace SELLEVIK.Chopin {
 
 				// 時間の色変え
 				bool is_down = action.EffectTime < before_action.EffectTime;
-				cell.SetValueColor (is_down ? EnumDefine.TEXT_COLOR_TYPE.Value_Up : EnumDefine.TEXT_COLOR_TYPE.Default);
+				cell.SetTimeColor (is_down ? EnumDefine.TEXT_COLOR_TYPE.Value_Up : EnumDefine.TEXT_COLOR_TYPE.Default);
 
 				// 効果値
 				bool is_up = action.EffectValue > before_action.EffectValue;
-				cell.SetTimeColor (is_up ? EnumDefine.TEXT_COLOR_TYPE.Value_Up : EnumDefine.TEXT_COLOR_TYPE.Default);
+				cell.SetValueColor (is_up ? EnumDefine.TEXT_COLOR_TYPE.Value_Up : EnumDefine.TEXT_COLOR_TYPE.Default);
 			}
 			return;
 		}
