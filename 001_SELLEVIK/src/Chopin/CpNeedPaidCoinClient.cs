@@ -105,8 +105,10 @@ namespace SELLEVIK.Chopin
                     }
                     else
                     {
-                        this.callback_(command.Parameter as NeedPaidCoinResponse);
+                        Action<NeedPaidCoinResponse> callback = this.callback_;
+                        this.callback_ = null;
                         this.request_obj_ = null;
+                        callback(command.Parameter as NeedPaidCoinResponse);
                     }
                 }
                 return true;
