@@ -102,6 +102,7 @@ namespace SELLEVIK.Chopin
 				scene.SetOnPressBackKeyCallback(null);
 				scene.OptionOmakasePopup.OnOkEvent -= HandleOnClickOkEvent;
 				scene.OptionOmakasePopup.OnCloseEvent -= HandleOnClickCloseEvent;
+				scene.OptionOmakasePopup.ToggleTapEvent -= HandleToggleTapEvent;
 				scene.OptionOmakasePopup.Close(()=> 
 				{
 					// バトル系のシーンからの場合、コールバックを通して親のシーンに伝える必要がある
