@@ -102,9 +102,14 @@ namespace SELLEVIK.Chopin {
 						fsm_.ShowCommonPopS2Btn(string.Empty, response != null ? response.detail : string.Empty, () => {
 							DoRequest();
 						}, () => {
-							// On this path the response may be null, and Insert reads
-							// response.reward without a null check.
-							this.Insert(response);
+							// On this path the response may be null, and then an empty
+							// result with no drops is used.
+							if(response != null) {
+								this.Insert(response);
+							} else {
+								fsm_.QuestResultResponse = new CpPhotonServerRequest.CpQuestResultResponse();
+								fsm_.QuestResultResponse.DropList = new CpPhotonServerRequest.ItemInfo[0];
+							}
 							this.Fsm.SendEvent((int)StateEvent.Finished);
 						});
 					} else {
