@@ -59,6 +59,8 @@ namespace SELLEVIK.Chopin
             AddTransition<LoadUserData, NextScene>((int)CpQuestBreakCheckScene.StateEvent.NextScene);
             AddTransition<LoadUserData, ApiError>((int)CpQuestBreakCheckScene.StateEvent.ApiError);
 
+            AddTransition<NextScene, QuestRetire>((int)CpQuestBreakCheckScene.StateEvent.QuestRetire);
+
             AddTransition<ApiError, GetQuestInfo>((int)StateEvent.Finished);
 
             this.SetStartState<Initialize>();
@@ -299,8 +301,8 @@ namespace SELLEVIK.Chopin
 
                     param.BackToHomeScene = sceneFsm.SceneParameter.BackToHomeScene;
                     // When the pushed reconnection scene ends, the quest is retired from here.
-                    // That needs a NextScene to QuestRetire transition, and InitStateTableImpl_
-                    // registers none.
+                    // That needs a NextScene to QuestRetire transition, which InitStateTableImpl_
+                    // registers.
                     param.EndCallback = (v) => Fsm.SendEvent((int)(CpQuestBreakCheckScene.StateEvent.QuestRetire));
 
                     sceneFsm.PushScene(kSceneNameFieldReconnection, param, false);
