@@ -23,7 +23,7 @@ namespace SELLEVIK.Chopin {
         private void Traverse(Transform t) {
             // Child references are looked up once; a set ConditionText marks the lookup as done,
             // so repeated SetUp calls skip the walk.
-            if (this.ConditionText != null) return;
+            if (t == this.transform && this.ConditionText != null) return;
 
             foreach (Transform child in t) {
 
