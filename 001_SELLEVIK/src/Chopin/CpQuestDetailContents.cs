@@ -370,7 +370,7 @@ namespace SELLEVIK.Chopin {
 
             // Job areas split equipment rewards out into their own larger cells; all other areas
             // lay every reward out in rows of five.
-            if (area_data.CategoryType != EnumDefine.QUEST_AREA_CATEGORY_TYPE.JOB) {
+            if (area_data == null || area_data.CategoryType != EnumDefine.QUEST_AREA_CATEGORY_TYPE.JOB) {
 
                 int reward_rest_count = reward_data_list.Count;
                 for (int i = 0; i < reward_rest_count; ++i) {
