@@ -55,6 +55,7 @@ namespace SELLEVIK.Chopin
 			}
 			//つけられたイベントを記録しておく
 			this.event_list_ = event_data;
+			this.event_index_ = 0;
 			
 			//共通
 			this.qs3002_list_txt_var.text = data.WorldDungeonName;
