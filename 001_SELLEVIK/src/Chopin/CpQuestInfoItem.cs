@@ -389,7 +389,7 @@ namespace SELLEVIK.Chopin
             EquipmentTable.EquipmentData equipment_data = null;
             MaterialTable.MaterialData matetial_data = null;
 
-            for (int reward_count = 0; reward_count < reward_count_; reward_count++)
+            for (int reward_count = 0; reward_count < reward_count_ && reward_count < thumbnail_list_.Count; reward_count++)
             {
                 url = item_thumbnail.FindURI((int)reward[reward_count].AssetCategory, reward[reward_count].AssetId, thumbnail_list_[reward_count], out equipment_data, out matetial_data);
                 // An empty URI means there is nothing to load, so that icon keeps its current
