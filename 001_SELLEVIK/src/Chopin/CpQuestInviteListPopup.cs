@@ -133,7 +133,7 @@ namespace SELLEVIK.Chopin
                 scroll_rect.verticalNormalizedPosition = 1.0f;
 
                 player_summary_table_.ClearCell();
-                player_summary_table_.AddCell(info_list_.Count);
+                player_summary_table_.AddCell(info_list_ != null ? info_list_.Count : 0);
             }
 
             //要素がなければ「ユーザーが見つかりませんでした」を表示する
