@@ -186,6 +186,7 @@ namespace SELLEVIK.Chopin
                 }
                 else
                 {
+                    not_found_txt_.gameObject.SetActive(false);
                     nether_beast_table_.ClearCell();
                     nether_beast_table_.AddCell(nether_beast_list_.Count);
                 }
