@@ -187,14 +187,18 @@ namespace SELLEVIK.Chopin
         /// </summary>
         public override void CompleteOpenAnimation()
         {
-            //一覧の再描画を行う
-            dungeon_table_.gameObject.SetActive(true);
-            // Resets the list to the top each time the screen opens; 1 is the top for a vertical
-            // ScrollRect.
-            var scroll_rect = dungeon_table_.gameObject.GetComponentInChildren<ScrollRect>();
-            // Stops leftover inertia so the reset position holds.
-            scroll_rect.StopMovement();
-            scroll_rect.verticalNormalizedPosition = 1f;
+            // The table may not exist yet if SetUp's creation callback has not run.
+            if (dungeon_table_ != null)
+            {
+                //一覧の再描画を行う
+                dungeon_table_.gameObject.SetActive(true);
+                // Resets the list to the top each time the screen opens; 1 is the top for a vertical
+                // ScrollRect.
+                var scroll_rect = dungeon_table_.gameObject.GetComponentInChildren<ScrollRect>();
+                // Stops leftover inertia so the reset position holds.
+                scroll_rect.StopMovement();
+                scroll_rect.verticalNormalizedPosition = 1f;
+            }
 
             base.CompleteOpenAnimation();
         }
