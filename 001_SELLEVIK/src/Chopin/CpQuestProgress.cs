@@ -146,8 +146,16 @@ namespace SELLEVIK.Chopin
 			// data. This runs in ImportFromJSON too, for entries saved with progress 0.
 			if (ProgressId != CpMasterData.kNormalQuestDungeonProgressId && Progress == kInitialProgress)
 			{
-				int areaId = MasterDataPeer.GetMasterData().GetWorldAreaDataListByProgressId(ProgressId).FirstOrDefault().WorldAreaId;
-				this.Progress = MasterDataPeer.GetMasterData().GetWorldDungeonDataList(areaId).FirstOrDefault().PrerequisiteWorldDungeonId;
+				var areaData = MasterDataPeer.GetMasterData().GetWorldAreaDataListByProgressId(ProgressId).FirstOrDefault();
+				if (areaData != null)
+				{
+					int areaId = areaData.WorldAreaId;
+					var dungeonData = MasterDataPeer.GetMasterData().GetWorldDungeonDataList(areaId).FirstOrDefault();
+					if (dungeonData != null)
+					{
+						this.Progress = dungeonData.PrerequisiteWorldDungeonId;
+					}
+				}
 			}
 		}
 
