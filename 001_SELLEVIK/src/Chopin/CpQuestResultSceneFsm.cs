@@ -1057,7 +1057,7 @@ namespace SELLEVIK.Chopin {
 									//コマンドはアビリティ画面
 									fsm_.ShowAbilityDetail (dorpArray [i].AssetId, (EnumDefine.ASSET_CATEGORY)dorpArray [i].AssetCategoryId, CpAbilityDetailSceneFsm.ViewType.Default, dorpArray [i].Num, CpChopinGameUtility.DummyFunction,false);
 								}
-								if (dorpArray [i].AssetCategoryId == 19 ) {//信心表示
+								else if (dorpArray [i].AssetCategoryId == 19 ) {//信心表示
 									fsm_.ShowFaithDetail (dorpArray[i].FaithID, dorpArray[i].LimitBreak, dorpArray [i].Num, CpChopinGameUtility.DummyFunction, null, true, false);
 								} else {
 									fsm_.ShowMaterialDetail (new ItemStatusInfo (dorpArray [i].AssetId, dorpArray [i].Num, (EnumDefine.ASSET_CATEGORY)dorpArray [i].AssetCategoryId), CpChopinGameUtility.DummyFunction,false);
@@ -1762,7 +1762,7 @@ namespace SELLEVIK.Chopin {
 				fsm_ = this.Owner as CpQuestResultSceneFsm;
 				fsm_.IsJobGet = false;
 
-				for ( int i = 0; i < fsm_.Reward.Count; i++ ) {
+				for ( int i = 0; fsm_.Reward != null && i < fsm_.Reward.Count; i++ ) {
 					if (fsm_.Reward[i].BeforeAssetCategory == EnumDefine.ASSET_CATEGORY.JOB) {
 						fsm_.IsJobGet = true;
 					}
