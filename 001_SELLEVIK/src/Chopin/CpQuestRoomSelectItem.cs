@@ -137,12 +137,15 @@ namespace SELLEVIK.Chopin
 
 		public override void CompleteOpenAnimation()
 		{
-			room_table_.gameObject.SetActive(true);
+			if (room_table_ != null)
+			{
+				room_table_.gameObject.SetActive(true);
 
-			var scroll_rect = room_table_.gameObject.GetComponentInChildren<ScrollRect>();
-			scroll_rect.StopMovement();
-			// A value of 1 scrolls the list to the top each time the popup opens.
-			scroll_rect.verticalNormalizedPosition = 1;
+				var scroll_rect = room_table_.gameObject.GetComponentInChildren<ScrollRect>();
+				scroll_rect.StopMovement();
+				// A value of 1 scrolls the list to the top each time the popup opens.
+				scroll_rect.verticalNormalizedPosition = 1;
+			}
 
 			base.CompleteOpenAnimation();
 		}
