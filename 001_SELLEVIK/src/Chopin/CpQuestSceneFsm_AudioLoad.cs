@@ -31,7 +31,10 @@ namespace SELLEVIK.Chopin
 				this.AddAudio(CpSoundEnum.kQuestSoundId1, false);
 
 				// 初回ロード開始
-				this.LoadNextQueue();
+				if(!this.LoadNextQueue())
+				{
+					is_audio_loaded_ = true;
+				}
 
 				// The coroutine waits for the loaded flag, which is set once the queue runs out.
 				fsm_.StartCoroutineCall(AudioLoaedCoroutine());
@@ -55,9 +58,8 @@ namespace SELLEVIK.Chopin
 					uri_path = fsm_.GetMasterData().GetSeUriPath(key);
 				}
 
-				// Assets with no path are skipped; if the queue is empty the flag is never set,
-				// because LoadNextQueue is the only thing that sets it and it is driven only by
-				// load callbacks.
+				// Assets with no path are skipped; if the queue is empty the flag is set as soon
+				// as the first load is started in Enter.
 				if(!string.IsNullOrEmpty(uri_path))
 				{
 					load_audio_queue_.Enqueue(uri_path);
