@@ -153,6 +153,9 @@ namespace SELLEVIK.Chopin
 
         private void SetAllListener()
         {
+            status_toggle_group_var.SetAllCallback();
+            attr_toggle_group_var.SetAllCallback();
+
             // Clearing first keeps repeated calls from registering the same handler twice.
             btn_close_var.onClick.RemoveAllListeners();
             btn_close_var.onClick.AddListener(OnClickCloseBtn);
