@@ -29,8 +29,8 @@ namespace SELLEVIK.Chopin
         protected CpLongTapHandler btn_item04_;
 
         /// <summary>
-        /// Holding for 0.5 s counts as a long tap. Releasing earlier does not stop the wait here.
-        /// Only a new press restarts it.
+        /// Holding for 0.5 s counts as a long tap. Releasing earlier stops the wait.
+        /// A new press restarts it.
         /// </summary>
         protected const float kLongTapJudgeTime = 0.5f;
         protected bool is_long_tap_ = false;
@@ -122,6 +122,7 @@ namespace SELLEVIK.Chopin
         public void OnClick_Icon00()
         {
             is_long_tap_ = false;
+            StopCoroutine("OnLongTap_Icon00");
         }
 
         public IEnumerator OnLongTap_Icon00()
@@ -146,6 +147,7 @@ namespace SELLEVIK.Chopin
         public void OnClick_Icon01()
         {
             is_long_tap_ = false;
+            StopCoroutine("OnLongTap_Icon01");
         }
 
         public IEnumerator OnLongTap_Icon01()
@@ -170,6 +172,7 @@ namespace SELLEVIK.Chopin
         public void OnClick_Icon02()
         {
             is_long_tap_ = false;
+            StopCoroutine("OnLongTap_Icon02");
         }
 
         public IEnumerator OnLongTap_Icon02()
@@ -194,6 +197,7 @@ namespace SELLEVIK.Chopin
         public void OnClick_Icon03()
         {
             is_long_tap_ = false;
+            StopCoroutine("OnLongTap_Icon03");
         }
 
         public IEnumerator OnLongTap_Icon03()
@@ -218,6 +222,7 @@ namespace SELLEVIK.Chopin
         public void OnClick_Icon04()
         {
             is_long_tap_ = false;
+            StopCoroutine("OnLongTap_Icon04");
         }
 
         public IEnumerator OnLongTap_Icon04()
