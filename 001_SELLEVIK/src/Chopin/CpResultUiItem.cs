@@ -264,6 +264,7 @@ namespace SELLEVIK.Chopin
         public void OnClick_Icon00()
         {
             is_long_tap_ = false;
+            StopCoroutine("OnLongTap_Icon00");
         }
 
         public IEnumerator OnLongTap_Icon00()
@@ -288,6 +289,7 @@ namespace SELLEVIK.Chopin
         public void OnClick_Icon01()
         {
             is_long_tap_ = false;
+            StopCoroutine("OnLongTap_Icon01");
         }
 
         public IEnumerator OnLongTap_Icon01()
@@ -312,6 +314,7 @@ namespace SELLEVIK.Chopin
         public void OnClick_Icon02()
         {
             is_long_tap_ = false;
+            StopCoroutine("OnLongTap_Icon02");
         }
 
         public IEnumerator OnLongTap_Icon02()
@@ -336,6 +339,7 @@ namespace SELLEVIK.Chopin
         public void OnClick_Icon03()
         {
             is_long_tap_ = false;
+            StopCoroutine("OnLongTap_Icon03");
         }
 
         public IEnumerator OnLongTap_Icon03()
@@ -360,6 +364,7 @@ namespace SELLEVIK.Chopin
         public void OnClick_Icon04()
         {
             is_long_tap_ = false;
+            StopCoroutine("OnLongTap_Icon04");
         }
 
         public IEnumerator OnLongTap_Icon04()
