@@ -68,9 +68,12 @@ namespace SELLEVIK.Chopin {
 		/// empty or null list leaves the old cells shown.
 		/// </summary>
 		public void UpdateCellInfo(List<CpExchangeItemDetailInfo> exchange_item_info_list) {
+			if (exchange_item_info_list == null || exchange_item_info_list.Count <= 0) {
+				return;
+			}
 			this.exchange_item_info_list_ = exchange_item_info_list;
 
-			if (this.exchange_item_info_list_ == null || this.exchange_item_info_list_.Count <= 0 || ui_.item_list_table == null) {
+			if (ui_.item_list_table == null) {
 				return;
 			}
 
@@ -86,11 +89,12 @@ namespace SELLEVIK.Chopin {
 		/// リストのスクロール位置を先頭に戻す
 		/// </summary>
 		public void ResetScrollPosition() {
-			// This only stops scrolling momentum and leaves the position as it is.
+			// This stops scrolling momentum and moves the list back to the top.
 			if (ui_.item_list_table_scroll_rect == null) {
 				return;
 			}
 			ui_.item_list_table_scroll_rect.StopMovement();
+			ui_.item_list_table_scroll_rect.verticalNormalizedPosition = 1f;
 		}
 
 		/// <summary>
