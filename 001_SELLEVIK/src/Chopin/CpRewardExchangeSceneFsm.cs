@@ -487,8 +487,8 @@ namespace SELLEVIK.Chopin
 					fsm_.RewardExchangeConfirmUi.SetUp(fsm_.CurrentExchangeItemInfo, fsm_);
 				}
 				fsm_.RewardExchangeConfirmUi.Open();
-				// Subscriptions are added on each entry and nothing shown disposes them, so
-				// repeated entries can add more handlers.
+				// Open makes fresh subjects each time, so the handlers of an earlier entry are not
+				// called again.
 				fsm_.RewardExchangeConfirmUi.OnExecuteExchange.Subscribe(OnExecute_Exchange);
 				fsm_.RewardExchangeConfirmUi.OnCancelExchange.Subscribe(OnCancel_Exchange);
 				fsm_.RewardExchangeConfirmUi.OnSelectedExchangeItem.Subscribe(OnSelected_ItemThumb);
@@ -678,9 +678,9 @@ namespace SELLEVIK.Chopin
 							fsm_.ExchangeCategoryList.Add(new CpExchangeItemCategoryDetailInfo(response.menu_list[j]));
 						}
 
-						// The first category by display order is selected; an empty menu_list has
-						// no first element here.
-						fsm_.CurrentCategoryInfo = fsm_.GetCategoryInfo(fsm_.ExchangeCategoryList[0].CategoryId);
+						// The first category by display order is selected; an empty menu_list
+						// selects an empty category info.
+						fsm_.CurrentCategoryInfo = fsm_.GetCategoryInfo(fsm_.ExchangeCategoryList.Count > 0 ? fsm_.ExchangeCategoryList[0].CategoryId : (int?)null);
 					}
 					// The item request is sent even when menu_list is null, using whatever
 					// category was selected before.
