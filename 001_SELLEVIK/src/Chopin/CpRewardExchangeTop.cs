@@ -255,6 +255,8 @@ namespace SELLEVIK.Chopin
 		/// </summary>
 		private void OnClick_OrderButton(Unit unit)
 		{
+			if (CurrentSortAndFilterInfo == null) return;
+
 			var toggle_order_type = CurrentSortAndFilterInfo.OrderType == SortAndFilterInfo.ORDER_TYPE.ASC ? SortAndFilterInfo.ORDER_TYPE.DESC : SortAndFilterInfo.ORDER_TYPE.ASC;
 
 			ChangeOrderButtonLabel(toggle_order_type);
