@@ -998,15 +998,19 @@ namespace SELLEVIK.Chopin
                 is_effect_anim_ = true;
                 scene.SetOnPressBackKeyCallback(null);
                 // The effect skips itself after 5 seconds even with no tap. The coroutine is not
-                // stopped, so it may also fire after a manual skip.
+                // stopped, so it may also fire after a manual skip, but not once this state exits.
                 scene.StartCoroutineCall(DelaySkip());
 
             }
             
             private IEnumerator DelaySkip()
             {
+                CpStrengtheningEffectSkip skip = skip_;
                 yield return new WaitForSeconds(5.0f);
-                OnTapSkip();
+                if (skip_ != null && skip_ == skip)
+                {
+                    OnTapSkip();
+                }
             }
 
             public override void Update()
