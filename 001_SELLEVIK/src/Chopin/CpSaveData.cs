@@ -75,7 +75,8 @@ namespace SELLEVIK.Chopin
 					{
 						// An enum read back from ConvertDict arrives as a dictionary holding
 						// "value__", not a number.
-						field.SetValue(this, Enum.ToObject(field_type, item.Value));
+						object enum_value = item.Value is Dictionary<string, object> ? ((Dictionary<string, object>)item.Value)["value__"] : item.Value;
+						field.SetValue(this, Enum.ToObject(field_type, enum_value));
 					}
 					else if(field_type == typeof(short))
 					{
@@ -141,6 +142,11 @@ namespace SELLEVIK.Chopin
                     {
 						// An existing nested object is filled in place, so keys missing from the
 						// JSON keep their current values.
+						if (item.Value == null)
+						{
+							continue;
+						}
+
 						CpSaveData obj = (CpSaveData)field.GetValue(this);
 
 						if(obj == null)
@@ -256,8 +262,13 @@ namespace SELLEVIK.Chopin
 				else if (field_type.IsArray)
 				{
 					var list = new List<System.Object>();
-					// A null array is not checked, so the foreach below throws on it.
+					// A null array is written as null.
 					var arrays = (Array) field.GetValue(target);
+					if (arrays == null)
+					{
+						dic.Add(key, null);
+						continue;
+					}
 					var element_type = field.FieldType.GetElementType();
 
 					// body
