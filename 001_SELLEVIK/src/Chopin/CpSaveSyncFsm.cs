@@ -31,6 +31,8 @@ namespace SELLEVIK.Chopin
             set;
         }
 
+        private RequestInfo running_request_;
+
         //------------------------------------------------------------
         // ステート
         //------------------------------------------------------------
@@ -71,12 +73,16 @@ namespace SELLEVIK.Chopin
                 // Idle enters this state only when the queue is non-empty. The running request is
                 // already out of the queue, so CleaeAllRequest does not cancel it.
                 CpSaveSyncFsm.RequestInfo request_info = fsm.RequestQueue.Dequeue();
+                fsm.running_request_ = request_info;
                 request_info.ExecuteRequest((is_succeede, message, response) => {
                     // The response is written into the user save data before the caller's callback
                     // runs, whatever is_succeede is.
                     fsm.GetGameMain().UserInfo.SetUserSaveData(response);
                     request_info.CompleteCallback(is_succeede, message, request_info.GenericData);
-                    Fsm.SendEvent((int)StateEvent.Finished);
+                    if (fsm.running_request_ == request_info) {
+                        fsm.running_request_ = null;
+                        Fsm.SendEvent((int)StateEvent.Finished);
+                    }
                 });
             }
         }
@@ -168,6 +174,7 @@ namespace SELLEVIK.Chopin
                 info.CancelRequest();
             }
             RequestQueue.Clear();
+            running_request_ = null;
             state_machine_.SendEvent((int)StateEvent.ForceReset);
         }
 
