@@ -43,6 +43,7 @@ namespace SELLEVIK.Chopin
 
 		private CpGameEventFlgChangeClient   event_flg_client_;
 		private Action<bool, string>         request_event_flg_save_callback_;
+		private Dictionary<Action, Coroutine> invoke_routines_ = new Dictionary<Action, Coroutine>( );
 
 		private List<CpAudioController>		se_list_ = new List<CpAudioController>( );
 		private Dictionary<string, CpAudioController>  bgm_list_ = new Dictionary<string, CpAudioController>( );
@@ -242,13 +243,19 @@ namespace SELLEVIK.Chopin
 		//コルーチンでやるの面倒くさい
 		public void InvokeCall( Action func,float  delay_time = 0f )
 		{
-			base.StartCoroutine(InvokeRoutine( func ,delay_time));
+			invoke_routines_[func] = base.StartCoroutine(InvokeRoutine( func ,delay_time));
 		}
 
 		//コルーチンで
 		public void StopInvokeCall( Action func,float  delay_time = 0f )
 		{
-			StopCoroutineCall(InvokeRoutine( func ,delay_time));
+			Coroutine routine;
+			if ( func != null && invoke_routines_.TryGetValue( func, out routine ) )
+			{
+				if ( routine != null )
+					base.StopCoroutine( routine );
+				invoke_routines_.Remove( func );
+			}
 
 		}
 		
@@ -256,6 +263,7 @@ namespace SELLEVIK.Chopin
 		{
 			// A delay of 0 still waits at least one frame before func runs.
 			yield return new WaitForSeconds( delay_time );
+			invoke_routines_.Remove( func );
 			func( );
 		}
 
@@ -835,11 +843,12 @@ namespace SELLEVIK.Chopin
 		// 通常表示開放時に使用する
 		protected void ShowTutorialPopupAndSaveFlag( string image_key, Action closed_callback = null, bool is_sleep = false, string btn_label = null )
 		{
-			// closed_callback must not be null, even though the parameter defaults to null: both
-			// the already-seen path and the close path call it without a check.
+			// closed_callback may be null, as the parameter defaults to null: both the
+			// already-seen path and the close path skip it then.
 			if ( CpGameEventFlagAccessor.GetFlag( image_key ) )
 			{
-				closed_callback();
+				if( closed_callback != null )
+					closed_callback();
 				return;
 			}
 			
@@ -853,7 +862,8 @@ namespace SELLEVIK.Chopin
 				
 				RequestEventFlgSave( (bool b, string result_message) => {});
 
-				closed_callback();
+				if( closed_callback != null )
+					closed_callback();
 			});
 		}
 
