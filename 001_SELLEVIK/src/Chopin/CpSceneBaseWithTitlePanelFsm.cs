@@ -1038,11 +1038,12 @@ namespace SELLEVIK.Chopin {
                 GetCommonLoading().Show(CpCommonLoading.CpBaseType.Transparent, CpCommonLoading.CpStateTextType.Loading);
             }
             EventSystem.enabled = true;
-            // The callback is cleared after it runs. If the callback starts a new fade, its newly
-            // set callback is also cleared here and never runs.
+            // The callback is cleared before it runs. If the callback starts a new fade, its newly
+            // set callback is kept and runs when that fade ends.
             if (transition_callback_ != null) {
-                transition_callback_();
+                Action callback = transition_callback_;
                 transition_callback_ = null;
+                callback();
             }
         }
 
@@ -1199,14 +1200,15 @@ namespace SELLEVIK.Chopin {
             simple_show_commonpopups2.OnClickCancelEvent -= ShowedCommonPopS2BtnClose;
             simple_show_commonpopups2.Close(() => {
                 // Only one of the two callbacks runs for a given close. OK runs the ok callback,
-                // Cancel runs the closed callback, and both are then cleared.
-                if (simple_show_commonpopups2_ok_callback != null) {
-                    simple_show_commonpopups2_ok_callback();
-                }
+                // Cancel runs the closed callback, and both are cleared.
+                Action ok_callback = simple_show_commonpopups2_ok_callback;
                 simple_show_commonpopups2_ok_callback = null;
                 simple_show_commonpopups2_closed_callback = null;
                 Destroy(simple_show_commonpopups2.gameObject);
                 simple_show_commonpopups2 = null;
+                if (ok_callback != null) {
+                    ok_callback();
+                }
             });
         }
 
@@ -1217,13 +1219,14 @@ namespace SELLEVIK.Chopin {
             simple_show_commonpopups2.OnClickOkEvent -= ShowCommonPopS2BtnOk;
             simple_show_commonpopups2.OnClickCancelEvent -= ShowedCommonPopS2BtnClose;
             simple_show_commonpopups2.Close(() => {
-                if (simple_show_commonpopups2_closed_callback != null) {
-                    simple_show_commonpopups2_closed_callback();
-                }
+                Action closed_callback = simple_show_commonpopups2_closed_callback;
                 simple_show_commonpopups2_ok_callback = null;
                 simple_show_commonpopups2_closed_callback = null;
                 Destroy(simple_show_commonpopups2.gameObject);
                 simple_show_commonpopups2 = null;
+                if (closed_callback != null) {
+                    closed_callback();
+                }
             });
         }
 
