@@ -336,6 +336,10 @@ namespace SELLEVIK.Chopin{
                     // The list and counters are reset to "-" before checking for an error, so a
                     // failed fetch never shows stale numbers.
                     scouted_users_.Clear();
+                    if( ps_list_ != null )
+                    {
+                        ps_list_.ClearCell();
+                    }
                     ticket_1_now_tx_var.text = "-";
                     ticket_1_max_tx_var.text = "-";
                     ticket_2_now_tx_var.text = "-";
