@@ -175,6 +175,7 @@ namespace SELLEVIK.Chopin
             if (favorite_grayout_ && !status_.CanSelectMaterial)
             {
                 GrayoutColumn(true);
+                components_.txt_explain_gray_var.gameObject.SetActive(true);
             }
             // 限界突破不可能な武器の場合はセットできない
             if (cannot_limitbreak_grayout_ && (!status_.HaveMaterialsForLimitbreak))
