@@ -283,7 +283,12 @@ namespace SELLEVIK.Chopin
                 {
                     if (cell_info != null && cell_info.CellScript != null)
                     {
-                        (cell_info.CellScript as CpSelectEquipTableViewCell).IsInitialized = false;
+                        var cell = cell_info.CellScript as CpSelectEquipTableViewCell;
+                        cell.OnTapCell -= OnCellTaped;
+                        cell.OnLongTapCell -= OnCellLongTaped;
+                        cell.OnChangeSprite -= OnChangeSprite;
+                        cell.OnHideSprite -= OnHideSprite;
+                        cell.IsInitialized = false;
                     }
                 }
             }
