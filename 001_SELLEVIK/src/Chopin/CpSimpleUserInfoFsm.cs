@@ -127,9 +127,12 @@ namespace SELLEVIK.Chopin
 			{
 				simple_userinfo_fsm_ = Owner as CpSimpleUserInfoFsm;
 				if( simple_userinfo_fsm_.InqueryInfo.Count > 0 ){
-					// Takes the first key the dictionary yields, so the order in which queued
-					// users are served is not guaranteed.
-					inquery_user_id_ = simple_userinfo_fsm_.InqueryInfo.First().Key;
+					// Takes the smallest key above the one last asked, wrapping round, so each
+					// queued user gets a turn even when another keeps failing.
+					var keys = simple_userinfo_fsm_.InqueryInfo.Keys;
+					long last_id = simple_userinfo_fsm_.last_inquery_user_id_;
+					inquery_user_id_ = keys.Any( k => k > last_id ) ? keys.Where( k => k > last_id ).Min() : keys.Min();
+					simple_userinfo_fsm_.last_inquery_user_id_ = inquery_user_id_;
 					GenericClient<UserDetailRequest, UserDetailResponse>.DoRequest( request => request.userIdList = new List<long>{ inquery_user_id_ }, OnResnponceApi );
 				}
 				else{
@@ -177,6 +180,7 @@ namespace SELLEVIK.Chopin
 		private CpUserDetailClient								user_detail_client_ = null;	// 他ユーザー情報
 
 		private Dictionary<long, List<UserInfoRequest>>		request_list_   = null;     // リクエスト要求者リスト
+		private long						last_inquery_user_id_ = long.MinValue;	// 直前に問い合わせたユーザーID
 		/// <summary>
 		/// Set by the most recent Request call for any user. When true, failed ids stay queued and
 		/// are retried.
