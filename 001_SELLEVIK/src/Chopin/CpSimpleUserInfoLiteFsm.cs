@@ -214,7 +214,7 @@ namespace SELLEVIK.Chopin
                     simple_userinfo_lite_fsm_.Collect();
 
                     // リクエストリストに積んでるもの全てにデータ渡す
-                    simple_userinfo_lite_fsm_.RequestCallback_Success((uint)uil.UserId);
+                    simple_userinfo_lite_fsm_.RequestCallback_Success(uil.UserId);
                 }
                 else
                 {
@@ -373,8 +373,7 @@ namespace SELLEVIK.Chopin
         // Apiリクエスト用処理分け
         protected void RequestCallback_Success(long user_id)
         {
-            // The entry was added just before this call, so the indexer does not throw. The result
-            // is only correct if the user id fits in a uint.
+            // The entry was added just before this call, so the indexer does not throw.
             UserInfoLite uil = cached_list_[user_id].UserInfo;
 
             // リクエストが引っかかっていれば一斉に返す
