@@ -98,6 +98,10 @@ namespace SELLEVIK.Chopin
 			this.last_update_scale_.x = this.scale_from_.x + this.last_update_scale_.x * this.ScaleRate.x;
 			this.last_update_scale_.y = this.scale_from_.y + this.last_update_scale_.y * this.ScaleRate.y;
 			this.last_update_scale_.z = this.scale_from_.z + this.last_update_scale_.z * this.ScaleRate.z;
+			foreach (UnityEngine.UI.Image image in this.list_target_)
+			{
+				image.transform.localScale = this.last_update_scale_;
+			}
 		}
 	
 		#endregion
