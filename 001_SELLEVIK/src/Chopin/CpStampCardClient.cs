@@ -40,6 +40,7 @@ namespace SELLEVIK.Chopin
       }
       else
       {
+        callback_ = null;
         callback(null);
         return;
       }
