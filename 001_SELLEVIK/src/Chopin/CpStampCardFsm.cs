@@ -358,7 +358,10 @@ namespace SELLEVIK.Chopin
                 // A missing parameter falls back to an empty detail, yet reward[0] is still read
                 // below.
                 StampCardDetailData stamp_card_detail_data = fsm_.state_machine_.TransitionParameter as StampCardDetailData ?? new StampCardDetailData();
-                fsm_.ShowAssetDetail((EnumDefine.ASSET_CATEGORY)stamp_card_detail_data.reward[0].acid, stamp_card_detail_data.reward[0].aid, stamp_card_detail_data.reward[0].num, () => Fsm.SendEvent((int)StateEvent.Finished), (EnumDefine.Element)stamp_card_detail_data.reward[0].equipment.el);
+                EnumDefine.ASSET_CATEGORY asset_category = (EnumDefine.ASSET_CATEGORY)stamp_card_detail_data.reward[0].acid;
+                // Element is read only for equipment; other categories may not carry equipment data.
+                EnumDefine.Element element = asset_category == EnumDefine.ASSET_CATEGORY.EQUIP ? (EnumDefine.Element)stamp_card_detail_data.reward[0].equipment.el : default(EnumDefine.Element);
+                fsm_.ShowAssetDetail(asset_category, stamp_card_detail_data.reward[0].aid, stamp_card_detail_data.reward[0].num, () => Fsm.SendEvent((int)StateEvent.Finished), element);
             }
         }
 
