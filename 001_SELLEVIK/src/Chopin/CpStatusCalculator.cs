@@ -162,14 +162,14 @@ namespace SELLEVIK.Chopin
 
                 AbilityTable.AbilityData data = ability_info.AbilityData;
 
+                PassiveAbilityStatusEfect general_status = plus_status;
                 if (data.AbilityInstallGroup != 0)
                 {
                     // Abilities with a nonzero install group accumulate into that group's shared
                     // entry from list_job_kind instead of the general total. Because
-                    // PassiveAbilityStatusEfect is a struct, this assignment copies the entry, so
-                    // later additions change only the local copy and never reach the dictionary.
-                    // After this line, plus_status also no longer holds the totals gathered so
-                    // far.
+                    // PassiveAbilityStatusEfect is a struct, this assignment copies the entry; the
+                    // copy is written back to the dictionary and the general totals are restored
+                    // at the end of this iteration.
                     plus_status = list_job_kind[data.AbilityInstallGroup];
                 }
 
@@ -206,6 +206,12 @@ namespace SELLEVIK.Chopin
                     // Command abilities are recorded with the character's main job id and their
                     // current level. Passive abilities never reach the battle ability list.
                     battle_ability_list.Add(new CpBattleCharaParameter.AbilityData(ability_info.AbilityId, chara_info.MainJobId.Value, data.AssetCategory, ability_info.Level));
+                }
+
+                if (data.AbilityInstallGroup != 0)
+                {
+                    list_job_kind[data.AbilityInstallGroup] = plus_status;
+                    plus_status = general_status;
                 }
             }
 
