@@ -251,6 +251,7 @@ namespace SELLEVIK.Chopin
                 this.selected_equip_list_ = value;
                 if(table_controller != null)
                 {
+                    table_controller.SelectedList = (this.selected_equip_list_);
                     table_controller.SetSelectedIndex();
                     CalcResult();
                 }
