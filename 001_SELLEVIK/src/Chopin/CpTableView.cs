@@ -239,7 +239,7 @@ namespace SELLEVIK.Chopin
             // 画面左から表示
             this.view_cell_from_ = index;
             // index_from and index_to are clamped here but never used below; the shown window runs
-            // from index to index + visibility_count.
+            // from index to index + visibility_count, cut at the row count.
             index_from = this.view_cell_from_ - visibility_count;
 
             // 新しい要素num数より小さい場合は num 数に合わせる ///
@@ -266,9 +266,9 @@ namespace SELLEVIK.Chopin
             {
 				// 要素のリストを作る
 				List<int> list_index_num = new List<int>();
-				// Rows past the end of the list can enter this list when index is near the row
-				// count, so the controller receives those indexes too.
-				for (int i = 0; i < visibility_count; ++i)
+				// Only rows below the row count enter this list, so the window stops at the end
+				// of the list.
+				for (int i = 0; i < visibility_count && index + i < size; ++i)
 				{
 					list_index_num.Add(index + i);
 				}
@@ -286,7 +286,7 @@ namespace SELLEVIK.Chopin
 				}
 
 				// いまいる場所にかえる
-				repositioning_cell_func_.Invoke(index, index + visibility_count, difference);
+				repositioning_cell_func_.Invoke(Math.Min(index, size), Math.Min(index + visibility_count, size), difference);
 
                 // difference で帰ってきた要素で 表示できる要素以外を非アクティブ化する
 				// キャッシュしていた要素をチェックして あるものは アクティブ化 無いものは キャッシュして他を非アクティブ化する
@@ -486,7 +486,7 @@ namespace SELLEVIK.Chopin
         public void AddScrollPosition(Vector2 range, bool is_round_skip = false)
         {
             Vector2 new_pos = this.rect_trans_contents_root_.anchoredPosition + range;
-            // Clamping only exists in VerticalUpToDown; other modes never set
+            // Clamping only exists in VerticalUpToDown; other modes clear
             // round_position_func_.
             if (null != this.round_position_func_ && !is_round_skip)
             {
@@ -722,6 +722,7 @@ namespace SELLEVIK.Chopin
             this.setup_contents_anchor_func_ = this.SetupContentsAnchor_Horizontal;
             this.get_scroll_reset_position_func_ = this.GetContentsTopPosition_HorizontalLeftToRight;
             this.get_cell_from_index_ = this.GetCellFromIndex_HorizontalLeftToRight;
+            this.round_position_func_ = null;
             this.get_area_size_ = this.GetAreaSize_Horizontal;
 
             // The content root is anchored to the right middle with a left-edge pivot, so its x
@@ -745,6 +746,7 @@ namespace SELLEVIK.Chopin
             this.setup_contents_anchor_func_ = this.SetupContentsAnchor_Horizontal;
             this.get_scroll_reset_position_func_ = this.GetContentsTopPosition_HorizontalRightToLeft;
             this.get_cell_from_index_ = this.GetCellFromIndex_HorizontalRightToLeft;
+            this.round_position_func_ = null;
             this.get_area_size_ = this.GetAreaSize_Horizontal;
 
             this.rect_trans_contents_root_.anchorMin = new Vector2(1.0f, 0.5f);
@@ -1011,6 +1013,7 @@ namespace SELLEVIK.Chopin
             this.setup_contents_anchor_func_ = this.SetupContentsAnchor_Vertical;
             this.get_scroll_reset_position_func_ = this.GetContentsTopPosition_VerticalDownToUp;
             this.get_cell_from_index_ = this.GetCellFromIndex_VerticalDownToUp;
+            this.round_position_func_ = null;
             this.get_area_size_ = this.GetAreaSize_Vertical;
 
             this.rect_trans_contents_root_.anchorMin = new Vector2(0.5f, 0.0f);
