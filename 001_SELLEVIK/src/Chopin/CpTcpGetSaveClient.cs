@@ -65,7 +65,7 @@ namespace SELLEVIK.Chopin
     public bool OnStateChanged( CpWebApiPeerState state)
     {
       // Every state change is forwarded so that listeners can retry or give up.
-      foreach(ICpTcpGetSaveClientListener l in list_listener_)
+      foreach(ICpTcpGetSaveClientListener l in list_listener_.ToArray())
       {
         l.OnStateChanged( state);
       }
