@@ -66,7 +66,7 @@ namespace SELLEVIK.Chopin
     public bool OnStateChanged(CpWebApiPeerState state)
     {
       // Every state change is forwarded so that listeners can retry or give up.
-      foreach(ICpTcpPostSaveClientListener l in list_listener_)
+      foreach(ICpTcpPostSaveClientListener l in list_listener_.ToArray())
       {
         l.OnStateChanged(state);
       }
