@@ -319,9 +319,8 @@ namespace SELLEVIK.Chopin
             // Directions are flattened to the XZ plane, so only horizontal obstacles between
             // camera and target are tested. Throws if TargetObject is null.
             Vector3 v_dir = (new Vector3(TargetObject.transform.position.x, 0, TargetObject.transform.position.z) - new Vector3(transform.position.x, 0, transform.position.z)).normalized;
-            // NameToLayer returns a layer index (or -1 if the name is absent), and Raycast reads
-            // it as a bit mask, so the hit set depends on that index's bits.
-            int mask = LayerMask.NameToLayer("Igonre Raycast");
+            // Every layer except "Ignore Raycast" is tested.
+            int mask = ~(1 << LayerMask.NameToLayer("Ignore Raycast"));
 
             Ray ray = new Ray(transform.position, v_dir.normalized);
 
@@ -493,9 +492,9 @@ namespace SELLEVIK.Chopin
                 Vector2 drag = DraggingDeltaPosition - DraggingStartPosition;
                 free_elapsedTime = 0.0f;
                 var forward = Quaternion.Euler(RotY, RotX, 0);
-                // Dividing by deltaTime makes the step larger on short frames, e.g. 2 px at 0.02 s
-                // gives 100 units before rotation.
-                var vec = new Vector3(drag.x, 0.0f, drag.y) / Time.deltaTime / 1.0f;
+                // The step follows the screen offset directly, e.g. 2 px gives 2 units before
+                // rotation.
+                var vec = new Vector3(drag.x, 0.0f, drag.y) / 1.0f;
 
                 Vector3 deltapos = forward * vec;
                 target_position_ -= deltapos;
@@ -764,7 +763,7 @@ namespace SELLEVIK.Chopin
             if (move_type_ == MoveType.Free)
             {
                 RaycastHit hit;
-                int mask = LayerMask.NameToLayer("Igonre Raycast");
+                int mask = ~(1 << LayerMask.NameToLayer("Ignore Raycast"));
 
                 Vector3[] __Vector3 = new Vector3[5];
                 __Vector3[0] = Vector3.forward;
