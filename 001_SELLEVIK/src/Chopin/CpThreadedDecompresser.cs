@@ -61,6 +61,13 @@ namespace SELLEVIK.Chopin
 			buffer_ = null;
 		}
 
+		private static ZipEntry GetNextEntrySafe(ZipInputStream stream, ref Exception exception)
+		{
+			if (exception != null) return null;
+			try { return stream.GetNextEntry(); }
+			catch (Exception e) { exception = e; return null; }
+		}
+
 		/// <summary>
 		/// Rejects rooted paths, drive or colon forms and any ".." segment, so no entry is written
 		/// outside the target directory. An empty name passes.
@@ -100,7 +107,7 @@ namespace SELLEVIK.Chopin
 					using (ZipInputStream i_stream = new ZipInputStream(request.file_path_))
 					{
 		                long processed_size = 0;
-						for (ZipEntry entry = i_stream.GetNextEntry(); exception == null && entry != null; entry = i_stream.GetNextEntry())
+						for (ZipEntry entry = GetNextEntrySafe(i_stream, ref exception); exception == null && entry != null; entry = GetNextEntrySafe(i_stream, ref exception))
 						{
 							if (!IsRelativeEntryName(entry.FileName))
 							{
@@ -124,11 +131,16 @@ namespace SELLEVIK.Chopin
 
 		                    if (entry.IsDirectory)
 		                    {
-								Directory.CreateDirectory(file_path);
+								try { Directory.CreateDirectory(file_path); }
+								catch (Exception e) { exception = e; }
 		                        continue;
 		                    }
 
-							using (FileStream o_stream = new FileStream(file_path, FileMode.Create, FileAccess.Write))
+							FileStream opened_stream;
+							try { opened_stream = new FileStream(file_path, FileMode.Create, FileAccess.Write); }
+							catch (Exception e) { exception = e; continue; }
+
+							using (FileStream o_stream = opened_stream)
 							{
 								int readed_length = 0;
 								do
@@ -146,7 +158,7 @@ namespace SELLEVIK.Chopin
 	                                    var total_processed_size = processed_size - entry.CompressedSize + (entry.CompressedSize * ((double)o_stream.Length / (double)entry.UncompressedSize));
 	                                    request.progress_callback_(total_processed_size / i_stream.Length);
 									}					
-									catch (IOException e)
+									catch (Exception e)
 									{
 										exception = e;
 										break;
