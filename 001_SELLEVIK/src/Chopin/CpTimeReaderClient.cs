@@ -32,7 +32,7 @@ namespace SELLEVIK.Chopin {
                 if (response.ResponseData.bytes.Length > 0) {
                     response_dictionary = Json.Deserialize(Encoding.UTF8.GetString(response.ResponseData.bytes)) as Dictionary<string, object>;
                     long unix_time = 0;
-                    if( long.TryParse(response_dictionary["st"].ToString(), out unix_time) ){
+                    if( response_dictionary != null && response_dictionary.ContainsKey("st") && response_dictionary["st"] != null && long.TryParse(response_dictionary["st"].ToString(), out unix_time) ){
                         var network_date_time = CpGlobalTime.convertJSTDateTimeFromUnixtimeStamp( unix_time );
                         DispatchListenerEvent(CpWWWResponse.RESULT_TYPE.SUCCESS, network_date_time);
                     }else {
