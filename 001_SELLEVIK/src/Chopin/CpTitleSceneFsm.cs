@@ -467,8 +467,8 @@ namespace SELLEVIK.Chopin
                 CpResourceManager resource_manager = fsm_.GetResourceManager();
                 if (resource_manager != null)
                 {
-                    // The title is opened only from OnLoadSuccess. If the load fails, no start
-                    // handler is registered and the title stays closed.
+                    // The title is opened from the load callbacks. If the load fails, the title
+                    // opens without the event message.
                     resource_manager.LoadAsync<CpScheduleEvent>(CpGameLogin.AssetPath, null, OnLoadSuccess, OnLoadFailed);
                 }
             }
@@ -618,7 +618,14 @@ namespace SELLEVIK.Chopin
             /// <param name="user_data">User data.</param>
             private void OnLoadFailed(string uri, object user_data)
             {
+                fsm_.TitleUI.OnClickStartEvent += new System.Action(OnClick_StartEvent);
+                fsm_.TitleUI.SetUp(CpChopinGameUtility.GetAppBuildVersion(), fsm_.GetGameMain().UserInfo.UserId, false, false, false, false);
+                if (!fsm_.TitleUI.IsOpened)
+                {
+                    fsm_.TitleUI.Open();
+                }
 
+                fsm_.FadeIn(null, false);
             }
 
             /// <summary>
@@ -1664,7 +1671,13 @@ namespace SELLEVIK.Chopin
             /// <param name="user_data">User data.</param>
             private void OnLoadFailed(string uri, object user_data)
             {
+                fsm_.TitleUI.SetUp(CpChopinGameUtility.GetAppBuildVersion(), fsm_.GetGameMain().UserInfo.UserId, false, false, false, false);
+                if (!fsm_.TitleUI.IsOpened)
+                {
+                    fsm_.TitleUI.Open();
+                }
 
+                fsm_.FadeIn(null, false);
             }
         }
 
