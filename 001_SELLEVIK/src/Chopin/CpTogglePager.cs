@@ -23,14 +23,14 @@ namespace SELLEVIK.Chopin
 
         public void Setup(int toggle_count, float padding = 30.0f)
         {
-            for (int i = toggle_count; i < list_toggles_.Count; i++)
+            while (list_toggles_.Count > toggle_count)
             {
                 GameObject target = list_toggles_[0].gameObject;
                 list_toggles_.RemoveAt(0);
                 Destroy(target);
             }
 
-            for (int i = 0; i < toggle_count; i++)
+            for (int i = list_toggles_.Count; i < toggle_count; i++)
             {
                 GameObject target_object = Instantiate(toggle_prefab_) as GameObject;
                 list_toggles_.Add(target_object.GetComponent<Toggle>());
