@@ -434,7 +434,7 @@ namespace SELLEVIK.Chopin
 
 			// Same step: the existing mask is kept and only its callback and interactable state
 			// are updated.
-			if (current_param_.GetTutorialNo == param.GetTutorialNo)
+			if (current_param_ != null && current_param_.GetTutorialNo == param.GetTutorialNo)
 			{
 				tutorial_back_.ButtonCallback = param.GetButtonCallback;
 				SetButtonInteractable(param.IsButtonInteractable);
