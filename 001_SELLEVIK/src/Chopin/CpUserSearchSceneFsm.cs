@@ -96,7 +96,7 @@ namespace SELLEVIK.Chopin
                 fsm_.ButtonEventBinderTitle.onclick_delegater_ -= OnClick_BackButton;
                 // Only the recommended client is destructed here; a pending joined-list request
                 // keeps its client.
-                if (reccomended_client_ != null) reccomended_client_.Destruct();
+                if (reccomended_client_ != null) { reccomended_client_.Destruct(); reccomended_client_ = null; }
 
                 fsm_.FollowListUi.OnSelectedUserCellEvent -= OnTap_UserCell;
                 fsm_.FollowListUi.OnSearchUserEvent -= OnSearchUser;
