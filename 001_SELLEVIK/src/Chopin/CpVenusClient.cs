@@ -203,8 +203,11 @@ namespace SELLEVIK.Chopin
     /// </summary>
     public void Reconnect(string host_url = "")
     {
-      // The URL is stored even when empty, and Connect then ignores an empty URL.
-      host_url_ = host_url;
+      // An empty URL keeps the stored host, so the reconnect goes to the same host.
+      if (host_url != string.Empty)
+      {
+        host_url_ = host_url;
+      }
       is_requested_disconnect_ = false;
       is_requested_reconnect_ = true;
       // The retry count is reset, so a requested reconnect gets a fresh set of attempts.
