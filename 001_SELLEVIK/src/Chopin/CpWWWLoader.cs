@@ -25,6 +25,9 @@ namespace SELLEVIK.Chopin
         // Wait処理内にTimeOut検出用のフラグを設置
         private bool is_time_out_ = false;
 
+        // タイムアウトを検出したリクエスト
+        private HashSet<WWW> time_out_www_ = new HashSet<WWW>();
+
         private class CpRequestInfo
         {
             // リクエスト情報
@@ -99,7 +102,7 @@ namespace SELLEVIK.Chopin
         {
             yield return StartCoroutine(ResponceCheckForTimeOut(www,time_out_seconds_));
             // タイムアウトの場合はリトライ
-            if (is_time_out_)
+            if (time_out_www_.Remove(www))
             {
                 if (++retry_count_ < retry_count_max_)
                 {
@@ -196,7 +199,7 @@ namespace SELLEVIK.Chopin
                 else
                 {
                     // タイムアウトを検出
-                    is_time_out_ = true;
+                    time_out_www_.Add(www);
                     
                     // ループを抜け出す
                     break;
