@@ -73,8 +73,8 @@ namespace SELLEVIK.Chopin {
         }
 
         /// <summary>
-        /// Entering this state shows nothing. The popup appears only when OnDisconnected runs, and
-        /// its OK button returns the FSM to Idle.
+        /// Entering this state opens the popup through OnDisconnected, and its OK button returns
+        /// the FSM to Idle.
         /// </summary>
         class TimeOutError : StateBase {
             readonly string kErrorMsg = "サーバーからの応答が得られませんでした\n「OK」を押すと再度通信いたします\n[ Error : {0} ]";
@@ -84,6 +84,7 @@ namespace SELLEVIK.Chopin {
 
             public override void Enter() {
                 fsm_ = Owner as CpWebApiErrorFsm;
+                OnDisconnected();
             }
 
             public override void Exit() {
