@@ -160,6 +160,7 @@ namespace SELLEVIK.Chopin
 
 		private CpGetEventRankingClient					event_ranking_client;		//イベントランキング取得API
 		private GetEventRankingResponse					event_ranking_response_;
+		private bool									event_ranking_error_;		//直前のイベントランキング取得が失敗したか
 		
 		private stConnectRequestData			ranking_request_data_;	//リクエストした内容
 
@@ -324,7 +325,7 @@ namespace SELLEVIK.Chopin
 			user_info_list_.Clear();
 
 			CreateUserList();
-			if (open_type_ == eOpenType.FIGHTING)
+			if (open_type_ == eOpenType.FIGHTING && ranking_response_ != null)
 			{
 				text_fighting_category_title_.text = ranking_response_.description;
 			}
@@ -500,7 +501,7 @@ namespace SELLEVIK.Chopin
 				{
 					resultCallback();
 				}
-				if (open_type_ == eOpenType.FIGHTING)
+				if (open_type_ == eOpenType.FIGHTING && ranking_response_ != null)
 				{
 					text_fighting_category_title_.text = ranking_response_.description;
 				}
@@ -1155,6 +1156,7 @@ namespace SELLEVIK.Chopin
 			// A non-zero result leaves event_ranking_response_ and the page boundaries unchanged.
 			if ( _res.result != 0 )
 			{
+				event_ranking_error_ = true;
 				is_connecting_ = false;
 				fsm_.GetCommonLoading().Hide();
 				ranking_request_data_.Reset();
@@ -1223,6 +1225,7 @@ namespace SELLEVIK.Chopin
 			}
 
 			event_ranking_response_ = _res;
+			event_ranking_error_ = false;
 			is_connecting_ = false;
 			// Reset is done only after the reply has been read, because pull_state_ decides how
 			// the boundaries are updated.
@@ -1446,6 +1449,11 @@ namespace SELLEVIK.Chopin
 				{
 					return true;
 				}
+			}
+
+			if( open_type_ == eOpenType.SUBJUGATION && event_ranking_error_ )
+			{
+				return true;
 			}
 
 			return false;
