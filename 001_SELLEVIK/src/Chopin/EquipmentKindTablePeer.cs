@@ -23,7 +23,7 @@ public class EquipmentKindTablePeer
 		var result = GetTable().GetAllData
 			.Where(n => n.EquipmentKindId == id && n.DeleteFlg == 0);
 
-		var recordContainer = result.First();
+		var recordContainer = result.FirstOrDefault();
 		return recordContainer;
 	}
 	public static IEnumerable<EquipmentKindTable.EquipmentKindData> GetByEquipmentKind(EnumDefine.EQUIPMENT_KIND kind )
