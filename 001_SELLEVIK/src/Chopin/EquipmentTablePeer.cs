@@ -32,9 +32,9 @@ namespace SELLEVIK.Chopin
             var equipment_data = GetByPk(id);
             if(equipment_data != null)
             {
-                // tribe 0 allows any equipment. Otherwise the tribe must match with gender 0, or
-                // the gender must match regardless of tribe.
-                return (tribe == 0) || (equipment_data.TribeId == tribe && gender == 0) || (equipment_data.GenderId == gender);
+                // tribe 0 allows any equipment. Otherwise the tribe must match, and the
+                // equipment gender must be 0 or match the given gender.
+                return (tribe == 0) || (equipment_data.TribeId == tribe && (equipment_data.GenderId == 0 || equipment_data.GenderId == gender));
             }
 
             return true;
