@@ -14,6 +14,9 @@ namespace SELLEVIK.Chopin
 		/// </summary>
 		private List<Image> jobicon_list_ = new List<Image>();
 
+		/// <summary> Incremented on each Reset so sprite loads from an older SetUp are discarded. </summary>
+		private int load_generation_ = 0;
+
 		/// <summary>
 		/// The job icon max.
 		/// 最大数
@@ -82,6 +85,7 @@ namespace SELLEVIK.Chopin
 		/// </summary>
 		public void Reset()
 		{
+			this.load_generation_++;
 			this.jobicon_list_.ForEach(
 				img => img.gameObject.SetActive(false));
 		}
@@ -129,11 +133,12 @@ namespace SELLEVIK.Chopin
 		/// <param name="path">Path.</param>
 		private void LoadSprite(int id, string path)
 		{
+			var generation = this.load_generation_;
 			LoadSprite(path, (sps) =>
 				{
-					// Loads finish asynchronously, so an earlier SetUp's callback can still fill a
-					// slot after Reset; a null or empty result leaves the slot hidden.
-					if (sps != null && sps.Length > 0 && id < this.jobicon_list_.Count)
+					// Loads finish asynchronously, so a callback from before the last Reset is
+					// ignored; a null or empty result leaves the slot hidden.
+					if (generation == this.load_generation_ && sps != null && sps.Length > 0 && id < this.jobicon_list_.Count)
 					{
 						this.jobicon_list_[id].overrideSprite = sps[0];
 						this.jobicon_list_[id].gameObject.SetActive(true);
