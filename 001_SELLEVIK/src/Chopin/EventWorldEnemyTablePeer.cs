@@ -23,7 +23,7 @@ public class EventWorldEnemyTablePeer
 		var result = GetTable().GetAllData
 			.Where(n => n.EventWorldEnemyId == id && n.DeleteFlg == 0);
 
-		var recordContainer = result.First();
+		var recordContainer = result.FirstOrDefault();
 		return recordContainer;
 	}
 	public static List<EventWorldEnemyTable.EventWorldEnemyData> GetByEventType(EnumDefine.EVENTWORLD_ENEMY_EVENT_TYPE event_type,long now_datetime )
