@@ -56,17 +56,17 @@ namespace SELLEVIK.Chopin {
         public void LoadAll(List<FaithInfo> faith_info_list, System.Action<bool> load_complte_callback) {
 
             // 処理途中なら、ここで終了
-            OnLoadComplete = load_complte_callback;
-            // The callback is replaced before this check, so a call that arrives mid-load reports
-            // false through the new callback and the running coroutine later reports through that
-            // same new callback.
+            // The callback is replaced only when a load starts, so a call that arrives mid-load
+            // reports false through its own callback and the running coroutine keeps reporting
+            // through the original callback.
             if (is_model_loading_) {
-                if (OnLoadComplete != null) {
-                    OnLoadComplete(false);
+                if (load_complte_callback != null) {
+                    load_complte_callback(false);
                 }
                 return;
 
             } else {
+                OnLoadComplete = load_complte_callback;
                 // ロードを開始します。
                 req_load_all_faith_info_list_ = faith_info_list;
                 // Earlier models are destroyed and every slot hidden before loading, so no stale
