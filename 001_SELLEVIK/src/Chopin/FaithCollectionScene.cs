@@ -92,7 +92,7 @@ namespace SELLEVIK.Chopin
 			}
 
 			// The background is optional. Without it FaithBackground stays null, and the shadow
-			// calls in the main state depend on it.
+			// calls in the main state are skipped.
 			if(null != faith_bg_prefab_)
 			{
 				GameObject bg_object = GameObject.Instantiate(faith_bg_prefab_);
@@ -353,7 +353,10 @@ namespace SELLEVIK.Chopin
 				scene_.FaithCollectionMainUI.SetNowPageFaithInfo(now_page_list);
 
 				// 地面のシャドウ
-				scene_.FaithBackground.SetActiveModelSlotShadow(now_page_list.Count);
+				if(null != scene_.FaithBackground)
+				{
+					scene_.FaithBackground.SetActiveModelSlotShadow(now_page_list.Count);
+				}
 
 				// モデル一覧を作成
 				scene_.ModelLoader.LoadAll(now_page_list, OnModelLoadComplete);
@@ -403,7 +406,10 @@ namespace SELLEVIK.Chopin
 				scene_.model_location_.gameObject.SetActive(false);
 
 				// モデルの地面シャドウを削除する
-				scene_.FaithBackground.SetActiveModelSlotShadow(0);
+				if(null != scene_.FaithBackground)
+				{
+					scene_.FaithBackground.SetActiveModelSlotShadow(0);
+				}
 			}
 
 			/**
