@@ -254,7 +254,8 @@ namespace SELLEVIK.Chopin
         /// </summary>
         public void SetInfo( int faith_id, int limit_break_level, long exp )
         {
-            if( this.FaithId != faith_id )
+            bool faith_changed = (this.FaithId != faith_id);
+            if( faith_changed )
             {
                 this.FaithId = faith_id;
 
@@ -263,8 +264,8 @@ namespace SELLEVIK.Chopin
                 this.JobData       = JobTablePeer.GetByPrimaryKey( this.FaithData.JobId );
                 this.RoleList      = FaithUtil.GetFaithRoleList( this.FaithData.FaithRoleInstallGroup );
 
-                // Rebuilt abilities start unavailable; only the level subscription below
-                // re-evaluates them, and only if the level value changes.
+                // Rebuilt abilities start unavailable; they are re-evaluated after the values
+                // below are set.
                 this.AbilityList.Clear();
                 FaithAbilityTablePeer.GetDatas(this.FaithData.FaithAbilityGroup)
                     .ForEach( (FaithAbilityTable.FaithAbilityData data)=>
@@ -276,6 +277,11 @@ namespace SELLEVIK.Chopin
             // Order matters: the cap must be raised before Exp computes the level against it.
             this.LimitBreakLevel.Value = limit_break_level;
             this.Exp.Value             = exp;
+
+            if( faith_changed && this.Level.Value > kInvalidLevel )
+            {
+                ResetStatus();
+            }
         }
 
         public bool IsValid()
