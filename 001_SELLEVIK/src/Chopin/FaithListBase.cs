@@ -18,6 +18,12 @@ namespace SELLEVIK.Chopin
 		/// </summary>
 		protected static readonly int kInvalidSelectFaithListIndex = -1;
 
+		/// <summary>
+		/// Set once the user changes the selection: neither the initial reselect nor an automatic pick
+		/// applies any more.
+		/// </summary>
+		protected static readonly int kUserSelectFaithListIndex = -2;
+
 		// 初期化の際に選択状態になるfaithのリストのインデックス
 		// selectionReferenceが登録されていない場合はkInvalidSelectFaithListIndex
 		protected int init_select_faith_list_index_ = kInvalidSelectFaithListIndex;
@@ -139,13 +145,19 @@ namespace SELLEVIK.Chopin
 				init_select_faith_list_index_ = faith_info_list_.FindIndex((info) => info.UserFaithId == init_select_faith.UserFaithId);
 			}
 
-			// The list UI is built once; later calls only repaint, and the repaint drives
-			// FaithCellShow, which applies the new list and selection.
+			// The list UI is built once; later calls add any missing rows and repaint, and the
+			// repaint drives FaithCellShow, which applies the new list and selection.
 			if(scroll_list_ == null)
 			{
 				MakeListUI();
 			}else
 			{
+				int row = (faith_info_list_.Count + FaithListCell.kCellCount - 1) / FaithListCell.kCellCount;
+				if(scroll_list_.CellList.Count < row)
+				{
+					scroll_list_.AddCell(row - scroll_list_.CellList.Count, true);
+				}
+				scroll_list_.UpdateScrollBarView();
 				scroll_list_.RepaintAllCell();
 			}
 
@@ -323,7 +335,8 @@ namespace SELLEVIK.Chopin
 					item.gameObject.SetActive(true);
 
 					// Compared by reference to the list entry. This runs each time the row is
-					// shown, so it reselects when the row scrolls back into view.
+					// shown, so it reselects when the row scrolls back into view until the user
+					// changes the selection.
 					if (init_select_faith_list_index_ >= 0 
 						&& faith_info_list_[init_select_faith_list_index_] == faith)
 					{
@@ -348,6 +361,8 @@ namespace SELLEVIK.Chopin
 			{
 				SoundPlayFunc(CpSoundEnum.kOkSoundId);
 			}
+
+			init_select_faith_list_index_ = kUserSelectFaithListIndex;
 
 			// The three cases are: select when nothing is selected, deselect on a second tap of
 			// the same cell, or move the selection to another cell.
