@@ -20,7 +20,7 @@ namespace SELLEVIK.Chopin
 			for (int i = 0; i < kCellCount; i++)
 			{
 				var instance = Instantiate(faith_cell_base_);
-				instance.transform.SetParent(this.transform);
+				instance.transform.SetParent(this.transform, false);
 			}
 		}
 	}
