@@ -106,7 +106,7 @@ namespace SELLEVIK.Chopin
             // Stays true when no faith cell is selected yet, so the found index is kept and the
             // cell can be auto-selected while drawing.
             bool has_user_faith_this_limit_break_id = true;
-            if(select_faith != null && faith_info_list_.Contains(select_faith))
+            if(select_faith != null && faith_info_list_.Exists(info => info.UserFaithId == select_faith.UserFaithId))
             {
                 if(selected_faith_cell_ != null)
                 {
