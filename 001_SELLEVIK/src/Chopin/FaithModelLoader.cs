@@ -118,11 +118,16 @@ namespace SELLEVIK.Chopin
             model_loader_.ListContainer[bidx].Character.transform.localScale = Vector3.one;
             model_loader_.ListContainer[bidx].Character.gameObject.SetActive(true);
 
-            // An existing entry for the slot is kept, not replaced, so an earlier builder there
-            // stays the one ReleaseModel removes.
+            // An earlier builder in the slot is released and replaced by the new one, so the new
+            // builder becomes the one ReleaseModel removes.
+            var new_builder = model_loader_.ListContainer[bidx];
+            if (load_complete_model_builder_dic_.ContainsKey(req_load_single_slot_id_) && load_complete_model_builder_dic_[req_load_single_slot_id_] != new_builder)
+            {
+                ReleaseModel(req_load_single_slot_id_);
+            }
             if (load_complete_model_builder_dic_.ContainsKey(req_load_single_slot_id_) == false)
             {
-                load_complete_model_builder_dic_.Add(req_load_single_slot_id_, model_loader_.ListContainer[bidx]);
+                load_complete_model_builder_dic_.Add(req_load_single_slot_id_, new_builder);
             }
             load_faith_id_dic_[req_load_single_slot_id_] = req_load_single_faith_info_.FaithId;
 
