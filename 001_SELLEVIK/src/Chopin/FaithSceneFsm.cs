@@ -152,6 +152,7 @@ namespace SELLEVIK.Chopin
             state_machine_.AddTransition<Top, LimitBreak>((int)StateEvent.LimitBreak);                   
             state_machine_.AddTransition<LimitBreak, SortAndFilter>((int)StateEvent.SortAndFilter);
             state_machine_.AddTransition<LimitBreak, ChangeOrder>((int)StateEvent.ChangeOrder);
+            state_machine_.AddTransition<LimitBreak, Top>((int)StateEvent.Top);
         
             state_machine_.AddTransition<SortAndFilter, FaithSelect>((int)StateEvent.FaithSelect);                
             state_machine_.AddTransition<SortAndFilter, LimitBreak>((int)StateEvent.LimitBreak);
@@ -517,7 +518,7 @@ namespace SELLEVIK.Chopin
 
                     // Compares the item now in the slot with the model loaded there. Only slots
                     // that differ are collected for reload.
-                    if (faith_info.FaithId != scene_.ModelLoader.GetLoadFaithIds(i))
+                    if (faith_info == null || faith_info.FaithId != scene_.ModelLoader.GetLoadFaithIds(i))
                     {
                         release_faith_info_dt.Add(i, faith_info);
                     }
@@ -532,7 +533,10 @@ namespace SELLEVIK.Chopin
                 foreach (int slot_id in release_faith_info_dt.Keys)
                 {
                     FaithInfo faith_info = release_faith_info_dt[slot_id];
-                    scene_.ModelLoader.LoadSingle(slot_id, faith_info);
+                    if (faith_info != null)
+                    {
+                        scene_.ModelLoader.LoadSingle(slot_id, faith_info);
+                    }
                 }
             }
 
