@@ -540,8 +540,9 @@ namespace SELLEVIK.Chopin
 					break;
 				}
 
-				// A rarity other than SS, S, A or B leaves btn null, and this line would then
-				// throw.
+				// A rarity other than SS, S, A or B leaves btn null, and that rarity stays
+				// hidden.
+				if (btn == null) continue;
 				btn.gameObject.SetActive(true);
 				btn.onClick.RemoveAllListeners();
 				// Each button gets its own OpenLineup object holding that rarity and extra flag,
