@@ -23,7 +23,7 @@ public class GachaThemeTablePeer
 		var result = GetTable().GetAllData
 			.Where(n => n.GachaThemeId == id && n.DeleteFlg == 0);
 
-		var recordContainer = result.First();
+		var recordContainer = result.FirstOrDefault();
 		return recordContainer;
 	}
 	public static GachaThemeTable.GachaThemeData[] GetByGachaId(int gacha_id)
