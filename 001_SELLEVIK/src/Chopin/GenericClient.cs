@@ -303,6 +303,11 @@ namespace SELLEVIK.Chopin
 			encoded_properties = encoded_properties.Replace("\\/", "/");
 
 			var res_data = this.Unpack(encoded_properties);
+			if( res_data == null )
+			{
+				Destruct();
+				return;
+			}
 			
 
             // Every successful reply adjusts the local server time with its ts field.
