@@ -50,8 +50,8 @@ namespace SELLEVIK.Chopin.Graphic
 		//* GameObject がアクティブになったとき一回目の update メソッド直前に呼び出される *//
 		void Start()
 		{
-			// Initialization runs in Start, so the name list does not exist before Start and
-			// OverrideAnimation needs it.
+			// Initialization runs in Start; OverrideAnimation also initializes on demand when
+			// called before Start.
 			Initialize();
 		}
 
@@ -136,6 +136,10 @@ namespace SELLEVIK.Chopin.Graphic
 			//*
 			//* controller_が存在しない場合はoverrideに失敗する
 			//*
+			if (controller_ == null)
+			{
+				Initialize();
+			}
 			if (controller_ == null)
 			{
 				CpDebug.LogWarning("CpAnimationOverrider : Can't override name clip, AnimatorOverrideController is null");
