@@ -24,8 +24,8 @@ namespace SELLEVIK.Chopin.Graphic
 		/// <param name="controller">Controller.</param>
 		public override void SetAnimatorController( RuntimeAnimatorController controller )
 		{
-			// Reapplies the controller already on the Animator, which reinitialises the overrider.
-			base.SetAnimatorController( ActiveAnimator.runtimeAnimatorController );
+			// Applies the given controller, or reapplies the one already on the Animator when none is given, which reinitialises the overrider.
+			base.SetAnimatorController( controller != null ? controller : ActiveAnimator.runtimeAnimatorController );
 		}
 	}
 }
