@@ -366,7 +366,7 @@ namespace SELLEVIK.Chopin.Graphic
 		{
 			// An empty pool grows by one new canvas rather than failing; the pool never shrinks.
 			CpCanvas canvas = canvas_queue_.Count == 0
-				? CreateCanvasObject( canvas_name, depth )
+				? CreateCanvasObject( string.IsNullOrEmpty( canvas_name ) ? cached_canvas_name_ : canvas_name, depth )
 				: canvas_queue_.Dequeue();
 			// A pooled canvas keeps its old name unless renamed here; an empty name falls back to
 			// the pooled name.
