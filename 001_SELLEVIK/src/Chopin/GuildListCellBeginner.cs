@@ -11,8 +11,8 @@ namespace SELLEVIK.Chopin
 		{
 			name_.text = summary.name;
 			// The rank is followed by the name from its last "/" onward, slash included; a name
-			// without "/" makes LastIndexOf return -1 and Substring throws.
-			guild_rank_.text = summary.rank.ToString() + name_.text.Substring(name_.text.LastIndexOf("/"));
+			// without "/" adds nothing after the rank.
+			guild_rank_.text = summary.rank.ToString() + (name_.text.LastIndexOf("/") < 0 ? "" : name_.text.Substring(name_.text.LastIndexOf("/")));
 		}
 
 		public override void SetCommonMessage(string message)
