@@ -393,6 +393,12 @@ namespace SELLEVIK.Chopin
 				info.IsBlacklistUser = ((member.condition_status & (byte)FollowerInfo.CONDITION_BIT.BLACKLIST) != 0 ? true : false);
 				info.WorldDungeonId = member.world_dungeon_id;
 
+				if (select_member_user_ == cell && cell.info_.UserId != member.user_id)
+				{
+					select_member_user_ = null;
+					cell.Deselect();
+				}
+
 				// Guild fields are filled only on the member tab. Requesters and invitees are not
 				// guild members, and SetupLeaderMenuUI reads Guild.authority_level only after a
 				// selection on this tab.
@@ -415,8 +421,9 @@ namespace SELLEVIK.Chopin
 						});
 						sum.Selected(0);
 						// The selection keeps the PlayerSummary cell itself, not the data row. A
-						// recycled cell can be shown again with another player's data, and the
-						// action handlers read info_ from it at click time.
+						// recycled cell can be shown again with another player's data, so the
+						// selection is dropped when that happens; the action handlers read info_
+						// from it at click time.
 						select_member_user_ = sum;
 
 						switch (now_tab_)
