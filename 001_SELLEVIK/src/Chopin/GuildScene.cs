@@ -586,8 +586,7 @@ namespace SELLEVIK.Chopin
 
 
                 // The flag is saved before the popup appears. A failed save shows the error and
-                // retries without a callback, so after a failure the tutorial is never shown and
-                // Finished is never sent.
+                // retries with the same callback, so the tutorial is shown once the save succeeds.
                 SaveEventFlg(() =>
                 {
                     ShowTutorialPopup();
@@ -631,7 +630,7 @@ namespace SELLEVIK.Chopin
                     {
                         scene_.ShowCommonPopS1Btn(result_message, () =>
                         {
-                            SaveEventFlg(null);
+                            SaveEventFlg(complete_callback);
                         }, "ＯＫ");
                     }
                 }
@@ -1055,7 +1054,7 @@ namespace SELLEVIK.Chopin
                         // A beginner guild whose rank has reached the max rank given by the server
                         // shows the final popup and leaves the scene; any other reward only closes
                         // the completion animation.
-                        if (scene_.guild_info_.DetailSetting.MaxGuildRank() <= scene_.guild_info_.Detail.rank && scene_.guild_info_.is_beginner)
+                        if (scene_.guild_info_.DetailSetting.MaxGuildRank() <= guild_detail_.rank && scene_.guild_info_.is_beginner)
                         {
                             scene_.ShowCommonPopS1Btn(TextTablePeer.GetText(TextTablePeer.KEY.GUILD_95029), () =>
                             {
