@@ -107,6 +107,8 @@ namespace SELLEVIK.Chopin
 					scroll_list_.SetCellInstantiateCallback(GuildCellInstantiate);
 
 					scroll_list_.SetCellShowCallback(GuildCellShow);
+
+					RepaintGuildList();
 				}, true);
 		}
 
@@ -147,13 +149,16 @@ namespace SELLEVIK.Chopin
 
 		/// <summary>
 		/// The whole list is rebuilt from the current tab's count; called before MakeListUI has
-		/// finished, scroll_list_ is still null.
+		/// finished, only the empty label is set, and MakeListUI repaints once the list exists.
 		/// </summary>
 		private void RepaintGuildList()
 		{
-			scroll_list_.ClearCell();
-			scroll_list_.AddCell(summry_list[(int)now_tab_].Count, false, 0f);
-			scroll_list_.RepaintAllCell();
+			if (scroll_list_ != null)
+			{
+				scroll_list_.ClearCell();
+				scroll_list_.AddCell(summry_list[(int)now_tab_].Count, false, 0f);
+				scroll_list_.RepaintAllCell();
+			}
 
 			components_.lsl_empty_tx_var.gameObject.SetActive(summry_list[(int)now_tab_].Count <= 0);
 		}
