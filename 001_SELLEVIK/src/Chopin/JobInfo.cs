@@ -234,7 +234,9 @@ namespace SELLEVIK.Chopin
 			}
 
 			// Imported jobs are always marked as acquired.
+			int pre_job_id = this.JobId;
 			this.SetInfo( job_id , job_exp, true );
+			if ( pre_job_id != this.JobId ) this.AbilityContainer = new JobAbilityContainer(this.JobId);
 
 			// 職業アビリティ
 			if(json_dic.TryGetValue("job_ability", out json_object))
