@@ -217,11 +217,10 @@ namespace SELLEVIK.Chopin
 			{
                 fsm_.GetCommonLoading().Hide();
 
-                // On a non-zero result RewardData stays unset, yet Finished is still sent, and the
-                // next state reads RewardData.Count.
+                // On a non-zero result RewardData stays empty, and Finished is still sent.
+                fsm_.RewardData = new List<CpRewardData>();
                 if(response.result == 0)
                 {
-                    fsm_.RewardData = new List<CpRewardData>();
                     // Sorts by acid in descending order: b.acid - a.acid gives, for example, 5 - 3
                     // = 2, so acid 5 comes before acid 3.
                     response.questClearRewardList.Sort(CompareByAssetCategoryID);
@@ -512,6 +511,7 @@ namespace SELLEVIK.Chopin
                 // アバター種族情報テーブルから骨並みのデータを取り出します.
                 TribeTable.TribeData tmp_tribe = TribeTableAccessor.GetTribeInfoAtTribeId(building_information.AvatarInfo.Tribe);
 
+                DestroyModel();
                 model_builder_ = CpCharacterModelFactory.CreateCharacterModelBuilder(
                     CpCharacterModelFactory.BuilderType.Equipment,
                     "User_1",
@@ -561,8 +561,8 @@ namespace SELLEVIK.Chopin
 
             /// <summary>
             /// Each equipment reward rebuilds model_builder_, so only the last one stays on screen,
-            /// while the animation state comes from the first; an earlier builder is replaced
-            /// without being destroyed.
+            /// while the animation state comes from the first; an earlier builder is destroyed
+            /// before being replaced.
             /// </summary>
             void FindEquipmentData()
             {
