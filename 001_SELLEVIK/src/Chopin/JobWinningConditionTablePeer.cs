@@ -23,7 +23,7 @@ public class JobWinningConditionTablePeer
 		var result = GetTable().GetAllData
 			.Where(n => n.JobWinningConditionId == id && n.DeleteFlg == 0);
 
-		var recordContainer = result.First();
+		var recordContainer = result.FirstOrDefault();
 		return recordContainer;
 	}
 	public static IEnumerable<JobWinningConditionTable.JobWinningConditionData> GetByBetweenLevel(int job_id,int begin_level,int end_level)
