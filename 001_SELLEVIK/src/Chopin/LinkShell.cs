@@ -1102,7 +1102,7 @@ namespace SELLEVIK.Chopin
 					t.TryGetComponent<Button>((c)=>
 					{
 						c.onClick.RemoveAllListeners();
-						c.onClick.AddListener(LinkShellDissolution);
+						c.onClick.AddListener(LinkShellDissolutionConfirm);
 					});
 				}
 			});
@@ -1196,6 +1196,7 @@ namespace SELLEVIK.Chopin
 					var pop = attached_scene_.GetCommonPopS1Btn();
 					pop.TransferBackKeyAction (attached_scene_.BackKeyAction);
 					if (response.result == 0) {
+						attached_scene_.GetGameMain ().LinkShell.Clear ();
 						pop.SetUp ("ギルドが解散されました", "ＯＫ");
 					} else {
 						pop.SetUp(attached_scene_.GetNetworkErrMsg(response.result), "ＯＫ");
@@ -1466,7 +1467,7 @@ namespace SELLEVIK.Chopin
 			members.RemoveAt (my_index);
 			ls_mem_context_.list.ClearCell();
 			ls_mem_context_.list.SetCellShowCallback((cb) => {
-				if (ls_mem_context_.detail.member_list.Count <= cb.DataIndex)
+				if (members.Count <= cb.DataIndex)
 				{
 					return;
 				}
