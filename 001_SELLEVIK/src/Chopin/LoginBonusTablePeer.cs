@@ -30,7 +30,7 @@ public class LoginBonusTablePeer
 		var results = GetTable().GetAllData
 			.Where(n => n.DeleteFlg == 0 && n.OpenDateTime <= now_datetime && now_datetime < n.CloseDateTime);
 
-		return results.First();
+		return results.FirstOrDefault();
 	}
 }
 }
