@@ -669,7 +669,12 @@ namespace SELLEVIK.Chopin.Network
 							int readSize = 0;
 							memStream.Seek(0L, SeekOrigin.Begin);
 							byte[] headerBuffer = new byte[kHeaderBuffer];
-							memStream.Read(headerBuffer, 0, (int)kHeaderBuffer);
+							int headerRead = memStream.Read(headerBuffer, 0, (int)kHeaderBuffer);
+							if (headerRead < kHeaderBuffer) {
+								//ヘッダーが途中までの場合はバッファに溜めて次回送る
+								stockBuffer = CopyHeaderBytes(headerBuffer, headerRead);
+								continue;
+							}
 
 							uint dataSize = GetDataSize(headerBuffer);
 							// Besides returning the type, HandleDataType answers a ping with a
@@ -678,6 +683,10 @@ namespace SELLEVIK.Chopin.Network
 							dataType = HandleDataType(headerBuffer);
 
 							byte[] recvBuffer = GetDataBuffer(memStream, dataSize, out readSize);
+							if (recvBuffer == null && dataSize > kHeaderBuffer) {
+								//本体がまだ届いていない場合はヘッダーをバッファに溜めて次回送る
+								stockBuffer = CopyHeaderBytes(headerBuffer, kHeaderBuffer);
+							}
 
 							//ping/pongの場合はヘッダーをデータとして扱う
 							if (dataType == kDataTypePing || dataType == kDataTypePong) {
@@ -717,11 +726,18 @@ namespace SELLEVIK.Chopin.Network
 								stockBuffer = null;
 
 								//追加で情報が残っていないか取得する
-								memStream.Read(headerBuffer, 0, (int)kHeaderBuffer);
+								headerRead = memStream.Read(headerBuffer, 0, (int)kHeaderBuffer);
+								if (headerRead > 0 && headerRead < kHeaderBuffer) {
+									stockBuffer = CopyHeaderBytes(headerBuffer, headerRead);
+									break;
+								}
 								dataType = HandleDataType(headerBuffer);
 
 								dataSize = GetDataSize(headerBuffer);
 								recvBuffer = GetDataBuffer(memStream, dataSize, out readSize);
+								if (headerRead == kHeaderBuffer && recvBuffer == null && dataSize > kHeaderBuffer) {
+									stockBuffer = CopyHeaderBytes(headerBuffer, kHeaderBuffer);
+								}
 
 								if (dataType == kDataTypePing || dataType == kDataTypePong) {
 									if (recvBuffer == null) {
@@ -838,6 +854,16 @@ namespace SELLEVIK.Chopin.Network
 				readSize = 0;
 				throw e;
 			}
+		}
+
+		/// <summary>
+		/// ヘッダーの先頭から指定バイト数を複製する
+		/// </summary>
+		private static byte[] CopyHeaderBytes(byte[] headerBuffer, int length)
+		{
+			byte[] copied = new byte[length];
+			Array.Copy(headerBuffer, copied, length);
+			return copied;
 		}
 
 		/// <summary>
