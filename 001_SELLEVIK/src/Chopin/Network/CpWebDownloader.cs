@@ -322,7 +322,7 @@ namespace SELLEVIK.Chopin.Network
 			if ( e.TotalBytesToReceive > 0L )
 			{
 				// Progress is updated only when the server reports a total size; without one it
-				// stays 0 and the finished transfer is reported as an error.
+				// stays 0 until the transfer completes.
 				progress_ = ( double )( total_download_size_ ) / e.TotalBytesToReceive;
 			}
 			
@@ -334,6 +334,7 @@ namespace SELLEVIK.Chopin.Network
 		/// </summary>
 		private void OnDownloadCompleted( object sender, AsyncCompletedEventArgs e ) 
 		{
+			progress_ = 1.0 ;
 			download_done_ = true;
 			error_exception_ = null;
 			
@@ -357,6 +358,7 @@ namespace SELLEVIK.Chopin.Network
 		/// </summary>
 		private void OnDownloadDataCompleted( object sender, DownloadDataCompletedEventArgs e ) 
 		{
+			progress_ = 1.0 ;
 			download_done_ = true;
 			error_exception_ = null;
 			
