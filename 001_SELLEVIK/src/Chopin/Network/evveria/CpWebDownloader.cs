@@ -120,13 +120,13 @@ namespace SELLEVIK.Chopin.Network.evveria
 		void Update()
 		{
 			// タイムアウト処理
-			if ( (DateTime.Now.Millisecond - last_progress_change_time_) >= time_out_ )
+			if ( (Environment.TickCount - last_progress_change_time_) >= time_out_ )
 			{
-				// DateTime.Millisecond is only the 0-999 part of the current second, so this
-				// difference is not elapsed time. With the default 5000 ms the test cannot pass,
-				// and a value of 999 or less compares two unrelated sub-second readings.
+				// Environment.TickCount counts milliseconds; the difference gives elapsed time
+				// since the last progress change. Polling stops so the error is reported once.
 				web_client_.CancelAsync();
 				listener_.OnWebDownloadError( "WebDownloader Time out.", user_data_ );
+				enabled = false;
 				return;
 			}
 			
@@ -148,9 +148,9 @@ namespace SELLEVIK.Chopin.Network.evveria
 				return;
 			}
 
-			// The client went idle without any completion callback setting download_done_, so
-			// polling stops with no notification.
-			if ( web_client_.IsBusy == false )
+			// The client can go idle before its completion callback sets download_done_, so
+			// polling stops on idleness only once that flag is set.
+			if ( web_client_.IsBusy == false && download_done_ )
 			{
 				enabled = false;
 				return;
@@ -233,8 +233,9 @@ namespace SELLEVIK.Chopin.Network.evveria
 			// byte counts instead of replacing them.
 			InitializeWebParameter( null, user_data, listener );
 			web_client_.UploadDataAsync(new Uri(url), data);
-			// Enabling starts Update polling; last_progress_change_time_ is not reset here, so the
-			// first timeout check uses the value left by the previous transfer.
+			// Enabling starts Update polling; last_progress_change_time_ is reset here, so the
+			// first timeout check measures from the start of this transfer.
+			last_progress_change_time_ = Environment.TickCount;
 			enabled = true;
 			
 			return true;
@@ -289,7 +290,7 @@ namespace SELLEVIK.Chopin.Network.evveria
 			}
 			
 			// タイムアウト用のカウントを更新
-			last_progress_change_time_ = DateTime.Now.Millisecond;
+			last_progress_change_time_ = Environment.TickCount;
 		}
 		/// <summary>
 		/// ダウンロード完了術のコールバック
@@ -349,7 +350,7 @@ namespace SELLEVIK.Chopin.Network.evveria
 			progress_ = (double)e.ProgressPercentage / 100;
 			
 			// タイムアウト用のカウントを更新
-			last_progress_change_time_ = DateTime.Now.Millisecond;
+			last_progress_change_time_ = Environment.TickCount;
 		}
 		/// <summary>
 		/// アップロード完了術のコールバック
@@ -361,7 +362,7 @@ namespace SELLEVIK.Chopin.Network.evveria
 			error_text_ = null;
 			
 			// データを記録
-			download_data_ = e.Result;
+			download_data_ = ( e.Error == null && !e.Cancelled ) ? e.Result : null;
 			
 			if ( e.Error != null )
 			{
