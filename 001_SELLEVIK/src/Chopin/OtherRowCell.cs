@@ -83,8 +83,9 @@ namespace SELLEVIK.Chopin
                 // 表示するアイテムの数が不足しているなら.
                 if (i >= other_info_list.Count)
                 {
-                    // Slots past the end of the list are skipped, not hidden, so a recycled row
-                    // can still show an earlier entry in that slot.
+                    // Slots past the end of the list are hidden, so a recycled row does not
+                    // show an earlier entry in that slot.
+                    cell.gameObject.SetActive(false);
                     continue;
                 }
 
