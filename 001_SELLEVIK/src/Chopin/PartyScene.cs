@@ -105,7 +105,7 @@ namespace SELLEVIK.Chopin
                 {
                     scene_.GetCommonLoading().Hide();
                     // The scene only moves on when the result is 0. On any other result the
-                    // loading overlay is hidden and the state does not change.
+                    // server message is shown and OK sends the request again.
                     if (response.result == 0)
                     {
                         // ギルド
@@ -121,7 +121,7 @@ namespace SELLEVIK.Chopin
                             scene_.GetGameMain().UserInfo.Guild.user_group_id = response.guild_list[0].user_group_id;
                             scene_.GetGameMain().UserInfo.Guild.authority_level = response.guild_list[0].authority_level;
                         }
-                        else
+                        else if (response.beginner_list.Count == 0)
                         {
                             scene_.GetGameMain().UserInfo.ClearGuildInfo();
                         }
@@ -152,6 +152,13 @@ namespace SELLEVIK.Chopin
                         }
 
                         MoveMainState();
+                    }
+                    else
+                    {
+                        scene_.ShowCommonPopS1Btn(response.detail, () =>
+                        {
+                            RequestPartyInfo();
+                        });
                     }
                 });
             }
