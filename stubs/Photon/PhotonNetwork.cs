@@ -187,6 +187,8 @@ public static class PhotonNetwork
 	}
 
 	public static bool connected { get { return connectionState == ConnectionState.Connected; } }
+	public static bool connectedAndReady { get { return OnMaster || inRoom; } }
+	public static bool inRoom { get { return networkingPeer.State == ClientState.Joined; } }
 
 	static bool OnMaster { get { return networkingPeer.State == ClientState.ConnectedToMaster || networkingPeer.State == ClientState.JoinedLobby; } }
 

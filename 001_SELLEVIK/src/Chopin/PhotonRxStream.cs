@@ -456,9 +456,11 @@ public partial class PhotonRxStream : MonoBehaviour
 
 		// Photonに接続
 		yield return this.ConnectMasterServer(observer);
+		if ( !PhotonNetwork.connectedAndReady ) yield break;
 
 		// ロビーに接続
 		yield return this.ConnectLobby(observer, lobby_name);
+		if ( !PhotonNetwork.connectedAndReady ) yield break;
 
 		//--------------------------------
 		// * ロビー情報からルームを選択
@@ -466,6 +468,7 @@ public partial class PhotonRxStream : MonoBehaviour
 
 		// ランダムでのルーム検索と作成
 		yield return this.JoinRandomRoom(observer);
+		if ( !PhotonNetwork.connectedAndReady || PhotonNetwork.inRoom ) yield break;
 
 		// 新規ルームを作成する場合で
 		// ルームネームが被っている場合は
@@ -588,11 +591,11 @@ public partial class PhotonRxStream : MonoBehaviour
 
 				yield break;
 			}
-			// After a failed rejoin, OnError is raised and the code still falls through to the
-			// room list check and JoinOrCreateRoom below.
+			// After a failed rejoin, the stream ends with OnError.
 			yield return this.Disconnect(observer);
-			observer.OnError(new System.Exception(this.kJoinRoomFullsFailed));
 			observer.OnNext("ReJoinRoomFailed");
+			observer.OnError(new System.Exception(this.kJoinRoomFullsFailed));
+			yield break;
 		}
 
 		var rooms = PhotonNetwork.GetRoomList();
