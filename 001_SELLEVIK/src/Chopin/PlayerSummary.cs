@@ -197,19 +197,26 @@ namespace SELLEVIK.Chopin
                 components_.icon_login_on.gameObject.SetActive(true);
             }
 
-            // Unlike the job name above, MainJobData is not checked for null here.
-            string AssetBundlePath = info.MainJobData.JobData.ThumbPath;
-            owner.LoadSprite(AssetBundlePath, (Sprite[] sps) =>
+            // As with the job name above, a null MainJobData leaves the icon empty.
+            if (info.MainJobData == null)
             {
-                if (sps != null && sps.Length > 0)
+                components_.user_icon.overrideSprite = null;
+            }
+            else
+            {
+                string AssetBundlePath = info.MainJobData.JobData.ThumbPath;
+                owner.LoadSprite(AssetBundlePath, (Sprite[] sps) =>
                 {
-                    components_.user_icon.overrideSprite = sps[0];
-                }
-                else
-                {
-                    components_.user_icon.overrideSprite = null;
-                }
-            });
+                    if (sps != null && sps.Length > 0)
+                    {
+                        components_.user_icon.overrideSprite = sps[0];
+                    }
+                    else
+                    {
+                        components_.user_icon.overrideSprite = null;
+                    }
+                });
+            }
 
             string followBadgeAnime = info.FollowBadgeAnimation();
             if (followBadgeAnime != null) {
