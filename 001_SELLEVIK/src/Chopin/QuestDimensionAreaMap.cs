@@ -135,6 +135,10 @@ namespace SELLEVIK.Chopin
 			else
 			{
 				// An unknown id still calls back at once so callers never wait forever.
+				foreach (KeyValuePair<int, QuestDimensionAreaIcon> area_icon3 in this.area_icons_)
+				{
+					area_icon3.Value.SetEnableButton(true);
+				}
 				move_complete_callback();
 			}
 		}
