@@ -193,8 +193,8 @@ namespace SELLEVIK.Chopin
 			ui_.new_badge.gameObject.SetActive( is_enable_new_badge && raid_info.IsNew );
 
             // Only finished battles (no close time, valid condition) get a result badge and fixed
-            // text. Otherwise the per-frame countdown writes time_text. The badges are not reset
-            // on this path, so a recycled cell keeps whatever a previous Setup showed.
+            // text. Otherwise the per-frame countdown writes time_text and both result badges are
+            // hidden.
             if (RaidInfo.EnemyCloseTime == DateTime.MinValue && raid_info.EnemyConditionType != EnumDefine.QUEST_RAID_ENEMY_CONDITION_TYPE.INVALID)
             {
                 if (raid_info.EnemyConditionType == EnumDefine.QUEST_RAID_ENEMY_CONDITION_TYPE.KILLED)
@@ -210,6 +210,11 @@ namespace SELLEVIK.Chopin
 					ui_.result_success_badage.gameObject.SetActive(false);
 					ui_.time_text.text = TextTablePeer.GetText(TextTablePeer.KEY.QUEST_RAID_LIST_TIME_OUT);
 				}
+            }
+            else
+            {
+                ui_.result_failed_badage.gameObject.SetActive(false);
+                ui_.result_success_badage.gameObject.SetActive(false);
             }
 
             ui_.dungeon_name_text.text = RaidInfo.WorldDungeonData.WorldDungeonName;
