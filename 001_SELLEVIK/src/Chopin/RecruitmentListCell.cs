@@ -185,7 +185,7 @@ namespace SELLEVIK.Chopin
             job_icon_list_[0].img_job_.sprite = GetJobIcon(fsm, job, is_job);
             // The slot count is not checked against the four member icons; a fifth member would
             // index past the end of job_icon_list_.
-            for (int i = 0; i < response_data.recruitList[ID].memmberList.Count; i++)
+            for (int i = 0; response_data.recruitList[ID].memmberList != null && i < response_data.recruitList[ID].memmberList.Count; i++)
             {
                 if (response_data.recruitList[ID].memmberList[i].join_user_id > 0)
                 {
