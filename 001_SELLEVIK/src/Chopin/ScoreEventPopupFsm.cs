@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using SELLEVIK.Chopin.Core;
 using UnityEngine;
 using UnityEngine.Assertions;
@@ -48,9 +49,9 @@ namespace SELLEVIK.Chopin
 				var param = fsm_.StartParameter as ScoreEventPopupSceneParam;
 
 				fsm_.ScoreEventPopup = Object.Instantiate(Resources.Load<ScoreEventPopup>("UI/QuestResult/EventScoreResult"));
-				// The title comes from the first event only. A non-null list that is empty would
-				// throw when element 0 is read.
-				fsm_.ScoreEventPopup.Setup(param.result_response.EventScoreList != null ? param.result_response.EventScoreList[0].eventName : string.Empty,
+				// The title comes from the first event only. A list that is empty gives an empty
+				// title.
+				fsm_.ScoreEventPopup.Setup(param.result_response.EventScoreList != null && param.result_response.EventScoreList.Any() ? param.result_response.EventScoreList[0].eventName : string.Empty,
 				                           string.Empty,
 				                           TextTablePeer.GetText(TextTablePeer.KEY.SYSTEM_10005),
 				                           null,
