@@ -31,7 +31,7 @@ namespace SELLEVIK.Chopin.Script
 		{
 			// The name is joined with "/" as given and not checked; FileMode.Open throws if the
 			// file does not exist, so the caller closes the returned stream.
-			return new FileStream(  string.Format( "{0}/{1}", dir_path_, file_name), FileMode.Open ) ;
+			return new FileStream(  string.Format( "{0}/{1}", dir_path_, file_name), FileMode.Open, FileAccess.Read ) ;
 		}
 
 		
