@@ -365,7 +365,7 @@ public class CpLuaGameObject
     // 指定したある軸を中心にある角度で回します。
     public void SetAngleAxisWorld(float x, float y, float z, float angle) { if(transform_ == null) return; transform_.rotation = (Quaternion.AngleAxis (angle, new Vector3(x,y,z).normalized)); }
     // 指定したある軸を中心にある角度で回します。
-    public void SetAngleAxisLocal(float x, float y, float z, float angle) { if(transform_ == null) return; Vector3 new_angle = transform_.worldToLocalMatrix.MultiplyVector (new Vector3(x,y,z)); transform_.rotation = (Quaternion.AngleAxis (angle, new_angle)); }
+    public void SetAngleAxisLocal(float x, float y, float z, float angle) { if(transform_ == null) return; Vector3 new_angle = new Vector3(x,y,z).normalized; transform_.localRotation = (Quaternion.AngleAxis (angle, new_angle)); }
     
     
     
@@ -461,11 +461,11 @@ public class CpLuaGameObject
     // ワールドスケールをリセットします。
     public void ResetScaleWorld()
     {
-        // The new local scale is the reciprocal of the current local scale, for example 2 becomes
-        // 0.5. A zero component gives infinity.
+        // The new local scale is the reciprocal of the parent's world scale, so the world scale
+        // becomes one. A zero component in the parent's scale gives infinity.
         if(transform_ == null) return;
     
-        Vector3 scale = transform_.localScale;
+        Vector3 scale = (transform_.parent == null) ? Vector3.one : transform_.parent.lossyScale;
     
         Vector3 new_scale = new Vector3(1,1,1);
         new_scale.x = 1 / scale.x;
