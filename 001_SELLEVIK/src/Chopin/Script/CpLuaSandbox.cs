@@ -16,6 +16,10 @@ public class CpLuaSandbox : ICpLua
     private string last_error_message_;
     private bool is_yield_;
 
+    // ファイナライザから登録され、メインスレッドで削除されるサンドボックス
+    private static readonly object pending_lock_ = new object();
+    private static readonly List<KeyValuePair<WeakReference, string>> pending_deletes_ = new List<KeyValuePair<WeakReference, string>>();
+
     private CpLuaSandbox()
     {
         owner_lua_ = null;
@@ -41,6 +45,7 @@ public class CpLuaSandbox : ICpLua
     {
         // The result is not checked, so a failed creation still returns a wrapper; later calls
         // then report "Sandbox not found" or return null.
+        FlushPendingDeletes(owner);
         bool success = CpLuaSandboxManager.CreateSandbox(owner.LuaState, name);
 
         return new CpLuaSandbox() { owner_lua_=owner, sandbox_name_=name };
@@ -49,9 +54,26 @@ public class CpLuaSandbox : ICpLua
     // デストラクタ:sandboxを削除する
     ~CpLuaSandbox()
     {
-        // The finalizer depends on owner_lua_ and its state still being alive; finalization order
-        // between the two objects is not fixed.
-        CpLuaSandboxManager.DeleteSandbox(owner_lua_.LuaState, sandbox_name_);
+        // The finalizer only queues the deletion; it is performed on the calling thread at the next
+        // Create for the same owner, and dropped if the owner has been collected.
+        lock(pending_lock_)
+        {
+            pending_deletes_.Add(new KeyValuePair<WeakReference, string>(new WeakReference(owner_lua_), sandbox_name_));
+        }
+    }
+
+    private static void FlushPendingDeletes(CpLua owner)
+    {
+        List<string> names = new List<string>();
+        lock(pending_lock_)
+        {
+            pending_deletes_.RemoveAll(p => {
+                object target = p.Key.Target;
+                if(target == owner) { names.Add(p.Value); return true; }
+                return target == null;
+            });
+        }
+        foreach(string name in names) { CpLuaSandboxManager.DeleteSandbox(owner.LuaState, name); }
     }
 
     [System.Obsolete("この関数は、もう使用されることを想定してはいません、将来のバージョンで削除される予定になっています", false)]
