@@ -57,9 +57,9 @@ public static class CpLuaStackControl
         }
         else if(value is long || value is ulong)
         {
-            // A negative long is converted with Convert.ToUInt64, which throws OverflowException
-            // for values below zero.
-            lua_state.PushUInt64(Convert.ToUInt64(value));
+            // A long is reinterpreted bit for bit as an unsigned 64-bit value, so negative values
+            // keep their two's complement bits.
+            lua_state.PushUInt64(value is long ? unchecked((ulong)(long)value) : (ulong)value);
         }
         else if(value is byte || value is ushort || value is uint)
         {
@@ -193,9 +193,11 @@ public static class CpLuaStackControl
         lua_state.PushNil();
         while(lua_state.Next(index))
         {
-            // ToString on a number key converts it in place, which can confuse Next. Only string
-            // keys are expected here.
-            string key = lua_state.ToString(-2);
+            // ToString on a number key converts it in place, which can confuse Next, so a copy of
+            // the key is read instead.
+            lua_state.PushValue(-2);
+            string key = lua_state.ToString(-1);
+            lua_state.Pop(1);
             // These keys are skipped so that the globals table or a module's metatable link is not
             // copied recursively into C#.
             if(key == "_G" || key == "package" || key == "__index")
