@@ -285,14 +285,14 @@ namespace SELLEVIK.Chopin.Script
 			module_resolver_list_ = new List<ICpLuaModuleResolver>();
 
 			Type module_type = typeof( ICpLuaModule );
-			// Every class implementing ICpLuaModule in every loaded assembly is instantiated once;
+			// Every concrete, non-generic class implementing ICpLuaModule in every loaded assembly is instantiated once;
 			// each needs a public parameterless constructor, and a duplicate Name or OriginalType
 			// makes Add throw inside the static constructor.
 			foreach ( Assembly asm in AppDomain.CurrentDomain.GetAssemblies() )
 			{
 				foreach ( Type type in asm.GetTypes() )
 				{
-					if ( type.IsClass && module_type.IsAssignableFrom( type ) )
+					if ( type.IsClass && !type.IsAbstract && !type.ContainsGenericParameters && module_type.IsAssignableFrom( type ) )
 					{
 						ICpLuaModule module = Activator.CreateInstance( type ) as ICpLuaModule;
 						name_module_table_.Add( module.Name, module );
