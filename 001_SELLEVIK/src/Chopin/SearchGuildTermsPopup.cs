@@ -63,9 +63,11 @@ namespace SELLEVIK.Chopin
 			components_.lsl_search_btn.text = init_terms.name;
 			now_terms_.name = init_terms.name;
 			// complete_setup_ is still false here, so toggle changes made by these calls play no
-			// sound and leave now_terms_ at NONE.
+			// sound; now_terms_ then takes the values the toggles show.
 			SetMoodType(init_terms.mood);
 			SetJoinType(init_terms.join);
+			now_terms_.mood = (int)GetMoodType();
+			now_terms_.join = (int)GetJoinType();
 
 			confirm_action_		= confirm_action;
 			close_action_		= close_action;
