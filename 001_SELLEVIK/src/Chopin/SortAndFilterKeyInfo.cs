@@ -115,7 +115,7 @@ namespace SELLEVIK.Chopin
 					// The equipped check only runs when the user owns this ability; otherwise
 					// IsEquipped stays false.
 					if (user_info.AbilityContainer.TryGetAbility(AbilityInfo.AbilityId, AbilityInfo.AssetCategory, out ability_info)) {
-						IsEquipped				  = user_info.CurrentCharacter.AbilityContainer.IsContainsCommandAbility(AbilityInfo.UserAbilityId) || user_info.CurrentCharacter.AbilityContainer.IsContainsPassiveAbility(AbilityInfo.UserAbilityId);
+						IsEquipped				  = user_info.CurrentCharacter.AbilityContainer.IsContainsCommandAbility(ability_info.UserAbilityId) || user_info.CurrentCharacter.AbilityContainer.IsContainsPassiveAbility(ability_info.UserAbilityId);
 					}
 					break;
 
