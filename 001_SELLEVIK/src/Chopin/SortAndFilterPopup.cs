@@ -964,10 +964,10 @@ public class SortAndFilterPopup : CpApplicationPopupUIBase {
         }
 
         // A prefab sort group is hidden when none of its toggles remained active, so an empty
-        // group header never shows. This relies on the group itself still being active when it is
-        // checked.
-        ui_.equipment_status_sort.gameObject.SetActive(ui_.equipment_status_sort_toggles.FindAll((ExtendToggle toggle) => toggle.isActiveAndEnabled).Count > 0);
-        ui_.equipment_element_value_sort.gameObject.SetActive(ui_.equipment_element_value_toggles.FindAll((ExtendToggle toggle) => toggle.isActiveAndEnabled).Count > 0);
+        // group header never shows. Each toggle's own active flag is checked, so a group hidden
+        // earlier can be shown again.
+        ui_.equipment_status_sort.gameObject.SetActive(ui_.equipment_status_sort_toggles.FindAll((ExtendToggle toggle) => toggle.enabled && toggle.gameObject.activeSelf).Count > 0);
+        ui_.equipment_element_value_sort.gameObject.SetActive(ui_.equipment_element_value_toggles.FindAll((ExtendToggle toggle) => toggle.enabled && toggle.gameObject.activeSelf).Count > 0);
     }
 
     /// <summary>
