@@ -26,7 +26,8 @@ namespace SELLEVIK.Chopin {
 			var go  = Instantiate(Resources.Load<GameObject>(kPrefabPath));
 			go.transform.SetParent(parent.transform, false);
 			// Falls back to adding the component if the prefab lacks it.
-			var ret = go.GetComponent<SortAndFilterSortToggle>() ?? go.AddComponent<SortAndFilterSortToggle>();
+			var ret = go.GetComponent<SortAndFilterSortToggle>();
+			if (ret == null) ret = go.AddComponent<SortAndFilterSortToggle>();
 			// A negative index places the toggle last; otherwise it goes at the given sibling
 			// position.
 			if (sibling_index < 0) {
