@@ -171,7 +171,7 @@ namespace SELLEVIK.Chopin
 
             // 周囲判定
             RaycastHit hit;
-            int mask = LayerMask.NameToLayer("Igonre Raycast");
+            int mask = ~(1 << LayerMask.NameToLayer("Ignore Raycast"));
             Ray ray = new Ray( thirdperspn_.transform.position, move_value.normalized );
             if (Physics.Raycast(ray, out hit, move_value.magnitude, mask))
             {
