@@ -101,9 +101,8 @@ namespace SELLEVIK.Chopin
 
 					// ジョブ基礎ステータス
 					ui_.job_total_pow_container_var.gameObject.SetActive( true );
-					// This shows TotalPower of the double status directly, while the comparison
-					// Setup uses ToInt().TotalPower.
-					ui_.total_pow_var.text = job_status.TotalPower.ToString();
+					// This shows ToInt().TotalPower, the same value the comparison Setup compares.
+					ui_.total_pow_var.text = job_status.ToInt( ).TotalPower.ToString();
 
 					// ジョブ詳細ボタンを活性化
 					ui_.job_detail_btn_var.gameObject.SetActive( true );
