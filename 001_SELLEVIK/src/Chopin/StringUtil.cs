@@ -32,7 +32,7 @@ namespace SELLEVIK.Chopin
                         // "156".
                         builder.Append(i < rear.Length ? rear.Substring(i, 1) : placeholder);
                     }
-                    result = int.Parse(builder.ToString()).ToString();
+                    result = builder.Length > 0 ? int.Parse(builder.ToString()).ToString() : placeholder;
                 }
                 else
                 {
