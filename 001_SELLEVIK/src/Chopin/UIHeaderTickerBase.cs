@@ -107,7 +107,10 @@ namespace SELLEVIK.Chopin
         /// <summary> 再起動</summary>
         virtual public void Restart()
         {
-            open_state_ = before_open_state_;
+            if (open_state_ == State.Pause)
+            {
+                open_state_ = before_open_state_;
+            }
             // Restart goes back to the state saved by Pause; a closed ticker with queued messages
             // starts the next one.
             if (open_state_ == State.Closed && message_queue_.Count > 0)
