@@ -112,6 +112,7 @@ namespace SELLEVIK.Chopin.Unity5 {
 		public void Open(List<WorldDungeonTable.WorldDungeonData> data, WorldAreaTable.WorldAreaData area_data, CpMasterData master_data )
 		{
 			gameObject.SetActive( true );
+			is_open_ = true;
 
 			gameObject.GetComponent<CpTableView>().Setup();
 			gameObject.GetComponent<CpTableView>().UpdateLayout();
@@ -140,6 +141,7 @@ namespace SELLEVIK.Chopin.Unity5 {
 
 		public void Close()
 		{
+			is_open_ = false;
 		}
 
 		public void OnCompleteOpen()
