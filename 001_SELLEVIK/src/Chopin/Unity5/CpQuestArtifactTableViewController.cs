@@ -121,6 +121,7 @@ namespace SELLEVIK.Chopin.Unity5 {
 
 		public void Open(List<WorldAreaTable.WorldAreaData> area_data_list, CpMasterData master_data )
 		{
+			is_open_ = true;
 			gameObject.SetActive( true );
 
 			gameObject.GetComponent<CpTableView>().Setup();
@@ -173,6 +174,7 @@ namespace SELLEVIK.Chopin.Unity5 {
 
 		public void Close()
 		{
+			is_open_ = false;
 		}
 
 		public void OnCompleteOpen()
