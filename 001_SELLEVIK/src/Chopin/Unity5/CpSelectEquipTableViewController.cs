@@ -232,11 +232,11 @@ namespace SELLEVIK.Chopin.Unity5 {
             if ( !cell.IsInitialized ) {
                 cell.OnTapCell   -= OnCellTaped;
                 cell.OnLongTapCell   -= OnCellLongTaped;
-                cell.OnChangeSprite   -= this.OnChangeSprite;
+                cell.OnChangeSprite   -= OnCellChangeSprite;
                 cell.OnTapCell   += OnCellTaped;
                 cell.OnLongTapCell  += OnCellLongTaped;
-                cell.OnChangeSprite   += this.OnChangeSprite;
-                cell.OnHideSprite   += this.OnHideSprite;
+                cell.OnChangeSprite   += OnCellChangeSprite;
+                cell.OnHideSprite   += OnCellHideSprite;
                 cell.IsInitialized = true;
             } 
             
@@ -265,6 +265,18 @@ namespace SELLEVIK.Chopin.Unity5 {
             is_scrolled_ = false;
         }
 
+        private void OnCellChangeSprite( CpSelectEquipColumn info ) {
+            if ( OnChangeSprite != null ) {
+                OnChangeSprite( info );
+            }
+        }
+
+        private void OnCellHideSprite( CpSelectEquipColumn info ) {
+            if ( OnHideSprite != null ) {
+                OnHideSprite( info );
+            }
+        }
+
         /// <summary>
         /// The init flag is reset so that cells handed back to the cache subscribe again when
         /// another controller rents them.
@@ -273,7 +285,12 @@ namespace SELLEVIK.Chopin.Unity5 {
             if ( list_cell_cache_ != null ) {
                 foreach ( var item in list_cell_cache_ ) {
                     if ( item != null && item.CellScript != null ) {
-                        ( item.CellScript as CpSelectEquipTableViewCell ).IsInitialized = false;
+                        var cell = item.CellScript as CpSelectEquipTableViewCell;
+                        cell.OnTapCell   -= OnCellTaped;
+                        cell.OnLongTapCell   -= OnCellLongTaped;
+                        cell.OnChangeSprite   -= OnCellChangeSprite;
+                        cell.OnHideSprite   -= OnCellHideSprite;
+                        cell.IsInitialized = false;
                     }
                 }
             }
