@@ -173,7 +173,10 @@ namespace SELLEVIK.Chopin {
             if (rigid == null) {
                 return false;
             }
-            // Snaps in one frame; TargetEnemyObject is not null-checked here, unlike the other
+            if (thirdperspn_.TargetEnemyObject == null) {
+                return false;
+            }
+            // Snaps in one frame; TargetEnemyObject is null-checked here, like the other
             // states.
             Vector3 target_pos  = Quaternion.Euler(thirdperspn_.RotY, thirdperspn_.RotX, 0.0f) * new Vector3(0.0f, thirdperspn_.PosY, -thirdperspn_.Distance) + thirdperspn_.TargetEnemyObject.position;
             thirdperspn_.transform.position  = target_pos;
