@@ -88,6 +88,10 @@ namespace SELLEVIK.Chopin {
 
             // モデルロードコールバック
             public void OnModelLoadFailed(CpResourceURI uri, object user_data) {
+                character_ = null;
+                if (OnCreateCompleted != null) {
+                    OnCreateCompleted(this);
+                }
             }
             // モデルロード完了コールバック
             public void OnModelLoadSuccess(string model_name, object user_data) {
@@ -149,7 +153,7 @@ namespace SELLEVIK.Chopin {
         private void LoadCallBack(ModelLoader loader) {
 
             ModelData model_data  = new ModelData();
-            if (model_data != null) {
+            if (model_data != null && loader.character_ != null) {
                 model_data.model_id_   = loader.model_id_;
                 // Stored inactive under symbol_ until a caller enables it.
                 model_data.model_      = loader.character_.gameObject;
@@ -159,7 +163,11 @@ namespace SELLEVIK.Chopin {
                 if(model_data.model_.GetComponent<CpAlphaValueSetUpper>() == null) {
                     model_data.model_.AddComponent<CpAlphaValueSetUpper>();
                 }
-                model_list_.Add(model_data);
+                if (model_list_ != null) {
+                    model_list_.Add(model_data);
+                } else {
+                    model_data.Destroy(model_manager_);
+                }
             }
             
             loader.OnCreateCompleted -= LoadCallBack;
@@ -237,7 +245,7 @@ namespace SELLEVIK.Chopin {
         public void OnDestroy() {
             // モデルをクリアする.
             UnLoadModels();
-            // Any later Load callback hits a null list after this.
+            // A Load callback that comes after this destroys its model instead of storing it.
             model_list_     = null;
         }
 
