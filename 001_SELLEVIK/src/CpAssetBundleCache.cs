@@ -50,9 +50,12 @@ internal sealed class CpAssetBundleCache
 		{
 			assetbundle = AssetBundle.LoadFromFile(path);
 		}
-		// Whatever the load returned is stored, and later Opens of the same path return it without
+		// A successfully loaded bundle is stored, and later Opens of the same path return it without
 		// loading again.
-		assetbundle_table_[path] = assetbundle;
+		if (assetbundle != null)
+		{
+			assetbundle_table_[path] = assetbundle;
+		}
 		return assetbundle;
 	}
 
