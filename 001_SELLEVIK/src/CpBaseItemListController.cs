@@ -133,6 +133,10 @@ namespace SELLEVIK
                     cell.Index00 = CpBaseItemListCell.kNotSetting;
                     cell.Layout();
                 }
+                if (null != this.ListItemCellParamInfo && 0 <= this.NowSelectedIndex && this.NowSelectedIndex < this.ListItemCellParamInfo.Count)
+                {
+                    this.ListItemCellParamInfo[this.NowSelectedIndex].IsSelect = false;
+                }
                 this.NowSelectedIndex = 0;
                 base.HideAllCell();
             }
