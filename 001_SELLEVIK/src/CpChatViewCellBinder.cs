@@ -365,9 +365,9 @@ namespace SELLEVIK
 				text_name_.color = manager_name_color_;
 				// 本文色
 				text_body_.color = manager_text_color_;
-				// Operator text does not wrap horizontally, so long lines extend past the balloon
+				// Operator text wraps horizontally, so long lines stay within the balloon
 				// width.
-				text_body_.horizontalOverflow = HorizontalWrapMode.Overflow;
+				text_body_.horizontalOverflow = HorizontalWrapMode.Wrap;
 				// 送信先
 				text_to_.enabled = false;
 				// 名前
