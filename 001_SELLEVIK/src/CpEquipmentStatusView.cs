@@ -1126,6 +1126,11 @@ namespace SELLEVIK
 				if (this.equip_ == null)
 				{
 					this.item_icon_.gameObject.SetActive(false);
+					this.equipment_total_pow_var.text = "-";
+					this.equipment_lv_var.text = "-";
+					this.equipment_name_var.text = "-";
+					this.star1_var.gameObject.SetActive(false);
+					this.star2_var.gameObject.SetActive(false);
 					this.equipment_total_pow_var.color = this.inactive_text_color_;
 					this.equipment_lv_var.color = this.inactive_text_color_;
 					this.equipment_name_var.color = this.inactive_text_color_;
@@ -1501,10 +1506,10 @@ namespace SELLEVIK
 					}
 				} else if (this.is_able_status_)
 				{
-					// In comparison mode both equip_ and before_equip_ are dereferenced here, so
-					// this path needs both to be non-null unless is_looks_mode is set.
-					this.UpdateAbilityInfo(this.equip_.AbilityStatusIdList, this.after_ability);
-					this.UpdateAbilityInfo(this.before_equip_.AbilityStatusIdList, this.before_ability);
+					// In comparison mode a missing equip_ or before_equip_ leaves its ability
+					// parts hidden.
+					this.UpdateAbilityInfo(this.equip_ != null ? this.equip_.AbilityStatusIdList : new List<int>(), this.after_ability);
+					this.UpdateAbilityInfo(this.before_equip_ != null ? this.before_equip_.AbilityStatusIdList : new List<int>(), this.before_ability);
 				}
 				else
 				{
