@@ -166,7 +166,7 @@ namespace SELLEVIK
             /// <summary>
             /// The end-of-frame waits spread builder creation, the reload request and dequeuing
             /// over separate frames, so that only one model starts per pass. The entry is removed
-            /// only after its request has been made.
+            /// only after its request has been made or its builder could not be created.
             /// </summary>
             System.Collections.IEnumerator CreateModel()
             {
@@ -182,10 +182,11 @@ namespace SELLEVIK
                 CpCharacterModelBuilder builder = CpCharacterModelFactory.CreateCharacterModelBuilder(
                     CpCharacterModelFactory.BuilderType.Field, chara_info.Name, tribe.root_bone_, this.animator_controller, 1f) as CpCharacterModelBuilder;
 
-                // If builder creation fails, the method leaves with is_exec_ still true and the
-                // counter already raised. In that case, later Create calls start no new run.
+                // If builder creation fails, the entry is dropped and counted as failed, and the
+                // queue moves on.
                 if (builder == null)
                 {
+                    DropHeadEntry(create_data);
                     yield break;
                 }
                 yield return new WaitForEndOfFrame();
@@ -237,6 +238,7 @@ namespace SELLEVIK
                         CpCharacterModelFactory.BuilderType.Field, temp_faith_data.faith_data_.Name, tribe.root_bone_, create_data.animator_controller_ != null ? create_data.animator_controller_ : this.animator_controller, faith_model_data.ScaleRate) as CpCharacterModelBuilder;
                     if (builder == null)
                     {
+                        DropHeadEntry(create_data);
                         yield break;
                     }
 
@@ -261,6 +263,7 @@ namespace SELLEVIK
 
                     if (builder == null)
                     {
+                        DropHeadEntry(create_data);
                         yield break;
                     }
 
@@ -282,6 +285,20 @@ namespace SELLEVIK
                 {
                     is_exec_ = false;
                 }
+            }
+
+            private void DropHeadEntry(CreateData create_data)
+            {
+                model_buileinginfo_list_.Remove(create_data);
+                if (model_buileinginfo_list_.Count > 0)
+                {
+                    StartCoroutine(SwitchCreateModel());
+                }
+                else
+                {
+                    is_exec_ = false;
+                }
+                OnFaild_CharacterModelBuild(null);
             }
 
             /// <summary>
@@ -306,6 +323,7 @@ namespace SELLEVIK
                     {
 
                         builder.DestroyModel();
+                        OnFaild_CharacterModelBuild(user_data);
                         return;
                     }
 
