@@ -747,10 +747,10 @@ namespace SELLEVIK
 
             void OnClickJobDetail()
             {
-                if (JobIconLongTapEvent != null)
+                if (JobDetailTapEvent != null)
                 {
                     // equip_ is null when Setup was given no job, so listeners can receive null.
-                    JobIconLongTapEvent(equip_);
+                    JobDetailTapEvent(equip_);
                 }
             }
 
