@@ -95,6 +95,21 @@ public class CpManagedModel
 		if (go == null)
 			return;
 
+		if (_cullingGroup != null)
+		{
+			_cullingGroup.Dispose();
+			_cullingGroup = null;
+		}
+		if (_debugBoundSphereList != null)
+		{
+			foreach (var oldSphere in _debugBoundSphereList)
+			{
+				if (oldSphere != null)
+					GameObject.DestroyImmediate(oldSphere as UnityEngine.Object);
+			}
+			_debugBoundSphereList.Clear();
+		}
+
 		this._goModel = go;
 		_isCullingToCollider = isCullingToCollider;
 
@@ -316,9 +331,8 @@ public class CpManagedModel
 	{
 		if (_cullingGroup != null)
 		{
-			// _cullingGroup keeps the disposed reference, so SetCamera, Update and EnableCulling
-			// can still reach it after Clear.
 			_cullingGroup.Dispose();
+			_cullingGroup = null;
 		}
 
 		_bSphereList = null;
