@@ -130,8 +130,7 @@ public class CpManagedModelGroup
 	}
 
 	/// <summary>
-	/// Removes the models from both lists without calling Clear on them, so their culling groups
-	/// and debug spheres remain and settings are not restored.
+	/// Removes the models from both lists and calls Clear on each of them.
 	/// </summary>
 	public void Remove(params GameObject[] gameObjectList)
 	{
@@ -165,6 +164,7 @@ public class CpManagedModelGroup
 			CpManagedModel managedModel = removeList[i];
 			_sceneModelList.Remove(managedModel);
 			_sceneModelListVisible.Remove(managedModel);
+			managedModel.Clear();
 		}
 
 		if (removeList != null)
@@ -284,8 +284,8 @@ public class CpManagedModelGroup
 
 	public void EnableCulling(bool enable)
 	{
-		// As in CpManagedModel, the toggled value is discarded, so _flags stays as it was.
-		CpFlagUtil.ToggleFlag(_flags, 1UL);
+		// The culling bit of _flags follows enable, so later Add calls use it.
+		_flags = (enable ? (_flags | 1UL) : (_flags & ~1UL));
 
 		if (_sceneModelList != null)
 		{
