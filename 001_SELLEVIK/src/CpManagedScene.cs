@@ -921,9 +921,9 @@ public class CpManagedScene
     // カリングを有効にする
     public void EnableCulling(bool enable)
     {
-        // The scene-level flag toggle runs before each model group receives the explicit enable
-        // value, so the group state follows the argument and not the toggle.
-        CpFlagUtil.ToggleFlag(_flags, 1ul);
+        // The scene-level flag is set from the argument before each model group receives the
+        // same enable value.
+        _flags = enable ? (_flags | 1ul) : (_flags & ~1ul);
         if (_modelGroupList != null)
         {
             foreach (CpManagedModelGroup modelGroup in _modelGroupList)
