@@ -112,8 +112,11 @@ namespace SELLEVIK {
 
         if ( null != skinned_mash_renderer ) {
           foreach ( Material material in skinned_mash_renderer.sharedMaterials ) {
+            if ( material == null ) {
+              continue;
+            }
             // Looks the shader up again by its own name so the material uses the shader instance
-            // loaded at runtime. On a skinned renderer a null material slot would throw here.
+            // loaded at runtime. Empty material slots are skipped.
             material.shader = Shader.Find( material.shader.name );
           }
         } else {
