@@ -133,10 +133,10 @@ namespace SELLEVIK {
 						if( current_gauge_per_ >= after_gauge_per_ )
 						{
 							current_gauge_per_ = after_gauge_per_;
-							// Clamped so a target above 1 cannot trigger another level-up in
-							// UpdateGaugeLength.
+							// Clamped to a full gauge; the level-up check is skipped so a target of
+							// 1 or more cannot trigger another level-up in UpdateGaugeLength.
 							if( current_gauge_per_ > 1 ){ current_gauge_per_ = 1; }
-							UpdateGaugeLength( false );
+							UpdateGaugeLength( true );
 							EndAnimation();
 						}else{
 							if( current_gauge_per_ > 1 ){ current_gauge_per_ = 1; }
