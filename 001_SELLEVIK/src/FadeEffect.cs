@@ -152,7 +152,7 @@ public class FadeEffect : MonoBehaviour {
 	}
 
 	private void Reset () {
-		_FadeWeight = ( fadeIn ) ? 0.0f : 1.0f;
+		_FadeWeight = ( fadeIn ) ? 1.0f : 0.0f;
 	}
 
 	private void FadeOut ( float timeLerp ) {
@@ -195,7 +195,7 @@ public class FadeEffect : MonoBehaviour {
 	void OnEnable () {
 		// Before Start has run this is still null, and the first Start then sets it through
 		// SetFadeShaders.
-		activeMaterials = fadeMaterials;
+		activeMaterials = ( fadeType == FadeType.Off ) ? originalMaterials : fadeMaterials;
 	}
 
 	void OnDisable () {
