@@ -842,13 +842,16 @@ public class GlowMaterial : SubMaterial
 	public static GlowParams GlowParamPreset(GlowPresetType glowPreset)
 	{
         GlowParams ret;
-		// Background_UV, PlayerHair and PlayerEar have no case here and fall through to null,
-		// unlike SetGlowPreset, which reaches every entry through the array.
+		// Every preset has a case here, matching SetGlowPreset, which reaches every entry
+		// through the array.
 		switch(glowPreset)
 		{
 		case GlowPresetType.Default:		ret = _glowParamsDefault;		break;
 		case GlowPresetType.Background:		ret = _glowParamsBackground;	break;
+		case GlowPresetType.Background_UV:	ret = _glowParamsBackgroundUV;	break;
 		case GlowPresetType.Enemy:			ret = _glowParamsEnemy;			break;
+		case GlowPresetType.PlayerHair:		ret = _glowParamsPlayerHair;	break;
+		case GlowPresetType.PlayerEar:		ret = _glowParamsPlayerEar;		break;
 		case GlowPresetType.PlayerBody:		ret = _glowParamsPlayerBody;	break;
 		case GlowPresetType.Armor:			ret = _glowParamsArmor;			break;
 		case GlowPresetType.Weapon:			ret = _glowParamsWeapon;		break;
@@ -914,8 +917,9 @@ public class GlowMaterial : SubMaterial
 		float blinkMin = _blinkMinPower;
 		// Scales the step so the blink runs at the same rate as at 30 fps. Example: speed 5 at a
 		// target of 60 fps adds 2.5 degrees per call. Application.targetFrameRate is -1 when no
-		// target is set, which makes the step negative and runs the wave backwards.
-		_blinkAngle += blinkSpeed * (_blinkDefaultFPS / Application.targetFrameRate); // Adjust speed.
+		// target is set, and then the default rate is used.
+		float targetFPS = (Application.targetFrameRate > 0) ? Application.targetFrameRate : _blinkDefaultFPS;
+		_blinkAngle += blinkSpeed * (_blinkDefaultFPS / targetFPS); // Adjust speed.
 
 		// _blinkAngle is kept in degrees and only converted here; it grows without bound, so very
 		// long previews lose float precision.
