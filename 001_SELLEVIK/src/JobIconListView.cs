@@ -67,14 +67,13 @@ public class JobIconListView : CpApplicationUIBase
 		var user_character = user_info.CurrentCharacter;
 
 		List<JobInfo> job_infos = null;
-		if (job_list_type == JobType.All)
+		if (job_list_type != JobType.MainAndSub)
 		{
 			job_infos = user_character.JobContainer.List.FindAll(e => e.JobData.playable_ == 1);
 		}
 		else
 		{
-			// Both MainAndSub and AllAndUnlock take this branch, so AllAndUnlock starts from the
-			// main and sub jobs only.
+			// Only MainAndSub takes this branch, so it starts from the main and sub jobs only.
 			job_infos = user_character.JobContainer.List.FindAll(
 				e =>
 					e.JobId == user_character.MainJobId.Value
