@@ -232,6 +232,9 @@ public class ModelBuildTest : MonoBehaviour, ICpCharacterModelBuilderListener {
 		// Parsed every GUI pass, so a valid typed number takes effect immediately while invalid
 		// text keeps the previous face_index_ and disables the step buttons.
 		convert_result_int = ConvertIntFromText(str_text_field_);
+		if(convert_result_int >= limit_index_) {
+			convert_result_int = -1;
+		}
 		if(convert_result_int != -1) {
 			face_index_ = convert_result_int;
 		}
