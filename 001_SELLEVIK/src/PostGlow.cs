@@ -674,11 +674,11 @@ public class PostGlow : MonoBehaviour
 				}
 			}
 
-			// The scan stops at the first source that has no CpModel or Pathfinder on itself or
-			// its parent, and returns what was collected so far, so later sources are skipped.
+			// A source that has no CpModel or Pathfinder on itself or its parent is skipped, and
+			// the scan goes on with the next source.
 			if (cpModel == null && pathfinder == null)
 			{
-				return foundObjList;
+				continue;
 			}
 
 			Renderer[] objs = (goFieldOnly != null) ? goFieldOnly.GetComponentsInChildren<Renderer>() : null;
@@ -1334,8 +1334,10 @@ public class PostGlow : MonoBehaviour
 	{
 		if (enemyGO != null)
 		{
-			// Only the item registered for this exact object is removed.
-			_renderListEnemy.Remove(new GameObject[]{ enemyGO });
+			// The items registered for this object and for its renderer children are removed.
+			List<GameObject> removeObjs = enemyGO.GetComponentsInChildren<Renderer>().Select(r => r.gameObject).ToList();
+			removeObjs.Add(enemyGO);
+			_renderListEnemy.Remove(removeObjs.ToArray());
 		}
 	}
 
