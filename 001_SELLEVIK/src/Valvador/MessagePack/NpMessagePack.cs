@@ -90,8 +90,8 @@ namespace Valvador.MessagePack
 			Int64 = 0xd3,
 
 			/// <summary>
-			/// The fixext and ext headers are listed but never recognised by IsPackFormat, so they
-			/// decode as Null and leave their payload unread.
+			/// The fixext and ext headers are read as byte arrays holding the payload without its
+			/// type code.
 			/// </summary>
 			Fixext1 = 0xd4,
 			Fixext2 = 0xd5,
@@ -230,8 +230,7 @@ namespace Valvador.MessagePack
 
 		/// <summary>
 		/// Reads exactly one value. The header byte alone, together with the expected type, decides
-		/// how the rest is read. Binary headers fall through to return null without consuming their
-		/// payload.
+		/// how the rest is read. Binary and ext headers are read as byte arrays.
 		/// </summary>
 		private object Unpack( MemoryStream stream, Type type )
 		{
@@ -253,6 +252,9 @@ namespace Valvador.MessagePack
 				return this.UnpackString( stream, format, (sbyte)header );
 			case NpMessagePack.NpMsgObjectType.Array:
 				return this.UnpackArray( stream, format, (sbyte)header, type );
+
+			case NpMessagePack.NpMsgObjectType.Binary:
+				return this.UnpackBinary( stream, format );
 
 			case NpMessagePack.NpMsgObjectType.Custom:
 				return this.UnpackCustomData( stream, format, (sbyte)header, type );
@@ -297,9 +299,8 @@ namespace Valvador.MessagePack
 				objectType = NpMessagePack.NpMsgObjectType.Array;
 				return NpMessagePack.NpMsgPackFormat.Fixarray;
 			}
-			// The top three bits are compared with 0xa. That pattern never matches, so fixstr
-			// headers 0xa0-0xbf fall through to Null.
-			if( (formatType>>5) == 0xa )
+			// Top three bits 101 mark a fixstr, headers 0xa0-0xbf.
+			if( (formatType>>5) == 0x5 )
 			{
 				objectType = NpMessagePack.NpMsgObjectType.String;
 				return NpMessagePack.NpMsgPackFormat.Fixstr;
@@ -333,6 +334,11 @@ namespace Valvador.MessagePack
 			{
 				objectType = NpMessagePack.NpMsgObjectType.Binary;
 				return NpMessagePack.NpMsgPackFormat.Bin32;
+			}
+			if( ( formatType >= 0xc7 && formatType <= 0xc9 ) || ( formatType >= 0xd4 && formatType <= 0xd8 ) )
+			{
+				objectType = NpMessagePack.NpMsgObjectType.Binary;
+				return (NpMessagePack.NpMsgPackFormat)formatType;
 			}
 			if( formatType == 0xca )
 			{
@@ -692,6 +698,38 @@ namespace Valvador.MessagePack
 			this.StreamWrite( data, NpMsgPackFormat.Str32, stream );
 		}
 
+		private byte[] UnpackBinary( MemoryStream stream, NpMsgPackFormat format )
+		{
+			int count = 0;
+			switch( format )
+			{
+			case NpMsgPackFormat.Bin8:
+			case NpMsgPackFormat.Ext8:
+				count = (int)this.GetInteger( stream, 1 );
+				break;
+			case NpMsgPackFormat.Bin16:
+			case NpMsgPackFormat.Ext16:
+				count = (int)this.GetInteger( stream, 2 );
+				break;
+			case NpMsgPackFormat.Bin32:
+			case NpMsgPackFormat.Ext32:
+				count = (int)this.GetInteger( stream, 4 );
+				break;
+			default:
+				count = 1 << ( (int)format - (int)NpMsgPackFormat.Fixext1 );
+				break;
+			}
+			if( format >= NpMsgPackFormat.Ext8 )
+			{
+				// ext type code
+				stream.ReadByte();
+			}
+			count = this.CheckCount( stream, count );
+			byte[] buffer = new byte[count];
+			stream.Read( buffer, 0, count );
+			return buffer;
+		}
+
 		#endregion
 
 		#region Array
@@ -846,8 +884,8 @@ namespace Valvador.MessagePack
 			IDictionary dic = Activator.CreateInstance( typeof( Dictionary<,> ).MakeGenericType( key_type, val_type ) ) as IDictionary;
 			for( int i = 0; i < count; ++i )
 			{
-				object key = this.Unpack( stream, key_type );
-				object val = this.Unpack( stream, val_type );
+				object key = this.CastPrimitive( this.Unpack( stream, key_type ), Type.GetTypeCode( key_type ) );
+				object val = this.CastPrimitive( this.Unpack( stream, val_type ), Type.GetTypeCode( val_type ) );
 				dic.Add( key, val );
 			}
 			return dic;
@@ -859,7 +897,7 @@ namespace Valvador.MessagePack
 
 		/// <summary>
 		/// Emits the field count in the smallest map header, then name/value pairs in cached field
-		/// order. Static fields are included as well.
+		/// order. Static fields are left out.
 		/// </summary>
 		private void CustomDataPack( object data, MemoryStream stream )
 		{
@@ -973,7 +1011,7 @@ namespace Valvador.MessagePack
 		private List<NpFieldInfo> CustomDataGetFiled(Type type)
 		{
 			//今回はpublicのみ扱う
-			BindingFlags bind = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public;
+			BindingFlags bind = BindingFlags.Instance | BindingFlags.Public;
 			FieldInfo[] data = type.GetFields(bind);
 			
 			List<NpFieldInfo> ret = new List<NpFieldInfo>(data.Length);
