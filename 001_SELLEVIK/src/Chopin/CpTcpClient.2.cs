@@ -809,14 +809,14 @@ public class CpClientBase
 
     /// <summary>
     /// Clears the detection flag first, then unregisters the resolver so no further replies or
-    /// state changes are routed to it. The removal is skipped when no handler is present in the
+    /// state changes are routed to it. Both are skipped when no handler is present in the
     /// scene.
     /// </summary>
     public virtual void Destruct(ICpWebApiResponseResolver resolver)
     {
-        EndTimeoutCount();
         if (VenusClient != null)
         {
+            EndTimeoutCount();
             VenusClient.RemoveResolver(resolver);
         }
     }
