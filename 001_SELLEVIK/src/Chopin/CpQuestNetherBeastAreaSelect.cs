@@ -127,7 +127,10 @@ namespace SELLEVIK.Chopin
         public override void CompleteOpenAnimation()
         {
             //一覧の再描画を行う
-            nether_beast_table_.gameObject.SetActive(true);
+            if (nether_beast_table_ != null)
+            {
+                nether_beast_table_.gameObject.SetActive(true);
+            }
 
             base.CompleteOpenAnimation();
         }
@@ -170,7 +173,7 @@ namespace SELLEVIK.Chopin
             list_title_txt_.text = TextTablePeer.GetText(23019);
 
             // The table is created through a callback, so nether_beast_table_ is null until it
-            // runs; CompleteOpenAnimation relies on it having run.
+            // runs; the callback shows it itself when the screen is already open.
             CpDynamicScrollRectRecycle.Create(table_attachpoint_, "UI/QuestEvent/QuestNetherBeastAreaCell", (list) =>
             {
                 nether_beast_table_ = list;
