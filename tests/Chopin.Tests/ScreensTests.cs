@@ -673,5 +673,19 @@ namespace Chopin.Tests
                 GameStart.GameServer.Dispose();
             }
         }
+
+        // The item container posts its items as save data JSON; that JSON, an enum field included, reads back.
+        [Fact]
+        public void SavedItemReadsBackFromItsJsonWithItsTypeAndCount()
+        {
+            var saved = new CpItemStatusInfo(5, 3, EnumDefine.ITEM_TYPE.MATERIA);
+
+            var loaded = new CpItemStatusInfo();
+            loaded.ImportFromJSON((Dictionary<string, object>)MiniJSON.Json.Deserialize(saved.JSON));
+
+            Assert.Equal(5, loaded.ItemId);
+            Assert.Equal(EnumDefine.ITEM_TYPE.MATERIA, loaded.ItemType);
+            Assert.Equal(3, loaded.Count);
+        }
     }
 }
