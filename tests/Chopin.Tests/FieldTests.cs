@@ -313,6 +313,33 @@ namespace Chopin.Tests
             Assert.True(clears.CheckClearedDungeon(102));
             Assert.False(clears.CheckClearedDungeon(104));
         }
+
+        // An event quest's saved progress at its start begins at its first dungeon's prerequisite; a saved progress
+        // whose event has left the master data loads too and keeps its start.
+        [Fact]
+        public void SavedQuestProgressLoadsEvenForAnEventNoLongerInTheMasterData()
+        {
+            var master = Quests();
+            master.WorldAreaTable.AddData(new WorldAreaTable.WorldAreaData { world_area_id_ = 50, world_id_ = kWorld, progres_id_ = 7 });
+            master.WorldDungeonTable.AddData(Dungeon(51, 50, 13));
+            var peer = typeof(MasterDataPeer).GetField("master_data_", BindingFlags.NonPublic | BindingFlags.Static);
+            var before = peer.GetValue(null);
+            peer.SetValue(null, master);
+            try
+            {
+                var progress = new CpQuestProgress();
+                progress.ImportFromJSON(new Dictionary<string, object> { { "list", new List<object> {
+                    new Dictionary<string, object> { { "id", 7L }, { "p", 0L } },
+                    new Dictionary<string, object> { { "id", 8L }, { "p", 0L } } } } });
+
+                Assert.Equal(13, progress.GetProgressInfo(7).Progress);
+                Assert.Equal(0, progress.GetProgressInfo(8).Progress);
+            }
+            finally
+            {
+                peer.SetValue(null, before);
+            }
+        }
     }
 
     // The scene jobs through the start: the game main, its scene stack and the registered scene prefabs, frames, and
