@@ -225,6 +225,7 @@ namespace SELLEVIK.Chopin
                     CpResultThumbnailItem img = firstreward_item_list_[i].GetComponent<CpResultThumbnailItem>();
                     if (reward.Count > i)
                     {
+                        firstreward_item_list_[i].SetActive(true);
                         j = (int)(i / RemakeTen);
                         // The last partial row uses the spacing for its own count; full rows use
                         // the five-icon spacing.
@@ -346,6 +347,7 @@ namespace SELLEVIK.Chopin
         /// </summary>
         public void OnSelect()
         {
+            CancelInvoke("OnLongTap");
             if (!is_long_tap_)
             {
                 if (animator_ != null)
@@ -363,6 +365,7 @@ namespace SELLEVIK.Chopin
         /// </summary>
         public void OnClose()
         {
+            CancelInvoke("OnLongTap");
             if (!is_long_tap_)
             {
                 if (animator_ != null)
