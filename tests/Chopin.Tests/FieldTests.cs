@@ -340,6 +340,30 @@ namespace Chopin.Tests
                 peer.SetValue(null, before);
             }
         }
+
+        // A condition row whose icons and sub text sit in a box after the main text (the box is walked too).
+        [Fact]
+        public void ConditionRowFindsItsPartsUnderABoxAfterTheMainText()
+        {
+            var row = new GameObject("WinCondition_0");
+            new GameObject("condition_text").AddComponent<UnityEngine.UI.Text>().transform.SetParent(row.transform, false);
+            var box = new GameObject("box");
+            box.transform.SetParent(row.transform, false);
+            foreach (var part in new[] { "enemy_icon", "icon", "condition_sub_text" })
+            {
+                var child = new GameObject(part);
+                child.transform.SetParent(box.transform, false);
+                if (part.EndsWith("icon")) child.AddComponent<UnityEngine.UI.Image>(); else child.AddComponent<UnityEngine.UI.Text>();
+            }
+            var cell = row.AddComponent<CpQuestDetailConditionListCell>();
+
+            cell.SetUp("Defeat the boss", "within 5 turns");
+            Assert.Equal("Defeat the boss", cell.ConditionText.text);
+            Assert.Equal("within 5 turns", cell.ConditionSubText.text);
+            Assert.True(cell.Icon.gameObject.activeSelf);
+            Assert.False(cell.EnemyIcon.gameObject.activeSelf);
+            Object.Destroy(row);
+        }
     }
 
     // The scene jobs through the start: the game main, its scene stack and the registered scene prefabs, frames, and
