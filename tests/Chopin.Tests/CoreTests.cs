@@ -396,5 +396,30 @@ namespace Chopin.Tests
             EngineHost.RunFrames(3);
             Assert.True(unloaded);
         }
+
+        // ---- materials ----
+
+        // An enemy model whose renderer has two slots, one material's name starting with the other's: each slot
+        // swaps to its own shader copy and back.
+        [Fact]
+        public void MaterialChangerSwapsEverySlotToItsOwnCopyAndBack()
+        {
+            var controller = new GameObject("EnemyParty").AddComponent<CpMaterialController>();
+            var unlit = Shader.Find("Unlit/Texture");
+            typeof(CpMaterialController).GetField("shader_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(controller, unlit);
+            var model = new GameObject("Enemy");
+            var renderer = model.AddComponent<MeshRenderer>();
+            renderer.sharedMaterials = new[] { new Material(Shader.Find("Standard")) { name = "Body" }, new Material(Shader.Find("Standard")) { name = "BodyArmor" } };
+
+            var changer = controller.AddMaterialChanger(model);
+            changer.ChangeMode(CpMaterialChanger.Mode.Unlit);
+            Assert.Equal(new[] { "Body_COPY", "BodyArmor_COPY" }, System.Array.ConvertAll(renderer.sharedMaterials, m => m.name));
+            Assert.All(renderer.sharedMaterials, m => Assert.Same(unlit, m.shader));
+
+            changer.ChangeMode(CpMaterialChanger.Mode.FadeAlpha);
+            Assert.Equal(new[] { "Body", "BodyArmor" }, System.Array.ConvertAll(renderer.sharedMaterials, m => m.name));
+            Object.Destroy(controller.gameObject);
+            Object.Destroy(model);
+        }
     }
 }
