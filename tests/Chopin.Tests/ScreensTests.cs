@@ -687,5 +687,33 @@ namespace Chopin.Tests
             Assert.Equal(EnumDefine.ITEM_TYPE.MATERIA, loaded.ItemType);
             Assert.Equal(3, loaded.Count);
         }
+
+        // A first home info that fails (no home info yet) offers the request again; the second answer fills home,
+        // which goes on to Main.
+        [Fact]
+        public void HomeAsksForItsInfoAgainWhenTheFirstAnswerFails()
+        {
+            CpLuaPackLoader motion_script = null;
+            GameStart.Start();
+            try
+            {
+                int asked = 0;
+                GameStart.GameApi.On<HomeInfoRequest, HomeInfoResponse>(r => ++asked == 1 ? new HomeInfoResponse { result = 1, detail = "Try again." } : new HomeInfoResponse { presentNumber = 3 });
+                var main = OpenHome(out motion_script, false);
+
+                CpCommonPopS1Btn popup = null;
+                Assert.True(Pump(() => (popup = System.Array.Find(Object.FindObjectsOfType<CpCommonPopS1Btn>(), p => p.IsOpened)) != null));
+                Assert.Equal(1, asked);
+                FieldOf<Button>(popup, "btn_ok_var").onClick.Invoke();
+                Assert.True(Pump(() => main.TopScene is CpHomeSceneFsm && CurrentState(main.TopScene) == "Main"));
+                Assert.Equal(2, asked);
+                Assert.Equal(3, ((CpHomeSceneFsm)main.TopScene).HomeInfo.presentNumber);
+            }
+            finally
+            {
+                CpLuaFileUtility.RemoveLoader(motion_script);
+                GameStart.GameServer.Dispose();
+            }
+        }
     }
 }
