@@ -2093,9 +2093,9 @@ namespace SELLEVIK.Chopin
                     {
                         scene_.ShowCommonPopS1Btn(result_message, () =>
                         {
-                            // A retry after a failure drops the callback, so the unlock animation
-                            // is not played once a save has failed.
-                            SaveEventFlg(null);
+                            // A retry after a failure keeps the callback, so the unlock animation
+                            // plays once the save succeeds.
+                            SaveEventFlg(complete_callback);
                         }, "ＯＫ");
                     }
                 }
