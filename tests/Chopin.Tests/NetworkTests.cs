@@ -75,6 +75,65 @@ namespace Chopin.Tests
             Assert.Equal(CpWebApiErrorCode.ConnectSocketException, peer.DisConnectErrorCode);
         }
 
+        // Stands between the client and the server. It passes the login answer whole, then hands
+        // each later answer over in three pieces (part of the header, the rest of it, the body)
+        // with a pause between them, as a slow network may.
+        static int SplittingProxy(int server_port)
+        {
+            var proxy = new TcpListener(IPAddress.Loopback, 0);
+            proxy.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    using (var client = proxy.AcceptTcpClient())
+                    using (var server = new TcpClient("127.0.0.1", server_port))
+                    {
+                        client.NoDelay = true;
+                        var to_server = client.GetStream();
+                        var from_server = server.GetStream();
+                        new Thread(() => { try { to_server.CopyTo(from_server); } catch (Exception) { } }) { IsBackground = true }.Start();
+                        var buffer = new byte[65536];
+                        bool login_answered = false;
+                        int read;
+                        while ((read = from_server.Read(buffer, 0, buffer.Length)) > 0)
+                        {
+                            if (!login_answered || read <= 10) { to_server.Write(buffer, 0, read); login_answered = true; continue; }
+                            to_server.Write(buffer, 0, 4); Thread.Sleep(150);
+                            to_server.Write(buffer, 4, 6); Thread.Sleep(150);
+                            to_server.Write(buffer, 10, read - 10);
+                        }
+                    }
+                }
+                catch (Exception) { }
+                finally { proxy.Stop(); }
+            }) { IsBackground = true }.Start();
+            return ((IPEndPoint)proxy.LocalEndpoint).Port;
+        }
+
+        [Fact]
+        public void TcpResponseArrivingInPiecesIsStillRead()
+        {
+            using (var server = new Chopin.GameServer.GameServer(kHmacKey))
+            {
+                server.Handler = (id, param) => new Dictionary<string, object> {
+                    { "result", 0 }, { "description", "closed for maintenance" }, { "closeDateTime", 1700000000L } };
+                var listener = new PeerListener();
+                var peer = new CpVrmpTcpPeer(listener);
+                peer.Connect(string.Format("tcp://127.0.0.1:{0}/?projectid=app.chopin.main&me=user1", SplittingProxy(server.Port)));
+                Assert.True(Pump(peer, () => peer.State == CpWebApiPeerState.Connected));
+
+                peer.Request<GetMaintenanceInfoResponse>((byte)GetMaintenanceInfoRequest.CommandID, new GetMaintenanceInfoRequest());
+                Assert.True(Pump(peer, () => listener.Responses.Count > 0));
+
+                var command = listener.Responses[0];
+                Assert.True(command.ErrorCode == 0, command.ErrorCode + " " + command.ErrorMessage);
+                var response = Assert.IsType<GetMaintenanceInfoResponse>(command.Parameter);
+                Assert.Equal("closed for maintenance", response.description);
+                peer.Disconnect();
+            }
+        }
+
         static GetPresentsRequest SampleRequest()
         {
             var request = new GetPresentsRequest();
