@@ -268,6 +268,17 @@ namespace Chopin.Tests
             Assert.Equal(901, opened[0].AbilityId);
         }
 
+        // A job read from the user's data offers the command abilities of the job it names.
+        [Fact]
+        public void JobImportedFromJsonOffersTheAbilitiesOfItsJob()
+        {
+            GameMain();
+            var job = new JobInfo();
+            job.ImportFromJSON(new Dictionary<string, object> { { "jid", 1 }, { "exp", 0 } });
+
+            Assert.Equal(new[] { 31 }, job.GetAvailableCommandList().ConvertAll(a => a.JobAbilityId));
+        }
+
         // Ability composition: a material hands on its ability when the user owns the items its attribute and rarity need.
         [Fact]
         public void AbilityCompositionMaterialNeedsAnAbilityAndTheInheritanceItems()
