@@ -458,6 +458,41 @@ namespace Chopin.Tests
             }
         }
 
+        // Guild: on the first visit the guild screen saves its tutorial flag, then shows the
+        // tutorial; when the save fails once and the player confirms the error, the tutorial is
+        // shown after the retried save succeeds.
+        [Fact]
+        public void GuildTutorialIsShownWhenItsFlagSaveSucceedsOnTheRetry()
+        {
+            try
+            {
+                var main = StartGame();
+                var api = Chopin.Player.GameStart.GameApi;
+                int saves = 0;
+                api.On<GameEventFlgChangeRequest, GameEventFlgChangeResponse>(r => new GameEventFlgChangeResponse { result = ++saves == 1 ? 1 : 0 });
+                api.On<GroupInfoRequest, GroupInfoResponse>(r => new GroupInfoResponse());
+                ConstantNumbers((ConstantNumberTablePeer.KEY.CREATE_GUILD_RANK, 0), (ConstantNumberTablePeer.KEY.GUILD_MAX_RANK, 10));
+                var flags = UnityEngine.ScriptableObject.CreateInstance<EventFlagTable>();
+                flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 1, search_key_ = "TUTORIAL_GUILD_000" });
+                flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 2, search_key_ = "UNLOCK_CREATE_GUILD" });
+                MasterDataPeer.GetMasterData().EventFlagTable = flags;
+                CpGameEventFlagAccessor.SetFlag("UNLOCK_CREATE_GUILD", true);
+                Assert.False(CpGameEventFlagAccessor.GetFlag("TUTORIAL_GUILD_000"));
+                main.StartScene("Guild");
+
+                CpCommonPopS1Btn error = null;
+                Pump(() => (error = UnityEngine.Object.FindObjectOfType<CpCommonPopS1Btn>()) != null && error.IsOpened);
+                Assert.Equal(1, saves);
+                ((UnityEngine.UI.Button)Field(error, "btn_ok_var")).onClick.Invoke();
+                Pump(() => main.TopScene is CpTutorialPopupSceneFsm);
+                Assert.Equal(2, saves);
+            }
+            finally
+            {
+                StopGame();
+            }
+        }
+
         // Friends: when the app is opened by an invitation link, the title's invite registration
         // on the game main sends the link's campaign and invitation code to the server once, then
         // forgets the link.
