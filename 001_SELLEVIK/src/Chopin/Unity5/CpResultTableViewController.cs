@@ -151,6 +151,7 @@ namespace SELLEVIK.Chopin.Unity5
 
         public void Open(List<CpRewardData> reward, List<CpTempAcquisition.ItemData> drop)
         {
+            is_open_ = true;
             gameObject.SetActive(true);
             // 初期化
             gameObject.GetComponent<CpTableView>().Setup();
@@ -181,6 +182,7 @@ namespace SELLEVIK.Chopin.Unity5
 
         public void Close()
         {
+            is_open_ = false;
         }
 
         public void OnCompleteOpen()
