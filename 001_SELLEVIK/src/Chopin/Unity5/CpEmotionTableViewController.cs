@@ -170,6 +170,7 @@ namespace SELLEVIK.Chopin.Unity5
         /// </summary>
         public void Open(List<ChatEmoTable.ChatEmoData> data)
         {
+            this.is_open_ = true;
             if (null == this.sprite_manager_) this.sprite_manager_ = GameObject.FindObjectOfType<CpSpriteManager>();
 
             Dictionary<int, object> user_data = null;
@@ -195,6 +196,7 @@ namespace SELLEVIK.Chopin.Unity5
         /// </summary>
         public void Close()
         {
+            this.is_open_ = false;
         }
 
         public void OnCompleteOpen()
