@@ -132,6 +132,7 @@ namespace SELLEVIK.Chopin.Unity5
 		
 		public void Open(List<WorldAreaTable.WorldAreaData> area_data_list, CpMasterData master_data)
 		{
+			this.is_open_ = true;
 			//委譲
 			this.gameObject.SetActive(true);
 			this.gameObject.GetComponent<CpTableView>().Setup();
@@ -178,6 +179,7 @@ namespace SELLEVIK.Chopin.Unity5
 		
 		public void Close()
 		{
+			this.is_open_ = false;
 		}
 		
 		/// <summary>
