@@ -128,6 +128,7 @@ namespace SELLEVIK.Chopin.Unity5
 		/// </summary>
 		public void Open(List<WorldDungeonTable.WorldDungeonData> data, WorldAreaTable.WorldAreaData area_data, CpMasterData master_data)
 		{
+			this.is_open_ = true;
 			//委譲
 			this.gameObject.SetActive(true);
 			this.gameObject.GetComponent<CpTableView>().Setup();
@@ -149,6 +150,7 @@ namespace SELLEVIK.Chopin.Unity5
 		
 		public void Close()
 		{
+			this.is_open_ = false;
 		}
 		
 		/// <summary>
