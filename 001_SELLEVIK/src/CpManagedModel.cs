@@ -681,9 +681,8 @@ public class CpManagedModel
 
 	public void EnableCulling(bool enable)
 	{
-		// The result of ToggleFlag is discarded and _flags is passed by value, so _flags itself is
-		// not changed here.
-		CpFlagUtil.ToggleFlag(_flags, 1UL);
+		// The culling bit of _flags follows enable, so a later Init uses it.
+		_flags = (enable ? (_flags | 1UL) : (_flags & ~1UL));
 		// This field alone decides whether Update and OnCullingEvent act, whatever bit 1 of _flags
 		// says.
 		_isCullingEnabled = enable; // Don't Check the 'UseCulling' Flag!
