@@ -160,6 +160,26 @@ namespace Chopin.Tests
         }
 
         [Fact]
+        public void NpMessagePackUnpacksADictionaryOfIntsHoldingSmallValues()
+        {
+            var packer = new NpMessagePack();
+            var table = new Dictionary<string, int> { { "one", 1 }, { "many", 300 } };
+            var stream = new MemoryStream();
+            packer.Pack(table, stream);
+            Assert.Equal(table, packer.Unpack<Dictionary<string, int>>(stream.ToArray()));
+        }
+
+        [Fact]
+        public void NpMessagePackUnpacksShortStringsOfAStandardEncoder()
+        {
+            // {"a": "bc", "d": 1} as any encoder writes it: fixmap, fixstr keys and value, fixint.
+            var bytes = new byte[] { 0x82, 0xa1, (byte)'a', 0xa2, (byte)'b', (byte)'c', 0xa1, (byte)'d', 0x01 };
+            var table = new NpMessagePack().Unpack<Dictionary<string, object>>(bytes);
+            Assert.Equal("bc", table["a"]);
+            Assert.Equal(1, Convert.ToInt32(table["d"]));
+        }
+
+        [Fact]
         public void InazumaMsgPackAndRabbitPackPackARequestAndUnpackAnEqualOne()
         {
             var stream = new MemoryStream();
