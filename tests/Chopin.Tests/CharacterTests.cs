@@ -474,6 +474,31 @@ namespace Chopin.Tests
             for (int i = 0; i < frames; i++) { EngineHost.Frame(); System.Threading.Thread.Sleep(5); }
         }
 
+        // Strengthening's gauge: a gain of one level that ends on a full gauge shows one level-up, then completes.
+        [Fact]
+        public void StrengtheningGaugeShowsOneLevelUpForOneLevelEndingFull()
+        {
+            EngineHost.Reset();
+            var gauge = new GameObject("Gauge").AddComponent<CpStrengtheningLevelUpGauge>();
+            var mask = ScreensTests.SerializedField(gauge, "gage_mask_var", (RectTransform)new GameObject("Mask").transform);
+            mask.sizeDelta = new Vector2(200f, 10f);
+            ScreensTests.SerializedField(gauge, "level_up_go_locator_", new GameObject("Locator"));
+            ScreensTests.SerializedField(gauge, "level_up_go_base_", new GameObject("LevelUp").AddComponent<CpStrengtheningLevelUp>());
+            int level_ups = 0;
+            bool completed = false;
+            gauge.OnLevelUpEvent += () => level_ups++;
+            gauge.OnCompleteEvent += () => completed = true;
+
+            gauge.SetUp(1, 0.5f, 2, 1.0f);
+            gauge.Open();
+            gauge.Play();
+            for (int i = 0; i < 300 && !completed; i++) EngineHost.Frame();
+
+            Assert.True(completed);
+            Assert.Equal(1, level_ups);
+            Assert.Equal(200f, mask.sizeDelta.x);
+        }
+
         // Selling: the automatic choice by itself leaves worn items alone, keeps to the rarity cap and stops at the count asked for.
         [Fact]
         public void SellAutoSelectionSkipsWornItemsAndKeepsToRarityAndCount()
