@@ -30,6 +30,26 @@ namespace Chopin.Tests
             return SerializedField(owner, name, new GameObject(name).AddComponent<T>());
         }
 
+        // Symbol models: a model that fails to load still counts down, so the container reports all loads done.
+        [Fact]
+        public void SymbolModelContainerReportsAllLoadedWhenAModelFailsToLoad()
+        {
+            var managers = new GameObject("Managers");
+            managers.AddComponent<CpResourceManager>();
+            managers.AddComponent<SELLEVIK.Chopin.Graphic.CpModelManager>();
+            var container = new CpSymbolModelContainer();
+            container.Start();
+            int completed = 0;
+            container.OnCompleteLoadAll += c => completed++;
+
+            Resources.Register("Package/Graphic/Model/Enemy/e999/e999", new Texture2D(1, 1)); // the path holds no model
+            container.Load(new ModelEnemyTable.ModelEnemyData { prefab_name_ = "Enemy/e999.prefab" }, 1);
+            EngineHost.RunFrames(10);
+
+            Assert.Equal(1, completed);
+            Assert.Empty(container.ModelList);
+        }
+
         [Fact]
         public void LoadingOverlayShowsOverTheScreensWithItsTextAndHidesBackToLoading()
         {
