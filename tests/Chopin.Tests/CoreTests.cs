@@ -372,6 +372,19 @@ namespace Chopin.Tests
             public void OnResourceLoadFailed(string uri, object user_data) { Log.Add("failed " + uri + " " + user_data); }
         }
 
+        // A fade-in effect starts fully faded and clears over the frames that follow.
+        [Fact]
+        public void FadeEffectFadesInFromFullyFaded()
+        {
+            var fade = new GameObject("Model").AddComponent<FadeEffect>();
+            EngineHost.Frame();
+            float first = fade._FadeWeight;
+            for (int i = 0; i < 600 && fade._FadeWeight > 0f; i++) EngineHost.Frame();
+
+            Assert.InRange(first, 0.5f, 0.99f);
+            Assert.Equal(0f, fade._FadeWeight);
+        }
+
         [Fact]
         public void ResourceManagerLoadsByUriAndUnloadsAll()
         {
