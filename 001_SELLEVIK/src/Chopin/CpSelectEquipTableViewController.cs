@@ -246,12 +246,12 @@ namespace SELLEVIK.Chopin
             {
                 cellViewScript.OnTapCell -= OnCellTaped;
                 cellViewScript.OnLongTapCell -= OnCellLongTaped;
-                cellViewScript.OnChangeSprite -= OnChangeSprite;
+                cellViewScript.OnChangeSprite -= OnCellChangeSprite;
 
                 cellViewScript.OnTapCell += OnCellTaped;
                 cellViewScript.OnLongTapCell += OnCellLongTaped;
-                cellViewScript.OnChangeSprite += OnChangeSprite;
-                cellViewScript.OnHideSprite += OnHideSprite;
+                cellViewScript.OnChangeSprite += OnCellChangeSprite;
+                cellViewScript.OnHideSprite += OnCellHideSprite;
                 cellViewScript.IsInitialized = true;
             }
             // セルセット時に選択フラグ設定
@@ -274,6 +274,14 @@ namespace SELLEVIK.Chopin
             OnLongTapCell?.Invoke(info);
             is_scrolled_ = false;
         }
+        void OnCellChangeSprite(CpSelectEquipColumn info)
+        {
+            OnChangeSprite?.Invoke(info);
+        }
+        void OnCellHideSprite(CpSelectEquipColumn info)
+        {
+            OnHideSprite?.Invoke(info);
+        }
 
         void OnDestroy()
         {
@@ -286,8 +294,8 @@ namespace SELLEVIK.Chopin
                         var cell = cell_info.CellScript as CpSelectEquipTableViewCell;
                         cell.OnTapCell -= OnCellTaped;
                         cell.OnLongTapCell -= OnCellLongTaped;
-                        cell.OnChangeSprite -= OnChangeSprite;
-                        cell.OnHideSprite -= OnHideSprite;
+                        cell.OnChangeSprite -= OnCellChangeSprite;
+                        cell.OnHideSprite -= OnCellHideSprite;
                         cell.IsInitialized = false;
                     }
                 }
