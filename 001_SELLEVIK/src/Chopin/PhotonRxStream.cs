@@ -490,9 +490,11 @@ public partial class PhotonRxStream : MonoBehaviour
 
 		// Photonに接続
 		yield return this.ConnectMasterServer(observer);
+		if ( !PhotonNetwork.connectedAndReady ) yield break;
 
 		// ロビーに接続
 		yield return this.ConnectLobby(observer, lobby_name);
+		if ( !PhotonNetwork.connectedAndReady ) yield break;
 
 		// ルーム選択画面の開始
 		if ( lobby_callback != null )
@@ -558,9 +560,11 @@ public partial class PhotonRxStream : MonoBehaviour
 
 		// Photonに接続
 		yield return this.ConnectMasterServer( observer );
+		if ( !PhotonNetwork.connectedAndReady ) yield break;
 
 		// ロビーに接続
 		yield return this.ConnectLobby( observer, lobby_name );
+		if ( !PhotonNetwork.connectedAndReady ) yield break;
 
 		// リジョイン
 		observer.OnNext("ReJoinRoom");
@@ -693,9 +697,11 @@ public partial class PhotonRxStream : MonoBehaviour
 
 		// Photonに接続
 		yield return this.ConnectMasterServer(observer);
+		if ( !PhotonNetwork.connectedAndReady ) yield break;
 
 		// ロビーに接続
 		yield return this.ConnectLobby(observer, lobby_name);
+		if ( !PhotonNetwork.connectedAndReady ) yield break;
 
 		yield return this.JoinRoom(observer, room_name, player_count, connection_type);
 	}
@@ -714,9 +720,11 @@ public partial class PhotonRxStream : MonoBehaviour
 
 		// Photonに接続
 		yield return this.ConnectMasterServer(observer);
+		if ( !PhotonNetwork.connectedAndReady ) yield break;
 
 		// ロビーに接続
 		yield return this.ConnectLobby(observer, lobby_name);
+		if ( !PhotonNetwork.connectedAndReady ) yield break;
 
 		yield return this.JoinOrCreateRoom(observer, room_name, player_count, connection_type);
 	}
@@ -735,9 +743,11 @@ public partial class PhotonRxStream : MonoBehaviour
 
 		// Photonに接続
 		yield return this.ConnectMasterServer(observer);
+		if ( !PhotonNetwork.connectedAndReady ) yield break;
 
 		// ロビーに接続
 		yield return this.ConnectLobby(observer, lobby_name);
+		if ( !PhotonNetwork.connectedAndReady ) yield break;
 
 		// An empty name lets a free numbered room be picked from the lobby list.
 		var join_room_name = string.IsNullOrEmpty( room_name ) ? FindRoomName(string.Empty) : room_name;
