@@ -221,7 +221,7 @@ public class CpUserMiniDetailPopup : CpApplicationPopupUIBase {
 			// The number image is chosen by position. For example, the first command slot (index
 			// 0) of a main job whose AvailableCommandCount() is 2 loads "tximg_bc_num4", from 0 +
 			// 1 + default_command_count (1) + 2.
-			command_icon_var[ index ].num_image_.sprite = scene.GetSpriteManager().GetSprite( string.Format("tximg_bc_num{0}",index+1+ default_command_count + follow_user_info.MainJobData.AvailableCommandCount())); 
+			command_icon_var[ index ].num_image_.sprite = scene.GetSpriteManager().GetSprite( string.Format("tximg_bc_num{0}",index+1+ default_command_count + (follow_user_info.MainJobData != null ? follow_user_info.MainJobData.AvailableCommandCount() : 0))); 
 		}
 
 		// passive_icon_var must hold at least as many entries as GetPassiveAbility, for the same
@@ -235,8 +235,8 @@ public class CpUserMiniDetailPopup : CpApplicationPopupUIBase {
 
 		component_.user_name_text_var.text		=  follow_user_info.UserName;
 		component_.user_rank_text_var.text		=  follow_user_info.UserRank + string.Empty;
-		// Only the job name checks MainJobData for null. The job icon path below and the command
-		// number calculation above still read MainJobData directly.
+		// A null MainJobData shows "-" here, leaves the job icon empty below and counts no job
+		// commands above.
 		if( follow_user_info.MainJobData != null ) 
 			component_.main_job_name_var.text		=  follow_user_info.MainJobData.JobData.JobName;
 		else 
@@ -255,11 +255,16 @@ public class CpUserMiniDetailPopup : CpApplicationPopupUIBase {
 		{
 			component_.sub_job_name_var.text = "-";
 		}
-		string job_icon_asset_name			= follow_user_info.MainJobData.JobData.ThumbPath;
+		if( follow_user_info.MainJobData == null )
+			component_.job_icon_var.sprite = null;
+		else
+		{
+			string job_icon_asset_name			= follow_user_info.MainJobData.JobData.ThumbPath;
 
-		LoadSprite( job_icon_asset_name, (sps) => {
-				if( null != sps && sps.Length > 0 )	component_.job_icon_var.sprite = sps[0]; else component_.job_icon_var.sprite = null;
-		});
+			LoadSprite( job_icon_asset_name, (sps) => {
+					if( null != sps && sps.Length > 0 )	component_.job_icon_var.sprite = sps[0]; else component_.job_icon_var.sprite = null;
+			});
+		}
 
 		// A party group id of 0 means the player has no party. In that case the join button is
 		// hidden and the party name is cleared.
