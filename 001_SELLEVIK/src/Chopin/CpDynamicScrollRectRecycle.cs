@@ -36,7 +36,8 @@ namespace SELLEVIK.Chopin
 		public ScrollRect ScrollRect {
 			get {
 				if (scroll_rect_ == null) {
-					scroll_rect_ = gameObject.GetComponent<ScrollRect> () ?? gameObject.AddComponent<ScrollRect> ();
+					scroll_rect_ = gameObject.GetComponent<ScrollRect> ();
+					if (scroll_rect_ == null) scroll_rect_ = gameObject.AddComponent<ScrollRect> ();
 				}
 				return scroll_rect_;
 			}
@@ -131,7 +132,9 @@ namespace SELLEVIK.Chopin
 
 		void Awake() 
 		{			
-			(gameObject.GetComponent<Image>() ?? gameObject.AddComponent<Image>()).color = new Color( 0, 0, 0, 0 );
+			Image image = gameObject.GetComponent<Image>();
+			if( image == null ) image = gameObject.AddComponent<Image>();
+			image.color = new Color( 0, 0, 0, 0 );
 			if( gameObject.GetComponent<RectMask2D>() == null ) gameObject.AddComponent<RectMask2D> ();
 			scroll_trans_ = GetComponent<RectTransform> ();
 
