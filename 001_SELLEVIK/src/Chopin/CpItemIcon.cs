@@ -612,7 +612,10 @@ namespace SELLEVIK.Chopin
                 // 長押し.
                 // 長押しがセットされていなければセット.
                 if (this.long_tap_handler_ == null)
-                    this.long_tap_handler_ = this.gameObject.GetComponent<LongPressHandler>() ?? this.gameObject.AddComponent<LongPressHandler>();
+                {
+                    this.long_tap_handler_ = this.gameObject.GetComponent<LongPressHandler>();
+                    if (this.long_tap_handler_ == null) this.long_tap_handler_ = this.gameObject.AddComponent<LongPressHandler>();
+                }
 
                 // The long-press threshold is 0.5. Setting up again replaces the handler's
                 // callback, and the tap subscription is left as it is.
