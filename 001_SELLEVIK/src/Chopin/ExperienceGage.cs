@@ -109,7 +109,8 @@ namespace SELLEVIK.Chopin
 			new_go.transform.SetParent(parent.transform, false);
 
 			// クラスへ格納
-			var result = new_go.GetComponent<ExperienceGage>() ?? new_go.AddComponent<ExperienceGage>();
+			var result = new_go.GetComponent<ExperienceGage>();
+			if (result == null) result = new_go.AddComponent<ExperienceGage>();
 			if (sibling_index < 0)
 			{
 				// A negative sibling index means the gauge is placed last, that is, drawn on top
