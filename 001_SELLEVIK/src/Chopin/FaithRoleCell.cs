@@ -39,7 +39,8 @@ namespace SELLEVIK.Chopin
             GameObject obj = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>(kPrefabPath));
             obj.transform.SetParent(parent.transform, false);
             // The prefab may lack the component, in which case one is added.
-            FaithRoleCell cell = obj.GetComponent<FaithRoleCell>() ?? obj.AddComponent<FaithRoleCell>();
+            FaithRoleCell cell = obj.GetComponent<FaithRoleCell>();
+            if (cell == null) cell = obj.AddComponent<FaithRoleCell>();
 
             // A negative sibling_index (the default) appends the cell at the end.
             if (sibling_index < 0)
