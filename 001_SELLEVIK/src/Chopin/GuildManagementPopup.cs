@@ -447,7 +447,8 @@ namespace SELLEVIK.Chopin
 
 					// Cells are reused, so an existing LongPressHandler is reused rather than
 					// adding a second one each time the cell is shown.
-					long_press_handler = cell.gameObject.GetComponent<LongPressHandler>() ?? cell.gameObject.AddComponent<LongPressHandler>();
+					long_press_handler = cell.gameObject.GetComponent<LongPressHandler>();
+					if (long_press_handler == null) long_press_handler = cell.gameObject.AddComponent<LongPressHandler>();
 
 					long_press_handler.SetUp( (target) =>
 											  {
