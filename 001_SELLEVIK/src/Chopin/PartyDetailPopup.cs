@@ -170,7 +170,8 @@ namespace SELLEVIK.Chopin {
 				CpApplicationUIBase.LongPressHandler handler = null;
 
 				// すでに存在していたらそれを使う
-				handler = go.GetComponent<CpApplicationUIBase.LongPressHandler>() ?? go.AddComponent<CpApplicationUIBase.LongPressHandler>();
+				handler = go.GetComponent<CpApplicationUIBase.LongPressHandler>();
+				if (handler == null) handler = go.AddComponent<CpApplicationUIBase.LongPressHandler>();
 				handler.SetUp( (GameObject target) => {
 					go.GetComponent<PartyMemberListCell>().LongTab();
 				}, 0.5f );
