@@ -157,7 +157,8 @@ namespace SELLEVIK.Chopin
 
 			// The prefab may or may not carry the component; either way exactly one instance is
 			// returned.
-			RaidListCell cell = go.GetComponent<RaidListCell>() ?? go.AddComponent<RaidListCell>();
+			RaidListCell cell = go.GetComponent<RaidListCell>();
+			if (cell == null) cell = go.AddComponent<RaidListCell>();
 
             // A negative index means "append at the end"; zero or more places the cell at that
             // position.
