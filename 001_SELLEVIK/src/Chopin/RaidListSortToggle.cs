@@ -54,7 +54,8 @@ namespace SELLEVIK.Chopin
             GameObject go = Instantiate(Resources.Load<GameObject>(kPrefabPath));
             go.transform.SetParent(parent.transform, false);
 
-			RaidListSortToggle toggle = go.GetComponent<RaidListSortToggle>() ?? go.AddComponent<RaidListSortToggle>();
+			RaidListSortToggle toggle = go.GetComponent<RaidListSortToggle>();
+			if (toggle == null) toggle = go.AddComponent<RaidListSortToggle>();
 
             // A negative index appends; zero or more sets that position.
             if (sibling_index < 0)
