@@ -36,7 +36,8 @@ namespace SELLEVIK.Chopin
 			gb.transform.SetParent( parent.transform, false );
 
 			// Reuses the component if the prefab already has one, so a second is never added.
-			var sort_and_filter = gb.GetComponent<SortAndFilterFaithTypeToggle>() ?? gb.AddComponent<SortAndFilterFaithTypeToggle>();
+			var sort_and_filter = gb.GetComponent<SortAndFilterFaithTypeToggle>();
+			if (sort_and_filter == null) sort_and_filter = gb.AddComponent<SortAndFilterFaithTypeToggle>();
 			if( sibling_index < 0 ) sort_and_filter.transform.SetAsLastSibling();
 			else sort_and_filter.transform.SetSiblingIndex( sibling_index );
 
