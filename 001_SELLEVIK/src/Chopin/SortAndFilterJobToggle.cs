@@ -33,7 +33,8 @@ namespace SELLEVIK.Chopin
 			var gb = Instantiate( Resources.Load<GameObject>( kPrefabPath ) ) as GameObject;
 			gb.transform.SetParent( parent.transform, false );
 
-			var sort_and_filter = gb.GetComponent<SortAndFilterJobToggle>() ?? gb.AddComponent<SortAndFilterJobToggle>();
+			var sort_and_filter = gb.GetComponent<SortAndFilterJobToggle>();
+			if (sort_and_filter == null) sort_and_filter = gb.AddComponent<SortAndFilterJobToggle>();
 			if( sibling_index < 0 ) sort_and_filter.transform.SetAsLastSibling();
 			else sort_and_filter.transform.SetSiblingIndex( sibling_index );
 
