@@ -107,5 +107,21 @@ namespace Chopin.Tests
                 CpLuaFileUtility.RemoveLoader(loader);
             }
         }
+
+        [Fact]
+        public void NegativeLongAndNumberKeyedTableCrossBetweenCSharpAndLua()
+        {
+            CpLuaSandbox sandbox = NewSandbox();
+            sandbox["offset"] = -5L;
+            object[] rets = new object[2];
+
+            bool ok = sandbox.DoString("return offset + 1, { [10] = 'ten', [20] = 'twenty' }", rets);
+
+            Assert.True(ok, sandbox.LastErrorMessage);
+            Assert.Equal(-4.0, rets[0]);
+            CpLuaTable table = Assert.IsType<CpLuaTable>(rets[1]);
+            Assert.Equal("ten", table["10"]);
+            Assert.Equal("twenty", table["20"]);
+        }
     }
 }
