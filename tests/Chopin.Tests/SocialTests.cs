@@ -603,5 +603,25 @@ namespace Chopin.Tests
                 StopGame();
             }
         }
+
+        // The guild search terms popup opened on earlier terms hands those terms on when search is
+        // pressed without touching a toggle.
+        [Fact]
+        public void GuildSearchTermsKeepTheTermsTheyWereOpenedWith()
+        {
+            var popup = new UnityEngine.GameObject("terms").AddComponent<SearchGuildTermsPopup>();
+            new UnityEngine.GameObject("lsl_search_btn").AddComponent<UnityEngine.UI.InputField>().transform.SetParent(popup.transform, false);
+            foreach (string name in new[] { "join_type_0", "join_type_1", "join_type_2", "join_type_3", "mood_type_0", "mood_type_1", "mood_type_2", "mood_type_3" })
+                new UnityEngine.GameObject(name).AddComponent<UnityEngine.UI.Toggle>().transform.SetParent(popup.transform, false);
+            foreach (string name in new[] { "lsc_win_btn_yes", "lsc_win_btn_no" })
+                new UnityEngine.GameObject(name).AddComponent<UnityEngine.UI.Button>().transform.SetParent(popup.transform, false);
+            GuildScene.GuildInfo searched = null;
+
+            popup.Setup(null, new GuildScene.GuildInfo { name = "union", mood = (int)GuildScene.MoodType.HARD, join = (int)GuildScene.JoinType.OPEN }, terms => searched = terms);
+            ((UnityEngine.UI.Button)Field(Field(popup, "components_"), "lsc_win_btn_yes")).onClick.Invoke();
+
+            Assert.Equal(("union", (int)GuildScene.MoodType.HARD, (int)GuildScene.JoinType.OPEN), (searched.name, searched.mood, searched.join));
+            UnityEngine.Object.Destroy(popup.gameObject);
+        }
     }
 }
