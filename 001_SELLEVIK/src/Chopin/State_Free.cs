@@ -97,9 +97,8 @@ namespace SELLEVIK.Chopin
 
 
                 RaycastHit hit;
-                // NameToLayer returns a layer index, not a bit mask, and the name must match the
-                // project's layer exactly.
-                int mask = LayerMask.NameToLayer("Igonre Raycast");
+                // Every layer except "Ignore Raycast" is tested.
+                int mask = ~(1 << LayerMask.NameToLayer("Ignore Raycast"));
                 Ray ray = new Ray( thirdperspn_.transform.position, direction.normalized );
                 if (Physics.Raycast(ray, out hit, move_value.magnitude, mask))
                 {
