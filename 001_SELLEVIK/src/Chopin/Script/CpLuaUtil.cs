@@ -1076,7 +1076,9 @@ namespace SELLEVIK.Chopin.Script
 			{
 				CpLuaTableInfo info = new CpLuaTableInfo();
 				info.Index = 0;
-				info.Name = lua_state.ToString( -2 );
+				lua_state.PushValue( -2 );
+				info.Name = lua_state.ToString( -1 );
+				lua_state.Pop( 1 );
 				info.Type = lua_state.Type( -1 );
 				info.Value = CpLuaStackControl.ToValue( lua_state, -1, true );
 				list.Add( info );
