@@ -14,6 +14,7 @@ namespace SELLEVIK.Chopin
 
 			private bool is_audio_loaded_;
 			private System.Collections.Generic.Queue<string> load_audio_queue_;
+			private System.Collections.IEnumerator audio_loaded_routine_;
 
 			public override void Enter()
 			{
@@ -37,12 +38,13 @@ namespace SELLEVIK.Chopin
 				}
 
 				// The coroutine waits for the loaded flag, which is set once the queue runs out.
-				fsm_.StartCoroutineCall(AudioLoaedCoroutine());
+				audio_loaded_routine_ = AudioLoaedCoroutine();
+				fsm_.StartCoroutineCall(audio_loaded_routine_);
 			}
 
 			public override void Exit()
 			{
-				fsm_.StopCoroutineCall(AudioLoaedCoroutine());
+				fsm_.StopCoroutineCall(audio_loaded_routine_);
 			}
 
 			private void AddAudio(string key, bool is_bgm)
