@@ -40,6 +40,7 @@ namespace SELLEVIK.Chopin
 			{
 				// When not ready the callback gets null right away, the resolver is not added, and
 				// no timer starts.
+				callback_ = null;
 				callback( null );
 			}
 		}
