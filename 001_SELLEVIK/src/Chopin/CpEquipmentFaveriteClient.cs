@@ -44,6 +44,7 @@ namespace SELLEVIK.Chopin
 			}
 			else
 			{
+				callback_ = null;
 				callback( null );
 			}
 		}
