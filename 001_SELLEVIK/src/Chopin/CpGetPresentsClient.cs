@@ -39,6 +39,7 @@ namespace SELLEVIK.Chopin
 			}
 			else
 			{
+				callback_ = null;
 				callback(null);
 				return;
 			}
