@@ -34,6 +34,7 @@ namespace SELLEVIK.Chopin
 			}
 			else
 			{
+				callback_ = null;
 				callback(null);
 				return;
 			}
