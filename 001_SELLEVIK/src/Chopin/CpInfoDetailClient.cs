@@ -37,6 +37,7 @@ namespace SELLEVIK.Chopin
 			}
 			else
 			{
+				callback_ = null;
 				callback(null);
 				return;
 			}
