@@ -35,6 +35,7 @@ namespace SELLEVIK.Chopin
 			}
 			else
 			{
+				callback_ = null;
 				callback(null);
 				return;
 			}
