@@ -36,6 +36,7 @@ namespace SELLEVIK.Chopin
 			}
 			else
 			{
+				callback_ = null;
 				callback(null);
 				return;
 			}
