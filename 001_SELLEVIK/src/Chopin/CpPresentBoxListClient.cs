@@ -37,6 +37,7 @@ namespace SELLEVIK.Chopin
 				VenusClient.AddResolver(this);
 				VenusClient.Request<PresentBoxListResponse>(command_id_, request_obj_, null);
 			}else{
+				callback_ = null;
 				callback(null);
 				return;
 			}
