@@ -40,6 +40,7 @@ namespace SELLEVIK.Chopin
 				VenusClient.AddResolver(this);
 				VenusClient.Request<SendedInviteResponse>(command_id_, request_obj_, null);
 			}else{
+				callback_ = null;
 				callback(null);
 				return;
 			}
