@@ -856,6 +856,7 @@ public class CpAddJoinedUsersClient : CpClientBase, ICpWebApiResponseResolver
             VenusClient.Request<AddJoinedUsersResponse>(command_id_, request_obj_);
         }
         else {
+            callback_ = null;
             callback(null);
             return;
         }
@@ -988,6 +989,7 @@ public class CpCampaignCodeClient : CpClientBase, ICpWebApiResponseResolver
             VenusClient.Request<CampaignCodeResponse>(command_id_, request_obj_);
         }
         else {
+            callback_ = null;
             callback(null);
             return;
         }
