@@ -150,6 +150,33 @@ namespace Chopin.Tests
             }
         }
 
+        // A guide the user has already seen, asked for with no closed callback (as the S-rare exchange asks for
+        // "TUTORIAL_EQUIPMENT_EXCHANGE"): nothing to call back and no guide pushed.
+        [Fact]
+        public void TutorialPopupAlreadySeenWithoutClosedCallbackShowsNothing()
+        {
+            GameStart.Start();
+            try
+            {
+                EngineHost.RunFrames(5);
+                var main = Object.FindObjectOfType<CpGameMain>();
+                var flags = ScriptableObject.CreateInstance<EventFlagTable>();
+                flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 1, search_key_ = "TUTORIAL_EQUIPMENT_EXCHANGE" });
+                MasterDataPeer.GetMasterData().EventFlagTable = flags;
+                CpGameEventFlagAccessor.SetFlag("TUTORIAL_EQUIPMENT_EXCHANGE", true);
+
+                var show = typeof(CpSceneBaseFsm).GetMethod("ShowTutorialPopupAndSaveFlag", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                show.Invoke(main.TopScene, new object[] { "TUTORIAL_EQUIPMENT_EXCHANGE", null, false, null });
+                EngineHost.RunFrames(3);
+
+                Assert.Null(Object.FindObjectOfType<CpTutorialPopupSceneFsm>());
+            }
+            finally
+            {
+                GameStart.GameServer.Dispose();
+            }
+        }
+
         // ---- save data ----
 
         [Fact]
