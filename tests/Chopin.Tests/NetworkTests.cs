@@ -238,6 +238,47 @@ namespace Chopin.Tests
             while (!done() && clock.ElapsedMilliseconds < 5000) UnityEngine.EngineHost.Frame();
         }
 
+        static string Zip(string dir, string name, string entry, byte[] content)
+        {
+            string path = Path.Combine(dir, name);
+            using (var zip = System.IO.Compression.ZipFile.Open(path, System.IO.Compression.ZipArchiveMode.Create))
+            using (var stream = zip.CreateEntry(entry).Open())
+            {
+                stream.Write(content, 0, content.Length);
+            }
+            return path;
+        }
+
+        // An archive whose file sits in a folder it holds no entry for ends in the error callback, and the
+        // archive queued after it is still unpacked.
+        [Fact]
+        public void DecompresserReportsAnArchiveItCannotUnpackAndGoesOnWithTheNext()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                var decompresser = new UnityEngine.GameObject("decompresser").AddComponent<CpThreadedDecompresser>();
+                decompresser.Initialize(null, dir, false);
+                var results = new List<(List<string> files, CpThreadedDecompresser.CpErrorType error)>();
+                decompresser.StartDecompress(Zip(dir, "a.zip", "sub/a.bin", new byte[] { 1, 2 }), p => { }, (files, error, message) => results.Add((files, error)));
+                decompresser.StartDecompress(Zip(dir, "b.zip", "b.bin", new byte[] { 3, 4, 5 }), p => { }, (files, error, message) => results.Add((files, error)));
+
+                RunFramesUntil(() => results.Count == 2);
+
+                Assert.Equal(2, results.Count);
+                Assert.Null(results[0].files);
+                Assert.Equal(CpThreadedDecompresser.CpErrorType.Error, results[0].error);
+                Assert.Equal(CpThreadedDecompresser.CpErrorType.None, results[1].error);
+                Assert.Equal(new[] { dir + "/b.bin" }, results[1].files);
+                Assert.Equal(new byte[] { 3, 4, 5 }, File.ReadAllBytes(dir + "/b.bin"));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
         // The field's connect (PhotonRxStream) creates the map's first room when there is none to
         // join; another player's event then reaches the field's event handler.
         [Fact]
