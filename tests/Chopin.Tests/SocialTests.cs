@@ -137,6 +137,35 @@ namespace Chopin.Tests
             }
         }
 
+        sealed class UserInfoListener : ICpSimpleUserInfoListener
+        {
+            public readonly List<long> Received = new List<long>();
+            public int Failed;
+            public void OnSuccessedReceiveSimpleUserInfo(FollowerInfo info) { Received.Add(info.UserId); }
+            public void OnFailedReceiveSimpleUserInfo() { Failed++; }
+        }
+
+        // Users: while one queued user keeps failing (the server knows no such user), the other queued
+        // users are still asked for and served.
+        [Fact]
+        public void SimpleUserInfoServesTheOtherQueuedUsersWhileOneKeepsFailing()
+        {
+            NewUser();
+            using (var api = new GameApi())
+            {
+                api.Connect();
+                api.On<UserDetailRequest, UserDetailResponse>(r => r.userIdList[0] == 5 ? new UserDetailResponse() : new UserDetailResponse { userList = { Detail(r.userIdList[0], "found", 0) } });
+                var fsm = new UnityEngine.GameObject("SimpleUserInfo").AddComponent<CpSimpleUserInfoFsm>();
+                var listener = new UserInfoListener();
+                fsm.Request(5, listener, null);
+                fsm.Request(7, listener, null);
+
+                Pump(() => listener.Received.Contains(7));
+                Assert.True(listener.Failed > 0);
+                Assert.DoesNotContain(5L, listener.Received);
+            }
+        }
+
         // Users: the black list takes each user once and no more than its limit.
         [Fact]
         public void BlackListTakesEachUserOnceUpToItsLimit()
