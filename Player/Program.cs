@@ -228,6 +228,9 @@ namespace Chopin.Player
             for (int i = 0; i < frames; i++)
             {
                 EngineHost.Frame();
+                // A frame takes real time too (here at least a millisecond), so a timeout counted in game
+                // time (the loader's 10 s are 300 frames) leaves the servers on this machine time to answer.
+                System.Threading.Thread.Sleep(1);
                 var facilitator = UnityEngine.Object.FindObjectOfType<ICpGameFacilitator>();
                 string dump = facilitator == null ? "no game main" : facilitator.DumpSceneStack;
                 if (dump != last)
