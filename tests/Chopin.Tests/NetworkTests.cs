@@ -382,6 +382,30 @@ namespace Chopin.Tests
             }
         }
 
+        // Error code 200 (the Venus TCP connection error) enters the time-out state, which opens its
+        // error popup at once.
+        [Fact]
+        public void AnErrorAnswerWithCode200OpensTheTimeOutErrorPopup()
+        {
+            Chopin.Player.GameStart.Start();
+            var server = Chopin.Player.GameStart.GameServer;
+            try
+            {
+                var handler = UnityEngine.Object.FindObjectOfType<CpWebApiHandler>();
+                RunFramesUntil(() => handler.VenusClient.IsReady);
+                server.Handler = (id, param) => new Dictionary<string, object> { { "errorCode", 200 } };
+                new CpInfoDetailClient().DoRequest(7, 0, r => { });
+                Func<CpCommonPopS1Btn> popup = () => Array.Find(UnityEngine.Object.FindObjectsOfType<CpCommonPopS1Btn>(), p => p.name.StartsWith("ErrorPopup_200"));
+                RunFramesUntil(() => popup() != null && popup().IsOpened);
+                Assert.True(popup() != null && popup().IsOpened);
+                Assert.Equal(CpWebApiErrorFsm.ERROR_TYPE.TCP_RECONNECT, UnityEngine.Object.FindObjectOfType<CpWebApiErrorFsm>().ErrorType);
+            }
+            finally
+            {
+                server.Dispose();
+            }
+        }
+
         // The game main saves its local data to ldata.bin with CpInazumaMsgPack and a later start loads
         // an equal one; a file it cannot unpack is not loaded and the game starts from fresh local data.
         [Fact]
