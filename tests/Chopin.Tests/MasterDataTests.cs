@@ -86,6 +86,18 @@ namespace Chopin.Tests
         }
 
         [Fact]
+        public void EquipmentKindLookupOfAnAbsentOrDeletedIdGivesNoRow()
+        {
+            master_data_.EquipmentKindTable = ScriptableObject.CreateInstance<EquipmentKindTable>();
+            master_data_.EquipmentKindTable.AddData(new EquipmentKindTable.EquipmentKindData { equipment_kind_id_ = 3, equipment_kind_job_ = 2 });
+            master_data_.EquipmentKindTable.AddData(new EquipmentKindTable.EquipmentKindData { equipment_kind_id_ = 4, equipment_kind_job_ = 2, delete_flg_ = 1 });
+
+            Assert.Equal(2, EquipmentKindTablePeer.GetByPk(3).EquipmentKindJob);
+            Assert.Null(EquipmentKindTablePeer.GetByPk(4));
+            Assert.Null(EquipmentKindTablePeer.GetByPk(99));
+        }
+
+        [Fact]
         public void TextTableInJaJpGivesTheRowTextOfAKey()
         {
             var table = (TextJaJpTable)CpInazumaMsgPack.Unpack(Pack(new object[] { 10001, "通信エラー" }, new object[] { 20000, "{0}を入手" }), typeof(TextJaJpTable));
