@@ -50,6 +50,25 @@ namespace Chopin.Tests
             Assert.Empty(container.ModelList);
         }
 
+        // A pager set up again for fewer pages keeps one dot a page, centred on x = 0.
+        [Fact]
+        public void TogglePagerSetUpAgainShowsOneDotAPage()
+        {
+            var dot = new GameObject("Dot");
+            dot.AddComponent<Toggle>();
+            var pager = new GameObject("Pager").AddComponent<CpTogglePager>();
+            SerializedField(pager, "toggle_prefab_", dot);
+
+            pager.Setup(4);
+            pager.Setup(3);
+            EngineHost.Frame();
+
+            Assert.Equal(3, pager.transform.childCount);
+            var xs = new List<float>();
+            foreach (Transform child in pager.transform) xs.Add(((RectTransform)child).anchoredPosition.x);
+            Assert.Equal(new[] { -30f, 0f, 30f }, xs);
+        }
+
         [Fact]
         public void LoadingOverlayShowsOverTheScreensWithItsTextAndHidesBackToLoading()
         {
