@@ -119,7 +119,10 @@ namespace SELLEVIK.Chopin
 
 				AddAudio(CpSoundEnum.kSeCompStamp, false);
 
-                LoadNextQueue();
+                if (!LoadNextQueue())
+                {
+                    Next();
+                }
             }
 
             void AddAudio(string key, bool is_bgm)
@@ -167,8 +170,7 @@ namespace SELLEVIK.Chopin
             /// </summary>
             bool LoadNextQueue()
             {
-                // If nothing was queued, Enter calls this, gets false and no load starts, so no
-                // listener callback ever fires to reach Next.
+                // If nothing was queued, Enter gets false here and calls Next itself.
                 if(load_audio_queue_.Count == 0)
                 {
                     return  false;
