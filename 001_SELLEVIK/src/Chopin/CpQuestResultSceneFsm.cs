@@ -1418,7 +1418,9 @@ namespace SELLEVIK.Chopin {
 				AddAudio(CpSoundEnum.kSeFieldRankUp, false);
 				AddAudio(CpSoundEnum.kSeFieldJobRelease, false);
 				AddAudio(CpSoundEnum.kSe_TreasureOpenId, false); //SE 宝箱
-				LoadNextQueue();
+				if(LoadNextQueue() == false) {
+					audio_load_complete_ = true;
+				}
 
 				// If the quest was not cleared, no UI is built and the state skips ahead. It sends
 				// Skip before any audio load completes.
