@@ -111,7 +111,10 @@ namespace SELLEVIK.Chopin
                     // The tutorial has no win-condition enemies and starts its audio queue
                     // directly, without waiting for a server response.
                     fsm_.FieldManager.FieldEnemyManager.VictoryConditionsEnemyData = new Dictionary<int, int>();
-                    LoadNextQueue();
+                    if (!LoadNextQueue())
+                    {
+                        audio_load_complete_ = true;
+                    }
                 }
             }
 
@@ -505,7 +508,10 @@ namespace SELLEVIK.Chopin
 
                 // The audio queue starts only after the path search returns, so online play waits
                 // on the init response before audio loading begins.
-                LoadNextQueue();
+                if (!LoadNextQueue())
+                {
+                    audio_load_complete_ = true;
+                }
             }
 
 
