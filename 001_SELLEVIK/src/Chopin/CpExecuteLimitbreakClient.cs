@@ -38,6 +38,7 @@ namespace SELLEVIK.Chopin
 			else
 			{
 				// Not ready: the caller gets null at once and nothing is registered or sent.
+				this.callback_ = null;
 				callback(null);
 			}
 		}
