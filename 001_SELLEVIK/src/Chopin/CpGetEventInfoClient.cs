@@ -37,6 +37,7 @@ namespace SELLEVIK.Chopin
 			else
 			{
 				// Not ready: null is given at once with no timer and no resolver.
+				this.callback_ = null;
 				callback(null);
 			}
 		}
