@@ -38,6 +38,7 @@ namespace SELLEVIK.Chopin
 			else
 			{
 				// Not ready: null is returned at once.
+				this.callback_ = null;
 				callback(null);
 			}
 		}
