@@ -37,6 +37,7 @@ namespace SELLEVIK.Chopin
 			else
 			{
 				// Not ready: null is returned synchronously.
+				this.callback_ = null;
 				callback(null);
 			}
 		}
