@@ -54,6 +54,7 @@ namespace SELLEVIK.Chopin
 		else
 		{
 			// Not ready: null is returned at once without a timeout or a resolver.
+			this.callback_ = null;
 			callback(null);
 		}
 		}
