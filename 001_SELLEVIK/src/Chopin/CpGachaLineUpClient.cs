@@ -37,6 +37,7 @@ namespace SELLEVIK.Chopin
 			else
 			{
 				// Not ready: the caller gets null synchronously.
+				this.callback_ = null;
 				callback(null);
 			}
 		}
