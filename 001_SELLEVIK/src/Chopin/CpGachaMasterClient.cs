@@ -35,6 +35,7 @@ namespace SELLEVIK.Chopin
 			else
 			{
 				// Not ready: null is returned at once and no resolver is added.
+				this.callback_ = null;
 				callback(null);
 			}
 		}
