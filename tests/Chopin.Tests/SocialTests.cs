@@ -633,6 +633,59 @@ namespace Chopin.Tests
             }
         }
 
+        // Guild: the leader taps a member in the management, then the list reuses that member's row
+        // for another member; the kick button no longer acts, so the other member is not kicked.
+        [Fact]
+        public void GuildMemberRowReusedForAnotherMemberIsNoLongerSelected()
+        {
+            try
+            {
+                var main = StartGame();
+                var api = Chopin.Player.GameStart.GameApi;
+                MasterDataPeer.GetMasterData().GroupJoinTypeTable = UnityEngine.ScriptableObject.CreateInstance<GroupJoinTypeTable>();
+                MasterDataPeer.GetMasterData().GuildMoodTypeTable = UnityEngine.ScriptableObject.CreateInstance<GuildMoodTypeTable>();
+                main.UserInfo.UserId = 5;
+                main.UserInfo.Guild = new CpGroupInfo { user_group_id = 77, authority_level = 2 };
+                api.On<GroupDetailRequest, GroupDetailResponse>(r => new GroupDetailResponse { user_group_id = 77, name = "Knights", own_authority_level = 2,
+                    member_list = { new GroupMember { user_id = 5, user_name = "me", authority_level = 2 }, new GroupMember { user_id = 12, user_name = "rin" }, new GroupMember { user_id = 13, user_name = "ken" } } });
+                api.On<GroupMembersListRequest, GroupMembersListResponse>(r => new GroupMembersListResponse { user_group_id = 77, max_member_cnt = 30 });
+                main.StartScene("GuildDetail", new GuildDetailScene.SceneStartParameter { guild_id = 77, group_type = 1 });
+                GuildDetailScene scene = null;
+                Pump(() => (scene = main.TopScene as GuildDetailScene) != null && scene.GuildDetail != null && scene.GuildDetail.IsOpened);
+                Part<UnityEngine.UI.Button>(scene.GuildDetail, "lsdp_memberconf_btn").onClick.Invoke();
+                Pump(() => scene.GuildManagement != null && Field(scene.GuildManagement, "scroll_list_") != null);
+                var popup = scene.GuildManagement;
+                var list = (CpDynamicScrollRectRecycle)Field(popup, "scroll_list_");
+                // the list gets rows of a member summary with its three guild rank icons, and the
+                // popup's events are recorded
+                var row_prefab = UnityEngine.Resources.Load<UnityEngine.GameObject>("UI/Common/PlayerSummary");
+                foreach (var icon in new[] { "leader", "sub", "member" }) row_prefab.transform.Find("guild_icon_var/" + icon);
+                typeof(CpDynamicScrollRectRecycle).GetField("cell_prefab_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(list, row_prefab);
+                popup.RedrawList();
+                var kicked = new List<long>();
+                typeof(GuildManagementPopup).GetField("EventCallback", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(popup,
+                    (Action<GuildManagementPopup.EventId, PlayerSummary, long>)((id, sum, value) => { if (id == GuildManagementPopup.EventId.Kick_Player) kicked.Add(sum.info_.UserId); }));
+
+                // rin's row is tapped, which enables the kick button
+                PlayerSummary row = null;
+                list.TraverseCells(c => { var s = c.GetComponent<PlayerSummary>(); if (s.info_ != null && s.info_.UserId == 12) row = s; });
+                row.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                var kick = (UnityEngine.UI.Button)Field(Field(popup, "member_components_"), "lsmcp_action_btn_3");
+                Assert.True(kick.interactable);
+
+                // the row is reused for ken, then the kick button is pressed
+                row.GetComponent<CpScrollRectRecycleCellBase>().DataIndex = 2;
+                list.RepaintAllCell();
+                Assert.Equal(13, row.info_.UserId);
+                kick.onClick.Invoke();
+                Assert.Empty(kicked);
+            }
+            finally
+            {
+                StopGame();
+            }
+        }
+
         // The guild search terms popup opened on earlier terms hands those terms on when search is
         // pressed without touching a toggle.
         [Fact]
