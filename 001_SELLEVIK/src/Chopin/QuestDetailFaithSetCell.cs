@@ -85,7 +85,8 @@ public class QuestDetailFaithSetCell : MonoBehaviour {
 
         // Adds the component if the prefab lacks it, so Create never returns null for a loaded
         // prefab.
-        var component = go.GetComponent<QuestDetailFaithSetCell> () ?? go.AddComponent<QuestDetailFaithSetCell> ();
+        var component = go.GetComponent<QuestDetailFaithSetCell> ();
+        if (component == null) component = go.AddComponent<QuestDetailFaithSetCell> ();
 
         // A negative index, the default, places the cell after all its siblings.
         if (sibling_index >= 0) {
