@@ -34,7 +34,8 @@ public class FaithDetailAbilityCell : MonoBehaviour
 		go.transform.SetParent (parent.transform, false);
 
 		// Adds the component when the prefab lacks it, so callers always get a cell.
-		FaithDetailAbilityCell cell = go.GetComponent<FaithDetailAbilityCell> () ?? go.AddComponent<FaithDetailAbilityCell> ();
+		FaithDetailAbilityCell cell = go.GetComponent<FaithDetailAbilityCell> ();
+		if (cell == null) cell = go.AddComponent<FaithDetailAbilityCell> ();
 		// A negative sibling_index appends the cell at the end of the parent.
 		if (sibling_index < 0) {
 			cell.transform.SetAsLastSibling ();
