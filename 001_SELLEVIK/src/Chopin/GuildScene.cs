@@ -517,8 +517,15 @@ namespace SELLEVIK.Chopin
 
 
                             // The state changes only on a successful response; on failure the
-                            // loading overlay is hidden and the scene stays in this state.
+                            // server message is shown and OK sends the request again.
                             MoveState();
+                        }
+                        else
+                        {
+                            scene_.ShowCommonPopS1Btn(response.detail, () =>
+                            {
+                                ReqeustGuildInfo();
+                            }, "ＯＫ");
                         }
                     }
                 , true);
