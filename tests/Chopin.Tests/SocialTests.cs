@@ -585,6 +585,23 @@ namespace Chopin.Tests
             }
         }
 
+        // The leader (user 5) of guild 77 at the detail of the own guild, whose members are the leader and the given ones.
+        static GuildDetailScene OpenOwnGuildManagement(params GroupMember[] members)
+        {
+            var main = StartGame();
+            MasterDataPeer.GetMasterData().GroupJoinTypeTable = UnityEngine.ScriptableObject.CreateInstance<GroupJoinTypeTable>();
+            MasterDataPeer.GetMasterData().GuildMoodTypeTable = UnityEngine.ScriptableObject.CreateInstance<GuildMoodTypeTable>();
+            main.UserInfo.UserId = 5;
+            main.UserInfo.Guild = new CpGroupInfo { user_group_id = 77, authority_level = 2 };
+            var detail = new GroupDetailResponse { user_group_id = 77, name = "Knights", own_authority_level = 2, member_list = { new GroupMember { user_id = 5, user_name = "me", authority_level = 2 } } };
+            detail.member_list.AddRange(members);
+            Chopin.Player.GameStart.GameApi.On<GroupDetailRequest, GroupDetailResponse>(r => detail);
+            main.StartScene("GuildDetail", new GuildDetailScene.SceneStartParameter { guild_id = 77, group_type = 1 });
+            GuildDetailScene scene = null;
+            Pump(() => (scene = main.TopScene as GuildDetailScene) != null && scene.GuildDetail != null && scene.GuildDetail.IsOpened);
+            return scene;
+        }
+
         // Guild: the leader opens the members' management from the detail of the own guild; the
         // popup lists the members of the guild's detail and the applicants of the member list
         // answer, and approving an applicant sends the applicant's id and moves it to the members.
@@ -593,20 +610,11 @@ namespace Chopin.Tests
         {
             try
             {
-                var main = StartGame();
+                var scene = OpenOwnGuildManagement(new GroupMember { user_id = 12, user_name = "rin" });
                 var api = Chopin.Player.GameStart.GameApi;
-                MasterDataPeer.GetMasterData().GroupJoinTypeTable = UnityEngine.ScriptableObject.CreateInstance<GroupJoinTypeTable>();
-                MasterDataPeer.GetMasterData().GuildMoodTypeTable = UnityEngine.ScriptableObject.CreateInstance<GuildMoodTypeTable>();
-                main.UserInfo.UserId = 5;
-                main.UserInfo.Guild = new CpGroupInfo { user_group_id = 77, authority_level = 2 };
-                api.On<GroupDetailRequest, GroupDetailResponse>(r => new GroupDetailResponse { user_group_id = 77, name = "Knights", own_authority_level = 2,
-                    member_list = { new GroupMember { user_id = 5, user_name = "me", authority_level = 2 }, new GroupMember { user_id = 12, user_name = "rin" } } });
                 api.On<GroupMembersListRequest, GroupMembersListResponse>(r => new GroupMembersListResponse { user_group_id = 77, max_member_cnt = 30,
                     approval_list = { new GroupApplicant { user_id = 21, user_name = "newbie" } } });
                 api.On<GroupJoinAllowRequest, GroupJoinAllowResponse>(r => new GroupJoinAllowResponse());
-                main.StartScene("GuildDetail", new GuildDetailScene.SceneStartParameter { guild_id = 77, group_type = 1 });
-                GuildDetailScene scene = null;
-                Pump(() => (scene = main.TopScene as GuildDetailScene) != null && scene.GuildDetail != null && scene.GuildDetail.IsOpened);
                 Part<UnityEngine.UI.Button>(scene.GuildDetail, "lsdp_memberconf_btn").onClick.Invoke();
                 Pump(() => scene.GuildManagement != null && Field(scene.GuildManagement, "EventCallback") != null);
                 var popup = scene.GuildManagement;
@@ -640,18 +648,8 @@ namespace Chopin.Tests
         {
             try
             {
-                var main = StartGame();
-                var api = Chopin.Player.GameStart.GameApi;
-                MasterDataPeer.GetMasterData().GroupJoinTypeTable = UnityEngine.ScriptableObject.CreateInstance<GroupJoinTypeTable>();
-                MasterDataPeer.GetMasterData().GuildMoodTypeTable = UnityEngine.ScriptableObject.CreateInstance<GuildMoodTypeTable>();
-                main.UserInfo.UserId = 5;
-                main.UserInfo.Guild = new CpGroupInfo { user_group_id = 77, authority_level = 2 };
-                api.On<GroupDetailRequest, GroupDetailResponse>(r => new GroupDetailResponse { user_group_id = 77, name = "Knights", own_authority_level = 2,
-                    member_list = { new GroupMember { user_id = 5, user_name = "me", authority_level = 2 }, new GroupMember { user_id = 12, user_name = "rin" }, new GroupMember { user_id = 13, user_name = "ken" } } });
-                api.On<GroupMembersListRequest, GroupMembersListResponse>(r => new GroupMembersListResponse { user_group_id = 77, max_member_cnt = 30 });
-                main.StartScene("GuildDetail", new GuildDetailScene.SceneStartParameter { guild_id = 77, group_type = 1 });
-                GuildDetailScene scene = null;
-                Pump(() => (scene = main.TopScene as GuildDetailScene) != null && scene.GuildDetail != null && scene.GuildDetail.IsOpened);
+                var scene = OpenOwnGuildManagement(new GroupMember { user_id = 12, user_name = "rin" }, new GroupMember { user_id = 13, user_name = "ken" });
+                Chopin.Player.GameStart.GameApi.On<GroupMembersListRequest, GroupMembersListResponse>(r => new GroupMembersListResponse { user_group_id = 77, max_member_cnt = 30 });
                 Part<UnityEngine.UI.Button>(scene.GuildDetail, "lsdp_memberconf_btn").onClick.Invoke();
                 Pump(() => scene.GuildManagement != null && Field(scene.GuildManagement, "scroll_list_") != null);
                 var popup = scene.GuildManagement;
