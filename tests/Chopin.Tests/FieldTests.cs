@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Chopin.Player;
@@ -897,6 +898,29 @@ end
             PhotonServer.RaiseEvent(server_, code, CpPhotonServerRequest.ClassToPack(response), new RaiseEventOptions { TargetActors = new[] { PhotonNetwork.player.ID } });
         }
 
+        // The start with a new Photon server, the field's Lua (its ini and the given name and text pairs) and exceptions
+        // logged into errors, for the body; the log, the Lua and the game end after it.
+        static void InTheFieldStart(Action<CpGameMain, List<string>> body, params string[] more_lua)
+        {
+            PhotonServer.Reset();
+            var main = StartGame();
+            var errors = new List<string>();
+            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Exception) errors.Add(text + trace); };
+            Application.logMessageReceived += log;
+            var pack = LuaPack(new[] { "Field/ini", "local Ini = require 'CpFieldIni'\nfunction Initialize() return Ini.New() end" }.Concat(more_lua).ToArray());
+            CpLuaFileUtility.AddLoader(pack);
+            try
+            {
+                body(main, errors);
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+                CpLuaFileUtility.RemoveLoader(pack);
+                Stop();
+            }
+        }
+
         // 7. Field set-up, as a quest that the content finder starts reaches it (past the title, with what the download
         // would bring given as data): ConnectPhoton joins the dungeon map's room and starts the field, which loads its
         // map, sky and character, then sends its entry to the game's server on the room (dungeon, map, user, spawn
@@ -904,14 +928,7 @@ end
         [Fact]
         public void FieldFromTheContentFinderSendsItsEntryAndStartsOnceTheServerAnswers()
         {
-            PhotonServer.Reset();
-            var main = StartGame();
-            var errors = new List<string>();
-            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Exception) errors.Add(text); };
-            Application.logMessageReceived += log;
-            var pack = LuaPack("Field/ini", "local Ini = require 'CpFieldIni'\nfunction Initialize() return Ini.New() end");
-            CpLuaFileUtility.AddLoader(pack);
-            try
+            InTheFieldStart((main, errors) =>
             {
                 ToTheField(main, errors);
                 RunUntil(main, null, () => Sent(6).Count > 0, 600);
@@ -935,25 +952,14 @@ end
                 Assert.Same(field.CameraTarget.transform, field.ThirdpersonCamera.OriginObject);
                 Assert.Equal(player.transform.position, field.CameraTarget.transform.position);
                 Assert.Empty(errors);
-            }
-            finally
-            {
-                Application.logMessageReceived -= log;
-                CpLuaFileUtility.RemoveLoader(pack);
-                Stop();
-            }
+            });
         }
 
         // The content finder's room can't be joined: ConnectPhoton shows the error, and its OK returns to the caller.
         [Fact]
         public void FieldFromTheContentFinderReturnsAfterTheErrorWhenTheRoomCannotBeJoined()
         {
-            PhotonServer.Reset();
-            var main = StartGame();
-            var errors = new List<string>();
-            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Exception) errors.Add(text); };
-            Application.logMessageReceived += log;
-            try
+            InTheFieldStart((main, errors) =>
             {
                 PhotonServer.Rooms.Add((Room)Activator.CreateInstance(typeof(Room), BindingFlags.NonPublic | BindingFlags.Instance, null,
                     new object[] { "9402_1000", new RoomOptions { IsOpen = false, IsVisible = false }, "other" }, null));
@@ -965,12 +971,7 @@ end
                 RunUntil(main, null, () => !(main.TopScene is CpConnectPhotonSceneFsm), 300);
                 Assert.False(main.TopScene is CpConnectPhotonSceneFsm);
                 Assert.Empty(errors);
-            }
-            finally
-            {
-                Application.logMessageReceived -= log;
-                Stop();
-            }
+            });
         }
 
         // An encounter row whose party group has no parties, ahead of the map's symbol row: the field still places
@@ -978,14 +979,7 @@ end
         [Fact]
         public void FieldSkipsAnEncounterWithoutPartiesAndStillPlacesTheNextSymbol()
         {
-            PhotonServer.Reset();
-            var main = StartGame();
-            var errors = new List<string>();
-            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Exception) errors.Add(text); };
-            Application.logMessageReceived += log;
-            var pack = LuaPack("Field/ini", "local Ini = require 'CpFieldIni'\nfunction Initialize() return Ini.New() end");
-            CpLuaFileUtility.AddLoader(pack);
-            try
+            InTheFieldStart((main, errors) =>
             {
                 ToTheField(main, errors);
                 MasterDataPeer.GetMasterData().WorldEnemyEncountTable.GetAllData.Insert(0, new WorldEnemyEncountTable.WorldEnemyEncountData { type_ = 1, world_enemy_party_group_ = 99, spawn_point_ = 2, map_asset_id_ = 9402 });
@@ -996,13 +990,7 @@ end
                 RunUntil(main, null, () => enemies.SymbolModelContainer.GetModelData(symbol.id_).model_ != null || errors.Count > 0, 300);
                 Assert.NotNull(enemies.SymbolModelContainer.GetModelData(symbol.id_).model_);
                 Assert.Empty(errors);
-            }
-            finally
-            {
-                Application.logMessageReceived -= log;
-                CpLuaFileUtility.RemoveLoader(pack);
-                Stop();
-            }
+            });
         }
 
         // The field's own character, hidden and shown again past the set-up, stays in the field (its re-enable looks
@@ -1010,12 +998,7 @@ end
         [Fact]
         public void FieldPlayerHiddenAndShownAgainStaysInTheField()
         {
-            PhotonServer.Reset();
-            var main = StartGame();
-            var errors = new List<string>();
-            var pack = LuaPack("Field/ini", "local Ini = require 'CpFieldIni'\nfunction Initialize() return Ini.New() end");
-            CpLuaFileUtility.AddLoader(pack);
-            try
+            InTheFieldStart((main, errors) =>
             {
                 ToTheField(main, errors);
                 RunUntil(main, null, () => Sent(6).Count > 0, 600);
@@ -1029,12 +1012,7 @@ end
                 RunUntil(main, null, () => false, 5);
                 Assert.True(player != null);
                 Assert.Contains(player, field.FieldManager.CharaControllerList);
-            }
-            finally
-            {
-                CpLuaFileUtility.RemoveLoader(pack);
-                Stop();
-            }
+            });
         }
 
         // 8. Battle from the field: past the set-up the start overlay opens and closes (as its animation would), and
@@ -1045,17 +1023,7 @@ end
         [Fact]
         public void FieldHitOnAnEnemySymbolJoinsItsBattleWhichLoadsTheUsersCharacter()
         {
-            PhotonServer.Reset();
-            var main = StartGame();
-            var errors = new List<string>();
-            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Exception) errors.Add(text + trace); };
-            Application.logMessageReceived += log;
-            var pack = LuaPack("Field/ini", "local Ini = require 'CpFieldIni'\nfunction Initialize() return Ini.New() end",
-                "Battle/BindClassHeader", "", "Battle/System/SystemMethod", "",
-                "Battle/Ability/Ability_0101", "function OnUpdate() end",
-                "Battle/System/CalcurateParam", "PhysicalSealStatus, MagicSealStatus, SealActionStatus, IsRemoveDeadStatus, IsSelectTargetByAnyOne, IsSelectTargetFromFriend = {}, {}, {}, {}, {}, {}");
-            CpLuaFileUtility.AddLoader(pack);
-            try
+            InTheFieldStart((main, errors) =>
             {
                 ToTheField(main, errors);
                 // the stage overlays (start, clear, failed), each with its animator
@@ -1140,13 +1108,8 @@ end
                 Object.Destroy(actions);
                 EngineHost.Frame(0.1f);
                 Assert.False(thread.IsAlive);
-            }
-            finally
-            {
-                Application.logMessageReceived -= log;
-                CpLuaFileUtility.RemoveLoader(pack);
-                Stop();
-            }
+            }, "Battle/BindClassHeader", "", "Battle/System/SystemMethod", "", "Battle/Ability/Ability_0101", "function OnUpdate() end",
+                "Battle/System/CalcurateParam", "PhysicalSealStatus, MagicSealStatus, SealActionStatus, IsRemoveDeadStatus, IsSelectTargetByAnyOne, IsSelectTargetFromFriend = {}, {}, {}, {}, {}, {}");
         }
     }
 }
