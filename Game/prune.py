@@ -25,7 +25,7 @@ for it in range(40):
     for line in out.splitlines():
         m = error.match(line.strip())
         p = m and os.path.relpath(os.path.abspath(m.group(1)), root).replace(os.sep, "/")
-        if p and (p.startswith("001_SELLEVIK/") or p.startswith("002_SELLEVIKChopinNetwork/")):
+        if p and (p.startswith("SELLEVIK/") or p.startswith("SELLEVIKChopinNetwork/")):
             bad.add(p)
         elif m or " error " in line:
             other.add(line.strip())

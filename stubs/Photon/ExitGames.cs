@@ -1,5 +1,5 @@
 // Stand-in for ExitGames.Client.Photon (the Photon client library under PUN): Hashtable and
-// PhotonPeer's custom type registry. The game's own ReceiverGroup is in 001_SELLEVIK/src/ExitGames.
+// PhotonPeer's custom type registry. The game's own ReceiverGroup is in SELLEVIK/ExitGames.
 using System;
 using System.Collections.Generic;
 
