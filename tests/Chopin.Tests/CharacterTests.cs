@@ -94,7 +94,7 @@ namespace Chopin.Tests
             return new Dictionary<string, object> { { "ci", user_equipment_id }, { "ei", equipment_id }, { "e", exp }, { "f", favorite } };
         }
 
-        // 1. Status: the character's status is its job status plus each worn item's, at the item's level.
+        // Status: the character's status is its job status plus each worn item's, at the item's level.
         [Fact]
         public void StatusCalculatorAddsWornEquipmentAtItsLevel()
         {
@@ -112,7 +112,7 @@ namespace Chopin.Tests
             Assert.Equal(chara.JobStatus.Str + 4, status.Str);
         }
 
-        // 2. Equipment change: slots as the server sends them, then equipping and unequipping sub weapons.
+        // Equipment change: slots as the server sends them, then equipping and unequipping sub weapons.
         [Fact]
         public void EquipmentChangeFillsAndEmptiesSlots()
         {
@@ -140,7 +140,7 @@ namespace Chopin.Tests
             Assert.Equal(40UL, info.SubWeapon4Id);
         }
 
-        // 3. Strengthening and limit break: experience raises the level up to the limit break's cap; the
+        // Strengthening and limit break: experience raises the level up to the limit break's cap; the
         // next rank needs the materials its row names.
         [Fact]
         public void StrengtheningRaisesLevelUpToTheLimitBreakCapAndLimitBreakNeedsItsMaterials()
@@ -208,7 +208,7 @@ namespace Chopin.Tests
             }
         }
 
-        // 4. Abilities, on the ability list scene the equipment screens push for a slot: the ability chosen in its popup
+        // Abilities, on the ability list scene the equipment screens push for a slot: the ability chosen in its popup
         // goes into that slot of the character and leaves the slot it held, and the scene closes.
         [Fact]
         public void AbilityListSceneSetsTheChosenAbilityInTheSlot()
@@ -298,7 +298,7 @@ namespace Chopin.Tests
             Assert.False(without.IsAvailableAbilityCompositeMaterial);
         }
 
-        // 5. Job change: the character's job status follows its main job, and a sub job adds its values at half its level.
+        // Job change: the character's job status follows its main job, and a sub job adds its values at half its level.
         [Fact]
         public void JobChangeWorksOutTheJobStatusOfMainAndSubJob()
         {
@@ -325,7 +325,7 @@ namespace Chopin.Tests
             public void OnFaild_CharacterModelBuild(object user_data) { Failed++; }
         }
 
-        // 6. Closet and character make: the look a character shows (a looks item over the worn one, a hidden slot empty)
+        // Closet and character make: the look a character shows (a looks item over the worn one, a hidden slot empty)
         // becomes its model's build info, and the model builder's adapters build it with the avatar's palette colours.
         [Fact]
         public void ChosenLooksAreBuiltIntoTheCharacterModelWithThePaletteColours()
@@ -407,7 +407,7 @@ namespace Chopin.Tests
             Assert.Equal(Color.white, eye);
         }
 
-        // 7. Selling, on the sell scene the blacksmith opens: the list leaves the worn item out, the automatic choice is
+        // Selling, on the sell scene the blacksmith opens: the list leaves the worn item out, the automatic choice is
         // confirmed with its price, and the sale sent to the game API takes the items out of the box and sets the gil it
         // answers. A CACHE_INVALIDATION answer ends the sale with nothing removed.
         [Fact]

@@ -72,7 +72,7 @@ namespace Chopin.Tests
         static int[] Ids(List<WorldAreaTable.WorldAreaData> list) { return list.ConvertAll(a => a.WorldAreaId).ToArray(); }
         static int[] Ids(List<WorldTable.WorldData> list) { return list.ConvertAll(w => w.WorldId).ToArray(); }
 
-        // 1. Quest selection: the world, area and dungeon lists the quest scene shows come from master data and the
+        // Quest selection: the world, area and dungeon lists the quest scene shows come from master data and the
         // user's clear list; a dungeon is listed once its prerequisite is cleared, the rest stay locked.
         [Fact]
         public void QuestListsShowWhatTheUsersClearsUnlockAndKeepTheRestLocked()
@@ -162,7 +162,7 @@ namespace Chopin.Tests
             }
         }
 
-        // 2. Field: the player walks along the found path to the tapped point and stops there; an enemy symbol it
+        // Field: the player walks along the found path to the tapped point and stops there; an enemy symbol it
         // touches starts an encounter (the symbol's id goes to the field scene) only while walking.
         [Fact]
         public void PlayerWalksToItsTargetAndMeetsAnEnemySymbolOnlyWhileWalking()
@@ -248,7 +248,7 @@ namespace Chopin.Tests
             Assert.Equal(40, replay[0].AssetNum);
         }
 
-        // 3. Quest result: the result scene (started by the game main) turns each treasure reward into the drop the
+        // Quest result: the result scene (started by the game main) turns each treasure reward into the drop the
         // server sent in its place (drops line up with the reward rows; a treasure past the last drop keeps its
         // placeholder) and adds the experience rewards to the user, noting a level up.
         [Fact]
@@ -484,7 +484,7 @@ end
             return ((UnityEngine.UI.Text)typeof(CpMessageWindowItem).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(window)).text;
         }
 
-        // 4. Adventure: the story scene, given what a quest passes it (the story's name and a finish callback), runs
+        // Adventure: the story scene, given what a quest passes it (the story's name and a finish callback), runs
         // the story through the game's script engine: the guide's line is shown and waits for a tap, the effect is
         // loaded from its table row, placed and played, and at the story's end the scene calls back.
         [Fact]
@@ -561,7 +561,7 @@ end
             }
         }
 
-        // 5. Raids: the raid list (opened from home or the field) asks the server for the raids emerging now, newest
+        // Raids: the raid list (opened from home or the field) asks the server for the raids emerging now, newest
         // first unless a raid is named, sorted by time left, and shows each with its table rows, its boss's HP and
         // close time, and whether it is new and who made it emerge; a reload asks for the raid the server last named.
         [Fact]
@@ -715,7 +715,7 @@ end
             }
         }
 
-        // 6. Tutorial: a user who made a character and left the tutorial at step 25 comes back to it: the character
+        // Tutorial: a user who made a character and left the tutorial at step 25 comes back to it: the character
         // creation screen, the home it passes through, then the steps left (third home visit, ability change, asset
         // check, Photon set-up), and its end saves the progress on the server, marks the tutorial finished and loads
         // the save again on the way to the next scene.
@@ -921,7 +921,7 @@ end
             }
         }
 
-        // 7. Field set-up, as a quest that the content finder starts reaches it (past the title, with what the download
+        // Field set-up, as a quest that the content finder starts reaches it (past the title, with what the download
         // would bring given as data): ConnectPhoton joins the dungeon map's room and starts the field, which loads its
         // map, sky and character, then sends its entry to the game's server on the room (dungeon, map, user, spawn
         // point) and waits; once the server answers, the field leaves its set-up with the camera on the player.
@@ -1015,7 +1015,7 @@ end
             });
         }
 
-        // 8. Battle from the field: past the set-up the start overlay opens and closes (as its animation would), and
+        // Battle from the field: past the set-up the start overlay opens and closes (as its animation would), and
         // the field runs. The player meets the map's enemy symbol: the field asks the game's server on the room to join
         // that symbol's battle, once; the server's answer takes the field into the battle, which loads the user's
         // character and its ability's action, and runs with the user in the party. Closing the battle's action
