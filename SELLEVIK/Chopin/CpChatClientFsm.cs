@@ -577,16 +577,16 @@ namespace SELLEVIK.Chopin
         /// </summary>
         public string RoundMessage(string base_message)
         {
-            var ret64 = base_message;
+            var rounded = base_message;
             var linefeedLimit = GetLineFeedCount();
-            var dotLength = ret64.Length;
-            var dotAmount = ret64.Replace("\n", string.Empty).Length;
+            var dotLength = rounded.Length;
+            var dotAmount = rounded.Replace("\n", string.Empty).Length;
             // Cut only when the text has at least the limit of line feeds. With a limit of 2,
             // "a\nb\nc" is cut before the second line feed to "a\nb…".
             if (linefeedLimit <= (dotLength - dotAmount)) {
                 var cutIndex = 0;
                 for (int i = 0; i < linefeedLimit; ++i) {
-                    cutIndex = ret64.IndexOf("\n", cutIndex);
+                    cutIndex = rounded.IndexOf("\n", cutIndex);
                     if (cutIndex != -1)
                     {
                         ++cutIndex;
@@ -599,21 +599,21 @@ namespace SELLEVIK.Chopin
                     --cutIndex;
                 }
 
-                var ret = ret64.Substring(0, cutIndex);
+                var ret = rounded.Substring(0, cutIndex);
                 if (ret.Length < dotLength) ret = ret + "…";
-                ret64 = ret;
+                rounded = ret;
             }
 
             // Cut at the length limit so that the text, with the ellipsis, is exactly the limit
             // long; with 50 it keeps 49 characters plus "…".
-            if (ret64.Length > kLimitRemarkLnegth)
+            if (rounded.Length > kLimitRemarkLnegth)
             {
-                ret64 = ret64.Substring(0, kLimitRemarkLnegth - 1) + "…";
+                rounded = rounded.Substring(0, kLimitRemarkLnegth - 1) + "…";
             }
 
-            var checkLength = ret64.Length;
-            var checkNbsp = checkLength - ret64.Replace(" ", string.Empty).Length;
-            var checkZenspace = checkLength - ret64.Replace("　", string.Empty).Length;
+            var checkLength = rounded.Length;
+            var checkNbsp = checkLength - rounded.Replace(" ", string.Empty).Length;
+            var checkZenspace = checkLength - rounded.Replace("　", string.Empty).Length;
 
             // Text made only of half-width or full-width spaces gives an empty string.
             if (checkLength <= (checkNbsp + checkZenspace))
@@ -621,7 +621,7 @@ namespace SELLEVIK.Chopin
                 return string.Empty;
             }
 
-            return ret64;
+            return rounded;
         }
 
         private int GetLineFeedCount()
