@@ -563,40 +563,40 @@ namespace SELLEVIK.Chopin
 		public void SetAttribute(EnemyCharacterTable.EnemyCharacterData enemy)
 		{
 			this.enemy_attr_ = EnumDefine.Element.NON;
-			int sTmp = enemy.Fire;
+			int max_value = enemy.Fire;
 			// if降臨する敵キャラの属性が火 
-			if (sTmp > 0) 
+			if (max_value > 0) 
 			{
 				this.enemy_attr_ = EnumDefine.Element.FIRE;
 			}
 			// 火属性よりも氷属性が大きい時
-			if(sTmp < enemy.Ice)
+			if(max_value < enemy.Ice)
 			{
-				sTmp = enemy.Ice;
+				max_value = enemy.Ice;
 				this.enemy_attr_ = EnumDefine.Element.ICE;
 			}
 			// 氷属性よりも風属性が大きい時
-			if(sTmp < enemy.Wind)
+			if(max_value < enemy.Wind)
 			{
-				sTmp = enemy.Wind;
+				max_value = enemy.Wind;
 				this.enemy_attr_ = EnumDefine.Element.WIND;
 			}
 			// 風属性よりも雷属性が大きい時
-			if(sTmp < enemy.Thunder)
+			if(max_value < enemy.Thunder)
 			{
-				sTmp = enemy.Thunder;
+				max_value = enemy.Thunder;
 				this.enemy_attr_ = EnumDefine.Element.THUNDER;
 			}
 			// 雷属性よりも闇属性が大きい時
-			if(sTmp < enemy.Dark)
+			if(max_value < enemy.Dark)
 			{
-				sTmp = enemy.Dark;
+				max_value = enemy.Dark;
 				this.enemy_attr_ = EnumDefine.Element.DARK;
 			}
 			// 闇属性よりも光属性が大きい時
-			if(sTmp < enemy.Light)
+			if(max_value < enemy.Light)
 			{
-				sTmp = enemy.Light;
+				max_value = enemy.Light;
 				this.enemy_attr_ = EnumDefine.Element.SHINE;
 			}
 		}
