@@ -2491,34 +2491,34 @@ namespace SELLEVIK.Chopin
                     Fsm.SendEvent((int)StateEvent.Back);
                     return;
                 }
-                var info_data2 = new EnemyPickupTable.EnemyPickupData();
-                info_data2.enemy_pickup_id_ = info_data.enemy_pickup_id;
-                info_data2.world_dungeon_id_ = info_data.world_dungeon_id;
-                info_data2.title_ = info_data.title;
-                info_data2.quest_title_ = info_data.quest_title;
-                info_data2.description_ = info_data.description;
-                info_data2.enemy_character_id_ = info_data.enemy_character_id;
-                info_data2.display_type_ = info_data.display_type;
-                info_data2.pickup_enemy_model_pos_x_ = info_data.pickup_enemy_model_pos_x;
-                info_data2.pickup_enemy_model_pos_y_ = info_data.pickup_enemy_model_pos_y;
-                info_data2.pickup_enemy_model_pos_z_ = info_data.pickup_enemy_model_pos_z;
-                info_data2.pickup_enemy_model_scale_ = info_data.pickup_enemy_model_scale;
-                info_data2.pickup_enemy_model_rotate_x_ = info_data.pickup_enemy_model_rotate_x;
-                info_data2.pickup_enemy_model_rotate_y_ = info_data.pickup_enemy_model_rotate_y;
-                info_data2.pickup_enemy_model_rotate_z_ = info_data.pickup_enemy_model_rotate_z;
-                info_data2.thumbnail_img_path_ = info_data.thumbnail_img_path;
-                info_data2.reward_img_path_ = info_data.reward_img_path;
-                info_data2.reward_img_description_ = info_data.reward_img_description;
+                var pickup_data = new EnemyPickupTable.EnemyPickupData();
+                pickup_data.enemy_pickup_id_ = info_data.enemy_pickup_id;
+                pickup_data.world_dungeon_id_ = info_data.world_dungeon_id;
+                pickup_data.title_ = info_data.title;
+                pickup_data.quest_title_ = info_data.quest_title;
+                pickup_data.description_ = info_data.description;
+                pickup_data.enemy_character_id_ = info_data.enemy_character_id;
+                pickup_data.display_type_ = info_data.display_type;
+                pickup_data.pickup_enemy_model_pos_x_ = info_data.pickup_enemy_model_pos_x;
+                pickup_data.pickup_enemy_model_pos_y_ = info_data.pickup_enemy_model_pos_y;
+                pickup_data.pickup_enemy_model_pos_z_ = info_data.pickup_enemy_model_pos_z;
+                pickup_data.pickup_enemy_model_scale_ = info_data.pickup_enemy_model_scale;
+                pickup_data.pickup_enemy_model_rotate_x_ = info_data.pickup_enemy_model_rotate_x;
+                pickup_data.pickup_enemy_model_rotate_y_ = info_data.pickup_enemy_model_rotate_y;
+                pickup_data.pickup_enemy_model_rotate_z_ = info_data.pickup_enemy_model_rotate_z;
+                pickup_data.thumbnail_img_path_ = info_data.thumbnail_img_path;
+                pickup_data.reward_img_path_ = info_data.reward_img_path;
+                pickup_data.reward_img_description_ = info_data.reward_img_description;
 
-                scene_.SelectedEnemyPickupData = info_data2;
+                scene_.SelectedEnemyPickupData = pickup_data;
                 scene_.EnemyPickupRewards = new List<EnemyPickupRewardInfo>();                
                 for (int i = 0; i < info_data.reward_list.Count; i++)
                 {
-                    var tmp = new EnemyPickupRewardInfo();
-                    tmp.asset_id = info_data.reward_list[i].aid;
-                    tmp.asset_category_id = info_data.reward_list[i].acid;
-                    tmp.num = info_data.reward_list[i].num;
-                    scene_.EnemyPickupRewards.Add(tmp);
+                    var reward = new EnemyPickupRewardInfo();
+                    reward.asset_id = info_data.reward_list[i].aid;
+                    reward.asset_category_id = info_data.reward_list[i].acid;
+                    reward.num = info_data.reward_list[i].num;
+                    scene_.EnemyPickupRewards.Add(reward);
                 }
                 Fsm.SendEvent((int)StateEvent.Finished);
 
