@@ -113,12 +113,12 @@ namespace SELLEVIK.Chopin
             }
             // The display order is the identity order 0..n-1; the row count follows this list,
             // while the row data is read from info_list_.
-            var list1 = new List<int>(list.Count);
+            var sort_list = new List<int>(list.Count);
             for (int i = 0; i < list.Count; i++)
             { 
-                list1.Add(i);
+                sort_list.Add(i);
             }
-            IndexSortList = list1;
+            IndexSortList = sort_list;
 
             // TableView.Setup runs only on the first call; later calls relayout the existing view
             // with the new rows.

@@ -250,10 +250,10 @@ namespace SELLEVIK.Chopin
             CurrentOderType = OrderType;
 
             // ToList materialises the lazy filter, so Sort works on a new list.
-            var list2 = list.ToList();
-            list2.Sort(Compare);
+            var sorted_list = list.ToList();
+            sorted_list.Sort(Compare);
 
-			return list2;
+			return sorted_list;
         }
 
         public IEnumerable<CpEquipmentStatusInfo> GetFilteredList(List<CpEquipmentStatusInfo> equipment_status_info_list, int main_job_id = -1, int sub_job_id = -1)

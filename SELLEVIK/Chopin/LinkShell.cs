@@ -84,8 +84,8 @@ namespace SELLEVIK.Chopin
 		{
 			// Loads the LinkShell prefab from Resources and returns its component. The prefab must
 			// carry a LinkShell component.
-			var cre = (Resources.Load("UI/LinkShell"));
-			var obj = UnityEngine.Object.Instantiate(cre) as GameObject;
+			var prefab = (Resources.Load("UI/LinkShell"));
+			var obj = UnityEngine.Object.Instantiate(prefab) as GameObject;
 			return obj.GetComponent<LinkShell>();
 		}
 
