@@ -606,7 +606,7 @@ public class ContentFinderSceneFsm : CpSceneBaseWithTitlePanelFsm
 				UnityEngine.GameObject lobby_base = UnityEngine.Resources.Load(
 				    "UI/ContentsFinder/ContentsFinderRecruitmentQuestListPop") as UnityEngine.GameObject;
 				    
-                UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(lobby_base) as UnityEngine.GameObject;
+                UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(lobby_base);
                 fsm_.UIRecruitingQuestListPopup = lobby_go.GetComponent<RecruitingQuestListPopup>();
                 // 最初は非表示にしておく
                 lobby_go.SetActive(false);
@@ -727,7 +727,7 @@ public class ContentFinderSceneFsm : CpSceneBaseWithTitlePanelFsm
 
 			if(fsm_.UIRecruitmentListPopup == null) {
 				UnityEngine.GameObject lobby_base = UnityEngine.Resources.Load("UI/ContentsFinder/ContentsFinderRecruitmentListPop") as UnityEngine.GameObject;
-				UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(lobby_base) as UnityEngine.GameObject;
+				UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(lobby_base);
 				fsm_.UIRecruitmentListPopup = lobby_go.GetComponent<RecruitmentListPopup>();
 				fsm_.AddForeGroundCanvas(lobby_go);
 
@@ -737,7 +737,7 @@ public class ContentFinderSceneFsm : CpSceneBaseWithTitlePanelFsm
 				}
 
 				for(int i = 0; i < kTitle_Cell_Max; ++ i) {
-					lobby_go = UnityEngine.GameObject.Instantiate(title_cell_base_) as UnityEngine.GameObject;
+					lobby_go = UnityEngine.GameObject.Instantiate(title_cell_base_);
 					fsm_.AddForeGroundCanvas(lobby_go);
 					title_cell = lobby_go.GetComponent<RecruitmentListTitleCell>();
 					lobby_go.transform.SetParent(fsm_.UIRecruitmentListPopup.HideContents());
@@ -875,7 +875,7 @@ public class ContentFinderSceneFsm : CpSceneBaseWithTitlePanelFsm
 					cell.transform.localScale = UnityEngine.Vector3.one;
 					cell.AddCallback(OnClick);
 				} else {
-					UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(cell_base_) as UnityEngine.GameObject;
+					UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(cell_base_);
 					fsm_.AddForeGroundCanvas(lobby_go);
 					lobby_go.transform.SetParent(fsm_.UIRecruitmentListPopup.Contents());
 					cell = lobby_go.GetComponent<RecruitmentListCell>();
@@ -1010,7 +1010,7 @@ public class ContentFinderSceneFsm : CpSceneBaseWithTitlePanelFsm
 
 			if(join_popup_ == null) {
 				UnityEngine.GameObject lobby_base = UnityEngine.Resources.Load("UI/ContentsFinder/ContentsFinderRecPartyPop") as UnityEngine.GameObject;
-				UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(lobby_base) as UnityEngine.GameObject;
+				UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(lobby_base);
 				join_popup_ = lobby_go.GetComponent<RecruitingJoinPartyPopup>();
 
 				fsm_.AddForeGroundCanvas(lobby_go);
@@ -1124,7 +1124,7 @@ public class ContentFinderSceneFsm : CpSceneBaseWithTitlePanelFsm
 
 			if(popup_ == null) {
 				UnityEngine.GameObject lobby_base = UnityEngine.Resources.Load("UI/ContentsFinder/ContentsFinderRecPartySelectPop") as UnityEngine.GameObject;
-				UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(lobby_base) as UnityEngine.GameObject;
+				UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(lobby_base);
 				popup_ = lobby_go.GetComponent<RecruitingJoinPartyDetailPopup>();
 				fsm_.AddForeGroundCanvas(lobby_go);
 			}
@@ -1204,7 +1204,7 @@ public class ContentFinderSceneFsm : CpSceneBaseWithTitlePanelFsm
 
 			if(join_popup_ == null) {
 				UnityEngine.GameObject lobby_base = UnityEngine.Resources.Load("UI/ContentsFinder/ContentsFinderJoinEntrancePop") as UnityEngine.GameObject;
-				UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(lobby_base) as UnityEngine.GameObject;
+				UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(lobby_base);
 				join_popup_ = lobby_go.GetComponent<RecruitingJoinEntrancePopup>();
 				fsm_.AddForeGroundCanvas(lobby_go);
 			}
@@ -1984,7 +1984,7 @@ public class ContentFinderSceneFsm : CpSceneBaseWithTitlePanelFsm
 
 			if(popup_ == null) {
 				UnityEngine.GameObject lobby_base = UnityEngine.Resources.Load("UI/ContentsFinder/ContentsFinderLobbyPop") as UnityEngine.GameObject;
-				UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(lobby_base) as UnityEngine.GameObject;
+				UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(lobby_base);
 				popup_ = lobby_go.GetComponent<RecruitingJoinLobbyPopup>();
 				fsm_.AddForeGroundCanvas(lobby_go);
 
@@ -2235,7 +2235,7 @@ public class ContentFinderSceneFsm : CpSceneBaseWithTitlePanelFsm
 
 			if(popup_ == null) {
 				UnityEngine.GameObject lobby_base = UnityEngine.Resources.Load("UI/ContentsFinder/ContentsFinderLobbyPop") as UnityEngine.GameObject;
-				UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(lobby_base) as UnityEngine.GameObject;
+				UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(lobby_base);
 				popup_ = lobby_go.GetComponent<RecruitingJoinLobbyPopup>();
 				fsm_.AddForeGroundCanvas(lobby_go);
 			}
@@ -2486,7 +2486,7 @@ public class ContentFinderSceneFsm : CpSceneBaseWithTitlePanelFsm
 
 			if(join_popup_ == null) {
 				UnityEngine.GameObject lobby_base = UnityEngine.Resources.Load("UI/ContentsFinder/ContentsFinderRecPartyPop") as UnityEngine.GameObject;
-				UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(lobby_base) as UnityEngine.GameObject;
+				UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(lobby_base);
 				join_popup_ = lobby_go.GetComponent<RecruitingJoinPartyPopup>();
 
 				fsm_.AddForeGroundCanvas(lobby_go);
@@ -2593,7 +2593,7 @@ public class ContentFinderSceneFsm : CpSceneBaseWithTitlePanelFsm
 
 			if(popup_ == null) {
 				UnityEngine.GameObject lobby_base = UnityEngine.Resources.Load("UI/ContentsFinder/ContentsFinderRecPartySelectPop") as UnityEngine.GameObject;
-				UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(lobby_base) as UnityEngine.GameObject;
+				UnityEngine.GameObject lobby_go = UnityEngine.GameObject.Instantiate(lobby_base);
 				popup_ = lobby_go.GetComponent<RecruitingJoinPartyDetailPopup>();
 				fsm_.AddForeGroundCanvas(lobby_go);
 			}
