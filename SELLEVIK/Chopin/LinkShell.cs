@@ -133,7 +133,7 @@ namespace SELLEVIK.Chopin
 			attached_scene_ = scene;
 
 			// ギルドリストの生成
-			var window = UnityEngine.Object.Instantiate(link_shell_list_pop_prefab_) as GameObject;
+			var window = UnityEngine.Object.Instantiate(link_shell_list_pop_prefab_);
 			var pop = window.GetComponent<CpApplicationPopupUIBase>();
 
 			// ギルドリストを閉じるボタン
@@ -461,7 +461,7 @@ namespace SELLEVIK.Chopin
 		private void Setup(CpSceneBaseWithTitlePanelFsm scene, LinkShellDetailResponse detail, Action on_close_action, bool root)
 		{
 			// ギルド詳細のpop生成
-			var window = UnityEngine.Object.Instantiate (link_shell_detail_pop_prefab_) as GameObject;
+			var window = UnityEngine.Object.Instantiate (link_shell_detail_pop_prefab_);
 			var pop = window.GetComponent<CpApplicationPopupUIBase> ();
 
 			// ギルドに属していた場合は加入申請をリセットする
@@ -487,7 +487,7 @@ namespace SELLEVIK.Chopin
 			window.transform.TryFind ("LinkShellListCell_locator", (t) => {
 
 				// リンクシェル一覧セル=>ダウンキャストしてデータ入れ替えて使える
-				var list_cell = UnityEngine.Object.Instantiate (link_shell_list_cell_prefab_) as GameObject;
+				var list_cell = UnityEngine.Object.Instantiate (link_shell_list_cell_prefab_);
 				list_cell.TryGetComponent<Button> ((c)=>
 				{
 					// The cell's Button is disabled so the summary cell is for display only here
@@ -862,7 +862,7 @@ namespace SELLEVIK.Chopin
 			}
 
 			// popアップ生成
-			window_ = UnityEngine.Object.Instantiate (link_shell_create_pop_prefab_) as GameObject;
+			window_ = UnityEngine.Object.Instantiate (link_shell_create_pop_prefab_);
 
 			var pop	= window_.GetComponent<CpApplicationPopupUIBase>();
 
@@ -897,7 +897,7 @@ namespace SELLEVIK.Chopin
 				{
 					t.gameObject.SetActive(true);
 					// リンクシェルリストのセルを配置する
-					var list_cell = UnityEngine.Object.Instantiate (link_shell_list_cell_prefab_) as GameObject;
+					var list_cell = UnityEngine.Object.Instantiate (link_shell_list_cell_prefab_);
 					t.TryFind("LinkShellListCell_locator", (_t)=> {
 						list_cell.transform.SetParent (_t, false);
 					});
@@ -1280,7 +1280,7 @@ namespace SELLEVIK.Chopin
 		{
 			ls_mem_context_.scene = scene;
 			ls_mem_context_.detail = detail;
-			var window = UnityEngine.Object.Instantiate(link_shell_member_config_pop_prefab_) as GameObject;
+			var window = UnityEngine.Object.Instantiate(link_shell_member_config_pop_prefab_);
 
 			ls_mem_context_.pop = window.GetComponent<CpApplicationPopupUIBase>();
 
