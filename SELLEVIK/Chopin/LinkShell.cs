@@ -815,10 +815,10 @@ namespace SELLEVIK.Chopin
 					info.UserName = mem.user_name;
 					info.TotalPow = mem.total_pow;
 					info.LastLoginDate = mem.last_login_date;
-					info.SetMainJobExp((int)mem.main_job_exp);
-					info.SetSubJobExp((int)mem.sub_job_exp);
-					info.SetUserExp((int)mem.user_exp);
-					info.UserRank = (int)mem.user_rank;
+					info.SetMainJobExp(mem.main_job_exp);
+					info.SetSubJobExp(mem.sub_job_exp);
+					info.SetUserExp(mem.user_exp);
+					info.UserRank = mem.user_rank;
 					// condition_status is a bit set: 1 online, 2 following, 4 follower, 8 scout,
 					// 16 blacklisted. For example, 6 (2 | 4) gives following and follower, so
 					// mutual follow is true. 9 (1 | 8) gives online and scout.
@@ -1481,10 +1481,10 @@ namespace SELLEVIK.Chopin
 						info.UserName = mem.user_name;
 						info.TotalPow = mem.total_pow;
 						info.LastLoginDate = mem.last_login_date;
-						info.SetMainJobExp((int)mem.main_job_exp);
-						info.SetSubJobExp((int)mem.sub_job_exp);
-						info.SetUserExp((int)mem.user_exp);
-						info.UserRank = (int)mem.user_rank;
+						info.SetMainJobExp(mem.main_job_exp);
+						info.SetSubJobExp(mem.sub_job_exp);
+						info.SetUserExp(mem.user_exp);
+						info.UserRank = mem.user_rank;
 						// The same bit layout of condition_status is used in SetupMembersList and
 						// SetupMembersApplicant. Keep all three decoders identical.
 						info.IsOnline = (mem.condition_status & 1) != 0;
@@ -1564,10 +1564,10 @@ namespace SELLEVIK.Chopin
 						info.UserName = mem.user_name;
 						info.TotalPow = mem.total_pow;
 						info.LastLoginDate = mem.last_login_date;
-						info.SetMainJobExp((int)mem.main_job_exp);
-						info.SetSubJobExp((int)mem.sub_job_exp);
-						info.SetUserExp((int)mem.user_exp);
-						info.UserRank = (int)mem.user_rank;
+						info.SetMainJobExp(mem.main_job_exp);
+						info.SetSubJobExp(mem.sub_job_exp);
+						info.SetUserExp(mem.user_exp);
+						info.UserRank = mem.user_rank;
 						// Applicants use the same bit layout of condition_status as members.
 						info.IsOnline = (mem.condition_status & 1) != 0;
 						info.IsFollow = (mem.condition_status & 2) != 0;
@@ -1638,7 +1638,7 @@ namespace SELLEVIK.Chopin
 					pop.TransferBackKeyAction (attached_scene_.BackKeyAction);
 					if(response.result != 0)
 					{
-						pop.SetUp(ls_mem_context_.scene.GetNetworkErrMsg((int)response.result), "ＯＫ");
+						pop.SetUp(ls_mem_context_.scene.GetNetworkErrMsg(response.result), "ＯＫ");
 					}
 					else
 					{
@@ -1682,7 +1682,7 @@ namespace SELLEVIK.Chopin
 					pop.TransferBackKeyAction (attached_scene_.BackKeyAction);
 					if(response.result != 0)
 					{
-						pop.SetUp(ls_mem_context_.scene.GetNetworkErrMsg((int)response.result), "ＯＫ");
+						pop.SetUp(ls_mem_context_.scene.GetNetworkErrMsg(response.result), "ＯＫ");
 					}
 					else
 					{
@@ -1734,7 +1734,7 @@ namespace SELLEVIK.Chopin
 					pop.TransferBackKeyAction (attached_scene_.BackKeyAction);
 					if(response.result != 0)
 					{
-						pop.SetUp(ls_mem_context_.scene.GetNetworkErrMsg((int)response.result), "ＯＫ");
+						pop.SetUp(ls_mem_context_.scene.GetNetworkErrMsg(response.result), "ＯＫ");
 					}
 					else
 					{
@@ -1803,7 +1803,7 @@ namespace SELLEVIK.Chopin
 					pop.TransferBackKeyAction (attached_scene_.BackKeyAction);
 					if(response.result != 0)
 					{
-						pop.SetUp(ls_mem_context_.scene.GetNetworkErrMsg((int)response.result), "ＯＫ");
+						pop.SetUp(ls_mem_context_.scene.GetNetworkErrMsg(response.result), "ＯＫ");
 					}
 					else
 					{
@@ -1893,7 +1893,7 @@ namespace SELLEVIK.Chopin
 					pop.TransferBackKeyAction (attached_scene_.BackKeyAction);
 					if(response.result != 0)
 					{
-						pop.SetUp(ls_mem_context_.scene.GetNetworkErrMsg((int)response.result), "ＯＫ");
+						pop.SetUp(ls_mem_context_.scene.GetNetworkErrMsg(response.result), "ＯＫ");
 					}
 					else
 					{
