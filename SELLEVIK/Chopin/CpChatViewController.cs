@@ -93,7 +93,7 @@ namespace SELLEVIK.Chopin
 		/// </summary>
 		public void SetupBounceCell()
 		{
-			GameObject o = GameObject.Instantiate(cell_prefab_) as GameObject;
+			GameObject o = GameObject.Instantiate(cell_prefab_);
 			this.calc_bounce_cell_ = o.GetComponent<CpChatViewCell>();
 			if (null == this.calc_bounce_cell_)
 			{
@@ -787,7 +787,7 @@ namespace SELLEVIK.Chopin
 
 		protected override GameObject CreateCell()
 		{
-			GameObject go = GameObject.Instantiate(cell_prefab_) as GameObject;
+			GameObject go = GameObject.Instantiate(cell_prefab_);
 			CpChatViewCell sccd = go.GetComponent<CpChatViewCell>();
 			if (null == sccd)
 			{

@@ -224,7 +224,7 @@ namespace SELLEVIK.Chopin
 			// count*30 < 360, which is 12 rows.
 			if (force || (CellList.Count * cell_height_ < scroll_trans_.rect.height + scroll_cell_height_buffer_ * 2.0f)) 
 			{
-				GameObject go = Instantiate (cell_prefab_.gameObject) as GameObject;
+				GameObject go = Instantiate (cell_prefab_.gameObject);
 				if (cell_instantiate_callback_ != null) {
 					cell_instantiate_callback_ (go);
 				}
@@ -272,7 +272,7 @@ namespace SELLEVIK.Chopin
 
 			if (CellList.Count * cell_height_ < scroll_trans_.rect.height + scroll_cell_height_buffer_ * 2.0f)
 			{
-				GameObject go = Instantiate (cell_prefab_.gameObject) as GameObject;
+				GameObject go = Instantiate (cell_prefab_.gameObject);
 				if (cell_instantiate_callback_ != null) {
 					cell_instantiate_callback_ (go);
 				}

@@ -123,7 +123,7 @@ namespace SELLEVIK.Chopin
 
         protected override GameObject CreateCell()
         {
-            GameObject cell = (GameObject)Instantiate(cell_prefab_) as GameObject;
+            GameObject cell = (GameObject)Instantiate(cell_prefab_);
             CpOtherTableViewCell script = CpOtherTableViewCell.AddComponentTo(cell);
             return script.gameObject;
         }

@@ -76,9 +76,9 @@ namespace SELLEVIK.Chopin
 		/// </summary>
 		void Awake()
 		{
-			scroll_rect_ = GetComponent<ScrollRect>() as ScrollRect;
-			scroll_trans_ = GetComponent<RectTransform>() as RectTransform;
-			content_trans_ = scroll_rect_.content as RectTransform;
+			scroll_rect_ = GetComponent<ScrollRect>();
+			scroll_trans_ = GetComponent<RectTransform>();
+			content_trans_ = scroll_rect_.content;
 
 			// コンテントの座標をセットし直し
 			content_trans_.pivot = new Vector2(0.5f, 1f);
@@ -128,7 +128,7 @@ namespace SELLEVIK.Chopin
 				cell.DataIndex = data_cnt_;
 
 				// セルの座標をセットし直し
-				RectTransform rect = cell.GetComponent<RectTransform>() as RectTransform;
+				RectTransform rect = cell.GetComponent<RectTransform>();
 				rect.pivot = new Vector2(0.5f, 1f);
 				rect.anchorMin = new Vector2(0.5f, 1f);
 				rect.anchorMax = new Vector2(0.5f, 1f);
@@ -196,7 +196,7 @@ namespace SELLEVIK.Chopin
 				cell.DataIndex = 0;
 
 				// セルの座標をセットし直し
-				RectTransform rect = cell.GetComponent<RectTransform>() as RectTransform;
+				RectTransform rect = cell.GetComponent<RectTransform>();
 				rect.pivot = new Vector2(0.5f, 1f);
 				rect.anchorMin = new Vector2(0.5f, 1f);
 				rect.anchorMax = new Vector2(0.5f, 1f);

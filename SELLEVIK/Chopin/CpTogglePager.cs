@@ -32,7 +32,7 @@ namespace SELLEVIK.Chopin
 
             for (int i = list_toggles_.Count; i < toggle_count; i++)
             {
-                GameObject target_object = Instantiate(toggle_prefab_) as GameObject;
+                GameObject target_object = Instantiate(toggle_prefab_);
                 list_toggles_.Add(target_object.GetComponent<Toggle>());
 
                 RectTransform target_transform = target_object.GetComponent<RectTransform>();
