@@ -211,7 +211,7 @@ namespace SELLEVIK.Chopin
                 {
                     // The list UI is created only once and kept across state re-entries; OnDestroy
                     // drops the reference.
-                    scene.BlackListUI = (UnityEngine.Object.Instantiate(scene.BlackListUIBase.gameObject) as GameObject).GetComponent<CpBlackList>();
+                    scene.BlackListUI = UnityEngine.Object.Instantiate(scene.BlackListUIBase.gameObject).GetComponent<CpBlackList>();
                     scene.Canvas.AddUI(scene.BlackListUI.gameObject);
                 }
 

@@ -54,11 +54,11 @@ namespace SELLEVIK.Chopin {
 				fsm_ = Owner as CpFriendInvitationSceneFsm;
 				if (fsm_.FriendInvitationUI == null)
 				{
-					obj_ = GameObject.Instantiate(fsm_.FriendInvitationPrefab.gameObject) as GameObject;
+					obj_ = GameObject.Instantiate(fsm_.FriendInvitationPrefab.gameObject);
 					fsm_.FriendInvitationUI = obj_.GetComponent<CpFriendInvitation>();
 					fsm_.Canvas.AddUI(obj_);
 
-					GameObject t_ui = GameObject.Instantiate(fsm_.SceneTitleBase.gameObject) as GameObject;
+					GameObject t_ui = GameObject.Instantiate(fsm_.SceneTitleBase.gameObject);
 					fsm_.SceneTitle = t_ui.GetComponent<CpCommonSceneTitleBinder>();
 					fsm_.Canvas.AddUI(t_ui);
 				}

@@ -192,7 +192,7 @@ namespace SELLEVIK.Chopin
 				this.inner_container_ = null;
 			}
 
-			this.inner_container_ = UnityEngine.Object.Instantiate (inner_base.gameObject) as GameObject;
+			this.inner_container_ = UnityEngine.Object.Instantiate (inner_base.gameObject);
 			this.inner_container_.name = "inner";
 
 			RectTransform rect = this.inner_container_.GetComponent<RectTransform> ();

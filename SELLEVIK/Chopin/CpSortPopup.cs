@@ -471,7 +471,7 @@ namespace SELLEVIK.Chopin
 			{
 				// The popup is created once and then reused; it is placed under this popup's
 				// parent so both share one canvas layer.
-				filter_popup_ = Instantiate(filter_popup_base_) as CpFilterPopup;
+				filter_popup_ = Instantiate(filter_popup_base_);
 				filter_popup_.GetComponent<RectTransform>().SetParent(transform.parent, false);
 				// Closed is called straight after creation so the new instance starts hidden until
 				// Open.

@@ -25,7 +25,7 @@ namespace SELLEVIK.Chopin
 				// and removed on Exit so it is not attached twice.
 				if( popup_ == null )
 				{
-					popup_ = UnityEngine.Object.Instantiate( fsm_.GetCommonPopS1Btn() ) as CpCommonPopS1Btn;
+					popup_ = UnityEngine.Object.Instantiate( fsm_.GetCommonPopS1Btn() );
 					fsm_.AddForeGroundCanvas( popup_ );
 				}
 				popup_.SetUp( fsm_.GetNetworkErrMsg(), "ＯＫ" );

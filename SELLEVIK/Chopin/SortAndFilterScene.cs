@@ -125,7 +125,7 @@ namespace SELLEVIK.Chopin
 			{
 				scene_ = Owner as SortAndFilterScene;
 
-				scene_.Popup = Instantiate( Resources.Load<SortAndFilterPopup>( "UI/Common/SortAndFilter/SortAndFilterPopup" ) ) as SortAndFilterPopup;
+				scene_.Popup = Instantiate( Resources.Load<SortAndFilterPopup>( "UI/Common/SortAndFilter/SortAndFilterPopup" ) );
 				scene_.AddForeGroundCanvas( scene_.Popup.gameObject );
 
 				// The popup edits a clone. The stored info is replaced only on execute, so a
