@@ -165,7 +165,7 @@ namespace SELLEVIK.Chopin
             else if (sort_type_ == CpFollowSortPopup.SORT_TYPE.TOTAL_POW)
             {
                 // Descending order, with the highest total power first.
-                filtered.Sort((x, y) => (int)(y.TotalPow - x.TotalPow));
+                filtered.Sort((x, y) => y.TotalPow - x.TotalPow);
             }
 
             return filtered;

@@ -759,7 +759,7 @@ namespace SELLEVIK.Chopin
                     chat.TargetRoomId = managed_room.ID;
                     chat.Message = message_data.message_text;
                     chat.Unixtime = message_data.unixtime_stamp;
-                    chat.TapActData.TapActType = (int)message_data.tap_action_type;
+                    chat.TapActData.TapActType = message_data.tap_action_type;
                     if (message_data.tap_action_param != null)
                     {
                         chat.TapActData.TapActionParamId = message_data.tap_action_param.id;

@@ -136,7 +136,7 @@ namespace SELLEVIK.Chopin
             {
                 // Rounds up so a partial last row still counts; for example, 9 emotes with 4 per
                 // row gives (9 + 3) / 4 = 3 rows.
-                return ( index_sort_list_.Count + (int)( kNumberOfIconsInLine - 1 ) ) / kNumberOfIconsInLine;
+                return ( index_sort_list_.Count + ( kNumberOfIconsInLine - 1 ) ) / kNumberOfIconsInLine;
             }
         }
 

@@ -356,7 +356,7 @@ namespace SELLEVIK.Chopin {
 					fsm_.ConfirmWindowUI = GameObject.Instantiate(fsm_.ConfirmWindowPrefab.gameObject).GetComponent<CpFriendInvitationConfirm>();
 					fsm_.AddForeGroundCanvas(fsm_.ConfirmWindowUI);
 				}
-				fsm_.ConfirmWindowUI.SetUp((int)fsm_.InviteCount);
+				fsm_.ConfirmWindowUI.SetUp(fsm_.InviteCount);
 				fsm_.ConfirmWindowUI.Open();
 				// Both the OK and close buttons just close the window and return.
 				fsm_.ConfirmWindowUI.OnClickOkEvent += OnClickClose;
