@@ -161,18 +161,18 @@ public class CpStagingBinder
 		// least three.
 		if (lottery_num == 3)
 		{
-			list_animator_[0].runtimeAnimatorController = room_ovrs_[2] as RuntimeAnimatorController;
-			list_animator_[2].runtimeAnimatorController = move_ovrs_[2] as RuntimeAnimatorController;
+			list_animator_[0].runtimeAnimatorController = room_ovrs_[2];
+			list_animator_[2].runtimeAnimatorController = move_ovrs_[2];
 		}
 		else if (lottery_num == 2)
 		{
-			list_animator_[0].runtimeAnimatorController = room_ovrs_[1] as RuntimeAnimatorController;
-			list_animator_[2].runtimeAnimatorController = move_ovrs_[1] as RuntimeAnimatorController;
+			list_animator_[0].runtimeAnimatorController = room_ovrs_[1];
+			list_animator_[2].runtimeAnimatorController = move_ovrs_[1];
 		}
 		else
 		{
-			list_animator_[0].runtimeAnimatorController = room_ovrs_[0] as RuntimeAnimatorController;
-			list_animator_[2].runtimeAnimatorController = move_ovrs_[0] as RuntimeAnimatorController;
+			list_animator_[0].runtimeAnimatorController = room_ovrs_[0];
+			list_animator_[2].runtimeAnimatorController = move_ovrs_[0];
 		}
 	}
 	
