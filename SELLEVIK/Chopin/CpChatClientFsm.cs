@@ -125,7 +125,7 @@ namespace SELLEVIK.Chopin
                     && owner_.active_room_.IsCachingMessage())
                 {
                     is_requesting_send_ = true;
-                    owner_.StartCoroutine(SendMessageRoutine(owner_.active_room_ as CpChatRoom));
+                    owner_.StartCoroutine(SendMessageRoutine(owner_.active_room_));
                 }
                 return is_requesting_send_;
             }

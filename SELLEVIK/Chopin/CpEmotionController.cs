@@ -181,7 +181,7 @@ namespace SELLEVIK.Chopin
 			{
 				// Tracked emotions are placed again each frame from their world position, using
 				// the same offset as Show.
-				var emotion = update_emotion_list_[i] as CpEmotion;
+				var emotion = update_emotion_list_[i];
 				var ui = WorldToUIPosition(emotion.WorldPosition);
 				// World座標に追従させる
 				emotion.EmotionObject.transform.GetComponent<RectTransform>().localPosition = new Vector3(ui.x + offset_pos_.x, ui.y + offset_pos_.y, ui.z);
@@ -206,7 +206,7 @@ namespace SELLEVIK.Chopin
 		{
 			for (int i = 0; i < emotion_data_array_.Length; i++)
 			{
-				var data = emotion_data_array_[i] as ChatEmoTable.ChatEmoData;
+				var data = emotion_data_array_[i];
 				// The emotion id is passed as user data, and the load callbacks use it as the
 				// dictionary key.
 				resource_manager_.LoadAsync<GameObject>(data.AssetbundlePath, data.ChatEmoId, this);
