@@ -346,7 +346,7 @@ namespace SELLEVIK.Chopin
 				foreach (var index in template_dialog_fsm_.ChatTemplateListController.IndexSortList)
 				{
 					CpChatTemplateListCell cell = template_dialog_fsm_.ChatTemplateListController.CellForRowAtIndexPath(index) as CpChatTemplateListCell;
-					RectTransform base_cell_transform = ((Component)cell).gameObject.GetComponent<RectTransform>();
+					RectTransform base_cell_transform = cell.gameObject.GetComponent<RectTransform>();
 					if (RectTransformUtility.RectangleContainsScreenPoint(base_cell_transform, mouse_position, template_dialog_fsm_.ui_camera_))
 					{
 						target_index = index;
