@@ -91,17 +91,17 @@ namespace SELLEVIK.Chopin
         
         protected override void InitStateTableImpl_()
         {
-            // Events are matched by the integer value of StateEvent, and -100 is the exit event.
+            // Events are matched by the integer value of StateEvent; the scene base's Back exits.
             state_machine_.AddTransition<Initialize, List>((int)StateEvent.GOTO_LIST);
             state_machine_.AddTransition<List, SortPopup>((int)StateEvent.GOTO_SORT);
             state_machine_.AddTransition<List, UserDetail>((int)StateEvent.USER_DEETAIL);
             state_machine_.AddTransition<SortPopup, List>((int)StateEvent.GOTO_LIST);
             state_machine_.AddTransition<UserDetail, List>((int)StateEvent.GOTO_LIST);
             // Only List can exit, and it does so through the back key.
-            state_machine_.AddTransition<List, ExitScene>(-100);
+            state_machine_.AddTransition<List, ExitScene>((int)CpSceneBaseFsm.StateEvent.Back);
             state_machine_.SetStartState<Initialize>();
-            // Event -1 from any state restarts from Initialize, which loads the blacklist again.
-            state_machine_.AddAnyTransition<Initialize>(-1);
+            // Resume from any state restarts from Initialize, which loads the blacklist again.
+            state_machine_.AddAnyTransition<Initialize>((int)CpSceneBaseFsm.StateEvent.Resume);
         }
 
         protected override float GetCanvasDepth()
@@ -263,7 +263,7 @@ namespace SELLEVIK.Chopin
 
             private void OnClickBackScene()
             {
-                Fsm.SendEvent(-100);
+                Fsm.SendEvent((int)CpSceneBaseFsm.StateEvent.Back);
             }
             
             public override void Exit()
