@@ -368,8 +368,8 @@ namespace SELLEVIK.Chopin
 			AddTransition<GetInformationDetailData, ViewDetail>((int)StateEvent.Finished);
 			AddTransition<GetInformationDetailData, Exit>((int)StateEvent.ApiError);
 			AddTransition<ViewDetail, Exit>((int)StateEvent.Finished);
-			// Event -100 also leaves ViewDetail for Exit, like Finished.
-			AddTransition<ViewDetail, Exit>(-100);
+			// The scene base's Back also leaves ViewDetail for Exit, like Finished.
+			AddTransition<ViewDetail, Exit>((int)CpSceneBaseFsm.StateEvent.Back);
 			SetStartState<Initialize>();
 		}
 	}
