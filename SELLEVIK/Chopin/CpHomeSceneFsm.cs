@@ -302,7 +302,7 @@ namespace SELLEVIK.Chopin
             //-------------------------------------------------//
             //どの状態からでも遷移できる
             // シーン破棄
-            this.AddAnyTransition<SceneDestroy>(-2);
+            this.AddAnyTransition<SceneDestroy>((int)CpSceneBaseFsm.StateEvent.Destroy);
 
             //開始状態の設定
             this.SetStartState<Initialize>();
