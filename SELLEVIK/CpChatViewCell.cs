@@ -15,8 +15,7 @@ namespace SELLEVIK
 			//
 			public static CpChatViewCell AddComponentTo(GameObject target)
 			{
-				CpChatViewCell input = target.AddComponent<CpChatViewCell>();
-				return input;
+				return target.AddComponent<CpChatViewCell>();
 			}
 			
 			/// <summary>

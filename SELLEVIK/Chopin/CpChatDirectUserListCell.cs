@@ -21,8 +21,7 @@ namespace SELLEVIK.Chopin
 
 		public static CpChatDirectUserListCell AddComponentTo(GameObject target)
 		{
-			var ret = target.AddComponent<CpChatDirectUserListCell>();
-			return ret;
+			return target.AddComponent<CpChatDirectUserListCell>();
 		}
 
 		/// <summary>

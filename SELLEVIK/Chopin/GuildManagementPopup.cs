@@ -189,8 +189,7 @@ namespace SELLEVIK.Chopin
 		public GroupMember GetMember(Tab tab, long target_id)
 		{
 			// Returns null when no entry in that tab has the id.
-			GroupMember ret = member_list_[(int)tab].Find(member => member.user_id == target_id);
-			return ret;
+			return member_list_[(int)tab].Find(member => member.user_id == target_id);
 		}
 
 		public void AddMember(Tab tab, GroupMember member_info)
