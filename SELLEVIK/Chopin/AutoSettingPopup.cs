@@ -107,14 +107,14 @@ namespace SELLEVIK.Chopin {
 		/// battle gives USE_AUTO|TARGET_NEAR.
 		/// </summary>
 		private void OnOk() {
-			bool b = false;
+			bool use_auto = false;
 			if (CpUtility.CheckBitFlag((int)flg_, (int)EnumDefine.QUEST_AUTO_MODE.USE_AUTO)) {
-				b = true;
+				use_auto = true;
 			}
 
 			flg_ = 0;
 
-			if (b) {
+			if (use_auto) {
 				flg_ |= EnumDefine.QUEST_AUTO_MODE.USE_AUTO;
 			}
 
