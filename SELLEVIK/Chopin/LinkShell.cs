@@ -619,13 +619,13 @@ namespace SELLEVIK.Chopin
 		}
 
 		/// <summary>
-		/// When b is true the button shows "apply" and sends Join. When b is false it shows
+		/// When can_apply is true the button shows "apply" and sends Join. When it is false it shows
 		/// "applied" and sends JoinCancel. Both labels are toggled and the listener is replaced, so
 		/// calling it again flips the state cleanly.
 		/// </summary>
-		private void RequestButtonSetup(GameObject window, LinkShellDetailResponse detail, bool b)
+		private void RequestButtonSetup(GameObject window, LinkShellDetailResponse detail, bool can_apply)
 		{
-			if( b )
+			if( can_apply )
 			{
 				// 加入申請ボタン
 				window.transform.TryFind("lsdp_btnandlist/lsdp_apply/lsdp_btn_apply/lsdp_apply_tx1_var", (t)=>{
