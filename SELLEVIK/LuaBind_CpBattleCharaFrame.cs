@@ -190,9 +190,9 @@ public sealed class LuaBind_CpBattleCharaFrame : ICpLuaModule
 		}
 		CpBattleCharaFrame cpBattleCharaFrame = CpLuaStackControl.ToInstance(lua, 1) as CpBattleCharaFrame;
 		// A missing or non-numeric argument reads as 0.
-		int num = lua.ToInteger(2);
+		int count = lua.ToInteger(2);
 		lua.SetTop(0);
-		bool value = cpBattleCharaFrame.UpdateRequestCount(num);
+		bool value = cpBattleCharaFrame.UpdateRequestCount(count);
 		// The bool from the frame is returned unchanged to the script.
 		lua.PushBoolean(value);
 		return 1;
@@ -331,12 +331,12 @@ public sealed class LuaBind_CpBattleCharaFrame : ICpLuaModule
 			return lua.L_Error("AddUseTpInfo is function not static.", new object[0]);
 		}
 		CpBattleCharaFrame cpBattleCharaFrame = CpLuaStackControl.ToInstance(lua, 1) as CpBattleCharaFrame;
-		int num = lua.ToInteger(2);
+		int abilityId = lua.ToInteger(2);
 		// The second value is kept as a double, unlike SetUseTp, which reads both values as
 		// integers and so truncates fractions.
-		double num2 = lua.ToNumber(3);
+		double useTp = lua.ToNumber(3);
 		lua.SetTop(0);
-		cpBattleCharaFrame.AddUseTpInfo(num, num2);
+		cpBattleCharaFrame.AddUseTpInfo(abilityId, useTp);
 		return 0;
 	}
 
@@ -348,10 +348,10 @@ public sealed class LuaBind_CpBattleCharaFrame : ICpLuaModule
 		}
 		CpBattleCharaFrame cpBattleCharaFrame = CpLuaStackControl.ToInstance(lua, 1) as CpBattleCharaFrame;
 		// A missing key argument reads as 0.
-		int num = lua.ToInteger(2);
+		int abilityId = lua.ToInteger(2);
 		lua.SetTop(0);
-		double num2 = cpBattleCharaFrame.GetUseTp(num);
-		lua.PushNumber(num2);
+		double useTp = cpBattleCharaFrame.GetUseTp(abilityId);
+		lua.PushNumber(useTp);
 		return 1;
 	}
 
@@ -362,11 +362,11 @@ public sealed class LuaBind_CpBattleCharaFrame : ICpLuaModule
 			return lua.L_Error("SetUseTp is function not static.", new object[0]);
 		}
 		CpBattleCharaFrame cpBattleCharaFrame = CpLuaStackControl.ToInstance(lua, 1) as CpBattleCharaFrame;
-		int num = lua.ToInteger(2);
+		int abilityId = lua.ToInteger(2);
 		// Read as an integer, so a fractional value from Lua does not reach the frame intact.
-		int num2 = lua.ToInteger(3);
+		int useTp = lua.ToInteger(3);
 		lua.SetTop(0);
-		cpBattleCharaFrame.SetUseTp(num, num2);
+		cpBattleCharaFrame.SetUseTp(abilityId, useTp);
 		return 0;
 	}
 }
