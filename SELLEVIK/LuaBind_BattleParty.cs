@@ -72,11 +72,11 @@ public sealed class LuaBind_BattleParty : ICpLuaModule
 		// The "as" cast yields null for a table wrapping another type, and the call below would
 		// then throw.
 		CpBattleLuaPartyContainer.BattleParty battleParty = CpLuaStackControl.ToInstance(lua, 1) as CpBattleLuaPartyContainer.BattleParty;
-		int num = lua.ToInteger(2);
+		int id = lua.ToInteger(2);
 		// Arguments are read before the stack is cleared, so each result is pushed onto an empty
 		// stack and is the only value returned.
 		lua.SetTop(0);
-		battleParty.SetID(num);
+		battleParty.SetID(id);
 		return 0;
 	}
 
@@ -88,8 +88,8 @@ public sealed class LuaBind_BattleParty : ICpLuaModule
 		}
 		CpBattleLuaPartyContainer.BattleParty battleParty = CpLuaStackControl.ToInstance(lua, 1) as CpBattleLuaPartyContainer.BattleParty;
 		lua.SetTop(0);
-		int iD = battleParty.GetID();
-		lua.PushInteger(iD);
+		int id = battleParty.GetID();
+		lua.PushInteger(id);
 		return 1;
 	}
 
@@ -104,8 +104,8 @@ public sealed class LuaBind_BattleParty : ICpLuaModule
 		// rather than passing null on.
 		CpBattleCharaAccessor CharaObj = (CpBattleCharaAccessor)CpLuaStackControl.ToInstance(lua, 2);
 		lua.SetTop(0);
-		bool flag = battleParty.IsMember(CharaObj);
-		lua.PushBoolean(flag);
+		bool isMember = battleParty.IsMember(CharaObj);
+		lua.PushBoolean(isMember);
 		return 1;
 	}
 
@@ -120,8 +120,8 @@ public sealed class LuaBind_BattleParty : ICpLuaModule
 		// long.MaxValue come out negative.
 		long charaID = (long)lua.ToUInt64(2);
 		lua.SetTop(0);
-		bool flag = battleParty.IsMemberByID(charaID);
-		lua.PushBoolean(flag);
+		bool isMember = battleParty.IsMemberByID(charaID);
+		lua.PushBoolean(isMember);
 		return 1;
 	}
 
@@ -134,8 +134,8 @@ public sealed class LuaBind_BattleParty : ICpLuaModule
 		CpBattleLuaPartyContainer.BattleParty battleParty = CpLuaStackControl.ToInstance(lua, 1) as CpBattleLuaPartyContainer.BattleParty;
 		CpBattleCharaAccessor charaObj = (CpBattleCharaAccessor)CpLuaStackControl.ToInstance(lua, 2);
 		lua.SetTop(0);
-		bool flag = battleParty.Add(charaObj);
-		lua.PushBoolean(flag);
+		bool added = battleParty.Add(charaObj);
+		lua.PushBoolean(added);
 		return 1;
 	}
 
@@ -148,8 +148,8 @@ public sealed class LuaBind_BattleParty : ICpLuaModule
 		CpBattleLuaPartyContainer.BattleParty battleParty = CpLuaStackControl.ToInstance(lua, 1) as CpBattleLuaPartyContainer.BattleParty;
 		CpBattleCharaAccessor CharaObj = (CpBattleCharaAccessor)CpLuaStackControl.ToInstance(lua, 2);
 		lua.SetTop(0);
-		bool flag = battleParty.Remove(CharaObj);
-		lua.PushBoolean(flag);
+		bool removed = battleParty.Remove(CharaObj);
+		lua.PushBoolean(removed);
 		return 1;
 	}
 
@@ -300,9 +300,9 @@ public sealed class LuaBind_BattleParty : ICpLuaModule
 		CpBattleLuaPartyContainer.BattleParty battleParty = CpLuaStackControl.ToInstance(lua, 1) as CpBattleLuaPartyContainer.BattleParty;
 		// Lua truthiness applies: nil or a missing argument means false, and any number, including
 		// 0, means true.
-		bool flag = lua.ToBoolean(2);
+		bool show = lua.ToBoolean(2);
 		lua.SetTop(0);
-		battleParty.SetShow(flag);
+		battleParty.SetShow(show);
 		return 0;
 	}
 }
