@@ -59,54 +59,54 @@ public sealed class LuaBind_CpLuaInput : ICpLuaModule
 	{
 		// The name must be read before SetTop(0) clears the stack; a missing or non-string
 		// argument gives whatever ToString returns for it.
-		string text = lua.ToString(1);
+		string buttonName = lua.ToString(1);
 		lua.SetTop(0);
-		bool value = CpLuaInput.GetButton(text);
+		bool value = CpLuaInput.GetButton(buttonName);
 		lua.PushBoolean(value);
 		return 1;
 	}
 
 	private static int GetButtonDown(ILuaState lua)
 	{
-		string text = lua.ToString(1);
+		string buttonName = lua.ToString(1);
 		lua.SetTop(0);
-		bool value = CpLuaInput.GetButtonDown(text);
+		bool value = CpLuaInput.GetButtonDown(buttonName);
 		lua.PushBoolean(value);
 		return 1;
 	}
 
 	private static int GetButtonUp(ILuaState lua)
 	{
-		string text = lua.ToString(1);
+		string buttonName = lua.ToString(1);
 		lua.SetTop(0);
-		bool value = CpLuaInput.GetButtonUp(text);
+		bool value = CpLuaInput.GetButtonUp(buttonName);
 		lua.PushBoolean(value);
 		return 1;
 	}
 
 	private static int GetKey(ILuaState lua)
 	{
-		string text = lua.ToString(1);
+		string keyName = lua.ToString(1);
 		lua.SetTop(0);
-		bool value = CpLuaInput.GetKey(text);
+		bool value = CpLuaInput.GetKey(keyName);
 		lua.PushBoolean(value);
 		return 1;
 	}
 
 	private static int GetKeyDown(ILuaState lua)
 	{
-		string text = lua.ToString(1);
+		string keyName = lua.ToString(1);
 		lua.SetTop(0);
-		bool value = CpLuaInput.GetKeyDown(text);
+		bool value = CpLuaInput.GetKeyDown(keyName);
 		lua.PushBoolean(value);
 		return 1;
 	}
 
 	private static int GetKeyUp(ILuaState lua)
 	{
-		string text = lua.ToString(1);
+		string keyName = lua.ToString(1);
 		lua.SetTop(0);
-		bool value = CpLuaInput.GetKeyUp(text);
+		bool value = CpLuaInput.GetKeyUp(keyName);
 		lua.PushBoolean(value);
 		return 1;
 	}
@@ -115,38 +115,38 @@ public sealed class LuaBind_CpLuaInput : ICpLuaModule
 	{
 		// Lua numbers arrive as a wide integer and are narrowed to int here, so fractional values
 		// are truncated by ToInteger.
-		int num = (int)lua.ToInteger(1);
+		int buttonNum = (int)lua.ToInteger(1);
 		lua.SetTop(0);
-		bool value = CpLuaInput.GetMouseButton(num);
+		bool value = CpLuaInput.GetMouseButton(buttonNum);
 		lua.PushBoolean(value);
 		return 1;
 	}
 
 	private static int GetMouseButtonDown(ILuaState lua)
 	{
-		int num = (int)lua.ToInteger(1);
+		int buttonNum = (int)lua.ToInteger(1);
 		lua.SetTop(0);
-		bool value = CpLuaInput.GetMouseButtonDown(num);
+		bool value = CpLuaInput.GetMouseButtonDown(buttonNum);
 		lua.PushBoolean(value);
 		return 1;
 	}
 
 	private static int GetMouseButtonUp(ILuaState lua)
 	{
-		int num = (int)lua.ToInteger(1);
+		int buttonNum = (int)lua.ToInteger(1);
 		lua.SetTop(0);
-		bool value = CpLuaInput.GetMouseButtonUp(num);
+		bool value = CpLuaInput.GetMouseButtonUp(buttonNum);
 		lua.PushBoolean(value);
 		return 1;
 	}
 
 	private static int GetAxis(ILuaState lua)
 	{
-		string text = lua.ToString(1);
+		string axisName = lua.ToString(1);
 		lua.SetTop(0);
-		float num = CpLuaInput.GetAxis(text);
+		float axis = CpLuaInput.GetAxis(axisName);
 		// Widened to double because Lua numbers are doubles.
-		lua.PushNumber((double)num);
+		lua.PushNumber((double)axis);
 		return 1;
 	}
 
@@ -179,12 +179,12 @@ public sealed class LuaBind_CpLuaInput : ICpLuaModule
 			lua.PushNil();
 			return 1;
 		}
-		int num = mousePosition.Length;
-		for (int i = 0; i < num; i++)
+		int count = mousePosition.Length;
+		for (int i = 0; i < count; i++)
 		{
 			CpLuaStackControl.PushValue(lua, mousePosition[i]);
 		}
 		// The return count equals the array length, so an empty array returns no values at all.
-		return num;
+		return count;
 	}
 }
