@@ -88,9 +88,9 @@ public sealed class LuaBind_CpChopinDate : ICpLuaModule
 		CpChopinDate cpChopinDate = CpLuaStackControl.ToInstance(lua, 1) as CpChopinDate;
 		// The string is read before the stack is cleared; a missing or non-string argument arrives
 		// here as whatever ToString returns for it, and DateToInt gets that value unchecked.
-		string text = lua.ToString(2);
+		string targetDate = lua.ToString(2);
 		lua.SetTop(0);
-		int value = cpChopinDate.DateToInt(text);
+		int value = cpChopinDate.DateToInt(targetDate);
 		lua.PushInteger(value);
 		return 1;
 	}
