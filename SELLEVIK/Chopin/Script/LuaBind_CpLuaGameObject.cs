@@ -155,12 +155,12 @@ namespace SELLEVIK.Chopin.Script
             // Static functions are meant for dot syntax, so argument 1 is the script's first
             // value. With colon syntax the module table would land at index 1 and ToString would
             // give null.
-            string test1 = lua.ToString(1);
+            string name = lua.ToString(1);
             // Arguments are read before SetTop(0), because the indices no longer refer to them
             // once the stack is cleared. Clearing leaves the pushed result as the only value on
             // the stack.
             lua.SetTop(0);
-            var ret = CpLuaGameObject.Create(test1);
+            var ret = CpLuaGameObject.Create(name);
             CpLuaStackControl.PushInstance(lua, "UnityGameObject", ret);
 
             return 1;
