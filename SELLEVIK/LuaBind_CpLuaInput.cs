@@ -113,9 +113,8 @@ public sealed class LuaBind_CpLuaInput : ICpLuaModule
 
 	private static int GetMouseButton(ILuaState lua)
 	{
-		// Lua numbers arrive as a wide integer and are narrowed to int here, so fractional values
-		// are truncated by ToInteger.
-		int buttonNum = (int)lua.ToInteger(1);
+		// ToInteger narrows the Lua number to an int, so fractional values are truncated.
+		int buttonNum = lua.ToInteger(1);
 		lua.SetTop(0);
 		bool value = CpLuaInput.GetMouseButton(buttonNum);
 		lua.PushBoolean(value);
@@ -124,7 +123,7 @@ public sealed class LuaBind_CpLuaInput : ICpLuaModule
 
 	private static int GetMouseButtonDown(ILuaState lua)
 	{
-		int buttonNum = (int)lua.ToInteger(1);
+		int buttonNum = lua.ToInteger(1);
 		lua.SetTop(0);
 		bool value = CpLuaInput.GetMouseButtonDown(buttonNum);
 		lua.PushBoolean(value);
@@ -133,7 +132,7 @@ public sealed class LuaBind_CpLuaInput : ICpLuaModule
 
 	private static int GetMouseButtonUp(ILuaState lua)
 	{
-		int buttonNum = (int)lua.ToInteger(1);
+		int buttonNum = lua.ToInteger(1);
 		lua.SetTop(0);
 		bool value = CpLuaInput.GetMouseButtonUp(buttonNum);
 		lua.PushBoolean(value);
