@@ -370,7 +370,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
 		// Lua truthiness applies here: only nil and false become false. A missing argument
 		// therefore reads as false, and 0 or "" read as true.
-		bool a0 = (bool)lua.ToBoolean(2);
+		bool a0 = lua.ToBoolean(2);
 		lua.SetTop(0);
 
 		csLuaSelf.SetActiveMessageWindow(a0);
@@ -390,7 +390,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
 		// A missing or nil argument arrives as null, not as an empty string.
-		string a0 = (string)lua.ToString(2);
+		string a0 = lua.ToString(2);
 		lua.SetTop(0);
 
 		csLuaSelf.SetSpeakerName(a0);
@@ -409,7 +409,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		bool a0 = (bool)lua.ToBoolean(2);
+		bool a0 = lua.ToBoolean(2);
 		lua.SetTop(0);
 
 		csLuaSelf.SetSpeakerNameActive(a0);
@@ -428,7 +428,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		string a0 = (string)lua.ToString(2);
+		string a0 = lua.ToString(2);
 		lua.SetTop(0);
 
 		csLuaSelf.AddMessage(a0);
@@ -447,7 +447,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		string a0 = (string)lua.ToString(2);
+		string a0 = lua.ToString(2);
 		lua.SetTop(0);
 
 		csLuaSelf.SetMessage(a0);
@@ -466,7 +466,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		bool a0 = (bool)lua.ToBoolean(2);
+		bool a0 = lua.ToBoolean(2);
 		lua.SetTop(0);
 
 		csLuaSelf.SetActiveMessage(a0);
@@ -507,7 +507,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		bool a0 = (bool)lua.ToBoolean(2);
+		bool a0 = lua.ToBoolean(2);
 		lua.SetTop(0);
 
 		csLuaSelf.SetSkipBtnActive(a0);
@@ -544,7 +544,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		bool a0 = (bool)lua.ToBoolean(2);
+		bool a0 = lua.ToBoolean(2);
 		lua.SetTop(0);
 
 		csLuaSelf.SetActiveIconEjection(a0);
@@ -565,7 +565,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
 		// The table in slot 2 is converted before SetTop(0) clears it. Reading it after the clear
 		// would see an empty stack.
-		CpLuaTable a0 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 2);
+		CpLuaTable a0 = CpLuaStackControl.ToTable(lua, 2);
 		lua.SetTop(0);
 
 		csLuaSelf.CreateMapModel(a0);
@@ -586,7 +586,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
 		// Lua number-to-integer conversion applies. A non-numeric or missing argument yields 0, so
 		// 0 is indistinguishable from "not given".
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		CpLuaGameObject ret =csLuaSelf.GetMapModel(a0);
@@ -610,7 +610,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.ChangeMapModel(a0);
@@ -679,7 +679,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		CpLuaTable a0 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 2);
+		CpLuaTable a0 = CpLuaStackControl.ToTable(lua, 2);
 		lua.SetTop(0);
 
 		csLuaSelf.LoadUserModel(a0);
@@ -734,12 +734,12 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		int ret =csLuaSelf.GetMotionBaseType(a0);
 		
-		lua.PushInteger((int) ret);
+		lua.PushInteger(ret);
 
 		return 1;
     }
@@ -760,7 +760,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 
 		int ret =csLuaSelf.GetUserWeaponKind();
 		
-		lua.PushInteger((int) ret);
+		lua.PushInteger(ret);
 
 		return 1;
     }
@@ -819,8 +819,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		bool a1 = (bool)lua.ToBoolean(3);
+		int a0 = lua.ToInteger(2);
+		bool a1 = lua.ToBoolean(3);
 		lua.SetTop(0);
 
 		csLuaSelf.AnimateUser(a0, a1);
@@ -914,7 +914,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		bool a0 = (bool)lua.ToBoolean(2);
+		bool a0 = lua.ToBoolean(2);
 		lua.SetTop(0);
 
 		csLuaSelf.SetUserWeaponActive(a0);
@@ -937,7 +937,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 
 		int ret =csLuaSelf.GetUserModelTribe();
 		
-		lua.PushInteger((int) ret);
+		lua.PushInteger(ret);
 
 		return 1;
     }
@@ -954,12 +954,12 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		int ret =csLuaSelf.GetUserMotionId(a0);
 		
-		lua.PushInteger((int) ret);
+		lua.PushInteger(ret);
 
 		return 1;
     }
@@ -1016,8 +1016,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		int a0 = lua.ToInteger(2);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		lua.SetTop(0);
 
 		csLuaSelf.UserCharacterSePlay(a0, a1);
@@ -1036,7 +1036,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.UserCharacterSeStop(a0);
@@ -1055,7 +1055,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		string ret =csLuaSelf.GetNpcName(a0);
@@ -1087,7 +1087,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		// This is a direct cast, so an argument of another non-null type throws
 		// InvalidCastException, while nil passes through as null.
 		GameObject a0 = (GameObject)lua.ToObject(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		float a2 = (float)lua.ToNumber(4);
 		lua.SetTop(0);
 
@@ -1145,8 +1145,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		int a0 = lua.ToInteger(2);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		lua.SetTop(0);
 
 		csLuaSelf.LoadNpcModel(a0, a1);
@@ -1165,8 +1165,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		int a0 = lua.ToInteger(2);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		lua.SetTop(0);
 
 		csLuaSelf.LoadNpcModelLow(a0, a1);
@@ -1185,7 +1185,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		CpLuaGameObject ret =csLuaSelf.GetNpcModel(a0);
@@ -1207,7 +1207,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		bool ret =csLuaSelf.IsLoadingNpcModel(a0);
@@ -1229,9 +1229,9 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		int a1 = (int)lua.ToInteger(3);
-		bool a2 = (bool)lua.ToBoolean(4);
+		int a0 = lua.ToInteger(2);
+		int a1 = lua.ToInteger(3);
+		bool a2 = lua.ToBoolean(4);
 		lua.SetTop(0);
 
 		csLuaSelf.AnimateNpc(a0, a1, a2);
@@ -1250,8 +1250,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		int a0 = lua.ToInteger(2);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		lua.SetTop(0);
 
 		csLuaSelf.ListAnimateNpc(a0, a1);
@@ -1270,7 +1270,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.CancelAnimateNpc(a0);
@@ -1289,7 +1289,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		bool ret =csLuaSelf.IsAnimatingNpc(a0);
@@ -1311,8 +1311,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		bool a1 = (bool)lua.ToBoolean(3);
+		int a0 = lua.ToInteger(2);
+		bool a1 = lua.ToBoolean(3);
 		lua.SetTop(0);
 
 		csLuaSelf.SetNpcWeaponActive(a0, a1);
@@ -1331,9 +1331,9 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		int a1 = (int)lua.ToInteger(3);
-		CpLuaTable a2 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 4);
+		int a0 = lua.ToInteger(2);
+		int a1 = lua.ToInteger(3);
+		CpLuaTable a2 = CpLuaStackControl.ToTable(lua, 4);
 		lua.SetTop(0);
 
 		csLuaSelf.NpcCharacterSePlay(a0, a1, a2);
@@ -1352,8 +1352,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		int a1 = (int)lua.ToInteger(3);
+		int a0 = lua.ToInteger(2);
+		int a1 = lua.ToInteger(3);
 		lua.SetTop(0);
 
 		csLuaSelf.NpcCharacterSeStop(a0, a1);
@@ -1372,7 +1372,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.LoadNpcWeaponIdleClip(a0);
@@ -1391,7 +1391,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.LoadNpcWeaponAttackClip(a0);
@@ -1410,8 +1410,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		int a1 = (int)lua.ToInteger(3);
+		int a0 = lua.ToInteger(2);
+		int a1 = lua.ToInteger(3);
 		lua.SetTop(0);
 
 		csLuaSelf.LoadNpcIdleAnimation(a0, a1);
@@ -1430,12 +1430,12 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		int ret =csLuaSelf.GetNpcWeaponKind(a0);
 		
-		lua.PushInteger((int) ret);
+		lua.PushInteger(ret);
 
 		return 1;
     }
@@ -1452,7 +1452,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.AnimateWeaponIdleNpc(a0);
@@ -1471,7 +1471,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.AnimateWeaponAttackNpc(a0);
@@ -1490,7 +1490,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.LoadTalkThumbnail(a0);
@@ -1509,7 +1509,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.ShowTalkThumbnail(a0);
@@ -1528,7 +1528,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		bool ret =csLuaSelf.IsTalkThumbnailLoading(a0);
@@ -1550,7 +1550,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		string ret =csLuaSelf.GetEnemyName(a0);
@@ -1579,7 +1579,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.LoadEnemyModel(a0);
@@ -1598,7 +1598,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		CpLuaGameObject ret =csLuaSelf.GetEnemyModel(a0);
@@ -1641,8 +1641,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		string a1 = (string)lua.ToString(3);
+		int a0 = lua.ToInteger(2);
+		string a1 = lua.ToString(3);
 		lua.SetTop(0);
 
 		csLuaSelf.AnimateEnemy(a0, a1);
@@ -1661,8 +1661,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		string a1 = (string)lua.ToString(3);
+		int a0 = lua.ToInteger(2);
+		string a1 = lua.ToString(3);
 		lua.SetTop(0);
 
 		csLuaSelf.CancelAnimateEnemy(a0, a1);
@@ -1681,7 +1681,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.AttachADVEnemyShader(a0);
@@ -1700,7 +1700,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.ResetEnemyShader(a0);
@@ -1722,7 +1722,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		// The instance is unwrapped from a wrapped CpLuaGameObject table rather than read as a raw
 		// object, so a script must pass what GetUserModel, GetNpcModel or GetEnemyModel returned.
 		CpLuaGameObject a0 = (CpLuaGameObject)CpLuaStackControl.ToInstance(lua, 2);
-		bool a1 = (bool)lua.ToBoolean(3);
+		bool a1 = lua.ToBoolean(3);
 		lua.SetTop(0);
 
 		csLuaSelf.ShadowSetActive(a0, a1);
@@ -1783,7 +1783,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
 		GameObject a0 = (GameObject)lua.ToObject(2);
-		string a1 = (string)lua.ToString(3);
+		string a1 = lua.ToString(3);
 		lua.SetTop(0);
 
 		float[] ret =csLuaSelf.GetPositionToFindChild(a0, a1);
@@ -1797,7 +1797,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		
 		// Each element becomes a separate Lua return value rather than a table. A three-element
 		// array gives local x, y, z = ...
-		int returnValueCountAddtional = (int)ret.Length;
+		int returnValueCountAddtional = ret.Length;
 		for (int i = 0; i < returnValueCountAddtional; i++)
 		{
 		   CpLuaStackControl.PushValue(lua, ret[i]);
@@ -1856,8 +1856,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		CpLuaTable a0 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		CpLuaTable a0 = CpLuaStackControl.ToTable(lua, 2);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		float a2 = (float)lua.ToNumber(4);
 		float a3 = (float)lua.ToNumber(5);
 		// The integer is cast straight to the ease enum, so scripts must pass the enum's numeric
@@ -1881,8 +1881,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		CpLuaTable a0 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		CpLuaTable a0 = CpLuaStackControl.ToTable(lua, 2);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		float a2 = (float)lua.ToNumber(4);
 		float a3 = (float)lua.ToNumber(5);
 		CpLuaModuleGalsalorTween.EaseType a4 = (CpLuaModuleGalsalorTween.EaseType)lua.ToInteger(6);
@@ -1944,7 +1944,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
 		GameObject a0 = (GameObject)lua.ToObject(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		lua.SetTop(0);
 
 		csLuaSelf.SetWorldPosition(a0, a1);
@@ -1964,7 +1964,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
 		GameObject a0 = (GameObject)lua.ToObject(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		lua.SetTop(0);
 
 		csLuaSelf.SetLocalPosition(a0, a1);
@@ -2066,7 +2066,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		CpLuaTable a0 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 2);
+		CpLuaTable a0 = CpLuaStackControl.ToTable(lua, 2);
 		float a1 = (float)lua.ToNumber(3);
 		float a2 = (float)lua.ToNumber(4);
 		float a3 = (float)lua.ToNumber(5);
@@ -2108,8 +2108,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		CpLuaTable a0 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		CpLuaTable a0 = CpLuaStackControl.ToTable(lua, 2);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		lua.SetTop(0);
 
 		// The float result is widened to a Lua number on push.
@@ -2194,7 +2194,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.CameraLoadAnimation(a0);
@@ -2214,8 +2214,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
 		// This is an animation identifier string. A nil argument arrives as null.
-		string a0 = (string)lua.ToString(2);
-		bool a1 = (bool)lua.ToBoolean(3);
+		string a0 = lua.ToString(2);
+		bool a1 = lua.ToBoolean(3);
 		lua.SetTop(0);
 
 		csLuaSelf.CameraPlayAnimation(a0, a1);
@@ -2234,7 +2234,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		string a0 = (string)lua.ToString(2);
+		string a0 = lua.ToString(2);
 		lua.SetTop(0);
 
 		csLuaSelf.CameraStopAnimation(a0);
@@ -2253,7 +2253,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		string a0 = (string)lua.ToString(2);
+		string a0 = lua.ToString(2);
 		lua.SetTop(0);
 
 		csLuaSelf.CameraPauseAnimation(a0);
@@ -2272,7 +2272,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		string a0 = (string)lua.ToString(2);
+		string a0 = lua.ToString(2);
 		lua.SetTop(0);
 
 		csLuaSelf.CameraRizumuAnimation(a0);
@@ -2330,7 +2330,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		CpLuaTable a0 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 2);
+		CpLuaTable a0 = CpLuaStackControl.ToTable(lua, 2);
 		lua.SetTop(0);
 
 		csLuaSelf.LoadEffect(a0);
@@ -2349,8 +2349,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		int a0 = lua.ToInteger(2);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		lua.SetTop(0);
 
 		csLuaSelf.EffectSetPosition(a0, a1);
@@ -2369,8 +2369,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		int a0 = lua.ToInteger(2);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		lua.SetTop(0);
 
 		csLuaSelf.EffectSetScale(a0, a1);
@@ -2389,8 +2389,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		int a0 = lua.ToInteger(2);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		lua.SetTop(0);
 
 		csLuaSelf.EffectSetRotation(a0, a1);
@@ -2409,7 +2409,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.PlayEffect(a0);
@@ -2428,7 +2428,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.HideEffect(a0);
@@ -2447,8 +2447,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		int a0 = lua.ToInteger(2);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		lua.SetTop(0);
 
 		csLuaSelf.SetEffectColor(a0, a1);
@@ -2467,8 +2467,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		int a0 = lua.ToInteger(2);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		float a2 = (float)lua.ToNumber(4);
 		float a3 = (float)lua.ToNumber(5);
 		CpLuaModuleGalsalorTween.EaseType a4 = (CpLuaModuleGalsalorTween.EaseType)lua.ToInteger(6);
@@ -2490,9 +2490,9 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
-		CpLuaTable a2 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 4);
+		int a0 = lua.ToInteger(2);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
+		CpLuaTable a2 = CpLuaStackControl.ToTable(lua, 4);
 		float a3 = (float)lua.ToNumber(5);
 		CpLuaModuleGalsalorTween.EaseType a4 = (CpLuaModuleGalsalorTween.EaseType)lua.ToInteger(6);
 		lua.SetTop(0);
@@ -2534,7 +2534,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		float a1 = (float)lua.ToNumber(3);
 		lua.SetTop(0);
 
@@ -2555,10 +2555,10 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
 		GameObject a0 = (GameObject)lua.ToObject(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
-		int a2 = (int)lua.ToInteger(4);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
+		int a2 = lua.ToInteger(4);
 		float a3 = (float)lua.ToNumber(5);
-		bool a4 = (bool)lua.ToBoolean(6);
+		bool a4 = lua.ToBoolean(6);
 		lua.SetTop(0);
 
 		csLuaSelf.ShowEmotion(a0, a1, a2, a3, a4);
@@ -2578,8 +2578,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
 		GameObject a0 = (GameObject)lua.ToObject(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
-		int a2 = (int)lua.ToInteger(4);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
+		int a2 = lua.ToInteger(4);
 		float a3 = (float)lua.ToNumber(5);
 		lua.SetTop(0);
 
@@ -2618,7 +2618,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.LoadImage(a0);
@@ -2637,7 +2637,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		bool ret =csLuaSelf.IsLoadingImage(a0);
@@ -2659,7 +2659,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		float a1 = (float)lua.ToNumber(3);
 		lua.SetTop(0);
 
@@ -2679,7 +2679,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.HideImage(a0);
@@ -2698,9 +2698,9 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
-		CpLuaTable a2 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 4);
+		int a0 = lua.ToInteger(2);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
+		CpLuaTable a2 = CpLuaStackControl.ToTable(lua, 4);
 		float a3 = (float)lua.ToNumber(5);
 		CpLuaModuleGalsalorTween.EaseType a4 = (CpLuaModuleGalsalorTween.EaseType)lua.ToInteger(6);
 		lua.SetTop(0);
@@ -2721,8 +2721,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		int a0 = lua.ToInteger(2);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		float a2 = (float)lua.ToNumber(4);
 		CpLuaModuleGalsalorTween.EaseType a3 = (CpLuaModuleGalsalorTween.EaseType)lua.ToInteger(5);
 		lua.SetTop(0);
@@ -2743,7 +2743,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		float a1 = (float)lua.ToNumber(3);
 		lua.SetTop(0);
 
@@ -2763,7 +2763,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		string a0 = (string)lua.ToString(2);
+		string a0 = lua.ToString(2);
 		lua.SetTop(0);
 
 		csLuaSelf.SetAreaText(a0);
@@ -2821,7 +2821,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
 		float a0 = (float)lua.ToNumber(2);
-		int a1 = (int)lua.ToInteger(3);
+		int a1 = lua.ToInteger(3);
 		lua.SetTop(0);
 
 		csLuaSelf.SetAdvCallbackWait(a0, a1);
@@ -2840,7 +2840,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.CancelAdvCallbackWait(a0);
@@ -2860,7 +2860,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
 		GameObject a0 = (GameObject)lua.ToObject(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		float a2 = (float)lua.ToNumber(4);
 		float a3 = (float)lua.ToNumber(5);
 		CpLuaModuleGalsalorTween.EaseType a4 = (CpLuaModuleGalsalorTween.EaseType)lua.ToInteger(6);
@@ -2902,7 +2902,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
 		GameObject a0 = (GameObject)lua.ToObject(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		float a2 = (float)lua.ToNumber(4);
 		float a3 = (float)lua.ToNumber(5);
 		CpLuaModuleGalsalorTween.EaseType a4 = (CpLuaModuleGalsalorTween.EaseType)lua.ToInteger(6);
@@ -2944,7 +2944,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
 		GameObject a0 = (GameObject)lua.ToObject(2);
-		CpLuaTable a1 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 3);
+		CpLuaTable a1 = CpLuaStackControl.ToTable(lua, 3);
 		float a2 = (float)lua.ToNumber(4);
 		float a3 = (float)lua.ToNumber(5);
 		CpLuaModuleGalsalorTween.EaseType a4 = (CpLuaModuleGalsalorTween.EaseType)lua.ToInteger(6);
@@ -2985,7 +2985,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.LoadUiStatus(a0);
@@ -3025,9 +3025,9 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		int a1 = (int)lua.ToInteger(3);
-		CpLuaTable a2 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 4);
+		int a0 = lua.ToInteger(2);
+		int a1 = lua.ToInteger(3);
+		CpLuaTable a2 = CpLuaStackControl.ToTable(lua, 4);
 		lua.SetTop(0);
 
 		csLuaSelf.ShowUiStatusId(a0, a1, a2);
@@ -3046,9 +3046,9 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
-		string a1 = (string)lua.ToString(3);
-		CpLuaTable a2 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 4);
+		int a0 = lua.ToInteger(2);
+		string a1 = lua.ToString(3);
+		CpLuaTable a2 = CpLuaStackControl.ToTable(lua, 4);
 		lua.SetTop(0);
 
 		csLuaSelf.ShowUiStatusText(a0, a1, a2);
@@ -3067,7 +3067,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.HideUiStatus(a0);
@@ -3086,7 +3086,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		string a0 = (string)lua.ToString(2);
+		string a0 = lua.ToString(2);
 		lua.SetTop(0);
 
 		string ret =csLuaSelf.TextCheckInterdiction(a0);
@@ -3115,8 +3115,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		CpLuaTable a0 = (CpLuaTable)CpLuaStackControl.ToTable(lua, 2);
-		string a1 = (string)lua.ToString(3);
+		CpLuaTable a0 = CpLuaStackControl.ToTable(lua, 2);
+		string a1 = lua.ToString(3);
 		lua.SetTop(0);
 
 		csLuaSelf.SetupJobPopupIcon(a0, a1);
@@ -3213,7 +3213,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		bool ret =csLuaSelf.GetJobPopupIconShowFlag(a0);
@@ -3235,7 +3235,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		int a0 = (int)lua.ToInteger(2);
+		int a0 = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		csLuaSelf.MonologueSetBg(a0);
@@ -3273,7 +3273,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		string a0 = (string)lua.ToString(2);
+		string a0 = lua.ToString(2);
 		lua.SetTop(0);
 
 		csLuaSelf.MonologueAddTextData(a0);
@@ -3352,7 +3352,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		string a0 = (string)lua.ToString(2);
+		string a0 = lua.ToString(2);
 		lua.SetTop(0);
 
 		csLuaSelf.LoadMovie(a0);
@@ -3371,8 +3371,8 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		string a0 = (string)lua.ToString(2);
-		string a1 = (string)lua.ToString(3);
+		string a0 = lua.ToString(2);
+		string a1 = lua.ToString(3);
 		lua.SetTop(0);
 
 		csLuaSelf.LoadMovieWithBgm(a0, a1);
@@ -3514,7 +3514,7 @@ public sealed class LuaBind_CpAdventureControler : SELLEVIK.Chopin.Script.ICpLua
 		}
 
 		SELLEVIK.Chopin.CpAdventureControler csLuaSelf = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpAdventureControler;
-		string a0 = (string)lua.ToString(2);
+		string a0 = lua.ToString(2);
 		lua.SetTop(0);
 
 		csLuaSelf.SetBackGround(a0);
