@@ -228,7 +228,7 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
     {
         // New does not check stack slot 1 or any arguments. It can be called as Calc.New() or
         // Calc:New(), and either way it pushes a fresh calculator instance as its single result.
-        Script.CpLuaStackControl.PushInstance(lua, "CpBattleLuaParamCalculator", (object)new global::SELLEVIK.Chopin.CpBattleLuaParamCalculator());
+        Script.CpLuaStackControl.PushInstance(lua, "CpBattleLuaParamCalculator", new global::SELLEVIK.Chopin.CpBattleLuaParamCalculator());
         return 1;
     }
     
@@ -248,13 +248,13 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         // ToInteger yields 0 for a missing or non-numeric argument, so an omitted status ID is
         // read as 0 rather than raising an error.
         var _paramStatusID = lua.ToInteger(2);
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaStatus)(object)Script.CpLuaStackControl.ToInstance(lua, 3);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaStatus)Script.CpLuaStackControl.ToInstance(lua, 3);
         // Clearing the stack must come after every argument has been read, because the ToInstance
         // and ToInteger calls index slots that this discards. It also ensures the pushed result is
         // the only value on the stack when 1 is returned.
         lua.SetTop(0);
         var result = self.HasStatus(_paramStatusID, _chara);
-        lua.PushBoolean((bool)result);
+        lua.PushBoolean(result);
         return 1;
     }
     
@@ -271,7 +271,7 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         var _id = lua.ToInteger(3);
         lua.SetTop(0);
         var result = self.Contains(_checkType, _id);
-        lua.PushBoolean((bool)result);
+        lua.PushBoolean(result);
         return 1;
     }
     
@@ -287,7 +287,7 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         var _checkType = lua.ToInteger(2);
         // GetContainsList takes a CpBattleCharaFrame, while HasStatus takes a CpBattleCharaStatus.
         // Scripts must pass the object type each method expects, because the cast fails otherwise.
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaFrame)(object)Script.CpLuaStackControl.ToInstance(lua, 3);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaFrame)Script.CpLuaStackControl.ToInstance(lua, 3);
         lua.SetTop(0);
         // The managed array is copied into boxed Int32 objects because PushArray takes object[].
         // The script receives a new Lua table, so later changes to the C# array are not visible
@@ -301,7 +301,7 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
             var resultObjects = new object[resultLength];
             for(int i=0; i<resultLength; i++)
             {
-                resultObjects[i] = (System.Int32)result[i];
+                resultObjects[i] = result[i];
             }
             
             Script.CpLuaStackControl.PushArray(lua, resultObjects);
@@ -359,7 +359,7 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
         // The ATB methods and the GetSTR-to-GetCRI stat getters take a CpBattleCharaFrame. GetTP
         // and the element and ailment getters take a CpBattleCharaAccessor instead.
-        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetATB(_frame);
         lua.PushNumber((System.Double)result);
@@ -375,7 +375,7 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)Script.CpLuaStackControl.ToInstance(lua, 2);
                 // The frame is read from slot 2 and the value from slot 3. Callers write
                 // calc:SetATB(frame, value), in that order.
                 var __value = (float)lua.ToNumber(3);
@@ -393,7 +393,7 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)Script.CpLuaStackControl.ToInstance(lua, 2);
         // The amount is forwarded unchanged, so a negative number lowers the gauge as far as this
         // binding is concerned. Any clamping is left to the calculator.
         var _add = (float)lua.ToNumber(3);
@@ -413,10 +413,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
         // GetTP reads a CpBattleCharaAccessor rather than a frame, unlike the stat getters that
         // follow.
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetTP(_chara);
-        // The integer-returning getters cast to Int32 before pushing, so scripts always receive
+        // The integer-returning getters push Int32 values, so scripts always receive
         // whole numbers from these calls.
         lua.PushInteger((System.Int32)result);
         return 1;
@@ -431,10 +431,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetSTR(_frame);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -447,10 +447,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetINT(_frame);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -463,10 +463,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetVIT(_frame);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -479,10 +479,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetMND(_frame);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -495,10 +495,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetAGI(_frame);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -511,10 +511,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetHIT(_frame);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -527,10 +527,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetDODGE(_frame);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -543,10 +543,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _frame = (global::SELLEVIK.Chopin.CpBattleCharaFrame)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetCRI(_frame);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -565,7 +565,7 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         // The status argument is an integer code, matching the TypeID numbering published by
         // OpenLib.
         var _status = lua.ToInteger(3);
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaFrame)(object)Script.CpLuaStackControl.ToInstance(lua, 4);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaFrame)Script.CpLuaStackControl.ToInstance(lua, 4);
         lua.SetTop(0);
         var result = self.GetParamCalcMulti(_value, _status, _chara);
         lua.PushNumber((System.Double)result);
@@ -583,10 +583,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
         var _value = lua.ToInteger(2);
         var _status = lua.ToInteger(3);
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaFrame)(object)Script.CpLuaStackControl.ToInstance(lua, 4);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaFrame)Script.CpLuaStackControl.ToInstance(lua, 4);
         lua.SetTop(0);
         var result = self.GetParamCalcAdd(_value, _status, _chara);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -602,7 +602,7 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         // The script integer is cast straight to the ButtonMode enum with no range check. Any
         // integer, including one with no named member, is passed through to CheckAbilityLock.
         var _LockType = (global::SELLEVIK.Chopin.CpBattleUICommandControl.ButtonMode)lua.ToInteger(2);
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 3);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 3);
         // The ability ID comes after the character, so the argument order is (lockType, chara,
         // abilityID).
         var _abilityID = lua.ToInteger(4);
@@ -621,10 +621,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         // The third argument must be a pushed BattleLuaAbility instance. A plain Lua table reaches
         // the calculator as whatever ToInstance returns for it.
-        var _battleLuaAbility = (global::SELLEVIK.Chopin.CpBattleLuaAbilityContainer.BattleLuaAbility)(object)Script.CpLuaStackControl.ToInstance(lua, 3);
+        var _battleLuaAbility = (global::SELLEVIK.Chopin.CpBattleLuaAbilityContainer.BattleLuaAbility)Script.CpLuaStackControl.ToInstance(lua, 3);
         lua.SetTop(0);
         var result = self.CheckAbilityCategoryUseSingle(_chara, _battleLuaAbility);
         lua.PushInteger((System.Int32)result.ButtonMode);
@@ -642,10 +642,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
         // These three target checks take ability data, not a character, and they answer with a
         // boolean.
-        var _abilityData = (global::SELLEVIK.Chopin.AbilityTable.AbilityData)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _abilityData = (global::SELLEVIK.Chopin.AbilityTable.AbilityData)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.CheckRemoveDead(_abilityData);
-        lua.PushBoolean((bool)result);
+        lua.PushBoolean(result);
         return 1;
     }
     
@@ -658,10 +658,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _abilityData = (global::SELLEVIK.Chopin.AbilityTable.AbilityData)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _abilityData = (global::SELLEVIK.Chopin.AbilityTable.AbilityData)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.IsSelectTargetByAnyOne(_abilityData);
-        lua.PushBoolean((bool)result);
+        lua.PushBoolean(result);
         return 1;
     }
     
@@ -674,10 +674,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _abilityData = (global::SELLEVIK.Chopin.AbilityTable.AbilityData)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _abilityData = (global::SELLEVIK.Chopin.AbilityTable.AbilityData)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.IsSelectTargetFromFriend(_abilityData);
-        lua.PushBoolean((bool)result);
+        lua.PushBoolean(result);
         return 1;
     }
     
@@ -691,10 +691,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
         // The element getters each return an integer value for one element of the character.
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetFIRE(_chara);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -707,10 +707,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetICE(_chara);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -723,10 +723,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetWIND(_chara);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -739,10 +739,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetTHUNDER(_chara);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -755,10 +755,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetLIGHT(_chara);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -771,10 +771,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetDARK(_chara);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -790,10 +790,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetHighestElementID(_chara);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -809,7 +809,7 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         // Same copy-and-nil convention as GetContainsList. Each call builds a new Lua table, and a
         // null array reaches the script as nil.
@@ -820,7 +820,7 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
             var resultObjects = new object[resultLength];
             for(int i=0; i<resultLength; i++)
             {
-                resultObjects[i] = (System.Int32)result[i];
+                resultObjects[i] = result[i];
             }
             
             Script.CpLuaStackControl.PushArray(lua, resultObjects);
@@ -845,7 +845,7 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         var _ElementID = lua.ToInteger(2);
         lua.SetTop(0);
         var result = self.GetElementKillerID(_ElementID);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -861,10 +861,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetPOISON(_chara);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -877,10 +877,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetBLIND(_chara);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -893,10 +893,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetSLOW(_chara);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -909,10 +909,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetPARALYSIS(_chara);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -925,10 +925,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetSILENCE(_chara);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -941,10 +941,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetMUTE(_chara);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -957,10 +957,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetCONFUSION(_chara);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -973,10 +973,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetSLEEP(_chara);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -989,10 +989,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetPETRIFICATION(_chara);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -1005,10 +1005,10 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetSTUN(_chara);
-        lua.PushInteger((System.Int32)result);
+        lua.PushInteger(result);
         return 1;
     }
     
@@ -1021,7 +1021,7 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         var _statusType = lua.ToInteger(3);
         var _rate = (float)lua.ToNumber(4);
         lua.SetTop(0);
@@ -1044,7 +1044,7 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         }
         
         var self = Script.CpLuaStackControl.ToInstance(lua, 1) as global::SELLEVIK.Chopin.CpBattleLuaParamCalculator;
-        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)(object)Script.CpLuaStackControl.ToInstance(lua, 2);
+        var _chara = (global::SELLEVIK.Chopin.CpBattleCharaAccessor)Script.CpLuaStackControl.ToInstance(lua, 2);
         lua.SetTop(0);
         var result = self.GetHateRate(_chara);
         lua.PushNumber((System.Double)result);
@@ -1064,7 +1064,7 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         var _actionType = lua.ToInteger(2);
         lua.SetTop(0);
         var result = self.IsSealAction(_actionType);
-        lua.PushBoolean((bool)result);
+        lua.PushBoolean(result);
         return 1;
     }
     
@@ -1085,9 +1085,9 @@ public sealed class LuaBind_CpBattleLuaParamCalculator : global::SELLEVIK.Chopin
         // When ElementKillerID is not null, its object is pushed as light userdata. Scripts can
         // only hold that handle and pass it back; they cannot index into it. A null property is
         // pushed as nil.
-        if((object)self.ElementKillerID != null)
+        if(self.ElementKillerID != null)
         {
-            lua.PushLightUserData((object)self.ElementKillerID);
+            lua.PushLightUserData(self.ElementKillerID);
         }
         else
         {
