@@ -45,7 +45,7 @@ public sealed partial class LuaBind_CpBattleCharaStatus
 
 		var self = lua.ToInstance(1) as SELLEVIK.Chopin.CpBattleCharaStatus;
 		// A missing or non-numeric argument reads as 0.
-		var arg0	   = (int)lua.ToInteger(2);
+		var arg0	   = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		self.ClearStatus(arg0);
@@ -60,7 +60,7 @@ public sealed partial class LuaBind_CpBattleCharaStatus
 		}
 
 		var self = lua.ToInstance(1) as SELLEVIK.Chopin.CpBattleCharaStatus;
-		var arg0	   = (int)lua.ToInteger(2);
+		var arg0	   = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		self.ClearStatusHasTime(arg0);
@@ -75,7 +75,7 @@ public sealed partial class LuaBind_CpBattleCharaStatus
 		}
 
 		var self = lua.ToInstance(1) as SELLEVIK.Chopin.CpBattleCharaStatus;
-		var arg0	   = (int)lua.ToInteger(2);
+		var arg0	   = lua.ToInteger(2);
 		// The double is narrowed to float.
 		var arg1	   = (float)lua.ToNumber(3);
 		lua.SetTop(0);
@@ -92,7 +92,7 @@ public sealed partial class LuaBind_CpBattleCharaStatus
 		}
 
 		var self = lua.ToInstance(1) as SELLEVIK.Chopin.CpBattleCharaStatus;
-		var arg0	   = (int)lua.ToInteger(2);
+		var arg0	   = lua.ToInteger(2);
 		var arg1	   = (float)lua.ToNumber(3);
 		lua.SetTop(0);
 
@@ -109,7 +109,7 @@ public sealed partial class LuaBind_CpBattleCharaStatus
 
 		var self = lua.ToInstance(1) as SELLEVIK.Chopin.CpBattleCharaStatus;
 		// Only nil and false give false; an omitted argument means false.
-		var arg0	   = (bool)lua.ToBoolean(2);
+		var arg0	   = lua.ToBoolean(2);
 		lua.SetTop(0);
 
 		self.ResetStatus(arg0);
@@ -140,7 +140,7 @@ public sealed partial class LuaBind_CpBattleCharaStatus
 		}
 
 		var self = lua.ToInstance(1) as SELLEVIK.Chopin.CpBattleCharaStatus;
-		var arg0	   = (int)lua.ToInteger(2);
+		var arg0	   = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		var __result = self.IsValid(arg0);
@@ -156,7 +156,7 @@ public sealed partial class LuaBind_CpBattleCharaStatus
 		}
 
 		var self = lua.ToInstance(1) as SELLEVIK.Chopin.CpBattleCharaStatus;
-		var arg0	   = (int)lua.ToInteger(2);
+		var arg0	   = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		var __result = self.GetStatus(arg0);
@@ -173,7 +173,7 @@ public sealed partial class LuaBind_CpBattleCharaStatus
 		}
 
 		var self = lua.ToInstance(1) as SELLEVIK.Chopin.CpBattleCharaStatus;
-		var arg0	   = (int)lua.ToInteger(2);
+		var arg0	   = lua.ToInteger(2);
 		lua.SetTop(0);
 
 		var __result = self.GetStatusValue(arg0);
@@ -206,7 +206,7 @@ public sealed partial class LuaBind_CpBattleCharaStatus
 		}
 
 		var self = lua.ToInstance(1) as SELLEVIK.Chopin.CpBattleCharaStatus;
-		var arg0	   = (int)lua.ToInteger(2);
+		var arg0	   = lua.ToInteger(2);
 		// There is no range check; any integer becomes a RemoveType value.
 		var arg1	   = (SELLEVIK.Chopin.CpBattleCharaStatus.RemoveType)lua.ToInteger(3);
 		var arg2	   = (float)lua.ToNumber(4);
