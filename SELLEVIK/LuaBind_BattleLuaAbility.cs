@@ -51,7 +51,7 @@ public sealed class LuaBind_BattleLuaAbility : SELLEVIK.Chopin.Script.ICpLuaModu
         // The stack is cleared before pushing the result, so the returned value is the only thing
         // left at index 1.
         lua.SetTop(0);
-        bool tolua_ret = (bool)tolua_self.IsRecasting();
+        bool tolua_ret = tolua_self.IsRecasting();
         lua.PushBoolean(tolua_ret);
         return 1;
     }
@@ -60,7 +60,7 @@ public sealed class LuaBind_BattleLuaAbility : SELLEVIK.Chopin.Script.ICpLuaModu
         if (!lua.IsTable(1)) return lua.L_Error("GetIndex is function not static.");
         SELLEVIK.Chopin.CpBattleLuaAbilityContainer.BattleLuaAbility tolua_self = SELLEVIK.Chopin.Script.CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpBattleLuaAbilityContainer.BattleLuaAbility;
         lua.SetTop(0);
-        int tolua_ret = (int)tolua_self.GetIndex();
+        int tolua_ret = tolua_self.GetIndex();
         lua.PushInteger(tolua_ret);
         return 1;
     }
@@ -86,7 +86,7 @@ public sealed class LuaBind_BattleLuaAbility : SELLEVIK.Chopin.Script.ICpLuaModu
         if (!lua.IsTable(1)) return lua.L_Error("GetData is function not static.");
         SELLEVIK.Chopin.CpBattleLuaAbilityContainer.BattleLuaAbility tolua_self = SELLEVIK.Chopin.Script.CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpBattleLuaAbilityContainer.BattleLuaAbility;
         lua.SetTop(0);
-        SELLEVIK.Chopin.AbilityTable.AbilityData tolua_ret = (SELLEVIK.Chopin.AbilityTable.AbilityData)tolua_self.GetData();
+        SELLEVIK.Chopin.AbilityTable.AbilityData tolua_ret = tolua_self.GetData();
         SELLEVIK.Chopin.Script.CpLuaStackControl.PushInstance(lua, "AbilityData", tolua_ret);
         return 1;
     }
@@ -95,7 +95,7 @@ public sealed class LuaBind_BattleLuaAbility : SELLEVIK.Chopin.Script.ICpLuaModu
         if (!lua.IsTable(1)) return lua.L_Error("GetStatus is function not static.");
         SELLEVIK.Chopin.CpBattleLuaAbilityContainer.BattleLuaAbility tolua_self = SELLEVIK.Chopin.Script.CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpBattleLuaAbilityContainer.BattleLuaAbility;
         lua.SetTop(0);
-        SELLEVIK.Chopin.AbilityStatusTable.AbilityStatusData tolua_ret = (SELLEVIK.Chopin.AbilityStatusTable.AbilityStatusData)tolua_self.GetStatus();
+        SELLEVIK.Chopin.AbilityStatusTable.AbilityStatusData tolua_ret = tolua_self.GetStatus();
         SELLEVIK.Chopin.Script.CpLuaStackControl.PushInstance(lua, "AbilityStatusData", tolua_ret);
         return 1;
     }
@@ -115,8 +115,8 @@ public sealed class LuaBind_BattleLuaAbility : SELLEVIK.Chopin.Script.ICpLuaModu
         // Both integers are read before SetTop(0) wipes the stack; reading them after would yield
         // 0. Lua numbers with a fraction are converted by ToInteger, and a missing argument reads
         // as 0.
-        int index = (int)lua.ToInteger(2);
-        int count = (int)lua.ToInteger(3);
+        int index = lua.ToInteger(2);
+        int count = lua.ToInteger(3);
         lua.SetTop(0);
         tolua_self.UpdateUseCount(index, count);
         return 0;
@@ -126,7 +126,7 @@ public sealed class LuaBind_BattleLuaAbility : SELLEVIK.Chopin.Script.ICpLuaModu
         if (!lua.IsTable(1)) return lua.L_Error("GetAbilityFunction is function not static.");
         SELLEVIK.Chopin.CpBattleLuaAbilityContainer.BattleLuaAbility tolua_self = SELLEVIK.Chopin.Script.CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpBattleLuaAbilityContainer.BattleLuaAbility;
         lua.SetTop(0);
-        SELLEVIK.Chopin.CpBattleActionLuaObject tolua_ret = (SELLEVIK.Chopin.CpBattleActionLuaObject)tolua_self.GetAbilityFunction();
+        SELLEVIK.Chopin.CpBattleActionLuaObject tolua_ret = tolua_self.GetAbilityFunction();
         // A null result becomes Lua nil; otherwise the object goes out as light userdata, not as a
         // table instance, so script methods cannot be called on it directly.
         if (tolua_ret == null)

@@ -90,7 +90,7 @@ public sealed class LuaBind_CpBattleLuaStatusDataBase : ICpLuaModule
         }
 
         CpBattleLuaStatusDataBase _self = CpLuaStackControl.ToInstance(lua, 1) as CpBattleLuaStatusDataBase;
-        int _statusGroupID = (int)lua.ToInteger(2);
+        int _statusGroupID = lua.ToInteger(2);
 
         // The stack is cleared once all arguments are read, so the pushed result is the only value
         // left for the single return.
@@ -115,7 +115,7 @@ public sealed class LuaBind_CpBattleLuaStatusDataBase : ICpLuaModule
         }
 
         CpBattleLuaStatusDataBase _self = CpLuaStackControl.ToInstance(lua, 1) as CpBattleLuaStatusDataBase;
-        int _statusID = (int)lua.ToInteger(2);
+        int _statusID = lua.ToInteger(2);
 
         lua.SetTop(0);
 

@@ -68,7 +68,7 @@ public sealed class LuaBind_CpBattleRandom : ICpLuaModule
         }
 
         CpBattleRandom _self = CpLuaStackControl.ToInstance(lua, 1) as CpBattleRandom;
-        int _seed = (int)lua.ToInteger(2);
+        int _seed = lua.ToInteger(2);
 
         lua.SetTop(0);
 
@@ -140,8 +140,8 @@ public sealed class LuaBind_CpBattleRandom : ICpLuaModule
         }
 
         CpBattleRandom _self = CpLuaStackControl.ToInstance(lua, 1) as CpBattleRandom;
-        int _min = (int)lua.ToInteger(2);
-        int _max = (int)lua.ToInteger(3);
+        int _min = lua.ToInteger(2);
+        int _max = lua.ToInteger(3);
 
         lua.SetTop(0);
 

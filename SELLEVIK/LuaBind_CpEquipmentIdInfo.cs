@@ -71,7 +71,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
     /// </summary>
     static int IsValid(ILuaState lua)
     {
-        int _id = (int)lua.ToInteger(1);
+        int _id = lua.ToInteger(1);
 
         lua.SetTop(0);
 
@@ -140,7 +140,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
         }
 
         CpEquipmentIdInfo _self = CpLuaStackControl.ToInstance(lua, 1) as CpEquipmentIdInfo;
-        _self.HeadEquipmentId = (int)lua.ToInteger(2);
+        _self.HeadEquipmentId = lua.ToInteger(2);
 
 
         return 0;
@@ -173,7 +173,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
         }
 
         CpEquipmentIdInfo _self = CpLuaStackControl.ToInstance(lua, 1) as CpEquipmentIdInfo;
-        _self.ArmorEquipmentId = (int)lua.ToInteger(2);
+        _self.ArmorEquipmentId = lua.ToInteger(2);
 
 
         return 0;
@@ -206,7 +206,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
         }
 
         CpEquipmentIdInfo _self = CpLuaStackControl.ToInstance(lua, 1) as CpEquipmentIdInfo;
-        _self.GauntletEquipmentId = (int)lua.ToInteger(2);
+        _self.GauntletEquipmentId = lua.ToInteger(2);
 
 
         return 0;
@@ -239,7 +239,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
         }
 
         CpEquipmentIdInfo _self = CpLuaStackControl.ToInstance(lua, 1) as CpEquipmentIdInfo;
-        _self.BootsEquipmentId = (int)lua.ToInteger(2);
+        _self.BootsEquipmentId = lua.ToInteger(2);
 
 
         return 0;
@@ -272,7 +272,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
         }
 
         CpEquipmentIdInfo _self = CpLuaStackControl.ToInstance(lua, 1) as CpEquipmentIdInfo;
-        _self.ShieldEquipmentId = (int)lua.ToInteger(2);
+        _self.ShieldEquipmentId = lua.ToInteger(2);
 
 
         return 0;
@@ -305,7 +305,7 @@ public sealed class LuaBind_CpEquipmentIdInfo : ICpLuaModule
         }
 
         CpEquipmentIdInfo _self = CpLuaStackControl.ToInstance(lua, 1) as CpEquipmentIdInfo;
-        _self.MainWeaponEquipmentId = (int)lua.ToInteger(2);
+        _self.MainWeaponEquipmentId = lua.ToInteger(2);
 
 
         return 0;

@@ -100,9 +100,9 @@ public sealed class LuaBind_CpEquipmentIntensificationPoint : ICpLuaModule {
         }
         var obj = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpEquipmentIntensificationPoint;
         // ToInteger yields 0 for a missing or non-numeric argument, so a bare obj:Set_PlusHP()
-        // resets the stat to 0. The cast to int truncates larger Lua integers by keeping the low
+        // resets the stat to 0. ToInteger truncates larger Lua integers to int by keeping the low
         // 32 bits, so 4294967297 becomes 1. Every setter below follows this rule.
-        obj.PlusHP = (int) lua.ToInteger(2);
+        obj.PlusHP = lua.ToInteger(2);
         return 0;
     }
 
@@ -120,7 +120,7 @@ public sealed class LuaBind_CpEquipmentIntensificationPoint : ICpLuaModule {
             return lua.L_Error( "Set_PlusStr is function not static.");
         }
         var obj = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpEquipmentIntensificationPoint;
-        obj.PlusStr = (int) lua.ToInteger(2);
+        obj.PlusStr = lua.ToInteger(2);
         return 0;
     }
 
@@ -138,7 +138,7 @@ public sealed class LuaBind_CpEquipmentIntensificationPoint : ICpLuaModule {
             return lua.L_Error( "Set_PlusInt is function not static.");
         }
         var obj = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpEquipmentIntensificationPoint;
-        obj.PlusInt = (int) lua.ToInteger(2);
+        obj.PlusInt = lua.ToInteger(2);
         return 0;
     }
 
@@ -156,7 +156,7 @@ public sealed class LuaBind_CpEquipmentIntensificationPoint : ICpLuaModule {
             return lua.L_Error( "Set_PlusVit is function not static.");
         }
         var obj = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpEquipmentIntensificationPoint;
-        obj.PlusVit = (int) lua.ToInteger(2);
+        obj.PlusVit = lua.ToInteger(2);
         return 0;
     }
 
@@ -174,7 +174,7 @@ public sealed class LuaBind_CpEquipmentIntensificationPoint : ICpLuaModule {
             return lua.L_Error( "Set_PlusMnd is function not static.");
         }
         var obj = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpEquipmentIntensificationPoint;
-        obj.PlusMnd = (int) lua.ToInteger(2);
+        obj.PlusMnd = lua.ToInteger(2);
         return 0;
     }
 
@@ -192,7 +192,7 @@ public sealed class LuaBind_CpEquipmentIntensificationPoint : ICpLuaModule {
             return lua.L_Error( "Set_PlusAgi is function not static.");
         }
         var obj = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpEquipmentIntensificationPoint;
-        obj.PlusAgi = (int) lua.ToInteger(2);
+        obj.PlusAgi = lua.ToInteger(2);
         return 0;
     }
 
@@ -210,7 +210,7 @@ public sealed class LuaBind_CpEquipmentIntensificationPoint : ICpLuaModule {
             return lua.L_Error( "Set_PlusHit is function not static.");
         }
         var obj = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpEquipmentIntensificationPoint;
-        obj.PlusHit = (int) lua.ToInteger(2);
+        obj.PlusHit = lua.ToInteger(2);
         return 0;
     }
 
@@ -228,7 +228,7 @@ public sealed class LuaBind_CpEquipmentIntensificationPoint : ICpLuaModule {
             return lua.L_Error( "Set_PlusDodge is function not static.");
         }
         var obj = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpEquipmentIntensificationPoint;
-        obj.PlusDodge = (int) lua.ToInteger(2);
+        obj.PlusDodge = lua.ToInteger(2);
         return 0;
     }
 
@@ -247,7 +247,7 @@ public sealed class LuaBind_CpEquipmentIntensificationPoint : ICpLuaModule {
         }
         var obj = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpEquipmentIntensificationPoint;
         // Same conversion as the other setters: a nil value clears the critical bonus to 0.
-        obj.PlusCri = (int) lua.ToInteger(2);
+        obj.PlusCri = lua.ToInteger(2);
         return 0;
     }
 }

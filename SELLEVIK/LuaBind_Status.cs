@@ -34,7 +34,7 @@ public sealed class LuaBind_Status : SELLEVIK.Chopin.Script.ICpLuaModule {
     public static int __New(UniLua.ILuaState lua) {
         // Both constructor arguments come straight from stack positions 1 and 2 with no self
         // table; a missing overlap mode reads as 0 and is cast to the enum unchecked.
-        int _id = (int)lua.ToInteger(1);
+        int _id = lua.ToInteger(1);
             global::SELLEVIK.Chopin.CpAilmentTableAccessor.OverlapMode _overlapMode = (global::SELLEVIK.Chopin.CpAilmentTableAccessor.OverlapMode)lua.ToInteger(2);
         SELLEVIK.Chopin.Script.CpLuaStackControl.PushInstance(lua, "BattleStatus", new SELLEVIK.Chopin.CpBattleCharaStatus.Status(_id, _overlapMode));
         return 1;
@@ -53,7 +53,7 @@ public sealed class LuaBind_Status : SELLEVIK.Chopin.Script.ICpLuaModule {
         if (!lua.IsTable(1)) return lua.L_Error("IsValid is function not static.");
         SELLEVIK.Chopin.CpBattleCharaStatus.Status tolua_self = SELLEVIK.Chopin.Script.CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpBattleCharaStatus.Status;
         lua.SetTop(0);
-        bool tolua_ret = (bool)tolua_self.IsValid();
+        bool tolua_ret = tolua_self.IsValid();
         lua.PushBoolean(tolua_ret);
         return 1;
     }
@@ -64,7 +64,7 @@ public sealed class LuaBind_Status : SELLEVIK.Chopin.Script.ICpLuaModule {
         // The interval is read before the stack is cleared, since SetTop(0) drops argument 2.
         float interval = (float)lua.ToNumber(2);
         lua.SetTop(0);
-        bool tolua_ret = (bool)tolua_self.IsInterval(interval);
+        bool tolua_ret = tolua_self.IsInterval(interval);
         lua.PushBoolean(tolua_ret);
         return 1;
     }
@@ -73,7 +73,7 @@ public sealed class LuaBind_Status : SELLEVIK.Chopin.Script.ICpLuaModule {
         if (!lua.IsTable(1)) return lua.L_Error("GetDeleteValList is function not static.");
         SELLEVIK.Chopin.CpBattleCharaStatus.Status tolua_self = SELLEVIK.Chopin.Script.CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpBattleCharaStatus.Status;
         lua.SetTop(0);
-        float[] tolua_ret = (float[])tolua_self.GetDeleteValList();
+        float[] tolua_ret = tolua_self.GetDeleteValList();
         // A null list is returned as nil rather than an empty table, so scripts must check for
         // nil.
         if (tolua_ret == null) {
@@ -95,7 +95,7 @@ public sealed class LuaBind_Status : SELLEVIK.Chopin.Script.ICpLuaModule {
         if (!lua.IsTable(1)) return lua.L_Error("GetAllData is function not static.");
         SELLEVIK.Chopin.CpBattleCharaStatus.Status tolua_self = SELLEVIK.Chopin.Script.CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpBattleCharaStatus.Status;
         lua.SetTop(0);
-        SELLEVIK.Chopin.CpBattleCharaStatus.StatusData[] tolua_ret = (SELLEVIK.Chopin.CpBattleCharaStatus.StatusData[])tolua_self.GetAllData();
+        SELLEVIK.Chopin.CpBattleCharaStatus.StatusData[] tolua_ret = tolua_self.GetAllData();
         if (tolua_ret == null) {
             lua.PushNil();
             return 1;
