@@ -63,7 +63,7 @@ public sealed class LuaBind_AbilityActionTypeData : ICpLuaModule
   /// </summary>
   public static int __New(ILuaState lua)
   {
-    CpLuaStackControl.PushInstance(lua, "AbilityActionTypeData", (object) new SELLEVIK.Chopin.AbilityActionTypeTable.AbilityActionTypeData());
+    CpLuaStackControl.PushInstance(lua, "AbilityActionTypeData", new SELLEVIK.Chopin.AbilityActionTypeTable.AbilityActionTypeData());
     return 1;
   }
 

@@ -61,7 +61,7 @@ public sealed class LuaBind_AbilityCategoryData : ICpLuaModule
   /// </summary>
   public static int __New(ILuaState lua)
   {
-    CpLuaStackControl.PushInstance(lua, "AbilityCategoryData", (object) new SELLEVIK.Chopin.AbilityCategoryTable.AbilityCategoryData());
+    CpLuaStackControl.PushInstance(lua, "AbilityCategoryData", new SELLEVIK.Chopin.AbilityCategoryTable.AbilityCategoryData());
     return 1;
   }
 

@@ -61,7 +61,7 @@ public sealed class LuaBind_AbilityCommandTypeData : ICpLuaModule
   /// </summary>
   public static int __New(ILuaState lua)
   {
-    CpLuaStackControl.PushInstance(lua, "AbilityCommandTypeData", (object) new SELLEVIK.Chopin.AbilityCommandTypeTable.AbilityCommandTypeData());
+    CpLuaStackControl.PushInstance(lua, "AbilityCommandTypeData", new SELLEVIK.Chopin.AbilityCommandTypeTable.AbilityCommandTypeData());
     return 1;
   }
 

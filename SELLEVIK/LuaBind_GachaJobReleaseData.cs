@@ -77,7 +77,7 @@ public sealed class LuaBind_GachaJobReleaseData : ICpLuaModule
         // after it then throws.
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.GachaJobReleaseTable.GachaJobReleaseData;
 
-        lua.PushInteger((int) _self.GachaJobReleaseId);
+        lua.PushInteger(_self.GachaJobReleaseId);
         return 1;
     }
 
@@ -91,7 +91,7 @@ public sealed class LuaBind_GachaJobReleaseData : ICpLuaModule
 
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.GachaJobReleaseTable.GachaJobReleaseData;
 
-        lua.PushInteger((int) _self.JobId);
+        lua.PushInteger(_self.JobId);
         return 1;
     }
 
@@ -105,7 +105,7 @@ public sealed class LuaBind_GachaJobReleaseData : ICpLuaModule
 
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.GachaJobReleaseTable.GachaJobReleaseData;
 
-        lua.PushInteger((int) _self.QuestId);
+        lua.PushInteger(_self.QuestId);
         return 1;
     }
 
@@ -135,7 +135,7 @@ public sealed class LuaBind_GachaJobReleaseData : ICpLuaModule
 
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.GachaJobReleaseTable.GachaJobReleaseData;
 
-        lua.PushInteger((int) _self.CreateUserId);
+        lua.PushInteger(_self.CreateUserId);
         return 1;
     }
 
@@ -163,7 +163,7 @@ public sealed class LuaBind_GachaJobReleaseData : ICpLuaModule
 
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.GachaJobReleaseTable.GachaJobReleaseData;
 
-        lua.PushInteger((int) _self.UpdateUserId);
+        lua.PushInteger(_self.UpdateUserId);
         return 1;
     }
 
@@ -177,7 +177,7 @@ public sealed class LuaBind_GachaJobReleaseData : ICpLuaModule
 
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.GachaJobReleaseTable.GachaJobReleaseData;
 
-        lua.PushInteger((int) _self.DeleteFlg);
+        lua.PushInteger(_self.DeleteFlg);
         return 1;
     }
 

@@ -61,7 +61,7 @@ public sealed class LuaBind_GachaPageData : ICpLuaModule
 
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.GachaPageTable.GachaPageData;
 
-        lua.PushInteger((int) _self.GachaPageId);
+        lua.PushInteger(_self.GachaPageId);
         return 1;
     }
 
@@ -98,7 +98,7 @@ public sealed class LuaBind_GachaPageData : ICpLuaModule
 
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.GachaPageTable.GachaPageData;
 
-        lua.PushInteger((int) _self.DeleteFlg);
+        lua.PushInteger(_self.DeleteFlg);
         return 1;
     }
 

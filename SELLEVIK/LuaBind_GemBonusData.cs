@@ -76,7 +76,7 @@ public sealed class LuaBind_GemBonusData : ICpLuaModule
 
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.GemBonusTable.GemBonusData;
 
-        lua.PushInteger((int) _self.GemBonusId);
+        lua.PushInteger(_self.GemBonusId);
         return 1;
     }
 
@@ -113,7 +113,7 @@ public sealed class LuaBind_GemBonusData : ICpLuaModule
 
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.GemBonusTable.GemBonusData;
 
-        lua.PushInteger((int) _self.BonusType);
+        lua.PushInteger(_self.BonusType);
         return 1;
     }
 
@@ -127,7 +127,7 @@ public sealed class LuaBind_GemBonusData : ICpLuaModule
 
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.GemBonusTable.GemBonusData;
 
-        lua.PushInteger((int) _self.GemCount);
+        lua.PushInteger(_self.GemCount);
         return 1;
     }
 
@@ -158,7 +158,7 @@ public sealed class LuaBind_GemBonusData : ICpLuaModule
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.GemBonusTable.GemBonusData;
 
         // Open and close times are pushed as unsigned 64-bit integers, unlike the ids, which are
-        // cast to int.
+        // pushed as int.
         lua.PushUInt64((ulong) _self.OpenDateTime);
         return 1;
     }
@@ -222,7 +222,7 @@ public sealed class LuaBind_GemBonusData : ICpLuaModule
 
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.GemBonusTable.GemBonusData;
 
-        lua.PushInteger((int) _self.CreateUserId);
+        lua.PushInteger(_self.CreateUserId);
         return 1;
     }
 
@@ -250,7 +250,7 @@ public sealed class LuaBind_GemBonusData : ICpLuaModule
 
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.GemBonusTable.GemBonusData;
 
-        lua.PushInteger((int) _self.UpdateUserId);
+        lua.PushInteger(_self.UpdateUserId);
         return 1;
     }
 
@@ -264,7 +264,7 @@ public sealed class LuaBind_GemBonusData : ICpLuaModule
 
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.GemBonusTable.GemBonusData;
 
-        lua.PushInteger((int) _self.DeleteFlg);
+        lua.PushInteger(_self.DeleteFlg);
         return 1;
     }
 

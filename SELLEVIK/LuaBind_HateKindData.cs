@@ -67,7 +67,7 @@ public sealed class LuaBind_HateKindData : ICpLuaModule
 
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.HateKindTable.HateKindData;
 
-        lua.PushInteger((int) _self.HateKindId);
+        lua.PushInteger(_self.HateKindId);
         return 1;
     }
 
@@ -103,7 +103,7 @@ public sealed class LuaBind_HateKindData : ICpLuaModule
 
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.HateKindTable.HateKindData;
 
-        lua.PushInteger((int) _self.KindId);
+        lua.PushInteger(_self.KindId);
         return 1;
     }
 
@@ -117,7 +117,7 @@ public sealed class LuaBind_HateKindData : ICpLuaModule
 
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.HateKindTable.HateKindData;
 
-        // Times are pushed as unsigned 64-bit values; user ids are cast to int.
+        // Times are pushed as unsigned 64-bit values; user ids are pushed as int.
         lua.PushUInt64((ulong) _self.CreateTime);
         return 1;
     }
@@ -132,7 +132,7 @@ public sealed class LuaBind_HateKindData : ICpLuaModule
 
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.HateKindTable.HateKindData;
 
-        lua.PushInteger((int) _self.CreateUserId);
+        lua.PushInteger(_self.CreateUserId);
         return 1;
     }
 
@@ -160,7 +160,7 @@ public sealed class LuaBind_HateKindData : ICpLuaModule
 
         var _self = CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.HateKindTable.HateKindData;
 
-        lua.PushInteger((int) _self.UpdateUserId);
+        lua.PushInteger(_self.UpdateUserId);
         return 1;
     }
 
