@@ -399,7 +399,7 @@ static private CSharpFunctionDelegate Get_GetRoute = (lua) =>
 	int int__;
 	// Enum values cross into Lua as plain integers; scripts compare the result against the
 	// GET_ROUTE table, where INVALID is 0.
-	int__ = (int)self__.GetRoute;	
+	int__ = self__.GetRoute;	
 
 	// Set return value to stack
 	lua.PushInteger(int__);

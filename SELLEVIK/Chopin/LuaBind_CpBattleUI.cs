@@ -121,9 +121,9 @@ namespace SELLEVIK.Chopin
 			lua.SetTop(0);
 
 			var __result = __CpBattleUI.GetCommandControl();
-			// Casting to UnityEngine.Object makes the check use Unity's overloaded equality, so
+			// The result is a component, so the check uses Unity's overloaded equality, and
 			// destroyed components also come back as nil rather than a dead reference.
-			if ((UnityEngine.Object)__result == null)
+			if (__result == null)
 			{
 				lua.PushNil();
 			}
@@ -149,7 +149,7 @@ namespace SELLEVIK.Chopin
 			lua.SetTop(0);
 
 			var __result = __CpBattleUI.GetEnemyStatusContainer();
-			if ((UnityEngine.Object)__result == null)
+			if (__result == null)
 			{
 				lua.PushNil();
 			}
@@ -173,7 +173,7 @@ namespace SELLEVIK.Chopin
 			lua.SetTop(0);
 
 			var __result = __CpBattleUI.GetPlayerStatusContainer();
-			if ((UnityEngine.Object)__result == null)
+			if (__result == null)
 			{
 				lua.PushNil();
 			}

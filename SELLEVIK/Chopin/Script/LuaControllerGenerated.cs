@@ -489,9 +489,9 @@ namespace SELLEVIK.Chopin.Script {
             }
             SELLEVIK.Chopin.CpBattleCharaParameter.WEAPON_DATA self = SELLEVIK.Chopin.Script.CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpBattleCharaParameter.WEAPON_DATA;
             lua.SetTop(0);
-            // The weapon type and kind are converted to plain integers, so scripts see their
+            // The weapon type and kind are plain integers, so scripts see their
             // numeric values, not names.
-            int ret = (int)self.GetWeaponType();
+            int ret = self.GetWeaponType();
             lua.PushInteger(ret);
             return 1;
         }
@@ -502,7 +502,7 @@ namespace SELLEVIK.Chopin.Script {
             }
             SELLEVIK.Chopin.CpBattleCharaParameter.WEAPON_DATA self = SELLEVIK.Chopin.Script.CpLuaStackControl.ToInstance(lua, 1) as SELLEVIK.Chopin.CpBattleCharaParameter.WEAPON_DATA;
             lua.SetTop(0);
-            int ret = (int)self.GetWeaponKind();
+            int ret = self.GetWeaponKind();
             lua.PushInteger(ret);
             return 1;
         }
