@@ -1,5 +1,4 @@
 using UniLua;
-using UniEnum = SELLEVIK.Chopin.CpBattleCharaStatusExecuter;
 using UnityEngine;
 using System;
 using SELLEVIK.Chopin;
@@ -17,7 +16,7 @@ public sealed class LuaBind_CpBattleCharaStatusExecuter : ICpLuaModule
 	/// Type of the C# class this module binds, reported alongside Name to whatever registers
 	/// ICpLuaModule instances.
 	/// </summary>
-	public System.Type OriginalType { get { return typeof(UniEnum); } }
+	public System.Type OriginalType { get { return typeof(CpBattleCharaStatusExecuter); } }
 
 	/// <summary>
 	/// Delegates are cached in static fields so each NameFuncPair gets the same delegate instance
@@ -435,7 +434,7 @@ public sealed class LuaBind_CpBattleCharaStatusExecuter : ICpLuaModule
 	public static int __New(ILuaState lua)
 	{
 			CpBattleLuaParamCalculator arg1 = (CpBattleLuaParamCalculator)lua.ToObject(1);
-			UniEnum result = new UniEnum(arg1);
+			CpBattleCharaStatusExecuter result = new CpBattleCharaStatusExecuter(arg1);
 			CpLuaStackControl.PushInstance(lua, "CpBattleCharaStatusExecuter", result);
 			return 1;
 	}
@@ -446,7 +445,7 @@ public sealed class LuaBind_CpBattleCharaStatusExecuter : ICpLuaModule
 	private static int AddStatus(ILuaState lua)
 	{
 		if(!lua.IsTable(1)) return lua.L_Error("AddStatus is function not static.");
-		UniEnum self = CpLuaStackControl.ToInstance(lua, 1) as UniEnum;
+		CpBattleCharaStatusExecuter self = CpLuaStackControl.ToInstance(lua, 1) as CpBattleCharaStatusExecuter;
 		CpBattleCharaAccessor arg1 = (CpBattleCharaAccessor)CpLuaStackControl.ToInstance(lua, 2);
 		CpBattleCharaStatus.BattleStatusRequest arg2 = (CpBattleCharaStatus.BattleStatusRequest)CpLuaStackControl.ToInstance(lua, 3);
 		// All arguments are read into locals first, then the stack is cleared; AddStatus returns

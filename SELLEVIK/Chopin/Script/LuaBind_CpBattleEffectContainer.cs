@@ -1,5 +1,4 @@
 using UniLua;
-using UniEnum = SELLEVIK.Chopin.CpBattleEffectContainer;
 using UnityEngine;
 using System;
 using SELLEVIK.Chopin;
@@ -13,7 +12,7 @@ public sealed class LuaBind_CpBattleEffectContainer : ICpLuaModule
 {
 	public LuaBind_CpBattleEffectContainer() { }
 	public string Name { get { return "CpBattleEffectContainer"; } }
-	public System.Type OriginalType { get { return typeof(UniEnum); } }
+	public System.Type OriginalType { get { return typeof(CpBattleEffectContainer); } }
 
 	private static CSharpFunctionDelegate s_Awake = Awake;
 	private static CSharpFunctionDelegate s_ResetEffect = ResetEffect;
@@ -47,7 +46,7 @@ public sealed class LuaBind_CpBattleEffectContainer : ICpLuaModule
 	private static int __New(ILuaState lua)
 	{
 		GameObject arg1 = lua.ToObject(1) as GameObject;
-		UniEnum result = arg1.AddComponent<UniEnum>();
+		CpBattleEffectContainer result = arg1.AddComponent<CpBattleEffectContainer>();
 		CpLuaStackControl.PushInstance(lua, "CpBattleEffectContainer", result);
 		return 1;
 	}
@@ -58,14 +57,14 @@ public sealed class LuaBind_CpBattleEffectContainer : ICpLuaModule
 	public static int __GetComponent(ILuaState lua)
 	{
 		GameObject arg1 = lua.ToObject(1) as GameObject;
-		UniEnum result = arg1.GetComponent<UniEnum>();
+		CpBattleEffectContainer result = arg1.GetComponent<CpBattleEffectContainer>();
 		CpLuaStackControl.PushInstance(lua, "CpBattleEffectContainer", result);
 		return 1;
 	}
 	private static int Awake(ILuaState lua)
 	{
 		if(!lua.IsTable(1)) return lua.L_Error("Awake is function not static.");
-		UniEnum self = CpLuaStackControl.ToInstance(lua, 1) as UniEnum;
+		CpBattleEffectContainer self = CpLuaStackControl.ToInstance(lua, 1) as CpBattleEffectContainer;
 		lua.SetTop(0);
 		self.Awake();
 		return 0;
@@ -73,7 +72,7 @@ public sealed class LuaBind_CpBattleEffectContainer : ICpLuaModule
 	private static int ResetEffect(ILuaState lua)
 	{
 		if(!lua.IsTable(1)) return lua.L_Error("ResetEffect is function not static.");
-		UniEnum self = CpLuaStackControl.ToInstance(lua, 1) as UniEnum;
+		CpBattleEffectContainer self = CpLuaStackControl.ToInstance(lua, 1) as CpBattleEffectContainer;
 		lua.SetTop(0);
 		self.ResetEffect();
 		return 0;
@@ -85,7 +84,7 @@ public sealed class LuaBind_CpBattleEffectContainer : ICpLuaModule
 	private static int GenerateEffect(ILuaState lua)
 	{
 		if(!lua.IsTable(1)) return lua.L_Error("GenerateEffect is function not static.");
-		UniEnum self = CpLuaStackControl.ToInstance(lua, 1) as UniEnum;
+		CpBattleEffectContainer self = CpLuaStackControl.ToInstance(lua, 1) as CpBattleEffectContainer;
 		string arg1 = lua.ToString(2);
 		lua.SetTop(0);
 			CpBattleLuaEffect result = self.GenerateEffect(arg1);
@@ -100,14 +99,14 @@ public sealed class LuaBind_CpBattleEffectContainer : ICpLuaModule
 	private static int Get_ShowFlg(ILuaState lua)
 	{
 		if(!lua.IsTable(1)) return lua.L_Error("Get_ShowFlg is function not static.");
-		UniEnum self = CpLuaStackControl.ToInstance(lua, 1) as UniEnum;
+		CpBattleEffectContainer self = CpLuaStackControl.ToInstance(lua, 1) as CpBattleEffectContainer;
 			lua.PushBoolean(self.ShowFlg);
 			return 1;
 	}
 	private static int Set_ShowFlg(ILuaState lua)
 	{
 		if(!lua.IsTable(1)) return lua.L_Error("Set_ShowFlg is function not static.");
-		UniEnum self = CpLuaStackControl.ToInstance(lua, 1) as UniEnum;
+		CpBattleEffectContainer self = CpLuaStackControl.ToInstance(lua, 1) as CpBattleEffectContainer;
 		// ToBoolean follows Lua truthiness, so a missing argument or nil clears the flag.
 		self.ShowFlg = lua.ToBoolean(2);
 		return 0;
