@@ -1,5 +1,4 @@
 using UniLua;
-using LuaInterface = UniLua;
 using System;
 using SELLEVIK.Chopin.Script;
 using static SELLEVIK.Chopin.FriendInviteCountRewardTable;
