@@ -316,7 +316,7 @@ namespace SELLEVIK.Chopin
                 status  = members[i].GetStatus();
                 // A member is dropped only when remove_dead is on and status 1 is valid on it.
                 // Status 1 is read here as the death status.
-                if (!status.IsValid(1) || !remove_dead)
+                if (!status.IsValid(CpBattleBadStatusConfig.BadStatusIndex.Dead) || !remove_dead)
                 {
                     list.Add(members[i]);
                 }

@@ -498,7 +498,7 @@ namespace SELLEVIK.Chopin
 			CpBattleCharaStatus status = character_accessor.GetStatus();
 			
 			// Status flag 1 is treated as dead here.
-			bool deaded = status.IsValid( 1);
+			bool deaded = status.IsValid( CpBattleBadStatusConfig.BadStatusIndex.Dead);
 			
 			if(deaded && remove_dead)
 			{
