@@ -363,7 +363,7 @@ namespace SELLEVIK.Chopin
             {
                 // The callback runs before the throw, so the caller is told of the failure even
                 // though the exception then leaves this listener.
-                exception_callback_(2);
+                exception_callback_((int)CpBattleSceneFsm.ExceptionCode.BATTLE_EVENT_LOAD_FAILED);
             }
 
             throw new CpBattleException("【CpBattleLuaEventManager】 ResourceLoadFailed : " + uri);
