@@ -223,8 +223,7 @@ namespace SELLEVIK.Chopin
 			{
 				//リストにないので最初の有効なキャラを選択させるようにする
 				int index = target_list_.FindIndex(x=> {
-					bool tmp = true;
-					if(x.collider_.enabled == tmp){
+					if(x.collider_.enabled){
 						return true;
 					}
 					return false;
@@ -250,8 +249,7 @@ namespace SELLEVIK.Chopin
 		public List<TargetData> GetEnableList()
 		{
 			List<TargetData> enable_list = target_list_.FindAll( x=>{
-				bool tmp = true;
-				return (x.collider_.enabled == tmp);
+				return x.collider_.enabled;
 			});
 			return enable_list;
 		}
@@ -383,8 +381,7 @@ namespace SELLEVIK.Chopin
 		{
 			//有効リストを取得
 			List<TargetData> enable_list = this.target_list_.FindAll( x=>{  
-				bool tmp = true;
-				return (x.collider_.enabled == tmp);
+				return x.collider_.enabled;
 			});
 			
 			//取得対象を見つける
