@@ -121,13 +121,13 @@ public sealed class LuaBind_CpBattleLuaAbilityContainer : ICpLuaModule
         // The ID array is copied into an object array because PushArray takes objects; an empty
         // result gives an empty array, while a null result gives nil.
         var idx = 0;
-        var tmp = new object[result.Length];
+        var ids = new object[result.Length];
         foreach (var element in result) {
-            tmp[idx] = element;
+            ids[idx] = element;
             ++idx;
         }
 
-        CpLuaStackControl.PushArray(lua, tmp);
+        CpLuaStackControl.PushArray(lua, ids);
         return 1;
     }
 
