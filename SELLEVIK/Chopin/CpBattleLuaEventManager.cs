@@ -410,10 +410,9 @@ namespace SELLEVIK.Chopin
         }
         
         [CpLuaIgnoreBind]
-        public bool CheckLoadFinish()
+        public bool CheckLoading()
         {
-            // Returns IsLoading, so true means loading is still in progress, not that it has
-            // finished.
+            // Returns IsLoading, so true means loading is still in progress.
             return IsLoading;
         }
 

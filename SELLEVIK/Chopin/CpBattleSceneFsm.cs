@@ -1828,7 +1828,7 @@ namespace SELLEVIK.Chopin
 				
 				// While the event manager reports that it is still loading, the state waits. The
 				// ready message is not sent until the tutorial event script is in place.
-				if(event_.CheckLoadFinish())
+				if(event_.CheckLoading())
 				{
 					return;
 				}
