@@ -286,8 +286,7 @@ namespace SELLEVIK.Chopin
         public BattleLuaAbility GetAbilityByIndex(int index)
         {
             // Returns null when no slot matches.
-            BattleLuaAbility data = container_.Find((x) => {return x.GetIndex() == index; } );
-            return data;
+            return container_.Find((x) => {return x.GetIndex() == index; } );
         }
 
         /// <summary>

@@ -194,8 +194,7 @@ namespace SELLEVIK.Chopin
             if (null == list)
                 return null;
 
-            PresetData data = list.Find(x => x.id_ == id);
-            return data;
+            return list.Find(x => x.id_ == id);
         }
 
         private void CheckPreset(PresetData data, PresetType type)

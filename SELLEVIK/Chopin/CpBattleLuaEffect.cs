@@ -35,8 +35,7 @@ namespace SELLEVIK.Chopin
                 return null;
             }
 
-            CpBattleLuaEffect result = new CpBattleLuaEffect(eff);
-            return result;
+            return new CpBattleLuaEffect(eff);
         }
 
         /// <summary>

@@ -293,8 +293,7 @@ namespace SELLEVIK.Chopin
 		[CpLuaIgnoreBind]
 		public BattleParty GetParty(int id)
 		{
-			var find = party_list_.Find(x => x.GetID() == id);
-			return find;
+			return party_list_.Find(x => x.GetID() == id);
 		}
 
 		[CpLuaIgnoreBind]
