@@ -217,8 +217,7 @@ namespace SELLEVIK.Chopin
         public int GetAGI(CpBattleCharaFrame target)
         {
             CpBattleCharaParameter param = target.GetParameter().GetBaseParameter();
-            int agl = param.PersonalData.GetAgi();
-            return agl;
+            return param.PersonalData.GetAgi();
         }
 
         public float CalcATBCore(CpBattleCharaFrame target)
@@ -309,8 +308,7 @@ namespace SELLEVIK.Chopin
         {
             //  ブースト行動可能＆ブースト発動可能チェック（使用回数、使用TPチェック）
             CpBattleUICommandControl.ButtonMode		mode    = this.GetButtonMode(target, ability);		
-            CpBattleCommandButtonEnable				ret     = new CpBattleCommandButtonEnable(mode, ability.recast_rate_);
-            return ret;
+            return new CpBattleCommandButtonEnable(mode, ability.recast_rate_);
         }
 
         //死んでいる対象をターゲットから抜く処理
