@@ -93,8 +93,7 @@ public class CpLuaSandbox : ICpLua
 
     private bool CallLua(System.Func<bool> function)
     {
-        bool result = function();
-        return result;
+        return function();
     }
 
     // ファイルからLuaコードを実行する
