@@ -53,9 +53,9 @@ public sealed class LuaBind_CpBattleCharaModelControl : ICpLuaModule
 		CpBattleCharaModelControl cpBattleCharaModelControl = CpLuaStackControl.ToInstance(lua, 1) as CpBattleCharaModelControl;
 		// Lua truthiness applies: nil or a missing argument gives false, and any other value,
 		// including 0, gives true.
-		bool @boolean = lua.ToBoolean(2);
+		bool enable = lua.ToBoolean(2);
 		lua.SetTop(0);
-		cpBattleCharaModelControl.Enable(@boolean);
+		cpBattleCharaModelControl.Enable(enable);
 		return 0;
 	}
 }
