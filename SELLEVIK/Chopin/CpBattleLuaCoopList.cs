@@ -99,7 +99,7 @@ namespace SELLEVIK.Chopin
             coop_list_.Clear();
 
             // Party 1 is the one whose members are registered.
-            var party = party_.GetParty( 1 );
+            var party = party_.GetParty( (int)CpBattleSceneFsm.TeamIndex.Player );
 
             var members = party.GetMember();
 

@@ -342,7 +342,7 @@ namespace SELLEVIK.Chopin{
 
 			// Team 1 is the friendly side. A -1 from the selector means no free slot, and nothing
 			// is placed.
-			bool is_friend = (team_id == 1);
+			bool is_friend = (team_id == (int)CpBattleSceneFsm.TeamIndex.Player);
 			bool is_self = (target.GetID() == GetSelfID());
 
 			int place_id = 0;
@@ -863,7 +863,7 @@ namespace SELLEVIK.Chopin{
 			lua_party_.AddReserveMember(chara);
 
 			// Places the new character on team 1 at depth -10 before it joins the party.
-			SetPlace(chara, 1, -10f);
+			SetPlace(chara, (int)CpBattleSceneFsm.TeamIndex.Player, -10f);
 
 			yield return new WaitForEndOfFrame();
 
@@ -1092,7 +1092,7 @@ namespace SELLEVIK.Chopin{
 			PartyContainer.RemoveReserveMember(chara_id);
 			// Reserve membership is dropped before AddMember; if AddMember fails the character is
 			// in neither list and the method stops without setting up UI or the system effect.
-			bool succeeded = PartyContainer.AddMember(1 , character);
+			bool succeeded = PartyContainer.AddMember((int)CpBattleSceneFsm.TeamIndex.Player , character);
 
 			if(succeeded == false){ return;}
 			
@@ -1122,7 +1122,7 @@ namespace SELLEVIK.Chopin{
 			// the tutorial.
 			if(IsTutorial() == false){
 				if(self_id == chara_id){
-					CommandContainer.SendEnterParty(chara_id ,  1);
+					CommandContainer.SendEnterParty(chara_id ,  (int)CpBattleSceneFsm.TeamIndex.Player);
 				}
 			}
 		}
