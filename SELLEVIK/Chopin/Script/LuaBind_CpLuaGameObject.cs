@@ -96,17 +96,17 @@ namespace SELLEVIK.Chopin.Script
             // mean the library table.
             lua.NewTable();
             // PrimitiveType
-            lua.PushInteger(0);
+            lua.PushInteger((int)CpLuaGameObject.PrimitiveType.Sphere);
             lua.SetField(-2, "Sphere");
-            lua.PushInteger(1);
+            lua.PushInteger((int)CpLuaGameObject.PrimitiveType.Capsule);
             lua.SetField(-2, "Capsule");
-            lua.PushInteger(2);
+            lua.PushInteger((int)CpLuaGameObject.PrimitiveType.Cylinder);
             lua.SetField(-2, "Cylinder");
-            lua.PushInteger(3);
+            lua.PushInteger((int)CpLuaGameObject.PrimitiveType.Cube);
             lua.SetField(-2, "Cube");
-            lua.PushInteger(4);
+            lua.PushInteger((int)CpLuaGameObject.PrimitiveType.Plane);
             lua.SetField(-2, "Plane");
-            lua.PushInteger(5);
+            lua.PushInteger((int)CpLuaGameObject.PrimitiveType.Quad);
             lua.SetField(-2, "Quad");
            
             // This pops the constants table into the library as PrimitiveType, so scripts write
