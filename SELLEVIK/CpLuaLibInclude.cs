@@ -61,21 +61,21 @@ public sealed class LuaBind_CpFieldIni : SELLEVIK.Chopin.Script.ICpLuaModule
         // Nested enum table. Its fields are set while it is on top, then it is stored into the
         // library under its name, which pops it and leaves the library on top again.
         lua.NewTable();
-        lua.PushInteger(1);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpFieldIni.SymbolRaceType.SymbolRaceTypeMax);
         lua.SetField(-2, "SymbolRaceTypeMax");
         // The library table is below the finished enum table here, so this stores it as
         // CpFieldIni.SymbolRaceType.
         lua.SetField(-2, "SymbolRaceType");
         lua.NewTable();
-        lua.PushInteger(0);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpFieldIni.SymbolType.Normal);
         // These integers are what scripts pass back for symbol types, so reordering or renumbering
         // them changes the meaning of values already used in scripts.
         lua.SetField(-2, "Normal");
-        lua.PushInteger(1);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpFieldIni.SymbolType.NM);
         lua.SetField(-2, "NM");
-        lua.PushInteger(2);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpFieldIni.SymbolType.Boss);
         lua.SetField(-2, "Boss");
-        lua.PushInteger(3);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpFieldIni.SymbolType.SymbolTypeMax);
         lua.SetField(-2, "SymbolTypeMax");
         lua.SetField(-2, "SymbolType");
         // Returns the library table left on the stack, so the loader receives the table with
@@ -408,90 +408,89 @@ public sealed class LuaBind_CpLuaModuleGalsalorTween : SELLEVIK.Chopin.Script.IC
         lua.PushValue(-1);
         lua.SetField(-2, "__index");
         lua.NewTable();
-        // These integers are cast straight to CpLuaModuleGalsalorTween.EaseType by the bindings
-        // below. Each number must stay equal to the enum member of the same name, or scripts get a
-        // different curve than they named.
-        lua.PushInteger(0);
+        // These integers are cast straight back to CpLuaModuleGalsalorTween.EaseType by the
+        // bindings below, so each is the value of the enum member of the same name.
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.BackIn);
         lua.SetField(-2, "BackIn");
-        lua.PushInteger(1);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.BackInOut);
         lua.SetField(-2, "BackInOut");
-        lua.PushInteger(2);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.BackOut);
         lua.SetField(-2, "BackOut");
-        lua.PushInteger(3);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.BackOutIn);
         lua.SetField(-2, "BackOutIn");
-        lua.PushInteger(4);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.BounceIn);
         lua.SetField(-2, "BounceIn");
-        lua.PushInteger(5);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.BounceInOut);
         lua.SetField(-2, "BounceInOut");
-        lua.PushInteger(6);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.BounceOut);
         lua.SetField(-2, "BounceOut");
-        lua.PushInteger(7);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.BounceOutIn);
         lua.SetField(-2, "BounceOutIn");
-        lua.PushInteger(8);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.CircIn);
         lua.SetField(-2, "CircIn");
-        lua.PushInteger(9);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.CircInOut);
         lua.SetField(-2, "CircInOut");
-        lua.PushInteger(10);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.CircOut);
         lua.SetField(-2, "CircOut");
-        lua.PushInteger(11);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.CircOutIn);
         lua.SetField(-2, "CircOutIn");
-        lua.PushInteger(12);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.CubicIn);
         lua.SetField(-2, "CubicIn");
-        lua.PushInteger(13);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.CubicInOut);
         lua.SetField(-2, "CubicInOut");
-        lua.PushInteger(14);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.CubicOut);
         lua.SetField(-2, "CubicOut");
-        lua.PushInteger(15);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.CubicOutIn);
         lua.SetField(-2, "CubicOutIn");
-        lua.PushInteger(16);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.ElasticIn);
         lua.SetField(-2, "ElasticIn");
-        lua.PushInteger(17);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.ElasticInOut);
         lua.SetField(-2, "ElasticInOut");
-        lua.PushInteger(18);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.ElasticOut);
         lua.SetField(-2, "ElasticOut");
-        lua.PushInteger(19);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.ElasticOutIn);
         lua.SetField(-2, "ElasticOutIn");
-        lua.PushInteger(20);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.ExpoIn);
         lua.SetField(-2, "ExpoIn");
-        lua.PushInteger(21);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.ExpoInOut);
         lua.SetField(-2, "ExpoInOut");
-        lua.PushInteger(22);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.ExpoOut);
         lua.SetField(-2, "ExpoOut");
-        lua.PushInteger(23);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.ExpoOutIn);
         lua.SetField(-2, "ExpoOutIn");
-        lua.PushInteger(24);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.Linear);
         lua.SetField(-2, "Linear");
-        lua.PushInteger(25);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.QuadIn);
         lua.SetField(-2, "QuadIn");
-        lua.PushInteger(26);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.QuadInOut);
         lua.SetField(-2, "QuadInOut");
-        lua.PushInteger(27);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.QuadOut);
         lua.SetField(-2, "QuadOut");
-        lua.PushInteger(28);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.QuadOutIn);
         lua.SetField(-2, "QuadOutIn");
-        lua.PushInteger(29);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.QuartIn);
         lua.SetField(-2, "QuartIn");
-        lua.PushInteger(30);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.QuartInOut);
         lua.SetField(-2, "QuartInOut");
-        lua.PushInteger(31);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.QuartOut);
         lua.SetField(-2, "QuartOut");
-        lua.PushInteger(32);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.QuartOutIn);
         lua.SetField(-2, "QuartOutIn");
-        lua.PushInteger(33);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.QuintIn);
         lua.SetField(-2, "QuintIn");
-        lua.PushInteger(34);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.QuintInOut);
         lua.SetField(-2, "QuintInOut");
-        lua.PushInteger(35);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.QuintOut);
         lua.SetField(-2, "QuintOut");
-        lua.PushInteger(36);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.QuintOutIn);
         lua.SetField(-2, "QuintOutIn");
-        lua.PushInteger(37);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.SineIn);
         lua.SetField(-2, "SineIn");
-        lua.PushInteger(38);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.SineInOut);
         lua.SetField(-2, "SineInOut");
-        lua.PushInteger(39);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.SineOut);
         lua.SetField(-2, "SineOut");
-        lua.PushInteger(40);
+        lua.PushInteger((int)global::SELLEVIK.Chopin.CpLuaModuleGalsalorTween.EaseType.SineOutIn);
         lua.SetField(-2, "SineOutIn");
         // Stores the finished table as CpLuaModuleGalsalorTween.EaseType, leaving the library
         // table on top to be returned.
