@@ -66,7 +66,7 @@ namespace SELLEVIK.Chopin
 				{
 					return false;
 				}
-				GameObject eff = GameObject.Instantiate(obj) as GameObject;
+				GameObject eff = GameObject.Instantiate(obj);
 				if (eff == null)
 				{
 					return false;
@@ -140,7 +140,7 @@ namespace SELLEVIK.Chopin
 		public void Awake()
 		{
 			// キャッシュ登録
-			cache_root_ = gameObject.AddComponent<CacheRoot>() as CacheRoot;
+			cache_root_ = gameObject.AddComponent<CacheRoot>();
 			if (cache_root_ != null)
 			{
 				cache_root_.Init();
@@ -223,7 +223,7 @@ namespace SELLEVIK.Chopin
 			}
 			// The caller gets a copy and the template stays untouched; copies are parented under
 			// this object, which IsValid uses to tell free copies from ones in use.
-			Transform copy_ = GameObject.Instantiate(target) as Transform;
+			Transform copy_ = GameObject.Instantiate(target);
 			GameObject copy_obj = copy_.gameObject;
 			copy_obj.name = target.name;
 			ICpBattleEffectBase effect = copy_obj.GetComponent<ICpBattleEffectBase>();

@@ -113,7 +113,7 @@ namespace SELLEVIK.Chopin
 			AddObject(_swindler_model.transform,CpBattleCharaModelControl.GetLocator(CpBattleCharaModelControl.Locator.Effect2));
 			AddObject(_swindler_model.transform,CpBattleCharaModelControl.GetLocator(CpBattleCharaModelControl.Locator.Effect3));			
 			
-			CpModel _model = _swindler_model.AddComponent<CpModel>() as CpModel;
+			CpModel _model = _swindler_model.AddComponent<CpModel>();
 			CpEnemyCharacter _chara = CpEnemyCharacter.Create(_model);
 			
 			if(_chara.gameObject.GetComponent<CpGalsalorTween>() == null)

@@ -124,7 +124,7 @@ namespace SELLEVIK.Chopin
 				return null;
 			}
 
-			res = GameObject.Instantiate(prefab_.Prefab) as CpBattleSystemEffect;
+			res = GameObject.Instantiate(prefab_.Prefab);
 			if (res == null)
 			{
 				return res;

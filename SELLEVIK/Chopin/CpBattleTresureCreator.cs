@@ -60,7 +60,7 @@ namespace SELLEVIK.Chopin
             int size = num - tresure_list_.Count;
             for (int i = 0; i < size; ++i)
             {
-                var item = Instantiate(tresure_box_) as GameObject;
+                var item = Instantiate(tresure_box_);
                 if(item == null)
                 {
                     continue;
