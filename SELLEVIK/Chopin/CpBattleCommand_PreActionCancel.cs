@@ -34,7 +34,7 @@ namespace SELLEVIK.Chopin
 		private CpBattleUI		GetUI()
 		{
 			if( battle_ui_ != null )		{ return battle_ui_; }
-			battle_ui_ = GameObject.FindObjectOfType<CpBattleUI>() as CpBattleUI;
+			battle_ui_ = GameObject.FindObjectOfType<CpBattleUI>();
 			return battle_ui_;
 		}
 

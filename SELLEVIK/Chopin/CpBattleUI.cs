@@ -115,7 +115,7 @@ namespace SELLEVIK.Chopin
 				return;
 			}
 
-			new_object = (GameObject)Instantiate(ui_prefab);
+			new_object = Instantiate(ui_prefab);
 			new_object.name = ui_prefab.name;
 
 			CpBattleUIBase[] ui_components = new_object.GetComponents<CpBattleUIBase>();
@@ -141,7 +141,7 @@ namespace SELLEVIK.Chopin
 		{
 			if (null != battle_ui_command_prefab_)
 			{
-				GameObject command_ui_object = (GameObject)Instantiate(battle_ui_command_prefab_);
+				GameObject command_ui_object = Instantiate(battle_ui_command_prefab_);
 				command_ui_object.name = battle_ui_command_prefab_.name;
 				transform_battle_ui_command_prefab_ = command_ui_object.GetComponent<RectTransform>();
 

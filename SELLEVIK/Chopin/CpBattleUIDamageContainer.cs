@@ -265,7 +265,7 @@ namespace SELLEVIK.Chopin
         {
             CpBattleUIDamageNumber num = null;
 
-            num = Instantiate(original_prefab_) as CpBattleUIDamageNumber;
+            num = Instantiate(original_prefab_);
 
             RectTransform rect = num.GetComponent<RectTransform>();
             if (rect != null) {

@@ -98,7 +98,7 @@ namespace SELLEVIK.Chopin
             state_machine_.AddTransition<CpTargetCursorStateEnemy, CpTargetCursorStatePlayer>((int)StateEvent.NEXT);
             state_machine_.AddTransition<CpTargetCursorStateEnemy, CpTargetCursorStateIdle>((int)StateEvent.IDLE);
 
-            target_system_ = (CpBattleLuaTargetSystem)FindObjectOfType<CpBattleLuaTargetSystem>();
+            target_system_ = FindObjectOfType<CpBattleLuaTargetSystem>();
 
             if(target_system_ == null)
             {

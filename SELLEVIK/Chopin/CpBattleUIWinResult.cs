@@ -184,7 +184,7 @@ namespace SELLEVIK.Chopin {
 			var item_tpe = (EnumDefine.ASSET_CATEGORY)info.AssetCategoryId;
 			item.SetItemSprite(item_tpe,info.AssetId);
 			if(item_tpe == EnumDefine.ASSET_CATEGORY.EQUIP) {
-				var elm = (int)info.Element;
+				var elm = info.Element;
 				item.SetAttributeSprite((EnumDefine.Element)elm);
 			}
 
