@@ -1033,7 +1033,7 @@ namespace SELLEVIK.Chopin
 				//勝利の場合
 				if(system_.GetBattleResult() == CpBattleLuaSystem.BATTLERESULT_WIN)
 				{
-					Owner.UpdateJobExp((int)system_.ResultData.TotalJobExp);
+					Owner.UpdateJobExp(system_.ResultData.TotalJobExp);
 					result_ = ui_.StartJobExpWindow(OnCloseResult, battle_canvas);
 					if(Owner.AutoType != EnumDefine.AUTO_BATTLE_TYPE.NONE)
 					{
