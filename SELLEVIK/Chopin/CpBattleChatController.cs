@@ -182,8 +182,7 @@ namespace SELLEVIK.Chopin {
 
 		#region Utility
 		private GameObject GetTraceTarget(int user_id, string locate) {
-			var chara_id = (int)(user_id);
-			var chara_accessor = party_container_.GetCharacterByID(chara_id, false);
+			var chara_accessor = party_container_.GetCharacterByID(user_id, false);
 			if(chara_accessor == null) {
 				return null;
 			}
