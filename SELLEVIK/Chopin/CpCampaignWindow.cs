@@ -43,7 +43,7 @@ namespace SELLEVIK.Chopin
             {
                 if (this.input_invite_cell_ == null)
                 {
-                    var cell_object = (GameObject)Instantiate(this.scrollCellPrefab_, new Vector3(0, 0, 0), Quaternion.identity);
+                    var cell_object = Instantiate(this.scrollCellPrefab_, new Vector3(0, 0, 0), Quaternion.identity);
                     this.input_invite_cell_ = cell_object.GetComponent<CpCampaignCell>();
                 }
 
@@ -84,7 +84,7 @@ namespace SELLEVIK.Chopin
                 }
                 else
                 {
-                    var cell_object = (GameObject)Instantiate(this.scrollCellPrefab_, new Vector3(0, 0, 0), Quaternion.identity);
+                    var cell_object = Instantiate(this.scrollCellPrefab_, new Vector3(0, 0, 0), Quaternion.identity);
                     cell = cell_object.GetComponent<CpCampaignCell>();
                     this.cell_list_.Add(cell);
                 }
