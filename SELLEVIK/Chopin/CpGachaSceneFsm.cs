@@ -2748,7 +2748,7 @@ namespace SELLEVIK.Chopin
             private void CharacterChangeEquip(EquipmentTable.EquipmentData edata)
             {
                 undo_character_ = false;
-                CpModelBuildingInfomation modelbuildInfomation = new CpModelBuildingInfomationAvatar() as CpModelBuildingInfomationAvatar;
+                CpModelBuildingInfomation modelbuildInfomation = new CpModelBuildingInfomationAvatar();
                 modelbuildInfomation.EquipmentIdInfo.MainWeaponEquipmentId = 0;
 
                 modelbuildInfomation.AvatarInfo.Tribe = scene_.ModelBuilder.BuildingInformation.AvatarInfo.Tribe;
@@ -3662,7 +3662,7 @@ namespace SELLEVIK.Chopin
             List<CpModelBuilder> container_models = container.ListContainer;
 
             undo_equip_callback_ = callback;
-			CpModelBuildingInfomation info = new CpModelBuildingInfomationAvatar() as CpModelBuildingInfomationAvatar;
+			CpModelBuildingInfomation info = new CpModelBuildingInfomationAvatar();
 
             // The first container entry is taken as the user's model; its avatar is copied onto a
             // separate mannequin so the draw can swap gear without changing the player's own

@@ -55,7 +55,7 @@ public class CpGachaTicketSelectPopupTableViewCell : CpTableViewCell
     {
         var view = target.GetComponent<CpGachaTicketSelectPopupTableViewCell>();
         if ( view == null )
-            view = (CpGachaTicketSelectPopupTableViewCell)target.AddComponent<CpGachaTicketSelectPopupTableViewCell>();
+            view = target.AddComponent<CpGachaTicketSelectPopupTableViewCell>();
         
         return view;
     }

@@ -109,7 +109,7 @@ namespace SELLEVIK.Chopin
 			// The details panel is created once and then reused on every later setup.
 			if (GachaDetails == null)
 			{
-				GachaDetails = (Instantiate(gacha_panel_base_) as GameObject).GetComponent<GachaDetails>();
+				GachaDetails = Instantiate(gacha_panel_base_).GetComponent<GachaDetails>();
 				GachaDetails.GetComponent<RectTransform>().SetParent(gacha_panel_locator_, false);
 				// The panel's change notice goes to _OnChangePanel, which then raises
 				// OnChangePanel.

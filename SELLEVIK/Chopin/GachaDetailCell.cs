@@ -410,7 +410,7 @@ namespace SELLEVIK.Chopin
 				}
 				else
 				{
-					scene_.Base.ShowAbilityDetail(inf.aid, (EnumDefine.ASSET_CATEGORY)inf.acid, CpAbilityDetailSceneFsm.ViewType.Sample, (long)inf.exp, null, false);
+					scene_.Base.ShowAbilityDetail(inf.aid, (EnumDefine.ASSET_CATEGORY)inf.acid, CpAbilityDetailSceneFsm.ViewType.Sample, inf.exp, null, false);
 				}
 			}
 			finally
@@ -876,7 +876,7 @@ namespace SELLEVIK.Chopin
 				}
 				else
 				{
-					scene_.Base.ShowAbilityDetail(inf.aid, (EnumDefine.ASSET_CATEGORY)inf.acid, CpAbilityDetailSceneFsm.ViewType.Sample, (long)inf.exp, null, false);
+					scene_.Base.ShowAbilityDetail(inf.aid, (EnumDefine.ASSET_CATEGORY)inf.acid, CpAbilityDetailSceneFsm.ViewType.Sample, inf.exp, null, false);
 				}
 			}
 			finally
