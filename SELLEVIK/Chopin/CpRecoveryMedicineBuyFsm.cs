@@ -138,7 +138,7 @@ namespace SELLEVIK.Chopin
 				{
 					// The popup is created once and kept across states. Closed() puts it in the
 					// closed state so Idle's IsOpened check opens it.
-					fsm.CommonShopBuyPopup = GameObject.Instantiate(fsm.CommonShopBuyPopupBase) as CpCommonShopBuyPopup;
+					fsm.CommonShopBuyPopup = GameObject.Instantiate(fsm.CommonShopBuyPopupBase);
 					fsm.AddForeGroundCanvas(fsm.CommonShopBuyPopup);
 					fsm.CommonShopBuyPopup.Closed();
 				}
@@ -357,7 +357,7 @@ namespace SELLEVIK.Chopin
 				// popup_ is cleared in Exit, so a new popup is instantiated on each entry.
 				if(popup_ == null)
 				{
-					popup_ = GameObject.Instantiate(fsm_.GetCommonPopS1Btn()) as CpCommonPopS1Btn;
+					popup_ = GameObject.Instantiate(fsm_.GetCommonPopS1Btn());
 					fsm_.AddForeGroundCanvas(popup_);
 				}
 				
@@ -404,7 +404,7 @@ namespace SELLEVIK.Chopin
 				// As in Confirm, a new popup is made on every entry because Exit clears popup_.
 				if(popup_ == null)
 				{
-					popup_ = GameObject.Instantiate(fsm_.GetCommonPopS1Btn()) as CpCommonPopS1Btn;
+					popup_ = GameObject.Instantiate(fsm_.GetCommonPopS1Btn());
 					popup_.gameObject.name = "PossessionLimitOver";
 					fsm_.AddForeGroundCanvas(popup_);
 				}
@@ -453,7 +453,7 @@ namespace SELLEVIK.Chopin
 				// nulls it after closing.
 				if(fsm_.CrystalLackPopup == null)
 				{
-					fsm_.CrystalLackPopup = GameObject.Instantiate(fsm_.GetCommonPopS2Btn()) as CpCommonPopS2Btn;
+					fsm_.CrystalLackPopup = GameObject.Instantiate(fsm_.GetCommonPopS2Btn());
 					fsm_.CrystalLackPopup.gameObject.name = "CrystalLackPopup";
 					fsm_.AddForeGroundCanvas(fsm_.CrystalLackPopup);
 				}
@@ -587,7 +587,7 @@ namespace SELLEVIK.Chopin
 
 				if(popup_ == null)
 				{
-					popup_ = GameObject.Instantiate(fsm_.GetCommonPopS1Btn()) as CpCommonPopS1Btn;
+					popup_ = GameObject.Instantiate(fsm_.GetCommonPopS1Btn());
 					fsm_.AddForeGroundCanvas(popup_);
 				}
 				popup_.SetUp(fsm_.GetNetworkErrMsg(), "ＯＫ");
