@@ -702,7 +702,7 @@ namespace SELLEVIK.Chopin
 				// handler so handlers do not pile up.
 				if (popup_ == null)
 				{
-					popup_ = GameObject.Instantiate(fsm_.GetCommonPopS1Btn()) as CpCommonPopS1Btn;
+					popup_ = GameObject.Instantiate(fsm_.GetCommonPopS1Btn());
 					fsm_.AddForeGroundCanvas(popup_);
 				}
 				popup_.SetUp(fsm_.GetNetworkErrMsg(), "ＯＫ");
@@ -782,7 +782,7 @@ namespace SELLEVIK.Chopin
 
 				if (popup_ == null)
 				{
-					popup_ = GameObject.Instantiate(fsm_.GetCommonPopS1Btn()) as CpCommonPopS1Btn;
+					popup_ = GameObject.Instantiate(fsm_.GetCommonPopS1Btn());
 					fsm_.AddForeGroundCanvas(popup_);
 				}
 				popup_.SetUp(fsm_.GetNetworkErrMsg(), "ＯＫ");
@@ -829,10 +829,10 @@ namespace SELLEVIK.Chopin
 				fsm_.CurrentSortAndFilterInfo = new SortAndFilterInfo() { SortType = SortAndFilterInfo.SORT_TYPE.RECORD_DATE };
 				fsm_.CurrentExchangeItemInfoList = new List<CpExchangeItemDetailInfo>();
 
-				fsm_.RewardExchangeTopUi = GameObject.Instantiate(fsm_.reward_exchange_top_ui_base_) as CpRewardExchangeTop;
-				fsm_.Canvas.AddUI((fsm_.RewardExchangeTopUi as Component).gameObject);
+				fsm_.RewardExchangeTopUi = GameObject.Instantiate(fsm_.reward_exchange_top_ui_base_);
+				fsm_.Canvas.AddUI(fsm_.RewardExchangeTopUi.gameObject);
 				fsm_.RewardExchangeTopUi.Close();
-				fsm_.RewardExchangeConfirmUi = GameObject.Instantiate(fsm_.reward_exchange_confirm_ui_base_) as CpRewardExchangeConfirm;
+				fsm_.RewardExchangeConfirmUi = GameObject.Instantiate(fsm_.reward_exchange_confirm_ui_base_);
 				fsm_.AddForeGroundCanvas(fsm_.RewardExchangeConfirmUi);
 				// The confirm popup starts closed so ConfirmExchangeItem runs its first setup.
 				fsm_.RewardExchangeConfirmUi.Closed();
@@ -970,7 +970,7 @@ namespace SELLEVIK.Chopin
 							// the ability container after the ability screen closes.
 							break;
 						case EnumDefine.ASSET_CATEGORY.FAITH:
-							user_info_.FaithContainer.AddFaith(recieved_exchange_item_info.faith.ufid, (int)recieved_exchange_item_info.aid);
+							user_info_.FaithContainer.AddFaith(recieved_exchange_item_info.faith.ufid, recieved_exchange_item_info.aid);
 							break;
 						case ASSET_CATEGORY.GEM:
 							user_info_.UserGem.Value += recieved_exchange_item_info.num;
@@ -979,7 +979,7 @@ namespace SELLEVIK.Chopin
 							user_info_.UserGil.Value += recieved_exchange_item_info.num;
 							break;
 						default:
-							item_container_.AddItemCount((int)recieved_exchange_item_info.aid, (EnumDefine.ASSET_CATEGORY)recieved_exchange_item_info.acid, recieved_exchange_item_info.num);
+							item_container_.AddItemCount(recieved_exchange_item_info.aid, (EnumDefine.ASSET_CATEGORY)recieved_exchange_item_info.acid, recieved_exchange_item_info.num);
 							break;
 					}
 					// Stock on the list cells is updated for every received entry, abilities
