@@ -117,10 +117,10 @@ namespace SELLEVIK.Chopin
 
                 // Panels are created once per scene entry here. Later states only show and hide
                 // them, so they must not create them again.
-                scene.top_ = Object.Instantiate(scene.top_prefab_) as GameObject;
+                scene.top_ = Object.Instantiate(scene.top_prefab_);
                 scene.Canvas.AddUI(scene.top_);
 
-                GameObject str_go = (GameObject)Object.Instantiate(scene.strengthening_prefab_);
+                GameObject str_go = Object.Instantiate(scene.strengthening_prefab_);
                 scene.strengthening_ = str_go.GetComponent<CpStrengtheningConfirm>();
                 scene.strengthening_.LayoutForSRareExchange();
                 scene.Canvas.AddUI(str_go);
@@ -383,7 +383,7 @@ namespace SELLEVIK.Chopin
                        Permit(true);
                        if (response.result != (int)CpMessage.kSuccess)
                        {
-                           string err_msg = scene.GetNetworkErrMsg((int)response.result);
+                           string err_msg = scene.GetNetworkErrMsg(response.result);
                            CpCommonPopS1Btn popup1 = scene.GetNewCommonPopS1Btn(err_msg, "ＯＫ");
                            popup1.OnClickOkEvent += () =>
                            {
