@@ -241,7 +241,7 @@ namespace SELLEVIK.Chopin
 		{
 			// Reused for each list as the highest request index seen; an empty list leaves it at
 			// 0.
-			int num = -1;
+			int max_index = -1;
 
 			// IDをコピー
 			actor_id_ = data.target_id_;
@@ -252,42 +252,42 @@ namespace SELLEVIK.Chopin
 			ability_level_ = data.ability_level_;
 
 			// ダメージリクエストをコピー
-			num = 0;
+			max_index = 0;
 			damage_.Clear();
 			for(int i=0; i<data.damage_list_.Length; i++)
 			{
 				damage_.Add(data.damage_list_[i]);
 				// The index counter ends at the last block number, so Pop calls after ResetIndex
 				// walk blocks 1 to this value.
-				num = System.Math.Max(num, data.damage_list_[i].index_);
+				max_index = System.Math.Max(max_index, data.damage_list_[i].index_);
 			}
-			damage_index_ = num;
+			damage_index_ = max_index;
 			// Blocks per attack: 6 damage steps over 3 attacks gives 2 blocks, and an attack count
 			// of zero is treated as 1 so it never divides by zero.
 			damage_block_count_ = damage_index_ / (attack_count_ != 0 ? attack_count_ : 1);
 
 			// 状態異常リクエストをコピー
-			num = 0;
+			max_index = 0;
 			add_ailment_.Clear();
 			for(int i=0; i<data.add_ailment_list_.Length; i++)
 			{
 				add_ailment_.Add(data.add_ailment_list_[i]);
-				num = System.Math.Max(num, data.add_ailment_list_[i].index_);
+				max_index = System.Math.Max(max_index, data.add_ailment_list_[i].index_);
 			}
-			add_ailment_index_ = num;
+			add_ailment_index_ = max_index;
 			// Ailment lists are not split by attack count, so the block count equals the highest
 			// index.
 			add_ailment_block_count_ = add_ailment_index_;
 
 			// 消去リクエストをコピー
-			num = 0;
+			max_index = 0;
 			rem_ailment_.Clear();
 			for(int i=0; i<data.rem_ailment_list_.Length; i++)
 			{
 				rem_ailment_.Add(data.rem_ailment_list_[i]);
-				num = System.Math.Max(num, data.rem_ailment_list_[i].index_);
+				max_index = System.Math.Max(max_index, data.rem_ailment_list_[i].index_);
 			}
-			rem_ailment_index_ = num;
+			rem_ailment_index_ = max_index;
 			remove_ailment_block_count_ = rem_ailment_index_;
 
 			// 敵愾心情報をコピー
