@@ -825,23 +825,23 @@ namespace SELLEVIK.Chopin
 
 			TweenListener CreateListener(GameObject target, CpBattleCharaModelControl parent)
 			{
-				TweenListener obj = null;
+				TweenListener listener = null;
 
 				CpAlphaValueSetUpper helper = target.GetComponent<CpAlphaValueSetUpper>();
 
 				if (helper == null)
 				{
-					obj = new EnableTweenListner();
-					(obj as EnableTweenListner).parent_ = parent;
+					listener = new EnableTweenListner();
+					(listener as EnableTweenListner).parent_ = parent;
 				}
 				else
 				{
-					obj = new AlphaTweenListner();
-					(obj as AlphaTweenListner).alpha_ = helper;
-					(obj as AlphaTweenListner).parent_ = parent;
+					listener = new AlphaTweenListner();
+					(listener as AlphaTweenListner).alpha_ = helper;
+					(listener as AlphaTweenListner).parent_ = parent;
 				}
 
-				return obj;
+				return listener;
 			}
 		}
 
