@@ -107,7 +107,7 @@ public class CpBattleCommand : CpBattleUIBase
 
         abilities_ = abilities;
 
-        int num = 0;
+        int button_index = 0;
         float total_width = 0;
 
         GameObject go;
@@ -119,9 +119,9 @@ public class CpBattleCommand : CpBattleUIBase
 
         foreach (CpBattleLuaAbilityContainer.BattleLuaAbility ablity in abilities_)
         {
-            if (button_list.Count > num)
+            if (button_list.Count > button_index)
             {
-                btn_ = button_list[num];
+                btn_ = button_list[button_index];
             }
             else
             {
@@ -131,7 +131,7 @@ public class CpBattleCommand : CpBattleUIBase
                 v = rtf.anchoredPosition;
                 // Positions are set only when a button is created; a reused button keeps the slot
                 // it got first. Button 2 with width 100 sits at x=250.
-                v.x = num * icon_width_ + icon_width_ / 2;
+                v.x = button_index * icon_width_ + icon_width_ / 2;
                 rtf.anchoredPosition = v;
                 btn_ = go.GetComponent<CpBattleCommandBtn>();
                 button_list.Add(btn_);
@@ -157,7 +157,7 @@ public class CpBattleCommand : CpBattleUIBase
 				btn_.SetEnable( CpBattleUICommandControl.ButtonMode.Active);
 			}
 
-            num++;
+            button_index++;
         }
 
         // The container is sized to the abilities shown now, not to the size of the pool.
