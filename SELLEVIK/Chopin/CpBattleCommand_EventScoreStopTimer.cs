@@ -37,8 +37,8 @@ namespace SELLEVIK.Chopin
 		public override void AddCommand( byte[] command )
 		{
 			SendData data       = CpPhotonServerRequest.ClassToUnPack<SendData>( command );
-			CpFieldInfoItem obj = GetFieldInfoItem();
-			if( obj == null ) 					{ return; }
+			CpFieldInfoItem field_info_item = GetFieldInfoItem();
+			if( field_info_item == null ) 					{ return; }
 			// Applied right away on receive rather than queued for Run.
 			UpdateBattleTime( data );
 		}
