@@ -212,12 +212,12 @@ namespace SELLEVIK.Chopin
         CpBattleUIStatusLabel CreateLabel(ref List<CpBattleUIStatusLabel> container, ref GameObject prefab, bool status_up)
         {
             CpBattleUIStatusLabel label = null;
-            GameObject obj = null;
+            GameObject label_object = null;
             label = container.Find(x => { return !x.gameObject.activeSelf; });
             if (label == null)
             {
-                obj = Instantiate(prefab);
-                label = obj.GetComponent<CpBattleUIStatusLabel>();
+                label_object = Instantiate(prefab);
+                label = label_object.GetComponent<CpBattleUIStatusLabel>();
                 container.Add(label);
                 label.Root = transform;
             }
@@ -240,14 +240,14 @@ namespace SELLEVIK.Chopin
             }
 
             CpBattleCharaModelControl control = target.GetModelControl();
-            GameObject obj = control.GetModelObject();
+            GameObject model_object = control.GetModelObject();
             Camera bat_camera = Parent.BattleCamera.GetCamera();
             Vector3 ret = Vector3.zero;
 
-            Transform locator = CpUtility.FindTransform(obj.transform, "UILocator");
+            Transform locator = CpUtility.FindTransform(model_object.transform, "UILocator");
             if(locator == null)
             {
-                locator = obj.transform;
+                locator = model_object.transform;
             }
 
             Vector2 wtsp = RectTransformUtility.WorldToScreenPoint(bat_camera, locator.position);
