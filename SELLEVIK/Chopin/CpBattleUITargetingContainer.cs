@@ -63,14 +63,14 @@ namespace SELLEVIK.Chopin
             {
                 for (int i = 0; i < ui.num_; ++i)
                 {
-                    GameObject obj = Instantiate(ui.prefab_);
+                    GameObject ui_object = Instantiate(ui.prefab_);
                     UIData data = new UIData();
                     // index_ is the ResourceData slot. Index 0 is the enemy cursor and index 1 the
                     // ally cursors, matching ui_index_ in the states.
                     data.index_ = resource_data_.IndexOf(ui);
-                    data.ui_ = obj;
-                    RectTransform rtrans = obj.GetComponent<RectTransform>();
-                    Transform trans = obj.GetComponent<Transform>();
+                    data.ui_ = ui_object;
+                    RectTransform rtrans = ui_object.GetComponent<RectTransform>();
+                    Transform trans = ui_object.GetComponent<Transform>();
                     if (rtrans != null)
                     {
                         rtrans.SetParent(this.transform);
@@ -81,8 +81,8 @@ namespace SELLEVIK.Chopin
                     {
                         trans.parent = this.transform;
                     }
-                    obj.transform.localScale = ui.prefab_.transform.localScale;
-                    obj.transform.localRotation = Quaternion.identity;
+                    ui_object.transform.localScale = ui.prefab_.transform.localScale;
+                    ui_object.transform.localRotation = Quaternion.identity;
                     ui_list_.Add(data);
                 }
             }
