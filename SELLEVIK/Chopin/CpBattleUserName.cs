@@ -344,8 +344,8 @@ namespace SELLEVIK.Chopin
 		{
 			// Each group holds as many ailments as there are icon slots. Seven ailments with three
 			// slots gives ceil(7/3) - 1 = 2, so groups 0 to 2.
-			float num = (float)abnormal_ids.Count / (float)abnormal_stat_icons.Length;
-			int max_group = (int)Mathf.Ceil(num) - 1;
+			float group_count = (float)abnormal_ids.Count / (float)abnormal_stat_icons.Length;
+			int max_group = (int)Mathf.Ceil(group_count) - 1;
 			if(max_group < 0){
 				return 0;
 			}
