@@ -862,29 +862,29 @@ namespace SELLEVIK.Chopin
 
             void ICpResourceEventListener.OnResourceLoadSuccess(object resource, object user_data)
             {
-                GameObject obj = GameObject.Instantiate<GameObject>(resource as GameObject);
+                GameObject bg_object = GameObject.Instantiate<GameObject>(resource as GameObject);
 
-                CpChopinGameUtility.ReAttachShaderForRendererAll(obj);
+                CpChopinGameUtility.ReAttachShaderForRendererAll(bg_object);
 
-                scene_.bg_manipulator_ = obj.AddComponent<AbilityGachaBGManipulator>();
+                scene_.bg_manipulator_ = bg_object.AddComponent<AbilityGachaBGManipulator>();
 
 
-                var event_objs = obj.GetComponentsInChildren<AbilityGachaAnimationEvent>(true);
+                var event_objs = bg_object.GetComponentsInChildren<AbilityGachaAnimationEvent>(true);
                 foreach(var e in event_objs)
                 {
                     e.SetSceneBase(scene_);
                 }
 
 
-                obj.transform.TryFind("ABgacha_book_mob_gold", t => scene_.book_gold_prefab_ = t.gameObject);
-                obj.transform.TryFind("ABgacha_book_mob_silver", t =>
+                bg_object.transform.TryFind("ABgacha_book_mob_gold", t => scene_.book_gold_prefab_ = t.gameObject);
+                bg_object.transform.TryFind("ABgacha_book_mob_silver", t =>
                 {
                     scene_.book_silver_prefab_ = t.gameObject;
                 });
 
                 Camera cam = Camera.main;
                 scene_.SetupUICamera(ref cam);
-                obj.transform.TryFind("ABgacha_setCam/AB_camera_rot/AB_camera_locator/Main Camera", (t) =>
+                bg_object.transform.TryFind("ABgacha_setCam/AB_camera_rot/AB_camera_locator/Main Camera", (t) =>
                 {
                     t.TryGetComponent<Camera>(c => {
                         Camera cam3d = c;
@@ -1675,11 +1675,11 @@ namespace SELLEVIK.Chopin
                 scene_.SelectTicketUI.OnTapCellEvent -= HandleOnTapCellEvent;
             }
 
-            void HandleOnTapCellEvent(GachaActionInfo obj)
+            void HandleOnTapCellEvent(GachaActionInfo gacha_action)
             {
                 ClearEvents();
                 scene_.PlaySE(CpSoundEnum.kOkSoundId);
-                scene_.ExecuteGachaAction = obj;
+                scene_.ExecuteGachaAction = gacha_action;
                 Fsm.SendEvent((int)StateEvent.CONFIRM_TICKET);
             }
 
