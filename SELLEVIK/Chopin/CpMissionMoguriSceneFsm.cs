@@ -161,21 +161,21 @@ namespace SELLEVIK.Chopin
         /// </summary>
         public static void CloseScene()
         {
-            CpMissionMoguriSceneFsm obj = FindObjectOfType<CpMissionMoguriSceneFsm>();
-            if (obj != null)
+            CpMissionMoguriSceneFsm scene = FindObjectOfType<CpMissionMoguriSceneFsm>();
+            if (scene != null)
             {
-                if (obj.MissionMoguriPopup != null)
+                if (scene.MissionMoguriPopup != null)
                 {
-                    obj.MissionMoguriPopup.Close();
+                    scene.MissionMoguriPopup.Close();
                 }
 
-                if (obj.ClosedCallback != null)
+                if (scene.ClosedCallback != null)
                 {
-                    obj.ClosedCallback();
-                    obj.ClosedCallback = null;
+                    scene.ClosedCallback();
+                    scene.ClosedCallback = null;
                 }
 
-                obj.PopScene();
+                scene.PopScene();
             }
         }
     }
