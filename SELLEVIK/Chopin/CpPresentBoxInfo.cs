@@ -264,34 +264,34 @@ namespace SELLEVIK.Chopin {
             if(item_type_ == EnumDefine.ITEM_TYPE.EQUIP) {
                 // Equipment carries its item id, exp, limit break and abilities in a nested
                 // "equipment" object instead of "aid".
-                object hoge = GetFieldValue(t, o, "equipment");
-                System.Type hogeType = hoge.GetType();
+                object equipment = GetFieldValue(t, o, "equipment");
+                System.Type equipment_type = equipment.GetType();
                 
-                item_id_ = Convert.ToInt32(GetFieldValue(hogeType,hoge,"ei"));
-                exp_ = Convert.ToInt32(GetFieldValue(hogeType, hoge, "e"));
-                equipment_limit_break_count_  = Convert.ToInt32(GetFieldValue(hogeType, hoge, "lb"));
+                item_id_ = Convert.ToInt32(GetFieldValue(equipment_type,equipment,"ei"));
+                exp_ = Convert.ToInt32(GetFieldValue(equipment_type, equipment, "e"));
+                equipment_limit_break_count_  = Convert.ToInt32(GetFieldValue(equipment_type, equipment, "lb"));
 
                 equipment_ability_status_ids_ = new List<int>();
 
                 // Slots a1 to a5; values of 0 or less are empty slots and are skipped, keeping
                 // slot order.
-                int ability_status_id = Convert.ToInt32(GetFieldValue(hogeType, hoge, "a1"));
+                int ability_status_id = Convert.ToInt32(GetFieldValue(equipment_type, equipment, "a1"));
                 if(0 < ability_status_id) {
                     equipment_ability_status_ids_.Add(ability_status_id);
                 }
-                ability_status_id = Convert.ToInt32(GetFieldValue(hogeType, hoge, "a2"));
+                ability_status_id = Convert.ToInt32(GetFieldValue(equipment_type, equipment, "a2"));
                 if(0 < ability_status_id) {
                     equipment_ability_status_ids_.Add(ability_status_id);
                 }
-                ability_status_id = Convert.ToInt32(GetFieldValue(hogeType, hoge, "a3"));
+                ability_status_id = Convert.ToInt32(GetFieldValue(equipment_type, equipment, "a3"));
                 if(0 < ability_status_id) {
                     equipment_ability_status_ids_.Add(ability_status_id);
                 }
-                ability_status_id = Convert.ToInt32(GetFieldValue(hogeType, hoge, "a4"));
+                ability_status_id = Convert.ToInt32(GetFieldValue(equipment_type, equipment, "a4"));
                 if(0 < ability_status_id) {
                     equipment_ability_status_ids_.Add(ability_status_id);
                 }
-                ability_status_id = Convert.ToInt32(GetFieldValue(hogeType, hoge, "a5"));
+                ability_status_id = Convert.ToInt32(GetFieldValue(equipment_type, equipment, "a5"));
                 if(0 < ability_status_id) {
                     equipment_ability_status_ids_.Add(ability_status_id);
                 }
