@@ -64,14 +64,14 @@ namespace SELLEVIK.Chopin
             }
 
             // Identity order: row i shows list element i.
-            List<int> tmp = new List<int>(list.Count);
+            List<int> index_list = new List<int>(list.Count);
 
             for (int i = 0; i < list.Count; i++)
             {
-                tmp.Add(i);
+                index_list.Add(i);
             }
 
-            IndexSortList = tmp;
+            IndexSortList = index_list;
 
             // The first call sets up the table view before the controller. Later calls only
             // relayout with the new rows.

@@ -62,12 +62,12 @@ namespace SELLEVIK.Chopin
 				IndexSortList.Clear();
 			}
 			// Starts with identity order, e.g. 3 entries give [0, 1, 2].
-			List<int> list2 = new List<int>(list.Count);
+			List<int> index_list = new List<int>(list.Count);
 			for (int i = 0; i < list.Count; i++)
 			{
-				list2.Add(i);
+				index_list.Add(i);
 			}
-			IndexSortList = list2;
+			IndexSortList = index_list;
 			if (!setuped)
 			{
 				setuped = true;
