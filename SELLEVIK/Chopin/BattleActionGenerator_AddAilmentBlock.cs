@@ -18,8 +18,7 @@ namespace SELLEVIK.Chopin
 
 			public BattleActionGenerator.ActionExecuter GenerateExecuter()
 			{
-				var executer = new AddAilmentExecuter(this);
-				return executer;
+				return new AddAilmentExecuter(this);
 			}
 		}
 

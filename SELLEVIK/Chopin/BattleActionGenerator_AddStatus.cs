@@ -16,8 +16,7 @@ namespace SELLEVIK.Chopin
 
 			public BattleActionGenerator.ActionExecuter GenerateExecuter()
 			{
-				var executer = new AddStatusExecuter(this);
-				return executer;
+				return new AddStatusExecuter(this);
 			}
 		}
 
@@ -48,8 +47,7 @@ namespace SELLEVIK.Chopin
 
 		public override BattleActionGenerator.ActionData Generate(CpLuaTable table)
 		{
-			AddStatusData data = new AddStatusData();
-			return data;
+			return new AddStatusData();
 		}
 	}
 }

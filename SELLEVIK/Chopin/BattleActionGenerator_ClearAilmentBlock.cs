@@ -17,8 +17,7 @@ namespace SELLEVIK.Chopin
 
 			public BattleActionGenerator.ActionExecuter GenerateExecuter()
 			{
-				var executer = new ClearAilmentExecuter(this);
-				return executer;
+				return new ClearAilmentExecuter(this);
 			}
 		}
 

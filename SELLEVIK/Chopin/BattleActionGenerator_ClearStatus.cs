@@ -16,8 +16,7 @@ namespace SELLEVIK.Chopin
 
 			public BattleActionGenerator.ActionExecuter GenerateExecuter()
 			{
-				var executer = new ClearStatusExecuter(this);
-				return executer;
+				return new ClearStatusExecuter(this);
 			}
 		}
 
@@ -49,8 +48,7 @@ namespace SELLEVIK.Chopin
 
 		public override BattleActionGenerator.ActionData Generate(CpLuaTable table)
 		{
-			ClearStatusData data = new ClearStatusData();
-			return data;
+			return new ClearStatusData();
 		}
 	}
 }

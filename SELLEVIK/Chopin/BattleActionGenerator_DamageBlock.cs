@@ -18,8 +18,7 @@ namespace SELLEVIK.Chopin
 
 			public BattleActionGenerator.ActionExecuter GenerateExecuter()
 			{
-				var executer = new DamageBlockExecuter(this);
-				return executer;
+				return new DamageBlockExecuter(this);
 			}
 		}
 

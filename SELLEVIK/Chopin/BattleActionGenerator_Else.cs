@@ -15,8 +15,7 @@ namespace SELLEVIK.Chopin
 
 			public BattleActionGenerator.ActionExecuter GenerateExecuter()
 			{
-				var executer = new ElseExecuter(this);
-				return executer;
+				return new ElseExecuter(this);
 			}
 		}
 
@@ -45,8 +44,7 @@ namespace SELLEVIK.Chopin
 
 		public override BattleActionGenerator.ActionData Generate(CpLuaTable table)
 		{
-			ElseData data = new ElseData();
-			return data;
+			return new ElseData();
 		}
 	}
 }

@@ -16,8 +16,7 @@ namespace SELLEVIK.Chopin
 
 			public BattleActionGenerator.ActionExecuter GenerateExecuter()
 			{
-				var executer = new EndExecuter(this);
-				return executer;
+				return new EndExecuter(this);
 			}
 		}
 
@@ -41,8 +40,7 @@ namespace SELLEVIK.Chopin
 
 		public override BattleActionGenerator.ActionData Generate(CpLuaTable table)
 		{
-			EndData data = new EndData();
-			return data;
+			return new EndData();
 		}
 	}
 }

@@ -20,8 +20,7 @@ namespace SELLEVIK.Chopin
 
 			public BattleActionGenerator.ActionExecuter GenerateExecuter()
 			{
-				var executer = new MessageExecuter(this);
-				return executer;
+				return new MessageExecuter(this);
 			}
 		}
 

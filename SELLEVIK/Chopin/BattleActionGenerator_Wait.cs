@@ -17,8 +17,7 @@ namespace SELLEVIK.Chopin
 
 			public BattleActionGenerator.ActionExecuter GenerateExecuter()
 			{
-				var executer = new WaitExecuter(this);
-				return executer;
+				return new WaitExecuter(this);
 			}
 		}
 
