@@ -311,24 +311,21 @@ namespace SELLEVIK.Chopin
 			// Increments before the search, so after ResetIndex the first pop returns block 1; a
 			// past-the-end index returns an empty list.
 			damage_index_++;
-			List<CpBattleCommand_AbilityResult.DamageInfo> ret = damage_.FindAll( (x)=>{ return x.index_ == damage_index_; } );
-			return ret;
+			return damage_.FindAll( (x)=>{ return x.index_ == damage_index_; } );
 		}
 		
 		/** 状態異常追加のリクエストリストをPopします。 */
 		public List<CpBattleCommand_AbilityResult.RecieveAddAilmentInfo> PopAddAilmentRequest()
 		{
 			add_ailment_index_++;
-			List<CpBattleCommand_AbilityResult.RecieveAddAilmentInfo> ret = add_ailment_.FindAll( (x)=>{ return x.index_ == add_ailment_index_; } );
-			return ret;
+			return add_ailment_.FindAll( (x)=>{ return x.index_ == add_ailment_index_; } );
 		}
 
 		/** 状態異常解除のリクエストリストをPopします。 */
 		public List<CpBattleCommand_AbilityResult.AilmentInfo> PopRemAilmentRequest()
 		{
 			rem_ailment_index_++;
-			List<CpBattleCommand_AbilityResult.AilmentInfo> ret = rem_ailment_.FindAll( (x)=>{ return x.index_ == rem_ailment_index_; } );
-			return ret;
+			return rem_ailment_.FindAll( (x)=>{ return x.index_ == rem_ailment_index_; } );
 		}
 
 		/** 効果対象リスト更新 */
