@@ -604,8 +604,7 @@ public class CpBattleCommandContainer : MonoBehaviour {
     {
         var command = GetCommandInstance(ID);
         // A type mismatch yields null just as a missing handler does.
-        var ret = command as T;
-        return ret;
+        return command as T;
     }
 
 	/**
@@ -623,9 +622,8 @@ public class CpBattleCommandContainer : MonoBehaviour {
 	public CommandBase GetCommandInstance(int id)
 	{
 		// Linear search over the handlers, which is fine for a few dozen types.
-		var ret = command_list_.Find(x => x.TypeID == id );
 
-		return ret;
+		return command_list_.Find(x => x.TypeID == id );
 	}
 
     /**
