@@ -133,8 +133,7 @@ namespace SELLEVIK.Chopin
 			if(request_list_.Count == 0)
 				return null;
 
-			CpBattleLuaRequest req = request_list_.Dequeue();
-			return req;
+			return request_list_.Dequeue();
 		}
 		
 		/// <summary>

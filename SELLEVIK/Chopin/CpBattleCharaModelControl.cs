@@ -182,8 +182,7 @@ namespace SELLEVIK.Chopin
 					return true;
 				}
 
-				bool result = (info.normalizedTime < 1.0f);
-				return result;
+				return info.normalizedTime < 1.0f;
 			}
 
             return animator_.GetAnimatorTransitionInfo(layerid).IsUserName(name);
@@ -313,9 +312,8 @@ namespace SELLEVIK.Chopin
 				return null;
 			}
 
-			var result = CpUtility.FindTransform(model_.transform, name);
 
-			return result;
+			return CpUtility.FindTransform(model_.transform, name);
 		}
 
 		public void OverrideAnimation(string name, AnimationClip clip)

@@ -614,9 +614,8 @@ namespace SELLEVIK.Chopin
         /// <returns></returns>
         public Status GetStatus(int id)
         {
-            Status find_status = status_list_.Find((x) => { return x.ID == id; });
 
-            return find_status;
+            return status_list_.Find((x) => { return x.ID == id; });
         }
 
         /// <summary>
