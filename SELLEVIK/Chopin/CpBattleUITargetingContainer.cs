@@ -147,8 +147,7 @@ namespace SELLEVIK.Chopin
 
         List<UIData> GetIndexUI(int index)
         {
-            var list = ui_list_.FindAll(x => x.index_ == index);
-            return list;
+            return ui_list_.FindAll(x => x.index_ == index);
         }
 
         void OnChangeEnable(int partyid)
