@@ -138,10 +138,10 @@ namespace SELLEVIK.Chopin {
 					// Only the last entry's flag is kept here, but each box receives the flag of
 					// its own entry.
 					isNew = drop_list[i].IsNew;
-					if(drop_list[i].AssetCategoryId == 1) {
+					if(drop_list[i].AssetCategoryId == (int)EnumDefine.ASSET_CATEGORY.GIL) {
 						gil += drop_list[i].Num;
 						this.drop_count_ -= 1;
-					} else if(drop_list[i].AssetCategoryId == 15) {
+					} else if(drop_list[i].AssetCategoryId == (int)EnumDefine.ASSET_CATEGORY.MERIT_POINT) {
 						// Merit points replace the job experience rather than add to it, and the
 						// last such entry wins.
 						job = drop_list[i].Num;
@@ -244,14 +244,14 @@ namespace SELLEVIK.Chopin {
 		}
 		private int GetRarityIndex(CpPhotonServerRequest.ItemInfo info) {
 			switch(info.AssetCategoryId) {
-			case 4:
+			case (int)EnumDefine.ASSET_CATEGORY.MATERIA:
 				return MaterialTablePeer.GetByPk(info.AssetId).RarityId;
-			case 12:
+			case (int)EnumDefine.ASSET_CATEGORY.MATERIA_EXCHANGE:
 				return ItemExchangeMaterialTablePeer.GetByPk(info.AssetId).RarityId;
-			case 16:
-			case 17:
+			case (int)EnumDefine.ASSET_CATEGORY.COMMAND_ABILITY:
+			case (int)EnumDefine.ASSET_CATEGORY.PASSIVE_ABILITY:
 				return AbilityTablePeer.GetAbilityData(info.AssetId,(EnumDefine.ASSET_CATEGORY)info.AssetCategoryId).RarityId;
-			case 3:
+			case (int)EnumDefine.ASSET_CATEGORY.EQUIP:
 				return EquipmentTablePeer.GetByPk(info.AssetId).RarityId;
 			default:
 				// Categories without a rarity table use 0.
