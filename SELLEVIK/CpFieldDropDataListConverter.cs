@@ -25,9 +25,9 @@ namespace SELLEVIK
 						b_same = false;
 						if (response.dropList[i].type != 1)
 						{
-                            if(response.dropList [i].acid == 3 || response.dropList [i].acid == 16 || response.dropList [i].acid == 17 ||
-                                response.dropList [i].acid == 4 || response.dropList [i].acid == 12 || response.dropList [i].acid == 14 ||
-                                response.dropList [i].acid == 18 )
+                            if(response.dropList [i].acid == (int)EnumDefine.ASSET_CATEGORY.EQUIP || response.dropList [i].acid == (int)EnumDefine.ASSET_CATEGORY.COMMAND_ABILITY || response.dropList [i].acid == (int)EnumDefine.ASSET_CATEGORY.PASSIVE_ABILITY ||
+                                response.dropList [i].acid == (int)EnumDefine.ASSET_CATEGORY.MATERIA || response.dropList [i].acid == (int)EnumDefine.ASSET_CATEGORY.MATERIA_EXCHANGE || response.dropList [i].acid == (int)EnumDefine.ASSET_CATEGORY.RECOVERY_MEDICINE ||
+                                response.dropList [i].acid == (int)EnumDefine.ASSET_CATEGORY.EVENT_RANKING_POINT )
 
                             {
                                 new_info = new CpFieldSceneFsm.DropItemInfo ();
@@ -43,7 +43,7 @@ namespace SELLEVIK
                                 // Only category 3 keeps its el and full equipment status. For
                                 // every other category, el stays at 1, so such items merge on id
                                 // and type alone.
-                                if (response.dropList [i].acid == 3)
+                                if (response.dropList [i].acid == (int)EnumDefine.ASSET_CATEGORY.EQUIP)
                                 {
                                     new_info.el = response.dropList [i].equipment.el;
                                     new_info.EquipmentStatusInfo.ImportReflection (response.dropList [i].equipment);
@@ -91,15 +91,15 @@ namespace SELLEVIK
                 {
                     for (var i = 0; i < response.spawnRewardList.Count; i++)
                     {
-                        if (use_treasure && response.spawnRewardList[i].acid != 6 && response.spawnRewardList[i].open_timing == 2)
+                        if (use_treasure && response.spawnRewardList[i].acid != (int)EnumDefine.ASSET_CATEGORY.TREASURE_DEF && response.spawnRewardList[i].open_timing == 2)
                         {   
                             continue;
                         }
 
                         b_same = false;
                         b_omit = false;
-                        if (response.spawnRewardList[i].acid == 3 || response.spawnRewardList[i].acid == 16 || response.spawnRewardList[i].acid == 17 ||
-                            response.spawnRewardList[i].acid == 4 || response.spawnRewardList[i].acid == 12 || response.spawnRewardList[i].acid == 14)
+                        if (response.spawnRewardList[i].acid == (int)EnumDefine.ASSET_CATEGORY.EQUIP || response.spawnRewardList[i].acid == (int)EnumDefine.ASSET_CATEGORY.COMMAND_ABILITY || response.spawnRewardList[i].acid == (int)EnumDefine.ASSET_CATEGORY.PASSIVE_ABILITY ||
+                            response.spawnRewardList[i].acid == (int)EnumDefine.ASSET_CATEGORY.MATERIA || response.spawnRewardList[i].acid == (int)EnumDefine.ASSET_CATEGORY.MATERIA_EXCHANGE || response.spawnRewardList[i].acid == (int)EnumDefine.ASSET_CATEGORY.RECOVERY_MEDICINE)
                         {
                             new_info = new CpFieldSceneFsm.DropItemInfo();
 
@@ -109,7 +109,7 @@ namespace SELLEVIK
                             if (response.spawnRewardList[i].open_timing == 2)
                             {
                                 b_omit = true;
-                                new_info.ItemTypeOld = 6;
+                                new_info.ItemTypeOld = (int)EnumDefine.ASSET_CATEGORY.TREASURE_DEF;
                                 new_info.ItemIdOld = response.spawnRewardList[i].rarity - 1;
                             }
                             new_info.num_ = response.spawnRewardList[i].num;
@@ -125,7 +125,7 @@ namespace SELLEVIK
                                 new_info.ItemIdOld = response.spawnRewardList[i].aid;
                             }
 
-                            if (response.spawnRewardList[i].acid == 3)
+                            if (response.spawnRewardList[i].acid == (int)EnumDefine.ASSET_CATEGORY.EQUIP)
                             {
                                 new_info.el = response.spawnRewardList[i].equipment.el;
                                 new_info.EquipmentStatusInfo.ImportReflection(response.spawnRewardList[i].equipment);
@@ -154,7 +154,7 @@ namespace SELLEVIK
                                 drop_reword.Insert(0, new_info);
                             }
                         }
-                        else if (response.spawnRewardList[i].acid == 6 && use_treasure)
+                        else if (response.spawnRewardList[i].acid == (int)EnumDefine.ASSET_CATEGORY.TREASURE_DEF && use_treasure)
                         {
                             new_info = new CpFieldSceneFsm.DropItemInfo();
                             new_info.ItemType = response.spawnRewardList[i].acid;
@@ -164,7 +164,7 @@ namespace SELLEVIK
 
                             if (response.spawnRewardList[i].open_timing == 2)
                             {
-                                new_info.ItemTypeOld = 6;
+                                new_info.ItemTypeOld = (int)EnumDefine.ASSET_CATEGORY.TREASURE_DEF;
                                 new_info.ItemIdOld = response.spawnRewardList[i].rarity - 1;   
                             }else{
                                 new_info.ItemTypeOld = response.spawnRewardList[i].acid;
