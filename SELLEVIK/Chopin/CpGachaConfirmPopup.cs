@@ -29,14 +29,14 @@ public class CpGachaConfirmPopup : CpApplicationPopupUIBase {
             cost_bg_var.gameObject.SetActive(false);
             body = TextTablePeer.GetText(TextTablePeer.KEY.GACHA_51007);
         }
-        else if(gacha_action.acid == 1) {
+        else if(gacha_action.acid == (int)EnumDefine.ASSET_CATEGORY.GIL) {
             cost_bg_var.gameObject.SetActive(true);
             gp2912_title_label_var.text = "所持ギル";
             gp2912_crystal_icon_var.gameObject.SetActive(false);
             gp2912_gil_icon_var.gameObject.SetActive(true);
             body = string.Format(TextTablePeer.GetText(TextTablePeer.KEY.GACHA_51008), gacha_action.num);
         }
-        else if(gacha_action.acid == 2) {
+        else if(gacha_action.acid == (int)EnumDefine.ASSET_CATEGORY.GEM) {
             cost_bg_var.gameObject.SetActive(true);
             gp2912_title_label_var.text = "所持ジェム";
             gp2912_crystal_icon_var.gameObject.SetActive(true);

@@ -93,7 +93,7 @@ public class CpGachaContentsListPop : CpApplicationPopupUIBase
 		close_btn_var.onClick.AddListener(OnClickClose);
         // Only element 0 decides the mode, so the list is assumed to be all of one kind. An empty
         // boxGachaList throws here.
-        equipment_mode_ = response.boxGachaList[0].acid == 3;
+        equipment_mode_ = response.boxGachaList[0].acid == (int)EnumDefine.ASSET_CATEGORY.EQUIP;
 		//武器と防具のダイナミックリスト構築.
 	    if (equipment_mode_)
 	    {

@@ -1537,7 +1537,7 @@ namespace SELLEVIK.Chopin
                 {
                     // An acid of 2 or a ticket action selects room rarity 1; any other first
                     // action selects 0. With no actions the room rarity is left as it was.
-                    if (actions[0].acid == 2 || actions[0].acid == (int)AssetCategoryTable.AssetCategoryTableBorders.ASSET_CATEGORY_GACHA_TICKET)
+                    if (actions[0].acid == (int)EnumDefine.ASSET_CATEGORY.GEM || actions[0].acid == (int)AssetCategoryTable.AssetCategoryTableBorders.ASSET_CATEGORY_GACHA_TICKET)
                     {
                         scene_.GachaEffectModel.SetRoomRarity(1);
                     }
@@ -1836,7 +1836,7 @@ namespace SELLEVIK.Chopin
 
                 long hold_money = 0;
                 // Currency code 1 is compared with gil; any other code shows the gem balance.
-                if (scene_.ExecuteGachaAction.acid == 1)
+                if (scene_.ExecuteGachaAction.acid == (int)EnumDefine.ASSET_CATEGORY.GIL)
                 {
                     hold_money = scene_.GetGameMain().UserInfo.UserGil.Value;
                 }

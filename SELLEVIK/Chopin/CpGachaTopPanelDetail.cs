@@ -310,11 +310,11 @@ namespace SELLEVIK.Chopin
                 }
                 else
                 {
-                    if (single_theme.AssetCategoryId == 1)
+                    if (single_theme.AssetCategoryId == (int)EnumDefine.ASSET_CATEGORY.GIL)
                     {
                         single_btn_str = "1回" + single_theme.AssetPrice + "ギル";
                     }
-                    else if (single_theme.AssetCategoryId == 2)
+                    else if (single_theme.AssetCategoryId == (int)EnumDefine.ASSET_CATEGORY.GEM)
                     {
                         single_btn_str = "1回" + single_theme.AssetPrice + "ジェム";
                     }
@@ -331,11 +331,11 @@ namespace SELLEVIK.Chopin
                 }
                 else
                 {
-                    if (ten_theme.AssetCategoryId == 1)
+                    if (ten_theme.AssetCategoryId == (int)EnumDefine.ASSET_CATEGORY.GIL)
                     {
                         ten_btn_str = ten_theme.LotTimes + "回" + ten_theme.AssetPrice + "ギル";
                     }
-                    else if (ten_theme.AssetCategoryId == 2)
+                    else if (ten_theme.AssetCategoryId == (int)EnumDefine.ASSET_CATEGORY.GEM)
                     {
                         ten_btn_str = ten_theme.LotTimes + "回" + ten_theme.AssetPrice + "ジェム";
                     }
@@ -617,7 +617,7 @@ namespace SELLEVIK.Chopin
         {
             // The event label is only used for themes in category 2. For other themes it is hidden
             // whatever active is.
-            if (single_theme != null && single_theme.AssetCategoryId == 2)
+            if (single_theme != null && single_theme.AssetCategoryId == (int)EnumDefine.ASSET_CATEGORY.GEM)
             {
                 if (active)
                 {
@@ -631,7 +631,7 @@ namespace SELLEVIK.Chopin
                 gacha_event_images_single_.gameObject.SetActive(false);
             }
 
-            if (ten_theme != null && ten_theme.AssetCategoryId == 2)
+            if (ten_theme != null && ten_theme.AssetCategoryId == (int)EnumDefine.ASSET_CATEGORY.GEM)
             {
                 if (active)
                 {

@@ -154,7 +154,7 @@ namespace SELLEVIK.Chopin
 
 			// -----sampling ---------
 			// 単発
-			GachaActionInfo single_actions = ginf_.gachaActionList.Find(e => e.lot_times == 1 && e.acid != 13);	// ここではチケットは表示しない
+			GachaActionInfo single_actions = ginf_.gachaActionList.Find(e => e.lot_times == 1 && e.acid != (int)EnumDefine.ASSET_CATEGORY.GACHA_TICKET);	// ここではチケットは表示しない
 			if (single_actions == null)
 			{
 				components_.btn_exec_single_var.gameObject.SetActive(false);
@@ -196,7 +196,7 @@ namespace SELLEVIK.Chopin
 			}
 
 			// 複数回
-			GachaActionInfo multi_actions = ginf_.gachaActionList.Find(e => e.lot_times != 1 && e.acid != 13);	// ここではチケットは表示しない
+			GachaActionInfo multi_actions = ginf_.gachaActionList.Find(e => e.lot_times != 1 && e.acid != (int)EnumDefine.ASSET_CATEGORY.GACHA_TICKET);	// ここではチケットは表示しない
 			if (multi_actions == null)
 			{
 				components_.btn_exec_ten_var.gameObject.SetActive(false);
@@ -273,7 +273,7 @@ namespace SELLEVIK.Chopin
 			}
 
 			// チケット計算ボタン
-			GachaActionInfo ticket_actions = ginf_.gachaActionList.Find(e => e.acid == 13);
+			GachaActionInfo ticket_actions = ginf_.gachaActionList.Find(e => e.acid == (int)EnumDefine.ASSET_CATEGORY.GACHA_TICKET);
 			// When a banner has no ticket action, the listener is still attached, but the button
 			// is hidden and not interactable.
 			components_.btn_exec_ticket_var.gameObject.SetActive(ticket_actions != null);
@@ -305,7 +305,7 @@ namespace SELLEVIK.Chopin
 
 			foreach (GachaActionInfo itemAction in ginf_.gachaActionList)
 			{
-				if (itemAction.acid == 13)
+				if (itemAction.acid == (int)EnumDefine.ASSET_CATEGORY.GACHA_TICKET)
 				{
 					long count =
 						scene_.Base.GetGameMain().UserInfo.ItemContainer.CountByItemId(itemAction.aid, (EnumDefine.ASSET_CATEGORY)itemAction.acid);

@@ -202,7 +202,7 @@ public class GachaDetails : CpFlickSelector
             int abilityKind = 0;
             int abilityKindExtraFlag = 0;
             // Category 3 is read as equipment, everything else as an ability.
-            if (hitInfo.acid == 3)  // 装備
+            if (hitInfo.acid == (int)EnumDefine.ASSET_CATEGORY.EQUIP)  // 装備
             {
                 CpEquipmentStatusInfo aInfo = new CpEquipmentStatusInfo(hitInfo.aid, EnumDefine.Element.INVALID);
                 rarityId = aInfo.RarityId;
