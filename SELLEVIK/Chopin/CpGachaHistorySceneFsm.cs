@@ -87,20 +87,20 @@ namespace SELLEVIK.Chopin
                         info.time = h.time;
                         info.GachaName = h.gachaName;
 
-                        // Categories 3, 19 and 20 are named from their own tables and only 3 gives
-                        // a rarity; 19 and 20 leave the rarity blank.
-                        if (h.acid == 3)
+                        // Equipment, faith and faith limit breaks are named from their own tables;
+                        // only equipment gives a rarity, the other two leave it blank.
+                        if (h.acid == (int)EnumDefine.ASSET_CATEGORY.EQUIP)
                         {
                             var equip = new CpEquipmentStatusInfo(h.aid, EnumDefine.Element.INVALID);
                             info.assetName = equip.EquipmentData.Name;
                             info.assetRarity = ((EnumDefine.RARITY)equip.RarityId).ToString();
                         }
-                        else if (h.acid == 19)
+                        else if (h.acid == (int)EnumDefine.ASSET_CATEGORY.FAITH)
                         {
                             info.assetName = FaithTablePeer.GetData(h.aid).Name;
                             info.assetRarity = string.Empty;
                         }
-                        else if (h.acid == 20)
+                        else if (h.acid == (int)EnumDefine.ASSET_CATEGORY.FAITH_LIMITBREAK)
                         {
                             info.assetName = FaithLimitbreakTablePeer.GetData(h.aid).Name;
                             info.assetRarity = string.Empty;
