@@ -58,11 +58,11 @@ namespace SELLEVIK.Chopin
             spawn_position_ = (Vector3)data[8];
             limit_ = (int)data[9];
 
-            if (move_type_ == 2 || move_type_ == 4)
+            if (move_type_ == (int)CpFieldSymbolAI.MoveType.MoveNone || move_type_ == (int)CpFieldSymbolAI.MoveType.Talk)
             {
                 move_speed_ = 0.0f;
             }
-            else if (move_type_ == 3)
+            else if (move_type_ == (int)CpFieldSymbolAI.MoveType.MoveHighSpeed)
             {
                 // Each Init starts again from the base speed, so the speed is multiplied
                 // only once.
@@ -95,7 +95,7 @@ namespace SELLEVIK.Chopin
 
             Vector3 nextPosition = path_[target_index_];
             // 進行方向に回転する
-            if (move_type_ != 2 && move_type_ != 4)
+            if (move_type_ != (int)CpFieldSymbolAI.MoveType.MoveNone && move_type_ != (int)CpFieldSymbolAI.MoveType.Talk)
             {
                 if (transform_ != null)
                 {

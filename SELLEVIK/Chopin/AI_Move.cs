@@ -58,14 +58,14 @@ namespace SELLEVIK.Chopin
             string trigger_name = data[6] as string;
 
             is_move_ = true;
-            // Types 2 and 4 do not move: Exec returns false immediately. Type 3 moves at 2.5 times
-            // the speed, for example 6 becomes 15.
-            if (move_type_ == 2 || move_type_ == 4)
+            // MoveNone and Talk do not move: Exec returns false immediately. MoveHighSpeed moves at
+            // 2.5 times the speed, for example 6 becomes 15.
+            if (move_type_ == (int)CpFieldSymbolAI.MoveType.MoveNone || move_type_ == (int)CpFieldSymbolAI.MoveType.Talk)
             {
                 move_speed_ = 0.0f;
                 is_move_ = false;
             }
-            else if (move_type_ == 3)
+            else if (move_type_ == (int)CpFieldSymbolAI.MoveType.MoveHighSpeed)
             {
                 move_speed_ *= 2.5f;
             }
@@ -97,7 +97,7 @@ namespace SELLEVIK.Chopin
             if (transform_ != null)
             {
                 // 進行方向に回転する
-                if (move_type_ != 2 && move_type_ != 4)
+                if (move_type_ != (int)CpFieldSymbolAI.MoveType.MoveNone && move_type_ != (int)CpFieldSymbolAI.MoveType.Talk)
                 {
                     var direction = nextPosition - transform_.position;
                     if (direction != Vector3.zero)
