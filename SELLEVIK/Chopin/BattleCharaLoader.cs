@@ -76,7 +76,7 @@ namespace SELLEVIK.Chopin
 			{
 				if (this.loader_ != null)
 				{
-					return this.loader_.user_type_ != 0;
+					return this.loader_.user_type_ != CpCharacterModelContainer.USER_TYPE_USER;
 				}
 				return false;
 			}
