@@ -116,8 +116,8 @@ namespace SELLEVIK.Chopin {
 
 		#region チャット
 		public void OnReceiveMessage(int room_type, long user_id, string message) {
-			// Only messages from room type 4 are shown as balloons.
-			if(room_type != 4) {
+			// Only messages from the area room are shown as balloons.
+			if(room_type != (int)CpChatRoomType.AREA) {
 				return;
 			}
 
