@@ -105,7 +105,7 @@ namespace SELLEVIK.Chopin
             int ret = 0;
 
             int start = 0;
-            int range = 5;
+            int range = PlaceMax;
 
             if (isself == true)
             {
@@ -117,23 +117,23 @@ namespace SELLEVIK.Chopin
                 range = 4;
                 if (isplayer == false)
                 {
-                    start = 5;
-                    range = 5;
+                    start = PlaceMax;
+                    range = PlaceMax;
                 }
             }
             // Requires SetBattleFormation to have filled place_link_ to 10 entries; otherwise
             // FindIndex throws.
             ret = place_link_.FindIndex(start, range, x => x == -1);
 
-            placeid = ret % 5;
+            placeid = ret % PlaceMax;
             return ret;
         }
 
         public void SetPlace(CpBattleCharaAccessor target, Transform shadow, int index, float z_depth)
         {
             // Index to team and slot, for example 7 becomes team 2, place 2.
-            int team = (index) / 5 + 1;
-            int place = index % 5;
+            int team = (index) / PlaceMax + 1;
+            int place = index % PlaceMax;
             var placedata = place_data_.GetPlaceData(team);
             CpShadowObject script = null;
 
