@@ -617,8 +617,8 @@ namespace SELLEVIK.Chopin
             for(int i = 0; i < EnemySymbolDataList.Count; i++)
             {
                 // 会話用シンボル.
-                if(EnemySymbolDataList[i].action_type_ == 4 ||
-                   EnemySymbolDataList[i].action_type_ == 5)
+                if(EnemySymbolDataList[i].action_type_ == (int)CpFieldSymbolAI.SYMBOL_ACTION_TYPE.TALK ||
+                   EnemySymbolDataList[i].action_type_ == (int)CpFieldSymbolAI.SYMBOL_ACTION_TYPE.TALK_AND_MOVE)
                 {
                     continue;
                 }
