@@ -2270,7 +2270,7 @@ namespace SELLEVIK.Chopin
                     {
                         max_rarity = gacha;
                     }
-                    else if (gacha.Rarity == max_rarity.Rarity && gacha.EquipmentStatusInfo.EquipmentData.EquipmentType == 2)
+                    else if (gacha.Rarity == max_rarity.Rarity && gacha.EquipmentStatusInfo.EquipmentData.EquipmentType == (int)EnumDefine.EQUIPMENT_TYPE.JOB_EXCLUSIVE)
                     {
                         max_rarity = gacha;
                     }
@@ -2282,7 +2282,7 @@ namespace SELLEVIK.Chopin
                     room_param = RoomParam.Faith;
                     mog_param = RandMogParam();
                     special_param = SpecialParam.Moogle;
-                }else if (max_rarity.Rarity >= EnumDefine.RARITY.S && max_rarity.EquipmentStatusInfo.EquipmentData.EquipmentType == 2)
+                }else if (max_rarity.Rarity >= EnumDefine.RARITY.S && max_rarity.EquipmentStatusInfo.EquipmentData.EquipmentType == (int)EnumDefine.EQUIPMENT_TYPE.JOB_EXCLUSIVE)
                 {
                     room_param = RoomParam.Green;
                     mog_param = RandMogParam();
@@ -2577,7 +2577,7 @@ namespace SELLEVIK.Chopin
 
                 // A new item is shown close up only with RarityId 4 or higher, a flag saying it is
                 // new, and an equip position other than 0 or 5.
-                if (res_.EquipmentStatusInfo.RarityId >= 4 && res_.IsNew && is_positiong)
+                if (res_.EquipmentStatusInfo.RarityId >= (int)EnumDefine.RARITY.A && res_.IsNew && is_positiong)
                 { // Aランク以上.
                     return true;
                 }
@@ -3041,7 +3041,7 @@ namespace SELLEVIK.Chopin
                         // An SS result raises the main book color to at least Chocobo_Red for
                         // either AbilityKind. Because the enum is ordered, the strongest color
                         // over all results is kept.
-                        if(result.AbilityInfo.AbilityData.AbilityKind == 2)
+                        if(result.AbilityInfo.AbilityData.AbilityKind == (int)EnumDefine.ABILITY_KIND.JOB)
                         {
                             if (main_color < MainBookColor.Chocobo_Red)
                             {
@@ -3060,7 +3060,7 @@ namespace SELLEVIK.Chopin
                     }else
                     if (result.Rarity == EnumDefine.RARITY.S)
                     {
-                        if (result.AbilityInfo.AbilityData.AbilityKind == 2)
+                        if (result.AbilityInfo.AbilityData.AbilityKind == (int)EnumDefine.ABILITY_KIND.JOB)
                         {
                             if (main_color < MainBookColor.Mog_Red)
                             {
@@ -3230,7 +3230,7 @@ namespace SELLEVIK.Chopin
                             switch (result_info.Rarity)
                             {
                                 case EnumDefine.RARITY.SS:
-                                    if (result_info.AbilityInfo.AbilityData.AbilityKind == 2)
+                                    if (result_info.AbilityInfo.AbilityData.AbilityKind == (int)EnumDefine.ABILITY_KIND.JOB)
                                     {
                                         scene_.new_manipulator_.SetRarityParameter(AbilityGachaNewManipulator.RarityParameter.SSJ);
                                     }
@@ -3240,7 +3240,7 @@ namespace SELLEVIK.Chopin
                                     }
                                     break;
                                 case EnumDefine.RARITY.S:
-                                    if (result_info.AbilityInfo.AbilityData.AbilityKind == 2)
+                                    if (result_info.AbilityInfo.AbilityData.AbilityKind == (int)EnumDefine.ABILITY_KIND.JOB)
                                     {
                                         scene_.new_manipulator_.SetRarityParameter(AbilityGachaNewManipulator.RarityParameter.SJ);
                                     }
