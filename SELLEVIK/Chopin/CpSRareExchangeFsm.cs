@@ -546,7 +546,7 @@ namespace SELLEVIK.Chopin
                 scene.SetUpEquipType(ref list);
 
                 // 指定レアリティのs装備のみ表示。
-                list.RemoveAll(e => e.RarityId != 5);                                        // レアr装備は対象外(現状はレアSしか取れないので、コードでSに固定しておく)
+                list.RemoveAll(e => e.RarityId != (int)EnumDefine.RARITY.S);                // レアr装備は対象外(現状はレアSしか取れないので、コードでSに固定しておく)
                 // Only items whose get route is Exchange can be used, so gear from other routes
                 // can never be consumed here.
                 list.RemoveAll(e => e.GetRoute != (int)CpConstData.EquipGet.Exchange);      // 交換しか対象でない。
