@@ -3326,8 +3326,8 @@ namespace SELLEVIK.Chopin
 				}
 				
 				FinishBattleSystem();
-				// Event 0 moves the scene machine from Finish back to Idle.
-				Owner.SendEvent(0, null);
+				// NEXT moves the scene machine from Finish back to Idle.
+				Owner.SendEvent((int)EVENT.NEXT, null);
 			}
 		   
 			private void FinishBattleSystem()
@@ -3393,7 +3393,7 @@ namespace SELLEVIK.Chopin
 				// one battle.
 				if(main_.GetStartBattleFlg())
 				{
-					Owner.SendEvent(0, null);
+					Owner.SendEvent((int)EVENT.NEXT, null);
 				}
 			}
 			public override void Exit()
@@ -3426,7 +3426,7 @@ namespace SELLEVIK.Chopin
 			public override void Update()
 			{
 				base.Update();
-				Owner.SendEvent(0, null);//next
+				Owner.SendEvent((int)EVENT.NEXT, null);
 			}
 
 			public void OnTransitionEffectEnd()
