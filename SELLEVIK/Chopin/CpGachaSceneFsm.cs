@@ -442,7 +442,7 @@ namespace SELLEVIK.Chopin
             //--------------------------------
             // END.
             //--------------------------------
-            state_machine_.AddTransition<PageList, ExitScene>(-100);
+            state_machine_.AddTransition<PageList, ExitScene>((int)CpSceneBaseFsm.StateEvent.Back);
 
             state_machine_.SetStartState<Initialize>();
         }
@@ -1272,7 +1272,7 @@ namespace SELLEVIK.Chopin
             {
                 if (!scene_.NowModelLoading)
                 {
-                    Fsm.SendEvent(-100);
+                    Fsm.SendEvent((int)CpSceneBaseFsm.StateEvent.Back);
                 }
             }
 

@@ -80,7 +80,7 @@ namespace SELLEVIK.Chopin
 
             // Event -100 also closes the popup from DetailPopup; it is not a StateEvent value, so
             // it can only be sent from outside this table.
-            AddTransition<DetailPopup, CloseDetailPopup>(-100);
+            AddTransition<DetailPopup, CloseDetailPopup>((int)CpSceneBaseFsm.StateEvent.Back);
 
             // Event -2 moves any state to SceneDestroy, which does nothing on Enter.
             AddAnyTransition<SceneDestroy>(-2);

@@ -31,7 +31,7 @@ namespace SELLEVIK.Chopin
             AddTransition<ApiError, EndScene>((int)StateEvent.Finished);
             AddTransition<List, EndScene>((int)StateEvent.Finished);
             // -100 is an outside event that also leaves the list; the code here never sends it.
-            AddTransition<List, EndScene>(-100);
+            AddTransition<List, EndScene>((int)CpSceneBaseFsm.StateEvent.Back);
 
             SetStartState<Initialize>();
         }

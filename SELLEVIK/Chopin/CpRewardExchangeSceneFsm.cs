@@ -190,8 +190,8 @@ namespace SELLEVIK.Chopin
 			AddTransition<CheckSubTutorial, SelectExchangeItem>((int)StateEvent.Finished);
 			// Event -100 ends the scene from item select and closes the popup from the confirm
 			// step.
-			AddTransition<SelectExchangeItem, ExitScene>(-100);
-			AddTransition<ConfirmExchangeItem, ConfirmExchangeItemClose>(-100);
+			AddTransition<SelectExchangeItem, ExitScene>((int)CpSceneBaseFsm.StateEvent.Back);
+			AddTransition<ConfirmExchangeItem, ConfirmExchangeItemClose>((int)CpSceneBaseFsm.StateEvent.Back);
 			
 			// 開始ステートの設定.
 			SetStartState<Initialize>();

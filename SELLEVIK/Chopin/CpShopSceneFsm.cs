@@ -59,7 +59,7 @@ namespace SELLEVIK.Chopin
             //ユーザーネーム変更シーンから戻る時
             AddTransition<EditUserName, GetShopData>((int)StateEvent.Finished);
             //シーンから抜ける共通遷移
-            AddTransition<Idle, ExitScene>(-100);
+            AddTransition<Idle, ExitScene>((int)CpSceneBaseFsm.StateEvent.Back);
             //開始ステート
             SetStartState<Initialize>(); 
         }
