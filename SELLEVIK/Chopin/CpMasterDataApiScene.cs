@@ -33,8 +33,8 @@ namespace SELLEVIK.Chopin
             AddTransition<CompleteCheck, Execute>((int)StateEvent.Execute);
             AddTransition<CompleteCheck, Complete>((int)StateEvent.Complete);
 
-            // -2 from any state tears the scene down through DestroyState.
-            AddAnyTransition<DestroyState>(-2);
+            // Destroy from any state tears the scene down through DestroyState.
+            AddAnyTransition<DestroyState>((int)CpSceneBaseFsm.StateEvent.Destroy);
 
             SetStartState<Initialize>();
         }

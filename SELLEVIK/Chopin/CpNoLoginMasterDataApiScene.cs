@@ -39,7 +39,7 @@ namespace SELLEVIK.Chopin
             AddTransition<CompleteCheck, Complete>((int)StateEvent.Complete);
 
             // Destroy is reachable from any state so teardown can interrupt a request in flight.
-            AddAnyTransition<DestroyState>(-2);
+            AddAnyTransition<DestroyState>((int)CpSceneBaseFsm.StateEvent.Destroy);
 
             SetStartState<Initialize>();
         }
