@@ -1202,10 +1202,10 @@ namespace SELLEVIK.Chopin
                 return true;
             }
             
-            // Dungeons whose Type is 4 count as cleared whatever the player's record says. An id
+            // Lobby dungeons count as cleared whatever the player's record says. An id
             // missing from the table yields a default WorldDungeonData, so its Type decides the
             // outcome.
-            if (GetWorldDungeonData(world_dungeon_id).Type == 4)
+            if (GetWorldDungeonData(world_dungeon_id).Type == (int)EnumDefine.QUEST_DUNGEON_TYPE.LOBBY)
             {
                 return true;
             }
