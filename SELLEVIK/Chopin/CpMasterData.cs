@@ -942,9 +942,9 @@ namespace SELLEVIK.Chopin
 				var partygroup = this.GetWorldEnemyPartyData(data.WorldEnemyPartyGroup);
 				foreach (var partydata in partygroup) {
 					var characterdata = this.GetEnemyCharacterData(partydata.EnemyCharacterId);
-					// Only characters whose NmFlg equals 2 count. The first match in encounter and
+					// Only characters whose NmFlg is RAIDBOSS count. The first match in encounter and
 					// then party order is returned.
-					var nmBossData = characterdata.Find(data_ => data_.NmFlg == 2);
+					var nmBossData = characterdata.Find(data_ => data_.NmFlg == (int)EnumDefine.ENEMY_TYPE.RAIDBOSS);
 					if (nmBossData != null) {
 						return nmBossData;
 					}
