@@ -10,7 +10,7 @@ namespace SELLEVIK.Chopin
     {
         private static EquipmentTable equip_table_ = null;
         private static EquipmentKindTable equip_kind_table_ = null;
-        private static EquipmentLimitbreakTable equip_evolution_table_ = null;
+        private static EquipmentLimitbreakTable equip_limitbreak_table_ = null;
 		private static EquipmentAbilityLotTable equipment_ability_lot_table_ = null;
 		private static JobEquipmentTable job_equipment_table_ = null;
 
@@ -108,11 +108,11 @@ namespace SELLEVIK.Chopin
         {
             get
             {
-                return equip_evolution_table_;
+                return equip_limitbreak_table_;
             }
             set
             {
-                equip_evolution_table_ = value;
+                equip_limitbreak_table_ = value;
             }
         }
 		public static EquipmentAbilityLotTable EquipmentAbilityLotTable
