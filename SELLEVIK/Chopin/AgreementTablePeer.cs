@@ -31,7 +31,7 @@ namespace SELLEVIK.Chopin
 			// platform's enum value.
 			var result = GetTable().GetAllData.Where(n => n.AgreementId == id &&
                                                           n.DeleteFlg == 0 &&
-                                                          (n.DeviceType == 0 ||
+                                                          (n.DeviceType == (int)CpOSType.Common ||
                                                            n.DeviceType == (int)AgreementTablePeer.GetPlatForm()));
 			// First throws when no live row matches for this platform, so there is no null or
 			// default result.
@@ -44,7 +44,7 @@ namespace SELLEVIK.Chopin
             // Picks the first live row for this platform or all platforms, by table order rather
             // than by id.
             var result = GetTable().GetAllData.Where(n => n.DeleteFlg == 0 &&
-                                                          (n.DeviceType == 0 ||
+                                                          (n.DeviceType == (int)CpOSType.Common ||
                                                            n.DeviceType == (int)AgreementTablePeer.GetPlatForm()));
             // Throws on an empty match.
             var result_obj = result.First();
@@ -56,7 +56,7 @@ namespace SELLEVIK.Chopin
             // Concatenates every live row for this platform or all platforms in AgreementId order,
             // each line newline-terminated.
             var result = GetTable().GetAllData.Where(n => n.DeleteFlg == 0 &&
-                                                          (n.DeviceType == 0 ||
+                                                          (n.DeviceType == (int)CpOSType.Common ||
                                                            n.DeviceType == (int)AgreementTablePeer.GetPlatForm())).OrderBy(p => p.AgreementId);
             string result_str = string.Empty;
             foreach (AgreementTable.AgreementData data in result)

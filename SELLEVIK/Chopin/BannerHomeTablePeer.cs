@@ -35,7 +35,7 @@ namespace SELLEVIK.Chopin
 			int platform = (int)CpChopinGameUtility.GetPlatForm();
 			// OsType 0 means the row applies to every platform. Otherwise it must equal the
 			// current platform, so a live row for another OS gives null.
-			var data = GetTable().GetAllData.Where(n => n.BannerHomeId == id && n.DeleteFlg == 0 && (n.OsType == platform || n.OsType == 0));
+			var data = GetTable().GetAllData.Where(n => n.BannerHomeId == id && n.DeleteFlg == 0 && (n.OsType == platform || n.OsType == (int)CpOSType.Common));
 			if(!data.Any()){
 				return null;
 			}

@@ -20,7 +20,7 @@ namespace SELLEVIK.Chopin
 			int platform = (int)CpChopinGameUtility.GetPlatForm();
 			// OsType 0 applies to every platform; a miss returns a default record.
 			return GetTable().AllData.Find(data => data.BannerId == banner_id &&
-			                               (data.OsType == platform || data.OsType == 0)) ?? new BannerTable.BannerData();
+			                               (data.OsType == platform || data.OsType == (int)CpOSType.Common)) ?? new BannerTable.BannerData();
 		}
 
 		public static List<BannerTable.BannerData> GetRecords ()

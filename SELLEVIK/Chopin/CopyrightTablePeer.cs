@@ -46,7 +46,7 @@ namespace SELLEVIK.Chopin
         {
             // DeviceType 0 matches every platform. First throws when no live row matches, so a
             // missing or deleted id is an exception here, not an empty default.
-            var data = GetTable().GetAllData.Where(n => n.CopyrightId == id && n.DeleteFlg == 0 && (n.DeviceType == 0 || n.DeviceType == (int)GetPlatForm()));
+            var data = GetTable().GetAllData.Where(n => n.CopyrightId == id && n.DeleteFlg == 0 && (n.DeviceType == (int)CpOSType.Common || n.DeviceType == (int)GetPlatForm()));
             var copyright_data = data.First();
 
             return copyright_data;
@@ -58,7 +58,7 @@ namespace SELLEVIK.Chopin
         public static CopyrightTable.CopyrightData GetByDevice()
         {
             // Returns the first matching row in table order, not by id; throws on an empty match.
-            var data = GetTable().GetAllData.Where(n => n.DeleteFlg == 0 && (n.DeviceType == 0 || n.DeviceType == (int)GetPlatForm()));
+            var data = GetTable().GetAllData.Where(n => n.DeleteFlg == 0 && (n.DeviceType == (int)CpOSType.Common || n.DeviceType == (int)GetPlatForm()));
             var copyright_data = data.First();
 
             return copyright_data;
@@ -66,7 +66,7 @@ namespace SELLEVIK.Chopin
 
         public static string GetBodyByDevite()
         {
-            var data = GetTable().GetAllData.Where(n => n.DeleteFlg == 0 && (n.DeviceType == 0 || n.DeviceType == (int)GetPlatForm())).OrderBy(n => n.CopyrightId);
+            var data = GetTable().GetAllData.Where(n => n.DeleteFlg == 0 && (n.DeviceType == (int)CpOSType.Common || n.DeviceType == (int)GetPlatForm())).OrderBy(n => n.CopyrightId);
             string body = string.Empty;
             foreach(var value in data)
             {

@@ -45,7 +45,7 @@ namespace SELLEVIK.Chopin
         public static  CreditTable.CreditData GetByPk(int id)
         {
             // DeviceType 0 matches every platform. First throws when no live row matches the id.
-            var data = GetTable().GetAllData.Where(n => n.CreditId == id && n.DeleteFlg == 0 && (n.DeviceType == 0 || n.DeviceType == (int)GetPlatForm()));
+            var data = GetTable().GetAllData.Where(n => n.CreditId == id && n.DeleteFlg == 0 && (n.DeviceType == (int)CpOSType.Common || n.DeviceType == (int)GetPlatForm()));
             var credit_data = data.First();
 
             return credit_data;
@@ -58,7 +58,7 @@ namespace SELLEVIK.Chopin
         {
             // Returns the first matching row in table order, not by id; throws when nothing
             // matches.
-            var data = GetTable().GetAllData.Where(n => n.DeleteFlg == 0 && (n.DeviceType == 0 || n.DeviceType == (int)GetPlatForm()));
+            var data = GetTable().GetAllData.Where(n => n.DeleteFlg == 0 && (n.DeviceType == (int)CpOSType.Common || n.DeviceType == (int)GetPlatForm()));
             var credit_data = data.First();
 
             return credit_data;
@@ -68,7 +68,7 @@ namespace SELLEVIK.Chopin
         {
             // Rows are joined in CreditId order with a newline after each, so the text ends with a
             // newline; no rows give an empty string.
-            var data = GetTable().GetAllData.Where(n => n.DeleteFlg == 0 && (n.DeviceType == 0 || n.DeviceType == (int)GetPlatForm())).OrderBy(n => n.CreditId);
+            var data = GetTable().GetAllData.Where(n => n.DeleteFlg == 0 && (n.DeviceType == (int)CpOSType.Common || n.DeviceType == (int)GetPlatForm())).OrderBy(n => n.CreditId);
             string body = string.Empty;
             foreach(var value in data)
             {

@@ -50,7 +50,7 @@ namespace SELLEVIK.Chopin
 				n =>
 				n.GmpolicyId == id &&
 				n.DeleteFlg == 0 &&
-				( n.DeviceType == 0 || n.DeviceType == (int)GetPlatForm() ) );
+				( n.DeviceType == (int)CpOSType.Common || n.DeviceType == (int)GetPlatForm() ) );
 			// Throws when the id is absent, deleted, or limited to another platform.
 			return data.First();
 		}
@@ -63,7 +63,7 @@ namespace SELLEVIK.Chopin
 			var data = GetTable().GetAllData.Where (
 				n =>
 				n.DeleteFlg == 0 &&
-				( n.DeviceType == 0 || n.DeviceType == (int)GetPlatForm() ) );
+				( n.DeviceType == (int)CpOSType.Common || n.DeviceType == (int)GetPlatForm() ) );
 			// Throws when no live row applies to this platform.
 			return data.First();
 		}
@@ -78,7 +78,7 @@ namespace SELLEVIK.Chopin
 			var list = GetTable().GetAllData.Where (
 				n =>
 				n.DeleteFlg == 0 &&
-				( n.DeviceType == 0 || n.DeviceType == (int)GetPlatForm() ) ).OrderBy(n => n.GmpolicyId);
+				( n.DeviceType == (int)CpOSType.Common || n.DeviceType == (int)GetPlatForm() ) ).OrderBy(n => n.GmpolicyId);
 			string result = string.Empty;
 			foreach (GmpolicyTable.GmpolicyData data in list) {
 				// Each detail is followed by a newline, including the last; an empty match yields

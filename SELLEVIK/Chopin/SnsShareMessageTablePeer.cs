@@ -58,7 +58,7 @@ namespace SELLEVIK.Chopin
 			// Keeps only rows that are not deleted and whose OsType is 0, meaning every platform,
 			// or matches the current platform.
 			var targetData = from n in GetTable().GetAllData
-							 where n.SnsShareMessageId == id && n.DeleteFlg == 0 && (n.OsType == 0 || n.OsType == (int)GetPlatForm())
+							 where n.SnsShareMessageId == id && n.DeleteFlg == 0 && (n.OsType == (int)CpOSType.Common || n.OsType == (int)GetPlatForm())
 				select n;
 			// First throws InvalidOperationException when no row matches; when several match, the
 			// earliest in table order wins.
@@ -75,7 +75,7 @@ namespace SELLEVIK.Chopin
 		public static SnsShareMessageTable.SnsShareMessageData GetBySnsType(EnumDefine.SnsType sns_type)
 		{
 			var targetData = from n in GetTable().GetAllData
-			                 where n.DeleteFlg == 0 && (n.OsType == 0 || n.OsType == (int)GetPlatForm()) && n.SnsType == (int)sns_type
+			                 where n.DeleteFlg == 0 && (n.OsType == (int)CpOSType.Common || n.OsType == (int)GetPlatForm()) && n.SnsType == (int)sns_type
 				select n;
 			// Throws InvalidOperationException when no live row exists for this SNS type on the
 			// current platform.
