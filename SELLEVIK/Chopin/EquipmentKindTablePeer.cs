@@ -11,8 +11,7 @@ public class EquipmentKindTablePeer
 	//--------------------------------------------------------------------------------
 	public static EquipmentKindTable GetTable()
 	{
-		var table = MasterDataPeer.GetMasterData().EquipmentKindTable;
-		return table;
+		return MasterDataPeer.GetMasterData().EquipmentKindTable;
 	}
 
 	//--------------------------------------------------------------------------------
@@ -23,8 +22,7 @@ public class EquipmentKindTablePeer
 		var result = GetTable().GetAllData
 			.Where(n => n.EquipmentKindId == id && n.DeleteFlg == 0);
 
-		var recordContainer = result.FirstOrDefault();
-		return recordContainer;
+		return result.FirstOrDefault();
 	}
 	public static IEnumerable<EquipmentKindTable.EquipmentKindData> GetByEquipmentKind(EnumDefine.EQUIPMENT_KIND kind )
 	{

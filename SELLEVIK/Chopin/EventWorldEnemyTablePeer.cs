@@ -11,8 +11,7 @@ public class EventWorldEnemyTablePeer
 	//--------------------------------------------------------------------------------
 	public static EventWorldEnemyTable GetTable()
 	{
-		var table = MasterDataPeer.GetMasterData().EventWorldEnemyTable;
-		return table;
+		return MasterDataPeer.GetMasterData().EventWorldEnemyTable;
 	}
 
 	//--------------------------------------------------------------------------------
@@ -23,8 +22,7 @@ public class EventWorldEnemyTablePeer
 		var result = GetTable().GetAllData
 			.Where(n => n.EventWorldEnemyId == id && n.DeleteFlg == 0);
 
-		var recordContainer = result.FirstOrDefault();
-		return recordContainer;
+		return result.FirstOrDefault();
 	}
 	public static List<EventWorldEnemyTable.EventWorldEnemyData> GetByEventType(EnumDefine.EVENTWORLD_ENEMY_EVENT_TYPE event_type,long now_datetime )
 	{

@@ -10,8 +10,7 @@ public class FriendInviteRewardTablePeer
 	//--------------------------------------------------------------------------------
 	public static FriendInviteRewardTable GetTable()
 	{
-		var table = MasterDataPeer.GetMasterData().FriendInviteRewardTable;
-		return table;
+		return MasterDataPeer.GetMasterData().FriendInviteRewardTable;
 	}
 
 	//--------------------------------------------------------------------------------
@@ -22,8 +21,7 @@ public class FriendInviteRewardTablePeer
 		var result = GetTable().GetAllData
 			.Where(n => n.FriendInviteRewardId == id && n.DeleteFlg == 0);
 
-		var recordContainer = result.First();
-		return recordContainer;
+		return result.First();
 	}
 }
 }

@@ -10,8 +10,7 @@ public class FriendInviteTablePeer
 	//--------------------------------------------------------------------------------
 	public static FriendInviteTable GetTable()
 	{
-		var table = MasterDataPeer.GetMasterData().FriendInviteTable;
-		return table;
+		return MasterDataPeer.GetMasterData().FriendInviteTable;
 	}
 
 	//--------------------------------------------------------------------------------
@@ -22,8 +21,7 @@ public class FriendInviteTablePeer
 		var result = GetTable().GetAllData
 			.Where(n => n.FriendInviteId == id && n.DeleteFlg == 0);
 
-		var recordContainer = result.First();
-		return recordContainer;
+		return result.First();
 	}
 	public static FriendInviteTable.FriendInviteData GetRecord(long now_datetime)
 	{

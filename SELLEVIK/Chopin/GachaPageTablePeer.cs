@@ -11,8 +11,7 @@ public class GachaPageTablePeer
 	//--------------------------------------------------------------------------------
 	public static GachaPageTable GetTable()
 	{
-		var table = MasterDataPeer.GetMasterData().GachaPageTable;
-		return table;
+		return MasterDataPeer.GetMasterData().GachaPageTable;
 	}
 
 	//--------------------------------------------------------------------------------
@@ -23,8 +22,7 @@ public class GachaPageTablePeer
 		var result = GetTable().GetAllData
 			.Where(n => n.GachaPageId == id && n.DeleteFlg == 0);
 
-		var recordContainer = result.First();
-		return recordContainer;
+		return result.First();
 	}
 	public static List<GachaPageTable.GachaPageData> GetAllData()
 	{

@@ -25,8 +25,7 @@ public class GachaTablePeer
 	//--------------------------------------------------------------------------------
 	public static GachaTable GetTable()
 	{
-		var table = MasterDataPeer.GetMasterData().GachaTable;
-		return table;
+		return MasterDataPeer.GetMasterData().GachaTable;
 	}
 
 	//--------------------------------------------------------------------------------
@@ -39,8 +38,7 @@ public class GachaTablePeer
 
 		if(result == null || !result.Any()) return null;
 
-		var recordContainer = result.First();
-		return recordContainer;
+		return result.First();
 	}
 	public static GachaTable.GachaData[] GetByPageId(int gacha_page_id)
 	{

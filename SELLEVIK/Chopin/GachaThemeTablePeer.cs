@@ -11,8 +11,7 @@ public class GachaThemeTablePeer
 	//--------------------------------------------------------------------------------
 	public static GachaThemeTable GetTable()
 	{
-		var table = MasterDataPeer.GetMasterData().GachaThemeTable;
-		return table;
+		return MasterDataPeer.GetMasterData().GachaThemeTable;
 	}
 
 	//--------------------------------------------------------------------------------
@@ -23,8 +22,7 @@ public class GachaThemeTablePeer
 		var result = GetTable().GetAllData
 			.Where(n => n.GachaThemeId == id && n.DeleteFlg == 0);
 
-		var recordContainer = result.FirstOrDefault();
-		return recordContainer;
+		return result.FirstOrDefault();
 	}
 	public static GachaThemeTable.GachaThemeData[] GetByGachaId(int gacha_id)
 	{

@@ -11,8 +11,7 @@ public class GemBonusTablePeer
 	//--------------------------------------------------------------------------------
 	public static GemBonusTable GetTable()
 	{
-		var table = MasterDataPeer.GetMasterData().GemBonusTable;
-		return table;
+		return MasterDataPeer.GetMasterData().GemBonusTable;
 	}
 
 	//--------------------------------------------------------------------------------
@@ -24,9 +23,7 @@ public class GemBonusTablePeer
 			.Where(n => n.GemBonusId == id && n.DeleteFlg == 0);
 
 		if(!result.Any()) return null;
-		var recordContainer = result.First();
-		
-		return recordContainer;
+		return result.First();
 	}
 	public static List<GemBonusTable.GemBonusData> GetGemBonuses(long now_datetime)
 	{

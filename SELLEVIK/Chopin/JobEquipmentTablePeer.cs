@@ -11,8 +11,7 @@ public class JobEquipmentTablePeer
 	//--------------------------------------------------------------------------------
 	public static JobEquipmentTable GetTable()
 	{
-		var table = MasterDataPeer.GetMasterData().JobEquipmentTable;
-		return table;
+		return MasterDataPeer.GetMasterData().JobEquipmentTable;
 	}
 
 	//--------------------------------------------------------------------------------
@@ -23,8 +22,7 @@ public class JobEquipmentTablePeer
 		var result = GetTable().GetAllData
 			.Where(n => n.JobEquipmentId == id && n.DeleteFlg == 0);
 		if(!result.Any()) return null;
-		var recordContainer = result.First();
-		return recordContainer;
+		return result.First();
 	}
 	public static JobEquipmentTable.JobEquipmentData[] GetByEquipmentKindJob(int equipment_kind_job)
 	{

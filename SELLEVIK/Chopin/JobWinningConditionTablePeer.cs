@@ -11,8 +11,7 @@ public class JobWinningConditionTablePeer
 	//--------------------------------------------------------------------------------
 	public static JobWinningConditionTable GetTable()
 	{
-		var table = MasterDataPeer.GetMasterData().JobWinningConditionTable;
-		return table;
+		return MasterDataPeer.GetMasterData().JobWinningConditionTable;
 	}
 
 	//--------------------------------------------------------------------------------
@@ -23,8 +22,7 @@ public class JobWinningConditionTablePeer
 		var result = GetTable().GetAllData
 			.Where(n => n.JobWinningConditionId == id && n.DeleteFlg == 0);
 
-		var recordContainer = result.FirstOrDefault();
-		return recordContainer;
+		return result.FirstOrDefault();
 	}
 	public static IEnumerable<JobWinningConditionTable.JobWinningConditionData> GetByBetweenLevel(int job_id,int begin_level,int end_level)
 	{

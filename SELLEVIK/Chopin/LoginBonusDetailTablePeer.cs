@@ -10,8 +10,7 @@ public class LoginBonusDetailTablePeer
 	//--------------------------------------------------------------------------------
 	public static LoginBonusDetailTable GetTable()
 	{
-		var table = MasterDataPeer.GetMasterData().LoginBonusDetailTable;
-		return table;
+		return MasterDataPeer.GetMasterData().LoginBonusDetailTable;
 	}
 
 	//--------------------------------------------------------------------------------
@@ -22,8 +21,7 @@ public class LoginBonusDetailTablePeer
 		var result = GetTable().GetAllData
 			.Where(n => n.LoginBonusDetailId == id && n.DeleteFlg == 0);
 
-		var recordContainer = result.First();
-		return recordContainer;
+		return result.First();
 	}
 	public static LoginBonusDetailTable.LoginBonusDetailData[] GetByLoinBonusId(int lbid,int over_total_day = 0)
 	{

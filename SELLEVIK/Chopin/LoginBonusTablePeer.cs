@@ -10,8 +10,7 @@ public class LoginBonusTablePeer
 	//--------------------------------------------------------------------------------
 	public static LoginBonusTable GetTable()
 	{
-		var table = MasterDataPeer.GetMasterData().LoginBonusTable;
-		return table;
+		return MasterDataPeer.GetMasterData().LoginBonusTable;
 	}
 
 	//--------------------------------------------------------------------------------
@@ -22,8 +21,7 @@ public class LoginBonusTablePeer
 		var result = GetTable().GetAllData
 			.Where(n => n.LoginBonusId == id && n.DeleteFlg == 0);
 
-		var recordContainer = result.First();
-		return recordContainer;
+		return result.First();
 	}
 	public static LoginBonusTable.LoginBonusData GetEffectiveRecord(long now_datetime)
 	{

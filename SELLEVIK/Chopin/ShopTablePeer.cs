@@ -10,8 +10,7 @@ public class ShopTablePeer
 	//--------------------------------------------------------------------------------
 	public static ShopTable GetTable()
 	{
-		var table = MasterDataPeer.GetMasterData().ShopTable;
-		return table;
+		return MasterDataPeer.GetMasterData().ShopTable;
 	}
 
 	//--------------------------------------------------------------------------------
@@ -22,8 +21,7 @@ public class ShopTablePeer
 		var result = GetTable().GetAllData
 			.Where(n => n.ShopId == id && n.DeleteFlg == 0);
 
-		var recordContainer = result.First();
-		return recordContainer;
+		return result.First();
 	}
 }
 }
