@@ -29,9 +29,7 @@ namespace SELLEVIK.Chopin
       var tmp = GetTable().GetAllData.Where(n => n.ElementKindId == _attr && n.RarityId == _rarity);
       // Any() followed by First() runs the Where filter twice.
       if (!tmp.Any()) return null;
-      var result = tmp.First();
-
-      return result;
+      return tmp.First();
     }
     
   }

@@ -20,7 +20,7 @@ namespace SELLEVIK.Chopin
 			var result = GetTable().GetAllData.Where(n => n.AdvEffectId == id && n.DeleteFlg == 0);
 			// Unlike the ability lookups, a miss returns null here, so callers must null-check.
 			if (!result.Any()) { return null; }
-			else{ var result_obj = result.First(); return result_obj; }
+			else{ return result.First(); }
 		}
 
 		public static AdvEffectTable.AdvEffectData[] GetRecords()

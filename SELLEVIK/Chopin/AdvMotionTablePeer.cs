@@ -19,7 +19,7 @@ namespace SELLEVIK.Chopin
 			// A miss, including a deleted row, returns null rather than a default record.
 			var result = GetTable().GetAllData.Where(n => n.AdvMotionId == id && n.DeleteFlg == 0);
 			if (!result.Any()) { return null; }
-			else{ var result_obj = result.First(); return result_obj; }
+			else{ return result.First(); }
 		}
 
 		public static AdvMotionTable.AdvMotionData[] GetRecords()

@@ -18,8 +18,7 @@ namespace SELLEVIK.Chopin
 		public static AfterNoticeTable.AfterNoticeData GetFirst()
 		{
 			// No DeleteFlg filter here, and First throws on an empty table.
-			var result = GetTable().GetAllData.First();
-			return result;
+			return GetTable().GetAllData.First();
 		}
 
         public static string GetBody()

@@ -35,8 +35,7 @@ namespace SELLEVIK.Chopin
                                                            n.DeviceType == (int)AgreementTablePeer.GetPlatForm()));
 			// First throws when no live row matches for this platform, so there is no null or
 			// default result.
-			var result_obj = result.First();
-			return result_obj;
+			return result.First();
 		}
 
         public static AgreementTable.AgreementData GetByDevice()
@@ -47,8 +46,7 @@ namespace SELLEVIK.Chopin
                                                           (n.DeviceType == (int)CpOSType.Common ||
                                                            n.DeviceType == (int)AgreementTablePeer.GetPlatForm()));
             // Throws on an empty match.
-            var result_obj = result.First();
-            return result_obj;
+            return result.First();
         }
 
         public static string GetBodyByDevite()

@@ -39,8 +39,7 @@ namespace SELLEVIK.Chopin
 		{
 			// The query is lazy, so it is re-run on each enumeration and reflects the table at
 			// that moment.
-			var values = GetTable().GetAllData.Where(n => n.DeleteFlg == 0);
-			return values;
+			return GetTable().GetAllData.Where(n => n.DeleteFlg == 0);
 		}
 
 	}

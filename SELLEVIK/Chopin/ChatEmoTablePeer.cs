@@ -19,7 +19,7 @@ namespace SELLEVIK.Chopin
 			// A missing or deleted id returns null.
 			var result = GetTable().GetAllData.Where(n => n.ChatEmoId == id && n.DeleteFlg == 0);
 			if (!result.Any()) { return null; }
-			else{ var result_obj = result.First(); return result_obj; }
+			else{ return result.First(); }
 		}
 
 		public static ChatEmoTable.ChatEmoData[] GetRecords()

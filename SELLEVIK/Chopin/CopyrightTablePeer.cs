@@ -47,9 +47,7 @@ namespace SELLEVIK.Chopin
             // DeviceType 0 matches every platform. First throws when no live row matches, so a
             // missing or deleted id is an exception here, not an empty default.
             var data = GetTable().GetAllData.Where(n => n.CopyrightId == id && n.DeleteFlg == 0 && (n.DeviceType == (int)CpOSType.Common || n.DeviceType == (int)GetPlatForm()));
-            var copyright_data = data.First();
-
-            return copyright_data;
+            return data.First();
         }
 
         /// <summary>
@@ -59,9 +57,7 @@ namespace SELLEVIK.Chopin
         {
             // Returns the first matching row in table order, not by id; throws on an empty match.
             var data = GetTable().GetAllData.Where(n => n.DeleteFlg == 0 && (n.DeviceType == (int)CpOSType.Common || n.DeviceType == (int)GetPlatForm()));
-            var copyright_data = data.First();
-
-            return copyright_data;
+            return data.First();
         }
 
         public static string GetBodyByDevite()

@@ -46,9 +46,7 @@ namespace SELLEVIK.Chopin
         {
             // DeviceType 0 matches every platform. First throws when no live row matches the id.
             var data = GetTable().GetAllData.Where(n => n.CreditId == id && n.DeleteFlg == 0 && (n.DeviceType == (int)CpOSType.Common || n.DeviceType == (int)GetPlatForm()));
-            var credit_data = data.First();
-
-            return credit_data;
+            return data.First();
         }
 
         /// <summary>
@@ -59,9 +57,7 @@ namespace SELLEVIK.Chopin
             // Returns the first matching row in table order, not by id; throws when nothing
             // matches.
             var data = GetTable().GetAllData.Where(n => n.DeleteFlg == 0 && (n.DeviceType == (int)CpOSType.Common || n.DeviceType == (int)GetPlatForm()));
-            var credit_data = data.First();
-
-            return credit_data;
+            return data.First();
         }
 
         public static string GetBodyByDevite()
