@@ -42,8 +42,7 @@ namespace SELLEVIK.Chopin
         {
             // Only Playable == 1 jobs, ascending JobSortId. The query is deferred and re-evaluated
             // on each enumeration.
-            var order = GetTable().GetAllData.Where(n => n.Playable == 1).OrderBy(n => n.JobSortId);
-            return order;
+            return GetTable().GetAllData.Where(n => n.Playable == 1).OrderBy(n => n.JobSortId);
         }
     }
 }

@@ -13,8 +13,7 @@ namespace SELLEVIK.Chopin{
 		{
             ScoutMessageTable masterTable = MasterDataPeer.GetMasterData().ScoutMessageTable;
 			IEnumerable<ScoutMessageTable.ScoutMessageData> query = from n in masterTable.GetAllData where n.ScoutMessageId == id && n.DeleteFlg == 0 && ( n.OsType == (int)CpOSType.Common || n.OsType == (int)CpChopinGameUtility.GetPlatForm() ) select n;
-			ScoutMessageTable.ScoutMessageData target = query.First();			
-			return target;
+			return query.First();
 		}
 
 		/// <summary>
@@ -25,8 +24,7 @@ namespace SELLEVIK.Chopin{
 		{
             ScoutMessageTable masterTable = MasterDataPeer.GetMasterData().ScoutMessageTable;
 			IEnumerable<ScoutMessageTable.ScoutMessageData> query = from n in masterTable.GetAllData where n.DeleteFlg == 0 && ( n.OsType == (int)CpOSType.Common || n.OsType == (int)CpChopinGameUtility.GetPlatForm() ) && n.ScoutType == (int)sns_type select n;
-			ScoutMessageTable.ScoutMessageData target = query.FirstOrDefault();			
-			return target;
+			return query.FirstOrDefault();
 		}
 		
 		

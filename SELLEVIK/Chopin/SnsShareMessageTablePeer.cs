@@ -62,8 +62,7 @@ namespace SELLEVIK.Chopin
 				select n;
 			// First throws InvalidOperationException when no row matches; when several match, the
 			// earliest in table order wins.
-			SnsShareMessageTable.SnsShareMessageData ret = targetData.First();
-			return ret;
+			return targetData.First();
 		}
 		#region UserManager用
 		/// <summary>
@@ -79,8 +78,7 @@ namespace SELLEVIK.Chopin
 				select n;
 			// Throws InvalidOperationException when no live row exists for this SNS type on the
 			// current platform.
-			SnsShareMessageTable.SnsShareMessageData ret = targetData.First();
-			return ret;
+			return targetData.First();
 		}
 		#endregion
 		#endregion

@@ -23,8 +23,7 @@ namespace SELLEVIK.Chopin
 				return null;
 			}
 				
-			var data = list.First();
-			return data;
+			return list.First();
 		}
 
 		/// <summary>

@@ -38,8 +38,7 @@ namespace SELLEVIK.Chopin
 			var targetData = from n in GetTable().GetAllData
 				where n.UserExperienceId == id && n.DeleteFlg == 0
 				select n;
-			UserExperienceTable.UserExperienceData ret = targetData.First();
-			return ret;
+			return targetData.First();
 		}
 		/// <summary>
 		/// 指定レベル取得
@@ -51,8 +50,7 @@ namespace SELLEVIK.Chopin
 			var recordList = CpUserExperienceTableAccessor.UserExpTable.GetAllData;
 			// Throws ArgumentOutOfRangeException when no live row has this level; if several do,
 			// the first in list order is returned.
-			var ret = recordList.FindAll(x => x.Level == level && x.DeleteFlg == 0)[0];
-			return ret;
+			return recordList.FindAll(x => x.Level == level && x.DeleteFlg == 0)[0];
 		}
 
 		/// <summary>

@@ -20,8 +20,7 @@ namespace SELLEVIK.Chopin
         {
             var records = GetTable().GetAllData.Where(n => n.WorldDungeonRewardId == id && n.DeleteFlg == 0);
             if (!records.Any()) return null;
-            var record = records.First();
-            return record;
+            return records.First();
         }
 
         public static List<WorldDungeonRewardTable.WorldDungeonRewardData> GetRecords()
