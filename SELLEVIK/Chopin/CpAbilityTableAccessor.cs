@@ -142,8 +142,7 @@ namespace SELLEVIK.Chopin
 			if(!enumerable.Any()) {
 				return null;
 			}
-			var first = enumerable.First();
-			return first;
+			return enumerable.First();
 		}
 
 		/// <summary>
@@ -172,8 +171,7 @@ namespace SELLEVIK.Chopin
 			if(!enumerable.Any()) {
 				return null;
 			}
-			var first = enumerable.First();
-			return first;
+			return enumerable.First();
 		}
 
 
