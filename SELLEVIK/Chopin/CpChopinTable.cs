@@ -12,8 +12,7 @@ namespace SELLEVIK.Chopin
 
 		public EquipmentTable.EquipmentData GetEquipmentTableFromId(int equip_id)
 		{
-			EquipmentTable.EquipmentData data = EquipmentTablePeer.GetByPk(equip_id);
-			return data;
+			return EquipmentTablePeer.GetByPk(equip_id);
 		}
 
 		/// <summary>
@@ -34,9 +33,7 @@ namespace SELLEVIK.Chopin
 		{
 			AbilityStatusTable.AbilityStatusData ability_status_data = AbilityStatusTablePeer.GetAbilityStatusData(status_id,(EnumDefine.ASSET_CATEGORY)asset_category);
 			// Does not check for a missing status row before reading AbilityId from it.
-			AbilityTable.AbilityData ability_data = AbilityTablePeer.GetAbilityData(ability_status_data.AbilityId,ability_status_data.AssetCategory);
-
-			return ability_data;
+			return AbilityTablePeer.GetAbilityData(ability_status_data.AbilityId,ability_status_data.AssetCategory);
 		}
 
 		public float GetConstantNumberTableFromId(int id)
