@@ -60,7 +60,6 @@ namespace SELLEVIK.Chopin
 		/// </summary>
 		public static int CalcLevelByExp(int exp)
 		{
-			int tmp_exp = exp;
 			int ret = 1; // 算出レベルの結果
 			var recordList = CpUserExperienceTableAccessor.UserExpTable.GetAllData;
 			for (int cnt = 0; cnt < recordList.Count; cnt++)
@@ -70,7 +69,7 @@ namespace SELLEVIK.Chopin
 				{
 					continue; // 除外
 				}
-				if (tmp_exp < recordList[cnt].ExperienceNum)
+				if (exp < recordList[cnt].ExperienceNum)
 				{
 					break; // 累積ポイントが未達
 				}
