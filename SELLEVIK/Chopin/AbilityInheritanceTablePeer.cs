@@ -26,10 +26,10 @@ namespace SELLEVIK.Chopin
     /// </summary>
     public static AbilityInheritanceTable.AbilityInheritanceData GetByParam(int _attr, int _rarity)
     {
-      var tmp = GetTable().GetAllData.Where(n => n.ElementKindId == _attr && n.RarityId == _rarity);
+      var matches = GetTable().GetAllData.Where(n => n.ElementKindId == _attr && n.RarityId == _rarity);
       // Any() followed by First() runs the Where filter twice.
-      if (!tmp.Any()) return null;
-      return tmp.First();
+      if (!matches.Any()) return null;
+      return matches.First();
     }
     
   }
