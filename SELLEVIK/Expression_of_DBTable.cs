@@ -22,7 +22,6 @@ public sealed class LuaBind_EquipmentLimitbreakData : SELLEVIK.Chopin.Script.ICp
 
     public int OpenLib(UniLua.ILuaState lua)
     {
-        UniLua.ILuaState _lua = lua;
         // Each entry maps a Lua-visible name to its C# accessor. Lua sees only the string names,
         // so renaming a method here without changing the string keeps scripts working, and
         // changing a string breaks every script that calls it.
@@ -32,13 +31,13 @@ public sealed class LuaBind_EquipmentLimitbreakData : SELLEVIK.Chopin.Script.ICp
             new UniLua.NameFuncPair("New", new UniLua.CSharpFunctionDelegate(__New))
          };
         // The new library table is left on top of the stack and doubles as its own metatable. That
-        // is why it is duplicated at line 36 and then given an __index field pointing at itself.
-        _lua.L_NewLib(_funcs);
-        _lua.PushValue(-1);
+        // is why it is duplicated below and then given an __index field pointing at itself.
+        lua.L_NewLib(_funcs);
+        lua.PushValue(-1);
         // Setting __index to the library table lets a record instance look up Get_* functions
         // through its metatable. Scripts can then call them with colon syntax, as in
         // rec:Get_ItemId1().
-        _lua.SetField(-2, "__index");
+        lua.SetField(-2, "__index");
         // One value is returned to Lua, which is the library table still left on the stack after
         // SetField pops the copy.
         return 1;
@@ -400,18 +399,17 @@ public sealed class LuaBind_EquipmentRarityData : SELLEVIK.Chopin.Script.ICpLuaM
 
     public int OpenLib(UniLua.ILuaState lua)
     {
-        UniLua.ILuaState _lua = lua;
         // This table exposes fewer audit getters than the limit-break binding. No DeleteTime or
         // DeleteUserId getters are registered, so scripts cannot read those fields for rarity
         // records.
         UniLua.NameFuncPair[] _funcs = new UniLua.NameFuncPair[] { 
             new UniLua.NameFuncPair("Get_EquipmentRarityId", new UniLua.CSharpFunctionDelegate(Get_EquipmentRarityId)), new UniLua.NameFuncPair("Get_RarityName", new UniLua.CSharpFunctionDelegate(Get_RarityName)), new UniLua.NameFuncPair("Get_Rarity", new UniLua.CSharpFunctionDelegate(Get_Rarity)), new UniLua.NameFuncPair("Get_CreateTime", new UniLua.CSharpFunctionDelegate(Get_CreateTime)), new UniLua.NameFuncPair("Get_CreateUserId", new UniLua.CSharpFunctionDelegate(Get_CreateUserId)), new UniLua.NameFuncPair("Get_UpdateTime", new UniLua.CSharpFunctionDelegate(Get_UpdateTime)), new UniLua.NameFuncPair("Get_UpdateUserId", new UniLua.CSharpFunctionDelegate(Get_UpdateUserId)), new UniLua.NameFuncPair("Get_DeleteFlg", new UniLua.CSharpFunctionDelegate(Get_DeleteFlg)), new UniLua.NameFuncPair("New", new UniLua.CSharpFunctionDelegate(__New))
          };
-        _lua.L_NewLib(_funcs);
-        _lua.PushValue(-1);
+        lua.L_NewLib(_funcs);
+        lua.PushValue(-1);
         // This gives the library table a self-referencing __index, so instances resolve Get_*
         // calls through it.
-        _lua.SetField(-2, "__index");
+        lua.SetField(-2, "__index");
         return 1;
     }
 
