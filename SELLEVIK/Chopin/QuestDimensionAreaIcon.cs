@@ -60,17 +60,17 @@ namespace SELLEVIK.Chopin
 			owner.GetResourceManager().LoadAsync<GameObject>(world_area_data.PrefabName, null, delegate (object resource, object user_data)
 			{
 				RectTransform component = UnityEngine.Object.Instantiate<GameObject>((GameObject)resource).GetComponent<RectTransform>();
-				((Transform)component).SetParent(parent.transform, false);
-				QuestDimensionAreaIcon component2 = ((Component)component).GetComponent<QuestDimensionAreaIcon>();
+				component.SetParent(parent.transform, false);
+				QuestDimensionAreaIcon component2 = component.GetComponent<QuestDimensionAreaIcon>();
 				// A negative index appends the icon after its siblings; any other value places it
 				// at that index.
 				if (sibling_index < 0)
 				{
-					((Component)component2).transform.SetAsLastSibling();
+					component2.transform.SetAsLastSibling();
 				}
 				else
 				{
-					((Component)component2).transform.SetSiblingIndex(sibling_index);
+					component2.transform.SetSiblingIndex(sibling_index);
 				}
 				component2.owner_ = owner;
 				component2.WorldAreaData = world_area_data;
@@ -91,11 +91,11 @@ namespace SELLEVIK.Chopin
 			if (is_newest && this.ui_.newest_icon == null)
 			{
 				this.ui_.newest_icon = UnityEngine.Object.Instantiate<RectTransform>(UnityEngine.Resources.Load<RectTransform>(kNewestIconPrefabPath));
-				((Transform)this.ui_.newest_icon).SetParent(base.transform, false);
+				this.ui_.newest_icon.SetParent(base.transform, false);
 			}
 			else if (!is_newest && null != this.ui_.newest_icon)
 			{
-				UnityEngine.Object.Destroy(((Component)this.ui_.newest_icon).gameObject);
+				UnityEngine.Object.Destroy(this.ui_.newest_icon.gameObject);
 			}
 			this.SetEnableButton(true);
 			// Listeners are cleared first so repeated SetUp calls fire the selection action once
@@ -110,7 +110,7 @@ namespace SELLEVIK.Chopin
 		public void SetEnableButton(bool is_enable)
 		{
 			this.ui_.area_icon_btn.enabled = is_enable;
-			((Selectable)this.ui_.area_icon_btn).interactable = is_enable;
+			this.ui_.area_icon_btn.interactable = is_enable;
 		}
 
 		public void StartNewAreaAnimation()

@@ -37,7 +37,7 @@ namespace SELLEVIK.Chopin
 				{
 					if (!(this.components_.locators == transform))
 					{
-						((Component)transform).gameObject.SetActive(false);
+						transform.gameObject.SetActive(false);
 					}
 				}
 			});
@@ -79,8 +79,8 @@ namespace SELLEVIK.Chopin
 				}
 				this.components_.locators.TryFind(string.Format(this.kLocatorNameFormat, world_area_data.Locator), delegate (Transform locator)
 				{
-					((Component)locator).gameObject.SetActive(true);
-					QuestDimensionAreaIcon.Create(owner, ((Component)locator).gameObject, world_area_data, delegate (QuestDimensionAreaIcon area_icon)
+					locator.gameObject.SetActive(true);
+					QuestDimensionAreaIcon.Create(owner, locator.gameObject, world_area_data, delegate (QuestDimensionAreaIcon area_icon)
 					{
 						area_icon.SetUp(cleared_world_area_id_list.Contains(area_icon.WorldAreaData.WorldAreaId), newest_world_area_id_list.Contains(area_icon.WorldAreaData.WorldAreaId), selected_area_action);
 						this.area_icons_.Add(area_icon.WorldAreaData.WorldAreaId, area_icon);
@@ -95,7 +95,7 @@ namespace SELLEVIK.Chopin
 				});
 			}
 			this.ship_icon_ = UnityEngine.Object.Instantiate<CpQuestShipItem>(UnityEngine.Resources.Load<CpQuestShipItem>(this.kShipIconPrefabPath));
-			((Transform)((Component)this.ship_icon_).GetComponent<RectTransform>()).SetParent(base.transform, false);
+			this.ship_icon_.GetComponent<RectTransform>().SetParent(base.transform, false);
 		}
 
 		public void MoveMap(int world_area_id)
@@ -107,7 +107,7 @@ namespace SELLEVIK.Chopin
 			}
 			// Centres the icon by shifting the map by the icon's offset: an icon at (300, -120)
 			// moves the map to (-300, 120).
-			Vector3 vector = base.transform.InverseTransformPoint(((Component)area_icon).transform.position);
+			Vector3 vector = base.transform.InverseTransformPoint(area_icon.transform.position);
 			base.transform.localPosition = new Vector3(0f - vector.x, 0f - vector.y, 0f);
 		}
 
@@ -122,7 +122,7 @@ namespace SELLEVIK.Chopin
 			QuestDimensionAreaIcon value;
 			if (this.area_icons_.TryGetValue(world_area_id, out value))
 			{
-				Vector3 vector = base.transform.InverseTransformPoint(((Component)value).transform.position);
+				Vector3 vector = base.transform.InverseTransformPoint(value.transform.position);
 				this.ship_icon_.StartTween(new Vector2(vector.x, vector.y), delegate
 				{
 					foreach (KeyValuePair<int, QuestDimensionAreaIcon> area_icon2 in this.area_icons_)
@@ -148,7 +148,7 @@ namespace SELLEVIK.Chopin
 			QuestDimensionAreaIcon value;
 			if (this.area_icons_.TryGetValue(world_area_id, out value))
 			{
-				Vector3 vector = base.transform.InverseTransformPoint(((Component)value).transform.position);
+				Vector3 vector = base.transform.InverseTransformPoint(value.transform.position);
 				// Places the ship at an offset of 150 left and 200 below the area icon with no
 				// tween.
 				Vector2 p = new Vector2(vector.x - 150f, vector.y - 200f);

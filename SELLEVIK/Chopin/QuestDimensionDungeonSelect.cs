@@ -37,18 +37,18 @@ namespace SELLEVIK.Chopin
 			// Cells are destroyed on close, so the next SetUp builds them again.
 			foreach (KeyValuePair<int, QuestDimensionDungeonCell> item in this.quest_dimension_dungeon_cell_dic_)
 			{
-				UnityEngine.Object.DestroyObject(((Component)item.Value).gameObject);
+				UnityEngine.Object.DestroyObject(item.Value.gameObject);
 			}
 			this.quest_dimension_dungeon_cell_dic_.Clear();
 			foreach (KeyValuePair<int, CpQuestDungeonCell> item2 in this.dungeon_cell_dic_)
 			{
-				UnityEngine.Object.DestroyObject(((Component)item2.Value).gameObject);
+				UnityEngine.Object.DestroyObject(item2.Value.gameObject);
 			}
 			this.dungeon_cell_dic_.Clear();
 			if (this.area_icon_ != null)
 			{
 				// Destroying the icon runs its OnDestroy, which releases its prefab.
-				UnityEngine.Object.DestroyObject(((Component)this.area_icon_).gameObject);
+				UnityEngine.Object.DestroyObject(this.area_icon_.gameObject);
 			}
 			base.Close();
 		}
@@ -70,14 +70,14 @@ namespace SELLEVIK.Chopin
 					if (!this.dungeon_cell_dic_.TryGetValue(dungeon_data.WorldDungeonId, out value2))
 					{
 						value2 = UnityEngine.Object.Instantiate<CpQuestDungeonCell>(UnityEngine.Resources.Load<CpQuestDungeonCell>(this.kDungeonCellPrefabPath));
-						((Transform)((Component)value2).GetComponent<RectTransform>()).SetParent(this.components_.scroll_content, false);
+						value2.GetComponent<RectTransform>().SetParent(this.components_.scroll_content, false);
 						this.dungeon_cell_dic_.Add(dungeon_data.WorldDungeonId, value2);
 					}
 					value2.SetUp(this);
 					value2.Show(world_area_data.CategoryType, dungeon_data, value, is_cleared, null);
 					value2.SetOnClick(delegate (CpScrollRectRecycleCellBase cell)
 					{
-						this.OnSelected_Dungeon(((CpQuestDungeonCell)(object)cell).DungeonData);
+						this.OnSelected_Dungeon(((CpQuestDungeonCell)cell).DungeonData);
 					});
 				}
 				else
@@ -86,7 +86,7 @@ namespace SELLEVIK.Chopin
 					if (!this.quest_dimension_dungeon_cell_dic_.TryGetValue(dungeon_data.WorldDungeonId, out value3))
 					{
 						value3 = UnityEngine.Object.Instantiate<QuestDimensionDungeonCell>(UnityEngine.Resources.Load<QuestDimensionDungeonCell>(this.kQuestDimensionDungeonCellPrefabPath));
-						((Transform)((Component)value3).GetComponent<RectTransform>()).SetParent(this.components_.scroll_content, false);
+						value3.GetComponent<RectTransform>().SetParent(this.components_.scroll_content, false);
 						this.quest_dimension_dungeon_cell_dic_.Add(dungeon_data.WorldDungeonId, value3);
 					}
 					// A missing pickup entry falls back to a default EnemyPickupData instead of
@@ -99,12 +99,12 @@ namespace SELLEVIK.Chopin
 			this.components_.area_name_text.text = world_area_data.AreaName;
 			// The icon loads asynchronously; area_icon_ stays null until the callback runs, and
 			// Close before then leaves the icon undestroyed.
-			QuestDimensionAreaIcon.Create(this, ((Component)this.components_.area_icon_locator).gameObject, world_area_data, delegate (QuestDimensionAreaIcon area_icon)
+			QuestDimensionAreaIcon.Create(this, this.components_.area_icon_locator.gameObject, world_area_data, delegate (QuestDimensionAreaIcon area_icon)
 			{
 				this.area_icon_ = area_icon;
 			});
 			// A new stamina bar is created on every SetUp.
-			QuestStaminaBar.Create(((Component)this.components_.staminabar_attachpoint).gameObject, user_stamina_info, 0);
+			QuestStaminaBar.Create(this.components_.staminabar_attachpoint.gameObject, user_stamina_info, 0);
 			this.components_.stamina_recovery_button.onClick.RemoveAllListeners();
 			this.components_.stamina_recovery_button.onClick.AddListener(OnSelected_StaminaRecovery);
 		}
