@@ -59,22 +59,22 @@ namespace SELLEVIK.Chopin
 		{
 			owner.GetResourceManager().LoadAsync<GameObject>(world_area_data.PrefabName, null, delegate (object resource, object user_data)
 			{
-				RectTransform component = UnityEngine.Object.Instantiate<GameObject>((GameObject)resource).GetComponent<RectTransform>();
-				component.SetParent(parent.transform, false);
-				QuestDimensionAreaIcon component2 = component.GetComponent<QuestDimensionAreaIcon>();
+				RectTransform rect_transform = UnityEngine.Object.Instantiate<GameObject>((GameObject)resource).GetComponent<RectTransform>();
+				rect_transform.SetParent(parent.transform, false);
+				QuestDimensionAreaIcon area_icon = rect_transform.GetComponent<QuestDimensionAreaIcon>();
 				// A negative index appends the icon after its siblings; any other value places it
 				// at that index.
 				if (sibling_index < 0)
 				{
-					component2.transform.SetAsLastSibling();
+					area_icon.transform.SetAsLastSibling();
 				}
 				else
 				{
-					component2.transform.SetSiblingIndex(sibling_index);
+					area_icon.transform.SetSiblingIndex(sibling_index);
 				}
-				component2.owner_ = owner;
-				component2.WorldAreaData = world_area_data;
-				complete_callback(component2);
+				area_icon.owner_ = owner;
+				area_icon.WorldAreaData = world_area_data;
+				complete_callback(area_icon);
 			}, delegate (string uri, object user_data)
 			{
 			});

@@ -107,8 +107,8 @@ namespace SELLEVIK.Chopin
 			}
 			// Centres the icon by shifting the map by the icon's offset: an icon at (300, -120)
 			// moves the map to (-300, 120).
-			Vector3 vector = base.transform.InverseTransformPoint(area_icon.transform.position);
-			base.transform.localPosition = new Vector3(0f - vector.x, 0f - vector.y, 0f);
+			Vector3 icon_position = base.transform.InverseTransformPoint(area_icon.transform.position);
+			base.transform.localPosition = new Vector3(0f - icon_position.x, 0f - icon_position.y, 0f);
 		}
 
 		public void MoveShip(int world_area_id, Action move_complete_callback)
@@ -119,15 +119,15 @@ namespace SELLEVIK.Chopin
 			{
 				area_icon.Value.SetEnableButton(false);
 			}
-			QuestDimensionAreaIcon value;
-			if (this.area_icons_.TryGetValue(world_area_id, out value))
+			QuestDimensionAreaIcon destination_icon;
+			if (this.area_icons_.TryGetValue(world_area_id, out destination_icon))
 			{
-				Vector3 vector = base.transform.InverseTransformPoint(value.transform.position);
-				this.ship_icon_.StartTween(new Vector2(vector.x, vector.y), delegate
+				Vector3 icon_position = base.transform.InverseTransformPoint(destination_icon.transform.position);
+				this.ship_icon_.StartTween(new Vector2(icon_position.x, icon_position.y), delegate
 				{
-					foreach (KeyValuePair<int, QuestDimensionAreaIcon> area_icon2 in this.area_icons_)
+					foreach (KeyValuePair<int, QuestDimensionAreaIcon> area_icon in this.area_icons_)
 					{
-						area_icon2.Value.SetEnableButton(true);
+						area_icon.Value.SetEnableButton(true);
 					}
 					move_complete_callback();
 				}, 1f);
@@ -135,9 +135,9 @@ namespace SELLEVIK.Chopin
 			else
 			{
 				// An unknown id still calls back at once so callers never wait forever.
-				foreach (KeyValuePair<int, QuestDimensionAreaIcon> area_icon3 in this.area_icons_)
+				foreach (KeyValuePair<int, QuestDimensionAreaIcon> area_icon in this.area_icons_)
 				{
-					area_icon3.Value.SetEnableButton(true);
+					area_icon.Value.SetEnableButton(true);
 				}
 				move_complete_callback();
 			}
@@ -145,13 +145,13 @@ namespace SELLEVIK.Chopin
 
 		public void MoveShip(int world_area_id)
 		{
-			QuestDimensionAreaIcon value;
-			if (this.area_icons_.TryGetValue(world_area_id, out value))
+			QuestDimensionAreaIcon area_icon;
+			if (this.area_icons_.TryGetValue(world_area_id, out area_icon))
 			{
-				Vector3 vector = base.transform.InverseTransformPoint(value.transform.position);
+				Vector3 icon_position = base.transform.InverseTransformPoint(area_icon.transform.position);
 				// Places the ship at an offset of 150 left and 200 below the area icon with no
 				// tween.
-				Vector2 p = new Vector2(vector.x - 150f, vector.y - 200f);
+				Vector2 p = new Vector2(icon_position.x - 150f, icon_position.y - 200f);
 				this.ship_icon_.SetPosition(p);
 			}
 		}
@@ -160,12 +160,12 @@ namespace SELLEVIK.Chopin
 		{
 			new_open_world_area_list.ForEach(delegate (WorldAreaTable.WorldAreaData world_area_data)
 			{
-				QuestDimensionAreaIcon value;
-				if (this.area_icons_.TryGetValue(world_area_data.WorldAreaId, out value))
+				QuestDimensionAreaIcon area_icon;
+				if (this.area_icons_.TryGetValue(world_area_data.WorldAreaId, out area_icon))
 				{
 					// New areas stay hidden until StartNewAreaAnimation opens and animates them.
-					value.Close();
-					this.new_area_icon_list_.Add(value);
+					area_icon.Close();
+					this.new_area_icon_list_.Add(area_icon);
 				}
 			});
 		}

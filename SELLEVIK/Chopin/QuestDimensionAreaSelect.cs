@@ -45,13 +45,13 @@ namespace SELLEVIK.Chopin
 		{
 			this.GetResourceManager().LoadAsync<GameObject>(this.area_map_assetbundle_uri_, null, delegate (object resource, object user_data)
 			{
-				RectTransform component = UnityEngine.Object.Instantiate<GameObject>((GameObject)resource).GetComponent<RectTransform>();
-				component.SetParent(this.components_.scroll_viewport, false);
-				this.area_map_ = component.GetComponent<QuestDimensionAreaMap>();
+				RectTransform map_transform = UnityEngine.Object.Instantiate<GameObject>((GameObject)resource).GetComponent<RectTransform>();
+				map_transform.SetParent(this.components_.scroll_viewport, false);
+				this.area_map_ = map_transform.GetComponent<QuestDimensionAreaMap>();
 				this.area_map_.SetUp(this, world_area_data_list, cleared_world_area_id_list, newest_world_area_id_list, focus_world_area_id, new Action<WorldAreaTable.WorldAreaData>(this.OnSelected_Area), complete_setup_action);
 				// Making the map the scroll content lets the player drag it and lets MoveMap's
 				// local position take effect.
-				this.components_.scroll_rect.content = component;
+				this.components_.scroll_rect.content = map_transform;
 			}, delegate (string uri, object user_data)
 			{
 			});

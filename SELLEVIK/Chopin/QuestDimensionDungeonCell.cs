@@ -60,16 +60,16 @@ namespace SELLEVIK.Chopin
 			}
 			// Entry is open only when every condition has a non-zero is_challenge; an empty list
 			// counts as open.
-			bool flag = true;
+			bool can_enter = true;
 			foreach (DungeonCondition condition_data in condition_data_list)
 			{
 				if (condition_data.is_challenge == 0)
 				{
-					flag = false;
+					can_enter = false;
 					break;
 				}
 			}
-			if (flag)
+			if (can_enter)
 			{
 				// A dungeon due an unlock animation shows the lock even when open, so
 				// UnlockCondition can play its opening.

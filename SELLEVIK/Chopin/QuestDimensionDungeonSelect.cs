@@ -40,9 +40,9 @@ namespace SELLEVIK.Chopin
 				UnityEngine.Object.DestroyObject(item.Value.gameObject);
 			}
 			this.quest_dimension_dungeon_cell_dic_.Clear();
-			foreach (KeyValuePair<int, CpQuestDungeonCell> item2 in this.dungeon_cell_dic_)
+			foreach (KeyValuePair<int, CpQuestDungeonCell> item in this.dungeon_cell_dic_)
 			{
-				UnityEngine.Object.DestroyObject(item2.Value.gameObject);
+				UnityEngine.Object.DestroyObject(item.Value.gameObject);
 			}
 			this.dungeon_cell_dic_.Clear();
 			if (this.area_icon_ != null)
@@ -57,43 +57,43 @@ namespace SELLEVIK.Chopin
 		{
 			// Cells are reused by dungeon id, so repeated SetUp calls update existing cells rather
 			// than duplicating them.
-			for (int num = world_dungeon_data_list.Count - 1; num >= 0; num--)
+			for (int i = world_dungeon_data_list.Count - 1; i >= 0; i--)
 			{
-				WorldDungeonTable.WorldDungeonData dungeon_data = world_dungeon_data_list[num];
+				WorldDungeonTable.WorldDungeonData dungeon_data = world_dungeon_data_list[i];
 				// Dungeons with no entry in condition_data_dic get an empty list, which counts as
 				// no conditions.
-				List<DungeonCondition> value = (!condition_data_dic.ContainsKey(dungeon_data.WorldDungeonId)) ? new List<DungeonCondition>() : condition_data_dic[dungeon_data.WorldDungeonId];
+				List<DungeonCondition> condition_data_list = (!condition_data_dic.ContainsKey(dungeon_data.WorldDungeonId)) ? new List<DungeonCondition>() : condition_data_dic[dungeon_data.WorldDungeonId];
 				bool is_cleared = cleared_world_dungeon_id_list.Contains(dungeon_data.WorldDungeonId);
 				if (dungeon_data.Type == 3)
 				{
-					CpQuestDungeonCell value2;
-					if (!this.dungeon_cell_dic_.TryGetValue(dungeon_data.WorldDungeonId, out value2))
+					CpQuestDungeonCell dungeon_cell;
+					if (!this.dungeon_cell_dic_.TryGetValue(dungeon_data.WorldDungeonId, out dungeon_cell))
 					{
-						value2 = UnityEngine.Object.Instantiate<CpQuestDungeonCell>(UnityEngine.Resources.Load<CpQuestDungeonCell>(this.kDungeonCellPrefabPath));
-						value2.GetComponent<RectTransform>().SetParent(this.components_.scroll_content, false);
-						this.dungeon_cell_dic_.Add(dungeon_data.WorldDungeonId, value2);
+						dungeon_cell = UnityEngine.Object.Instantiate<CpQuestDungeonCell>(UnityEngine.Resources.Load<CpQuestDungeonCell>(this.kDungeonCellPrefabPath));
+						dungeon_cell.GetComponent<RectTransform>().SetParent(this.components_.scroll_content, false);
+						this.dungeon_cell_dic_.Add(dungeon_data.WorldDungeonId, dungeon_cell);
 					}
-					value2.SetUp(this);
-					value2.Show(world_area_data.CategoryType, dungeon_data, value, is_cleared, null);
-					value2.SetOnClick(delegate (CpScrollRectRecycleCellBase cell)
+					dungeon_cell.SetUp(this);
+					dungeon_cell.Show(world_area_data.CategoryType, dungeon_data, condition_data_list, is_cleared, null);
+					dungeon_cell.SetOnClick(delegate (CpScrollRectRecycleCellBase cell)
 					{
 						this.OnSelected_Dungeon(((CpQuestDungeonCell)cell).DungeonData);
 					});
 				}
 				else
 				{
-					QuestDimensionDungeonCell value3;
-					if (!this.quest_dimension_dungeon_cell_dic_.TryGetValue(dungeon_data.WorldDungeonId, out value3))
+					QuestDimensionDungeonCell dimension_dungeon_cell;
+					if (!this.quest_dimension_dungeon_cell_dic_.TryGetValue(dungeon_data.WorldDungeonId, out dimension_dungeon_cell))
 					{
-						value3 = UnityEngine.Object.Instantiate<QuestDimensionDungeonCell>(UnityEngine.Resources.Load<QuestDimensionDungeonCell>(this.kQuestDimensionDungeonCellPrefabPath));
-						value3.GetComponent<RectTransform>().SetParent(this.components_.scroll_content, false);
-						this.quest_dimension_dungeon_cell_dic_.Add(dungeon_data.WorldDungeonId, value3);
+						dimension_dungeon_cell = UnityEngine.Object.Instantiate<QuestDimensionDungeonCell>(UnityEngine.Resources.Load<QuestDimensionDungeonCell>(this.kQuestDimensionDungeonCellPrefabPath));
+						dimension_dungeon_cell.GetComponent<RectTransform>().SetParent(this.components_.scroll_content, false);
+						this.quest_dimension_dungeon_cell_dic_.Add(dungeon_data.WorldDungeonId, dimension_dungeon_cell);
 					}
 					// A missing pickup entry falls back to a default EnemyPickupData instead of
 					// null.
 					EnemyPickupData enemy_pickup_data = enemy_pickup_data_list.Find((EnemyPickupData data) => data.world_dungeon_id == dungeon_data.WorldDungeonId) ?? new EnemyPickupData();
 					bool is_unlock_animation_dungeon = unlock_animation_world_dungeon_id_list.Contains(dungeon_data.WorldDungeonId);
-					value3.SetUp(this, dungeon_data, enemy_pickup_data, value, is_cleared, is_unlock_animation_dungeon, OnSelected_Dungeon);
+					dimension_dungeon_cell.SetUp(this, dungeon_data, enemy_pickup_data, condition_data_list, is_cleared, is_unlock_animation_dungeon, OnSelected_Dungeon);
 				}
 			}
 			this.components_.area_name_text.text = world_area_data.AreaName;
