@@ -733,7 +733,7 @@ namespace SELLEVIK.Chopin
 
                     // size is a half-extent: size 1.5 gives a cube 3 units wide around the given
                     // center.
-                    skin_renderer.localBounds = new Bounds(new Vector3((float)Convert.ToSingle(center["x"]), (float)Convert.ToSingle(center["y"]), (float)Convert.ToSingle(center["z"])), Vector3.one * size * 2);
+                    skin_renderer.localBounds = new Bounds(new Vector3(Convert.ToSingle(center["x"]), Convert.ToSingle(center["y"]), Convert.ToSingle(center["z"])), Vector3.one * size * 2);
                 }
             }
         }
@@ -1135,8 +1135,8 @@ namespace SELLEVIK.Chopin
             // A missing bone yields {0, 0, 0}.
             if (foot_child == null) return new float[3];
 
-            var vector3 = foot_child.position;
-            return new float[] { (float)vector3.x, (float)vector3.y, (float)vector3.z };
+            var position = foot_child.position;
+            return new float[] { position.x, position.y, position.z };
         }
         #endregion
 
@@ -1193,8 +1193,8 @@ namespace SELLEVIK.Chopin
         #region Fade
         public void FadeChangeColor(CpLuaTable from_color, CpLuaTable to_color, float sec, float delay, CpLuaModuleGalsalorTween.EaseType ease)
         {
-            UnityEngine.Color color1 = new UnityEngine.Color((float)Convert.ToSingle(from_color["r"]), (float)Convert.ToSingle(from_color["g"]), (float)Convert.ToSingle(from_color["b"]), (float)Convert.ToSingle(from_color["a"]));
-            UnityEngine.Color color2 = new UnityEngine.Color((float)Convert.ToSingle(to_color["r"]), (float)Convert.ToSingle(to_color["g"]), (float)Convert.ToSingle(to_color["b"]), (float)Convert.ToSingle(to_color["a"]));
+            UnityEngine.Color color1 = new UnityEngine.Color(Convert.ToSingle(from_color["r"]), Convert.ToSingle(from_color["g"]), Convert.ToSingle(from_color["b"]), Convert.ToSingle(from_color["a"]));
+            UnityEngine.Color color2 = new UnityEngine.Color(Convert.ToSingle(to_color["r"]), Convert.ToSingle(to_color["g"]), Convert.ToSingle(to_color["b"]), Convert.ToSingle(to_color["a"]));
 
             fade_.ChangeColor(color1, color2, sec, delay, null, CpLuaModuleGalsalorTween.Ease(ease));
         }
@@ -1202,8 +1202,8 @@ namespace SELLEVIK.Chopin
         //背景用のフェード
         public void FadeUnderLyaerChangeColor(CpLuaTable from_color, CpLuaTable to_color, float sec, float delay, CpLuaModuleGalsalorTween.EaseType ease)
         {
-            UnityEngine.Color color1 = new UnityEngine.Color((float)Convert.ToSingle(from_color["r"]), (float)Convert.ToSingle(from_color["g"]), (float)Convert.ToSingle(from_color["b"]), (float)Convert.ToSingle(from_color["a"]));
-            UnityEngine.Color color2 = new UnityEngine.Color((float)Convert.ToSingle(to_color["r"]), (float)Convert.ToSingle(to_color["g"]), (float)Convert.ToSingle(to_color["b"]), (float)Convert.ToSingle(to_color["a"]));
+            UnityEngine.Color color1 = new UnityEngine.Color(Convert.ToSingle(from_color["r"]), Convert.ToSingle(from_color["g"]), Convert.ToSingle(from_color["b"]), Convert.ToSingle(from_color["a"]));
+            UnityEngine.Color color2 = new UnityEngine.Color(Convert.ToSingle(to_color["r"]), Convert.ToSingle(to_color["g"]), Convert.ToSingle(to_color["b"]), Convert.ToSingle(to_color["a"]));
 
             fade_under_layer_.ChangeColor(color1, color2, sec, delay, null, CpLuaModuleGalsalorTween.Ease(ease));
         }
@@ -1235,12 +1235,12 @@ namespace SELLEVIK.Chopin
 
         public void SetWorldPosition(GameObject actor, CpLuaTable pos)
         {
-            actor.transform.position = new Vector3((float)Convert.ToSingle(pos["x"]), (float)Convert.ToSingle(pos["y"]), (float)Convert.ToSingle(pos["z"]));
+            actor.transform.position = new Vector3(Convert.ToSingle(pos["x"]), Convert.ToSingle(pos["y"]), Convert.ToSingle(pos["z"]));
         }
 
         public void SetLocalPosition(GameObject actor, CpLuaTable pos)
         {
-            actor.transform.localPosition = new Vector3((float)Convert.ToSingle(pos["x"]), (float)Convert.ToSingle(pos["y"]), (float)Convert.ToSingle(pos["z"]));
+            actor.transform.localPosition = new Vector3(Convert.ToSingle(pos["x"]), Convert.ToSingle(pos["y"]), Convert.ToSingle(pos["z"]));
         }
 
         #region カメラ
@@ -1291,8 +1291,8 @@ namespace SELLEVIK.Chopin
 
         public float GetDistance(CpLuaTable _pos1, CpLuaTable _pos2)
         {
-            Vector3 pos1 = new Vector3((float)Convert.ToSingle(_pos1["x"]), (float)Convert.ToSingle(_pos1["y"]), (float)Convert.ToSingle(_pos1["z"]));
-            var pos2 = new Vector3((float)Convert.ToSingle(_pos2["x"]), (float)Convert.ToSingle(_pos2["y"]), (float)Convert.ToSingle(_pos2["z"]));
+            Vector3 pos1 = new Vector3(Convert.ToSingle(_pos1["x"]), Convert.ToSingle(_pos1["y"]), Convert.ToSingle(_pos1["z"]));
+            var pos2 = new Vector3(Convert.ToSingle(_pos2["x"]), Convert.ToSingle(_pos2["y"]), Convert.ToSingle(_pos2["z"]));
 
             var magnitude = Vector3.Distance(pos1, pos2);
             return magnitude;
@@ -1372,17 +1372,17 @@ namespace SELLEVIK.Chopin
 
         public void EffectSetPosition(int effect_id, CpLuaTable pos)
         {
-            effect_controller_.SetPosition(effect_id, new Vector3((float)Convert.ToSingle(pos["x"]), (float)Convert.ToSingle(pos["y"]), (float)Convert.ToSingle(pos["z"])));
+            effect_controller_.SetPosition(effect_id, new Vector3(Convert.ToSingle(pos["x"]), Convert.ToSingle(pos["y"]), Convert.ToSingle(pos["z"])));
         }
 
         public void EffectSetScale(int effect_id, CpLuaTable scale)
         {
-            effect_controller_.SetScale(effect_id, new Vector3((float)Convert.ToSingle(scale["x"]), (float)Convert.ToSingle(scale["y"]), (float)Convert.ToSingle(scale["z"])));
+            effect_controller_.SetScale(effect_id, new Vector3(Convert.ToSingle(scale["x"]), Convert.ToSingle(scale["y"]), Convert.ToSingle(scale["z"])));
         }
 
         public void EffectSetRotation(int effect_id, CpLuaTable rot)
         {
-            effect_controller_.SetRotation(effect_id, new Vector3((float)Convert.ToSingle(rot["x"]), (float)Convert.ToSingle(rot["y"]), (float)Convert.ToSingle(rot["z"])));
+            effect_controller_.SetRotation(effect_id, new Vector3(Convert.ToSingle(rot["x"]), Convert.ToSingle(rot["y"]), Convert.ToSingle(rot["z"])));
         }
 
         public void PlayEffect(int effect_id)
@@ -1397,21 +1397,21 @@ namespace SELLEVIK.Chopin
 
         public void SetEffectColor(int effect_id, CpLuaTable start_color)
         {
-            Color color = new Color((float)Convert.ToSingle(start_color["r"]), (float)Convert.ToSingle(start_color["g"]), (float)Convert.ToSingle(start_color["b"]),(float)Convert.ToSingle(start_color["a"]));
+            Color color = new Color(Convert.ToSingle(start_color["r"]), Convert.ToSingle(start_color["g"]), Convert.ToSingle(start_color["b"]),Convert.ToSingle(start_color["a"]));
             effect_controller_.SetEffectColor(effect_id, color);
         }
         
         //3Dエフェクト専用
         public void MoveTo3dEffect(int effect_id, CpLuaTable to_pos, float sec, float delay, CpLuaModuleGalsalorTween.EaseType ease)
         {
-            Vector3 pos = new Vector3((float)Convert.ToSingle(to_pos["x"]), (float)Convert.ToSingle(to_pos["y"]), (float)Convert.ToSingle(to_pos["z"]));
+            Vector3 pos = new Vector3(Convert.ToSingle(to_pos["x"]), Convert.ToSingle(to_pos["y"]), Convert.ToSingle(to_pos["z"]));
             effect_controller_.MoveTo3dEffect(effect_id, pos, sec, delay, CpLuaModuleGalsalorTween.Ease(ease), null);
         }
 
         public void EffectColorMotion(int effect_id, CpLuaTable from_color, CpLuaTable to_color, float sec, CpLuaModuleGalsalorTween.EaseType ease)
         {
-            Color color1 = new Color((float)Convert.ToSingle(from_color["r"]), (float)Convert.ToSingle(from_color["g"]), (float)Convert.ToSingle(from_color["b"]), (float)Convert.ToSingle(from_color["a"]));
-            Color color2 = new Color((float)Convert.ToSingle(to_color["r"]), (float)Convert.ToSingle(to_color["g"]), (float)Convert.ToSingle(to_color["b"]), (float)Convert.ToSingle(to_color["a"]));
+            Color color1 = new Color(Convert.ToSingle(from_color["r"]), Convert.ToSingle(from_color["g"]), Convert.ToSingle(from_color["b"]), Convert.ToSingle(from_color["a"]));
+            Color color2 = new Color(Convert.ToSingle(to_color["r"]), Convert.ToSingle(to_color["g"]), Convert.ToSingle(to_color["b"]), Convert.ToSingle(to_color["a"]));
 
             effect_controller_.ChangeTweenColor(effect_id, color1, color2, sec, null, CpLuaModuleGalsalorTween.Ease(ease));
         }
@@ -1445,7 +1445,7 @@ namespace SELLEVIK.Chopin
                 HideEmotion(actor);
             }
 
-            Vector3 pos = new Vector3((float)Convert.ToSingle(world_pos["x"]), (float)Convert.ToSingle(world_pos["y"]), (float)Convert.ToSingle(world_pos["z"]));
+            Vector3 pos = new Vector3(Convert.ToSingle(world_pos["x"]), Convert.ToSingle(world_pos["y"]), Convert.ToSingle(world_pos["z"]));
             var emotion = emotion_controller_.Show(emotion_id, pos,is_poistion_update);
             emotion.EmotionObject.transform.localScale = Vector3.one * scale;
             emotion_list_.Add(actor.name, emotion);
@@ -1458,7 +1458,7 @@ namespace SELLEVIK.Chopin
                 HideEmotion(actor);
             }
 
-            Vector2 pos = new Vector2((float)Convert.ToSingle(pos_["x"]), (float)Convert.ToSingle(pos_["y"]));
+            Vector2 pos = new Vector2(Convert.ToSingle(pos_["x"]), Convert.ToSingle(pos_["y"]));
             var emotion = emotion_controller_.ShowSetPosition(emotion_id, pos);
             emotion.EmotionObject.transform.localScale = Vector3.one * scale_;
             emotion_list_.Add(actor.name, emotion);
@@ -1507,14 +1507,14 @@ namespace SELLEVIK.Chopin
 
         public void ChangeImageColorMotion(int image_id, CpLuaTable from_color, CpLuaTable to_color, float sec, CpLuaModuleGalsalorTween.EaseType ease)
         {
-            Color color1 = new Color((float)Convert.ToSingle(from_color["r"]), (float)Convert.ToSingle(from_color["g"]), (float)Convert.ToSingle(from_color["b"]), (float)Convert.ToSingle(from_color["a"]));
-            Color color2 = new Color((float)Convert.ToSingle(to_color["r"]), (float)Convert.ToSingle(to_color["g"]), (float)Convert.ToSingle(to_color["b"]), (float)Convert.ToSingle(to_color["a"]));
+            Color color1 = new Color(Convert.ToSingle(from_color["r"]), Convert.ToSingle(from_color["g"]), Convert.ToSingle(from_color["b"]), Convert.ToSingle(from_color["a"]));
+            Color color2 = new Color(Convert.ToSingle(to_color["r"]), Convert.ToSingle(to_color["g"]), Convert.ToSingle(to_color["b"]), Convert.ToSingle(to_color["a"]));
             adv_image_controller_.ChangeImageColorMotion(image_id, color1, color2, sec, null, CpLuaModuleGalsalorTween.Ease(ease));
         }
 
         public void ChangeImagePositionMotion(int image_id, CpLuaTable to_position, float sec, CpLuaModuleGalsalorTween.EaseType ease)
         {
-            adv_image_controller_.ChangeImagePositionMotion(image_id, new Vector3((float)Convert.ToSingle(to_position["x"]), (float)Convert.ToSingle(to_position["y"]), (float)Convert.ToSingle(to_position["z"])), sec, null, CpLuaModuleGalsalorTween.Ease(ease));
+            adv_image_controller_.ChangeImagePositionMotion(image_id, new Vector3(Convert.ToSingle(to_position["x"]), Convert.ToSingle(to_position["y"]), Convert.ToSingle(to_position["z"])), sec, null, CpLuaModuleGalsalorTween.Ease(ease));
         }
 
         //サイズが違うときは使わないください
@@ -1671,7 +1671,7 @@ namespace SELLEVIK.Chopin
         //普通に動かす
         public void MoveTo(GameObject actor, CpLuaTable to_pos, float sec, float delay, CpLuaModuleGalsalorTween.EaseType ease)
         {
-            Vector3 pos = new Vector3((float)Convert.ToSingle(to_pos["x"]), (float)Convert.ToSingle(to_pos["y"]), (float)Convert.ToSingle(to_pos["z"]));
+            Vector3 pos = new Vector3(Convert.ToSingle(to_pos["x"]), Convert.ToSingle(to_pos["y"]), Convert.ToSingle(to_pos["z"]));
             tween_controller_.MoveTo(actor, pos, sec, delay, CpLuaModuleGalsalorTween.Ease(ease), null);
         }
 
@@ -1684,7 +1684,7 @@ namespace SELLEVIK.Chopin
         //Rotateを徐々に変化させる
         public void RotateTo(GameObject actor, CpLuaTable to_rot, float sec, float delay, CpLuaModuleGalsalorTween.EaseType ease)
         {
-            Vector3 pos = new Vector3((float)Convert.ToSingle(to_rot["x"]), (float)Convert.ToSingle(to_rot["y"]), (float)Convert.ToSingle(to_rot["z"]));
+            Vector3 pos = new Vector3(Convert.ToSingle(to_rot["x"]), Convert.ToSingle(to_rot["y"]), Convert.ToSingle(to_rot["z"]));
             tween_controller_.RotateTo(actor, pos, sec, delay, CpLuaModuleGalsalorTween.Ease(ease), null);
         }
 
@@ -1697,7 +1697,7 @@ namespace SELLEVIK.Chopin
         //Scaleを徐々に変化させる
         public void ScaleTo(GameObject actor, CpLuaTable to_scale, float sec, float delay, CpLuaModuleGalsalorTween.EaseType ease)
         {
-            Vector3 pos = new Vector3((float)Convert.ToSingle(to_scale["x"]), (float)Convert.ToSingle(to_scale["y"]), (float)Convert.ToSingle(to_scale["z"]));
+            Vector3 pos = new Vector3(Convert.ToSingle(to_scale["x"]), Convert.ToSingle(to_scale["y"]), Convert.ToSingle(to_scale["z"]));
             tween_controller_.ScaleTo(actor, pos, sec, delay, CpLuaModuleGalsalorTween.Ease(ease), null);
         }
 
@@ -1722,14 +1722,14 @@ namespace SELLEVIK.Chopin
         //ステータスUIのIDが定義されたものを表示
         public void ShowUiStatusId(int id, int statusid, CpLuaTable pos)
         {
-            Vector3 vec = new Vector3((float)Convert.ToSingle(pos["x"]), (float)Convert.ToSingle(pos["y"]), (float)Convert.ToSingle(pos["z"]));
+            Vector3 vec = new Vector3(Convert.ToSingle(pos["x"]), Convert.ToSingle(pos["y"]), Convert.ToSingle(pos["z"]));
             adventure_uistatus_controller.Show(id, statusid, vec);
         }
 
         //ステータスUIの表示Textを直打ちで表示
         public void ShowUiStatusText(int id, string text, CpLuaTable pos)
         {
-            Vector3 vec = new Vector3((float)Convert.ToSingle(pos["x"]), (float)Convert.ToSingle(pos["y"]), (float)Convert.ToSingle(pos["z"]));
+            Vector3 vec = new Vector3(Convert.ToSingle(pos["x"]), Convert.ToSingle(pos["y"]), Convert.ToSingle(pos["z"]));
             adventure_uistatus_controller.Show(id, text, vec);
         }
 
