@@ -303,10 +303,10 @@ namespace SELLEVIK.Chopin
             this.field_punEvents.UnregisterEvent();
             if (!this.IsTutorial)
             {
-                int num2 = LayerMask.NameToLayer("UI");
+                int ui_layer = LayerMask.NameToLayer("UI");
                 // Adds the "UI" layer bit back to the main camera's culling mask. For example, if
                 // "UI" is layer 5, this ORs in 32. Tutorial scenes skip this step.
-                Camera.main.cullingMask |= ((int)1) << num2;
+                Camera.main.cullingMask |= 1 << ui_layer;
             }
             if (!this.IsDestroyed)
             {
