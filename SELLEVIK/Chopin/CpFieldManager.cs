@@ -326,7 +326,7 @@ namespace SELLEVIK.Chopin
                     // player's party ID.
                     player_over_head_info_list_[i].SetGroupInfo(controller.SharedData.save_data_photon_, controller.SharedData.save_data_photon_.Party.user_group_id);
                                                     
-                    StartCoroutine(player_over_head_info_list_[i].DelayEnter((int)GetGuildIdx(controller)));
+                    StartCoroutine(player_over_head_info_list_[i].DelayEnter(GetGuildIdx(controller)));
                     if (controller.SharedData.save_data_photon_.MainJob != null) {
                         job_id = controller.SharedData.save_data_photon_.MainJob.JobId;
                     } else {

@@ -226,7 +226,7 @@ namespace SELLEVIK.Chopin
                     if (reward.Count > i)
                     {
                         firstreward_item_list_[i].SetActive(true);
-                        j = (int)(i / RemakeTen);
+                        j = i / RemakeTen;
                         // The last partial row uses the spacing for its own count; full rows use
                         // the five-icon spacing.
                         if (k == j)
@@ -242,7 +242,7 @@ namespace SELLEVIK.Chopin
                             Wide = stepArray[4];
                         }
                         x = (i % RemakeTen) * Wide;
-                        j = (int)(i / RemakeTen);
+                        j = i / RemakeTen;
                         // Each row sits 150 lower than the one before.
                         y = -(j * width);
 
