@@ -302,10 +302,10 @@ namespace SELLEVIK.Chopin
 				main.simulationSpeed = speed;
 			}
 			
-			Animator[] list2 = effect_object.GetComponentsInChildren<Animator>( true );
-			foreach( Animator ps2 in list2 )
+			Animator[] animators = effect_object.GetComponentsInChildren<Animator>( true );
+			foreach( Animator animator in animators )
 			{
-				ps2.speed = speed;
+				animator.speed = speed;
 			}
 		}
 		

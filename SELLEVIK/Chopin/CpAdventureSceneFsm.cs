@@ -34,10 +34,10 @@ namespace SELLEVIK.Chopin
 			{
 				this.fsm_ = (base.Owner as CpAdventureSceneFsm);
 				this.main_ = this.fsm_.Main;
-				Dictionary<int, object> dictionary = this.fsm_.StartParameter as Dictionary<int, object>;
-				Dictionary<int, object> dictionary2 = dictionary[0] as Dictionary<int, object>;
-				this.fsm_.Main.LuaFileName = (dictionary2[0] as string);
-				this.fsm_.finish_callback_ = (dictionary[1] as Action);
+				Dictionary<int, object> start_parameter = this.fsm_.StartParameter as Dictionary<int, object>;
+				Dictionary<int, object> lua_parameter = start_parameter[0] as Dictionary<int, object>;
+				this.fsm_.Main.LuaFileName = (lua_parameter[0] as string);
+				this.fsm_.finish_callback_ = (start_parameter[1] as Action);
 				// Both flags are reset so states left from an earlier run cannot skip loading or
 				// playback.
 				this.main_.IsReady = false;

@@ -422,9 +422,9 @@ namespace SELLEVIK.Chopin {
                 // Player objects are destroyed before the fade so that they are not left in the
                 // room after the scene changes.
                 PhotonNetwork.DestroyPlayerObjects( PhotonNetwork.player.ID );
-                var tmp = GameObject.FindObjectOfType<CpQuestSceneFsm>();
-                if ( tmp != null ) {
-                    tmp.IsToField = true;
+                var quest_scene = GameObject.FindObjectOfType<CpQuestSceneFsm>();
+                if ( quest_scene != null ) {
+                    quest_scene.IsToField = true;
                 }
                 fsm_.GetTransitionEffect().StartEffect( CpTransitionType.FadeOut, this );
             }
