@@ -34,8 +34,8 @@ namespace SELLEVIK.Chopin
         }
 
         /// <summary>
-        /// Event ids of the state table (InitStateTableImpl_). END is 0, as StateEvent.Finished
-        /// and ScoreResult's SendEvent(0); RETRY is 2, as ChallengeAgainState's SendEvent(2).
+        /// Event ids of the state table (InitStateTableImpl_). END is 0, the same id as
+        /// StateEvent.Finished.
         /// </summary>
         static class eStateEvent
         {

@@ -783,9 +783,9 @@ namespace SELLEVIK.Chopin
                 if (response.result == 0)
                 {
                     WorldDungeonTable.WorldDungeonData worldDungeonData = this.fsm_.GetGameMain().MasterData.GetWorldDungeonData(response.world_dungeon_id);
-                    // A dungeon of type 3, or a server missing from the login server list, cannot
+                    // An ADV dungeon, or a server missing from the login server list, cannot
                     // be rejoined, so the quest is retired instead.
-                    if (worldDungeonData.Type == 3)
+                    if (worldDungeonData.Type == (int)EnumDefine.QUEST_DUNGEON_TYPE.ADV)
                     {
                         this.SendQuestRetireRequest(response.quest_status_id);
                     }
@@ -815,18 +815,18 @@ namespace SELLEVIK.Chopin
                 else
                 {
                     int result = response.result;
-                    if (result == 0x387)
+                    if (result == (int)EnumDefine.WEB_API_RESULT_CODE.NOT_FOUND_QUEST)
                     {
-                        this.Fsm.SendEvent(2);
+                        this.Fsm.SendEvent(eStateEvent.RETRY);
                     }
-                    else if (result == 0x38b)
+                    else if (result == (int)EnumDefine.WEB_API_RESULT_CODE.EXPIRED_EVENT_QUEST)
                     {
                         this.fsm_.ShowCommonPopS1Btn(response.detail, delegate
                         {
                             this.SendQuestRetireRequest(response.quest_status_id);
                         }, "ＯＫ");
                     }
-                    else if ((result == 0xbb8) || (result == 0xbb9) || (result == 0xbba))
+                    else if ((result == (int)EnumDefine.WEB_API_RESULT_CODE.NOT_ENTRY_RAID_QUEST) || (result == (int)EnumDefine.WEB_API_RESULT_CODE.DEAD_RAID_QUEST) || (result == (int)EnumDefine.WEB_API_RESULT_CODE.TIMEUP_RAID_QUEST))
                     {
                         this.fsm_.ShowCommonPopS1Btn(response.detail, delegate
                         {
@@ -848,10 +848,10 @@ namespace SELLEVIK.Chopin
             private void SendQuestRetireRequest(int quest_status_id)
             {
                 // A quest status id of 0 has no quest to retire, so this skips the server call and
-                // sends event 2 directly.
+                // sends the RETRY event directly.
                 if (quest_status_id == 0)
                 {
-                    this.Fsm.SendEvent(2);
+                    this.Fsm.SendEvent(eStateEvent.RETRY);
                 }
                 else
                 {
@@ -862,7 +862,7 @@ namespace SELLEVIK.Chopin
                     }, delegate (QuestRetireResponse response)
                     {
                         this.fsm_.GetCommonLoading().Hide();
-                        this.Fsm.SendEvent(2);
+                        this.Fsm.SendEvent(eStateEvent.RETRY);
                     }, true);
                 }
             }

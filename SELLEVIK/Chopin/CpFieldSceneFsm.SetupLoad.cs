@@ -749,7 +749,7 @@ public partial class CpFieldSceneFsm : CpSceneBaseWithTitlePanelFsm
             else
             {
                 fsm_.PopScene();
-                Fsm.SendEvent(0);
+                Fsm.SendEvent(eStateEvent.END);
             }
         }
 
@@ -814,7 +814,7 @@ public partial class CpFieldSceneFsm : CpSceneBaseWithTitlePanelFsm
             // outside the tutorial. In the skipped case the state advances at once.
             if (fsm_.exit_type_ != CpFieldSceneFsm.ExitType.Clear || fsm_.InitResponse.EventScoreTypeList.Length <= 0 || fsm_.IsTutorial == true)
             {
-                Fsm.SendEvent(0);
+                Fsm.SendEvent(eStateEvent.END);
                 return;
             }
 
@@ -832,7 +832,7 @@ public partial class CpFieldSceneFsm : CpSceneBaseWithTitlePanelFsm
                     fsm_.PopScene();
 
                 // ステートを進める
-                Fsm.SendEvent(0);
+                Fsm.SendEvent(eStateEvent.END);
             };
 
             fsm_.PushScene("ScoreEventPopup", param, false);

@@ -64,7 +64,7 @@ namespace SELLEVIK.Chopin
 				// no conditions.
 				List<DungeonCondition> condition_data_list = (!condition_data_dic.ContainsKey(dungeon_data.WorldDungeonId)) ? new List<DungeonCondition>() : condition_data_dic[dungeon_data.WorldDungeonId];
 				bool is_cleared = cleared_world_dungeon_id_list.Contains(dungeon_data.WorldDungeonId);
-				if (dungeon_data.Type == 3)
+				if (dungeon_data.Type == (int)EnumDefine.QUEST_DUNGEON_TYPE.ADV)
 				{
 					CpQuestDungeonCell dungeon_cell;
 					if (!this.dungeon_cell_dic_.TryGetValue(dungeon_data.WorldDungeonId, out dungeon_cell))
