@@ -173,13 +173,13 @@ namespace SELLEVIK.Chopin
             base.GetFooter().ChangeType(CpFooter.FOOTER_TYPE.MENU, 0f);
             CpHappyPowerScene.CloseScene();
             this.DataDestroy();
-            CpUserTp component = base.gameObject.GetComponent<CpUserTp>();
-            if (component != null)
+            CpUserTp user_tp = base.gameObject.GetComponent<CpUserTp>();
+            if (user_tp != null)
             {
                 // The handler is removed with a freshly built delegate. Delegate equality compares
                 // target and method, so this removes the handler that was added earlier for the
                 // same header.
-                component.OnUpdateTp -= new Action<double, double, float>(base.GetHeader().HeaderField.SetTp);
+                user_tp.OnUpdateTp -= new Action<double, double, float>(base.GetHeader().HeaderField.SetTp);
             }
             for (int i = 0; i < this.LoadedResourceList.Count; i++)
             {
@@ -469,19 +469,19 @@ namespace SELLEVIK.Chopin
             }
             this.EmotionController.UICamera = this.ui_camera_;
             Transform transform = FindObjectOfType<CpSceneRenderer>().GetComponent<Transform>().Find("Canvas-Foreground");
-            Canvas component = transform.GetComponent<Canvas>();
-            component.worldCamera = this.ui_camera_.UICamera;
+            Canvas foreground_canvas = transform.GetComponent<Canvas>();
+            foreground_canvas.worldCamera = this.ui_camera_.UICamera;
             // Only canvases named exactly "FieldCanvas" or "BattleCanvas" are rebound. A canvas
             // renamed to anything else keeps its current camera.
-            foreach (Canvas canvas2 in FindObjectsOfType<Canvas>())
+            foreach (Canvas canvas in FindObjectsOfType<Canvas>())
             {
-                if (canvas2.name == "FieldCanvas")
+                if (canvas.name == "FieldCanvas")
                 {
-                    canvas2.worldCamera = this.ui_camera_.UICamera;
+                    canvas.worldCamera = this.ui_camera_.UICamera;
                 }
-                if (canvas2.name == "BattleCanvas")
+                if (canvas.name == "BattleCanvas")
                 {
-                    canvas2.worldCamera = this.ui_camera_.UICamera;
+                    canvas.worldCamera = this.ui_camera_.UICamera;
                 }
             }
         }
@@ -493,17 +493,17 @@ namespace SELLEVIK.Chopin
         public void ReSetCameraToCanvas()
         {
             Transform transform = FindObjectOfType<CpSceneRenderer>().GetComponent<Transform>().Find("Canvas-Foreground");
-            Canvas component = transform.GetComponent<Canvas>();
-            component.worldCamera = Camera.main;
-            foreach (Canvas canvas2 in FindObjectsOfType<Canvas>())
+            Canvas foreground_canvas = transform.GetComponent<Canvas>();
+            foreground_canvas.worldCamera = Camera.main;
+            foreach (Canvas canvas in FindObjectsOfType<Canvas>())
             {
-                if (canvas2.name == "FieldCanvas")
+                if (canvas.name == "FieldCanvas")
                 {
-                    canvas2.worldCamera = Camera.main;
+                    canvas.worldCamera = Camera.main;
                 }
-                if (canvas2.name == "BattleCanvas")
+                if (canvas.name == "BattleCanvas")
                 {
-                    canvas2.worldCamera = Camera.main;
+                    canvas.worldCamera = Camera.main;
                 }
             }
         }
@@ -533,14 +533,14 @@ namespace SELLEVIK.Chopin
                     PhotonView view = pair.Value;
                     // Every view in the list is assumed to carry a CpCharacterController. If one
                     // does not, GetComponent returns null and the checks below would throw.
-                    CpCharacterController component = view.GetComponent<CpCharacterController>();
+                    CpCharacterController controller = view.GetComponent<CpCharacterController>();
                     // A view matches only when all of these hold: it belongs to the given user,
                     // its shared data has arrived, it is parented under a CpFieldSceneFsm, and,
                     // when check_create is true, it has finished being created. The first view
                     // that matches is returned.
-                    if (!(check_create && !component.IsCreated) && (((component.SharedData != null) && (component.SharedData.save_data_photon_ != null)) && ((component.SharedData.save_data_photon_.UserId == user_id) && (component.transform.parent != null) && (component.GetComponentInParent<CpFieldSceneFsm>() != null))))
+                    if (!(check_create && !controller.IsCreated) && (((controller.SharedData != null) && (controller.SharedData.save_data_photon_ != null)) && ((controller.SharedData.save_data_photon_.UserId == user_id) && (controller.transform.parent != null) && (controller.GetComponentInParent<CpFieldSceneFsm>() != null))))
                     {
-                        return component;
+                        return controller;
                     }
                 }
             }
@@ -556,10 +556,10 @@ namespace SELLEVIK.Chopin
                     PhotonView view = pair.Value;
                     if (view.OwnerActorNr == acternr)
                     {
-                        CpCharacterController component = view.GetComponent<CpCharacterController>();
-                        if (component.IsCreated && ((component.SharedData != null) && (component.SharedData.save_data_photon_ != null)))
+                        CpCharacterController controller = view.GetComponent<CpCharacterController>();
+                        if (controller.IsCreated && ((controller.SharedData != null) && (controller.SharedData.save_data_photon_ != null)))
                         {
-                            return component;
+                            return controller;
                         }
                     }
                 }
@@ -702,7 +702,7 @@ namespace SELLEVIK.Chopin
                 // Records when the app was paused. On resume, the paused time is added to the
                 // time-limit counter, so time spent in the background still counts. For example, a
                 // pause of 12.5 s adds 12.5.
-                this.st = Time.realtimeSinceStartup;
+                this.pause_start_time_ = Time.realtimeSinceStartup;
                 Application.runInBackground = false;
                 // A room that has user_finder_id in its custom properties is left on pause, and
                 // the player gets disconnected from it.
@@ -713,13 +713,13 @@ namespace SELLEVIK.Chopin
             }
             else
             {
-                float num = Time.realtimeSinceStartup - this.st;
+                float paused_seconds = Time.realtimeSinceStartup - this.pause_start_time_;
                 // A negative gap is skipped, so the counter never moves backwards.
-                if (num >= 0f)
+                if (paused_seconds >= 0f)
                 {
                     if (this.FieldInfoItem != null)
                     {
-                        this.FieldInfoItem.TimelimitCount += num;
+                        this.FieldInfoItem.TimelimitCount += paused_seconds;
                     }
                 }
             }
@@ -771,8 +771,8 @@ namespace SELLEVIK.Chopin
             {
                 if (this.fsm_.BattleBackGround == null)
                 {
-                    UnityEngine.GameObject obj2 = UnityEngine.Object.Instantiate(this.fsm_.BattleBgBase) as UnityEngine.GameObject;
-                    this.fsm_.BattleBackGround = obj2.transform;
+                    UnityEngine.GameObject battle_bg = UnityEngine.Object.Instantiate(this.fsm_.BattleBgBase) as UnityEngine.GameObject;
+                    this.fsm_.BattleBackGround = battle_bg.transform;
                 }
                 return this.fsm_.BattleBackGround;
             }

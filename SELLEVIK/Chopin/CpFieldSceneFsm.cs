@@ -403,7 +403,7 @@ namespace SELLEVIK.Chopin {
         private CpQuestDropListClient client_ = null;
         private int backup_layer_ = 0;
         private SELLEVIK.Chopin.Audio.CpAudioController bgm_ = null;
-        private float st = 0f;
+        private float pause_start_time_ = 0f;
         public bool dirty_room_ = false;
 
         /// <summary>Luaサンドボックス</summary>
