@@ -598,8 +598,7 @@ namespace SELLEVIK.Chopin
 
         public bool IsAnimatingUser()
         {
-            var ret = user_model_controller_.IsPlayingAction();
-            return ret;
+            return user_model_controller_.IsPlayingAction();
         }
 
         void OnUserModelControllerEvent(object sender, CpAdventureUserModelController.CpEvent event_object)
@@ -1294,8 +1293,7 @@ namespace SELLEVIK.Chopin
             Vector3 pos1 = new Vector3(Convert.ToSingle(_pos1["x"]), Convert.ToSingle(_pos1["y"]), Convert.ToSingle(_pos1["z"]));
             var pos2 = new Vector3(Convert.ToSingle(_pos2["x"]), Convert.ToSingle(_pos2["y"]), Convert.ToSingle(_pos2["z"]));
 
-            var magnitude = Vector3.Distance(pos1, pos2);
-            return magnitude;
+            return Vector3.Distance(pos1, pos2);
         }
 
         public void CameraFieldOfViewDefault(float time, CpLuaModuleGalsalorTween.EaseType ease)

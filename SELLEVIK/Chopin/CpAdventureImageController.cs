@@ -274,8 +274,7 @@ namespace SELLEVIK.Chopin
 			/// <param name="image_id">image ID .</param>
 			public CpAdventureImage GetImage( int image_id )
 			{
-				CpAdventureImage imageObj = this.image_container_dic_[ image_id ];
-				return imageObj;
+				return this.image_container_dic_[ image_id ];
 			}
 			
 			/// <summary>

@@ -81,8 +81,7 @@ public class CpAdventureMain : MonoBehaviour, ICpTransitionEventListener
     {
         get
         {
-            var t = (adv_controler_ != null) ? adv_controler_.AdventureCamera : null;
-            return t;
+            return (adv_controler_ != null) ? adv_controler_.AdventureCamera : null;
         }
     }
 

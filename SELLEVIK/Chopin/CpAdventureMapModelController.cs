@@ -127,8 +127,7 @@ public class CpAdventureMapModelController : MonoBehaviour, ICpResourceEventList
 
         //削除されていなかったらそのまま返す
         if (query.Count() < 1) return null;
-        var data = query.First<MapAssetTable.MapAssetData>();
-        return data;
+        return query.First<MapAssetTable.MapAssetData>();
     }
 
     SkydomeTable.SkydomeData GetSkydomeDataByPk(int id)
@@ -140,8 +139,7 @@ public class CpAdventureMapModelController : MonoBehaviour, ICpResourceEventList
 
         //削除されていなかったらそのまま返す
         if (query.Count() < 1) return null;
-        var data = query.First<SkydomeTable.SkydomeData>();
-        return data;
+        return query.First<SkydomeTable.SkydomeData>();
     }
 
     /// <summary>
