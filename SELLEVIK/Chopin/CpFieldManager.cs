@@ -289,8 +289,7 @@ namespace SELLEVIK.Chopin
         {
             // Beginner guild members get the beginner rank icon; everyone else gets the default
             // one.
-            int result = (controller.SharedData.save_data_photon_.Guild.user_group_id == CpDefine.BEGINNER_USER_GROUP) ? (int)GUILD_ICON_IDX.Beginner : (int)GUILD_ICON_IDX.Defual;
-            return result;
+            return (controller.SharedData.save_data_photon_.Guild.user_group_id == CpDefine.BEGINNER_USER_GROUP) ? (int)GUILD_ICON_IDX.Beginner : (int)GUILD_ICON_IDX.Defual;
         }
 
         public void OnCreateActive(CpCharacterController controller)

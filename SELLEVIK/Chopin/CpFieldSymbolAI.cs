@@ -424,8 +424,7 @@ namespace SELLEVIK.Chopin
         /// </summary>
         public Vector3 TargetPoint(Vector2 val)
         {
-            Vector3 pos = StartPosition + new Vector3(val.x, 0.0f, val.y);
-            return pos;
+            return StartPosition + new Vector3(val.x, 0.0f, val.y);
         }
 
         private void ChangeRender(MeshRenderer[] renderer,bool flg)

@@ -53,8 +53,7 @@ namespace SELLEVIK.Chopin.Unity5 {
 
 		protected override GameObject CreateCell()
 		{
-			GameObject cell = UnityEngine.Object.Instantiate( cell_prefab_ ) as GameObject;
-			return cell;
+			return UnityEngine.Object.Instantiate( cell_prefab_ ) as GameObject;
 		}
 
 		public override float CellSizeForRowAtIndexPath( int index )
