@@ -8,7 +8,6 @@ using SELLEVIK.Chopin.Audio;
 using SELLEVIK.Chopin.Graphic;
 
 using PhotonHashtable = ExitGames.Client.Photon.Hashtable;
-using PhotonPlayer = PhotonPlayer;
 using System.Linq;
 using static SELLEVIK.Chopin.CpPhotonServerRequest;
 

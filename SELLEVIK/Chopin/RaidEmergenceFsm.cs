@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using SELLEVIK.Chopin.Core;
 using SELLEVIK.Chopin.Audio;
-using Int = System.Int32;
 using UniRx;
 
 namespace SELLEVIK.Chopin
