@@ -408,7 +408,7 @@ namespace SELLEVIK.Chopin {
 			/// RPCコマンドでタスク分解使用。
 			/// </summary>
 			private void OnTap(Vector3 target) {
-				object[] param = { (object)target };
+				object[] param = { target };
 				// Movement goes through an RPC to all clients rather than moving the character
 				// directly.
 				fsm_.GetPhotonNetworkManager().RequestRPC(CpPhotonNetworkManager.CommandType.CommandMove, PhotonTargets.All, param, fsm_.IsTutorial);
