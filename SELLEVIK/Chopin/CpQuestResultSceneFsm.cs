@@ -341,9 +341,9 @@ namespace SELLEVIK.Chopin {
 			// branches enqueue. The queue then lines up one to one with the reward_ rows.
 			if (ResultResponse != null) {
 				for (int i = 0; i < ResultResponse.DropList.Length; i++) {
-					if (ResultResponse.DropList[i].AssetCategoryId == 3 ||
-						ResultResponse.DropList[i].AssetCategoryId == 4 ||
-						ResultResponse.DropList[i].AssetCategoryId == 12) {
+					if (ResultResponse.DropList[i].AssetCategoryId == (int)EnumDefine.ASSET_CATEGORY.EQUIP ||
+						ResultResponse.DropList[i].AssetCategoryId == (int)EnumDefine.ASSET_CATEGORY.MATERIA ||
+						ResultResponse.DropList[i].AssetCategoryId == (int)EnumDefine.ASSET_CATEGORY.MATERIA_EXCHANGE) {
 							drop_item.Enqueue(ResultResponse.DropList[i]);
 					} else {
 						drop_item.Enqueue(ResultResponse.DropList[i]);
@@ -749,10 +749,10 @@ namespace SELLEVIK.Chopin {
 					CpFieldSceneFsm.DropItemInfo temp = drop_reword_ [i];
 					// Only drops whose original type is 6 are treasure cards that open with an
 					// animation. Other drops were already drawn by SetDropThumbnail.
-					if ( temp.ItemTypeOld == 6 ) {//報酬
+					if ( temp.ItemTypeOld == (int)EnumDefine.ASSET_CATEGORY.TREASURE_DEF ) {//報酬
 						fsm_.PlaySE ( CpSoundEnum.kSe_TreasureOpenId );
 						CpResultThumbnailItem thumbnail = fsm_.ResultUISetupper.DropItemCells [cell_y].ThumbnailItem [cell_x];
-						if ( temp.ItemType == 3 ) {
+						if ( temp.ItemType == (int)EnumDefine.ASSET_CATEGORY.EQUIP ) {
 							thumbnail.SetItemImage ( ( EnumDefine.ASSET_CATEGORY )temp.ItemType, temp.EquipmentStatusInfo.EquipmentData.ThumbPath );
 							thumbnail.SetElement ( temp.EquipmentStatusInfo.Element );
 						} else {
@@ -762,7 +762,7 @@ namespace SELLEVIK.Chopin {
 
 						thumbnail.StartTreasureBoxAnimation ();
 
-						if ( temp.ItemType == 3 ) {
+						if ( temp.ItemType == (int)EnumDefine.ASSET_CATEGORY.EQUIP ) {
 							int rarity_id = temp.EquipmentStatusInfo.EquipmentData.RarityId;
 							if ( rarity_id >= 3 ) {
 								fsm_.ResultUISetupper.ItemRarity [i].img_item_rarity_.sprite =
@@ -771,7 +771,7 @@ namespace SELLEVIK.Chopin {
 							}
 						}
 
-						if ( temp.ItemType == 4 ) {
+						if ( temp.ItemType == (int)EnumDefine.ASSET_CATEGORY.MATERIA ) {
 							MaterialTable.MaterialData materialData = MaterialTablePeer.GetByPk ( temp.ItemId );
 							if ( materialData.RarityId >= 3 ) {
 								fsm_.ResultUISetupper.ItemRarity [i].img_item_rarity_.sprite =
@@ -816,7 +816,7 @@ namespace SELLEVIK.Chopin {
 					}
 					tumbnail.SetItemCount ( ( EnumDefine.ASSET_CATEGORY )temp.ItemType, temp.num_ );
 					tumbnail.SetNewItemIcon ( temp.is_new_ );
-					if ( temp.ItemType == 3 ) {
+					if ( temp.ItemType == (int)EnumDefine.ASSET_CATEGORY.EQUIP ) {
 						tumbnail.SetElement ( temp.EquipmentStatusInfo.Element );
 					}
 				}
@@ -871,7 +871,7 @@ namespace SELLEVIK.Chopin {
 				}
 
 				for ( int i = 0; i < drop_reword_.Count; i++ ) {
-					if ( drop_reword_ [i].ItemTypeOld == 6 ) {
+					if ( drop_reword_ [i].ItemTypeOld == (int)EnumDefine.ASSET_CATEGORY.TREASURE_DEF ) {
 						card_count++;
 					}
 				}
@@ -947,9 +947,9 @@ namespace SELLEVIK.Chopin {
 						y = i / 5;
 
 						CpFieldSceneFsm.DropItemInfo temp = drop_reword_ [i];
-						if ( temp.ItemTypeOld == 6 ) {//報酬
+						if ( temp.ItemTypeOld == (int)EnumDefine.ASSET_CATEGORY.TREASURE_DEF ) {//報酬
 							CpResultThumbnailItem thumbnail = fsm_.ResultUISetupper.DropItemCells [y].ThumbnailItem [x];
-							if ( temp.ItemType == 3 ) {
+							if ( temp.ItemType == (int)EnumDefine.ASSET_CATEGORY.EQUIP ) {
 								thumbnail.SetItemImage ( ( EnumDefine.ASSET_CATEGORY )temp.ItemType, temp.EquipmentStatusInfo.EquipmentData.ThumbPath );
 								thumbnail.SetElement ( temp.EquipmentStatusInfo.Element );
 							} else {
@@ -958,7 +958,7 @@ namespace SELLEVIK.Chopin {
 							thumbnail.StartTreasureBoxAnimation ();
 							thumbnail.SetItemCount ( ( EnumDefine.ASSET_CATEGORY )temp.ItemType, temp.num_ );
 
-							if ( temp.ItemType == 3 ) {
+							if ( temp.ItemType == (int)EnumDefine.ASSET_CATEGORY.EQUIP ) {
 								int rarity_id = temp.EquipmentStatusInfo.EquipmentData.RarityId;
 								if ( rarity_id >= 3 ) {
 									fsm_.ResultUISetupper.ItemRarity [i].img_item_rarity_.sprite =
@@ -967,7 +967,7 @@ namespace SELLEVIK.Chopin {
 								}
 							}
 
-							if ( temp.ItemType == 4 ) {
+							if ( temp.ItemType == (int)EnumDefine.ASSET_CATEGORY.MATERIA ) {
 								MaterialTable.MaterialData materialData = MaterialTablePeer.GetByPk ( temp.ItemId );
 								if ( materialData.RarityId >= 3 ) {
 									fsm_.ResultUISetupper.ItemRarity [i].img_item_rarity_.sprite =
@@ -1019,9 +1019,9 @@ namespace SELLEVIK.Chopin {
 				}
 
 				if (drop_reword_ [s].num_ > 0){
-					if (drop_reword_ [s].ItemType == 3) {
+					if (drop_reword_ [s].ItemType == (int)EnumDefine.ASSET_CATEGORY.EQUIP) {
 						fsm_.ShowEquipmentDetail(drop_reword_ [s].EquipmentStatusInfo, CpChopinGameUtility.DummyFunction, false);
-					} else if(drop_reword_ [s].ItemType == 16 || drop_reword_ [s].ItemType == 17) {
+					} else if(drop_reword_ [s].ItemType == (int)EnumDefine.ASSET_CATEGORY.COMMAND_ABILITY || drop_reword_ [s].ItemType == (int)EnumDefine.ASSET_CATEGORY.PASSIVE_ABILITY) {
                             //コマンドはアビリティ画面
 	                    fsm_.ShowAbilityDetail(drop_reword_ [s].ItemId, (EnumDefine.ASSET_CATEGORY) drop_reword_ [s].ItemType, CpAbilityDetailSceneFsm.ViewType.Default, drop_reword_ [s].num_, CpChopinGameUtility.DummyFunction,false);
 					} else {
@@ -1050,14 +1050,14 @@ namespace SELLEVIK.Chopin {
 						if(dorpArray[i].AssetCategoryId != 9 &&
 						   dorpArray [i].AssetCategoryId != 8) {
 							if (offset == id) {
-								if (dorpArray [i].AssetCategoryId == 3) {
+								if (dorpArray [i].AssetCategoryId == (int)EnumDefine.ASSET_CATEGORY.EQUIP) {
 									fsm_.ShowEquipmentDetail (new CpEquipmentStatusInfo (dorpArray [i].AssetId, (EnumDefine.Element)dorpArray [i].Element), CpChopinGameUtility.DummyFunction, false);
-								} else if (dorpArray [i].AssetCategoryId == 16
-								    || dorpArray [i].AssetCategoryId == 17) {
+								} else if (dorpArray [i].AssetCategoryId == (int)EnumDefine.ASSET_CATEGORY.COMMAND_ABILITY
+								    || dorpArray [i].AssetCategoryId == (int)EnumDefine.ASSET_CATEGORY.PASSIVE_ABILITY) {
 									//コマンドはアビリティ画面
 									fsm_.ShowAbilityDetail (dorpArray [i].AssetId, (EnumDefine.ASSET_CATEGORY)dorpArray [i].AssetCategoryId, CpAbilityDetailSceneFsm.ViewType.Default, dorpArray [i].Num, CpChopinGameUtility.DummyFunction,false);
 								}
-								else if (dorpArray [i].AssetCategoryId == 19 ) {//信心表示
+								else if (dorpArray [i].AssetCategoryId == (int)EnumDefine.ASSET_CATEGORY.FAITH ) {//信心表示
 									fsm_.ShowFaithDetail (dorpArray[i].FaithID, dorpArray[i].LimitBreak, dorpArray [i].Num, CpChopinGameUtility.DummyFunction, null, true, false);
 								} else {
 									fsm_.ShowMaterialDetail (new ItemStatusInfo (dorpArray [i].AssetId, dorpArray [i].Num, (EnumDefine.ASSET_CATEGORY)dorpArray [i].AssetCategoryId), CpChopinGameUtility.DummyFunction,false);
@@ -1075,9 +1075,9 @@ namespace SELLEVIK.Chopin {
 				}
 
                 if (quest_reword_[id].num_ > 0) {
-	                if (quest_reword_ [id].ItemType == 3) {
+	                if (quest_reword_ [id].ItemType == (int)EnumDefine.ASSET_CATEGORY.EQUIP) {
 						fsm_.ShowEquipmentDetail(quest_reword_ [id].EquipmentStatusInfo, CpChopinGameUtility.DummyFunction, false);
-					} else if (quest_reword_ [id].ItemType == 16 || quest_reword_ [id].ItemType == 17) { 
+					} else if (quest_reword_ [id].ItemType == (int)EnumDefine.ASSET_CATEGORY.COMMAND_ABILITY || quest_reword_ [id].ItemType == (int)EnumDefine.ASSET_CATEGORY.PASSIVE_ABILITY) { 
                         //コマンドはアビリティ画面
 						fsm_.ShowAbilityDetail(quest_reword_ [id].ItemId, (EnumDefine.ASSET_CATEGORY) quest_reword_[id].ItemType,CpAbilityDetailSceneFsm.ViewType.Default,quest_reword_ [id].num_,CpChopinGameUtility.DummyFunction, false);
 					} else {
