@@ -544,39 +544,39 @@ namespace SELLEVIK.Chopin {
 				// thumbnails in order, starting at slot 0.
 				for (int i = 0; response != null && response.dropList != null && i < response.dropList.Count; i++) {
 					if (response.dropList [i].type == 1) {
-						CpFieldSceneFsm.DropItemInfo temp = new CpFieldSceneFsm.DropItemInfo ();
+						CpFieldSceneFsm.DropItemInfo drop_info = new CpFieldSceneFsm.DropItemInfo ();
 						EnumDefine.ASSET_CATEGORY type = (EnumDefine.ASSET_CATEGORY)response.dropList [i].acid;
 
-						temp.num_ = response.dropList [i].num;
-						temp.is_new_ = response.dropList [i].equipment.is_new;
-						temp.ItemType = response.dropList [i].acid;
-						temp.ItemId = response.dropList [i].aid;
+						drop_info.num_ = response.dropList [i].num;
+						drop_info.is_new_ = response.dropList [i].equipment.is_new;
+						drop_info.ItemType = response.dropList [i].acid;
+						drop_info.ItemId = response.dropList [i].aid;
 						CpResultThumbnailItem thumbnail = fsm_.ResultUISetupper.TumbnailItem [reward_index];
-						fsm_.Reward [reward_index].AssetNum = temp.num_;
+						fsm_.Reward [reward_index].AssetNum = drop_info.num_;
 
 						//装備
 						if (type == EnumDefine.ASSET_CATEGORY.EQUIP) {
-							Import (temp.EquipmentStatusInfo, response, i);
+							Import (drop_info.EquipmentStatusInfo, response, i);
 
-							fsm_.Reward [reward_index].EquipmentStatusInfo = temp.EquipmentStatusInfo;
+							fsm_.Reward [reward_index].EquipmentStatusInfo = drop_info.EquipmentStatusInfo;
 
 							if (fsm_.Reward [reward_index].BeforeAssetCategory == EnumDefine.ASSET_CATEGORY.EQUIP) {
-								thumbnail.SetItemCount (type, temp.num_);
+								thumbnail.SetItemCount (type, drop_info.num_);
 								thumbnail.SetElement (fsm_.Reward [reward_index].EquipmentStatusInfo.Element);
 							}
 						//コマンド
 						} else if (type == EnumDefine.ASSET_CATEGORY.COMMAND_ABILITY
 							|| type == EnumDefine.ASSET_CATEGORY.PASSIVE_ABILITY) {
 
-							temp.AbilityInfo = new AbilityInfo (temp.ItemId, (EnumDefine.ASSET_CATEGORY)temp.ItemType, temp.num_);
-							fsm_.Reward [reward_index].AbilityInfo = temp.AbilityInfo;
-							thumbnail.SetItemCount (type, temp.num_);
+							drop_info.AbilityInfo = new AbilityInfo (drop_info.ItemId, (EnumDefine.ASSET_CATEGORY)drop_info.ItemType, drop_info.num_);
+							fsm_.Reward [reward_index].AbilityInfo = drop_info.AbilityInfo;
+							thumbnail.SetItemCount (type, drop_info.num_);
 						//素材
 						} else {
-							ItemStatusInfo status_info = new ItemStatusInfo (temp.ItemId, 0, (EnumDefine.ASSET_CATEGORY)temp.ItemType);
-							temp.item_status_info_ = status_info;
+							ItemStatusInfo status_info = new ItemStatusInfo (drop_info.ItemId, 0, (EnumDefine.ASSET_CATEGORY)drop_info.ItemType);
+							drop_info.item_status_info_ = status_info;
 
-							thumbnail.SetItemCount (type, temp.num_);
+							thumbnail.SetItemCount (type, drop_info.num_);
 						}
 
 
@@ -588,7 +588,7 @@ namespace SELLEVIK.Chopin {
 							reward_index++;
 						}
 
-						quest_reword_.Add (temp);
+						quest_reword_.Add (drop_info);
 					}
 				}
 
@@ -746,24 +746,24 @@ namespace SELLEVIK.Chopin {
 					cell_x = i % 5;
 					cell_y = i / 5;
 
-					CpFieldSceneFsm.DropItemInfo temp = drop_reword_ [i];
+					CpFieldSceneFsm.DropItemInfo drop_info = drop_reword_ [i];
 					// Only drops whose original type is 6 are treasure cards that open with an
 					// animation. Other drops were already drawn by SetDropThumbnail.
-					if ( temp.ItemTypeOld == (int)EnumDefine.ASSET_CATEGORY.TREASURE_DEF ) {//報酬
+					if ( drop_info.ItemTypeOld == (int)EnumDefine.ASSET_CATEGORY.TREASURE_DEF ) {//報酬
 						fsm_.PlaySE ( CpSoundEnum.kSe_TreasureOpenId );
 						CpResultThumbnailItem thumbnail = fsm_.ResultUISetupper.DropItemCells [cell_y].ThumbnailItem [cell_x];
-						if ( temp.ItemType == (int)EnumDefine.ASSET_CATEGORY.EQUIP ) {
-							thumbnail.SetItemImage ( ( EnumDefine.ASSET_CATEGORY )temp.ItemType, temp.EquipmentStatusInfo.EquipmentData.ThumbPath );
-							thumbnail.SetElement ( temp.EquipmentStatusInfo.Element );
+						if ( drop_info.ItemType == (int)EnumDefine.ASSET_CATEGORY.EQUIP ) {
+							thumbnail.SetItemImage ( ( EnumDefine.ASSET_CATEGORY )drop_info.ItemType, drop_info.EquipmentStatusInfo.EquipmentData.ThumbPath );
+							thumbnail.SetElement ( drop_info.EquipmentStatusInfo.Element );
 						} else {
-							thumbnail.SetItemImage ( ( EnumDefine.ASSET_CATEGORY )temp.ItemType, temp.ItemId );
+							thumbnail.SetItemImage ( ( EnumDefine.ASSET_CATEGORY )drop_info.ItemType, drop_info.ItemId );
 						}
-						thumbnail.SetItemCount ( ( EnumDefine.ASSET_CATEGORY )temp.ItemType, temp.num_ );
+						thumbnail.SetItemCount ( ( EnumDefine.ASSET_CATEGORY )drop_info.ItemType, drop_info.num_ );
 
 						thumbnail.StartTreasureBoxAnimation ();
 
-						if ( temp.ItemType == (int)EnumDefine.ASSET_CATEGORY.EQUIP ) {
-							int rarity_id = temp.EquipmentStatusInfo.EquipmentData.RarityId;
+						if ( drop_info.ItemType == (int)EnumDefine.ASSET_CATEGORY.EQUIP ) {
+							int rarity_id = drop_info.EquipmentStatusInfo.EquipmentData.RarityId;
 							if ( rarity_id >= 3 ) {
 								fsm_.ResultUISetupper.ItemRarity [i].img_item_rarity_.sprite =
 												fsm_.GetSpriteManager ().GetSprite ( string.Format ( kSpriteName, rarity_id - 2 ) );
@@ -771,8 +771,8 @@ namespace SELLEVIK.Chopin {
 							}
 						}
 
-						if ( temp.ItemType == (int)EnumDefine.ASSET_CATEGORY.MATERIA ) {
-							MaterialTable.MaterialData materialData = MaterialTablePeer.GetByPk ( temp.ItemId );
+						if ( drop_info.ItemType == (int)EnumDefine.ASSET_CATEGORY.MATERIA ) {
+							MaterialTable.MaterialData materialData = MaterialTablePeer.GetByPk ( drop_info.ItemId );
 							if ( materialData.RarityId >= 3 ) {
 								fsm_.ResultUISetupper.ItemRarity [i].img_item_rarity_.sprite =
 												fsm_.GetSpriteManager ().GetSprite ( string.Format ( kSpriteName, materialData.RarityId - 2 ) );
@@ -804,20 +804,20 @@ namespace SELLEVIK.Chopin {
 					x = i % 5;
 					y = i / 5;
 					CpResultThumbnailItem tumbnail = fsm_.ResultUISetupper.DropItemCells [y].ThumbnailItem [x];
-					CpFieldSceneFsm.DropItemInfo temp = drop_reword_ [i];
+					CpFieldSceneFsm.DropItemInfo drop_info = drop_reword_ [i];
 					// Open timing 2 shows the clear-reward chest art, whatever the original item
 					// type was.
-					if ( temp.open_timing == 2 ) {//クエストClear報酬
-						tumbnail.SetItemImage(EnumDefine.ASSET_CATEGORY.TREASURE_DEF, temp.ItemIdOld);
-						tumbnail.SetTreasureBoxImage ( EnumDefine.ASSET_CATEGORY.TREASURE_DEF, temp.ItemIdOld );
+					if ( drop_info.open_timing == 2 ) {//クエストClear報酬
+						tumbnail.SetItemImage(EnumDefine.ASSET_CATEGORY.TREASURE_DEF, drop_info.ItemIdOld);
+						tumbnail.SetTreasureBoxImage ( EnumDefine.ASSET_CATEGORY.TREASURE_DEF, drop_info.ItemIdOld );
 					} else {
-						tumbnail.SetItemImage ( ( EnumDefine.ASSET_CATEGORY )temp.ItemTypeOld, temp.ItemIdOld );
-						tumbnail.SetTreasureBoxImage ( ( EnumDefine.ASSET_CATEGORY )temp.ItemTypeOld, temp.ItemIdOld );
+						tumbnail.SetItemImage ( ( EnumDefine.ASSET_CATEGORY )drop_info.ItemTypeOld, drop_info.ItemIdOld );
+						tumbnail.SetTreasureBoxImage ( ( EnumDefine.ASSET_CATEGORY )drop_info.ItemTypeOld, drop_info.ItemIdOld );
 					}
-					tumbnail.SetItemCount ( ( EnumDefine.ASSET_CATEGORY )temp.ItemType, temp.num_ );
-					tumbnail.SetNewItemIcon ( temp.is_new_ );
-					if ( temp.ItemType == (int)EnumDefine.ASSET_CATEGORY.EQUIP ) {
-						tumbnail.SetElement ( temp.EquipmentStatusInfo.Element );
+					tumbnail.SetItemCount ( ( EnumDefine.ASSET_CATEGORY )drop_info.ItemType, drop_info.num_ );
+					tumbnail.SetNewItemIcon ( drop_info.is_new_ );
+					if ( drop_info.ItemType == (int)EnumDefine.ASSET_CATEGORY.EQUIP ) {
+						tumbnail.SetElement ( drop_info.EquipmentStatusInfo.Element );
 					}
 				}
 			}
@@ -946,20 +946,20 @@ namespace SELLEVIK.Chopin {
 						x = i % 5;
 						y = i / 5;
 
-						CpFieldSceneFsm.DropItemInfo temp = drop_reword_ [i];
-						if ( temp.ItemTypeOld == (int)EnumDefine.ASSET_CATEGORY.TREASURE_DEF ) {//報酬
+						CpFieldSceneFsm.DropItemInfo drop_info = drop_reword_ [i];
+						if ( drop_info.ItemTypeOld == (int)EnumDefine.ASSET_CATEGORY.TREASURE_DEF ) {//報酬
 							CpResultThumbnailItem thumbnail = fsm_.ResultUISetupper.DropItemCells [y].ThumbnailItem [x];
-							if ( temp.ItemType == (int)EnumDefine.ASSET_CATEGORY.EQUIP ) {
-								thumbnail.SetItemImage ( ( EnumDefine.ASSET_CATEGORY )temp.ItemType, temp.EquipmentStatusInfo.EquipmentData.ThumbPath );
-								thumbnail.SetElement ( temp.EquipmentStatusInfo.Element );
+							if ( drop_info.ItemType == (int)EnumDefine.ASSET_CATEGORY.EQUIP ) {
+								thumbnail.SetItemImage ( ( EnumDefine.ASSET_CATEGORY )drop_info.ItemType, drop_info.EquipmentStatusInfo.EquipmentData.ThumbPath );
+								thumbnail.SetElement ( drop_info.EquipmentStatusInfo.Element );
 							} else {
-								thumbnail.SetItemImage ( ( EnumDefine.ASSET_CATEGORY )temp.ItemType, temp.ItemId );
+								thumbnail.SetItemImage ( ( EnumDefine.ASSET_CATEGORY )drop_info.ItemType, drop_info.ItemId );
 							}
 							thumbnail.StartTreasureBoxAnimation ();
-							thumbnail.SetItemCount ( ( EnumDefine.ASSET_CATEGORY )temp.ItemType, temp.num_ );
+							thumbnail.SetItemCount ( ( EnumDefine.ASSET_CATEGORY )drop_info.ItemType, drop_info.num_ );
 
-							if ( temp.ItemType == (int)EnumDefine.ASSET_CATEGORY.EQUIP ) {
-								int rarity_id = temp.EquipmentStatusInfo.EquipmentData.RarityId;
+							if ( drop_info.ItemType == (int)EnumDefine.ASSET_CATEGORY.EQUIP ) {
+								int rarity_id = drop_info.EquipmentStatusInfo.EquipmentData.RarityId;
 								if ( rarity_id >= 3 ) {
 									fsm_.ResultUISetupper.ItemRarity [i].img_item_rarity_.sprite =
 												fsm_.GetSpriteManager ().GetSprite ( string.Format ( kSpriteName, rarity_id - 2 ) );
@@ -967,8 +967,8 @@ namespace SELLEVIK.Chopin {
 								}
 							}
 
-							if ( temp.ItemType == (int)EnumDefine.ASSET_CATEGORY.MATERIA ) {
-								MaterialTable.MaterialData materialData = MaterialTablePeer.GetByPk ( temp.ItemId );
+							if ( drop_info.ItemType == (int)EnumDefine.ASSET_CATEGORY.MATERIA ) {
+								MaterialTable.MaterialData materialData = MaterialTablePeer.GetByPk ( drop_info.ItemId );
 								if ( materialData.RarityId >= 3 ) {
 									fsm_.ResultUISetupper.ItemRarity [i].img_item_rarity_.sprite =
 												fsm_.GetSpriteManager ().GetSprite ( string.Format ( kSpriteName, materialData.RarityId - 2 ) );
@@ -976,8 +976,8 @@ namespace SELLEVIK.Chopin {
 								}
 							}
 
-							if ( drop_reword_.Count > i && temp != null ) {
-								thumbnail.SetNewItemIcon ( temp.is_new_ );
+							if ( drop_reword_.Count > i && drop_info != null ) {
+								thumbnail.SetNewItemIcon ( drop_info.is_new_ );
 							}
 
 							open_flag = true;
@@ -1199,11 +1199,11 @@ namespace SELLEVIK.Chopin {
 			/// </summary>
 			void SetUserData (List<RaidUserInfoList> list, CpPhotonServerRequest.ResultRaidListUserData[] user_list) {
 				foreach (CpPhotonServerRequest.ResultRaidListUserData user in user_list) {
-					RaidUserInfoList temp = new RaidUserInfoList ();
-					temp.userId = (ulong)user.userId;
-					temp.jobId = user.jobId;
-					temp.nickname = user.nickname;
-					list.Add(temp);
+					RaidUserInfoList raid_user = new RaidUserInfoList ();
+					raid_user.userId = (ulong)user.userId;
+					raid_user.jobId = user.jobId;
+					raid_user.nickname = user.nickname;
+					list.Add(raid_user);
 				}
 			}
 
