@@ -61,16 +61,16 @@ namespace SELLEVIK.Chopin.Unity5
 
 		protected override GameObject CreateCell ()
 		{
-			UnityEngine.GameObject temp = UnityEngine.GameObject.Instantiate (cell_prefab_) as UnityEngine.GameObject;
+			UnityEngine.GameObject cell = UnityEngine.GameObject.Instantiate (cell_prefab_) as UnityEngine.GameObject;
 
-			if (temp.GetComponent<CpQuestInfosTableViewCell> () == null)
+			if (cell.GetComponent<CpQuestInfosTableViewCell> () == null)
 			{
-				CpQuestInfosTableViewCell.AddComponentTo (temp);
+				CpQuestInfosTableViewCell.AddComponentTo (cell);
 			}
 
-            quest_info_cellitem_ = temp.GetComponent<CpQuestInfosCellItem>();
+            quest_info_cellitem_ = cell.GetComponent<CpQuestInfosCellItem>();
 
-			return temp;
+			return cell;
 		}
 		// 必須オーバーライド
 		// Indexを起点として「各ラインの高さ（各ラインだからIndexの説明要らない）」を受け取る

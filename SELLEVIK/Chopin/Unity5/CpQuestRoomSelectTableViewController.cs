@@ -55,14 +55,14 @@ namespace SELLEVIK.Chopin.Unity5
 
 		protected override GameObject CreateCell ()
 		{
-			UnityEngine.GameObject temp = UnityEngine.GameObject.Instantiate (cell_prefab_) as UnityEngine.GameObject;
+			UnityEngine.GameObject cell = UnityEngine.GameObject.Instantiate (cell_prefab_) as UnityEngine.GameObject;
 
-			if (temp.GetComponent<CpQuestRoomSelectTableViewCell> () == null)
+			if (cell.GetComponent<CpQuestRoomSelectTableViewCell> () == null)
 			{
-				CpQuestRoomSelectTableViewCell.AddComponentTo (temp);
+				CpQuestRoomSelectTableViewCell.AddComponentTo (cell);
 			}
 
-			return temp;
+			return cell;
 		}
 		// 必須オーバーライド
 		// Indexを起点として「各ラインの高さ（各ラインだからIndexの説明要らない）」を受け取る
