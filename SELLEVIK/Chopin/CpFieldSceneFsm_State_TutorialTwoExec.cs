@@ -243,20 +243,20 @@ namespace SELLEVIK.Chopin
                     target_pos = target_symbol.transform.position;
                 }
 
-                var script2 = (target_symbol != null) ? target_symbol.GetComponent<CpSymbolData>() : target_symbol2.GetComponent<CpSymbolData>();
-                if (script2 == null)
+                var symbol_data = (target_symbol != null) ? target_symbol.GetComponent<CpSymbolData>() : target_symbol2.GetComponent<CpSymbolData>();
+                if (symbol_data == null)
                 {
                     return;
                 }
 
                 // A drawn symbol gets the head-up arrow placed over it through the UI camera.
                 // Otherwise the flat arrow is turned toward target_pos.
-                if (script2.IsDrawing)
+                if (symbol_data.IsDrawing)
                 {
                     fsm_.GuidelineUI.SetEnableArrow(false);
                     fsm_.GuidelineUI.SetEnableHeadUpArrow(true);
 
-                    fsm_.GuidelineUI.SetUp(script2.gameObject, fsm_.UICamera);
+                    fsm_.GuidelineUI.SetUp(symbol_data.gameObject, fsm_.UICamera);
                 }
                 else
                 {
