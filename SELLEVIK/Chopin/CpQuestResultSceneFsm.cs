@@ -479,7 +479,7 @@ namespace SELLEVIK.Chopin {
 			/// <summary>
 			/// 統合報酬
 			/// </summary>
-			private List<CpFieldSceneFsm.DropItemInfo> drop_reword_ = new List<CpFieldSceneFsm.DropItemInfo>(100);
+			private List<CpFieldSceneFsm.DropItemInfo> drop_reword_ = new List<CpFieldSceneFsm.DropItemInfo>(CpFieldSceneFsm.kMaxShowDropItem);
 
 			/// <summary>
 			/// ゲーム開始
@@ -637,7 +637,7 @@ namespace SELLEVIK.Chopin {
 				int y = 0;
 				// The grid is 5 wide and capped at 100 items, so at most 20 rows. For example, 12
 				// items fill rows 0 to 2, and the last index gives y = 2.
-				for ( int i = 0, len = drop_reword_.Count <= 100 ? drop_reword_.Count : 100; i < len; i++ ) {
+				for ( int i = 0, len = drop_reword_.Count <= CpFieldSceneFsm.kMaxShowDropItem ? drop_reword_.Count : CpFieldSceneFsm.kMaxShowDropItem; i < len; i++ ) {
 					x = i % 5;
 					y = i / 5;
 					if ( ! fsm_.ResultUISetupper.DropItemCells [y].activeSelf ) {
@@ -742,7 +742,7 @@ namespace SELLEVIK.Chopin {
 				}
 
 				//ドロップ
-				for ( int i = 0, len = drop_reword_.Count <= 100 ? drop_reword_.Count : 100; i < len; i++ ) {
+				for ( int i = 0, len = drop_reword_.Count <= CpFieldSceneFsm.kMaxShowDropItem ? drop_reword_.Count : CpFieldSceneFsm.kMaxShowDropItem; i < len; i++ ) {
 					cell_x = i % 5;
 					cell_y = i / 5;
 
@@ -800,7 +800,7 @@ namespace SELLEVIK.Chopin {
 			{
 				int x = 0;
 				int y = 0;
-				for ( int i = 0, len = drop_reword_.Count <= 100 ? drop_reword_.Count : 100; i < len; i++ ) {
+				for ( int i = 0, len = drop_reword_.Count <= CpFieldSceneFsm.kMaxShowDropItem ? drop_reword_.Count : CpFieldSceneFsm.kMaxShowDropItem; i < len; i++ ) {
 					x = i % 5;
 					y = i / 5;
 					CpResultThumbnailItem tumbnail = fsm_.ResultUISetupper.DropItemCells [y].ThumbnailItem [x];
@@ -942,7 +942,7 @@ namespace SELLEVIK.Chopin {
 					// Marks every reward as revealed so a later press takes the closing branch.
 					reward_item_progress_ = fsm_.Reward.Count;
 
-					for ( int i = drop_item_progress_, len = drop_reword_.Count <= 100 ? drop_reword_.Count : 100; i < len; i++ ) {
+					for ( int i = drop_item_progress_, len = drop_reword_.Count <= CpFieldSceneFsm.kMaxShowDropItem ? drop_reword_.Count : CpFieldSceneFsm.kMaxShowDropItem; i < len; i++ ) {
 						x = i % 5;
 						y = i / 5;
 
