@@ -55,8 +55,8 @@ namespace SELLEVIK.Chopin
 			qe3004_list_txt_var.text = data.WorldDungeonName;
 			id_ = data.WorldDungeonId;
 			//貝タイプのクエストのみADVアイコンをつける
-			qe3004_list_icon_adv_var.gameObject.SetActive( data.Type == 3 );
-			qe3004_list_icon_att_var.gameObject.SetActive( data.Type != 3 );
+			qe3004_list_icon_adv_var.gameObject.SetActive( data.Type == (int)EnumDefine.QUEST_DUNGEON_TYPE.ADV );
+			qe3004_list_icon_att_var.gameObject.SetActive( data.Type != (int)EnumDefine.QUEST_DUNGEON_TYPE.ADV );
 
 			
 			// The clear and new badges are exclusive; exactly one is shown.

@@ -411,9 +411,9 @@ namespace SELLEVIK.Chopin
 			{
 				var fsm = Owner as CpFieldSceneFsm;
 
-				// Type 8 quests show a notice first; the state advances only once the player
+				// Challenge quests show a notice first; the state advances only once the player
 				// presses OK.
-				if ( fsm.GetGameMain().BattleSceneInfo.WorldDungeonData.Type == 8 ) {
+				if ( fsm.GetGameMain().BattleSceneInfo.WorldDungeonData.Type == (int)EnumDefine.QUEST_DUNGEON_TYPE.CHALLENGE ) {
 					fsm.ShowCommonPopS1Btn( TextTablePeer.GetText( TextTablePeer.KEY.COMMON_23020 ), Next , "ＯＫ" );
 				} else {
 					Next();

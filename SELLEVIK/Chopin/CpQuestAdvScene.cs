@@ -180,7 +180,7 @@ namespace SELLEVIK.Chopin {
 			public override void Enter() {
 				var fsm = Owner as CpQuestAdvScene;
 
-				if(fsm.DungeonData.Type == 3) {
+				if(fsm.DungeonData.Type == (int)EnumDefine.QUEST_DUNGEON_TYPE.ADV) {
 					this.Fsm.SendEvent((int)StateEvent.QuestResult);
 					return;
 				}

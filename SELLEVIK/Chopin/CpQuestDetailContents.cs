@@ -317,7 +317,7 @@ namespace SELLEVIK.Chopin {
             Transform parent_transform = ui_.lose_condition_title_text.transform.parent;
             parent_transform.gameObject.SetActive(false);
             // Dungeon types 3 and 4 have no lose conditions.
-            if (dungeon_data == null || dungeon_data.Type == 3 || dungeon_data.Type == 4) {
+            if (dungeon_data == null || dungeon_data.Type == (int)EnumDefine.QUEST_DUNGEON_TYPE.ADV || dungeon_data.Type == 4) {
                 return;
             }
 

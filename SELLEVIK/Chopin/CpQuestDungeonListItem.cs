@@ -62,8 +62,8 @@ namespace SELLEVIK.Chopin
 			this.id_ = data.WorldDungeonId;
 			// Type 3 shows the ADV icon in place of the element icon. The two icons are never
 			// shown together.
-			this.qs3002_list_icon_adv_var.gameObject.SetActive(data.Type == 3);
-			this.qs3002_list_icon_attribute_var.gameObject.SetActive(!(data.Type == 3));
+			this.qs3002_list_icon_adv_var.gameObject.SetActive(data.Type == (int)EnumDefine.QUEST_DUNGEON_TYPE.ADV);
+			this.qs3002_list_icon_attribute_var.gameObject.SetActive(!(data.Type == (int)EnumDefine.QUEST_DUNGEON_TYPE.ADV));
 			//クリア度アイコンの表示
 			if(clear){
 				this.qs3002_list_icon_clear_var.SetActive(true);

@@ -175,7 +175,7 @@ namespace SELLEVIK.Chopin
 		{
 			return dungeon_data_list_.Any(delegate (WorldDungeonTable.WorldDungeonData world_dungeon_data)
 			{
-				return world_dungeon_data.Type == 4;
+				return world_dungeon_data.Type == (int)EnumDefine.QUEST_DUNGEON_TYPE.LOBBY;
 			});
 		}
 		/// <summary>

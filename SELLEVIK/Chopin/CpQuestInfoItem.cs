@@ -172,7 +172,7 @@ namespace SELLEVIK.Chopin
                    
             }
             // Type 3 quests hide the time limit row in both layout branches.
-            is_adv_ = data.Type == 3;
+            is_adv_ = data.Type == (int)EnumDefine.QUEST_DUNGEON_TYPE.ADV;
             if (!clear)
             {
                 q3003_Text_FirsClearReward.text = first_reward_;

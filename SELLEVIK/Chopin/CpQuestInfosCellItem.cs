@@ -483,7 +483,7 @@ namespace SELLEVIK.Chopin
                 // Types 3 and 4 have no defeat conditions, and the whole section is hidden for
                 // them. For other types only the first two rows are used: row 0 is the time limit
                 // and row 1 is the loss limit.
-                if ( dungeon_data.Type != 3 && dungeon_data.Type != 4 )
+                if ( dungeon_data.Type != (int)EnumDefine.QUEST_DUNGEON_TYPE.ADV && dungeon_data.Type != 4 )
                 {
                     if ( i == 0 )
                     {

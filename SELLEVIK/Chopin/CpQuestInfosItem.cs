@@ -207,7 +207,7 @@ namespace SELLEVIK.Chopin
 
             // Type 3 uses the alternate title icon and the two-button layout. Type 4 hides both
             // title icons. Every other type shows the element icon and three buttons.
-            if ( dungeon_data.Type != 3 )
+            if ( dungeon_data.Type != (int)EnumDefine.QUEST_DUNGEON_TYPE.ADV )
             {
                 if ( dungeon_data.Type == 4 )
                 {

@@ -1449,8 +1449,8 @@ namespace SELLEVIK.Chopin {
 				fsm_.AddForeGroundCanvas(fsm_.FollowListUI);
 
 				fsm_.IsRetry = false;
-				// A dungeon of type 3 is treated as the Adv flag, which hides the pickup button.
-				fsm_.IsAdv = gm.BattleSceneInfo.WorldDungeonData.Type == 3;
+				// An ADV dungeon sets the Adv flag, which hides the pickup button.
+				fsm_.IsAdv = gm.BattleSceneInfo.WorldDungeonData.Type == (int)EnumDefine.QUEST_DUNGEON_TYPE.ADV;
 				fsm_.IsLevelUp = false;
 				fsm_.SetCameraToCanvas ();
 				fsm_.ResultUISetupper.SetUp ( gm.BattleSceneInfo.WorldDungeonData.WorldDungeonName, CpItemIcon.GetElementIconSpriteName((EnumDefine.Element)gm.BattleSceneInfo.WorldDungeonData.ElementId), clear_reward_);
