@@ -24,8 +24,8 @@ namespace SELLEVIK.Chopin
 				CpSymbolModelContainer se_container = enemy_manager.SymbolModelContainer;
 				// Codes 5 and 17 both take this branch, so the later branch for code 5 is never
 				// reached; 5 and 17 are handled as symbol session updates.
-				if (event_data.event_code_ == 5 ||
-					event_data.event_code_ == 17) {
+				if (event_data.event_code_ == CpPhotonServerRequest.EventCode.UpdateSymbol ||
+					event_data.event_code_ == CpPhotonServerRequest.EventCode.InitEnemySymbol) {
 					
 					// If the content is not a CpUpdateSymbolResponse, session_data is null and the
 					// SpawnId read below throws.
@@ -62,7 +62,7 @@ namespace SELLEVIK.Chopin
 							// Code 17 makes the symbol's UI, shadow and model visible again before
 							// the state-specific handling runs. After that, Reset can still hide
 							// it.
-							if (event_data.event_code_ == 17) {
+							if (event_data.event_code_ == CpPhotonServerRequest.EventCode.InitEnemySymbol) {
                                 fsm_.FieldManager.SetActiveSymbolUI(i ,true);
 								se_ai.HideEffect(true);
                                 se_ai.ShadowObject.gameObject.SetActive(true);
@@ -151,7 +151,7 @@ namespace SELLEVIK.Chopin
 								if (chase_target_obj == null) break;
 								// For code 17 the actor number is passed as -1. Otherwise the
 								// resolved target actor number is passed.
-								if(event_data.event_code_ == 17){
+								if(event_data.event_code_ == CpPhotonServerRequest.EventCode.InitEnemySymbol){
 									se_ai.Chase(m.model_.transform, chase_target_obj, true, se_ai.Movetype, false, -1,
                                                          session_data.ChaseElapsedTime, is_forced,se_ai.ChainType == (int)CpFieldSymbolAI.ChainTypeEnum.Chase,
                                                         se_ai.SpawnPosition,se_ai.ChainRenge);
@@ -169,7 +169,7 @@ namespace SELLEVIK.Chopin
 							}
 						}
 					}
-				} else if (event_data != null && event_data.event_code_ == 5) {
+				} else if (event_data != null && event_data.event_code_ == CpPhotonServerRequest.EventCode.UpdateSymbol) {
 					// This branch is unreachable for code 5, since the first condition already
 					// catches it.
 					this.battle_session_ = event_data.content_ as List<CpFieldPunEvents.BattleSession>;
@@ -190,7 +190,7 @@ namespace SELLEVIK.Chopin
 							}
 						}
 					}
-				} else if (event_data != null && event_data.event_code_ == 11) {
+				} else if (event_data != null && event_data.event_code_ == CpPhotonServerRequest.EventCode.InitPlayerPosition) {
 					List<CpPhotonServerRequest.CpMovePlayerResponse> character_session = event_data.content_ as List<CpPhotonServerRequest.CpMovePlayerResponse>;
 					if (character_session != null && PhotonNetwork.networkingPeer.photonViewList != null) {
 						foreach(KeyValuePair<int, PhotonView> pair in PhotonNetwork.networkingPeer.photonViewList){
@@ -211,7 +211,7 @@ namespace SELLEVIK.Chopin
 							}
 						}
 					}
-				} else if (event_data != null && event_data.event_code_ == 4) {
+				} else if (event_data != null && event_data.event_code_ == CpPhotonServerRequest.EventCode.MovePlayer) {
 					CpPhotonServerRequest.CpMovePlayerResponse character_session = event_data.content_ as CpPhotonServerRequest.CpMovePlayerResponse;
 					if (character_session != null && PhotonNetwork.networkingPeer.photonViewList != null) {
 						foreach(KeyValuePair<int, PhotonView> pair in PhotonNetwork.networkingPeer.photonViewList){
@@ -237,7 +237,7 @@ namespace SELLEVIK.Chopin
 							}
 						}
 					}
-				} else if (event_data != null && event_data.event_code_ == 9) {
+				} else if (event_data != null && event_data.event_code_ == CpPhotonServerRequest.EventCode.AddPlayerData) {
 					Dictionary<int, byte[]> data_list = event_data.content_ as Dictionary<int, byte[]>;
 					if (data_list != null && PhotonNetwork.networkingPeer.photonViewList != null) {
 						foreach(KeyValuePair<int, PhotonView> pair in PhotonNetwork.networkingPeer.photonViewList){
@@ -261,7 +261,7 @@ namespace SELLEVIK.Chopin
 							}
 						}
 					}
-				} else if (event_data != null && event_data.event_code_ == 1) {
+				} else if (event_data != null && event_data.event_code_ == CpPhotonServerRequest.EventCode.JoinBattleSession) {
 					CpPhotonServerRequest.CpJoinBattleSessionResponse join_session = event_data.content_ as CpPhotonServerRequest.CpJoinBattleSessionResponse;
 					// A successful join stores the response, enters battle and fades out. A failed
 					// join clears all battle state, sets BattleEnemyID to -1, and fades back in.
@@ -276,7 +276,7 @@ namespace SELLEVIK.Chopin
 						this.join_battle_session_response_ = null;
                         this.fsm_.GetTransitionEffect().StartEffect(CpTransitionType.FadeIn, this);
 					}
-				} else if (event_data != null && event_data.event_code_ == 8) {
+				} else if (event_data != null && event_data.event_code_ == CpPhotonServerRequest.EventCode.FinishBattleSession) {
                     // Code 8 carries a user id as a boxed long. An unboxing cast to any other type
                     // throws.
                     long id = (long)event_data.content_;
@@ -367,7 +367,7 @@ namespace SELLEVIK.Chopin
                             m.ai_.Gobj.SetActive(false);
 						}
 					}
-				} else if (event_data != null && event_data.event_code_ == 2) {
+				} else if (event_data != null && event_data.event_code_ == CpPhotonServerRequest.EventCode.LeaveBattleSession) {
 					// Code 2 also carries a user id. When it is the local user, everything is
 					// shown as if in battle. For other users, symbols are visible only outside
 					// battle.
@@ -451,14 +451,14 @@ namespace SELLEVIK.Chopin
 					c_data.enable_flg_ = true;
 					
 					this.character_enable_list_.Add(c_data);
-				} else if(event_data != null && event_data.event_code_  == 15) {
+				} else if(event_data != null && event_data.event_code_  == CpPhotonServerRequest.EventCode.GenericEvent) {
 					CpCharacterController c = null;
 					CpPhotonServerRequest.GenericEventResponse e = event_data.content_ as CpPhotonServerRequest.GenericEventResponse;
 					if(e != null){
 						switch(e.EventId){
 						// EventId 1 plays a rank-up effect on other players only while on the
 						// field. An EventNumber of 0 selects the first StartLevelUp variant.
-						case 1:
+						case CpPhotonServerRequest.GenericEventCode.JobLvUp:
 							if (this.fsm_.is_battle_) break;
 							c = this.fsm_.FindUserCharacterControllerForActerNr(e.PlayerId);
 							if (c == null) break;
@@ -472,7 +472,7 @@ namespace SELLEVIK.Chopin
 								}
 							}
 							break;
-						case 2:
+						case CpPhotonServerRequest.GenericEventCode.Emotion:
 							// EventId 2 is an emotion: it is forwarded to battle, shown as a
 							// balloon, and its table animation is played on the character.
 							int emotion_id = (int)e.EventNumber;
@@ -483,7 +483,7 @@ namespace SELLEVIK.Chopin
 							ChatEmoTable.ChatEmoData data = ChatEmoTablePeer.GetByPk(emotion_id);
 							c.AI.StartMotion(data.AnimationStateName);
 							break;
-						case 3:
+						case CpPhotonServerRequest.GenericEventCode.RePosition:
 							// EventId 3 carries a packed Vector3 whose y holds the field z, so it
 							// is remapped to (x, 0, y).
 							MemoryStream stream = new MemoryStream(e.EventData);
@@ -496,7 +496,7 @@ namespace SELLEVIK.Chopin
 							break;
 						}
 					}
-				} else if(event_data != null && event_data.event_code_ == 19){
+				} else if(event_data != null && event_data.event_code_ == CpPhotonServerRequest.EventCode.QuestResult){
 					CpPhotonServerRequest.CpQuestResultResponse response = event_data.content_ as CpPhotonServerRequest.CpQuestResultResponse;
 					if(response != null){
 						this.fsm_.ResultResponse = response;
@@ -521,7 +521,7 @@ namespace SELLEVIK.Chopin
 							this.fsm_.StartCoroutine(this.FinishWaitScene(OnQuestClear));
 						} 
 					}
-				} else if (event_data != null && event_data.event_code_ == 23) {
+				} else if (event_data != null && event_data.event_code_ == CpPhotonServerRequest.EventCode.UpdateTP) {
 					CpPhotonServerRequest.CpUpdateTPResponse response = event_data.content_ as CpPhotonServerRequest.CpUpdateTPResponse;
 					if (response != null) {
 						if (this.tp_info_ != null) {
@@ -531,7 +531,7 @@ namespace SELLEVIK.Chopin
 
 						this.fsm_.GetHeader().HeaderField.SetTp(response.Current, response.Max);
 					}
-				} else if (event_data != null && event_data.event_code_ == 25) {
+				} else if (event_data != null && event_data.event_code_ == CpPhotonServerRequest.EventCode.SyncQuestProgress) {
 					CpPhotonServerRequest.QuestProgress.SendData response = event_data.content_ as CpPhotonServerRequest.QuestProgress.SendData;
 					if (response != null) {
 						for (int i = 0; i < response.Progress.Length; i++) {
@@ -544,12 +544,12 @@ namespace SELLEVIK.Chopin
 							}
 						}
 					}
-				} else if (event_data != null && event_data.event_code_ == 34) {
+				} else if (event_data != null && event_data.event_code_ == CpPhotonServerRequest.EventCode.QuestGimmick) {
                     CpPhotonServerRequest.SpawnGimmick res = event_data.content_ as CpPhotonServerRequest.SpawnGimmick;
 					// GetLocator must return a locator for the spawn point, or tm.position throws.
 					Transform tm = fsm_.FieldManager.FieldEnemyManager.GetLocator(res.spawn_point);
 					fsm_.FieldGimmickManager.CreateGimmick(res.spawn_type, res.user_special_spawn_id, res.rarity, res.open_timing,res.spawn_point,tm.position,tm.rotation);
-				} else if (event_data != null && event_data.event_code_ == 36) {
+				} else if (event_data != null && event_data.event_code_ == CpPhotonServerRequest.EventCode.HitGimmickResponse) {
                     fsm_.PlaySE(CpSoundEnum.kSe_TreasureOpenId);
 					CpPhotonServerRequest.SpawnReward res = event_data.content_ as CpPhotonServerRequest.SpawnReward;
 					// The popup gets the reward even when it is null. Items are added only for a
@@ -559,10 +559,10 @@ namespace SELLEVIK.Chopin
 					{
 						fsm_.GetPhotonNetworkManager().ItemManager.AddItem(res);
 					}
-				} else if (event_data != null && event_data.event_code_ == 40) {
+				} else if (event_data != null && event_data.event_code_ == CpPhotonServerRequest.EventCode.StatusSyncResponse) {
 					fsm_.FieldInfoItem.ShowStatusSyncButton(fsm_.field_punEvents.IsStatusSync);
 					
-				} else if (event_data != null && event_data.event_code_ == 42) {
+				} else if (event_data != null && event_data.event_code_ == CpPhotonServerRequest.EventCode.TalkEvent) {
 					CpPhotonServerRequest.TalkEventResponse data = event_data.content_ as CpPhotonServerRequest.TalkEventResponse;
 					foreach(CpPhotonServerRequest.TalkEventResponse.TalkData text_data in data.TalkList)
 					{
@@ -576,20 +576,20 @@ namespace SELLEVIK.Chopin
 							}
 						}
 					}
-				} else if (event_data != null && event_data.event_code_ == 43) {
+				} else if (event_data != null && event_data.event_code_ == CpPhotonServerRequest.EventCode.StartBattle) {
 					// クエストスタートした時に返答
 					CpPhotonServerRequest.CpStartBattleResponse event_response = event_data.content_ as CpPhotonServerRequest.CpStartBattleResponse;
 					// The stamina is applied right away when the quest starts.
 					main_fsm_.UserInfo.StaminaInfo.SetStamina(event_response.Stamina);
 					// ここでスタミナを反映させておく
-				} else if(event_data != null && event_data.event_code_ == 44){
+				} else if(event_data != null && event_data.event_code_ == CpPhotonServerRequest.EventCode.RaidBossHpSync){
 					// レイドボスのHPを反映
 					CpPhotonServerRequest.RaidBossHpSync event_response = event_data.content_ as CpPhotonServerRequest.RaidBossHpSync;
 					fsm_.FieldManager.BossGage.SetNowHp(event_response.LeftHp);
                     
 					// The gauge and the shared raid info both take LeftHp, so they stay in step.
 					main_fsm_.BattleSceneInfo.RaidInfo.EnemyCurrentHp.Value = event_response.LeftHp;
-				} else if (event_data != null && event_data.event_code_ == 197) {
+				} else if (event_data != null && event_data.event_code_ == CpPhotonServerRequest.EventCode.VenusError) {
 					this.OnVenusError(event_data);
 				}
 			}
