@@ -170,7 +170,7 @@ namespace SELLEVIK.Chopin
 							// The restored position is packed and sent to this player's owner so
 							// other clients see the same spot.
 							CpPhotonServerRequest.OpGenericEventRequest(fsm_.GetPhotonNetworkManager ().photonview_.owner.ID,
-							                                            3, 0, string.Empty, buff.ToArray());
+							                                            CpPhotonServerRequest.GenericEventCode.RePosition, 0, string.Empty, buff.ToArray());
 						}
 					}
 				}

@@ -684,7 +684,7 @@ namespace SELLEVIK.Chopin
 				else if (this.fsm_.GetPhotonNetworkManager().photonview_ == null) skip=true;
 				else if (this.fsm_.GetPhotonNetworkManager().photonview_.owner == null) skip=true;
 				if(!skip){
-					CpPhotonServerRequest.OpGenericEventRequest(fsm_.GetPhotonNetworkManager().photonview_.owner.ID, 2, id, string.Empty, null);
+					CpPhotonServerRequest.OpGenericEventRequest(fsm_.GetPhotonNetworkManager().photonview_.owner.ID, CpPhotonServerRequest.GenericEventCode.Emotion, id, string.Empty, null);
 					fsm_.GetFooter().StartEmotionCountDown();
 				}
 				
