@@ -1,6 +1,5 @@
 using SELLEVIK.Chopin.Graphic;
 using UI = UnityEngine.UI;
-using UContainer = UnityEngine.EventSystems.UIBehaviour;
 using System.Collections.Generic;
 
 namespace SELLEVIK.Chopin

@@ -1,6 +1,5 @@
 using SELLEVIK.Chopin;
 using SELLEVIK.Chopin.Core;
-using Rect = UnityEngine.RectTransform;
 using SELLEVIK.Chopin.Graphic;
 using UI = UnityEngine.UI;
 using System.Collections;

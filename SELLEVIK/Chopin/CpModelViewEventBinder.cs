@@ -1,15 +1,13 @@
 using System;
 using SELLEVIK.Chopin;
 
-using UContainer = UnityEngine.MonoBehaviour;
-
 namespace SELLEVIK.Chopin
 {
 	/// <summary>
 	/// Receives EventSystems pointer and drag callbacks on the model view object and passes them on
 	/// as events, so state classes can subscribe and unsubscribe as they enter and exit.
 	/// </summary>
-	public class CpModelViewEventBinder : UContainer , UnityEngine.EventSystems.IPointerDownHandler 
+	public class CpModelViewEventBinder : UnityEngine.MonoBehaviour , UnityEngine.EventSystems.IPointerDownHandler 
 			, UnityEngine.EventSystems.IPointerUpHandler 
 			, UnityEngine.EventSystems.IBeginDragHandler
 			, UnityEngine.EventSystems.IEndDragHandler
