@@ -25,11 +25,11 @@ public partial class CpCharacterModelBuilderAdapter_LoadHairPalette : CpCharacte
 	/// </summary>
 	public override void Execute(object user_data, ICpCharacterModelBuilderAdapterListener listener)
 	{
-		UnityEngine.Color scolor = UnityEngine.Color.white;
-		UnityEngine.Color glocss = UnityEngine.Color.white;
+		UnityEngine.Color main_color = UnityEngine.Color.white;
+		UnityEngine.Color sub_color = UnityEngine.Color.white;
 
-		if(GetPaletteInfo(Builder.BuildingInformation.AvatarInfo, ref scolor, ref glocss)) {
-			this.Builder.SetHairColor(scolor, glocss);
+		if(GetPaletteInfo(Builder.BuildingInformation.AvatarInfo, ref main_color, ref sub_color)) {
+			this.Builder.SetHairColor(main_color, sub_color);
 
 			if(null != listener) {
 				listener.OnComplete_CharacterModelBuilderAdapter(user_data);

@@ -26,11 +26,11 @@ public partial class CpCharacterModelBuilderAdapter_LoadSurfacePalette : CpChara
 	{
 		// Reads the avatar's skin palette and applies it; both colours default to white until
 		// GetPaletteInfo fills them.
-		UnityEngine.Color scolor = UnityEngine.Color.white;
-		UnityEngine.Color glocss = UnityEngine.Color.white;
+		UnityEngine.Color main_color = UnityEngine.Color.white;
+		UnityEngine.Color sub_color = UnityEngine.Color.white;
 
-		if(GetPaletteInfo(Builder.BuildingInformation.AvatarInfo, ref scolor, ref glocss)) {
-			Builder.SetSurfaceColor(scolor, glocss);
+		if(GetPaletteInfo(Builder.BuildingInformation.AvatarInfo, ref main_color, ref sub_color)) {
+			Builder.SetSurfaceColor(main_color, sub_color);
 
 			if(null != listener) {
 				listener.OnComplete_CharacterModelBuilderAdapter(user_data);
