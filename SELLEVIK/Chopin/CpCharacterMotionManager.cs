@@ -91,8 +91,8 @@ namespace SELLEVIK.Chopin
                 // Each entry is an animator layer name and the weight to give it.
                 foreach(KeyValuePair<string, object> pair in lua_table) {
                     string key = System.Convert.ToString(pair.Key);
-                    float order = (float)System.Convert.ToDouble(pair.Value);    // Lua関数から引数で値が返される前提
-                    builder.ChangeAnimatorLayerWeight(key, order);
+                    float weight = (float)System.Convert.ToDouble(pair.Value);    // Lua関数から引数で値が返される前提
+                    builder.ChangeAnimatorLayerWeight(key, weight);
                 }
             }
         }
@@ -235,20 +235,20 @@ namespace SELLEVIK.Chopin
 
                     // ローディングするデータを記録
                     if(weapon_cell_table.ContainsKey("A")) {
-                        string cutoff_kind = System.Convert.ToString(weapon_cell_table["A"]);
-                        motion_load_queue_.Enqueue(new MotionRequestInfo(pair.Key, cutoff_kind,
+                        string motion_path = System.Convert.ToString(weapon_cell_table["A"]);
+                        motion_load_queue_.Enqueue(new MotionRequestInfo(pair.Key, motion_path,
                                                                          this.Callback_LoadMotionStateA));
                     }
 
                     if(weapon_cell_table.ContainsKey("B")) {
-                        string cutoff_kind = System.Convert.ToString(weapon_cell_table["B"]);
-                        motion_load_queue_.Enqueue(new MotionRequestInfo(pair.Key, cutoff_kind,
+                        string motion_path = System.Convert.ToString(weapon_cell_table["B"]);
+                        motion_load_queue_.Enqueue(new MotionRequestInfo(pair.Key, motion_path,
                                                                          this.Callback_LoadMotionStateB));
                     }
 
                     if(weapon_cell_table.ContainsKey("C")) {
-                        string cutoff_kind = System.Convert.ToString(weapon_cell_table["C"]);
-                        motion_load_queue_.Enqueue(new MotionRequestInfo(pair.Key, cutoff_kind,
+                        string motion_path = System.Convert.ToString(weapon_cell_table["C"]);
+                        motion_load_queue_.Enqueue(new MotionRequestInfo(pair.Key, motion_path,
                                                                          this.Callback_LoadMotionStateC));
                     }
                 }
