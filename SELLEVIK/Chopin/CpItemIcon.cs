@@ -690,7 +690,7 @@ namespace SELLEVIK.Chopin
         public static string GetItemName(EnumDefine.ASSET_CATEGORY asset_category, int asset_id = 0)
         {
             // アイコンパスをセット.
-            string image_path = item_none_name_;
+            string item_name = item_none_name_;
 
             // アイテム以外で指定がなかったら出力しない.
             if (asset_category != EnumDefine.ASSET_CATEGORY.GEM
@@ -700,36 +700,36 @@ namespace SELLEVIK.Chopin
                 && asset_id == 0)
             {
                 Debug.LogWarningFormat("資産カテゴリID「{0}」は資産IDを指定してください.", asset_category);
-                return image_path;
+                return item_name;
             }
 
             switch (asset_category)
             {
-                case EnumDefine.ASSET_CATEGORY.GEM: image_path = TextTablePeer.GetText(TextTablePeer.KEY.ASSET_NAME_40001); break;
-                case EnumDefine.ASSET_CATEGORY.GIL: image_path = TextTablePeer.GetText(TextTablePeer.KEY.ASSET_NAME_40000); break;
-                case EnumDefine.ASSET_CATEGORY.EQUIP: image_path = EquipmentTablePeer.GetByPk(asset_id).Name; break;
-                case EnumDefine.ASSET_CATEGORY.MATERIA: image_path = MaterialTablePeer.GetByPk(asset_id).Name; break;
+                case EnumDefine.ASSET_CATEGORY.GEM: item_name = TextTablePeer.GetText(TextTablePeer.KEY.ASSET_NAME_40001); break;
+                case EnumDefine.ASSET_CATEGORY.GIL: item_name = TextTablePeer.GetText(TextTablePeer.KEY.ASSET_NAME_40000); break;
+                case EnumDefine.ASSET_CATEGORY.EQUIP: item_name = EquipmentTablePeer.GetByPk(asset_id).Name; break;
+                case EnumDefine.ASSET_CATEGORY.MATERIA: item_name = MaterialTablePeer.GetByPk(asset_id).Name; break;
                 case EnumDefine.ASSET_CATEGORY.TREASURE_LOTTERY: /* 抽選宝箱 */break;
                 case EnumDefine.ASSET_CATEGORY.TREASURE_DEF: /* 宝箱 */ break;
-                case EnumDefine.ASSET_CATEGORY.JOB: image_path = JobTablePeer.GetByPrimaryKey(asset_id).JobName; break; 
-                case EnumDefine.ASSET_CATEGORY.USER_EXP: image_path = TextTablePeer.GetText(TextTablePeer.KEY.ASSET_NAME_40028); break;
-                case EnumDefine.ASSET_CATEGORY.JOB_EXP: image_path = TextTablePeer.GetText(TextTablePeer.KEY.ASSET_NAME_40029); break;
-                case EnumDefine.ASSET_CATEGORY.MATERIA_EXCHANGE: image_path = ItemExchangeMaterialTablePeer.GetByPk(asset_id).Name; break; ;
+                case EnumDefine.ASSET_CATEGORY.JOB: item_name = JobTablePeer.GetByPrimaryKey(asset_id).JobName; break; 
+                case EnumDefine.ASSET_CATEGORY.USER_EXP: item_name = TextTablePeer.GetText(TextTablePeer.KEY.ASSET_NAME_40028); break;
+                case EnumDefine.ASSET_CATEGORY.JOB_EXP: item_name = TextTablePeer.GetText(TextTablePeer.KEY.ASSET_NAME_40029); break;
+                case EnumDefine.ASSET_CATEGORY.MATERIA_EXCHANGE: item_name = ItemExchangeMaterialTablePeer.GetByPk(asset_id).Name; break; ;
                 case EnumDefine.ASSET_CATEGORY.GACHA_TICKET:
-                    image_path = GachaTicketTablePeer.GetByPk(asset_id).Name;
+                    item_name = GachaTicketTablePeer.GetByPk(asset_id).Name;
                     break;
                 case EnumDefine.ASSET_CATEGORY.RECOVERY_MEDICINE:
-                    image_path = RecoveryMedicineTablePeer.GetDataByPrimarykey(asset_id).Name;
+                    item_name = RecoveryMedicineTablePeer.GetDataByPrimarykey(asset_id).Name;
                     break;
-                case EnumDefine.ASSET_CATEGORY.MERIT_POINT: image_path = TextTablePeer.GetText(TextTablePeer.KEY.ASSET_NAME_40030); break;
-                case EnumDefine.ASSET_CATEGORY.COMMAND_ABILITY: image_path = AbilityTablePeer.GetAbilityData(asset_id, EnumDefine.ASSET_CATEGORY.COMMAND_ABILITY).Name; break;
-                case EnumDefine.ASSET_CATEGORY.PASSIVE_ABILITY: image_path = AbilityTablePeer.GetAbilityData(asset_id, EnumDefine.ASSET_CATEGORY.PASSIVE_ABILITY).Name; break;
-                case EnumDefine.ASSET_CATEGORY.EVENT_RANKING_POINT: image_path = EventPointTablePeer.GetByPk(asset_id).Name; break;
+                case EnumDefine.ASSET_CATEGORY.MERIT_POINT: item_name = TextTablePeer.GetText(TextTablePeer.KEY.ASSET_NAME_40030); break;
+                case EnumDefine.ASSET_CATEGORY.COMMAND_ABILITY: item_name = AbilityTablePeer.GetAbilityData(asset_id, EnumDefine.ASSET_CATEGORY.COMMAND_ABILITY).Name; break;
+                case EnumDefine.ASSET_CATEGORY.PASSIVE_ABILITY: item_name = AbilityTablePeer.GetAbilityData(asset_id, EnumDefine.ASSET_CATEGORY.PASSIVE_ABILITY).Name; break;
+                case EnumDefine.ASSET_CATEGORY.EVENT_RANKING_POINT: item_name = EventPointTablePeer.GetByPk(asset_id).Name; break;
                 // The faith name is placed into a text-table format string.
-                case EnumDefine.ASSET_CATEGORY.FAITH: image_path = string.Format(TextTablePeer.GetText(TextTablePeer.KEY.FAITH_ITEM_NAME), FaithTablePeer.GetData(asset_id).Name);/* 名づけ */ break;
-                case EnumDefine.ASSET_CATEGORY.FAITH_LIMITBREAK: image_path = FaithLimitbreakTablePeer.GetData(asset_id).Name; break;
+                case EnumDefine.ASSET_CATEGORY.FAITH: item_name = string.Format(TextTablePeer.GetText(TextTablePeer.KEY.FAITH_ITEM_NAME), FaithTablePeer.GetData(asset_id).Name);/* 名づけ */ break;
+                case EnumDefine.ASSET_CATEGORY.FAITH_LIMITBREAK: item_name = FaithLimitbreakTablePeer.GetData(asset_id).Name; break;
             }
-            return image_path;
+            return item_name;
         }
 
         /// <summary>
