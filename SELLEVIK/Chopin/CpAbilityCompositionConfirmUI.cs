@@ -105,11 +105,11 @@ namespace SELLEVIK.Chopin {
             btn_cancel_var.onClick.AddListener(OnTapCancelBtn);
 
             //長押し
-            LongTapHandler component = mBaseCell.ThumbBgBtn.GetComponent<LongTapHandler>() as LongTapHandler;
+            LongTapHandler component = mBaseCell.ThumbBgBtn.GetComponent<LongTapHandler>();
             // An existing handler is reused as is, keeping whatever callback it was first set up
             // with.
             if (component == null) {
-                component = mBaseCell.ThumbBgBtn.gameObject.AddComponent<LongTapHandler>() as LongTapHandler;
+                component = mBaseCell.ThumbBgBtn.gameObject.AddComponent<LongTapHandler>();
                 component.SetUp(OnLongTapIcon_,0.5f,false);
             }
         }
@@ -124,7 +124,7 @@ namespace SELLEVIK.Chopin {
             btn_cancel_var.onClick.RemoveAllListeners();
 
             //長押し
-            LongTapHandler component = mBaseCell.ThumbBgBtn.GetComponent<LongTapHandler>() as LongTapHandler;
+            LongTapHandler component = mBaseCell.ThumbBgBtn.GetComponent<LongTapHandler>();
             if (component != null) {
                 // The handler is destroyed rather than unhooked, so the next AddEvent creates a
                 // fresh one bound to this popup.

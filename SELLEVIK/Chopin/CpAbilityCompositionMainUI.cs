@@ -191,13 +191,13 @@ namespace SELLEVIK.Chopin
             btn_ok_var.onClick.AddListener(OnClickOk);
             mBaseCell.ThumbBgBtn.onClick.AddListener(OnClickBase);
 
-            LongTapHandler component = mBaseCell.ThumbBgBtn.gameObject.AddComponent<LongTapHandler>() as LongTapHandler;
+            LongTapHandler component = mBaseCell.ThumbBgBtn.gameObject.AddComponent<LongTapHandler>();
             component.SetUp(OnLongClickBase, 0.5f, false);
 
             //素材が装備されている場合
             if (pMaterial != null) {
                 // The material icon gets a long-press handler only when a material is present.
-                component = mMaterialCell.ThumbBgBtn.gameObject.AddComponent<LongTapHandler>() as LongTapHandler;
+                component = mMaterialCell.ThumbBgBtn.gameObject.AddComponent<LongTapHandler>();
                 component.SetUp(OnLongClickMaterialEquip, 0.5f, false);
             }
 

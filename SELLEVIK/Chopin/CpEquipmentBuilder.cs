@@ -958,7 +958,7 @@ namespace SELLEVIK.Chopin
 			{
 				// The engine is cached once found. If none is in the scene, the field stays null
 				// and the search is repeated on the next call.
-				script_engine_ = GameObject.FindObjectOfType<CpScriptEngine>() as CpScriptEngine;
+				script_engine_ = GameObject.FindObjectOfType<CpScriptEngine>();
             }
             return script_engine_;
         }

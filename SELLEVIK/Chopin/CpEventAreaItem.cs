@@ -170,7 +170,7 @@ namespace SELLEVIK.Chopin
 				ranking_popup_ = GameObject.Instantiate(world_ranking_prefab_).GetComponent<CpWorldRankingPopup>();
 				ranking_popup_.Init();
 
-				fsm_.AddForeGroundCanvas((SELLEVIK.Chopin.Graphic.ICpUIBase)ranking_popup_);
+				fsm_.AddForeGroundCanvas(ranking_popup_);
 
 			}
 

@@ -57,7 +57,7 @@ namespace SELLEVIK.Chopin
             // Assumes a CpTableView exists under the target. If none is found, the next line
             // throws.
             script.table_view_ = target.GetComponentInChildren<CpTableView>();
-            script.table_view_.ViewController = (CpTableViewController)script;
+            script.table_view_.ViewController = script;
             script.tween_ = tween;
 
             if (null == prefab)

@@ -89,7 +89,7 @@ namespace SELLEVIK.Chopin
 
         private AbilityTable GetAbilityTable()
         {
-            return (AbilityTable)CpAbilityTableAccessor.AbilityInfoTable;
+            return CpAbilityTableAccessor.AbilityInfoTable;
         }
 
         public string ThumbnailPath {

@@ -444,8 +444,8 @@ namespace SELLEVIK.Chopin {
             // the arrow buttons.
             tmp_event_a.RemoveAllListeners();
             tmp_event_b.RemoveAllListeners();
-            (this.arrow_l_var.onClick as UnityEngine.Events.UnityEvent).AddListener(this.OnClickPrev);
-            (this.arrow_r_var.onClick as UnityEngine.Events.UnityEvent).AddListener(this.OnClickNext);
+            this.arrow_l_var.onClick.AddListener(this.OnClickPrev);
+            this.arrow_r_var.onClick.AddListener(this.OnClickNext);
         }
 
         /// <summary>

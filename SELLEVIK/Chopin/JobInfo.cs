@@ -226,11 +226,11 @@ namespace SELLEVIK.Chopin
 
 			if(json_dic.TryGetValue("jid", out json_object))
 			{
-				job_id = System.Convert.ToInt32(json_object as object);
+				job_id = System.Convert.ToInt32(json_object);
 			}
 			if(json_dic.TryGetValue("exp", out json_object))
 			{
-				job_exp = System.Convert.ToInt32(json_object as object);
+				job_exp = System.Convert.ToInt32(json_object);
 			}
 
 			// Imported jobs are always marked as acquired.

@@ -32,7 +32,7 @@ namespace SELLEVIK.Chopin.Unity5
     public static CpEvolutionAbilityLotterylistTableViewController AddComponentTo(GameObject target, UnityEngine.Object prefab)
     {
       var tvc = target.AddComponent<CpEvolutionAbilityLotterylistTableViewController>();
-      tvc.table_view_ = target.GetComponentInChildren<CpTableView>() as CpTableView;
+      tvc.table_view_ = target.GetComponentInChildren<CpTableView>();
       tvc.table_view_.ViewController = tvc;
       tvc.cell_prefab_ = prefab;
       return tvc;
