@@ -214,8 +214,8 @@ namespace SELLEVIK
             {
                 // Any out-of-range attribute falls back to the null sprite instead of throwing.
                 if (this.ListItemCellParamInfo[index].Attribute < 0) { return this.sprite_null_icon_; }
-                if (this.ListAttributeIcon.Count <= (System.Int32)this.ListItemCellParamInfo[index].Attribute) { return this.sprite_null_icon_; }
-                return this.ListAttributeIcon[(System.Int32)this.ListItemCellParamInfo[index].Attribute];
+                if (this.ListAttributeIcon.Count <= this.ListItemCellParamInfo[index].Attribute) { return this.sprite_null_icon_; }
+                return this.ListAttributeIcon[this.ListItemCellParamInfo[index].Attribute];
             }
             public void ReLayoutSpecifiedCell()
             {

@@ -237,7 +237,7 @@ public class CpAbilityDetailPopup : CpApplicationPopupUIBase {
         } else {
             // Cost is looked up by the current level as the stage, i.e. the cost to go from that
             // level to the next.
-            int now_level_merit_point = MeripoConsumeTablePeer.GetMeripoConsumeDataByGroupStage(job_ability_info.JobAbilityData.MeripoConsumeGroup, (int)job_ability_info.Level).MeripoNumber;
+            int now_level_merit_point = MeripoConsumeTablePeer.GetMeripoConsumeDataByGroupStage(job_ability_info.JobAbilityData.MeripoConsumeGroup, job_ability_info.Level).MeripoNumber;
             if (user_info.UserMeritPoint.Value < now_level_merit_point) {
                 ui_.adp_btna_type2_btn_2_var.interactable = false;
                 ui_.txt_btn_2_lu_var.text = "メリットポイント\nがたりません";

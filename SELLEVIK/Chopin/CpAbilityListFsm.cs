@@ -256,7 +256,7 @@ namespace SELLEVIK.Chopin
                 AbilityStatusTable.AbilityStatusData asd =
                     GetGameMain().MasterData.GetAbilityStatusInfoAtAbilityId(ability_status_id);
                 AbilityTable.AbilityData ad =
-                    GetGameMain().MasterData.GetAbilityInfoAtAbilityId((int)asd.AbilityId);
+                    GetGameMain().MasterData.GetAbilityInfoAtAbilityId(asd.AbilityId);
 
                 param.AbilityId = asd.AbilityId;
                 param.AbilityStatusId = ability_status_id;
@@ -266,7 +266,7 @@ namespace SELLEVIK.Chopin
 
                 // At the top level, the level text is replaced by the max marker.
                 if (CpAbilityTableAccessor.GetLevelMaxAbilityStatusInfo(ad.AbilityId).Level
-                    == (int)asd.Level)
+                    == asd.Level)
                 {
                     param.AbilityLevel = CpDefine.MaxString;
                 }
@@ -282,7 +282,7 @@ namespace SELLEVIK.Chopin
                 // The return value indexes the attribute sprite list, so the order there must
                 // match: fire 0, wind 1, thunder 2, ice 3, light 4, dark 5. An unknown attribute
                 // or null gives -1.
-                switch ((EnumDefine.ATTRIBUTE)esi.Attribute)
+                switch (esi.Attribute)
                 {
                     case EnumDefine.ATTRIBUTE.FIRE:                // 火
                         return 0;

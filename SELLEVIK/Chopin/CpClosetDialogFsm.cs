@@ -1930,7 +1930,7 @@ namespace SELLEVIK.Chopin
 						RequestEquipmentThumbnail(
 							closet_dialog_fsm_.EquipIndex(closet_info.EquipmentInfo.AuxiliaryEquipmentInfoList[i].UserEquipmentId), 
 							(int)BlockCategory.AuxEquip, 
-							(int)i,
+							i,
 							closet_dialog_fsm_.OnCompleteLoadThumbnail,
 							closet_dialog_fsm_.SpriteNull);
 					}
@@ -1940,7 +1940,7 @@ namespace SELLEVIK.Chopin
 						RequestEquipmentThumbnail(
 							-1, 
 							(int)BlockCategory.AuxEquip, 
-							(int)i,
+							i,
 							closet_dialog_fsm_.OnCompleteLoadThumbnail,
 							closet_dialog_fsm_.SpriteLock);
 					}
@@ -2303,13 +2303,13 @@ namespace SELLEVIK.Chopin
 				closet_info.Import(game_main.UserInfo.CurrentCharacter);
 
 				// #. 'メイン','サブ職業の名前を再計算
-				JobTable.JobData main_job_table = game_main.MasterData.GetJobInfoAtJobId((int)game_main.UserInfo.CurrentCharacter.MainJob.JobId);
+				JobTable.JobData main_job_table = game_main.MasterData.GetJobInfoAtJobId(game_main.UserInfo.CurrentCharacter.MainJob.JobId);
 				closet_info.MainJobName = main_job_table.JobName;
 
 				// Without a sub job, SubJobName keeps whatever value it held before the import.
 				if (game_main.UserInfo.CurrentCharacter.SubJob != null)
 				{
-					JobTable.JobData sub_job_table = game_main.MasterData.GetJobInfoAtJobId((int)game_main.UserInfo.CurrentCharacter.SubJob.JobId);
+					JobTable.JobData sub_job_table = game_main.MasterData.GetJobInfoAtJobId(game_main.UserInfo.CurrentCharacter.SubJob.JobId);
 					closet_info.SubJobName = sub_job_table.JobName;
 				}
 

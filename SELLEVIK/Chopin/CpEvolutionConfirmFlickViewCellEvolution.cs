@@ -185,11 +185,11 @@ namespace SELLEVIK.Chopin
 			bool is_ok_ = true;
 			// Slots must be filled in this order because thumails and thum_item_icons_ are indexed
 			// to ItemType1 through ItemType5.
-			SetThumb(thumails[0], thum_item_icons_[0], (int)evolution_data_.ItemType1, evolution_data_.ItemId1, evolution_data_.ItemNum1, ref is_ok_);
-			SetThumb(thumails[1], thum_item_icons_[1], (int)evolution_data_.ItemType2, evolution_data_.ItemId2, evolution_data_.ItemNum2, ref is_ok_);
-			SetThumb(thumails[2], thum_item_icons_[2], (int)evolution_data_.ItemType3, evolution_data_.ItemId3, evolution_data_.ItemNum3, ref is_ok_);
-			SetThumb(thumails[3], thum_item_icons_[3], (int)evolution_data_.ItemType4, evolution_data_.ItemId4, evolution_data_.ItemNum4, ref is_ok_);
-			SetThumb(thumails[4], thum_item_icons_[4], (int)evolution_data_.ItemType5, evolution_data_.ItemId5, evolution_data_.ItemNum5, ref is_ok_);
+			SetThumb(thumails[0], thum_item_icons_[0], evolution_data_.ItemType1, evolution_data_.ItemId1, evolution_data_.ItemNum1, ref is_ok_);
+			SetThumb(thumails[1], thum_item_icons_[1], evolution_data_.ItemType2, evolution_data_.ItemId2, evolution_data_.ItemNum2, ref is_ok_);
+			SetThumb(thumails[2], thum_item_icons_[2], evolution_data_.ItemType3, evolution_data_.ItemId3, evolution_data_.ItemNum3, ref is_ok_);
+			SetThumb(thumails[3], thum_item_icons_[3], evolution_data_.ItemType4, evolution_data_.ItemId4, evolution_data_.ItemNum4, ref is_ok_);
+			SetThumb(thumails[4], thum_item_icons_[4], evolution_data_.ItemType5, evolution_data_.ItemId5, evolution_data_.ItemNum5, ref is_ok_);
 
 			// 限界突破していることが条件
 			bool is_limitbreaked_ = true;

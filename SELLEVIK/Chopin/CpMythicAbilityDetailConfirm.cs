@@ -33,7 +33,7 @@ namespace SELLEVIK.Chopin {
 
 			ui_.ability_detail_txt_var.SetColor (EnumDefine.TEXT_COLOR_TYPE.Value_UpInfo);
 
-			ui_.need_merit_point.text = MeripoConsumeTablePeer.GetMeripoConsumeDataByGroupStage (job_ability_info.JobAbilityData.MeripoConsumeGroup, (int)job_ability_info.Level).MeripoNumber.ToString ();
+			ui_.need_merit_point.text = MeripoConsumeTablePeer.GetMeripoConsumeDataByGroupStage (job_ability_info.JobAbilityData.MeripoConsumeGroup, job_ability_info.Level).MeripoNumber.ToString ();
 			ui_.has_merit_point.text = user_info.UserMeritPoint.Value.ToString ();
 			// Buff actions of the current level, matched to the next level's list by index in
 			// OnShow_Cell.

@@ -812,7 +812,7 @@ namespace SELLEVIK.Chopin {
                 scene.PlaySE( CpSoundEnum.kTapSoundId );
                 // Flips between ascending and descending. Through the SortInfo getter the object
                 // is changed in place, so the setter's save does not run here.
-                scene.SortInfo.OrderType = (int)scene.SortInfo.OrderType == (int)SortAndFilterInfo.ORDER_TYPE.ASC ? SortAndFilterInfo.ORDER_TYPE.DESC : SortAndFilterInfo.ORDER_TYPE.ASC ;
+                scene.SortInfo.OrderType = scene.SortInfo.OrderType == SortAndFilterInfo.ORDER_TYPE.ASC ? SortAndFilterInfo.ORDER_TYPE.DESC : SortAndFilterInfo.ORDER_TYPE.ASC ;
                 UpdateList();
             }
 

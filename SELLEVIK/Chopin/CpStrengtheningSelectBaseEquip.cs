@@ -84,7 +84,7 @@ namespace SELLEVIK.Chopin
                 table_controller = table_view.GetComponent<CpSelectEquipTableViewController>();
             }
 
-			table_controller.TableView.ContentsSizeBias = (float)80;
+			table_controller.TableView.ContentsSizeBias = 80f;
             // A limit of 0 is passed here because this screen chooses a single item and keeps no
             // multi-select list.
             table_controller.SetRecord(equip_list_,0);
