@@ -283,7 +283,7 @@ namespace SELLEVIK.Chopin
             }
 
             CpEquipmentStatusInfo equip = GetEquipmentStatusInfo(user_quipment_id);
-            return (equip.RarityId == 7);//7:マイソロ限定
+            return (equip.RarityId == (int)EnumDefine.RARITY.MW);//7:マイソロ限定
         }
 
         /// <summary>

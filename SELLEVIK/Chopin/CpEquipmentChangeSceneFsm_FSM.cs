@@ -1482,7 +1482,7 @@ namespace SELLEVIK.Chopin
 			{
 				UserEquipmentId = eq.UserEquipmentId;
 				Estima = CpEquipmentBuilder.Instance.CalcEquipmentEstimationValue(eq);
-				Mythic = (eq.RarityId == 7 ? true : false);
+				Mythic = (eq.RarityId == (int)EnumDefine.RARITY.MW ? true : false);
 			}
 
 			public UInt64 LeftUserEquipmentId{get; private set;}

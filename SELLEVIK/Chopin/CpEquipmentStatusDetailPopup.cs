@@ -453,8 +453,8 @@ namespace SELLEVIK.Chopin
 
                 // Rarity 7 shows the weapon label instead of the limit-break label, and its
                 // parameter level is shown as "-".
-                ui_.il_label.gameObject.SetActive(equipment_status_info.RarityId != 7);
-                ui_.mw_label.gameObject.SetActive(equipment_status_info.RarityId == 7);
+                ui_.il_label.gameObject.SetActive(equipment_status_info.RarityId != (int)EnumDefine.RARITY.MW);
+                ui_.mw_label.gameObject.SetActive(equipment_status_info.RarityId == (int)EnumDefine.RARITY.MW);
                 
                 bool is_level_max = equipment_status_info_.IsLevelMax;
                 ui_.lv_max_img.gameObject.SetActive(is_level_max);
@@ -486,7 +486,7 @@ namespace SELLEVIK.Chopin
                     // パラメータレベル
 
                     ui_.pl_bg.gameObject.SetActive(true);
-                    ui_.pl_tx_var.text = equipment_status_info.RarityId != 7 ? string.Format("{0}",equipment_status_info_.EquipmentData.ParameterLevel): "-";
+                    ui_.pl_tx_var.text = equipment_status_info.RarityId != (int)EnumDefine.RARITY.MW ? string.Format("{0}",equipment_status_info_.EquipmentData.ParameterLevel): "-";
                     
                     ui_.equip_detail_container.gameObject.SetActive(equipment_status_info.IsSpecial);
                 }

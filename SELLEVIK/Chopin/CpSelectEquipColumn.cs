@@ -140,11 +140,11 @@ namespace SELLEVIK.Chopin
             components_.tximg_max_var.gameObject.SetActive(is_max);
 
             // IL/MW設定
-            components_.il_var.text = status_.RarityId != 7 ? status_.EquipmentData.parameter_level_.ToString() : "-";
+            components_.il_var.text = status_.RarityId != (int)EnumDefine.RARITY.MW ? status_.EquipmentData.parameter_level_.ToString() : "-";
             // Rarity 7 shows the MW label and "-" in place of the parameter level; every other
             // rarity shows the IL label with the number.
-            components_.il_label.gameObject.SetActive(!(status_.RarityId == 7));
-            components_.mw_label.gameObject.SetActive(status_.RarityId == 7);
+            components_.il_label.gameObject.SetActive(!(status_.RarityId == (int)EnumDefine.RARITY.MW));
+            components_.mw_label.gameObject.SetActive(status_.RarityId == (int)EnumDefine.RARITY.MW);
 
 
             // 限界突破設定
