@@ -78,9 +78,9 @@ namespace SELLEVIK.Chopin
 
 			bool isView = false;
 			this.event_holding_ = 0;
-			// Only event types 1, 3 and 4 show the countdown text. For other types Update does not
-			// touch it.
-			if((int)data.EventType == 1 || (int)data.EventType == 3 || (int)data.EventType == 4) {
+			// Only advent, guerrilla and limited events show the countdown text. For other types Update
+			// does not touch it.
+			if(data.EventType == EnumDefine.QUEST_EVENT_TYPE.ADVENT || data.EventType == EnumDefine.QUEST_EVENT_TYPE.GUERRILLA || data.EventType == EnumDefine.QUEST_EVENT_TYPE.LIMITED) {
 				this.event_holding_ = 1;
 				isView = true;
 			}
@@ -95,8 +95,8 @@ namespace SELLEVIK.Chopin
 			}
 
 			if(btn_ranking_ != null){
-				// The ranking button appears only for event type 1.
-				btn_ranking_.SetActive((int)data.EventType == 1);
+				// The ranking button appears only for advent events.
+				btn_ranking_.SetActive(data.EventType == EnumDefine.QUEST_EVENT_TYPE.ADVENT);
 			}
 
 

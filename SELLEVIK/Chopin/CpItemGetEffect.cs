@@ -96,11 +96,11 @@ namespace SELLEVIK.Chopin
 			animator_ = this.GetComponent<Animator>();
 			BackGroundObject = background;
 
-			// Tribe 4 and 2 get their own execute states; every other tribe uses
+			// Galka and Tarutaru get their own execute states; every other tribe uses
 			// "Execute_Default".
-			if (character_.BuildingInformation.AvatarInfo.Tribe == 4) {
+			if (character_.BuildingInformation.AvatarInfo.Tribe == (int)EnumDefine.TRIBE.GALKA) {
 				ExecuteStateName = "Execute_Gal";
-			} else if (character_.BuildingInformation.AvatarInfo.Tribe == 2) {
+			} else if (character_.BuildingInformation.AvatarInfo.Tribe == (int)EnumDefine.TRIBE.TARUTARU) {
 				ExecuteStateName = "Execute_Tar";
 			} else {
 				ExecuteStateName = "Execute_Default";

@@ -228,8 +228,8 @@ namespace SELLEVIK.Chopin
                     response.questClearRewardList.Sort(CompareByAssetCategoryID);
 					foreach (QuestClearRewardData rew in response.questClearRewardList)
 					{
-                        // Entries with acid 8 are not shown as rewards.
-                        if(rew.acid == 8)
+                        // User EXP entries are not shown as rewards.
+                        if(rew.acid == (int)EnumDefine.ASSET_CATEGORY.USER_EXP)
                         {
                             continue;
                         }
