@@ -76,7 +76,7 @@ namespace SELLEVIK
 			public static int[] LoadPrefs(int closet_number)
 			{
 				var key = CAOrderKey + closet_number.ToString();
-				var ABILITY_MAX = (int)ConstantNumberTablePeer.GetValue(98);
+				var ABILITY_MAX = (int)ConstantNumberTablePeer.GetValue(ConstantNumberTablePeer.KEY.ABILITY_98);
 				var lotterly_order = PlayerPrefs.GetString(key, string.Empty);
 				// The length argument is ignored; the array size always comes from ABILITY_MAX.
 				Func<int, int[]> create_order_array = (int length) => {
@@ -215,7 +215,7 @@ namespace SELLEVIK
 							infoPair.ability_status_ = CpAbilityTableAccessor.GetAbilityStatusInfoAtAbilityId(bca.ability_status_id);
 							current_ability_list_.Add(infoPair);
 						});
-						var ABILITY_MAX = (int)ConstantNumberTablePeer.GetValue(98);
+						var ABILITY_MAX = (int)ConstantNumberTablePeer.GetValue(ConstantNumberTablePeer.KEY.ABILITY_98);
 						// Always shows ABILITY_MAX cells even when the player owns fewer
 						// abilities; the extra cells are shown blank by CellShow.
 						scroll_list_.AddCell(ABILITY_MAX, true);

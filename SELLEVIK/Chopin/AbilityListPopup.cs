@@ -194,7 +194,7 @@ namespace SELLEVIK.Chopin
 				});
 			}
 			// Picks the label of the remove button by mode.
-			this.end_btn_remove_txt_.text = TextTablePeer.GetText((TextTablePeer.KEY)((!is_selected_type) ? 10013 : 10014));
+			this.end_btn_remove_txt_.text = TextTablePeer.GetText((!is_selected_type) ? TextTablePeer.KEY.SYSTEM_10013 : TextTablePeer.KEY.SYSTEM_10014);
 			CpUserInfo user_info = this.fsm_.GetGameMain().UserInfo;
 			CpCharaSaveFormat equip_set = new CpCharaSaveFormat(user_info.CurrentCharacter);
 			if (this.ViewTypeAssetCategory == EnumDefine.ASSET_CATEGORY.PASSIVE_ABILITY)
