@@ -28,7 +28,7 @@ namespace SELLEVIK.Chopin
         private void Initialize( int job_id )
         {
             // Job id 0 means no job; the list stays empty and every import is then a no-op.
-            if( job_id == 0 )
+            if( job_id == JobInfo.kInvalidJobId )
             {
                 return;
             }

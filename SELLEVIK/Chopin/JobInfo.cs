@@ -412,7 +412,7 @@ namespace SELLEVIK.Chopin
 		private EnumDefine.JOB_GROWTH_TYPE GetGrowthType ( EnumDefine.JOB_STATUS_PARAMETER_TYPE parameter_type )
 		{
 			// With no job (id 0) the growth type is the enum's zero value without a table lookup.
-			return (EnumDefine.JOB_GROWTH_TYPE)((JobId != 0)? JobStatusTypeTablePeer.GetByIdAndType( this.JobId , parameter_type ).GrowthType : 0);
+			return (EnumDefine.JOB_GROWTH_TYPE)((JobId != kInvalidJobId)? JobStatusTypeTablePeer.GetByIdAndType( this.JobId , parameter_type ).GrowthType : 0);
 		}
 
 		/// <summary>
