@@ -48,8 +48,7 @@ namespace SELLEVIK.Chopin
 
 		public static CpAbilityListCell AddComponentTo(GameObject target)
 		{
-			CpAbilityListCell cell = target.AddComponent<CpAbilityListCell>();
-			return cell;
+			return target.AddComponent<CpAbilityListCell>();
 		}
 
 		public int Index00

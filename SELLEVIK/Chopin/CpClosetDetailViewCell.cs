@@ -47,8 +47,7 @@ public class CpClosetDetailViewCell : CpTableViewCell
 
 	public static CpClosetDetailViewCell AddComponentTo(GameObject target)
 	{
-		var q               = target.AddComponent<CpClosetDetailViewCell>();
-		return q;
+		return target.AddComponent<CpClosetDetailViewCell>();
 	}
 
 

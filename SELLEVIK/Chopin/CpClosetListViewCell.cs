@@ -43,9 +43,7 @@ public class CpClosetListViewCell : CpTableViewCell
 	/// </summary>
 	public static CpClosetListViewCell AddComponentTo(GameObject target)
 	{
-		CpClosetListViewCell cclc = target.AddComponent<CpClosetListViewCell>();
-
-		return cclc;
+		return target.AddComponent<CpClosetListViewCell>();
 	}
 
 	/// <summary>

@@ -763,9 +763,7 @@ namespace SELLEVIK.Chopin
             // Returns null until LoadPrefab has run.
             if (ItemIconPrefab == null) return null;
 
-            var obj = Instantiate<CpItemIcon>(CpItemIcon.ItemIconPrefab);
-
-            return obj;
+            return Instantiate<CpItemIcon>(CpItemIcon.ItemIconPrefab);
         }
 
         public static CpItemIcon Duplicate(Transform attach_target)
