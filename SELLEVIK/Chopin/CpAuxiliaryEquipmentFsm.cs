@@ -442,9 +442,7 @@ namespace SELLEVIK.Chopin {
 		protected bool RemoveAuxiliaryEquipment( int chara_index, ulong now_user_equipment_id, System.Action<ulong> func_set_equipment ) {
 
 			CpEquipmentBuilder equipment_builder = CpEquipmentBuilder.Instance;
-			bool is_change = equipment_builder.RemoveEquipment( chara_index, now_user_equipment_id, func_set_equipment, false );
-
-			return is_change;
+			return equipment_builder.RemoveEquipment( chara_index, now_user_equipment_id, func_set_equipment, false );
 		}
 
 		protected int GetAttributeIconIndex( CpEquipmentStatusInfo esi ) {

@@ -832,8 +832,7 @@ namespace SELLEVIK.Chopin
 		/// <returns></returns>
         public static IEnumerable<ModelEquipmentTable.ModelEquipmentData> GetEquipmentModelList(int equipment_id, int equipment_prefab_id, int tribe, int gender)
         {
-            var list = GetModelList(CpModelResourceTableAccessor.ModelEquipmentTable.GetAllData, equipment_id, equipment_prefab_id, tribe, gender);
-            return list;
+            return GetModelList(CpModelResourceTableAccessor.ModelEquipmentTable.GetAllData, equipment_id, equipment_prefab_id, tribe, gender);
         }
 
         /// <summary>

@@ -512,8 +512,7 @@ namespace SELLEVIK.Chopin
         private CpBaseItemThumbnailInfo CreateThumbnailLoadrequest(ulong user_equipment_id, Action<Sprite, object> callback)
         {
             var es_info = GetEquipmentStatusInfo(user_equipment_id);
-            var item_info = new CpBaseItemThumbnailInfo(equipment_fsm_.GetEquipmentThumbnailSmallPath(es_info.EquipmentId), callback,null);
-            return item_info;
+            return new CpBaseItemThumbnailInfo(equipment_fsm_.GetEquipmentThumbnailSmallPath(es_info.EquipmentId), callback,null);
 		}
 
 		private bool IsFinishedLoadThmbnailAll()

@@ -457,9 +457,7 @@ namespace SELLEVIK.Chopin
             get {
                 // Exp past the current level's cumulative threshold. For example, a total of 1250
                 // at a threshold of 1000 gives 250.
-                int bexp = job_exp_ - GetStatusParameter(0, GetGrowthType(0), JobLevel);
-
-                return bexp;
+                return job_exp_ - GetStatusParameter(0, GetGrowthType(0), JobLevel);
             }
         }
 
@@ -537,8 +535,7 @@ namespace SELLEVIK.Chopin
         {
             // Built through the constructor, so the derived values are recomputed rather than
             // copied.
-            CpJobInfo p = new CpJobInfo(this.JobId, this.JobExpTotal, this.is_dummy_);
-            return p;
+            return new CpJobInfo(this.JobId, this.JobExpTotal, this.is_dummy_);
         }
 
 

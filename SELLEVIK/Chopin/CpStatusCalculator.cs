@@ -993,8 +993,7 @@ namespace SELLEVIK.Chopin
                     }
                     else
                     {
-                        int result = Convert.ToInt32(ret[0]);
-                        return result;
+                        return Convert.ToInt32(ret[0]);
                     }
                 }
             }

@@ -364,8 +364,7 @@ namespace SELLEVIK.Chopin
 		
 		// アビリティ強化確率を計算
 		private List<AbilityLevelUpRate> CalcSkillUpRate(CpEquipmentStatusInfo base_equip, List<CpEquipmentStatusInfo> materials) {
-			var ret = new List<AbilityLevelUpRate>();
-			return ret;
+			return new List<AbilityLevelUpRate>();
 		}
 		
 		// LuaUtility経由でLua内に引数を渡すと次回に渡された時に上書きされないため、この関数で初期化する

@@ -432,8 +432,7 @@ namespace SELLEVIK.Chopin
             List<int> ListupAbility()
             {
                 CpCharaSaveFormat chara_info = fsm_.GetGameMain().UserInfo.CurrentCharacter; 
-                List<int> list = ListupAbilityStatus( chara_info ); 
-                return list;
+                return ListupAbilityStatus( chara_info );
             }
 
             /// <summary>
