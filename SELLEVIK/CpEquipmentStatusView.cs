@@ -1109,7 +1109,7 @@ namespace SELLEVIK
 					// The icon is instantiated only once and then reused across Setup calls; its
 					// long-tap handler is attached at the same moment so there is exactly one
 					// handler per icon.
-					this.item_icon_ = Instantiate(this.item_icon_base_) as CpItemIcon;
+					this.item_icon_ = Instantiate(this.item_icon_base_);
 					this.item_icon_.RectTransform.SetParent(this.item_icon_area_var.transform, false);
 
 					//アイテム詳細

@@ -167,10 +167,10 @@ public class ModelBuildTest : MonoBehaviour, ICpCharacterModelBuilderListener {
 		yield return new WaitForEndOfFrame();
 
 		if (equipment_controller_prefab_ != null) {
-			equipment_controller_ = (RuntimeAnimatorController)Instantiate (equipment_controller_prefab_);
+			equipment_controller_ = Instantiate (equipment_controller_prefab_);
 		}
 		if (field_controller_prefab_ != null) {
-			field_controller_ = (RuntimeAnimatorController)Instantiate (field_controller_prefab_);
+			field_controller_ = Instantiate (field_controller_prefab_);
 		}
 	
 		SetupMasterTable();

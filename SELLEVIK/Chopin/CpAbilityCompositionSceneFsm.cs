@@ -95,7 +95,7 @@ namespace SELLEVIK.Chopin
                 // material selection share this one instance.
                 if (mSelectBaseUI == null)
                 {
-                    mSelectBaseUI = (Instantiate(mSelectBaseUIPrefab) as GameObject).GetComponent<CpAbilityCompositionSelectBase>();
+                    mSelectBaseUI = Instantiate(mSelectBaseUIPrefab).GetComponent<CpAbilityCompositionSelectBase>();
                     GetCanvas("Canvas").AddUI(mSelectBaseUI.gameObject);
                     mSelectBaseUI.Closed();
                 }
@@ -109,7 +109,7 @@ namespace SELLEVIK.Chopin
             {
                 if (mSortPopUI == null)
                 {
-                    mSortPopUI = (Instantiate(mSortPopUIPrefab) as GameObject).GetComponent<CpSortPopup>();
+                    mSortPopUI = Instantiate(mSortPopUIPrefab).GetComponent<CpSortPopup>();
                     AddForeGroundCanvas(mSortPopUI);
                     mSortPopUI.Closed();
                 }
@@ -123,7 +123,7 @@ namespace SELLEVIK.Chopin
             {
                 if (mMainUI == null)
                 {
-                    mMainUI = (Instantiate(mMainUIPrefab) as GameObject).GetComponent<CpAbilityCompositionMainUI>();
+                    mMainUI = Instantiate(mMainUIPrefab).GetComponent<CpAbilityCompositionMainUI>();
                     GetCanvas("Canvas").AddUI(mMainUI.gameObject);
                     mMainUI.Closed();
                 }
@@ -137,7 +137,7 @@ namespace SELLEVIK.Chopin
             {
                 if (mEffectSkipUI == null)
                 {
-                    mEffectSkipUI = (Instantiate(mSkipUIPrefab) as GameObject).GetComponent<CpStrengtheningEffectSkip>();
+                    mEffectSkipUI = Instantiate(mSkipUIPrefab).GetComponent<CpStrengtheningEffectSkip>();
                     AddForeGroundCanvas(mEffectSkipUI);
                 }
                 return mEffectSkipUI;
@@ -150,7 +150,7 @@ namespace SELLEVIK.Chopin
             {
                 if (mResultUI == null)
                 {
-                    mResultUI = (Instantiate(mResultUIPrefab) as GameObject).GetComponent<CpAbilityCompositionResultUI>();
+                    mResultUI = Instantiate(mResultUIPrefab).GetComponent<CpAbilityCompositionResultUI>();
                     AddForeGroundCanvas(mResultUI);
                     mResultUI.Close();
                 }

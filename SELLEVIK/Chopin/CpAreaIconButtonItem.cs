@@ -109,7 +109,7 @@ namespace SELLEVIK.Chopin
 				// NEWエリアのアイコン生成.
 				if (is_newest && ui_.newest_icon == null)
 				{
-					ui_.newest_icon = GameObject.Instantiate(Resources.Load<RectTransform>(kNewestIconPrefabPath)) as RectTransform;
+					ui_.newest_icon = GameObject.Instantiate(Resources.Load<RectTransform>(kNewestIconPrefabPath));
 					ui_.newest_icon.SetParent(this.transform, false);
 				}
 
@@ -128,7 +128,7 @@ namespace SELLEVIK.Chopin
 				{
 					{
 						ui_.button.gameObject.SetActive(false);
-						this.ui_.lobby_icon = (Instantiate((GameObject)(resource)) as GameObject).GetComponent<RectTransform>();
+						this.ui_.lobby_icon = Instantiate((GameObject)(resource)).GetComponent<RectTransform>();
 						this.ui_.lobby_icon.SetParent(ui_.root, false);
 
 						Button position_button = ui_.lobby_icon.GetComponent<Button>();

@@ -111,7 +111,7 @@ namespace SELLEVIK.Chopin
 					// so it is never shown.
 					for (int i = 0; i < ICON_MAX; ++i)
 					{
-						CpAreaIconButtonItem area_icon = Instantiate(ui_.area_icon_origin) as CpAreaIconButtonItem;
+						CpAreaIconButtonItem area_icon = Instantiate(ui_.area_icon_origin);
 						area_icon.gameObject.SetActive(true);
 
 						area_icon.GetComponent<RectTransform>().SetParent(ui_.area_icon_root.transform, false);
@@ -257,7 +257,7 @@ namespace SELLEVIK.Chopin
 				// ロード成功.
 				area_map_parefab_path_ = loaded_area_map_parefab_path;
 
-				ui_.area_map = (Instantiate((GameObject)(resource)) as GameObject).GetComponent<RectTransform>();
+				ui_.area_map = Instantiate((GameObject)(resource)).GetComponent<RectTransform>();
 				ui_.area_map.SetParent(ui_.area_map_attachpoint, false);
 
 				callback();
@@ -308,7 +308,7 @@ namespace SELLEVIK.Chopin
 				// ロード成功.
 				area_icon_locator_prefab_path_ = loaded_area_map_parefab_path;
 
-				ui_.area_icon_locator = (Instantiate((GameObject)(resource)) as GameObject).GetComponent<RectTransform>();
+				ui_.area_icon_locator = Instantiate((GameObject)(resource)).GetComponent<RectTransform>();
 				// Parented to this object, not to the map, so the locator stays put when the map
 				// moves.
 				ui_.area_icon_locator.transform.SetParent(this.transform, false);	// エリアアイコンロケーターはエリアマップに合わせて動くようにしない.

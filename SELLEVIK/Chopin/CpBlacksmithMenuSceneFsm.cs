@@ -132,7 +132,7 @@ namespace SELLEVIK.Chopin
 				// is created only when none exists yet.
 				if (scene.GetGameMain().BlacksmithEffectModel == null)
 				{
-					var ins = GameObject.Instantiate(scene.EffectModelBase) as CpStagingBinder;
+					var ins = GameObject.Instantiate(scene.EffectModelBase);
 					scene.GetGameMain().BlacksmithEffectModel = ins;
 					scene.GetGameMain().BlacksmithEffectModel.transform.parent = scene.transform.parent;
 					// Placed at x = 1000, away from the UI origin; its own camera renders it.

@@ -38,10 +38,10 @@ namespace SELLEVIK.Chopin{
 			if (null != BattleAnimationControllerPrefab) {
 				// The prefab getters load lazily, so these instances exist only if the resources
 				// load; otherwise the switch methods pass null.
-				battle_animation_controller_ = UnityEngine.GameObject.Instantiate(BattleAnimationControllerPrefab) as RuntimeAnimatorController;
+				battle_animation_controller_ = UnityEngine.GameObject.Instantiate(BattleAnimationControllerPrefab);
 			}
 			if (null != EquipmentAnimationControllerPrefab) {
-				equipment_animation_controller_ = UnityEngine.GameObject.Instantiate(EquipmentAnimationControllerPrefab) as RuntimeAnimatorController;
+				equipment_animation_controller_ = UnityEngine.GameObject.Instantiate(EquipmentAnimationControllerPrefab);
 			}
 		}
 
@@ -251,7 +251,7 @@ namespace SELLEVIK.Chopin{
 			RuntimeAnimatorController my_controller = 
 				UnityEngine.GameObject.Instantiate(
 					is_combatant ? BattleAnimationControllerPrefab : EquipmentAnimationControllerPrefab
-				) as RuntimeAnimatorController;
+				);
 
 			TribeTable.TribeData tribe = TribeTableAccessor.GetTribeInfoAtTribeId(build.AvatarInfo.Tribe);
 

@@ -1803,13 +1803,13 @@ namespace SELLEVIK.Chopin {
 			//prethab_bgからGameObjectを作って　BGCanvasに詰める
 			if (null != characterset_bg_prefab_)
 			{
-				GameObject bgCharacterSet = Instantiate(characterset_bg_prefab_) as GameObject;
+				GameObject bgCharacterSet = Instantiate(characterset_bg_prefab_);
 				GetBGCanvas(kCharaSetBGCanvasName).AddUI(bgCharacterSet);
 			}
 
 			if (null != characterset_top_prefab_)
 			{
-				characterset_top_ = Instantiate(characterset_top_prefab_) as GameObject;
+				characterset_top_ = Instantiate(characterset_top_prefab_);
 				GetCanvas("Canvas").AddUI(characterset_top_);
 
 				button_event_binder_top_ = characterset_top_.GetComponent<CpUIButtonEventBinder>();
@@ -1841,7 +1841,7 @@ namespace SELLEVIK.Chopin {
 			if (null != auxiliary_equipment_prefab_)
 			{
 				//補助装備メニューを作って
-				auxiliary_equipment_ = Instantiate(auxiliary_equipment_prefab_) as GameObject;
+				auxiliary_equipment_ = Instantiate(auxiliary_equipment_prefab_);
 				auxiliary_equipment_fsm_ = auxiliary_equipment_.GetComponent<CpAuxiliaryEquipmentFsm>();
 				auxiliary_equipment_fsm_.OwnerScene = this;
 				auxiliary_equipment_fsm_.ForegroundCanvas = GetForeGroundCanvas();
@@ -1853,14 +1853,14 @@ namespace SELLEVIK.Chopin {
 
             if (null != equipment_list_top_prefab_)
             {
-                equipment_list_top_ = Instantiate(equipment_list_top_prefab_) as GameObject;
+                equipment_list_top_ = Instantiate(equipment_list_top_prefab_);
                 equipment_list_button_event_binder_script_ = equipment_list_top_.GetComponent<CpUIButtonEventBinder>();
                 GetCanvas("Canvas").AddUI(equipment_list_top_);
             }
 
             if (null != equipment_list_prefab_)
 			{
-				equipment_list_ = Instantiate(equipment_list_prefab_) as GameObject;
+				equipment_list_ = Instantiate(equipment_list_prefab_);
 				equipment_list_fsm_ = equipment_list_.GetComponent<CpBaseEquipmentListFsm>();
 				equipment_list_fsm_.Setup
 					(

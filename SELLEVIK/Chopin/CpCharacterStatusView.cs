@@ -73,7 +73,7 @@ namespace SELLEVIK.Chopin
 		/// </summary>
 		public static CpCharacterStatusView Create(GameObject parent, int sibling_index = -1)
 		{
-			var go = Instantiate(Resources.Load<GameObject>(kPrefabPath)) as GameObject;
+			var go = Instantiate(Resources.Load<GameObject>(kPrefabPath));
 			go.transform.SetParent(parent.transform, false);
 			if (sibling_index < 0)
 			{

@@ -113,7 +113,7 @@ namespace SELLEVIK.Chopin
         {
             // A prefab without a CpClosetListViewCell gets one added, so every cell returned by
             // CreateCell has that component.
-            var obj = GameObject.Instantiate(cell_prefab_) as GameObject;
+            var obj = GameObject.Instantiate(cell_prefab_);
             var cell = obj.GetComponent<CpClosetListViewCell>();
             if (null == cell)
             {

@@ -158,7 +158,7 @@ namespace SELLEVIK.Chopin
         fsm.StartParameter = null;
         if (fsm.CommonShopBuyPopup == null)
         {
-          fsm.CommonShopBuyPopup = GameObject.Instantiate( fsm.CommonShopBuyPopupBase ) as CpCommonShopBuyPopup;
+          fsm.CommonShopBuyPopup = GameObject.Instantiate( fsm.CommonShopBuyPopupBase );
           fsm.AddForeGroundCanvas( fsm.CommonShopBuyPopup );
           // The popup starts closed so that Idle's IsOpened check opens it the first time.
           fsm.CommonShopBuyPopup.Closed();
@@ -293,7 +293,7 @@ namespace SELLEVIK.Chopin
         fsm_ = Owner as CpEquipBoxExtendFsm;
         if (fsm_.CrystalLackPopup == null)
         {
-          fsm_.CrystalLackPopup = GameObject.Instantiate( fsm_.GetCommonPopS2Btn() ) as CpCommonPopS2Btn;
+          fsm_.CrystalLackPopup = GameObject.Instantiate( fsm_.GetCommonPopS2Btn() );
           fsm_.CrystalLackPopup.gameObject.name = "CrystalLackPopup";
           fsm_.AddForeGroundCanvas( fsm_.CrystalLackPopup );
         }

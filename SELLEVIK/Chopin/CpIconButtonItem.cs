@@ -104,7 +104,7 @@ namespace SELLEVIK.Chopin
 			{
 				// Created at most once and never removed, so a later SetUp with is_newest false
 				// keeps the marker.
-				newest_icon_ = GameObject.Instantiate(Resources.Load<RectTransform>(kNewestIconPrefabPath)) as RectTransform;
+				newest_icon_ = GameObject.Instantiate(Resources.Load<RectTransform>(kNewestIconPrefabPath));
 				newest_icon_.SetParent(this.transform, false);
 			}
 		}

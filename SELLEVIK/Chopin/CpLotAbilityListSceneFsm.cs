@@ -96,7 +96,7 @@ namespace SELLEVIK.Chopin
         // The popup is created once, then reused on later entries into Detail.
         if (scene.DetailPopup == null)
         {
-          scene.DetailPopup = Instantiate(scene.DetailPopupBase) as CpEvolutionAbilityLotterylist;
+          scene.DetailPopup = Instantiate(scene.DetailPopupBase);
           scene.DetailPopup.gameObject.SetActive(false);
           scene.AddForeGroundCanvas(scene.DetailPopup);
         }

@@ -618,7 +618,7 @@ namespace SELLEVIK.Chopin
 				// added on each entry.
 				if (tribe_select_fsm_.CommonPopup2Btn == null)
 				{
-					tribe_select_fsm_.CommonPopup2Btn = GameObject.Instantiate(tribe_select_fsm_.GetCommonPopS2Btn()) as CpCommonPopS2Btn;
+					tribe_select_fsm_.CommonPopup2Btn = GameObject.Instantiate(tribe_select_fsm_.GetCommonPopS2Btn());
 					tribe_select_fsm_.AddForeGroundCanvas(tribe_select_fsm_.CommonPopup2Btn);
 					tribe_select_fsm_.CommonPopup2Btn.Closed();
 				}
@@ -825,14 +825,14 @@ namespace SELLEVIK.Chopin
 			// 背景背景の設定
 			if (null != tribe_select_bg_prefab_)
 			{
-				GameObject obj = GameObject.Instantiate(tribe_select_bg_prefab_) as GameObject;
+				GameObject obj = GameObject.Instantiate(tribe_select_bg_prefab_);
 
 				var canvas = GetBGCanvas(kTribeSelectBGCanvasName);
 				canvas.AddUI(obj);
 
 				// The same background prefab is instantiated a second time on the main canvas to
 				// act as the circle behind the character.
-				GameObject chara_blind = GameObject.Instantiate(tribe_select_bg_prefab_) as GameObject;
+				GameObject chara_blind = GameObject.Instantiate(tribe_select_bg_prefab_);
 				GetCanvas("Canvas").AddUI(chara_blind);
 
 				character_blind_transform_ = chara_blind.GetComponent<Transform>();
@@ -840,7 +840,7 @@ namespace SELLEVIK.Chopin
 
 			if (null != tribe_select_prefab_)
 			{
-				GameObject obj = GameObject.Instantiate(tribe_select_prefab_) as GameObject;
+				GameObject obj = GameObject.Instantiate(tribe_select_prefab_);
 				GetCanvas("Canvas").AddUI(obj);
 
 				button_event_binder_ = obj.GetComponent<CpUIButtonEventBinder>();
@@ -852,7 +852,7 @@ namespace SELLEVIK.Chopin
 
 			if (null != tribe_select_panel_prefab_)
 			{
-				GameObject obj = GameObject.Instantiate(tribe_select_panel_prefab_) as GameObject;
+				GameObject obj = GameObject.Instantiate(tribe_select_panel_prefab_);
 				RectTransform rect_transform = obj.GetComponent<RectTransform>();
 				if (null != tribe_select_locator_script_)
 				{

@@ -149,7 +149,7 @@ namespace SELLEVIK.Chopin {
             components_.page_btn_cell.gameObject.SetActive(false);
 
             for (int i = 0; i < page_count; i++) {
-                var new_cell = GameObject.Instantiate(components_.page_btn_cell.gameObject) as GameObject;
+                var new_cell = GameObject.Instantiate(components_.page_btn_cell.gameObject);
                 new_cell.transform.SetParent(components_.page_content, false);
                 new_cell.transform.localPosition = Vector3.zero;
                 new_cell.transform.localScale = Vector3.one;
@@ -177,7 +177,7 @@ namespace SELLEVIK.Chopin {
 
             // ぽちぽちと作ります
             for (int i = 0; i < kPageFaithCount; i++) {
-                var new_cell = GameObject.Instantiate(components_.faith_info_ui_cell.gameObject) as GameObject;
+                var new_cell = GameObject.Instantiate(components_.faith_info_ui_cell.gameObject);
                 new_cell.transform.SetParent(components_.faith_info_ui, false);
                 new_cell.transform.localScale = Vector3.one;
                 // model_pos_list must hold at least kPageFaithCount positions so each info cell

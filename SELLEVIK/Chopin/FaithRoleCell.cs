@@ -36,7 +36,7 @@ namespace SELLEVIK.Chopin
 
         static public FaithRoleCell Create(GameObject parent, int sibling_index = -1)
         {
-            GameObject obj = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>(kPrefabPath));
+            GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>(kPrefabPath));
             obj.transform.SetParent(parent.transform, false);
             // The prefab may lack the component, in which case one is added.
             FaithRoleCell cell = obj.GetComponent<FaithRoleCell>();

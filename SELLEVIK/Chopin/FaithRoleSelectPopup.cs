@@ -54,7 +54,7 @@ namespace SELLEVIK.Chopin
             int add_count = faith_info.RoleList.Count - componets_.cell_list.childCount;
             for (int i = 0; i < add_count; i++)
             {
-                GameObject obj = (GameObject)GameObject.Instantiate(role_cell_base_);
+                GameObject obj = GameObject.Instantiate(role_cell_base_);
                 obj.transform.SetParent(componets_.cell_list);
                 obj.transform.localScale = Vector3.one;
                 obj.transform.localPosition = Vector3.zero;

@@ -32,7 +32,7 @@ namespace SELLEVIK.Chopin
 		/// </summary>
 		public static SortAndFilterFaithTypeToggle Create( GameObject parent, int sibling_index = -1 )
 		{
-			var gb = Instantiate( Resources.Load<GameObject>( kPrefabPath ) ) as GameObject;
+			var gb = Instantiate( Resources.Load<GameObject>( kPrefabPath ) );
 			gb.transform.SetParent( parent.transform, false );
 
 			// Reuses the component if the prefab already has one, so a second is never added.

@@ -30,7 +30,7 @@ namespace SELLEVIK.Chopin
 		/// </summary>
 		public static SortAndFilterJobToggle Create( CpApplicationUIBase owner, GameObject parent, int sibling_index = -1 )
 		{
-			var gb = Instantiate( Resources.Load<GameObject>( kPrefabPath ) ) as GameObject;
+			var gb = Instantiate( Resources.Load<GameObject>( kPrefabPath ) );
 			gb.transform.SetParent( parent.transform, false );
 
 			var sort_and_filter = gb.GetComponent<SortAndFilterJobToggle>();
