@@ -68,32 +68,32 @@ namespace SELLEVIK.Chopin
 			image_value3_.sprite = sprite_null_;
 			image_value4_.sprite = sprite_null_;
 			image_value5_.sprite = sprite_null_;
-			int num;
+			int digit;
 
-			num = total_power % 10;
+			digit = total_power % 10;
 			// sprite_list_numeric_large_ must hold the sprites for 0 to 9 in order, because the
 			// digit value is used as the index.
-			image_value5_.sprite = sprite_list_numeric_large_[num];
+			image_value5_.sprite = sprite_list_numeric_large_[digit];
 			total_power /= 10;
 			if(total_power<=0)return;
-			num = total_power % 10;
-			image_value4_.sprite = sprite_list_numeric_large_[num];
+			digit = total_power % 10;
+			image_value4_.sprite = sprite_list_numeric_large_[digit];
 			total_power /= 10;
 			if(total_power<=0)return;
-			num = total_power % 10;
-			image_value3_.sprite = sprite_list_numeric_large_[num];
+			digit = total_power % 10;
+			image_value3_.sprite = sprite_list_numeric_large_[digit];
 			total_power /= 10;
 			if(total_power<=0)return;
-			num = total_power % 10;
-			image_value2_.sprite = sprite_list_numeric_large_[num];
+			digit = total_power % 10;
+			image_value2_.sprite = sprite_list_numeric_large_[digit];
 			total_power /= 10;
 			if(total_power<=0)return;
-			num = total_power % 10;
-			image_value1_.sprite = sprite_list_numeric_large_[num];
+			digit = total_power % 10;
+			image_value1_.sprite = sprite_list_numeric_large_[digit];
 			total_power /= 10;
 			if(total_power<=0)return;
-			num = total_power % 10;
-			image_value0_.sprite = sprite_list_numeric_large_[num];
+			digit = total_power % 10;
+			image_value0_.sprite = sprite_list_numeric_large_[digit];
 			total_power /= 10;
 			if(total_power<=0)return;
 			return;
