@@ -399,17 +399,16 @@ namespace SELLEVIK
                 }
                 else
                 {
-                    // Despite its name, this variable holds the job's image path. That path is the
-                    // key passed to LoadSprite.
-                    string job_id = string.Empty;
+                    // The job's image path is the key passed to LoadSprite.
+                    string job_image_path = string.Empty;
 
-                    job_id = ImagePath.GetJobImagePath(equip_.JobId);
+                    job_image_path = ImagePath.GetJobImagePath(equip_.JobId);
 
                     job_icon_var.gameObject.SetActive(true);
 
                     // The sprite is set inside the load callback. If loading returns nothing, the
                     // sprite is cleared so the previous job's icon is not left showing.
-                    LoadSprite(job_id, (Sprite[] sps) =>
+                    LoadSprite(job_image_path, (Sprite[] sps) =>
                     {
                         if (sps != null && sps.Length > 0)
                         {
