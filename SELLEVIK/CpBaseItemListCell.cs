@@ -250,7 +250,7 @@ namespace SELLEVIK
                 }
                 this.is_long_tap_ = false;
                 // Restarts the long-tap timer, so only the latest press can turn into a long tap.
-                this.StopAllCoroutine();
+                this.StopLongTapCoroutine();
                 // A string-based start is needed because StopCoroutine is called by name.
                 this.StartCoroutine("OnLongTap_Icon00");
             }
@@ -264,7 +264,7 @@ namespace SELLEVIK
                 // ready for the next press.
                 if (false == this.is_long_tap_)
                 {
-                    this.StopAllCoroutine();
+                    this.StopLongTapCoroutine();
                     if (null != this.OnTapCell)
                     {
                         this.OnTapCell(this.index00_);
@@ -298,15 +298,14 @@ namespace SELLEVIK
             {
                 // Scrolling cancels a pending long tap, so dragging the list does not open
                 // long-tap actions.
-                this.StopAllCoroutine();
+                this.StopLongTapCoroutine();
             }
 
             /// <summary>
-            /// 全コルーチンの停止
+            /// 長押しコルーチンの停止
             /// </summary>
-            protected void StopAllCoroutine()
+            protected void StopLongTapCoroutine()
             {
-                // This stops only the long-tap coroutine, despite the method's name.
                 this.StopCoroutine("OnLongTap_Icon00");
             }
 

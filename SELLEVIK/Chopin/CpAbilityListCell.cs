@@ -194,7 +194,7 @@ namespace SELLEVIK.Chopin
 			// 長押しコルーチンを設定
 			is_long_tap_ = false;
 			// Restarts the long-press timer on each press, so an earlier press cannot fire it.
-			this.StopAllCoroutine();
+			this.StopLongTapCoroutine();
 			// Started by name, because StopCoroutine(string) only stops coroutines that were
 			// started by name.
 			this.StartCoroutine( "OnLongTap_Icon00" );
@@ -205,7 +205,7 @@ namespace SELLEVIK.Chopin
 			// A release after the long press has fired is swallowed, so one touch never raises
 			// both tap and long tap.
 			if (!is_long_tap_) {
-				this.StopAllCoroutine();
+				this.StopLongTapCoroutine();
 				if (null != OnTapCell){
 					OnTapCell( index00_ );
 				}
@@ -249,10 +249,10 @@ namespace SELLEVIK.Chopin
 		{
 			// Scrolling cancels a pending long press. A press that has already fired is filtered
 			// by the controller's is_scrolled_ flag.
-			this.StopAllCoroutine();
+			this.StopLongTapCoroutine();
 		}
 
-		protected void StopAllCoroutine()
+		protected void StopLongTapCoroutine()
 		{
 			this.StopCoroutine("OnLongTap_Icon00");
 		}
