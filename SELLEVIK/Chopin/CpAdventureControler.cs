@@ -239,7 +239,7 @@ namespace SELLEVIK.Chopin
 
             emotion_controller_ = adv_main_.EmotionController;
 
-            fade_ = messagewindow_item_.AadvFade;
+            fade_ = messagewindow_item_.AdvFade;
             fade_under_layer_ = messagewindow_item_.AdvFadeUnderLayer;
             // The main fade starts opaque black and the under layer transparent, so a scene opens
             // on black until a script fades in.

@@ -85,9 +85,7 @@ namespace SELLEVIK.Chopin {
         /// <summary>
         /// フェードプロパティ
         /// </summary>
-        public CpAdventureFade AadvFade {
-            // The property name is spelled AadvFade, while the lower-layer one is
-            // AdvFadeUnderLayer; callers must use the names as spelled.
+        public CpAdventureFade AdvFade {
             get { return adv_fade_; }
         }
 
