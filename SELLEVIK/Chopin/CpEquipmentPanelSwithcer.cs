@@ -106,23 +106,23 @@ namespace SELLEVIK.Chopin
 			mCurrentPanelType = _type;
 			if(mCurrentPanelType == PanelType.Avator) {
 				ButtonInvisible.gameObject.SetActive( true );
-				RectTransform rectTransform = ButtonDetach.GetComponent<RectTransform>();
-				rectTransform.anchoredPosition = new Vector2( -125, -34 );
-				rectTransform.sizeDelta = new Vector2( 150, 74 );
-				RectTransform rectTransform1 = ButtonInvisible.GetComponent<RectTransform>();
-				rectTransform1.anchoredPosition = new Vector2( 27, -34 );
-				rectTransform1.sizeDelta = new Vector2( 150, 74 );
-				RectTransform rectTransform2 = ButtonDecision.GetComponent<RectTransform>();
-				rectTransform2.anchoredPosition = new Vector2( 178, -34 );
-				rectTransform2.sizeDelta = new Vector2( 150, 74 );
+				RectTransform detach_rect_transform = ButtonDetach.GetComponent<RectTransform>();
+				detach_rect_transform.anchoredPosition = new Vector2( -125, -34 );
+				detach_rect_transform.sizeDelta = new Vector2( 150, 74 );
+				RectTransform invisible_rect_transform = ButtonInvisible.GetComponent<RectTransform>();
+				invisible_rect_transform.anchoredPosition = new Vector2( 27, -34 );
+				invisible_rect_transform.sizeDelta = new Vector2( 150, 74 );
+				RectTransform decision_rect_transform = ButtonDecision.GetComponent<RectTransform>();
+				decision_rect_transform.anchoredPosition = new Vector2( 178, -34 );
+				decision_rect_transform.sizeDelta = new Vector2( 150, 74 );
 			} else {
 				ButtonInvisible.gameObject.SetActive( false );
-				RectTransform rectTransform = ButtonDetach.GetComponent<RectTransform>();
-				rectTransform.anchoredPosition = new Vector2( -105, -34 );
-				rectTransform.sizeDelta = new Vector2( 200, 74 );
-				RectTransform rectTransform2 = ButtonDecision.GetComponent<RectTransform>();
-				rectTransform2.anchoredPosition = new Vector2( 108, -34 );
-				rectTransform2.sizeDelta = new Vector2( 200, 74 );
+				RectTransform detach_rect_transform = ButtonDetach.GetComponent<RectTransform>();
+				detach_rect_transform.anchoredPosition = new Vector2( -105, -34 );
+				detach_rect_transform.sizeDelta = new Vector2( 200, 74 );
+				RectTransform decision_rect_transform = ButtonDecision.GetComponent<RectTransform>();
+				decision_rect_transform.anchoredPosition = new Vector2( 108, -34 );
+				decision_rect_transform.sizeDelta = new Vector2( 200, 74 );
 			}
 		}
 	}
