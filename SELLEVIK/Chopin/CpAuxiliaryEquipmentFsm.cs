@@ -1164,19 +1164,19 @@ namespace SELLEVIK.Chopin {
 
 				// 装備前後の差分
 				CpEquipmentStatusInfo before_esi = auxiliary_equipment_fsm_.EmptyEquipment;
-				CpEquipmentStatusInfo afrer_esi = auxiliary_equipment_fsm_.EmptyEquipment;
+				CpEquipmentStatusInfo after_esi = auxiliary_equipment_fsm_.EmptyEquipment;
 
 				if (0 < prev_select_user_equipment_id_) {
 					before_esi = game_main_.UserInfo.EquipmentContainer.GetEquipment( prev_select_user_equipment_id_ );
 				}
 
 				if (0 < auxiliary_equipment_fsm_.SelectedUserEquipmentId) {
-					afrer_esi = game_main_.UserInfo.EquipmentContainer.GetEquipment( auxiliary_equipment_fsm_.SelectedUserEquipmentId );
+					after_esi = game_main_.UserInfo.EquipmentContainer.GetEquipment( auxiliary_equipment_fsm_.SelectedUserEquipmentId );
 				}
 
 				CharacterStatusDouble passive_equipment_correction_after = new CharacterStatusDouble();
 				PassiveCorrectionValueCalculator.Calculate( game_main_.UserInfo, auxiliary_equipment_fsm_.GetGameMain().UserInfo.CurrentCharacter, out passive_equipment_correction_after );
-				auxiliary_equipment_fsm_.equipment_status_view_script_.Setup( auxiliary_equipment_fsm_.StatusParameter, before_esi, status_after_, afrer_esi, passive_equipment_correction_after );
+				auxiliary_equipment_fsm_.equipment_status_view_script_.Setup( auxiliary_equipment_fsm_.StatusParameter, before_esi, status_after_, after_esi, passive_equipment_correction_after );
 			}
 
 

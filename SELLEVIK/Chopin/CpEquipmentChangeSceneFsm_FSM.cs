@@ -1858,13 +1858,13 @@ namespace SELLEVIK.Chopin
 			/// Only a real change (not a simulation) first removes the item from auxiliary
 			/// equipment.
 			/// </summary>
-			private bool ChangeEquipment(int chara_index, ulong equip_user_equipment_id, Action<ulong> callcack, ulong target, Boolean isSimulation)
+			private bool ChangeEquipment(int chara_index, ulong equip_user_equipment_id, Action<ulong> callback, ulong target, Boolean isSimulation)
 			{
 				if(false == isSimulation)
 				{
 					equipment_fsm_.GetGameMain().UserInfo.CurrentCharacter.EquipmentInfo.RemoveAuxiliaryEquipment(equip_user_equipment_id);
 				}
-				return (CpEquipmentBuilder.Instance.ChangeEquipment(chara_index, equip_user_equipment_id, target, callcack, CpCharacterModelContainer.Instance.EquipChangeContainer, isSimulation));
+				return (CpEquipmentBuilder.Instance.ChangeEquipment(chara_index, equip_user_equipment_id, target, callback, CpCharacterModelContainer.Instance.EquipChangeContainer, isSimulation));
 			}
 
 			protected virtual bool ChangeHeadEquipment(int chara_index, ulong equip_user_equipment_id, CpCharaSaveFormat chara_info, Boolean isSimulation)
