@@ -136,8 +136,7 @@ namespace SELLEVIK.Chopin
 			// node leaves its field null.
 			if (this.content_ == null)
 			{
-				Transform t = base.transform;
-				this.Traverse(t);
+				this.Traverse(base.transform);
 			}
 			// Maps each element to its display index. NON goes last, at 6.
 			this.element_pair_.Add(EnumDefine.Element.NON, 6);
@@ -180,8 +179,8 @@ namespace SELLEVIK.Chopin
 			}
 			// In Multiple mode the selection starts from what the character already has equipped.
 			// Empty slots, with id 0, are skipped.
-			bool is_selected_type = ability_select_type == AbilitySelectType.Multiple;
-			if (is_selected_type)
+			bool is_multiple_select = ability_select_type == AbilitySelectType.Multiple;
+			if (is_multiple_select)
 			{
 				CharacterAbilityContainer container = fsm.GetGameMain().UserInfo.CurrentCharacter.AbilityContainer;
 				List<CharacterAbilityInfo> ability_info_list = (this.ViewTypeAssetCategory == EnumDefine.ASSET_CATEGORY.COMMAND_ABILITY) ? container.CommandList : container.PassiveList;
@@ -194,7 +193,7 @@ namespace SELLEVIK.Chopin
 				});
 			}
 			// Picks the label of the remove button by mode.
-			this.end_btn_remove_txt_.text = TextTablePeer.GetText((!is_selected_type) ? TextTablePeer.KEY.SYSTEM_10013 : TextTablePeer.KEY.SYSTEM_10014);
+			this.end_btn_remove_txt_.text = TextTablePeer.GetText((!is_multiple_select) ? TextTablePeer.KEY.SYSTEM_10013 : TextTablePeer.KEY.SYSTEM_10014);
 			CpUserInfo user_info = this.fsm_.GetGameMain().UserInfo;
 			CpCharaSaveFormat equip_set = new CpCharaSaveFormat(user_info.CurrentCharacter);
 			if (this.ViewTypeAssetCategory == EnumDefine.ASSET_CATEGORY.PASSIVE_ABILITY)
