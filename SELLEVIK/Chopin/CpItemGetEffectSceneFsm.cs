@@ -43,10 +43,10 @@ namespace SELLEVIK.Chopin
 			}
 			private void BeforeModelLoad()
 			{
-				CpModelBuilder cpModelBuilder = CpCharacterModelContainer.Instance.ListContainer[CpGachaSceneFsm.UseCharacterIndex];
+				CpModelBuilder model_builder = CpCharacterModelContainer.Instance.ListContainer[CpGachaSceneFsm.UseCharacterIndex];
 				// user_data is null here; neither callback reads it.
-				cpModelBuilder.RequestReload(scene.BeforeModelBuildingInfomation, null, this);
-				cpModelBuilder.Character.SetAnimatorController(scene.BeforeRuntimeAnimatorController);
+				model_builder.RequestReload(scene.BeforeModelBuildingInfomation, null, this);
+				model_builder.Character.SetAnimatorController(scene.BeforeRuntimeAnimatorController);
 			}
 			public void OnComplete_CharacterModelBuild(object user_data)
 			{
@@ -78,71 +78,71 @@ namespace SELLEVIK.Chopin
 					scene.ItemGetEffect.transform.localPosition = Vector3.zero;
 				}
 				// A fixed table key picks the featured item.
-				EquipmentTable.EquipmentData byPk = EquipmentTablePeer.GetByPk(79);
-				CharacterChangeEquip(byPk);
+				EquipmentTable.EquipmentData equipment_data = EquipmentTablePeer.GetByPk(79);
+				CharacterChangeEquip(equipment_data);
 			}
 			private void DefaultCharacterEquip()
 			{
-				CpModelBuilder cpModelBuilder = CpCharacterModelContainer.Instance.ListContainer[CpGachaSceneFsm.UseCharacterIndex];
+				CpModelBuilder model_builder = CpCharacterModelContainer.Instance.ListContainer[CpGachaSceneFsm.UseCharacterIndex];
 				// Passes the builder as user_data, because OnComplete casts it back to
 				// CpCharacterModelBuilder.
-				cpModelBuilder.RequestReload(scene.BeforeModelBuildingInfomation, cpModelBuilder, this);
-				cpModelBuilder.Character.SetAnimatorController(scene.BeforeRuntimeAnimatorController);
+				model_builder.RequestReload(scene.BeforeModelBuildingInfomation, model_builder, this);
+				model_builder.Character.SetAnimatorController(scene.BeforeRuntimeAnimatorController);
 			}
 			private void CharacterChangeEquip(EquipmentTable.EquipmentData edata)
 			{
-				CpModelBuilder cpModelBuilder = CpCharacterModelContainer.Instance.ListContainer[CpGachaSceneFsm.UseCharacterIndex];
+				CpModelBuilder model_builder = CpCharacterModelContainer.Instance.ListContainer[CpGachaSceneFsm.UseCharacterIndex];
 				// Saves the animator, build info and equipment before the reload replaces them.
 				// Finalize restores from these.
-				scene.BeforeRuntimeAnimatorController = cpModelBuilder.Character.ActiveAnimator.runtimeAnimatorController;
-				scene.BeforeModelBuildingInfomation = cpModelBuilder.BuildingInformation;
+				scene.BeforeRuntimeAnimatorController = model_builder.Character.ActiveAnimator.runtimeAnimatorController;
+				scene.BeforeModelBuildingInfomation = model_builder.BuildingInformation;
 				scene.BeforeEquipmentIdInfo = scene.BeforeModelBuildingInfomation.EquipmentIdInfo;
 				// The new look keeps the body and palette fields and starts from empty equipment,
 				// so only the featured item shows.
-				CpModelBuildingInfomation cpModelBuildingInfomation = new CpModelBuildingInfomationAvatar();
-				cpModelBuildingInfomation.EquipmentIdInfo.MainWeaponEquipmentId = 0;
-				cpModelBuildingInfomation.AvatarInfo.Tribe = scene.BeforeModelBuildingInfomation.AvatarInfo.Tribe;
-				cpModelBuildingInfomation.AvatarInfo.HairType = scene.BeforeModelBuildingInfomation.AvatarInfo.HairType;
-				cpModelBuildingInfomation.AvatarInfo.EyeType = scene.BeforeModelBuildingInfomation.AvatarInfo.EyeType;
-				cpModelBuildingInfomation.AvatarInfo.SurfacePalette = scene.BeforeModelBuildingInfomation.AvatarInfo.SurfacePalette;
-				cpModelBuildingInfomation.AvatarInfo.HairPalette = scene.BeforeModelBuildingInfomation.AvatarInfo.HairPalette;
-				cpModelBuildingInfomation.AvatarInfo.EyePalette = scene.BeforeModelBuildingInfomation.AvatarInfo.EyePalette;
-				cpModelBuildingInfomation.AvatarInfo.Gender = scene.BeforeModelBuildingInfomation.AvatarInfo.Gender;
-				CpEquipmentIdInfo cpEquipmentIdInfo = new CpEquipmentIdInfo();
+				CpModelBuildingInfomation build_info = new CpModelBuildingInfomationAvatar();
+				build_info.EquipmentIdInfo.MainWeaponEquipmentId = 0;
+				build_info.AvatarInfo.Tribe = scene.BeforeModelBuildingInfomation.AvatarInfo.Tribe;
+				build_info.AvatarInfo.HairType = scene.BeforeModelBuildingInfomation.AvatarInfo.HairType;
+				build_info.AvatarInfo.EyeType = scene.BeforeModelBuildingInfomation.AvatarInfo.EyeType;
+				build_info.AvatarInfo.SurfacePalette = scene.BeforeModelBuildingInfomation.AvatarInfo.SurfacePalette;
+				build_info.AvatarInfo.HairPalette = scene.BeforeModelBuildingInfomation.AvatarInfo.HairPalette;
+				build_info.AvatarInfo.EyePalette = scene.BeforeModelBuildingInfomation.AvatarInfo.EyePalette;
+				build_info.AvatarInfo.Gender = scene.BeforeModelBuildingInfomation.AvatarInfo.Gender;
+				CpEquipmentIdInfo equipment_id_info = new CpEquipmentIdInfo();
 				// Positions 7, 9, 10 and 11 all go to the main weapon slot. Any other position
 				// adds no equipment.
 				switch (edata.EquipmentPosition)
 				{
 				case 1:
-					cpEquipmentIdInfo.HeadEquipmentId = edata.EquipmentId;
+					equipment_id_info.HeadEquipmentId = edata.EquipmentId;
 					break;
 				case 2:
-					cpEquipmentIdInfo.ArmorEquipmentId = edata.EquipmentId;
+					equipment_id_info.ArmorEquipmentId = edata.EquipmentId;
 					break;
 				case 3:
-					cpEquipmentIdInfo.BootsEquipmentId = edata.EquipmentId;
+					equipment_id_info.BootsEquipmentId = edata.EquipmentId;
 					break;
 				case 4:
-					cpEquipmentIdInfo.GauntletEquipmentId = edata.EquipmentId;
+					equipment_id_info.GauntletEquipmentId = edata.EquipmentId;
 					break;
 				case 7:
-					cpEquipmentIdInfo.MainWeaponEquipmentId = edata.EquipmentId;
+					equipment_id_info.MainWeaponEquipmentId = edata.EquipmentId;
 					break;
 				case 9:
-					cpEquipmentIdInfo.MainWeaponEquipmentId = edata.EquipmentId;
+					equipment_id_info.MainWeaponEquipmentId = edata.EquipmentId;
 					break;
 				case 10:
-					cpEquipmentIdInfo.MainWeaponEquipmentId = edata.EquipmentId;
+					equipment_id_info.MainWeaponEquipmentId = edata.EquipmentId;
 					break;
 				case 11:
-					cpEquipmentIdInfo.MainWeaponEquipmentId = edata.EquipmentId;
+					equipment_id_info.MainWeaponEquipmentId = edata.EquipmentId;
 					break;
 				}
-				cpModelBuildingInfomation.EquipmentIdInfo.Import(cpEquipmentIdInfo);
-				cpModelBuilder.RequestReload(cpModelBuildingInfomation, cpModelBuilder, this);
+				build_info.EquipmentIdInfo.Import(equipment_id_info);
+				model_builder.RequestReload(build_info, model_builder, this);
 				// The reload is only requested here, so the animator is switched before the build
 				// finishes.
-				cpModelBuilder.Character.SetAnimatorController(scene.AnimationControllerBase);
+				model_builder.Character.SetAnimatorController(scene.AnimationControllerBase);
 			}
 			public void OnComplete_CharacterModelBuild(object user_data)
 			{
