@@ -113,28 +113,28 @@ namespace SELLEVIK.Chopin
 				// adds no equipment.
 				switch (edata.EquipmentPosition)
 				{
-				case 1:
+				case (int)EnumDefine.EQUIPMENT_POS.HEAD:
 					equipment_id_info.HeadEquipmentId = edata.EquipmentId;
 					break;
-				case 2:
+				case (int)EnumDefine.EQUIPMENT_POS.BODY:
 					equipment_id_info.ArmorEquipmentId = edata.EquipmentId;
 					break;
-				case 3:
+				case (int)EnumDefine.EQUIPMENT_POS.LEG:
 					equipment_id_info.BootsEquipmentId = edata.EquipmentId;
 					break;
-				case 4:
+				case (int)EnumDefine.EQUIPMENT_POS.HAND:
 					equipment_id_info.GauntletEquipmentId = edata.EquipmentId;
 					break;
-				case 7:
+				case (int)EnumDefine.EQUIPMENT_POS.ONE_HANDED_SWORD:
 					equipment_id_info.MainWeaponEquipmentId = edata.EquipmentId;
 					break;
-				case 9:
+				case (int)EnumDefine.EQUIPMENT_POS.TWO_HANDED_SWORD:
 					equipment_id_info.MainWeaponEquipmentId = edata.EquipmentId;
 					break;
-				case 10:
+				case (int)EnumDefine.EQUIPMENT_POS.TWO_HANDED:
 					equipment_id_info.MainWeaponEquipmentId = edata.EquipmentId;
 					break;
-				case 11:
+				case (int)EnumDefine.EQUIPMENT_POS.DUAL_SWORD_FLOW:
 					equipment_id_info.MainWeaponEquipmentId = edata.EquipmentId;
 					break;
 				}

@@ -481,28 +481,28 @@ namespace SELLEVIK.Chopin
                 CpEquipmentIdInfo eid_info = new CpEquipmentIdInfo();
                 switch (edata.EquipmentPosition)
                 {
-                    case (byte)EnumDefine.EQUIPMENT_POS.HEAD:	//頭
+                    case (int)EnumDefine.EQUIPMENT_POS.HEAD:	//頭
                         eid_info.HeadEquipmentId = edata.EquipmentId;
                         break;
-                    case (byte)EnumDefine.EQUIPMENT_POS.BODY:	//胴
+                    case (int)EnumDefine.EQUIPMENT_POS.BODY:	//胴
                         eid_info.ArmorEquipmentId = edata.EquipmentId;
                         break;
-                    case (byte)EnumDefine.EQUIPMENT_POS.LEG:	//足
+                    case (int)EnumDefine.EQUIPMENT_POS.LEG:	//足
                         eid_info.BootsEquipmentId = edata.EquipmentId;
                         break;
-                    case (byte)EnumDefine.EQUIPMENT_POS.HAND:	//手
+                    case (int)EnumDefine.EQUIPMENT_POS.HAND:	//手
                         eid_info.GauntletEquipmentId = edata.EquipmentId;
                         break;
                     // Positions 7, 9, 10 and 11 go in the main-weapon slot, and 5 in the shield
                     // slot; position 8 falls to the default and leaves the preview with no
                     // equipment.
-                    case 7:
-                    case 9:
-                    case 10:
-                    case 11:
+                    case (int)EnumDefine.EQUIPMENT_POS.ONE_HANDED_SWORD:
+                    case (int)EnumDefine.EQUIPMENT_POS.TWO_HANDED_SWORD:
+                    case (int)EnumDefine.EQUIPMENT_POS.TWO_HANDED:
+                    case (int)EnumDefine.EQUIPMENT_POS.DUAL_SWORD_FLOW:
                         eid_info.MainWeaponEquipmentId = edata.EquipmentId;
                         break;
-                    case 5:
+                    case (int)EnumDefine.EQUIPMENT_POS.SHIELD:
                         eid_info.ShieldEquipmentId = edata.EquipmentId;
                         break;
                     default:
@@ -542,17 +542,17 @@ namespace SELLEVIK.Chopin
                 string   result = string.Empty;
                 switch (equipment_data.EquipmentPosition)
                 {
-                    case 7:
-                    case 8:
-                    case 9:
+                    case (int)EnumDefine.EQUIPMENT_POS.ONE_HANDED_SWORD:
+                    case (int)EnumDefine.EQUIPMENT_POS.LEFT_HANDED_SWORD:
+                    case (int)EnumDefine.EQUIPMENT_POS.TWO_HANDED_SWORD:
                         if (state_wepon_list_.TryGetValue((EnumDefine.WEAPON_KIND_FLAG)equipment_data.ModelType, out result))
                         {
                             return result;
                         }
                         break;
-                    case 10:
+                    case (int)EnumDefine.EQUIPMENT_POS.TWO_HANDED:
                         return "Fig";
-                    case 11:
+                    case (int)EnumDefine.EQUIPMENT_POS.DUAL_SWORD_FLOW:
                         return "Sword01";
                     default:
                         break;
