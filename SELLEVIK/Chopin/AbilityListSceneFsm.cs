@@ -291,11 +291,11 @@ namespace SELLEVIK.Chopin {
             private void ShowTutorialMask(int tutorial_step) {
                 if (IsTutorial()) {
                     if (tutorial_step == 0) {
-                        fsm_.PushScene("TutorialMask", new CpTutorialMaskFsm.ParamData(134, false, null, true), false);
+                        fsm_.PushScene("TutorialMask", new CpTutorialMaskFsm.ParamData((int)CpTutorialMaskFsm.TutorialNo.V2_SELECT_ABILITY_1, false, null, true), false);
                     } else {
                         tutorial_mask_fsm_ = UnityEngine.Object.FindObjectOfType<CpTutorialMaskFsm>();
                         // チュートリアルマスク表示命令
-                        tutorial_mask_fsm_.ChangeTutorialNo(new CpTutorialMaskFsm.ParamData(135, false, null, true), true);
+                        tutorial_mask_fsm_.ChangeTutorialNo(new CpTutorialMaskFsm.ParamData((int)CpTutorialMaskFsm.TutorialNo.V2_SELECT_ABILITY_2, false, null, true), true);
                     }
                 }
             }

@@ -387,7 +387,7 @@ namespace SELLEVIK.Chopin
 			{
 				// Tutorial mask 112 shows two popups in sequence; the second waits one frame so
 				// the first can finish closing.
-				blacksmith_fsm_.PushScene("TutorialMask", new CpTutorialMaskFsm.ParamData(112, true,
+				blacksmith_fsm_.PushScene("TutorialMask", new CpTutorialMaskFsm.ParamData((int)CpTutorialMaskFsm.TutorialNo.PAGE_21_1, true,
 						() =>
 						{
 							blacksmith_fsm_.ShowTutorialPopup("TUTORIAL_GAME_CYCLE", () =>

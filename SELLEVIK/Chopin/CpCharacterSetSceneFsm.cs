@@ -1141,12 +1141,12 @@ namespace SELLEVIK.Chopin {
 					if (q.ContainsKey("EquipmentChangeTop"))
 					{
 						characterset_fsm_.PushScene("TutorialMask", new CpTutorialMaskFsm.ParamData(
-																		123, true, () => {
+																		(int)CpTutorialMaskFsm.TutorialNo.V2_PAGE_25_1, true, () => {
 																			CpTutorialMaskFsm tutorial_mask_fsm = FindObjectOfType<CpTutorialMaskFsm>();
-																			tutorial_mask_fsm.ChangeTutorialNo(new CpTutorialMaskFsm.ParamData(124,
+																			tutorial_mask_fsm.ChangeTutorialNo(new CpTutorialMaskFsm.ParamData((int)CpTutorialMaskFsm.TutorialNo.V2_PAGE_25_2,
 														true, () => {
-															tutorial_mask_fsm.ChangeTutorialNo(new CpTutorialMaskFsm.ParamData(119, true, () => {
-																tutorial_mask_fsm.ChangeTutorialNo(new CpTutorialMaskFsm.ParamData(120, true, () => {
+															tutorial_mask_fsm.ChangeTutorialNo(new CpTutorialMaskFsm.ParamData((int)CpTutorialMaskFsm.TutorialNo.V2_PAGE_21_2, true, () => {
+																tutorial_mask_fsm.ChangeTutorialNo(new CpTutorialMaskFsm.ParamData((int)CpTutorialMaskFsm.TutorialNo.V2_PAGE_22_1, true, () => {
 																	tutorial_mask_fsm.RemoveCallback();
 																	if (characterset_fsm_.GetGameMain().TopScene is CpTutorialMaskFsm)
 																	{
@@ -1161,9 +1161,9 @@ namespace SELLEVIK.Chopin {
 					else if (q.ContainsKey("EquipmentChangeTopSecond"))
 					{
 						characterset_fsm_.PushScene("TutorialMask", new CpTutorialMaskFsm.ParamData(
-																		125, true, () => {
+																		(int)CpTutorialMaskFsm.TutorialNo.V2_PAGE_25_3, true, () => {
 																			CpTutorialMaskFsm tutorial_mask_fsm = FindObjectOfType<CpTutorialMaskFsm>();
-																			tutorial_mask_fsm.ChangeTutorialNo(new CpTutorialMaskFsm.ParamData(126,
+																			tutorial_mask_fsm.ChangeTutorialNo(new CpTutorialMaskFsm.ParamData((int)CpTutorialMaskFsm.TutorialNo.V2_PAGE_25_4,
 														true, () => {
 															// The second tutorial branch also sends the
 															// TotalPower progress request before closing the

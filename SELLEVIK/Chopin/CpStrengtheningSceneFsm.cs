@@ -1089,9 +1089,9 @@ namespace SELLEVIK.Chopin
 				
 				// チュートリアル時は素材選択のガイドを表示
 				if (!scene.GetGameMain().UserInfo.IsFinishedTutorial) {
-					scene.PushScene ("TutorialMask", new CpTutorialMaskFsm.ParamData(121, true, () => {
+					scene.PushScene ("TutorialMask", new CpTutorialMaskFsm.ParamData((int)CpTutorialMaskFsm.TutorialNo.V2_PAGE_22_2, true, () => {
 							var fsm = GameObject.FindObjectOfType<CpTutorialMaskFsm>();
-							fsm.ChangeTutorialNo(new CpTutorialMaskFsm.ParamData(122, true, null, true), true);
+							fsm.ChangeTutorialNo(new CpTutorialMaskFsm.ParamData((int)CpTutorialMaskFsm.TutorialNo.V2_PAGE_24_1, true, null, true), true);
 						}, true));
 				}
 
@@ -1268,7 +1268,7 @@ namespace SELLEVIK.Chopin
 					if (fsm != null) {
 						// In the tutorial, tapping any cell moves the guide forward and then
 						// executes the upgrade directly through the tutorial-only transition.
-						fsm.ChangeTutorialNo(new CpTutorialMaskFsm.ParamData(110, true,() => {
+						fsm.ChangeTutorialNo(new CpTutorialMaskFsm.ParamData((int)CpTutorialMaskFsm.TutorialNo.PAGE_19_2, true,() => {
 							scene.TutorialProgressFsm.Request(TutorialProgress.Strengthening2);
 							scene.PopScene();
 							scene.SelectMaterialsUI.Close();
@@ -1410,7 +1410,7 @@ namespace SELLEVIK.Chopin
 				scene.FadeIn(null);
 
 				if (!scene.GetGameMain().UserInfo.IsFinishedTutorial) {
-					scene.PushScene ("TutorialMask", new CpTutorialMaskFsm.ParamData(107, true, null, true)); 
+					scene.PushScene ("TutorialMask", new CpTutorialMaskFsm.ParamData((int)CpTutorialMaskFsm.TutorialNo.PAGE_18_1, true, null, true)); 
 				}
 			}
 			
@@ -2084,7 +2084,7 @@ namespace SELLEVIK.Chopin
 				                                            CpCharacterModelContainer.Instance.EquipChangeContainer
 				                                            );
 				
-				scene.PushScene ("TutorialMask", new CpTutorialMaskFsm.ParamData(111, true, () => {
+				scene.PushScene ("TutorialMask", new CpTutorialMaskFsm.ParamData((int)CpTutorialMaskFsm.TutorialNo.PAGE_20_2, true, () => {
 					scene.TutorialProgressFsm.Request(TutorialProgress.Strengthening3);
 					scene.PopScene();
 					scene.BeforeBaseEquip = null;

@@ -207,13 +207,13 @@ namespace SELLEVIK.Chopin
                         SetButtonEvents();
                         // The button callback reports progress and then swaps the open mask to the
                         // next step rather than pushing a second mask scene.
-                        fsm_.PushScene( "TutorialMask", new CpTutorialMaskFsm.ParamData( 131,
+                        fsm_.PushScene( "TutorialMask", new CpTutorialMaskFsm.ParamData( (int)CpTutorialMaskFsm.TutorialNo.V2_CANGE_ABILITY_1,
                                         button_callback: () =>
                                         {
                                             fsm_.TutorialProgressFsm.Request( TutorialProgress.EquipmentAbility, callback: null );
 
                                             CpTutorialMaskFsm mask_fsm = MonoBehaviour.FindObjectOfType<CpTutorialMaskFsm>();
-                                            mask_fsm.ChangeTutorialNo( new CpTutorialMaskFsm.ParamData( 132,
+                                            mask_fsm.ChangeTutorialNo( new CpTutorialMaskFsm.ParamData( (int)CpTutorialMaskFsm.TutorialNo.V2_CANGE_ABILITY_2,
                                                     button_callback: () =>
                                                     {
                                                         DeleteTutorialPopup();
@@ -270,12 +270,12 @@ namespace SELLEVIK.Chopin
             private void GameCycleTutorialPopUp()
             {
 
-                fsm_.PushScene("TutorialMask", new CpTutorialMaskFsm.ParamData( 133,
+                fsm_.PushScene("TutorialMask", new CpTutorialMaskFsm.ParamData( (int)CpTutorialMaskFsm.TutorialNo.V2_CANGE_ABILITY_3,
                     button_callback: () => {
                         fsm_.TutorialProgressFsm.Request( TutorialProgress.EquipmentAbilityEnd , callback: null );
 
                         CpTutorialMaskFsm mask_fsm = MonoBehaviour.FindObjectOfType<CpTutorialMaskFsm>();
-                        mask_fsm.ChangeTutorialNo( new CpTutorialMaskFsm.ParamData( 112,
+                        mask_fsm.ChangeTutorialNo( new CpTutorialMaskFsm.ParamData( (int)CpTutorialMaskFsm.TutorialNo.PAGE_21_1,
                             button_callback: () =>
                             {
                                 // The pop is guarded because the mask may already be gone when
