@@ -134,7 +134,7 @@ namespace SELLEVIK
 			public static void Create(CpSceneBaseWithTitlePanelFsm parent)
 			{
 				var basic_scroll_rect_prefab = Resources.Load("UI/Common/BasicScrollRect") as GameObject;
-				var popup_go = (GameObject)GameObject.Instantiate(basic_scroll_rect_prefab);
+				var popup_go = GameObject.Instantiate(basic_scroll_rect_prefab);
 				parent.AddForeGroundCanvas(popup_go);
 				var popup = popup_go.GetComponent<CpApplicationPopupUIBase>();
 
