@@ -407,7 +407,7 @@ namespace SELLEVIK.Chopin
                 if (index != 0)
                 {
                     model_container.ForceUpdateBuildInfo(index, save_data);
-                    model_container.IsPhoton(index, true);
+                    model_container.SetPhotonFlag(index, true);
                     model_container.RequestModelReload();
                 }
             }
@@ -634,7 +634,7 @@ namespace SELLEVIK.Chopin
                 if (index != 0)
                 {
                     model_container.ForceUpdateBuildInfo(index, data);
-                    model_container.IsPhoton(index, true);
+                    model_container.SetPhotonFlag(index, true);
                     model_container.RequestModelReload();
                 }
             }
@@ -663,7 +663,7 @@ namespace SELLEVIK.Chopin
                 if (index != 0)
                 {
                     model_container.ForceUpdateBuildInfo(index, data);
-                    model_container.IsPhoton(index, true);
+                    model_container.SetPhotonFlag(index, true);
                     model_container.RequestModelReload();
                 }
             }

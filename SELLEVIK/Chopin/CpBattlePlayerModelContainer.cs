@@ -292,7 +292,7 @@ namespace SELLEVIK.Chopin
             if (index != 0)
             {
                 model_loader_.ForceUpdateBuildInfo(index, save);
-                model_loader_.IsPhoton(index, true);
+                model_loader_.SetPhotonFlag(index, true);
             }
             model_loader_.RequestModelReload(); // モデルデータロード
 

@@ -101,7 +101,7 @@ namespace SELLEVIK.Chopin{
 			Reload();
 		}
 
-		public void IsPhoton(int index, bool state){
+		public void SetPhotonFlag(int index, bool state){
 			// Index must be within ListIsConverted, which is sized by ExpandCombatants.
 			ListIsConverted[index] = state;
 		}
