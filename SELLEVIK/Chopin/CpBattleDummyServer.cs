@@ -228,7 +228,7 @@ namespace SELLEVIK.Chopin
 				if(member[i] == null)
 					continue;
 				
-				if(!member[i].GetStatus().IsValid(1))
+				if(!member[i].GetStatus().IsValid(CpBattleBadStatusConfig.BadStatusIndex.Dead))
 				{
 					return true;
 				}

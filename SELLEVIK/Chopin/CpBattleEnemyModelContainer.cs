@@ -191,7 +191,7 @@ namespace SELLEVIK.Chopin
 				}
 				if (null != exception_callback_)
 				{
-					exception_callback_(1);
+					exception_callback_((int)CpBattleSceneFsm.ExceptionCode.ENEMY_MODEL_LOAD_FAILED);
 				}
 				throw new CpBattleException(message);
 			}

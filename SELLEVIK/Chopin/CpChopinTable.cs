@@ -46,9 +46,9 @@ namespace SELLEVIK.Chopin
 		/// True when the two masks share at least one set bit; with a negative operand the result
 		/// can be negative and read as false.
 		/// </summary>
-		public bool CheckBitFlg(int a ,int b)
+		public bool CheckBitFlg(int bit ,int flag)
 		{
-			if((a & b) > 0)
+			if((bit & flag) > 0)
 			{
 				return true;
 			}

@@ -693,11 +693,11 @@ namespace SELLEVIK.Chopin
 			{
 				CpCharacterController c = this.fsm_.FindUserCharacterControllerForUserId(user_id, true);
 				if (c == null) return;
-				// Room type 4 shows a balloon. Every room type except 3 plays the talk motion.
-				if(room_type == 4){
+				// An area room shows a balloon. Every room type except direct plays the talk motion.
+				if(room_type == (int)CpChatRoomType.AREA){
 					this.fsm_.ShowChatMsg(user_id, c, message);
 				}
-				if(room_type != 3){
+				if(room_type != (int)CpChatRoomType.DIRECT){
 				c.AI.StartMotion("Talk"); 	
 				}
 			}

@@ -619,9 +619,9 @@ namespace SELLEVIK.Chopin
                         if (fsm_.LeavingLimitCount < 0.0f)
                         {
                             fsm_.StageEffects.Skip();
-                            // Setting -1 moves later frames into the countdown branch, so the skip
+                            // Setting StageEffectsNone moves later frames into the countdown branch, so the skip
                             // runs only once.
-                            fsm_.StageEffects.EffectType = -1;
+                            fsm_.StageEffects.EffectType = (int)CpStageEffects.StageEffectsType.StageEffectsNone;
                             OnAnimationEnd();
 
                             // カウントダウンをリセット
