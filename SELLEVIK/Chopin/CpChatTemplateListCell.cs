@@ -149,7 +149,7 @@ namespace SELLEVIK.Chopin
                 this.OnLongTapCell(this.message_id_, this.camera_);
             }
         }
-        protected void StopAllCoroutine()
+        protected void StopLongTapCoroutine()
         {
             StopCoroutine("OnLongTap_Icon00");
         }

@@ -113,7 +113,7 @@ namespace SELLEVIK.Chopin
             is_long_tap_ = false;
             // All five timers are stopped, so pressing a second slot cancels the first slot's
             // pending long tap. At most one slot can fire per row.
-            StopAllCoroutine();
+            StopLongTapCoroutine();
             // Started by method name so that StopCoroutine with the same string can stop it.
             // Starting with an IEnumerator would make the string stop do nothing.
             StartCoroutine("OnLongTap_Icon00");
@@ -140,7 +140,7 @@ namespace SELLEVIK.Chopin
         protected void OnDown_Icon01(UnityEngine.EventSystems.PointerEventData event_data)
         {
             is_long_tap_ = false;
-            StopAllCoroutine();
+            StopLongTapCoroutine();
             StartCoroutine("OnLongTap_Icon01");
         }
 
@@ -165,7 +165,7 @@ namespace SELLEVIK.Chopin
         protected void OnDown_Icon02(UnityEngine.EventSystems.PointerEventData event_data)
         {
             is_long_tap_ = false;
-            StopAllCoroutine();
+            StopLongTapCoroutine();
             StartCoroutine("OnLongTap_Icon02");
         }
 
@@ -190,7 +190,7 @@ namespace SELLEVIK.Chopin
         protected void OnDown_Icon03(UnityEngine.EventSystems.PointerEventData event_data)
         {
             is_long_tap_ = false;
-            StopAllCoroutine();
+            StopLongTapCoroutine();
             StartCoroutine("OnLongTap_Icon03");
         }
 
@@ -215,7 +215,7 @@ namespace SELLEVIK.Chopin
         protected void OnDown_Icon04(UnityEngine.EventSystems.PointerEventData event_data)
         {
             is_long_tap_ = false;
-            StopAllCoroutine();
+            StopLongTapCoroutine();
             StartCoroutine("OnLongTap_Icon04");
         }
 
@@ -241,7 +241,7 @@ namespace SELLEVIK.Chopin
         /// The names must match the coroutine method names exactly. A renamed method keeps running
         /// after a new press.
         /// </summary>
-        protected void StopAllCoroutine()
+        protected void StopLongTapCoroutine()
         {
             StopCoroutine("OnLongTap_Icon00");
             StopCoroutine("OnLongTap_Icon01");

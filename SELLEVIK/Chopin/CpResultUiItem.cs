@@ -257,7 +257,7 @@ namespace SELLEVIK.Chopin
             is_long_tap_ = false;
             // Same rule as in the row: a new press cancels any pending long tap on the other four
             // slots.
-            StopAllCoroutine();
+            StopLongTapCoroutine();
             StartCoroutine("OnLongTap_Icon00");
         }
 
@@ -282,7 +282,7 @@ namespace SELLEVIK.Chopin
         protected void OnDown_Icon01(UnityEngine.EventSystems.PointerEventData event_data)
         {
             is_long_tap_ = false;
-            StopAllCoroutine();
+            StopLongTapCoroutine();
             StartCoroutine("OnLongTap_Icon01");
         }
 
@@ -307,7 +307,7 @@ namespace SELLEVIK.Chopin
         protected void OnDown_Icon02(UnityEngine.EventSystems.PointerEventData event_data)
         {
             is_long_tap_ = false;
-            StopAllCoroutine();
+            StopLongTapCoroutine();
             StartCoroutine("OnLongTap_Icon02");
         }
 
@@ -332,7 +332,7 @@ namespace SELLEVIK.Chopin
         protected void OnDown_Icon03(UnityEngine.EventSystems.PointerEventData event_data)
         {
             is_long_tap_ = false;
-            StopAllCoroutine();
+            StopLongTapCoroutine();
             StartCoroutine("OnLongTap_Icon03");
         }
 
@@ -357,7 +357,7 @@ namespace SELLEVIK.Chopin
         protected void OnDown_Icon04(UnityEngine.EventSystems.PointerEventData event_data)
         {
             is_long_tap_ = false;
-            StopAllCoroutine();
+            StopLongTapCoroutine();
             StartCoroutine("OnLongTap_Icon04");
         }
 
@@ -379,7 +379,7 @@ namespace SELLEVIK.Chopin
             }
         }
 
-        protected void StopAllCoroutine()
+        protected void StopLongTapCoroutine()
         {
             StopCoroutine("OnLongTap_Icon00");
             StopCoroutine("OnLongTap_Icon01");

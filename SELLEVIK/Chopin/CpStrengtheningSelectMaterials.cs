@@ -154,7 +154,7 @@ namespace SELLEVIK.Chopin
             // creates it on first access, so this is never null here.
             table_controller.SelectedList = this.SelectedMaterials;
 
-			table_controller.TableView.ContentsSizeBias = (float)20;
+			table_controller.TableView.ContentsSizeBias = 20f;
             table_controller.SetRecord(equip_list_, this.max_select_cnt);
             table_controller.FavoriteGrayOut = true;
             table_controller.SetSelectedIndex();
@@ -407,7 +407,7 @@ namespace SELLEVIK.Chopin
             txt_exp_var.text = exp.ToString();
             txt_before_level_var.text = ignore_equip_.Level.Value.ToString();
             // Rarity 7 uses its own experience curve.
-            EnumDefine.EXPERIENCE_TYPE type = (ignore_equip_.RarityId == 7) ? EnumDefine.EXPERIENCE_TYPE.LEGENDARY_EQUIP_STRENGTHEN : EnumDefine.EXPERIENCE_TYPE.EQUIP_STRENGTHEN;
+            EnumDefine.EXPERIENCE_TYPE type = (ignore_equip_.RarityId == (int)EnumDefine.RARITY.MW) ? EnumDefine.EXPERIENCE_TYPE.LEGENDARY_EQUIP_STRENGTHEN : EnumDefine.EXPERIENCE_TYPE.EQUIP_STRENGTHEN;
             int level = ExperienceTablePeer.CalcLevelByExp(type, ignore_equip_.Exp.Value + exp);
 
             if(level > ignore_equip_.MaxLevel)
