@@ -1064,13 +1064,13 @@ namespace Valvador.MessagePack
 
 		#region ストリーム書き込みユーティリティ
 		/// <summary>
-		/// Writes the header byte, if any, then num bytes of big-endian payload. Fixint, fixmap and
+		/// Writes the header byte, if any, then length bytes of big-endian payload. Fixint, fixmap and
 		/// bool forms write only one combined byte. Unhandled formats write nothing.
 		/// </summary>
 		private void StreamWrite(object data, NpMsgPackFormat format, MemoryStream stream)
 		{
 			byte[] buf = null;
-			int num = 0;
+			int length = 0;
 			switch (format)
 			{
 				// NegativeFixint
@@ -1080,7 +1080,7 @@ namespace Valvador.MessagePack
 					// Masking keeps the two's-complement low byte. For example, -5 gives 0xfb,
 					// which falls in the negative fixint range.
 					buf = new byte[] { Convert.ToByte(value & 0xff) };
-					num = 1;
+					length = 1;
 					break;
 				}
 				//PositiveFixint
@@ -1088,7 +1088,7 @@ namespace Valvador.MessagePack
 				{
 					ulong value = Convert.ToUInt64(data);
 					buf = new byte[] { Convert.ToByte(value & 0xff) };
-					num = 1;
+					length = 1;
 					break;
 				}
 
@@ -1097,7 +1097,7 @@ namespace Valvador.MessagePack
 				case NpMsgPackFormat.True:
 				{
 					buf = new byte[] { (byte) format };
-					num = 1;
+					length = 1;
 					break;
 				}
 				
@@ -1106,7 +1106,7 @@ namespace Valvador.MessagePack
 				{
 					stream.WriteByte((byte) format);
 					buf = new byte[] { Convert.ToByte( data ) };
-					num = 1;
+					length = 1;
 					break;
 				}
 				//UInt16
@@ -1114,7 +1114,7 @@ namespace Valvador.MessagePack
 				{
 					stream.WriteByte((byte) format);
 					buf = this.Reverse(BitConverter.GetBytes(Convert.ToUInt16(data)));
-					num = 2;
+					length = 2;
 					break;
 				}
 				//UInt32
@@ -1122,7 +1122,7 @@ namespace Valvador.MessagePack
 				{
 					stream.WriteByte((byte) format);
 					buf = this.Reverse(BitConverter.GetBytes(Convert.ToUInt32(data)));
-					num = 4;
+					length = 4;
 					break;
 				}
 				//UInt64
@@ -1130,7 +1130,7 @@ namespace Valvador.MessagePack
 				{
 					stream.WriteByte((byte) format);
 					buf = Reverse(BitConverter.GetBytes(Convert.ToUInt64(data)));
-					num = 8;
+					length = 8;
 					break;
 				}
 				
@@ -1140,7 +1140,7 @@ namespace Valvador.MessagePack
 				{
 					stream.WriteByte((byte) format);
 					buf = new byte[] { unchecked( (byte)Convert.ToSByte(data) ) };
-					num = 1;
+					length = 1;
 					break;
 				}
 				//Int16
@@ -1148,7 +1148,7 @@ namespace Valvador.MessagePack
 				{
 					stream.WriteByte((byte) format);
 					buf = this.Reverse(BitConverter.GetBytes(Convert.ToInt16(data)));
-					num = 2;
+					length = 2;
 					break;
 				}
 				//Int32
@@ -1156,7 +1156,7 @@ namespace Valvador.MessagePack
 				{
 					stream.WriteByte((byte) format);
 					buf = this.Reverse(BitConverter.GetBytes(Convert.ToInt32(data)));
-					num = 4;
+					length = 4;
 					break;
 				}
 				//Int64
@@ -1164,7 +1164,7 @@ namespace Valvador.MessagePack
 				{
 					stream.WriteByte((byte) format);
 					buf = this.Reverse(BitConverter.GetBytes(Convert.ToInt64(data)));
-					num = 8;
+					length = 8;
 					break;
 				}
 				
@@ -1174,7 +1174,7 @@ namespace Valvador.MessagePack
 				{
 					stream.WriteByte((byte)format );
 					buf = this.Reverse( BitConverter.GetBytes( Convert.ToSingle( data ) ) );
-					num = 4;
+					length = 4;
 					break;
 				}
 				//float64
@@ -1182,7 +1182,7 @@ namespace Valvador.MessagePack
 				{
 					stream.WriteByte( (byte)format );
 					buf = this.Reverse( BitConverter.GetBytes( Convert.ToDouble( data ) ) );
-					num = 8;
+					length = 8;
 					break;
 				}
 				
@@ -1194,14 +1194,14 @@ namespace Valvador.MessagePack
 					// The unboxing casts need a boxed int. Both array headers get a 4-byte count,
 					// which matches Array32 only.
 					buf = this.Reverse(BitConverter.GetBytes((int) data));
-					num = 4;
+					length = 4;
 					break;
 				}
 				//FixMap
 				case NpMsgPackFormat.Fixmap:
 				{
 					buf = new byte[] { (byte)((byte) format | (Convert.ToByte(data) & 0x0f)) };
-					num = 1;
+					length = 1;
 					break;
 				}
 				// Map 16,32
@@ -1209,14 +1209,14 @@ namespace Valvador.MessagePack
 				{
 					stream.WriteByte((byte) format);
 					buf = this.Reverse(BitConverter.GetBytes((ushort)(int) data));
-					num = 2;
+					length = 2;
 					break;
 				}
 				case NpMsgPackFormat.Map32:
 				{
 					stream.WriteByte((byte) format);
 					buf = this.Reverse(BitConverter.GetBytes((int) data));
-					num = 4;
+					length = 4;
 					break;
 				}
 				//Str(ing/Binary) 16,32
@@ -1231,18 +1231,18 @@ namespace Valvador.MessagePack
 					stream.WriteByte( (byte)format );
 					stream.Write( size, 0, 4 );
 					buf = bytes;
-					num = bytes.Length;
+					length = bytes.Length;
 					break;
 				}
 				//default
 				default:
 				{
 					buf = new byte[0];
-					num = 0;
+					length = 0;
 					break;
 				}
 			}
-			stream.Write(buf, 0, num);
+			stream.Write(buf, 0, length);
 		}
 		#endregion
 
