@@ -26,7 +26,7 @@ public sealed class LuaBind_BattleStatusRequest : ICpLuaModule
 
 	public int OpenLib(ILuaState lua)
 	{
-		NameFuncPair[] l = new NameFuncPair[]
+		NameFuncPair[] methods = new NameFuncPair[]
 		{
 			new NameFuncPair("GetID", GetID),
 			new NameFuncPair("SetID", SetID),
@@ -34,7 +34,7 @@ public sealed class LuaBind_BattleStatusRequest : ICpLuaModule
 			new NameFuncPair("SetHit", SetHit),
 			new NameFuncPair("New", __New)
 		};
-		lua.L_NewLib(l);
+		lua.L_NewLib(methods);
 		lua.PushValue(-1);
 		// Making the library its own __index lets instance tables resolve these methods.
 		lua.SetField(-2, "__index");
@@ -56,8 +56,8 @@ public sealed class LuaBind_BattleStatusRequest : ICpLuaModule
 		}
 		CpBattleCharaStatus.BattleStatusRequest battleStatusRequest = CpLuaStackControl.ToInstance(lua, 1) as CpBattleCharaStatus.BattleStatusRequest;
 		lua.SetTop(0);
-		int iD = battleStatusRequest.GetID();
-		lua.PushInteger(iD);
+		int id = battleStatusRequest.GetID();
+		lua.PushInteger(id);
 		return 1;
 	}
 
@@ -68,9 +68,9 @@ public sealed class LuaBind_BattleStatusRequest : ICpLuaModule
 			return lua.L_Error("SetID is function not static.", new object[0]);
 		}
 		CpBattleCharaStatus.BattleStatusRequest battleStatusRequest = CpLuaStackControl.ToInstance(lua, 1) as CpBattleCharaStatus.BattleStatusRequest;
-		int num = lua.ToInteger(2);
+		int id = lua.ToInteger(2);
 		lua.SetTop(0);
-		battleStatusRequest.SetID(num);
+		battleStatusRequest.SetID(id);
 		return 0;
 	}
 
@@ -98,9 +98,9 @@ public sealed class LuaBind_BattleStatusRequest : ICpLuaModule
 		CpBattleCharaStatus.BattleStatusRequest battleStatusRequest = CpLuaStackControl.ToInstance(lua, 1) as CpBattleCharaStatus.BattleStatusRequest;
 		// ToInteger gives 0 for a missing or non-numeric argument, so a bad call sets a hit value
 		// of 0 instead of failing.
-		int num = lua.ToInteger(2);
+		int hit = lua.ToInteger(2);
 		lua.SetTop(0);
-		battleStatusRequest.SetHit(num);
+		battleStatusRequest.SetHit(hit);
 		return 0;
 	}
 }
