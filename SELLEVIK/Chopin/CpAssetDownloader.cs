@@ -58,12 +58,12 @@ namespace SELLEVIK.Chopin
                 OnFinishWorker = fwfunc;
                 UpdateProgress(progress_, progress_type_);
             }
-            void UpdateProgress(double p, CpGameDataLoadBase.LOAD_STATE pt)
+            void UpdateProgress(double progress, CpGameDataLoadBase.LOAD_STATE load_state)
             {
-                progress_ = p;
-                progress_type_ = pt;
+                progress_ = progress;
+                progress_type_ = load_state;
                 if (OnUpdateProgress != null)
-                    OnUpdateProgress(p, pt);
+                    OnUpdateProgress(progress, load_state);
             }
             /// <summary>
             /// Returns true only for the wrapped worker, after unhooking from it, so it can serve
@@ -208,9 +208,9 @@ namespace SELLEVIK.Chopin
             get { return request_queue_max_; }
         }
 
-        public void SetRequestMax(int rqm)
+        public void SetRequestMax(int request_queue_max)
         {
-            request_queue_max_ = rqm;
+            request_queue_max_ = request_queue_max;
         }
         /// <summary>
         /// Trims idle workers when the pool is over WorkerMaxCnt, which happens after
@@ -222,7 +222,7 @@ namespace SELLEVIK.Chopin
             if (asset_downloader_worker_list_.Count > WorkerMaxCnt)
             {
                 // FindAll builds a copy, so removing from the list inside this loop is allowed.
-                foreach (AssetDownloaderWorker worker_del in asset_downloader_worker_list_.FindAll((obj) => { return obj.IsRunning == false; }))
+                foreach (AssetDownloaderWorker worker_del in asset_downloader_worker_list_.FindAll((worker) => { return worker.IsRunning == false; }))
                 {
                     asset_downloader_worker_list_.Remove(worker_del);
                     // The progress wrapper must be unhooked before the worker's GameObject is
@@ -231,7 +231,7 @@ namespace SELLEVIK.Chopin
                     Destroy(worker_del.gameObject);
                 }
             }
-            AssetDownloaderWorker ret = asset_downloader_worker_list_.Find((obj) => { return obj.IsRunning == false; });
+            AssetDownloaderWorker ret = asset_downloader_worker_list_.Find((worker) => { return worker.IsRunning == false; });
             if (ret == null && asset_downloader_worker_list_.Count < WorkerMaxCnt)
             {
                 ret = GenerateDownloaderWorker();
@@ -245,7 +245,7 @@ namespace SELLEVIK.Chopin
         }
         public int CountRunninngWorker() 
         {
-            return asset_downloader_worker_list_.Count((obj) => { return obj.IsRunning; });
+            return asset_downloader_worker_list_.Count((worker) => { return worker.IsRunning; });
         }
 
         protected override void Awake()
@@ -651,7 +651,7 @@ namespace SELLEVIK.Chopin
         /// The arguments are ignored; the value is computed from counts alone. For example, with a
         /// total of 10, 3 queued and 2 running, 5 items are done.
         /// </summary>
-        public void CalcCurrentProgress(double progress, CpGameDataLoadBase.LOAD_STATE pt)
+        public void CalcCurrentProgress(double progress, CpGameDataLoadBase.LOAD_STATE load_state)
         {
             int worker_in_process_count = 0;
             foreach(AssetDownloaderWorker worker in asset_downloader_worker_list_)
@@ -669,11 +669,11 @@ namespace SELLEVIK.Chopin
             DispatchProgressEvent();
             return request_queue_progress_rate_;
         }
-        public void UpdateBindWorkerProgress(double progress, CpGameDataLoadBase.LOAD_STATE pt)
+        public void UpdateBindWorkerProgress(double progress, CpGameDataLoadBase.LOAD_STATE load_state)
         {
             if (OnBindProgress != null)
             {
-                OnBindProgress(progress, pt);
+                OnBindProgress(progress, load_state);
             }
         }
         /// <summary>
