@@ -283,8 +283,8 @@ namespace SELLEVIK.Chopin
 		{
 			// This matches by substring: the first asset whose url appears anywhere in the
 			// download URL wins.
-			return OwnerDownloader.AssetDataList.Find((AssetData X) => {
-				return (url.IndexOf(X.url) != -1);
+			return OwnerDownloader.AssetDataList.Find((AssetData asset_data) => {
+				return (url.IndexOf(asset_data.url) != -1);
 			});
 		}
 	}
