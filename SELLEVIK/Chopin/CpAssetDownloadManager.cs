@@ -158,9 +158,9 @@ namespace SELLEVIK.Chopin
             return complete_progress_rate_;
         }
 
-        private void Downloader_OnProgress(object sender, int progress_rate, int rmax)
+        private void Downloader_OnProgress(object sender, int count, int max)
         {
-            CalcCurrentProgress(progress_rate);
+            CalcCurrentProgress(count);
             var listeners = listener_list_.ToArray();
             for (int i = 0, imax = listeners.Length; i < imax; ++i)
             {
