@@ -372,13 +372,13 @@ namespace SELLEVIK.Chopin {
                 Master,
             }
 
-            private List<AssetDownloadInfo> GenerateAssetDownloadInfo(AssetType t) {
+            private List<AssetDownloadInfo> GenerateAssetDownloadInfo(AssetType asset_type) {
 
-                var log = string.Format("Local AssetList [{0}]\n=================================================================\n", t);
+                var log = string.Format("Local AssetList [{0}]\n=================================================================\n", asset_type);
                 var converter = new Converter();
                 List<AssetData> list = null;
 
-                switch (t) {
+                switch (asset_type) {
                     case AssetType.AssetBundle:
                         // Main and tutorial bundle hashes go into one list, main first, because
                         // the request has a single bundle field.
