@@ -55,24 +55,24 @@ public partial class PhotonRxStream : MonoBehaviour
 	}
 
 	// ルーム名の先頭に付け足されている文字列を削除して返す
-	public string DecompositionRoomName(string str, string identification = "_")
+	public string DecompositionRoomName(string room_name, string identification = "_")
 	{
-		if ( str == null ) return str;
+		if ( room_name == null ) return room_name;
 
-		if ( string.IsNullOrEmpty(str) )
+		if ( string.IsNullOrEmpty(room_name) )
 		{
-			return str;
+			return room_name;
 		}
 
 		// Only the text after the first separator is kept. For example "forest_1002" gives "1002"
 		// and "a_b_c" gives "b_c".
-		int i = str.IndexOf(identification) ;
+		int i = room_name.IndexOf(identification) ;
 		if ( i >= 0 )
 		{
-			return str.Substring(i + 1);
+			return room_name.Substring(i + 1);
 		}
 
-		return str;
+		return room_name;
 	}
 
 	// ルームリストから指定した文字列を持つルーム名が存在しているかを返す
@@ -341,8 +341,8 @@ public partial class PhotonRxStream : MonoBehaviour
 			{
 				if( !string.IsNullOrEmpty(string_data[room_number_index_]) )
 				{
-					long num = long.Parse(string_data[room_number_index_]);
-					if( num < this.create_room_offset_start_ )
+					long room_number = long.Parse(string_data[room_number_index_]);
+					if( room_number < this.create_room_offset_start_ )
 					{
 						connection_type = ConnectionType.Select;
 					}
