@@ -1102,14 +1102,14 @@ namespace SELLEVIK.Chopin{
 				// The room name is read as underscore-separated parts, and part 1 is taken as the
 				// room number. For example, "Map_1042" gives 1042. If that part is missing or
 				// empty, room_number stays -1 and the fallback below is used.
-				string[] busho_id_and_server = fsm_.InParamater.SelectRoomName.Split('_');
-				if (busho_id_and_server != null
-				    && busho_id_and_server.Length > room_number_index_
-				    && !string.IsNullOrEmpty(busho_id_and_server[room_number_index_]))
+				string[] room_name_parts = fsm_.InParamater.SelectRoomName.Split('_');
+				if (room_name_parts != null
+				    && room_name_parts.Length > room_number_index_
+				    && !string.IsNullOrEmpty(room_name_parts[room_number_index_]))
 				{
 					// int.Parse throws on a non-numeric part, and nothing here catches it. The
 					// number must fit in an int even though it is stored in a long.
-					room_number = int.Parse(busho_id_and_server[room_number_index_]);
+					room_number = int.Parse(room_name_parts[room_number_index_]);
 				}
 
 				if (room_number < 0)
@@ -1239,9 +1239,9 @@ namespace SELLEVIK.Chopin{
 
 		public void ThisPopScene()
 		{
-			var ts = GetGameMain().TopScene;
+			var top_scene = GetGameMain().TopScene;
 
-			if (ts as CpConnectPhotonSceneFsm != null )
+			if (top_scene as CpConnectPhotonSceneFsm != null )
 			{
 				PopScene();
 			}
