@@ -423,7 +423,7 @@ namespace SELLEVIK.Chopin{
 
 				// EndCallback is called without a null check. A teleport caller must always set
 				// it.
-				fsm_.InParamater.EndCallback( 0 );
+				fsm_.InParamater.EndCallback( (int)RESULT.SUCCESS );
 
 				fsm_.StartScene( "Field", new Dictionary<int, object>() { { 0, param } } );
 			}
@@ -977,7 +977,7 @@ namespace SELLEVIK.Chopin{
 
 				// Unlike TelepoState, this does not start the Field scene. The caller's
 				// EndCallback(0) drives what happens next.
-				fsm_.InParamater.EndCallback( 0 );
+				fsm_.InParamater.EndCallback( (int)RESULT.SUCCESS );
 			}
 
 			private void OnFailed(System.Exception error) {
@@ -1060,7 +1060,7 @@ namespace SELLEVIK.Chopin{
 						observer,
 						fsm_.InParamater.MapAssetID.ToString(),
 						fsm_.InParamater.MapAssetID.ToString() + "_" + fsm_.GetGameMain().UserInfo.UserId,
-						1,
+						fsm_.SoloPlayerLimit,
 						PhotonRxStream.ConnectionType.Rundom	
 					)).Subscribe(
 					(x) => {
@@ -1189,7 +1189,7 @@ namespace SELLEVIK.Chopin{
 					fsm_.PopScene();
 				}
 
-				fsm_.InParamater.EndCallback( 0 );
+				fsm_.InParamater.EndCallback( (int)RESULT.SUCCESS );
 			}
 		}
 
