@@ -117,8 +117,8 @@ namespace SELLEVIK.Chopin {
         /// </summary>
         private Dictionary<string, object> ConvertToStringDictionary(object data) {
             Dictionary<string, object> response_dictionary = new Dictionary<string, object>();
-            FieldInfo[] f = data.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public);
-            foreach (FieldInfo field_info in f) {
+            FieldInfo[] fields = data.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public);
+            foreach (FieldInfo field_info in fields) {
 
                 object value = field_info.GetValue(data);
 
