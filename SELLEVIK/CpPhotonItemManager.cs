@@ -188,32 +188,32 @@ namespace SELLEVIK
 				switch( item.AssetCategoryId )
 				{
 				    //装備
-					case 3:
+					case (int)EnumDefine.ASSET_CATEGORY.EQUIP:
 						this.AddEquipment( item );
 						break;
 				    //消費アイテム・強化アイテム
-					case 4:
-				    case 12:
-                    case 13:
-                    case 14:
-                    case 20:
-				    case 21:
+					case (int)EnumDefine.ASSET_CATEGORY.MATERIA:
+				    case (int)EnumDefine.ASSET_CATEGORY.MATERIA_EXCHANGE:
+                    case (int)EnumDefine.ASSET_CATEGORY.GACHA_TICKET:
+                    case (int)EnumDefine.ASSET_CATEGORY.RECOVERY_MEDICINE:
+                    case (int)EnumDefine.ASSET_CATEGORY.FAITH_LIMITBREAK:
+				    case (int)EnumDefine.ASSET_CATEGORY.FAITH_EXP:
 						this.AddItem( item );
 						break;
 					//ギル入手
-					case 1:
+					case (int)EnumDefine.ASSET_CATEGORY.GIL:
 						this.PlusGil( item );
 						break;
 					//クリスタル入手
-					case 2:
+					case (int)EnumDefine.ASSET_CATEGORY.GEM:
 						this.PlusCrystal( item );
 						break;
 					//メリットポイント
-					case 15:
+					case (int)EnumDefine.ASSET_CATEGORY.MERIT_POINT:
 						this.PlusMeritPoint( item );
                         break;
 					//ヒロイック入手
-					case 19:
+					case (int)EnumDefine.ASSET_CATEGORY.FAITH:
 						this.SetFaith( item );
 						break;
 				}
