@@ -223,14 +223,14 @@ namespace SELLEVIK
 			{
 				// Element is never set by the AddItem builders above, so it stays at whatever
 				// ItemInfo defaults to.
-				CpEquipmentStatusInfo gus = new CpEquipmentStatusInfo(
+				CpEquipmentStatusInfo equipment_status = new CpEquipmentStatusInfo(
 					item.UserEquipmentID,
 					item.AssetId,
 					( EnumDefine.Element )item.Element,
 					item.LimitBreak,
 					item.Experience );
 
-				this.GameMain.UserInfo.EquipmentContainer.AddEquipment( gus );
+				this.GameMain.UserInfo.EquipmentContainer.AddEquipment( equipment_status );
 			}
 			//補助素材等の入手
 			void AddItem( CpPhotonServerRequest.ItemInfo item )
