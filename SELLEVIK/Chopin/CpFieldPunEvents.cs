@@ -143,7 +143,7 @@ namespace SELLEVIK.Chopin
             switch (event_code)
             {
                 // エラー
-                case 198:
+                case CpPhotonServerRequest.EventCode.ServerError:
                     // Error 198 is unpacked and not passed on; the field side takes no action on
                     // it.
                     var error_response
@@ -151,7 +151,7 @@ namespace SELLEVIK.Chopin
                     break;
 
                 //バトルセッション参加
-                case 1:
+                case CpPhotonServerRequest.EventCode.JoinBattleSession:
                     var request_response
                         = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpJoinBattleSessionResponse>(content as byte[]);
                     // イベント通知
@@ -159,17 +159,17 @@ namespace SELLEVIK.Chopin
                     break;
 
                 //バトルセッション脱退
-                case 2:
+                case CpPhotonServerRequest.EventCode.LeaveBattleSession:
                 // Codes 2 and 8 both carry a single Int64 and are issued with the code that
                 // arrived.
-                case 8:
+                case CpPhotonServerRequest.EventCode.FinishBattleSession:
                     var leave_response
                         = CpPhotonServerRequest.ClassToUnPack<Int64>(content as byte[]);
                     Issue(new EventCode(event_code, leave_response));
                     break;
 
                 //キャラコントローラ移動
-                case 4:
+                case CpPhotonServerRequest.EventCode.MovePlayer:
                     // A null move payload is dropped before unpacking.
                     if (content == null) return;
 
@@ -178,7 +178,7 @@ namespace SELLEVIK.Chopin
                     break;
 
                 //フィールド入場
-                case 6:
+                case CpPhotonServerRequest.EventCode.Init:
                     //フィールド情報を受け取る
                     var response
                         = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpInitFieldResponse>(content as byte[]);
@@ -194,26 +194,26 @@ namespace SELLEVIK.Chopin
 
   
                 //バトルセッション開始
-                case 7:
+                case CpPhotonServerRequest.EventCode.StartBattleSession:
                     var battle_response
                         = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpStartBattleSessionResponse>(content as byte[]);
                     Issue(new EventCode(event_code, battle_response));
                     break;
 
                 //シンボルアップデート
-                case 5:
+                case CpPhotonServerRequest.EventCode.UpdateSymbol:
                     var symbol_response = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpUpdateSymbolResponse>(content as byte[]);
                     Issue(new EventCode(event_code, symbol_response));
                     break;
 
                 //ギミック挙動通知
-                case 9:
+                case CpPhotonServerRequest.EventCode.AddPlayerData:
                     var action
                         = CpPhotonServerRequest.ClassToUnPack<Dictionary<int, byte[]>>(content as byte[]);
                     Issue(new EventCode(event_code, action));
                     break;
 
-                case 11://自動的にキャラを動かす
+                case CpPhotonServerRequest.EventCode.InitPlayerPosition://自動的にキャラを動かす
                     // The payload is packed twice: the outer layer gives bytes, which are unpacked
                     // again as a move list.
                     var wait_and_move = CpPhotonServerRequest.ClassToUnPack<byte[]>(content as byte[]);
@@ -223,14 +223,14 @@ namespace SELLEVIK.Chopin
                     break;
 
                 //汎用イベント
-                case 15:
+                case CpPhotonServerRequest.EventCode.GenericEvent:
                     var generic
                         = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.GenericEventResponse>(content as byte[]);
                     Issue(new EventCode(event_code, generic));
                     break;
 
                 //シンボル挙動通知 test
-                case 17:
+                case CpPhotonServerRequest.EventCode.InitEnemySymbol:
                     // symbol_list
 
                     var symbol_data = CpPhotonServerRequest.ClassToUnPack<byte[]>(content as byte[]);
@@ -245,7 +245,7 @@ namespace SELLEVIK.Chopin
                     break;
 
                 //レイド報酬
-                case 19:
+                case CpPhotonServerRequest.EventCode.QuestResult:
 
                     var raid_finish_info
                         = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpQuestResultResponse>(content as byte[]);
@@ -263,35 +263,35 @@ namespace SELLEVIK.Chopin
                     break;
 
                 //TP更新
-                case 23:
+                case CpPhotonServerRequest.EventCode.UpdateTP:
                     var tp_response
                            = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpUpdateTPResponse>(content as byte[]);
                     Issue(new EventCode(event_code, tp_response));
                     break;
 
                 //ヴィーナスサーバーエラーレスポンス
-                case 197:
+                case CpPhotonServerRequest.EventCode.VenusError:
                     var venys_error_response
                         = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpVenusErrorReponse>(content as byte[]);
                     Issue(new EventCode(event_code, venys_error_response));
                     break;
 
                 //クエスト進捗状況通知
-                case 25:
+                case CpPhotonServerRequest.EventCode.SyncQuestProgress:
                     var quest_progress_response
                         = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.QuestProgress.SendData>(content as byte[]);
                     Issue(new EventCode(event_code, quest_progress_response));
                     break;
 
                 //ギミックスポーン通知
-                case 34:
+                case CpPhotonServerRequest.EventCode.QuestGimmick:
                     var spawn_gimmick
                         = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.SpawnGimmick>(content as byte[]);
                     Issue(new EventCode(event_code, spawn_gimmick));
                     break;
 
                 //報酬スポーン通知
-                case 36:
+                case CpPhotonServerRequest.EventCode.HitGimmickResponse:
                     var spawn_reward
                         = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.SpawnReward>(content as byte[]);
 
@@ -302,7 +302,7 @@ namespace SELLEVIK.Chopin
                 //超大事：全員がスタンドアロン状態であることの保証
                 //スタンドアロン状態はPhotonのOnPlayerConnectedが呼ばれるまでPhotonView.isMine==trueなのでこれを阻止しないと
                 //ギミック等が複数生成される可能性有
-                case 40:
+                case CpPhotonServerRequest.EventCode.StatusSyncResponse:
                     var status = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpStatusSyncResponse>(content as byte[]);
                     if (status != null)
                     {
@@ -316,7 +316,7 @@ namespace SELLEVIK.Chopin
                     break;
 
                 //接触による会話開始
-                case 42:
+                case CpPhotonServerRequest.EventCode.TalkEvent:
                     var talk = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.TalkEventResponse>(content as byte[]);
                     if (talk != null)
                     {
@@ -325,14 +325,14 @@ namespace SELLEVIK.Chopin
                     break;
 
                 //バトルセッション参加(暗号化)
-                case 43:
+                case CpPhotonServerRequest.EventCode.StartBattle:
                     var enc_battle_response
                         = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpStartBattleResponse>(content as byte[]);
                     Issue(new EventCode(event_code, enc_battle_response));
                     break;
 
                 //HPのステータス同期
-                case 44:
+                case CpPhotonServerRequest.EventCode.RaidBossHpSync:
                     var raidboss_hp
                         = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.RaidBossHpSync>(content as byte[]);
 
@@ -340,7 +340,7 @@ namespace SELLEVIK.Chopin
                     break;
 
                 //グループに所属している全員にグループ情報通知
-                case 45:
+                case CpPhotonServerRequest.EventCode.GroupDataSync:
                     var group_data
                         = CpPhotonServerRequest.ClassToUnPack<SendGroupData>(content as byte[]);
 
