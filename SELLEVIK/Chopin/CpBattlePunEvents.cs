@@ -63,7 +63,7 @@ namespace SELLEVIK.Chopin
             switch (event_code)
             {
                 // バトルコマンド実行通知
-                case 10:
+                case CpPhotonServerRequest.EventCode.BattleCommand:
                     var command_response
                         = CpPhotonServerRequest.ClassToUnPack
                         <CpPhotonServerRequest.CpBattleCommandRequest>
@@ -84,7 +84,7 @@ namespace SELLEVIK.Chopin
                     break;
 
                 // 戦闘状態異常通知
-                case 37:
+                case CpPhotonServerRequest.EventCode.StartEnemyStatus:
 
                     var abnormal_response = command_container_.GetCommandInstance<CpBattleCommand_StartEnemyStatus>
                         (CpBattleCommandContainer.CommandType.StartEnemyStatus);
@@ -96,7 +96,7 @@ namespace SELLEVIK.Chopin
                     break;
 
                 // バトルセッション通信応答
-                case 7:
+                case CpPhotonServerRequest.EventCode.StartBattleSession:
                     var start_response
                     = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpStartBattleSessionResponse>(content as byte[]);
 
@@ -114,7 +114,7 @@ namespace SELLEVIK.Chopin
                     break;
 
                 // バトルセッション通信応答
-                case 12:
+                case CpPhotonServerRequest.EventCode.LeavePlayerBattleSession:
                     var player_response
                     = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpLeavePlayerBattleSessionResponse>(content as byte[]);
 
@@ -126,7 +126,7 @@ namespace SELLEVIK.Chopin
                     break;
 
                 // バトル前ステータス取得コマンド
-                case 14:
+                case CpPhotonServerRequest.EventCode.RequestBattleParam:
                     var param_command = command_container_.GetCommandInstance<CpBattleCommand_RequestBattleParam>
                         (CpBattleCommandContainer.CommandType.RequestBattleParam);
 
@@ -137,7 +137,7 @@ namespace SELLEVIK.Chopin
                     break;
 
                 // バトル開始通知
-                case 22:
+                case CpPhotonServerRequest.EventCode.BattleStartInfo:
                     var battle_start_info
                         = CpPhotonServerRequest.ClassToUnPack<BattleStartInfomation>(content as byte[]);
 
@@ -149,7 +149,7 @@ namespace SELLEVIK.Chopin
                     break;
 
                 // ロードリスト比較
-                case 24:
+                case CpPhotonServerRequest.EventCode.CompareLoadingList:
                     var response
                         = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpCompareLodingListResponse>
                         (content as byte[]);
@@ -165,7 +165,7 @@ namespace SELLEVIK.Chopin
                     break;
 
                 // エラーレスポンス
-                case 198:
+                case CpPhotonServerRequest.EventCode.ServerError:
                     var error_response
                         = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpServerErrorResponse>(content as byte[]);
 
@@ -201,13 +201,13 @@ namespace SELLEVIK.Chopin
                     }
                     break;
 
-                case 27:
+                case CpPhotonServerRequest.EventCode.BattleSessionLog:
                     // Raw bytes of the session log go to subscribers; with no subscribers they are
                     // dropped.
                     OnBattleSessionLog?.Invoke(content as byte[]);
                     break;
 
-                case 31:
+                case CpPhotonServerRequest.EventCode.BattleSystemMessage:
                     var systemmessage_response = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpBattleSystemMessage>(content as byte[]);
                     if (systemmessage_response != null)
                     {
@@ -218,7 +218,7 @@ namespace SELLEVIK.Chopin
                     }
                     break;
 
-                case 38:
+                case CpPhotonServerRequest.EventCode.RequestUserSetUpData:
                     var user_setup_data = CpPhotonServerRequest.ClassToUnPack<CpPhotonServerRequest.CpResponseUserSetUpData>(content as byte[]);
                     if (user_setup_data != null)
                     {
