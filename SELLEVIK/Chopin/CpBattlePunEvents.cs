@@ -104,9 +104,9 @@ namespace SELLEVIK.Chopin
                     // or -5; any other result ends the handling here.
                     if (start_response == null) return;
                     if (start_response.SpawnId != battle_system_.GetSpawnID()) return;
-                    if (battle_system_.GetBattleResult() != 0)
+                    if (battle_system_.GetBattleResult() != CpBattleLuaSystem.BATTLERESULT_NODEF)
                     {
-                        if (battle_system_.GetBattleResult() != -5) return;
+                        if (battle_system_.GetBattleResult() != CpBattleLuaSystem.BATTLERESULT_TRANS) return;
                     }
 
                     // Loads the model of the player who joined.
@@ -175,8 +175,8 @@ namespace SELLEVIK.Chopin
 
                     // Only a result of 0 or -5 counts as an ongoing battle; otherwise the error
                     // does not change the result.
-                    var is_battle = result == 0
-                        || result == -5;
+                    var is_battle = result == CpBattleLuaSystem.BATTLERESULT_NODEF
+                        || result == CpBattleLuaSystem.BATTLERESULT_TRANS;
 
                     // 先にセッションを抜けられたとき
                     if (error_response.ErrorMessage.Equals("BattleCommand : You are not joined battle session.")
@@ -184,19 +184,19 @@ namespace SELLEVIK.Chopin
                     {
                         // Sets the result to -2 and reason 14 when the player was no longer in the
                         // session; the end-of-lifecycle case below gives reason 15.
-                        battle_system_.SetBattleResult(-2);
+                        battle_system_.SetBattleResult(CpBattleLuaSystem.BATTLERESULT_UNEXPECTED_ERROR);
                         if (battle_scene_ != null)
                         {
-                            battle_scene_.Setting.reason_ = 14;
+                            battle_scene_.Setting.reason_ = (int)CpBattleSceneFsm.ERRORREASON.ERROR_CODE_RECIEVE;
                         }
                     }
                     else if (error_response.ErrorMessage.Equals("LifeCycle End")
                         && is_battle)
                     {
-                        battle_system_.SetBattleResult(-2);
+                        battle_system_.SetBattleResult(CpBattleLuaSystem.BATTLERESULT_UNEXPECTED_ERROR);
                         if (battle_scene_ != null)
                         {
-                            battle_scene_.Setting.reason_ = 15;
+                            battle_scene_.Setting.reason_ = (int)CpBattleSceneFsm.ERRORREASON.TIMEOUT_FINISH_RECIEVE;
                         }
                     }
                     break;
