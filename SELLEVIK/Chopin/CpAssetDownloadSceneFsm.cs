@@ -153,7 +153,7 @@ namespace SELLEVIK.Chopin {
             AddTransition<Error, MainAssetBundleLoad> ((int)StateEvent.MainAssetBundleLoad);
             AddTransition<Error, UpdateDownloadList> ((int)StateEvent.UpdateDownloadList);
             // Any state can reach DestroyState through event -2.
-            AddAnyTransition<DestroyState> (-2);
+            AddAnyTransition<DestroyState> ((int)CpSceneBaseFsm.StateEvent.Destroy);
             state_machine_.SetStartState<Initialize>();
         }
 

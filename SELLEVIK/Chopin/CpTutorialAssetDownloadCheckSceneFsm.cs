@@ -108,7 +108,7 @@ namespace SELLEVIK.Chopin
 			this.AddTransition<Error, CheckLoad>((int)StateEvent.CheckLoad);
 			// Any state can jump to DestroyState on event -2, which is outside the StateEvent
 			// range.
-			this.AddAnyTransition<DestroyState>(-2);
+			this.AddAnyTransition<DestroyState>((int)CpSceneBaseFsm.StateEvent.Destroy);
 			this.SetStartState<Initialize>();
 		}
 

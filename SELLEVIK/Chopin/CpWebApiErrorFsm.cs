@@ -635,7 +635,7 @@ namespace SELLEVIK.Chopin {
         /// </summary>
         public void DoGameReboot() {
             FadeOut(() => {
-                GetGameMain().TopScene.SendEvent(-2, null);
+                GetGameMain().TopScene.SendEvent((int)CpSceneBaseFsm.StateEvent.Destroy, null);
                 GetGameMain().StartScene("Boot", null);
                 state_machine_.SendEvent((int)ErrorStateEvent.Finished);
             });
