@@ -288,7 +288,7 @@ namespace SELLEVIK.Chopin
                    
                     // When no controller is returned, the title BGM is loaded first and played
                     // from OnAudioLoadSuccess.
-                    var audio_controller = audio_manager_.Create(string.Format("{0}.akb", CpSoundEnum.kTitleBgmId), 2147483648u);
+                    var audio_controller = audio_manager_.Create(string.Format("{0}.akb", CpSoundEnum.kTitleBgmId), CpAudioCategory.CpBgm);
                     if ( audio_controller == null )
                     {
                         audio_manager_.Load(CpSoundEnum.kTitleBgmPath, null, this);

@@ -644,7 +644,7 @@ namespace SELLEVIK.Chopin {
         public void PlaySE(string sound_id) {
             var audio_manager = GameObject.FindObjectOfType<Audio.CpAudioManager>();
             // The file name is built from the sound id. For example, "x" becomes "x.akb".
-            var controller = audio_manager.Create(string.Format("{0}.akb", sound_id), 1u << 30);
+            var controller = audio_manager.Create(string.Format("{0}.akb", sound_id), Audio.CpAudioCategory.CpSe);
 
             if (null != controller) {
                 // With this object as listener, OnAudioStop destroys each controller once its
