@@ -410,7 +410,7 @@ namespace SELLEVIK.Chopin {
         private Action transition_callback_;
         public const string kConnectionErrorMsg = "ネットワークに接続失敗しました\n通信環境の良いところで再接続してください\n[ Error : {0} ]";
         private readonly List<int> ignore_error_code_list_ = new List<int>() {
-            -70
+            (int)Network.CpWebApiErrorCode.NoConnected
         };
         private Action<int> error_popup_close_;
 
@@ -490,7 +490,7 @@ namespace SELLEVIK.Chopin {
                     state_machine_.SendEvent((int)ErrorStateEvent.TimeOutError, dict);
                     break;
                 // 自動での再接続
-                case -24:
+                case (int)Network.CpWebApiErrorCode.PingPong:
                     ErrorType = ERROR_TYPE.TCP_RECONNECT;
                     state_machine_.SendEvent((int)ErrorStateEvent.AutoReconnectVenusError, dict);
                     break;
