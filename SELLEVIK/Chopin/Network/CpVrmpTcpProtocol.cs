@@ -320,7 +320,7 @@ public class CpVrmpTcpProtocol : ICpWebApiProtocol
 
             command = new CpWebApiCommand();
             // -13 is a cast failure while reading the reply; -10 below covers any other failure.
-            command.ErrorCode = -13;
+            command.ErrorCode = (int)CpWebApiErrorCode.InvalidCastException;
             command.ErrorMessage = "受信データの整形に失敗しました。 : " + e.Message;
             command.IsSystem = false;
         }
@@ -346,7 +346,7 @@ public class CpVrmpTcpProtocol : ICpWebApiProtocol
             ex_msg			+= "Deserialize UnexpectedException TargetSite : " + e.TargetSite.Name;
 
             command = new CpWebApiCommand();
-            command.ErrorCode = -10;
+            command.ErrorCode = (int)CpWebApiErrorCode.UnexpectedException;
             command.ErrorMessage = "受信データの整形に失敗しました。 : " + e.Message;
             command.IsSystem = false;
         }

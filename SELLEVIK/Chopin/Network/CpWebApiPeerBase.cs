@@ -254,7 +254,7 @@ public abstract class CpWebApiPeerBase
 	{
 		CpWebApiCommand cmd = new CpWebApiCommand();
 		// -2 marks data this peer has no handler for; DoUnknownBuffer uses the same code.
-		cmd.ErrorCode = -2;
+		cmd.ErrorCode = (int)CpWebApiErrorCode.Undefined;
 		cmd.ErrorMessage = "WebApiError Data Undefined [DoCommandBuffer()]";
 		cmd.IsSystem = true;
 		listener_.OnWebApiResponse(cmd);
@@ -323,7 +323,7 @@ public abstract class CpWebApiPeerBase
 	protected virtual void DoUnknownBuffer( byte[] buffer )
 	{
 		CpWebApiCommand cmd = new CpWebApiCommand();
-		cmd.ErrorCode = -2;
+		cmd.ErrorCode = (int)CpWebApiErrorCode.Undefined;
 		cmd.ErrorMessage = "WebApiError Data Undefined [DoUnknownBuffer()]";
 		cmd.IsSystem = true;
 		listener_.OnWebApiResponse(cmd);
