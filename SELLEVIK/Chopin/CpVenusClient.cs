@@ -315,8 +315,8 @@ namespace SELLEVIK.Chopin
       var error_response = new CpWebApiCommand();
 
       // -5 marks the timeout error; the message uses the same number.
-      error_response.ErrorCode = -5;
-      error_response.ErrorMessage = string.Format( "[ WebApiError : Api time-out ] Timed out because no response for {0} seconds. ( ErrorCode : {1} )", timeout_seconds_, -5);
+      error_response.ErrorCode = (int)CpWebApiErrorCode.InternalTimeout;
+      error_response.ErrorMessage = string.Format( "[ WebApiError : Api time-out ] Timed out because no response for {0} seconds. ( ErrorCode : {1} )", timeout_seconds_, (int)CpWebApiErrorCode.InternalTimeout);
       error_response.IsSystem = false;
 
       OnWebApiResponse(error_response);
