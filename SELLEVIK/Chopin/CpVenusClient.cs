@@ -60,8 +60,8 @@ namespace SELLEVIK.Chopin
 
       // Requests with the command ids 90 and 5 never start or clear the request timeout clock.
       var ignore_id_list = new List<byte>();
-      ignore_id_list.Add( 90);
-      ignore_id_list.Add( 5);
+      ignore_id_list.Add( ChatReceiveMessageRequest.CommandID);
+      ignore_id_list.Add( GetServerTimeRequest.CommandID);
       timeout_ignore_command_id_list_ = ignore_id_list;
       // A request with no reply for 10 seconds raises one timeout error.
       timeout_seconds_ = 10.0f;
