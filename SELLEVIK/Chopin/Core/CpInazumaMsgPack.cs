@@ -537,7 +537,7 @@ namespace SELLEVIK.Chopin.Core
 			// old readers see one fixed layout.
 			if( pack_mode_ == CpCustomDataPackMode.Older )
 			{
-				stream.WriteByte( (Byte)0xDD );
+				stream.WriteByte( (Byte)PackFormat.Array32 );
 				stream.Write( ToBigEndian( BitConverter.GetBytes( count ) ), 0, 4 );
 			}
 			else
@@ -557,7 +557,7 @@ namespace SELLEVIK.Chopin.Core
 			if( pack_mode_ == CpCustomDataPackMode.Older )
 			{
 				// Older mode always writes the 32-bit map header (0xDF).
-				stream.WriteByte( (Byte)0xDf );
+				stream.WriteByte( (Byte)PackFormat.Map32 );
 				stream.Write( ToBigEndian( BitConverter.GetBytes( count ) ), 0, 4 );
 			}
 			else
@@ -582,7 +582,7 @@ namespace SELLEVIK.Chopin.Core
 			if( pack_mode_ == CpCustomDataPackMode.Older )
 			{
 				// Older mode writes strings with the 32-bit string header 0xDB.
-				stream.WriteByte( (Byte)0xDB );
+				stream.WriteByte( (Byte)PackFormat.Str32 );
 				stream.Write( ToBigEndian( BitConverter.GetBytes( len ) ), 0, 4 );
 			}
 			else
@@ -602,7 +602,7 @@ namespace SELLEVIK.Chopin.Core
 			{
 				// Older mode also writes binary with the 0xDB header, so on reading the bytes come
 				// back as a string, not a byte array.
-				stream.WriteByte( (Byte)0xDB );
+				stream.WriteByte( (Byte)PackFormat.Str32 );
 				stream.Write( ToBigEndian( BitConverter.GetBytes( len ) ), 0, 4 );
 			}
 			else
@@ -622,7 +622,7 @@ namespace SELLEVIK.Chopin.Core
 				WritePackData( info.FieldList.Count, GetJustSizeArrayFormat( info.FieldList.Count ), stream );
 			}
 
-			if( (int)pack_mode_ == 0 || 
+			if( pack_mode_ == CpCustomDataPackMode.Raw || 
 				    pack_mode_ == CpCustomDataPackMode.Array ) 
 			{
 				for( int i = 0; i < info.FieldList.Count; i++ ) 
@@ -840,7 +840,7 @@ namespace SELLEVIK.Chopin.Core
 			// The record type needs a public parameterless constructor for
 			// Activator.CreateInstance.
 			var result = Activator.CreateInstance( info.DataType );
-			if( (int)pack_mode_ != 0 && IsMapFormat( format ) ) 
+			if( pack_mode_ != CpCustomDataPackMode.Raw && IsMapFormat( format ) ) 
 			{
 				int length = ReadLength( stream, format, param );
 				for( int i = 0; i < length; i++ ) 
@@ -880,7 +880,7 @@ namespace SELLEVIK.Chopin.Core
 				}
 				return result;
 			}
-			else if( (int)pack_mode_ != 0 && IsArrayFormat( format ) ) 
+			else if( pack_mode_ != CpCustomDataPackMode.Raw && IsArrayFormat( format ) ) 
 			{
 				// An array header is skipped by its length field and the field values that follow
 				// are read by position below.
