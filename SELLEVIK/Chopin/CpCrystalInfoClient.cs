@@ -31,7 +31,7 @@ namespace SELLEVIK.Chopin
 				BeginTimeoutCount(5.0f);
 				this.VenusClient.AddResolver(this);	
 				//リクエストで包む
-				this.VenusClient.Request<CrystalInfoResponse>( command_id_, (object)request_obj_ );
+				this.VenusClient.Request<CrystalInfoResponse>( command_id_, request_obj_ );
 			}
 			else
 			{
@@ -59,7 +59,7 @@ namespace SELLEVIK.Chopin
 				break;
 			case CpWebApiPeerState.Connected:
 				//接続が確立したらリクエスト
-				this.VenusClient.Request<CrystalInfoResponse>( command_id_, (object)request_obj_ );
+				this.VenusClient.Request<CrystalInfoResponse>( command_id_, request_obj_ );
 				break;
 			}
 			return false;
