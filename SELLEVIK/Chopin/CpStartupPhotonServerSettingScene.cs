@@ -116,7 +116,7 @@ namespace SELLEVIK.Chopin
           // The stored list is replaced only when the response has at least one server; otherwise
           // the old list is kept and an error is raised.
           game_main_.GameLoginInfo.PhotonServerList = new List<PhotonServerData>();
-          for (int i = (int)0, size = (int)response.photon_server.Count; i < size; i++)
+          for (int i = 0, size = response.photon_server.Count; i < size; i++)
           {
             PhotonServerData new_photon_server_data = new PhotonServerData();
             new_photon_server_data.no = response.photon_server[i].no;
@@ -208,7 +208,7 @@ namespace SELLEVIK.Chopin
       private PhotonServerData GetMinConnectionNumberData(List<PhotonServerData> photon_server_list)
       {
         PhotonServerData photon_server_data = null;
-        for (int i = (int)0, size = (int)photon_server_list.Count; i < size; i++)
+        for (int i = 0, size = photon_server_list.Count; i < size; i++)
         {
           PhotonServerData new_photon_server_data = photon_server_list[i];
           if (photon_server_data == null)
