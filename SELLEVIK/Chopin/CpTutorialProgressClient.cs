@@ -40,7 +40,7 @@ namespace SELLEVIK.Chopin
 					{
 						// A null response or a nonzero result is reported to the listener as a
 						// failure.
-						if (response == null || (int)response.result != 0)
+						if (response == null || response.result != 0)
 						{
 							listener.OnFailedRequest();
 						}
