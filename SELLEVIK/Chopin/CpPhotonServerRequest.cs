@@ -425,7 +425,7 @@ namespace SELLEVIK.Chopin
             options.InterestGroup = 0;
             options.Receivers = ReceiverGroup.Others;
             options.TargetActors = new[] { PhotonNetwork.player.ID };
-            var isSUccess =  PhotonNetwork.networkingPeer.OpRaiseEvent(EventCode.JoinBattleSession, pack, true, options);
+            PhotonNetwork.networkingPeer.OpRaiseEvent(EventCode.JoinBattleSession, pack, true, options);
         }
 
 		public static void OpLeavePlayerBattleSession(int spwan_id)
