@@ -376,8 +376,7 @@ namespace SELLEVIK.Chopin.Network
 
 				MemoryStream processedStream = new MemoryStream();
 				CpInazumaMsgPack.Pack(inner, processedStream);
-				byte[] LoginMessage = AddHeaderBuffer(processedStream.ToArray());
-				return LoginMessage;
+				return AddHeaderBuffer(processedStream.ToArray());
 			}
 			catch (Exception) {
 				return null;
@@ -530,8 +529,7 @@ namespace SELLEVIK.Chopin.Network
 				inner.Add("command", kCommandDisconnect);
 				MemoryStream processedStream = new MemoryStream();
 				CpInazumaMsgPack.Pack(inner, processedStream);
-				byte[] logoutMessage = AddHeaderBuffer(processedStream.ToArray());
-				return logoutMessage;
+				return AddHeaderBuffer(processedStream.ToArray());
 			}
 			catch (Exception) {
 				return null;
@@ -882,8 +880,7 @@ namespace SELLEVIK.Chopin.Network
 
 			// The first 4 header bytes are a big-endian length that counts the whole frame, header
 			// included. A 90-byte MessagePack body gives the value 100.
-			uint dataSize = (uint)IPAddress.NetworkToHostOrder(BitConverter.ToInt32(tmpbuffer, 0));
-			return dataSize;
+			return (uint)IPAddress.NetworkToHostOrder(BitConverter.ToInt32(tmpbuffer, 0));
 		}
 
 		/// <summary>
