@@ -56,7 +56,7 @@ namespace SELLEVIK.Chopin
 		void OnEnable()
 		{
 			//==
-			CommandList     = new List<CommandFunction>( 3 );
+			CommandList     = new List<CommandFunction>( (int)CommandType.CommandMax );
 			//初期化
 			CommandFunction func;
 			// CommandFunction is a struct, so each Add stores a copy, and reusing func does not
