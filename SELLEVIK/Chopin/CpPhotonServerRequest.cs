@@ -483,9 +483,9 @@ namespace SELLEVIK.Chopin
 			req.UserFinderID = finder_id > 0 ? finder_id : 0; 
 
 			// RaidData yields a pair: Key is the raid id and Value is the raid detail id.
-			var p = game_main.BattleSceneInfo.RaidData();
-			req.raidId = p.Key ;
-			req.raidDetailId = p.Value;
+			var raid_data = game_main.BattleSceneInfo.RaidData();
+			req.raidId = raid_data.Key ;
+			req.raidDetailId = raid_data.Value;
 			req.recruitmentType = (int)game_main.BattleSceneInfo.RaidInfo.ReleaseType;
 			req.ArriavalUserId = game_main.BattleSceneInfo.RaidInfo.ArrivalUserId;
 			req.userRaidBossConditionId  = game_main.BattleSceneInfo.RaidInfo.UserRaidBossConditionId;
@@ -1265,13 +1265,13 @@ namespace SELLEVIK.Chopin
 			public int PlayerType;
 
 			/// <summary>
-			/// The npc argument fills PlayerType and faith fills FaithId. Note that the argument
+			/// The player_type argument fills PlayerType and faith fills FaithId. Note that the argument
 			/// order differs from the field order.
 			/// </summary>
-			public PlayerList(long uid, int npc , int faith)
+			public PlayerList(long uid, int player_type , int faith)
 			{
 				UserId = uid;
-				PlayerType = npc;
+				PlayerType = player_type;
 				FaithId = faith;
 			}
 
