@@ -193,13 +193,13 @@ namespace SELLEVIK.Chopin
             string name = lua.ToString( 2 );
             // Numbers are narrowed from double to float, so large or precise values lose digits;
             // 16777217 becomes 16777216.
-            float num = (float)lua.ToNumber( 3 );
+            float value = (float)lua.ToNumber( 3 );
 
             // 配列のクリア
             lua.SetTop( 0 );
 
             // C#用コードの呼出し
-            self.AddParamNumber( name, num );
+            self.AddParamNumber( name, value );
 
             // C#->Luaの復帰値の数
             return 0;
