@@ -146,7 +146,7 @@ namespace SELLEVIK.Chopin {
 					string bgm_file_name = string.Format(
 						"{0}.akb", CpSoundEnum.kQuestClearBgmId);
 					clear_bgm_ = fsm_.GetAudioManager().Create(
-						bgm_file_name, 2147483648u);
+						bgm_file_name, Audio.CpAudioCategory.CpBgm);
 					if (clear_bgm_ != null && clear_bgm_.IsPlaying == false) {
 						clear_bgm_.Play();
 					}
@@ -399,7 +399,7 @@ namespace SELLEVIK.Chopin {
 				// Recreates the field BGM whenever any listened audio stops, and plays it only
 				// outside battle.
 				fsm_.BGM = fsm_.GetAudioManager().Create(
-					bgm_file_name, 2147483648u);
+					bgm_file_name, Audio.CpAudioCategory.CpBgm);
 				if (fsm_.BGM != null && !fsm_.BGM.IsPlaying && !fsm_.is_battle_) {
 					fsm_.BGM.Play();
 				}
@@ -836,7 +836,7 @@ namespace SELLEVIK.Chopin {
 						"{0}.akb", CpSoundEnum.kQuestClearBgmId);
 					// The clear BGM replaces the field BGM stopped by StopCurrentBGM just above.
 					clear_bgm_ = fsm_.GetAudioManager().Create(
-						bgm_file_name, 2147483648u);
+						bgm_file_name, Audio.CpAudioCategory.CpBgm);
 					if (clear_bgm_ != null && clear_bgm_.IsPlaying == false) {
 						clear_bgm_.Play();
 					}

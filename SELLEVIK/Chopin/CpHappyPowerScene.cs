@@ -78,12 +78,12 @@ namespace SELLEVIK.Chopin
             // エラー
             AddTransition<ExecuteHappyPower, DetailPopup>((int)StateEvent.Error);
 
-            // Event -100 also closes the popup from DetailPopup; it is not a StateEvent value, so
-            // it can only be sent from outside this table.
+            // Back also closes the popup from DetailPopup; it is not one of this scene's StateEvent
+            // values, so it can only be sent from outside this table.
             AddTransition<DetailPopup, CloseDetailPopup>((int)CpSceneBaseFsm.StateEvent.Back);
 
-            // Event -2 moves any state to SceneDestroy, which does nothing on Enter.
-            AddAnyTransition<SceneDestroy>(-2);
+            // Destroy moves any state to SceneDestroy, which does nothing on Enter.
+            AddAnyTransition<SceneDestroy>((int)CpSceneBaseFsm.StateEvent.Destroy);
 
             SetStartState<Initialize>();
         }

@@ -983,10 +983,10 @@ namespace SELLEVIK.Chopin
 
 
                 // 演出開始
-                bgm_vol = scene.GetAudioManager().GetVolume(2147483648u);
+                bgm_vol = scene.GetAudioManager().GetVolume(Audio.CpAudioCategory.CpBgm);
                 // Lowers this audio channel to 20% during the effect. Update and Exit both restore
                 // the saved volume.
-                scene.GetAudioManager().SetVolume(bgm_vol * 0.2f, 2147483648u);
+                scene.GetAudioManager().SetVolume(bgm_vol * 0.2f, Audio.CpAudioCategory.CpBgm);
 
                 scene.GetHeader().Close();
                 scene.GetFooter().Close();
@@ -1026,7 +1026,7 @@ namespace SELLEVIK.Chopin
                         {
                             is_effect_anim_ = false;
                             skip_.Close();
-                            scene.GetAudioManager().SetVolume(bgm_vol, 2147483648u);
+                            scene.GetAudioManager().SetVolume(bgm_vol, Audio.CpAudioCategory.CpBgm);
 
                             CpEquipmentStatusInfo info = scene.state_machine_.TransitionParameter as CpEquipmentStatusInfo;
                             scene.ShowEquipmentDetail(
@@ -1084,7 +1084,7 @@ namespace SELLEVIK.Chopin
                     effect.AnimatorList[2].Play("Idle");
                 }
 
-                scene.GetAudioManager().SetVolume(bgm_vol, 2147483648u);
+                scene.GetAudioManager().SetVolume(bgm_vol, Audio.CpAudioCategory.CpBgm);
 
                 scene.GetHeader().Open();
                 scene.GetFooter().Open();
