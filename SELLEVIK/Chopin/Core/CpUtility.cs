@@ -29,8 +29,8 @@ namespace SELLEVIK.Chopin.Core
 			//*
 			//* 子Transformを探す
 			//*
-			var num = parent.childCount;
-			for(var i = 0; i < num; ++i)
+			var child_count = parent.childCount;
+			for(var i = 0; i < child_count; ++i)
 			{
 				var result = FindTransform(parent.GetChild(i), name);
 				if (result != null)
@@ -108,10 +108,10 @@ namespace SELLEVIK.Chopin.Core
         /// 
 		/// ビットフラグがオンかどうかチェック
         /// 
-		public static bool CheckBitFlag(int var_a, int var_b)
+		public static bool CheckBitFlag(int flags, int bit_mask)
 		{
 			// True when the two values share at least one set bit.
-			return (var_a & var_b) > 0;
+			return (flags & bit_mask) > 0;
 		}
 	}
 }
