@@ -144,8 +144,6 @@ namespace SELLEVIK.Chopin.Core
 		//* 解析 *//
 		private static RpTypeInfo Analyze(System.Type type)
 		{
-			var ret = null as RpTypeInfo;
-
 			//*
 			//* 取得対象のアクセス修飾子
 			//*
