@@ -19,8 +19,7 @@ namespace SELLEVIK.Chopin
 
 			public BattleActionGenerator.ActionExecuter GenerateExecuter()
 			{
-				var executer = new AbilityAnimeExecuter(this);
-				return executer;
+				return new AbilityAnimeExecuter(this);
 			}
 		}
 
