@@ -320,15 +320,13 @@ namespace SELLEVIK.Chopin
 
         private IResource GetResource(int genid)
         {
-            IResource resource = resource_list_.Find(x => x.ID == genid);
-            return resource;
+            return resource_list_.Find(x => x.ID == genid);
         }
 
 
         public Vector3 WorldToUIPosition(Vector3 world_pos)
         {
-            Vector3 ret_pos = GetCamera().WorldToScreenPoint(world_pos);
-            return ret_pos;
+            return GetCamera().WorldToScreenPoint(world_pos);
         }
 
         public override void OnResourceLoadFailed(string uri, object user_data)
