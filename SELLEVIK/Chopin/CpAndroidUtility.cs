@@ -69,21 +69,18 @@ public static class CpAndroidUtility
 #region Tools
 	private static AndroidJavaObject GetUtility ()
 	{
-		AndroidJavaObject utility = new AndroidJavaObject ("sellevik.chopin.CpUtility");
-		return utility;
+		return new AndroidJavaObject ("sellevik.chopin.CpUtility");
 	}
 	
 	private static AndroidJavaObject GetCurrentActivity ()
 	{
 		AndroidJavaClass player = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject activity = player.GetStatic<AndroidJavaObject> ("currentActivity");
-		return activity;
+		return player.GetStatic<AndroidJavaObject> ("currentActivity");
 	}
 	
 	private static AndroidJavaObject GetPackageInfo ()
 	{
-		AndroidJavaObject packageInfo = GetUtility ().CallStatic<AndroidJavaObject> ("GetPackageInfo", new object[]{GetCurrentActivity()});
-		return packageInfo;
+		return GetUtility ().CallStatic<AndroidJavaObject> ("GetPackageInfo", new object[]{GetCurrentActivity()});
 	}
 #endregion Tools
 
