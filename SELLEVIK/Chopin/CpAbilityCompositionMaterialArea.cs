@@ -46,7 +46,7 @@ namespace SELLEVIK.Chopin
         /// </summary>
         /// <param name="_object"></param>
         public void OnLongTapMateriaIcon(GameObject _object) {
-            LongTapHandler lth =  _object.GetComponent<LongTapHandler>() as LongTapHandler;
+            LongTapHandler lth =  _object.GetComponent<LongTapHandler>();
             if (lth != null && this.OnLongTapMateria != null) {
                 // The data type attached to the handler decides which item category and id are
                 // reported.

@@ -79,9 +79,9 @@ namespace SELLEVIK.Chopin
 
                     // The handler is reused across setups, and only its data is replaced for the
                     // current material.
-                    LongTapHandler component = gameObject.GetComponent<LongTapHandler>() as LongTapHandler;
+                    LongTapHandler component = gameObject.GetComponent<LongTapHandler>();
                     if (component == null) {
-                        component = gameObject.AddComponent<LongTapHandler>() as LongTapHandler;
+                        component = gameObject.AddComponent<LongTapHandler>();
                         component.SetUp(this.OnLongTapMateriaIcon, 0.5f, false);
                     }
                     component.SetData(ma_);
@@ -95,9 +95,9 @@ namespace SELLEVIK.Chopin
                     own_num = item_container_.CountByItemId(item_id, EnumDefine.ITEM_TYPE.MATERIA_EVOLUTION);
                     _thumb_path = mae.ThumbPath;
 
-                    LongTapHandler component2 = gameObject.GetComponent<LongTapHandler>() as LongTapHandler;
+                    LongTapHandler component2 = gameObject.GetComponent<LongTapHandler>();
                     if (component2 == null) {
-                        component2 = gameObject.AddComponent<LongTapHandler>() as LongTapHandler;
+                        component2 = gameObject.AddComponent<LongTapHandler>();
                         component2.SetUp(this.OnLongTapMateriaIcon, 0.5f, false);
                     }
                     component2.SetData(mae);
@@ -111,9 +111,9 @@ namespace SELLEVIK.Chopin
                     own_num = item_container_.CountByItemId(item_id, EnumDefine.ITEM_TYPE.MATERIA_EXCHANGE);
                     _thumb_path = met.ThumbPath;
 
-                    LongTapHandler component3 = gameObject.GetComponent<LongTapHandler>() as LongTapHandler;
+                    LongTapHandler component3 = gameObject.GetComponent<LongTapHandler>();
                     if (component3 == null) {
-                        component3 = gameObject.AddComponent<LongTapHandler>() as LongTapHandler;
+                        component3 = gameObject.AddComponent<LongTapHandler>();
                         component3.SetUp(this.OnLongTapMateriaIcon, 0.5f, false);
                     }
                     component3.SetData(met);
