@@ -79,12 +79,12 @@ namespace SELLEVIK.Chopin
 
                     // The handler is reused across setups, and only its data is replaced for the
                     // current material.
-                    LongTapHandler component = gameObject.GetComponent<LongTapHandler>();
-                    if (component == null) {
-                        component = gameObject.AddComponent<LongTapHandler>();
-                        component.SetUp(this.OnLongTapMateriaIcon, 0.5f, false);
+                    LongTapHandler materia_handler = gameObject.GetComponent<LongTapHandler>();
+                    if (materia_handler == null) {
+                        materia_handler = gameObject.AddComponent<LongTapHandler>();
+                        materia_handler.SetUp(this.OnLongTapMateriaIcon, 0.5f, false);
                     }
-                    component.SetData(ma_);
+                    materia_handler.SetData(ma_);
                     break;
                 case EnumDefine.ITEM_TYPE.MATERIA_EVOLUTION:
                     EquipmentEvolutionItemTable.EquipmentEvolutionItemData mae = EquipmentEvolutionItemTablePeer.GetByPk(item_id);
@@ -95,12 +95,12 @@ namespace SELLEVIK.Chopin
                     own_num = item_container_.CountByItemId(item_id, EnumDefine.ITEM_TYPE.MATERIA_EVOLUTION);
                     _thumb_path = mae.ThumbPath;
 
-                    LongTapHandler component2 = gameObject.GetComponent<LongTapHandler>();
-                    if (component2 == null) {
-                        component2 = gameObject.AddComponent<LongTapHandler>();
-                        component2.SetUp(this.OnLongTapMateriaIcon, 0.5f, false);
+                    LongTapHandler evolution_item_handler = gameObject.GetComponent<LongTapHandler>();
+                    if (evolution_item_handler == null) {
+                        evolution_item_handler = gameObject.AddComponent<LongTapHandler>();
+                        evolution_item_handler.SetUp(this.OnLongTapMateriaIcon, 0.5f, false);
                     }
-                    component2.SetData(mae);
+                    evolution_item_handler.SetData(mae);
                     break;
                 case EnumDefine.ITEM_TYPE.MATERIA_EXCHANGE:
                     ItemExchangeMaterialTable.ItemExchangeMaterialData met = ItemExchangeMaterialTablePeer.GetByPk(item_id);
@@ -111,12 +111,12 @@ namespace SELLEVIK.Chopin
                     own_num = item_container_.CountByItemId(item_id, EnumDefine.ITEM_TYPE.MATERIA_EXCHANGE);
                     _thumb_path = met.ThumbPath;
 
-                    LongTapHandler component3 = gameObject.GetComponent<LongTapHandler>();
-                    if (component3 == null) {
-                        component3 = gameObject.AddComponent<LongTapHandler>();
-                        component3.SetUp(this.OnLongTapMateriaIcon, 0.5f, false);
+                    LongTapHandler exchange_material_handler = gameObject.GetComponent<LongTapHandler>();
+                    if (exchange_material_handler == null) {
+                        exchange_material_handler = gameObject.AddComponent<LongTapHandler>();
+                        exchange_material_handler.SetUp(this.OnLongTapMateriaIcon, 0.5f, false);
                     }
-                    component3.SetData(met);
+                    exchange_material_handler.SetData(met);
                     break;
             }
 
