@@ -121,8 +121,8 @@ namespace SELLEVIK.Chopin
 
             // Places the camera behind the target along the look yaw (angle degrees from +Z), sin on X and cos on Z,
             // using the interpolated height y_ instead of pos.y.
-            float dx = -Mathf.Sin((float)angle * Mathf.PI / (float)180) * (float)distance;
-            float dz = -Mathf.Cos((float)angle * Mathf.PI / (float)180) * (float)distance;
+            float dx = -Mathf.Sin(angle * Mathf.PI / 180f) * distance;
+            float dz = -Mathf.Cos(angle * Mathf.PI / 180f) * distance;
 
             Vector3 a_pos = pos;
             a_pos.x = tpos.x + dx;
