@@ -97,8 +97,8 @@ namespace SELLEVIK.Chopin
         /// </summary>
         private float Get2XZPointDistance(Vector3 from_pos, Vector3 to_pos){
             float dX = to_pos.x - from_pos.x;
-            float dY = to_pos.z - from_pos.z;
-            float distance = Mathf.Sqrt(dX * dX + dY * dY);
+            float dZ = to_pos.z - from_pos.z;
+            float distance = Mathf.Sqrt(dX * dX + dZ * dZ);
 
             return distance;
         }
