@@ -98,9 +98,7 @@ namespace SELLEVIK.Chopin
         private float Get2XZPointDistance(Vector3 from_pos, Vector3 to_pos){
             float dX = to_pos.x - from_pos.x;
             float dZ = to_pos.z - from_pos.z;
-            float distance = Mathf.Sqrt(dX * dX + dZ * dZ);
-
-            return distance;
+            return Mathf.Sqrt(dX * dX + dZ * dZ);
         }
 
         public Quaternion GetDistanseAngle( Vector3 tpos, Vector3 pos, float distance)
