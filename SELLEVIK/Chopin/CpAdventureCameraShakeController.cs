@@ -12,7 +12,7 @@ namespace SELLEVIK.Chopin
         bool is_play;
 
         Vector3 amount_ = Vector3.zero; 
-        Vector3 num_ = Vector3.zero;
+        Vector3 current_ = Vector3.zero;
 
         /// <summary>
         /// Stiffness near 1 with friction 0.6 makes the oscillation die within a few dozen frames.
@@ -29,11 +29,11 @@ namespace SELLEVIK.Chopin
         {
             is_play = false;
             this.gameObject.transform.localPosition = Vector3.zero; 
-            num_ = Vector3.zero;
+            current_ = Vector3.zero;
         }
 
         /// <summary>
-        /// Starts num_ from rest, so the first frame offsets the object by roughly -amount and
+        /// Starts current_ from rest, so the first frame offsets the object by roughly -amount and
         /// springs toward zero.
         /// </summary>
         public void Shake(float x, float y)
@@ -49,8 +49,8 @@ namespace SELLEVIK.Chopin
         void SpringExercise()
         {
             //  目標値と現在の位置との差分を求める
-            float dx = amount_.x - num_.x; 
-            float dy = amount_.y - num_.y;
+            float dx = amount_.x - current_.x; 
+            float dy = amount_.y - current_.y;
 
             //  剛性処理
             float ax = dx * stiffness; 
@@ -64,14 +64,14 @@ namespace SELLEVIK.Chopin
             vy *= friction;
 
             //  値に反映
-            num_.x += vx; 
-            num_.y += vy;
+            current_.x += vx; 
+            current_.y += vy;
 
             //  座標に反映
             Vector3 result = this.gameObject.transform.localPosition;
-            // Offset is measured from the target, so it reaches zero as num_ settles on amount_.
-            result.x = num_.x - amount_.x;
-            result.y = num_.y - amount_.y;
+            // Offset is measured from the target, so it reaches zero as current_ settles on amount_.
+            result.x = current_.x - amount_.x;
+            result.y = current_.y - amount_.y;
             this.gameObject.transform.localPosition = result;
 
             //  振動終了チェック
@@ -79,7 +79,7 @@ namespace SELLEVIK.Chopin
             {
                 is_play =false;
                 this.gameObject.transform.localPosition = Vector3.zero;
-                num_ = Vector3.zero;
+                current_ = Vector3.zero;
             }
         }
         void Update()
