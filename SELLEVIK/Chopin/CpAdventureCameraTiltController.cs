@@ -29,14 +29,14 @@ namespace SELLEVIK.Chopin
             }
         }
 
-        public void Tilt(float to_pna_euler_angle, float sec, ICpEase ease = null, System.Action callback = null)
+        public void Tilt(float to_tilt_euler_angle, float sec, ICpEase ease = null, System.Action callback = null)
         {
             Vector3 angle = camera_.transform.eulerAngles;
 
             if (sec <= 0)
             {
                 Stop();
-                angle.x = to_pna_euler_angle;
+                angle.x = to_tilt_euler_angle;
                 camera_.transform.rotation = Quaternion.Euler(angle);
                 if( null != callback ) { callback(); }
                 return;
@@ -53,7 +53,7 @@ namespace SELLEVIK.Chopin
             // Unity returns X in 0 to 360, so the target is taken along the short way
             // from the current angle.
             from_tilt_euler_angle_ = angle.x;
-            to_tilt_euler_angle_ = from_tilt_euler_angle_ + Mathf.DeltaAngle(from_tilt_euler_angle_, to_pna_euler_angle);
+            to_tilt_euler_angle_ = from_tilt_euler_angle_ + Mathf.DeltaAngle(from_tilt_euler_angle_, to_tilt_euler_angle);
 
             CpGalsalorTweenValueTo tw = new CpGalsalorTweenValueTo();
             tw.From = 0;
