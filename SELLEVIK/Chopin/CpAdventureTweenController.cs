@@ -343,9 +343,9 @@ namespace SELLEVIK.Chopin
                 TweenDestroy(info.rotate_to);
                 TweenDestroy(info.scale_to);
 
-                foreach (var item2 in info.value_to_dict)
+                foreach (var value_entry in info.value_to_dict)
                 {
-                    TweenDestroy(item2.Value);
+                    TweenDestroy(value_entry.Value);
                 }
                 info.value_to_dict.Clear();
                 info.value_to_dict = null;
