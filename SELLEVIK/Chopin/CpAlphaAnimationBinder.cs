@@ -94,12 +94,12 @@ namespace SELLEVIK.Chopin
 			this.list_sprite_default_.Clear ();
 			if (null != this.list_sprite_)
 			{
-				foreach(var obj in this.list_sprite_)
+				foreach(var image in this.list_sprite_)
 				{
 					// NULLでなければ
-					if (null != obj)
+					if (null != image)
 					{
-						this.list_sprite_default_.Add (obj.color.a);
+						this.list_sprite_default_.Add (image.color.a);
 					}
 					else
 					{
@@ -112,12 +112,12 @@ namespace SELLEVIK.Chopin
 			this.list_text_default_.Clear ();
 			if (null != this.list_text_mesh_)
 			{
-				foreach(var obj in this.list_text_mesh_)
+				foreach(var text in this.list_text_mesh_)
 				{
 					// NULLでなければ
-					if (null != obj)
+					if (null != text)
 					{
-						this.list_text_default_.Add (obj.color.a);
+						this.list_text_default_.Add (text.color.a);
 					}
 				}
 			}
@@ -127,12 +127,12 @@ namespace SELLEVIK.Chopin
 			this.list_shadow_default_.Clear ();
 			if (null != this.list_shadow_mesh_)
 			{
-				foreach( var obj in this.list_shadow_mesh_ )
+				foreach( var shadow in this.list_shadow_mesh_ )
 				{
 					// NULLでなければ
-					if (null != obj)
+					if (null != shadow)
 					{
-						this.list_shadow_default_.Add (obj.effectColor.a);
+						this.list_shadow_default_.Add (shadow.effectColor.a);
 					}
 				}
 			}
@@ -209,44 +209,44 @@ namespace SELLEVIK.Chopin
 			// TextMeshの反映
 			if (null != this.list_text_mesh_)
 			{
-				foreach (var obj in this.list_text_mesh_)
+				foreach (var text in this.list_text_mesh_)
 				{
-					if (null == obj)
+					if (null == text)
 					{
 						continue;
 					}
 
-					if (!obj.gameObject.activeSelf)
+					if (!text.gameObject.activeSelf)
 					{
 						continue;
 					}
 
 					// Text and shadow alpha is set to TopAlpha itself, not scaled by a captured
 					// default.
-					Color default_color = obj.color;
+					Color default_color = text.color;
 					default_color.a = this.TopAlpha;
-					obj.color = default_color;
+					text.color = default_color;
 				}
 			}
 	
 			// Shadowの反映
 			if (null != this.list_shadow_mesh_)
 			{
-				foreach (var obj in this.list_shadow_mesh_)
+				foreach (var shadow in this.list_shadow_mesh_)
 				{
-					if (null == obj)
+					if (null == shadow)
 					{
 						continue;
 					}
 
-					if (!obj.gameObject.activeSelf)
+					if (!shadow.gameObject.activeSelf)
 					{
 						continue;
 					}
 
-					Color default_color = obj.effectColor;
+					Color default_color = shadow.effectColor;
 					default_color.a = this.TopAlpha;
-					obj.effectColor = default_color;
+					shadow.effectColor = default_color;
 				}
 			}
 
