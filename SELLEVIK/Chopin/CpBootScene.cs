@@ -208,15 +208,15 @@ namespace SELLEVIK.Chopin
 
                 common_pop_s1.Closed();
 
-                var common_pop_s1_2 = GameObject.FindObjectOfType<CpUICommonManager>().CommonPopS2Btn;
-                if (common_pop_s1_2 == null)
+                var common_pop_s2 = GameObject.FindObjectOfType<CpUICommonManager>().CommonPopS2Btn;
+                if (common_pop_s2 == null)
                 {
-                    common_pop_s1_2 = GameObject.Instantiate(this.fsm_.CommonPopS2BtnBase);
-                    canvas.AddUI(common_pop_s1_2.gameObject);
-                    GameObject.FindObjectOfType<CpUICommonManager>().CommonPopS2Btn = common_pop_s1_2;
+                    common_pop_s2 = GameObject.Instantiate(this.fsm_.CommonPopS2BtnBase);
+                    canvas.AddUI(common_pop_s2.gameObject);
+                    GameObject.FindObjectOfType<CpUICommonManager>().CommonPopS2Btn = common_pop_s2;
                 }
 
-                common_pop_s1_2.Closed();
+                common_pop_s2.Closed();
 
                 var common_loading = GameObject.FindObjectOfType<CpUICommonManager>().CommonLoading;
                 if (common_loading == null)
