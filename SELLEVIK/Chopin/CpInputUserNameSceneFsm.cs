@@ -104,9 +104,9 @@ namespace SELLEVIK.Chopin {
       if (ViewType == CpInputUserNameSceneParam.VIEW_TYPE.CHANGE) {
         // These three transitions are registered under event -100 only in CHANGE mode; in INIT
         // mode that event has no transition from Idle, JemLack or Confirm.
-        AddTransition<Idle, InputClose>(-100);
-        AddTransition<JemLack, JemLackClose>(-100);
-        AddTransition<Confirm, ConfirmClose>(-100);
+        AddTransition<Idle, InputClose>((int)CpSceneBaseFsm.StateEvent.Back);
+        AddTransition<JemLack, JemLackClose>((int)CpSceneBaseFsm.StateEvent.Back);
+        AddTransition<Confirm, ConfirmClose>((int)CpSceneBaseFsm.StateEvent.Back);
       }
 
       SetStartState<Initialize>();

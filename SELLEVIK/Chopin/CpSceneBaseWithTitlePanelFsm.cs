@@ -974,7 +974,7 @@ namespace SELLEVIK.Chopin {
             base.SendEvent(event_id, param);
             // Event -100 is treated as the back key. It is handled only by the top scene, only
             // when loading is hidden or forced, and only while its event system is enabled.
-            if (event_id == -100) {
+            if (event_id == (int)StateEvent.Back) {
                 if (GetGameMain().TopScene == this) { 
                     if (force_call_backkeyevent_callback == true || GetCommonLoading().gameObject.activeSelf == false) {
                         CpSceneRenderer.CustomEventSystem eventSystem = GetSceneRenderer().EventSystem;

@@ -629,7 +629,7 @@ namespace SELLEVIK.Chopin {
 
 			// The Destroy event (-2) moves from any state, which triggers the Exit cleanup of
 			// whichever popup is open.
-			base.AddAnyTransition<DestroyState>(-2);
+			base.AddAnyTransition<DestroyState>((int)CpSceneBaseFsm.StateEvent.Destroy);
 
 			// 開始位置を設定
 			base.SetStartState<Initialize>();

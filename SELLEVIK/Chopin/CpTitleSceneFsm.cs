@@ -84,7 +84,7 @@ namespace SELLEVIK.Chopin
             AddTransition<SaveDataLoadError, SaveDataLoad>((int)StateEvent.LoadSaveData);
             // -1 is not sent by any state here. InputUserName pushes the InputUserName scene, and
             // the flow continues from outside this table.
-            AddTransition<InputUserName, PushNotificationRegister>(-1);
+            AddTransition<InputUserName, PushNotificationRegister>((int)CpSceneBaseFsm.StateEvent.Resume);
             AddTransition<PushNotificationRegister, PurchaseInit>((int)StateEvent.PurchaseInit);
             AddTransition<PurchaseInit, InviteRegister>((int)StateEvent.InviteRegister);
             AddTransition<InviteRegister, NextScene>((int)StateEvent.NextScene);
