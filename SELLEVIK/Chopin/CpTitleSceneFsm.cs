@@ -1533,7 +1533,7 @@ namespace SELLEVIK.Chopin
                     asset_load.Cancel();
                     // The flag is saved before Boot starts, so it is already in PlayerPrefs when
                     // Boot reads it.
-                    PlayerPrefs.SetInt(kLocalAssetDeleteKey, 1);
+                    PlayerPrefs.SetInt(kLocalAssetDeleteKey, (int)CpDefine.CpComplete.Do);
                     PlayerPrefs.Save();
                     fsm_.GetGameMain().StartScene("Boot");
                 }, false);
