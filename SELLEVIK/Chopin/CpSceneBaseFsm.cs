@@ -799,12 +799,12 @@ namespace SELLEVIK.Chopin
 			if (item_status_info.AssetCategory == EnumDefine.ASSET_CATEGORY.GEM)
 			{
 				// ジェムの場合、ゲームメインの保持ジェム数を表示する
-				possessionCount = (long)GetGameMain().UserInfo.UserGem.Value;
+				possessionCount = GetGameMain().UserInfo.UserGem.Value;
 			}
 			else if (item_status_info.AssetCategory == EnumDefine.ASSET_CATEGORY.GIL)
 			{
 				// ギルの場合、ゲームメインの保持ギル数を表示する
-				possessionCount = (long)GetGameMain().UserInfo.UserGil.Value;
+				possessionCount = GetGameMain().UserInfo.UserGil.Value;
 			}
 
 			var scene_param = new CpMyEquipmentSceneFsm.CpMyEquipmentSceneParam();
