@@ -1233,7 +1233,7 @@ namespace SELLEVIK.Chopin
 		{
 
 			//再生中の
-			var  playing = GetAudioManager().GetPlayingList(1u<<31);
+			var  playing = GetAudioManager().GetPlayingList(CpAudioCategory.TYPE_BGM);
 
 			// Controller names carry the ".akb" suffix, so the ID is matched with that suffix. If
 			// the requested BGM is already playing, it keeps playing without a restart or fade.
@@ -1296,7 +1296,7 @@ namespace SELLEVIK.Chopin
 			{
 				return;
 			}	
-			var  playings = GetAudioManager().GetPlayingList(1u<<31);
+			var  playings = GetAudioManager().GetPlayingList(CpAudioCategory.TYPE_BGM);
 
 			foreach( CpAudioController bgm in playings )
 			{
@@ -1385,7 +1385,7 @@ namespace SELLEVIK.Chopin
 		
 		private CpAudioController GetSE( string sound_id )
 		{
-			CpAudioController controller = GetAudioManager( ).Create( string.Format("{0}.akb", sound_id),0x40000000);
+			CpAudioController controller = GetAudioManager( ).Create( string.Format("{0}.akb", sound_id),CpAudioCategory.TYPE_SE);
 			se_list_.Add( controller );
 			return controller;
 		}
@@ -1402,7 +1402,7 @@ namespace SELLEVIK.Chopin
 				}
 			}
 			
-			CpAudioController controller = GetAudioManager( ).Create( string.Format("{0}.akb",sound_id),1u<<31);
+			CpAudioController controller = GetAudioManager( ).Create( string.Format("{0}.akb",sound_id),CpAudioCategory.TYPE_BGM);
 
 			if ( null != controller )
 			{

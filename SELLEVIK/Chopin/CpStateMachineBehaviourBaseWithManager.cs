@@ -206,7 +206,7 @@ namespace SELLEVIK.Chopin
 			var bank = GetAudioManager();
 			// Every call creates a new controller, and OnAudioStop destroys it again once this
 			// object is registered as its listener.
-			var o = bank.Create(string.Format("{0}.akb", sound_id), 1073741824u);
+			var o = bank.Create(string.Format("{0}.akb", sound_id), CpAudioCategory.TYPE_SE);
 			se_list_.Add(o);
 			return o;
 		}
