@@ -203,12 +203,12 @@ namespace SELLEVIK.Chopin
 		/// <param name="sound_id">Sound identifier.</param>
 		private CpAudioController GetSE(string sound_id)
 		{
-			var bank = GetAudioManager();
+			var audio_manager = GetAudioManager();
 			// Every call creates a new controller, and OnAudioStop destroys it again once this
 			// object is registered as its listener.
-			var o = bank.Create(string.Format("{0}.akb", sound_id), CpAudioCategory.TYPE_SE);
-			se_list_.Add(o);
-			return o;
+			var controller = audio_manager.Create(string.Format("{0}.akb", sound_id), CpAudioCategory.TYPE_SE);
+			se_list_.Add(controller);
+			return controller;
 		}
 
 		/// <summary>
