@@ -1237,10 +1237,10 @@ namespace SELLEVIK.Chopin
 
 			// Controller names carry the ".akb" suffix, so the ID is matched with that suffix. If
 			// the requested BGM is already playing, it keeps playing without a restart or fade.
-			int ret = Array.FindIndex( playing  , e => e.Name == bgm_id + ".akb");
+			int playing_index = Array.FindIndex( playing  , e => e.Name == bgm_id + ".akb");
 				
 			//指定したbgmを再生中である、なら新規作成扱いにするのやめる
-			if(ret >= 0)
+			if(playing_index >= 0)
 			{
 				return;
 			}
@@ -1251,7 +1251,7 @@ namespace SELLEVIK.Chopin
 
 			CpAudioController new_bgm = null;
 
-			var flg = false;
+			var is_fading_out = false;
 			if (now_fadeout_bgms_ != null)
 			{
 				// If this BGM is still fading out, it is created again as a fresh controller
@@ -1260,11 +1260,11 @@ namespace SELLEVIK.Chopin
 				for (int i=now_fadeout_bgms_.Count-1; i>=0; --i)
 				{
 					if (now_fadeout_bgms_[i].Name == string.Format( "{0}.akb", bgm_id))
-						flg = true;
+						is_fading_out = true;
 				}
 			}
 
-			new_bgm = GetBGM( bgm_id , flg); // force_new_flgをtrueにするとフェードアウトやるまで再生されない リソースコピーだし
+			new_bgm = GetBGM( bgm_id , is_fading_out); // force_new_flgをtrueにするとフェードアウトやるまで再生されない リソースコピーだし
 			if( null != new_bgm )
 			{
 				if ( !new_bgm.IsPlaying )
