@@ -42,14 +42,14 @@ namespace SELLEVIK.Chopin
 
         void Rotate ()
 		{
-			var camRo = new CpGalsalorTweenLookTo();
+			var tweenLooking = new CpGalsalorTweenLookTo();
 			// Built from world position while the move uses local position, so the two agree only
 			// when the parent adds no rotation or scale.
-			camRo.LookPosition = new Vector3(character_.transform.position.x + 0.3f, character_.transform.position.y, character_.transform.position.z - 1.0f);
+			tweenLooking.LookPosition = new Vector3(character_.transform.position.x + 0.3f, character_.transform.position.y, character_.transform.position.z - 1.0f);
 
 			var tween = character_.gameObject.AddComponent(typeof(CpGalsalorTween)) as CpGalsalorTween;
 
-			tween.Tween = camRo;
+			tween.Tween = tweenLooking;
 			tween.Ease = new CpEaseLinear();
 			tween.DurationTime = kMoveDeleyTime;
 			tween.Play();
