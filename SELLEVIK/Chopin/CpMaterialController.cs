@@ -60,16 +60,16 @@ namespace SELLEVIK.Chopin
 
 		private void AddMaterial(GameObject target_root)
 		{
-			Renderer[] componentsInChildren = target_root.GetComponentsInChildren<Renderer>(true);
-			if (componentsInChildren == null)
+			Renderer[] renderers = target_root.GetComponentsInChildren<Renderer>(true);
+			if (renderers == null)
 			{
 				return;
 			}
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			for (int i = 0; i < renderers.Length; i++)
 			{
-				if (!(componentsInChildren[i] == null))
+				if (!(renderers[i] == null))
 				{
-					this.AddMaterial(componentsInChildren[i]);
+					this.AddMaterial(renderers[i]);
 				}
 			}
 		}
@@ -85,7 +85,7 @@ namespace SELLEVIK.Chopin
 		private void AddMaterial(Renderer renderer)
 		{
 			Material material = null;
-			Material material2 = null;
+			Material copyMaterial = null;
 			string mat_name = string.Empty;
 			MaterialInfo materialInfo = null;
 			if (renderer.sharedMaterials == null)
@@ -115,10 +115,10 @@ namespace SELLEVIK.Chopin
 							materialInfo.Add(material);
 							// The copy keeps the original's properties and only swaps the shader,
 							// named e.g. "Body" + "_COPY" = "Body_COPY".
-							material2 = UnityEngine.Object.Instantiate<Material>(material);
-							material2.name = mat_name + COPY_EXTENSION;
-							material2.shader = this.shader_;
-							materialInfo.Add(material2);
+							copyMaterial = UnityEngine.Object.Instantiate<Material>(material);
+							copyMaterial.name = mat_name + COPY_EXTENSION;
+							copyMaterial.shader = this.shader_;
+							materialInfo.Add(copyMaterial);
 							this.material_list_.Add(materialInfo);
 						}
 					}
