@@ -11,7 +11,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// 変更前
 		/// </summary>
-		public float index_move_from_ = (float)0;
+		public float index_move_from_ = 0f;
 	
 		/// <summary>
 		/// アニメーション再生中フラグ
@@ -66,7 +66,7 @@ namespace SELLEVIK.Chopin
 		/// <summary>
 		/// 変更後
 		/// </summary>
-		public float  index_move_to_ = (float)1;
+		public float  index_move_to_ = 1f;
 	
 		/// <summary>
 		/// 再生対象のリスト
