@@ -137,14 +137,14 @@ namespace SELLEVIK.Chopin
 		{
 			// 基準値からの座標差を求める.
 			Vector3 pos_from = GetMoveFrom().position;
-			Vector3 scale_diff = GetMoveTo().position - pos_from;
+			Vector3 position_diff = GetMoveTo().position - pos_from;
 
 			// World-space interpolation per axis: from x 0 to 10 at rate 0.3 gives 3.
-			float px = pos_from.x + scale_diff.x * this.PositionRate.x;
-			float py = pos_from.y + scale_diff.y * this.PositionRate.y;
-			float pz = pos_from.z + scale_diff.z * this.PositionRate.z;
+			float px = pos_from.x + position_diff.x * this.PositionRate.x;
+			float py = pos_from.y + position_diff.y * this.PositionRate.y;
+			float pz = pos_from.z + position_diff.z * this.PositionRate.z;
 
-			Vector3 taiple = new Vector3(px, py, pz);
+			Vector3 target_position = new Vector3(px, py, pz);
 		
 			for( int i = 0 ; i < this.list_target_.Count ; ++i )
 			{
@@ -154,15 +154,15 @@ namespace SELLEVIK.Chopin
 				// Locked axes keep the target's current world coordinate.
 				if (!lock_x_move_)
 				{
-					current_position.x = taiple.x; 
+					current_position.x = target_position.x; 
 				}
 				if (!lock_y_move_)
 				{
-					current_position.y = taiple.y; 
+					current_position.y = target_position.y; 
 				}
 				if (!lock_z_move_)
 				{
-					current_position.z = taiple.z; 
+					current_position.z = target_position.z; 
 				}
 
 				trans.position = current_position;
