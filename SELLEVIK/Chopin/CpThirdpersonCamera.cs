@@ -416,38 +416,38 @@ namespace SELLEVIK.Chopin
             camera_ = Camera.main;
             // Throws in Start if "Field/Field" is missing; each absent bound marker falls back to
             // ±4000 on that axis.
-            GameObject gameObject = GameObject.Find("Field/Field");
-            Transform transform = gameObject.transform.Find("xmin");
-            if (transform != null)
+            GameObject field_object = GameObject.Find("Field/Field");
+            Transform bound_marker = field_object.transform.Find("xmin");
+            if (bound_marker != null)
             {
-                limit_x_min_ = transform.position.x;
+                limit_x_min_ = bound_marker.position.x;
             }
             else
             {
                 limit_x_min_ = -4000.0f;
             }
-            transform = gameObject.transform.Find("xmax");
-            if (transform != null)
+            bound_marker = field_object.transform.Find("xmax");
+            if (bound_marker != null)
             {
-                limit_x_max_ = transform.position.x;
+                limit_x_max_ = bound_marker.position.x;
             }
             else
             {
                 limit_x_max_ = 4000.0f;
             }
-            transform = gameObject.transform.Find("zmin");
-            if (transform != null)
+            bound_marker = field_object.transform.Find("zmin");
+            if (bound_marker != null)
             {
-                limit_z_min_ = transform.position.z;
+                limit_z_min_ = bound_marker.position.z;
             }
             else
             {
                 limit_z_min_ = -4000.0f;
             }
-            transform = gameObject.transform.Find("zmax");
-            if (transform != null)
+            bound_marker = field_object.transform.Find("zmax");
+            if (bound_marker != null)
             {
-                limit_z_max_ = transform.position.z;
+                limit_z_max_ = bound_marker.position.z;
             }
             else
             {
@@ -555,15 +555,15 @@ namespace SELLEVIK.Chopin
         /// <param name="zoom_out"></param>
         private void UpdateFov(bool zoom_out)
         {
-            var velocity_share = Vector2.Distance(pinch_tap1_, pinch_tap2_);
+            var pinch_distance = Vector2.Distance(pinch_tap1_, pinch_tap2_);
             // Spreading fingers by 10 px at zoom_speed 10 lowers FOV by 1 degree (zoom in).
-            var velocity_elapsed = (velocity_share - interval_) / zoom_speed;
+            var fov_delta = (pinch_distance - interval_) / zoom_speed;
 
-            fov_ -= velocity_elapsed;
+            fov_ -= fov_delta;
             fov_ = Mathf.Clamp(fov_, zoom_limit_min_, zoom_limit_max_);
             camera_.fieldOfView = fov_;
 
-            interval_ = velocity_share;
+            interval_ = pinch_distance;
         }
         /// <summary>
         /// 距離更新.
@@ -571,16 +571,16 @@ namespace SELLEVIK.Chopin
         /// <param name="zoom_out"></param>
         private void UpdateDistance(bool zoom_out)
         {
-            var velocity_share = Vector2.Distance(pinch_tap1_, pinch_tap2_);
+            var pinch_distance = Vector2.Distance(pinch_tap1_, pinch_tap2_);
 
             // Distance changes one unit per pixel of spacing change, then is clamped to the zoom
             // limits.
-            distance -= (velocity_share - interval_);
+            distance -= (pinch_distance - interval_);
             distance = Mathf.Clamp(distance, zoom_limit_min_, zoom_limit_max_);
-            interval_ = velocity_share;
+            interval_ = pinch_distance;
 
-            // Always 0 because interval_ was just set to velocity_share.
-            pinch_dis_ = velocity_share - interval_;
+            // Always 0 because interval_ was just set to pinch_distance.
+            pinch_dis_ = pinch_distance - interval_;
         }
 
         private enum MoveType
@@ -765,16 +765,16 @@ namespace SELLEVIK.Chopin
                 RaycastHit hit;
                 int mask = ~(1 << LayerMask.NameToLayer("Ignore Raycast"));
 
-                Vector3[] __Vector3 = new Vector3[5];
-                __Vector3[0] = Vector3.forward;
-                __Vector3[1] = Vector3.back;
-                __Vector3[2] = Vector3.left;
-                __Vector3[3] = Vector3.right;
-                __Vector3[4] = Vector3.up;
+                Vector3[] directions = new Vector3[5];
+                directions[0] = Vector3.forward;
+                directions[1] = Vector3.back;
+                directions[2] = Vector3.left;
+                directions[3] = Vector3.right;
+                directions[4] = Vector3.up;
 
-                for (int i = 0; i < __Vector3.Length; i++)
+                for (int i = 0; i < directions.Length; i++)
                 {
-                    Ray ray = new Ray(camera_.transform.position, __Vector3[i]);
+                    Ray ray = new Ray(camera_.transform.position, directions[i]);
 
                     // Probes only 0.5 units in five directions (not down); the first
                     // "Cam_collision" hit wins.
@@ -792,10 +792,10 @@ namespace SELLEVIK.Chopin
         {
             // The camera offset is subtracted so the camera, not its target, lands at the given
             // point.
-            var tmp = Quaternion.Euler(RotY, RotX, 0) * new Vector3(0f, PosY, -Distance);
+            var camera_offset = Quaternion.Euler(RotY, RotX, 0) * new Vector3(0f, PosY, -Distance);
 
             target_position_ = vPosHit;
-            target_position_ -= tmp;
+            target_position_ -= camera_offset;
             target_position_.y = 0.0f;
         }
     }
