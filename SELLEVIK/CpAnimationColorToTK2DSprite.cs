@@ -59,12 +59,12 @@ public class CpAnimationColorToTK2DSprite : MonoBehaviour
         // the frame with the color it started with.
         while (iter.MoveNext())
         {
-            var sp = iter.Current;
-            var b = sp.color;
-            var c = sp.color;
-            c.a = 1.0f-b.a;
-            sp.color = c;
-            sp.color = b;
+            var image = iter.Current;
+            var original_color = image.color;
+            var inverted_color = image.color;
+            inverted_color.a = 1.0f-original_color.a;
+            image.color = inverted_color;
+            image.color = original_color;
         }
          
     }
