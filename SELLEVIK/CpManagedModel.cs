@@ -208,9 +208,9 @@ public class CpManagedModel
 
 		// Flag bits: 1 turns on culling, 2 debug spheres, 4 component optimization. They are only
 		// read here, so changing Flags after Init has no effect until Init runs again.
-		_isCullingEnabled = CpFlagUtil.HasFlag(_flags, 1UL);
-		_isCullingDebugEnabled = CpFlagUtil.HasFlag(_flags, 2UL);
-		_isOptimizeComponentsEnabled = CpFlagUtil.HasFlag(_flags, 4UL);
+		_isCullingEnabled = CpFlagUtil.HasFlag(_flags, (ulong)CpManagedData.Scene.Flags.ModelCulling);
+		_isCullingDebugEnabled = CpFlagUtil.HasFlag(_flags, (ulong)CpManagedData.Scene.Flags.ModelCullingDebug);
+		_isOptimizeComponentsEnabled = CpFlagUtil.HasFlag(_flags, (ulong)CpManagedData.Scene.Flags.ModelOptimizeSettings);
 
 
 		if (_isOptimizeComponentsEnabled)
@@ -682,7 +682,7 @@ public class CpManagedModel
 	public void EnableCulling(bool enable)
 	{
 		// The culling bit of _flags follows enable, so a later Init uses it.
-		_flags = (enable ? (_flags | 1UL) : (_flags & ~1UL));
+		_flags = (enable ? (_flags | (ulong)CpManagedData.Scene.Flags.ModelCulling) : (_flags & ~(ulong)CpManagedData.Scene.Flags.ModelCulling));
 		// This field alone decides whether Update and OnCullingEvent act, whatever bit 1 of _flags
 		// says.
 		_isCullingEnabled = enable; // Don't Check the 'UseCulling' Flag!

@@ -111,7 +111,7 @@ public class CpManagedModelGroup
 			// With culling off, every model counts as visible. With culling on, only the first
 			// child renderer's current visibility is checked, and no renderer means not visible.
 			bool isVisible = true;
-			bool useCulling = CpFlagUtil.HasFlag(modelFlags, 1UL);
+			bool useCulling = CpFlagUtil.HasFlag(modelFlags, (ulong)CpManagedData.Scene.Flags.ModelCulling);
 			if (useCulling == true)
 			{
 				// _camera3D is the one set before this call; SetCamera on the group forwards a
@@ -285,7 +285,7 @@ public class CpManagedModelGroup
 	public void EnableCulling(bool enable)
 	{
 		// The culling bit of _flags follows enable, so later Add calls use it.
-		_flags = (enable ? (_flags | 1UL) : (_flags & ~1UL));
+		_flags = (enable ? (_flags | (ulong)CpManagedData.Scene.Flags.ModelCulling) : (_flags & ~(ulong)CpManagedData.Scene.Flags.ModelCulling));
 
 		if (_sceneModelList != null)
 		{

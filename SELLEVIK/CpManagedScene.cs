@@ -36,14 +36,14 @@ public class CpManagedScene
         // The default flags 5ul include bit 1ul, which UpdateManagedModels checks, so culling
         // starts enabled; the same value is used by the other constructor and by
         // CpSceneManager.AddScene.
-        _flags = 5ul;
+        _flags = (ulong)CpManagedData.Scene.Flags.Default;
     }
 
     public CpManagedScene(string sceneName, int sceneType)
     {
         _name = sceneName;
         _type = sceneType;
-        _flags = 5ul;
+        _flags = (ulong)CpManagedData.Scene.Flags.Default;
     }
 
     public CpManagedScene(string sceneName, int sceneType, ulong sceneFlags)
@@ -889,7 +889,7 @@ public class CpManagedScene
         // Models are only updated while bit 1ul of the scene flags is set. The default flags value
         // 5ul includes that bit, so scenes built without explicit flags run model culling every
         // frame.
-        bool isCulling = CpFlagUtil.HasFlag(_flags, 1ul);
+        bool isCulling = CpFlagUtil.HasFlag(_flags, (ulong)CpManagedData.Scene.Flags.ModelCulling);
         if ((_modelGroupList != null) && (isCulling != false))
         {
             foreach (CpManagedModelGroup modelGroup in _modelGroupList)
@@ -923,7 +923,7 @@ public class CpManagedScene
     {
         // The scene-level flag is set from the argument before each model group receives the
         // same enable value.
-        _flags = enable ? (_flags | 1ul) : (_flags & ~1ul);
+        _flags = enable ? (_flags | (ulong)CpManagedData.Scene.Flags.ModelCulling) : (_flags & ~(ulong)CpManagedData.Scene.Flags.ModelCulling);
         if (_modelGroupList != null)
         {
             foreach (CpManagedModelGroup modelGroup in _modelGroupList)

@@ -205,7 +205,7 @@ public class CpManagedUI
 
         // This is read after the lists are filled because OptimizeSettings works on them. The
         // result is kept so RestoreSettings can optimise again.
-        _isOptimizeComponentsEnabled = CpFlagUtil.HasFlag( _flags, 8UL );
+        _isOptimizeComponentsEnabled = CpFlagUtil.HasFlag( _flags, (ulong)CpManagedData.Scene.Flags.UIOptimizeSettings );
 
         // Optimize
         if ( _isOptimizeComponentsEnabled )

@@ -52,7 +52,7 @@ public class CpSceneManager : NpSingleton<CpSceneManager>
     {
         CpManagedScene scene = null;
         // Same default flags as CpManagedScene, so culling bit 1ul starts on.
-        ulong sceneFlags = 5ul;
+        ulong sceneFlags = (ulong)CpManagedData.Scene.Flags.Default;
         scene = AddScene(sceneName, sceneType, sceneFlags);
         return scene;
     }
