@@ -186,8 +186,8 @@ public class CpManagedModel
 		{
 			if (collider != null)
 			{
-				ColliderSetting animSetting = new ColliderSetting(collider);
-				_colliderSettingList.Add(animSetting);
+				ColliderSetting colliderSetting = new ColliderSetting(collider);
+				_colliderSettingList.Add(colliderSetting);
 			}
 		}
 
@@ -638,13 +638,13 @@ public class CpManagedModel
 	/// Any one renderer's visibility change sets every animator and collider in the model to that
 	/// state, not just those on the same object.
 	/// </summary>
-	private void OnCullingEvent(CullingGroupEvent sphere)
+	private void OnCullingEvent(CullingGroupEvent cullingEvent)
 	{
 		if (!_isCullingEnabled)
 			return;
 
-		int index = sphere.index; // index : Renderer/Transform : 0, 1, 2, ... N
-		bool isVisible = sphere.isVisible;
+		int index = cullingEvent.index; // index : Renderer/Transform : 0, 1, 2, ... N
+		bool isVisible = cullingEvent.isVisible;
 		Renderer r = _rendererList[index];
 		if (r != null)
 		{
