@@ -513,13 +513,10 @@ public class CpManagedScene
         // モデルデータの追加処理
         if (modelGroup != null)
         {
-            // Type 0 is passed directly rather than groupType. This relies on GroupType.Default
-            // being 0; if that value changes, AddModels and AddSkinnedModels will look up a
-            // different group and may find none.
-            AddModels(0, goRoot, includeInactive, searchMode, keywords);
+            AddModels(groupType, goRoot, includeInactive, searchMode, keywords);
             // Static and skinned meshes under the same root go into the same group in two passes,
             // static first. An object matching both searches may be added twice.
-            AddSkinnedModels(0, goRoot, includeInactive, searchMode, keywords);
+            AddSkinnedModels(groupType, goRoot, includeInactive, searchMode, keywords);
         }
     }
 
