@@ -552,7 +552,7 @@ namespace SELLEVIK.Chopin {
         protected virtual void AddManagedModels(
             GameObject goSceneModelRoot = null,
             bool includeInactive = false,
-            int modelGroupType = 6) {
+            int modelGroupType = (int)CpManagedData.Model.GroupType.All) {
             if (managedScene_ != null) {
                 const int TYPE_DEFAULT = 0;
                 const int TYPE_BACKGROUND = 1;
