@@ -4,14 +4,14 @@ using UnityEngine;
 
 /// <summary>
 /// Pool of prebuilt clones keyed by string. Idle clones sit under an inactive container, and clones
-/// that are lent out are tracked in rented_dic_.
+/// that are lent out are tracked in rented_list_.
 /// </summary>
 public class GameObjectCacher : MonoBehaviour {
 
 	private static GameObjectCacher cacher_;
 	private GameObject container_;
 	private Dictionary<string, List<GameObject>> cache_dic_;
-	private List<GameObject> rented_dic_;
+	private List<GameObject> rented_list_;
 	private Dictionary<string, GameObject> cache_base_dic_;
 
 	private Queue<QueInfo> que_;
@@ -58,8 +58,8 @@ public class GameObjectCacher : MonoBehaviour {
 		if (cache_dic_ == null) {
 			cache_dic_ = new Dictionary<string, List<GameObject>>();
 		}
-		if (rented_dic_ == null) {
-			rented_dic_ = new List<GameObject>();
+		if (rented_list_ == null) {
+			rented_list_ = new List<GameObject>();
 		}
 		if (que_ == null) {
 			que_ = new Queue<QueInfo>();
@@ -155,8 +155,8 @@ public class GameObjectCacher : MonoBehaviour {
 		if (cache_dic_.ContainsKey(key) && cache_dic_[key] != null) {
 			foreach (GameObject go in cache_dic_[key]) {
 				// The first clone not already lent is handed out.
-				if (!rented_dic_.Contains(go)) {
-					rented_dic_.Add(go);
+				if (!rented_list_.Contains(go)) {
+					rented_list_.Add(go);
 					return go;
 				}
 			}
@@ -165,7 +165,7 @@ public class GameObjectCacher : MonoBehaviour {
 		// When every clone is lent, the pool grows by one. Nothing bounds its size.
 		GameObject createCache = CreateCache(key);
 		if (createCache != null) {
-			rented_dic_.Add(createCache);
+			rented_list_.Add(createCache);
 		}
 		return createCache;
 	}
@@ -183,8 +183,8 @@ public class GameObjectCacher : MonoBehaviour {
 				if (cache_dic_[key][i] != null) {
 					cache_dic_[key][i].transform.SetParent(container_.transform,false);
 
-					if (rented_dic_.Contains(cache_dic_[key][i])) {
-						rented_dic_.Remove(cache_dic_[key][i]);
+					if (rented_list_.Contains(cache_dic_[key][i])) {
+						rented_list_.Remove(cache_dic_[key][i]);
 					}
 				} else {
 					cache_dic_[key].RemoveAt(i);
@@ -194,16 +194,16 @@ public class GameObjectCacher : MonoBehaviour {
 	}
 	public void DestroyAllCache() {
 		// Iterate over a copy, because DestroyCache removes entries from cache_dic_.
-		foreach (KeyValuePair<string, List<GameObject>> components in new List<KeyValuePair<string, List<GameObject>>>(cache_dic_)) {
-			DestroyCache(components.Key);
+		foreach (KeyValuePair<string, List<GameObject>> entry in new List<KeyValuePair<string, List<GameObject>>>(cache_dic_)) {
+			DestroyCache(entry.Key);
 		}
 	}
 	public void DestroyCache(string key) {
 		if (cache_dic_.ContainsKey(key) && cache_dic_[key] != null) {
 			foreach (GameObject go in cache_dic_[key]) {
 				if (go != null) {
-					if (rented_dic_.Contains(go)) {
-						rented_dic_.Remove(go);
+					if (rented_list_.Contains(go)) {
+						rented_list_.Remove(go);
 					}
 					Destroy(go);
 				}
