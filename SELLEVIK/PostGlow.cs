@@ -2814,8 +2814,7 @@ public class PostGlow : MonoBehaviour
 		{
 			get
 			{
-				int num = (_renderItemListVisible != null) ? _renderItemListVisible.Count : 0;
-				return num;
+				return (_renderItemListVisible != null) ? _renderItemListVisible.Count : 0;
 			}
 		}
 
