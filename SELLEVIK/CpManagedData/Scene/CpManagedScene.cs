@@ -35,7 +35,7 @@ namespace CpManagedData.Scene
   /// Managed な targetFrameRate を、以下の用に置き方を変更する予定.
   /// 変更理由.
   /// - モデル切り替え毎に固定の処理に戻す手間を省く為.
-  /// - #2129 の作業で、Targetフレームを下げない事が明示されたので、その対応
+  /// - Targetフレームを下げない事が明示されたので、その対応
   /// </summary>
   [Flags]
   public enum Flags : ulong {

@@ -19,6 +19,6 @@ namespace CpManagedData.UI
     Footer,
     Main,
     Sub,
-    TableCell   // #2129 XrMB推奨なので必須の分離
+    TableCell   // XrMB推奨なので必須の分離
   }
 }
