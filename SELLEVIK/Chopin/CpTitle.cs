@@ -65,8 +65,8 @@ namespace SELLEVIK.Chopin
 		{
 			for(int i = base.transform.childCount - 1; 0 <= i; --i)
 			{
-				var c = base.transform.GetChild (i);
-				Destroy(c.gameObject);
+				var child = base.transform.GetChild (i);
+				Destroy(child.gameObject);
 			}
 		}
 		
