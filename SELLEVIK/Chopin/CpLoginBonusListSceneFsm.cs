@@ -30,7 +30,7 @@ namespace SELLEVIK.Chopin
             AddTransition<GetLoginBonusInfo, ApiError>((int)StateEvent.Error);
             AddTransition<ApiError, EndScene>((int)StateEvent.Finished);
             AddTransition<List, EndScene>((int)StateEvent.Finished);
-            // -100 is an outside event that also leaves the list; the code here never sends it.
+            // Back is an outside event that also leaves the list; the code here never sends it.
             AddTransition<List, EndScene>((int)CpSceneBaseFsm.StateEvent.Back);
 
             SetStartState<Initialize>();

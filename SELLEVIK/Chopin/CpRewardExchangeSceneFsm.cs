@@ -188,7 +188,7 @@ namespace SELLEVIK.Chopin
 			AddTransition<ExchangeMaterialList, SelectExchangeItem>((int)StateEvent.Finished);
 			AddTransition<Help, SelectExchangeItem>((int)StateEvent.Finished);
 			AddTransition<CheckSubTutorial, SelectExchangeItem>((int)StateEvent.Finished);
-			// Event -100 ends the scene from item select and closes the popup from the confirm
+			// Back ends the scene from item select and closes the popup from the confirm
 			// step.
 			AddTransition<SelectExchangeItem, ExitScene>((int)CpSceneBaseFsm.StateEvent.Back);
 			AddTransition<ConfirmExchangeItem, ConfirmExchangeItemClose>((int)CpSceneBaseFsm.StateEvent.Back);
