@@ -298,9 +298,9 @@ namespace SELLEVIK.Chopin.Network
             byte[] hmbuff;
             // The HMAC covers the packed content plus the 4-byte sequence number, so a changed
             // sequence number changes the hash.
-            using (HMACSHA512 MyHmacMD5 = new HMACSHA512(Encoding.ASCII.GetBytes(CpVrmpTcpProtocol.kFixedSecurityKey)))
+            using (HMACSHA512 hmac = new HMACSHA512(Encoding.ASCII.GetBytes(CpVrmpTcpProtocol.kFixedSecurityKey)))
             {
-                hmbuff = MyHmacMD5.ComputeHash(message_buffer.ToArray()); // hmbuffの値は間違いない
+                hmbuff = hmac.ComputeHash(message_buffer.ToArray()); // hmbuffの値は間違いない
             }
             // Removes the 4 sequence bytes, adds the 64-byte hash, then adds the sequence bytes
             // again: content, hash, sequence. Example: 100 bytes of content give 168 bytes.
@@ -446,9 +446,9 @@ namespace SELLEVIK.Chopin.Network
                 
                 // 対象のメッセージから取得したハッシュ64バイト
                 byte[] hmbuff;
-                using (HMACSHA512 MyHmacMD5 = new HMACSHA512(Encoding.ASCII.GetBytes(CpVrmpTcpProtocol.kFixedSecurityKey)))
+                using (HMACSHA512 hmac = new HMACSHA512(Encoding.ASCII.GetBytes(CpVrmpTcpProtocol.kFixedSecurityKey)))
                 {
-                    hmbuff = MyHmacMD5.ComputeHash(getbytetarg); // hmbuffの値は間違いない
+                    hmbuff = hmac.ComputeHash(getbytetarg); // hmbuffの値は間違いない
                 }
                 
                 string calcset = CpUtility.BytesToHexString(hmbuff, false); // 内部から認証した値を変換
