@@ -49,11 +49,11 @@ public class CharacterAbilityContainer : CpSaveData {
   /// </summary>
   /// <returns>クローン</returns>
   public new CharacterAbilityContainer Clone() {
-    // Copies both lists, but the entries are shared, so SetCommandAbility on the clone also
-    // changes the original.
+    // Copies both lists and their entries, so SetCommandAbility on the clone leaves the original
+    // as it was.
     return new CharacterAbilityContainer {
-      CommandList = new List<CharacterAbilityInfo>(CommandList),
-      PassiveList = new List<CharacterAbilityInfo>(PassiveList)
+      CommandList = CommandList.ConvertAll((info) => info.Clone()),
+      PassiveList = PassiveList.ConvertAll((info) => info.Clone())
     };
   }
 

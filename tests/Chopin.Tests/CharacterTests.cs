@@ -247,6 +247,25 @@ namespace Chopin.Tests
             }
         }
 
+        // Abilities: a copy of the character (the popups' tentative set) has slots of its own; setting one on the copy
+        // leaves the character's slot as it was.
+        [Fact]
+        public void CopiedCharacterSetsAbilitiesWithoutChangingTheOriginal()
+        {
+            GameMain();
+            var chara = new CpCharaSaveFormat("abilities");
+            chara.AbilityContainer.ImportFromJSON(new Dictionary<string, object> {
+                { "commandList", new List<object> { new Dictionary<string, object> { { "slot", 1L }, { "uaid", 71UL } } } },
+                { "passiveList", new List<object> { new Dictionary<string, object> { { "slot", 1L }, { "uaid", 81UL } } } } });
+
+            var copy = new CpCharaSaveFormat(chara);
+            copy.AbilityContainer.SetCommandAbility(1, 0);
+            copy.AbilityContainer.SetPassiveAbility(1, 0);
+
+            Assert.Equal(71UL, chara.AbilityContainer.GetCommandAbility(1).UserAbilityId);
+            Assert.Equal(81UL, chara.AbilityContainer.GetPassiveAbility(1).UserAbilityId);
+        }
+
         // Abilities: the ability list offers the user's abilities that the character's main job can set (the install
         // table), and the job's own command abilities open as the job level reaches theirs.
         [Fact]
