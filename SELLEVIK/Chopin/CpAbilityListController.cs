@@ -117,8 +117,8 @@ namespace SELLEVIK.Chopin
 
 		public int GetEquipmentIdAtIndex( int index )
 		{
-			// Index 0 always reports id 0 without reading the list.
-			if (index == 0) {
+			// A negative index (a cell with no row, kNotSetting) reports id 0 without reading the list.
+			if (0 > index) {
 				return 0;
 			}
 			return ListItemCellParamInfo[index].EquipmentId;

@@ -140,6 +140,21 @@ namespace Chopin.Tests
             Assert.Equal(40UL, info.SubWeapon4Id);
         }
 
+        // The equipment screens' lists report the equipment each row holds: the ability list's first row (the main
+        // weapon) its equipment id.
+        [Fact]
+        public void EquipmentListsReportTheEquipmentOfEachRow()
+        {
+            var root = Resources.Load<GameObject>("Test/AbilityList");
+            root.GetComponent<CpTableView>();
+            var abilities = CpAbilityListController.AddComponentTo(root, null, 10);
+            abilities.ListItemCellParamInfo.Add(new CpAbilityListCellParamInfo(0) { EquipmentId = kSword });
+            abilities.ListItemCellParamInfo.Add(new CpAbilityListCellParamInfo(1) { EquipmentId = kHelm });
+
+            Assert.Equal(kSword, abilities.GetEquipmentIdAtIndex(0));
+            Assert.Equal(kHelm, abilities.GetEquipmentIdAtIndex(1));
+        }
+
         // Strengthening and limit break: experience raises the level up to the limit break's cap; the
         // next rank needs the materials its row names.
         [Fact]
