@@ -130,9 +130,9 @@ namespace SELLEVIK.Chopin
 		/// <returns></returns>
 		public int GetEquipmentIdAtIndex(int index)
 		{
-			// Returns the container index only when it is negative, and 0 otherwise.
+			// Returns the container index when the slot holds one, and 0 for an empty (negative) one.
 			int container_index = ListItemCellParamInfo[index].ContainerIndex;
-			if (0 > container_index)
+			if (0 <= container_index)
 			{
 				return container_index;
 			}

@@ -141,7 +141,7 @@ namespace Chopin.Tests
         }
 
         // The equipment screens' lists report the equipment each row holds: the ability list's first row (the main
-        // weapon) its equipment id.
+        // weapon) its equipment id, the auxiliary equipment list a slot its container index.
         [Fact]
         public void EquipmentListsReportTheEquipmentOfEachRow()
         {
@@ -153,6 +153,14 @@ namespace Chopin.Tests
 
             Assert.Equal(kSword, abilities.GetEquipmentIdAtIndex(0));
             Assert.Equal(kHelm, abilities.GetEquipmentIdAtIndex(1));
+
+            var aux_root = Resources.Load<GameObject>("Test/AuxiliaryEquipmentList");
+            aux_root.GetComponent<CpTableView>();
+            var auxiliary = CpAuxiliaryEquipmentListController.AddComponentTo(aux_root, null, 5);
+            auxiliary.ListItemCellParamInfo.Add(new CpAuxiliaryEquipmentListController.CpAuxiliaryEquipmentCellParamInfo { ContainerIndex = 3 });
+            auxiliary.ListItemCellParamInfo.Add(new CpAuxiliaryEquipmentListController.CpAuxiliaryEquipmentCellParamInfo());
+            Assert.Equal(3, auxiliary.GetEquipmentIdAtIndex(0));
+            Assert.Equal(0, auxiliary.GetEquipmentIdAtIndex(1)); // an empty slot
         }
 
         // Strengthening and limit break: experience raises the level up to the limit break's cap; the
