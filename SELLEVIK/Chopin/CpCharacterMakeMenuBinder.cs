@@ -110,9 +110,8 @@ namespace SELLEVIK.Chopin
         /// <param name="selectable">選択状態.</param>
         public void SetDecisionButtonState(bool selectable)
         {
-            // The value is inverted: passing true makes the button non-interactable and false
-            // enables it. Callers must pass the opposite of the state they want.
-            button_decision_.interactable = !selectable;
+            // true makes the button interactable, false disables it.
+            button_decision_.interactable = selectable;
         }
 
         #endregion    // Public メソッド

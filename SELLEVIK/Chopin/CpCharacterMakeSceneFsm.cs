@@ -1287,8 +1287,8 @@ namespace SELLEVIK.Chopin
 		}
 		private void	OnClick_Cancel()
 		{
-			// 決定ボタンを有効化
-			CharacterMakeMenuScript.SetDecisionButtonState(true);
+			// 決定ボタンを無効化
+			CharacterMakeMenuScript.SetDecisionButtonState(false);
 
 			// 生成時点のアバターに戻す
 			PlaySE(CpSoundEnum.kCancelSoundId);
@@ -2661,9 +2661,9 @@ namespace SELLEVIK.Chopin
 			{
 				if (charamake_fsm_.IsCompleteModelSetup)
 				{
-					// The decision button is enabled only while the look equals the starting
+					// The decision button is enabled only while the look differs from the starting
 					// avatar.
-					if (charamake_fsm_.DefaultAvatarInfo.Equals(charamake_fsm_.BuildInfo.AvatarInfo))
+					if (!charamake_fsm_.DefaultAvatarInfo.Equals(charamake_fsm_.BuildInfo.AvatarInfo))
 					{
 						// 決定ボタンを有効化
 						charamake_fsm_.CharacterMakeMenuScript.SetDecisionButtonState(true);

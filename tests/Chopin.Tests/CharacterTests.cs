@@ -449,6 +449,19 @@ namespace Chopin.Tests
             Assert.Equal(Color.white, eye);
         }
 
+        // Character make: the menu's decision button is enabled when the screen makes it selectable, and disabled when not.
+        [Fact]
+        public void CharacterMakeDecisionButtonFollowsItsSelectableState()
+        {
+            var menu = new GameObject("CharaMakeMenu").AddComponent<CpCharacterMakeMenuBinder>();
+            var decision = ScreensTests.SerializedField(menu, "button_decision_", new GameObject("Decision").AddComponent<UnityEngine.UI.Button>());
+
+            menu.SetDecisionButtonState(true);
+            Assert.True(decision.interactable);
+            menu.SetDecisionButtonState(false);
+            Assert.False(decision.interactable);
+        }
+
         // Selling, on the sell scene the blacksmith opens: the list leaves the worn item out, the automatic choice is
         // confirmed with its price, and the sale sent to the game API takes the items out of the box and sets the gil it
         // answers. A CACHE_INVALIDATION answer ends the sale with nothing removed.
