@@ -282,13 +282,13 @@ namespace SELLEVIK.Chopin
 
 		protected override bool RequestReloadImpl_(CpModelBuildingInfomation build_info, object user_data = null, ICpCharacterModelBuilderListener listener = null)
 		{
+			// A reload is refused, returning false, while an earlier request is still running or
+			// when there is no character object. user_data and listener are stored after this
+			// check, so a refused call leaves the values held from the running request.
+			if (is_requesting_ || character_ == null) return false;
+
 			user_data_ = user_data;
 			listener_ = listener;
-
-			// A reload is refused, returning false, while an earlier request is still running or
-			// when there is no character object. user_data and listener are stored before this
-			// check, so a refused call still replaces the values held from the running request.
-			if (is_requesting_ || character_ == null) return false;
 
 			bool update_tribe_model = false;
 			bool update_hair_model = false;

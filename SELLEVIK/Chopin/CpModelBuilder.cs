@@ -161,18 +161,18 @@ namespace SELLEVIK.Chopin
 		}
 
 		/// <summary>
-		/// Stores user_data and listener even when the request is refused. A call made during a
-		/// build therefore replaces the listener that the running build will notify.
+		/// Stores user_data and listener only when the request is accepted, so a call refused
+		/// during a build leaves the listener that the running build will notify.
 		/// </summary>
 		protected virtual bool RequestReloadImpl_(CpModelBuildingInfomation build_info, object user_data = null, ICpCharacterModelBuilderListener listener = null)
 		{
-			user_data_ = user_data;
-			listener_ = listener;
-
 			// 要求中はリクエスト受付拒否
 			if (is_requesting_ || null == character_) {
 				return false;
 			}
+
+			user_data_ = user_data;
+			listener_ = listener;
 
 			// 差分をコピーする(全要素切り替えるもの以外は選択肢として切り替えないようになっているはず)
 			building_information_.Import(build_info);

@@ -363,7 +363,8 @@ namespace Chopin.Tests
         sealed class BuildListener : ICpCharacterModelBuilderListener
         {
             public int Done, Failed;
-            public void OnComplete_CharacterModelBuild(object user_data) { Done++; }
+            public object Data;
+            public void OnComplete_CharacterModelBuild(object user_data) { Done++; Data = user_data; }
             public void OnFaild_CharacterModelBuild(object user_data) { Failed++; }
         }
 
@@ -398,6 +399,33 @@ namespace Chopin.Tests
             Assert.Equal(Color.green, builder.SubHairColor);
             Assert.Equal(kHelm, builder.EquipmentIdInfo.HeadEquipmentId);
             Assert.Equal(12, builder.AvatarInfo.HairPalette);
+        }
+
+        // Model builders: a reload asked for while a build still loads is refused, and the running build reports to its
+        // own listener with its own data.
+        [Fact]
+        public void ModelBuildersRefuseAReloadWhileBuildingAndReportTheRunningBuild()
+        {
+            var main = GameMain();
+            var managers = new GameObject("Managers");
+            managers.AddComponent<SELLEVIK.Chopin.Core.CpResourceManager>();
+            managers.AddComponent<SELLEVIK.Chopin.Graphic.CpModelManager>();
+            var info = CpCharacterModelContainer.Instance.CreateModelBuildInfo(main.UserInfo.CurrentCharacter);
+            CpModelResourceTableAccessor.ModelTribeTable.AddData(new ModelTribeTable.ModelTribeData {
+                tribe_id_ = info.AvatarInfo.Tribe, gender_ = info.AvatarInfo.Gender, asset_bundle_name_ = "Resources://Package/Test", prefab_name_ = "t999.prefab" });
+
+            var controller = Resources.Load<RuntimeAnimatorController>("Test/Controller");
+            var chara = CpCharacterModelFactory.CreateCharacterModelBuilder(CpCharacterModelFactory.BuilderType.Equipment, "chara", "Root", controller);
+            var first = new BuildListener();
+            var second = new BuildListener();
+
+            Assert.True(chara.RequestReload(info, "first", first));
+            Assert.False(chara.RequestReload(info, "second", second));
+            EngineHost.RunFrames(20);
+
+            Assert.Equal(1, first.Done);
+            Assert.Equal("first", first.Data);
+            Assert.Equal(0, second.Done);
         }
 
         // The closet puts a set on through CpEquipmentBuilder: the worn mark moves from the old item to the new one,
