@@ -54,13 +54,13 @@ namespace SELLEVIK.Chopin
 
 		protected override bool RequestReloadImpl_(CpModelBuildingInfomation build_info, object user_data = null, ICpCharacterModelBuilderListener listener = null)
 		{
-			user_data_ = user_data;
-			listener_ = listener;
-
 			// 要求中はリクエスト受付拒否
 			if (is_requesting_ || null == character_) {
 				return false;
 			}
+
+			user_data_ = user_data;
+			listener_ = listener;
 
 			// Enqueues the single model adapter on every reload, only after the busy check passes,
 			// so a refused request leaves the queue unchanged.

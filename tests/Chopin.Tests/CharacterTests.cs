@@ -416,16 +416,25 @@ namespace Chopin.Tests
 
             var controller = Resources.Load<RuntimeAnimatorController>("Test/Controller");
             var chara = CpCharacterModelFactory.CreateCharacterModelBuilder(CpCharacterModelFactory.BuilderType.Equipment, "chara", "Root", controller);
+            var monster = CpCharacterModelFactory.CreateCharacterModelBuilder(CpCharacterModelFactory.BuilderType.Monster, "monster", "Root", controller);
+            var monster_info = new CpModelBuildingInfomationPathDirect { AssetBundlePath = "Resources://Package/Test", PrefabName = "e999.prefab" };
             var first = new BuildListener();
             var second = new BuildListener();
+            var monster_first = new BuildListener();
+            var monster_second = new BuildListener();
 
             Assert.True(chara.RequestReload(info, "first", first));
             Assert.False(chara.RequestReload(info, "second", second));
+            Assert.True(monster.RequestReload(monster_info, "first", monster_first));
+            Assert.False(monster.RequestReload(monster_info, "second", monster_second));
             EngineHost.RunFrames(20);
 
             Assert.Equal(1, first.Done);
             Assert.Equal("first", first.Data);
             Assert.Equal(0, second.Done);
+            Assert.Equal(1, monster_first.Done);
+            Assert.Equal("first", monster_first.Data);
+            Assert.Equal(0, monster_second.Done);
         }
 
         // The closet puts a set on through CpEquipmentBuilder: the worn mark moves from the old item to the new one,
