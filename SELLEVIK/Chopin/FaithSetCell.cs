@@ -55,9 +55,9 @@ namespace SELLEVIK.Chopin
                             return info.SlotId == (i + 1);
                           }
                         );
-                    // Empty slots are skipped and keep whatever they showed before.
+                    // A slot the set has no entry for is shown empty, like an entry that holds no faith.
                     if (user_faith_info == null)
-                        continue;
+                        user_faith_info = new CharacterFaithInfo(i + 1, CharacterFaithInfo.kInitialUserFaithId, CharacterFaithInfo.kInitialRoleId);
 
                     FaithInfo faith_info = faith_container.GetFaith(user_faith_info.UserFaithId);
 

@@ -499,6 +499,35 @@ namespace Chopin.Tests
             Assert.False(decision.interactable);
         }
 
+        // Faith sets: a set cell set up again with a set that has fewer slots shows the slots it lacks empty, and their taps
+        // report their own slot.
+        [Fact]
+        public void FaithSetCellSetUpAgainShowsTheSlotsTheSetLacksEmpty()
+        {
+            GameMain();
+            TextTablePeer.SetLocale("ja-JP"); // the sets' default names
+            TextTablePeer.Initialize(new TextJaJpTable());
+            var faiths = new FaithContainer();
+            foreach (var (id, name) in new[] { (71UL, "Ayla"), (72UL, "Bors"), (73UL, "Cid") })
+                faiths.List.Add(new FaithInfo { UserFaithId = id, FaithData = new FaithTable.FaithData { name_ = name } });
+            var full = new FaithSetInfo(1);
+            var one = new FaithSetInfo(2);
+            for (int slot = 1; slot <= 3; slot++)
+                full.CharacterFaithInfoList.Add(new CharacterFaithInfo(slot, 70UL + (ulong)slot, 0));
+            one.CharacterFaithInfoList.Add(new CharacterFaithInfo(1, 73UL, 0));
+            var cell = Object.Instantiate(Resources.Load<GameObject>("Test/FaithSetCell")).GetComponent<FaithSetCell>();
+            var tapped = new List<int>();
+
+            cell.Setup(full, faiths, null, tapped.Add, null, null);
+            cell.Setup(one, faiths, null, tapped.Add, null, null);
+
+            var third = cell.transform.Find("faithslot_3");
+            Assert.Equal("Cid", cell.transform.Find("faithslot_1").Find("tx_name").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("", third.Find("tx_name").GetComponent<UnityEngine.UI.Text>().text);
+            third.Find("faith_cell").GetComponent<FaithCell>().OnFaithCellClick(null);
+            Assert.Equal(new[] { 3 }, tapped);
+        }
+
         // Selling, on the sell scene the blacksmith opens: the list leaves the worn item out, the automatic choice is
         // confirmed with its price, and the sale sent to the game API takes the items out of the box and sets the gil it
         // answers. A CACHE_INVALIDATION answer ends the sale with nothing removed.
