@@ -541,6 +541,31 @@ namespace Chopin.Tests
             }
         }
 
+        sealed class FadeEnd : SELLEVIK.Chopin.Graphic.ICpTransitionEventListener
+        {
+            public int Ended;
+            public Action Next;
+            public void OnTransitionEffectEnd() { Ended++; Next?.Invoke(); }
+        }
+
+        // The battle's fade (as CpLuaTransitionEffect drives it): a fade-in started from the fade-out's end runs to its
+        // own end, and the overlay ends clear.
+        [Fact]
+        public void FadeStartedFromTheLastFadesEndRunsToItsOwnEnd()
+        {
+            EngineHost.Reset();
+            var effect = new GameObject("Renderer").AddComponent<SELLEVIK.Chopin.Graphic.CpTransitionEffect>();
+            EngineHost.Frame();
+            var fade_in = new FadeEnd();
+            var fade_out = new FadeEnd { Next = () => effect.StartEffect(SELLEVIK.Chopin.Graphic.CpTransitionType.FadeIn, fade_in) };
+            effect.StartEffect(SELLEVIK.Chopin.Graphic.CpTransitionType.FadeOut, fade_out);
+            EngineHost.RunFrames(10, 0.1f);
+            Assert.Equal(1, fade_out.Ended);
+            Assert.Equal(1, fade_in.Ended);
+            var image = (UnityEngine.UI.Image)typeof(SELLEVIK.Chopin.Graphic.CpTransitionEffect).GetField("fade_image_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(effect);
+            Assert.Equal(0f, image.color.a);
+        }
+
         // The battle UI's target cursors: the enemy cursor follows the first party made selectable, the ally cursors a
         // second one; a reset (as the battle's forced result makes) takes the cursors back to idle.
         [Fact]

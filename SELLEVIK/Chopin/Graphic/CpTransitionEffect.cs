@@ -206,14 +206,16 @@ namespace SELLEVIK.Chopin.Graphic
 			// ends and a fade-in ends fully clear.
 			if( t >= last_time )
 			{
+				// フェードエフェクトを無効にする
+				// Sleep comes before the callback, so a transition the listener starts from it
+				// stays awake.
+				Sleep() ;
+				
 				// コールバック呼び出し
 				if( listener_ != null )
 				{
 					listener_.OnTransitionEffectEnd() ;
 				}
-				
-				// フェードエフェクトを無効にする
-				Sleep() ;
 			}
 		}
 		
