@@ -93,15 +93,15 @@ namespace SELLEVIK.Chopin
                 event_ = parent.engine_.GetNewSandbox();
                 event_.OwnerThread = thread_;
 
-                // If the file fails to load, no ID is taken and Manager/Self are not bound, so the
-                // executer keeps ID 0 and can collide with the first script that loaded
-                // successfully.
+                // The ID is taken before the file runs, so an executer whose file fails still
+                // holds an ID of its own and never collides with a script loaded after it; only
+                // Manager/Self are left unbound then.
+                id_ = parent.GenID();
                 if (!event_.DoFile(path))
                     return ;
 
                 // The ID is handed to the script as Self; scripts pass it back to Load,
                 // CreateObject and IsActive to reach their own executer.
-                id_ = parent.GenID();
                 thread_["Manager"] = parent;
                 thread_["Self"] = id_;
             }

@@ -541,6 +541,43 @@ namespace Chopin.Tests
             }
         }
 
+        // A tutorial battle's event scripts: a first one that fails to run, then one that loads an object for itself
+        // (Self) and makes it; once that script ends, the object it made goes with it.
+        [Fact]
+        public void EventScriptsObjectGoesWhenItEndsAfterAnEarlierScriptFailed()
+        {
+            var scripts = new CpLuaPackLoader(LuaTests.Pack("Battle/Event/Datas/broken", "error('broken')\n",
+                "Battle/Event/Datas/arrow", "require 'CpBattleLuaEventManager'\nfunction OnInit() Manager:Load('Resources://Prefab/Arrow.prefab', Self) end\n" +
+                "function OnExec() Manager:CreateObject('Arrow', 'TapHere', Self) return nil, false end\n"));
+            CpLuaFileUtility.AddLoader(scripts);
+            try
+            {
+                TutorialBattle(100, 100, (server, system, player, enemy) =>
+                {
+                    Resources.Register("Prefab/Arrow", new GameObject("Arrow"));
+                    var events = UnityEngine.Object.FindObjectOfType<CpBattleLuaEventManager>();
+                    // the resource manager and canvas the battle scene has (TutorialBattle makes neither)
+                    typeof(CpBattleLuaEventManager).GetField("resource_manager_", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .SetValue(events, new GameObject("Resources").AddComponent<SELLEVIK.Chopin.Core.CpResourceManager>());
+                    events.Canvas = new GameObject("Renderer").AddComponent<SELLEVIK.Chopin.Graphic.CpSceneRenderer>().ForegroundCanvas;
+                    events.LoadEvent("Battle/Event/Datas/broken.lua");
+                    events.LoadEvent("Battle/Event/Datas/arrow.lua");
+                    events.InitEvent();
+                    EngineHost.RunFrames(3);
+                    Assert.False(events.CheckLoading());
+                    for (int i = 0; i < 2; i++) { events.ExecEvent(); EngineHost.Frame(); }
+                    Assert.NotNull(GameObject.Find("TapHere"));
+                    events.ExecEvent();
+                    EngineHost.Frame();
+                    Assert.Null(GameObject.Find("TapHere"));
+                });
+            }
+            finally
+            {
+                CpLuaFileUtility.RemoveLoader(scripts);
+            }
+        }
+
         sealed class FadeEnd : SELLEVIK.Chopin.Graphic.ICpTransitionEventListener
         {
             public int Ended;
