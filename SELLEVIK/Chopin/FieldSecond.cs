@@ -24,6 +24,7 @@ namespace SELLEVIK.Chopin
 			public override void Enter()
 			{
 				fsm_     = Owner as CpFirstTutorialSceneFsm;
+				chat_maximum_height_ = fsm_.GetFooter().GetChatAreaArrow().GetLimitMaximumHeight();
 				fsm_.GetFooter().SetTutorialMode( true );
 				// The load result is ignored; the fade and push run on both success and failure.
 				fsm_.RequestForceLoad( (bool e, string message) => {

@@ -28,6 +28,7 @@ namespace SELLEVIK.Chopin
 			public override void Enter()
 			{
 				fsm_     = Owner as CpFirstTutorialSceneFsm;
+				chat_maximum_height_ = fsm_.GetFooter().GetChatAreaArrow().GetLimitMaximumHeight();
 
 				// 進捗チュートリアル処理
 				CpTutorialProgressFsm progress_fsm = fsm_.TutorialProgressFsm;
@@ -107,8 +108,7 @@ namespace SELLEVIK.Chopin
 
 			public override void Exit()
 			{
-                // chat_maximum_height_ is never set in this class, so the chat arrow maximum
-                // height is always restored to 0.
+                // The chat arrow maximum height saved in Enter is restored.
                 fsm_.GetFooter().GetChatAreaArrow().SetMaximumHeight( chat_maximum_height_, true );
                 fsm_.GetHeader().HeaderField.FieldInfoItem.SetActive( false );
             }

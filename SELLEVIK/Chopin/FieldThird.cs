@@ -22,6 +22,7 @@ namespace SELLEVIK.Chopin
 			public override void Enter()
 			{
 				fsm_     = Owner as CpFirstTutorialSceneFsm;
+				chat_maximum_height_ = fsm_.GetFooter().GetChatAreaArrow().GetLimitMaximumHeight();
 				// Tutorial footer mode is set before the fade so the field scene starts in
 				// tutorial mode.
 				fsm_.GetFooter().SetTutorialMode( true );

@@ -745,6 +745,36 @@ end
             }
         }
 
+        // Tutorial resumed at a field battle (the second, at step 15; the third, at step 22; a tip to show on the way):
+        // once the field is over, the chat area has the maximum height it had before.
+        [Fact]
+        public void TutorialFieldGivesTheChatAreaItsMaximumHeightBack()
+        {
+            foreach (var (step, field) in new[] { (15, "FieldSecond"), (22, "FieldThird") })
+            {
+                var main = StartGame();
+                try
+                {
+                    main.UserInfo.TutorialStepNo = step;
+                    MasterDataPeer.GetMasterData().TipsTable.AddData(new TipsTable.TipsData { display_end_rank_ = 99 });
+                    main.StartScene("FirstTutorial", null);
+                    RunUntil(main, null, () => main.TopScene is CpFirstTutorialSceneFsm);
+                    var tutorial = (CpSceneBaseFsm)main.TopScene;
+                    var arrow = tutorial.GetFooter().GetChatAreaArrow();
+                    arrow.SetMaximumHeight(420f, false); // as the footer prefab sets it
+                    bool entered = false;
+                    var pushed = RunUntil(main, tutorial, () => (entered |= StateOf(tutorial) == field) && StateOf(tutorial) != field);
+
+                    Assert.Contains("Field", pushed);
+                    Assert.Equal(420f, arrow.GetLimitMaximumHeight());
+                }
+                finally
+                {
+                    Stop();
+                }
+            }
+        }
+
         // A new user (tutorial step 2 or less) goes from tribe selection and character creation into the first story
         // instead of the home: that step's progress is sent as the first part's end, and the story it pushes is the
         // tutorial's first.
