@@ -197,8 +197,8 @@ namespace SELLEVIK.Chopin {
             }
 
             /// <summary>
-            /// Connection timeout: after wait_count_ seconds (10) with is_conect_start_ set, the
-            /// failure popup opens and the timer resets.
+            /// Connection timeout: after wait_count_ seconds (10) with is_conect_start_ set (from
+            /// Conect until the lobby is joined), the failure popup opens and the timer resets.
             /// </summary>
             public override void Update() {
                 if ( is_conect_start_ ) {
@@ -224,6 +224,7 @@ namespace SELLEVIK.Chopin {
 
                 room_name_ = fsm_.GetPhotonNetworkManager().LastRoomName;
 
+                is_conect_start_ = true;
 
 
                 if ( PhotonNetwork.networkingPeer.State != ClientState.PeerCreated ) {
@@ -254,6 +255,7 @@ namespace SELLEVIK.Chopin {
             ///1回目の Loby ルーム退出がバレる所
             /// </summary>
             public void OnJoinedLobyAction() {
+                is_conect_start_ = false;
                 // The join is delayed by one second after the lobby is joined.
                 fsm_.InvokeCall( WaitJoinedLobyAction, 1f );
             }

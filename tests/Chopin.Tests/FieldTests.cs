@@ -985,6 +985,36 @@ end
             });
         }
 
+        // Teleport to another map (from outside a field) while the master server never answers (its answers held back):
+        // after its 10 seconds the teleport scene gives up waiting and shows its connection failure popup.
+        [Fact]
+        public void TeleportShowsItsFailurePopupWhenTheMasterServerNeverAnswers()
+        {
+            PhotonServer.Reset();
+            var main = StartGame();
+            try
+            {
+                RunUntil(main, null, () => main.TopScene is CpAssetDownloadSceneFsm);
+                var prefab = Resources.Load<GameObject>("Scene/Telepo");
+                prefab.GetComponent<CpTelepoFsm>();
+                Resources.Register("Scene/Telepo", prefab);
+                main.BattleSceneInfo.WorldDungeonData = new WorldDungeonTable.WorldDungeonData { field_map_asset_id_ = 9402 };
+                PhotonNetwork.isMessageQueueRunning = false;
+                main.PushScene("Telepo", new Dictionary<int, object> { { 0, (Action)(() => { }) }, { 1, false }, { 2, main.BattleSceneInfo } }, false);
+                RunUntil(main, null, () => main.TopScene is CpTelepoFsm && PhotonNetwork.connectionState == ConnectionState.Connecting);
+                var telepo = (CpTelepoFsm)main.TopScene;
+                RunUntil(main, null, () => false, 90);
+                Assert.False(telepo.GetCommonPopS1Btn().IsOpened);
+                RunUntil(main, null, () => telepo.GetCommonPopS1Btn().IsOpened, 30);
+                Assert.True(telepo.GetCommonPopS1Btn().IsOpened);
+            }
+            finally
+            {
+                Stop();
+                PhotonServer.Reset();
+            }
+        }
+
         // The content finder's room can't be joined: ConnectPhoton shows the error, and its OK returns to the caller.
         [Fact]
         public void FieldFromTheContentFinderReturnsAfterTheErrorWhenTheRoomCannotBeJoined()
