@@ -1544,11 +1544,9 @@ namespace SELLEVIK.Chopin
 				if (index != -1)
 				{
 					var scene = closet_dialog_fsm_.owner_scene_ as CpClosetSceneFsm;
-					// PlaySE is called before the null check, so a scene that is not a
-					// CpClosetSceneFsm fails here rather than being skipped.
-					scene.PlaySE(CpSoundEnum.kOkSoundId);
 					if (null != scene)
 					{
+						scene.PlaySE(CpSoundEnum.kOkSoundId);
 						is_show_details_ = true;
 						CpEquipmentStatusInfo esi = closet_dialog_fsm_.GetGameMain().EquipmentContainer.List[index];
                         scene.ShowEquipmentDetailCall(esi, ClosedDetailUI);

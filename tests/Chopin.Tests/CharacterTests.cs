@@ -437,6 +437,21 @@ namespace Chopin.Tests
             Assert.Equal(0, monster_second.Done);
         }
 
+        // The closet dialog opened over a scene that is not the closet scene: a long tap on an equipment icon opens no detail.
+        [Fact]
+        public void ClosetDialogOverAnotherSceneOpensNoEquipmentDetailOnALongTap()
+        {
+            var dialog = Resources.Load<CpClosetDialogFsm>("Closet/ClosetDialog");
+            dialog.OwnerScene = Resources.Load<CpEquipmentChangeSceneFsm>("Scene/EquipmentChange");
+            var details = typeof(CpClosetDialogFsm).GetNestedType("DetailsState", BindingFlags.NonPublic);
+            var state = System.Activator.CreateInstance(details);
+            details.GetField("closet_dialog_fsm_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(state, dialog);
+
+            details.GetMethod("ShowEquipmentDetail", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(state, new object[] { 0 });
+
+            Assert.False((bool)details.GetField("is_show_details_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(state));
+        }
+
         // The closet puts a set on through CpEquipmentBuilder: the worn mark moves from the old item to the new one,
         // a simulation only stores the id, no callback changes nothing, and removing empties the slot.
         [Fact]
