@@ -431,8 +431,8 @@ namespace SELLEVIK.Chopin {
                 // Merging must follow assignment, since it reads the command and passive tables
                 // filled above.
                 this.MergeMasterDataTable();
-                this.CompleteLoadAsset();
                 this.master_data_.InitializeQuest(this.game_main_.UserInfo);
+                this.CompleteLoadAsset();
             }
 
             /// <summary>

@@ -110,5 +110,43 @@ namespace Chopin.Tests
             // A key no row has reads as empty.
             Assert.Equal(string.Empty, TextTablePeer.GetText(TextTablePeer.KEY.SYSTEM_10002));
         }
+
+        sealed class LoadListener : ICpGameDataLoadListener
+        {
+            public System.Action Completed;
+            public void OnProgress(object sender, int count, int rmax, CpGameDataLoadBase.LOAD_STATE ls) { }
+            public void OnSingleProgress(object sender, double per, CpGameDataLoadBase.LOAD_STATE ls) { }
+            public void OnComplete(object sender, CpGameDataLoadBase.RESULT_TYPE result) { Completed(); }
+        }
+
+        // The master data step, once its tables are in, hands the user's dungeon clears to the master data before it
+        // reports the load complete.
+        [Fact]
+        public void MasterDataLoadReportsCompleteWithTheUsersDungeonClearsInPlace()
+        {
+            foreach (var table in typeof(CpMasterData).GetProperties())
+            {
+                if (typeof(ScriptableObject).IsAssignableFrom(table.PropertyType) && table.CanWrite && table.GetValue(master_data_) == null)
+                    table.SetValue(master_data_, ScriptableObject.CreateInstance(table.PropertyType));
+            }
+            TextTablePeer.SetLocale("ja-JP");
+            var game_main = Object.FindObjectOfType<CpGameMain>() ?? new GameObject("GameMain").AddComponent<CpGameMain>();
+            var user = new CpUserInfo();
+            typeof(CpGameMain).GetField("user_info_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game_main, user);
+            user.DungeonClearContainer.AddClearedWorldDungeonId(402);
+            var load = new GameObject("MasterDataLoad").AddComponent<CpMasterDataLoad>();
+            bool cleared = false;
+            load.AddListener(new LoadListener { Completed = () => cleared = master_data_.CheckClearedDungeon(402) });
+
+            // the step once the bundle is unpacked
+            var step = typeof(CpMasterDataLoad).GetNestedType("MountMemory", BindingFlags.NonPublic);
+            var mount = System.Activator.CreateInstance(step);
+            foreach (var field in new Dictionary<string, object> { { "fsm_", load }, { "game_main_", game_main }, { "master_data_", master_data_ }, { "asset_bundle_", AssetBundle.LoadFromMemory(new byte[0]) } })
+                step.GetField(field.Key, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mount, field.Value);
+            var run = (System.Collections.IEnumerator)step.GetMethod("LoadAllTables", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mount, null);
+            while (run.MoveNext()) { }
+
+            Assert.True(cleared);
+        }
     }
 }
