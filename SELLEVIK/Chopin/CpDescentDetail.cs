@@ -234,10 +234,10 @@ namespace SELLEVIK.Chopin
 			}
 
 			// 敵情報
-			CpEnemyDataAccessor.GetEnemy(data.EnemyCharacterId, out pickuo_enemy_data_);
+			bool is_enemy_found = CpEnemyDataAccessor.GetEnemy(data.EnemyCharacterId, out pickuo_enemy_data_);
 			// Name, kind and element are only refreshed for a positive id that resolves; otherwise
 			// the labels and the element from the previous setup stay as they were.
-			if(data.EnemyCharacterId > 0 && pickuo_enemy_data_ != null)
+			if(data.EnemyCharacterId > 0 && is_enemy_found)
 			{
 				ed_01_1_txt1_var.text = pickuo_enemy_data_.Name;
 				// 属性
@@ -352,15 +352,16 @@ namespace SELLEVIK.Chopin
 				}
 
 				ModelEnemyTable.ModelEnemyData model_enemy_data = null;
-				// This relies on pickuo_enemy_data_ being resolved above, which only happens when
-				// the enemy lookup succeeded.
-				CpEnemyDataAccessor.GetModelInfoByIndex (pickuo_enemy_data_.EnemyModel, out model_enemy_data);
+				// An enemy id that is zero or has no row leaves an empty enemy row above, whose
+				// model is not found either; then no model is loaded.
+				if (CpEnemyDataAccessor.GetModelInfoByIndex (pickuo_enemy_data_.EnemyModel, out model_enemy_data))
+				{
+					string bundle_path = model_enemy_data.AssetBundleName + "/" + model_enemy_data.PrefabName;
 
-				string bundle_path = model_enemy_data.AssetBundleName + "/" + model_enemy_data.PrefabName;
-
-				// Loading is asynchronous; the model is placed in OnModelLoadSuccess through this
-				// listener.
-				this.manager_.Load(bundle_path, this, null);
+					// Loading is asynchronous; the model is placed in OnModelLoadSuccess through this
+					// listener.
+					this.manager_.Load(bundle_path, this, null);
+				}
 			}
 			else if(data_.DisplayType == 2)
 			{

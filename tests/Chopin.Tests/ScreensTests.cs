@@ -50,6 +50,43 @@ namespace Chopin.Tests
             Assert.Empty(container.ModelList);
         }
 
+        sealed class ModelListener : SELLEVIK.Chopin.Graphic.ICpModelManagerListener
+        {
+            public int Loaded;
+            public void OnModelLoadSuccess(string model_name, object user_data) { Loaded++; }
+            public void OnModelLoadFailed(CpResourceURI uri, object user_data) { }
+        }
+
+        // A descent pickup shown as a model whose enemy id is 0 or has no row: the detail is set up to its buttons,
+        // and no model is asked for, so the model manager goes on to the next load.
+        [Fact]
+        public void DescentDetailOfAnEnemyWithNoRowIsSetUpAndLoadsNoModel()
+        {
+            var managers = new GameObject("Managers");
+            managers.AddComponent<CpResourceManager>();
+            var models = managers.AddComponent<SELLEVIK.Chopin.Graphic.CpModelManager>();
+            managers.AddComponent<SELLEVIK.Chopin.Graphic.CpSpriteManager>();
+            CpEnemyDataAccessor.SetEnemyCharacterTable(ScriptableObject.CreateInstance<EnemyCharacterTable>());
+            CpEnemyDataAccessor.SetEnemyKindTable(ScriptableObject.CreateInstance<EnemyKindTable>());
+            CpEnemyDataAccessor.SetEnemyModelTable(ScriptableObject.CreateInstance<ModelEnemyTable>());
+            var detail = Object.Instantiate(Resources.Load<CpDescentDetail>("UI/DescentDetail"));
+            int quest = 0;
+            detail.OnClickQuestEvent += () => quest++;
+
+            foreach (int enemy_id in new[] { 0, 77 })
+            {
+                detail.SetUp(new EnemyPickupTable.EnemyPickupData { display_type_ = 1, enemy_character_id_ = enemy_id }, new List<CpHomeSceneFsm.EnemyPickupRewardInfo>(), 0, 0);
+                FieldOf<Button>(detail, "quest_btn_var").onClick.Invoke();
+            }
+            EngineHost.RunFrames(5);
+            var listener = new ModelListener();
+            models.Load("Resources://Enemy/e1.prefab", listener, null);
+            EngineHost.RunFrames(5);
+
+            Assert.Equal(2, quest);
+            Assert.Equal(1, listener.Loaded);
+        }
+
         // A pager set up again for fewer pages keeps one dot a page, centred on x = 0.
         [Fact]
         public void TogglePagerSetUpAgainShowsOneDotAPage()
