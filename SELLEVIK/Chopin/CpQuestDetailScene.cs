@@ -1334,14 +1334,13 @@ namespace SELLEVIK.Chopin
 				{
 					scene.GetCommonLoading().Hide();
 
-					user_info.CurrentCharacter.CurrentFaithSetNo.Value = scene.SelectedFaithSetInfo.SetNo;
-
 					if (response.result != (int)ApiResult.SUCCESS)
 					{
 						scene.ShowCommonPopS1Btn(response.detail, () => Fsm.SendEvent((int)StateEvent.Error));
 					}
 					else
 					{
+						user_info.CurrentCharacter.CurrentFaithSetNo.Value = scene.SelectedFaithSetInfo.SetNo;
 						Fsm.SendEvent((int)StateEvent.Finished);
 					}
 				}, true);

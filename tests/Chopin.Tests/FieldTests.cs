@@ -561,6 +561,42 @@ end
             }
         }
 
+        // Quest detail's entry: a faith set other than the character's current one is registered with the server
+        // first; one the server refuses (its message shown) does not become the current set, so the next entry
+        // asks again.
+        [Fact]
+        public void QuestDetailEntryKeepsTheCurrentFaithSetWhenTheServerRefusesTheChosenOne()
+        {
+            var main = StartGame();
+            try
+            {
+                MasterDataPeer.GetMasterData().WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 501 });
+                main.StartScene("QuestDetail", new CpQuestDetailScene.SceneParameter { SelectedDungeonId = 501 });
+                RunUntil(main, null, () => main.TopScene is CpQuestDetailScene s && StateOf(s) == "CheckEquipmentPossessionOver", 300);
+                var scene = (CpQuestDetailScene)main.TopScene;
+                var popups = (System.Collections.IDictionary)typeof(CpSceneBaseWithTitlePanelFsm).GetField("pops1_callbacks", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene);
+                main.UserInfo.CurrentCharacter.CurrentFaithSetNo.Value = 1;
+                scene.SelectedFaithSetInfo = new FaithSetInfo { SetNo = 2 };
+                // the registration step entered, as the raid release choice enters it
+                var machine = typeof(CpSceneBaseFsm).GetField("state_machine_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene);
+                var register = typeof(CpQuestDetailScene).GetNestedType("RegisterFaithSet", BindingFlags.NonPublic);
+                machine.GetType().GetMethod("AddTransition").MakeGenericMethod((Type)((dynamic)machine).CurrentStateType, register).Invoke(machine, new object[] { 1000 });
+
+                GameStart.GameApi.On<FaithSetInfoRequest, FaithSetInfoResponse>(r => new FaithSetInfoResponse { result = 1, detail = "refused" });
+                int shown = popups.Count;
+                ((dynamic)machine).SendEvent(1000);
+                RunUntil(main, null, () => popups.Count > shown, 300);
+                Assert.True(popups.Count > shown);
+                var sent = (FaithSetInfoRequest)GameStart.GameApi.Requests.Find(r => r is FaithSetInfoRequest);
+                Assert.Equal((1, 2), (sent.act, sent.setno));
+                Assert.Equal(1, main.UserInfo.CurrentCharacter.CurrentFaithSetNo.Value);
+            }
+            finally
+            {
+                Stop();
+            }
+        }
+
         // Raids: the raid list (opened from home or the field) asks the server for the raids emerging now, newest
         // first unless a raid is named, sorted by time left, and shows each with its table rows, its boss's HP and
         // close time, and whether it is new and who made it emerge; a reload asks for the raid the server last named.
