@@ -464,7 +464,7 @@ public class QuestDimensionScene : CpSceneBaseWithTitlePanelFsm
             }
             // CheckSkipToArea and CheckSkipToDungeonDetail only act when SkipType is not NONE.
             // What is set here decides whether they jump ahead.
-            scene.SkipType = CpQuestSceneFsm.SKIP_TYPE.NONE;
+            scene.SkipType = (skip_param.ToWorldDungeonId > SceneStartInfo.kInvalidToWorldDungeonId) ? CpQuestSceneFsm.SKIP_TYPE.TO_DUNGEON : CpQuestSceneFsm.SKIP_TYPE.TO_AREA;
 
             Debug.LogFormat("<color=cyan>[ {0} ] @@@@@@ スキップ情報 SkipType : {1} / ToWorldAreaId : {2} / ToWorldDungeonId : {3}</color>",
                 this, scene.SkipType, skip_param.ToWorldAreaId, skip_param.ToWorldDungeonId);

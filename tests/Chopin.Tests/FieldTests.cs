@@ -36,7 +36,7 @@ namespace Chopin.Tests
             master.WorldTable.AddData(new WorldTable.WorldData { world_id_ = 2 });
             master.WorldTable.AddData(new WorldTable.WorldData { world_id_ = 3 });
             master.WorldAreaTable.AddData(new WorldAreaTable.WorldAreaData { world_area_id_ = kAreaA, world_id_ = kWorld, category_type_ = (int)kNormal, view_type_ = (int)kProgress });
-            master.WorldAreaTable.AddData(new WorldAreaTable.WorldAreaData { world_area_id_ = kAreaB, world_id_ = kWorld, category_type_ = (int)kNormal, view_type_ = (int)kAll });
+            master.WorldAreaTable.AddData(new WorldAreaTable.WorldAreaData { world_area_id_ = kAreaB, world_id_ = kWorld, category_type_ = (int)kNormal, view_type_ = (int)EnumDefine.QUEST_AREA_DUNGEON_SELECTABLE_TYPE.ALL });
             master.WorldAreaTable.AddData(new WorldAreaTable.WorldAreaData { world_area_id_ = 30, world_id_ = 2, category_type_ = (int)kNormal, view_type_ = (int)kProgress });
             master.WorldAreaTable.AddData(new WorldAreaTable.WorldAreaData { world_area_id_ = 40, world_id_ = 3, category_type_ = (int)kNormal, view_type_ = (int)kProgress });
             master.WorldDungeonTable.AddData(Dungeon(11, kAreaA, 0));
@@ -590,6 +590,50 @@ end
                 var sent = (FaithSetInfoRequest)GameStart.GameApi.Requests.Find(r => r is FaithSetInfoRequest);
                 Assert.Equal((1, 2), (sent.act, sent.setno));
                 Assert.Equal(1, main.UserInfo.CurrentCharacter.CurrentFaithSetNo.Value);
+            }
+            finally
+            {
+                Stop();
+            }
+        }
+
+        // The dimension quest scene started for a dungeon of a dimension area (as the quest scene starts it for an event
+        // dungeon picked there): once its area map is set up it goes past the map and the dungeon list to that
+        // dungeon's quest detail.
+        [Fact]
+        public void DimensionSceneStartedForADungeonOpensThatDungeonsDetail()
+        {
+            var main = StartGame();
+            try
+            {
+                var master = MasterDataPeer.GetMasterData();
+                master.WorldTable.AddData(new WorldTable.WorldData { world_id_ = CpMasterData.kEventWorldId });
+                master.WorldAreaTable.AddData(new WorldAreaTable.WorldAreaData { world_area_id_ = 60, world_id_ = CpMasterData.kEventWorldId,
+                    category_type_ = (int)EnumDefine.QUEST_AREA_CATEGORY_TYPE.DIMENSION, view_type_ = (int)EnumDefine.QUEST_AREA_DUNGEON_SELECTABLE_TYPE.ALL, prefab_name_ = "Resources://UI/QuestDimension/AreaIcon" });
+                master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 601, world_id_ = CpMasterData.kEventWorldId, world_area_id_ = 60 });
+                master.InitializeQuest(main.UserInfo);
+                // the dimension tutorial already seen
+                var flags = ScriptableObject.CreateInstance<EventFlagTable>();
+                flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 1, search_key_ = "QUEST_DIMENSION" });
+                master.EventFlagTable = flags;
+                CpGameEventFlagAccessor.SetFlag("QUEST_DIMENSION", true);
+                GameStart.GameApi.On<GetEnemyPickupDataRequest, GetEnemyPickupDataResponse>(r => new GetEnemyPickupDataResponse());
+                GameStart.GameApi.On<GetQuestDungeonConditionsRequest, GetQuestDungeonConditionsResponse>(r => new GetQuestDungeonConditionsResponse());
+                // prefab parts: the area map with its map script and the area's locator, the area icon with its parts
+                var area_map = Resources.Load<GameObject>("Package/2017-ver200/QuestDimension/AreaMap");
+                area_map.transform.Find("locators/locator_0");
+                area_map.GetComponent<QuestDimensionAreaMap>();
+                var area_icon = Resources.Load<GameObject>("UI/QuestDimension/AreaIcon");
+                area_icon.transform.Find("area_icon_btn").GetComponent<UnityEngine.UI.Button>();
+                area_icon.transform.Find("area_name_text").GetComponent<UnityEngine.UI.Text>();
+                foreach (var part in new[] { "area_name", "clear_icon", "new_icon" }) area_icon.transform.Find(part);
+                area_icon.GetComponent<QuestDimensionAreaIcon>();
+
+                main.StartScene("QuestDimension", new QuestDimensionScene.SceneStartInfo { ToWorldAreaId = 60, ToWorldDungeonId = 601 });
+                RunUntil(main, null, () => main.TopScene is CpQuestDetailScene pushed && pushed.SceneParam != null, 300);
+                var detail = Assert.IsType<CpQuestDetailScene>(main.TopScene);
+                Assert.Equal(601, detail.SceneParam.SelectedDungeonId);
+                Assert.Equal(60, ((GetEnemyPickupDataRequest)GameStart.GameApi.Requests.Find(r => r is GetEnemyPickupDataRequest)).targetId);
             }
             finally
             {
