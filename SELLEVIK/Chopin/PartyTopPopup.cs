@@ -119,6 +119,7 @@ namespace SELLEVIK.Chopin {
 				scroll_list_ = list;
 				scroll_list_.SetCellInstantiateCallback( PartyCellInstantiate );
 				scroll_list_.SetCellShowCallback( PartyCellShow );
+				scroll_list_.SetMaxPullUpCallback( OnScrollMaxDown );
 				// Starts empty; cells are added later through AddPartyCell.
 				scroll_list_.ClearCell();
 			} );

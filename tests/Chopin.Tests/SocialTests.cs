@@ -684,6 +684,42 @@ namespace Chopin.Tests
             }
         }
 
+        // Parties: the party list popup, given a callback for scrolling down, calls it when the player holds the
+        // list pulled up past its last party (the caller's request for the next parties).
+        [Fact]
+        public void PartyListPulledPastItsLastPartyAsksForMore()
+        {
+            UnityEngine.EngineHost.Reset();
+            // the popup's parts, and its list's viewport
+            var ui = new UnityEngine.GameObject("PartyTop");
+            foreach (string name in new[] { "btn_new", "btn_close", "btn_sort", "btn_updown", "btn_help" })
+                new UnityEngine.GameObject(name).AddComponent<UnityEngine.UI.Button>().transform.SetParent(ui.transform, false);
+            foreach (string name in new[] { "MyPartyCell", "tximg_label_up_var", "tximg_label_down_var" })
+                new UnityEngine.GameObject(name).transform.SetParent(ui.transform, false);
+            ui.transform.Find("MyPartyCell").gameObject.AddComponent<PartyListCell>();
+            var table = new UnityEngine.GameObject("TableView").AddComponent<UnityEngine.RectTransform>();
+            table.sizeDelta = new UnityEngine.Vector2(400f, 600f);
+            table.SetParent(ui.transform, false);
+            var popup = ui.AddComponent<PartyTopPopup>();
+            // a party row as the party scene's prefab holds it
+            var cell = UnityEngine.Resources.Load<UnityEngine.GameObject>("UI/Party/PartyListCell");
+            cell.AddComponent<UnityEngine.RectTransform>().sizeDelta = new UnityEngine.Vector2(400f, 80f);
+            cell.GetComponent<UnityEngine.UI.Button>();
+            cell.GetComponent<PartyListCell>();
+            int asked = 0;
+            popup.SetList(new List<GroupSummary> { new GroupSummary { user_group_id = 3, name = "Wind" } }, cell, () => asked++, go => { });
+            Pump(() => Field(popup, "scroll_list_") != null);
+            popup.AddPartyCell(1);
+
+            // the list dragged up past its end and held there
+            var list = (CpDynamicScrollRectRecycle)Field(popup, "scroll_list_");
+            list.ScrollRect.content.anchoredPosition = new UnityEngine.Vector2(0f, 100f);
+            list.OnDrag(new UnityEngine.EventSystems.PointerEventData(null));
+            UnityEngine.EngineHost.RunFrames(45);
+            Assert.Equal(1, asked);
+            UnityEngine.EngineHost.Reset();
+        }
+
         // The guild search terms popup opened on earlier terms hands those terms on when search is
         // pressed without touching a toggle.
         [Fact]
