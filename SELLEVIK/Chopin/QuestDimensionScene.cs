@@ -591,6 +591,9 @@ public class QuestDimensionScene : CpSceneBaseWithTitlePanelFsm
             // エリアセレクトの初期化
             if (scene_.AreaSelectUi.IsOpened == false)
             {
+                // A skip that CheckSkipToArea refused (tutorial or new areas first) is dropped, so
+                // a dungeon list opened from here does not jump to the skip's dungeon.
+                scene_.SkipType = CpQuestSceneFsm.SKIP_TYPE.NONE;
                 scene_.AreaSelectUi.Open();
                 scene_.FadeIn();
 
