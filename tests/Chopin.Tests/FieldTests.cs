@@ -619,6 +619,7 @@ end
                 CpGameEventFlagAccessor.SetFlag("QUEST_DIMENSION", true);
                 GameStart.GameApi.On<GetEnemyPickupDataRequest, GetEnemyPickupDataResponse>(r => new GetEnemyPickupDataResponse());
                 GameStart.GameApi.On<GetQuestDungeonConditionsRequest, GetQuestDungeonConditionsResponse>(r => new GetQuestDungeonConditionsResponse());
+                System.IO.File.WriteAllBytes(Object.FindObjectOfType<CpResourceManager>().CreateAssetBundlePath("2017-ver200_questdimension"), new byte[0]);
                 // prefab parts: the area map with its map script and the area's locator, the area icon with its parts
                 var area_map = Resources.Load<GameObject>("Package/2017-ver200/QuestDimension/AreaMap");
                 area_map.transform.Find("locators/locator_0");
