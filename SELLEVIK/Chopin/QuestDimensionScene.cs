@@ -270,6 +270,8 @@ public class QuestDimensionScene : CpSceneBaseWithTitlePanelFsm
     /// <summary>開放済みのワールドダンジョンIDリストに追加する</summary>
     public void AddUnlockedWorldDungeonId(List<int> world_dungeon_id_list)
     {
+        // The stored IDs are loaded first, so the save below keeps them.
+        GetUnlockedWorldDungeonIdList();
         foreach (var id in world_dungeon_id_list)
         {
             if (unlocked_world_dungeon_id_list_.Contains(id) == true)
@@ -284,13 +286,14 @@ public class QuestDimensionScene : CpSceneBaseWithTitlePanelFsm
     /// <summary>開放済みのワールドダンジョンIDリストから削除する</summary>
      public void RemoveUnlockedWorldDungeonId(int world_dungeon_id)
     {
-        unlocked_world_dungeon_id_list_.Remove(world_dungeon_id);
+        GetUnlockedWorldDungeonIdList().Remove(world_dungeon_id);
         SaveUnlockedWorldDungeonIdList(unlocked_world_dungeon_id_list_);
     }
 
     /// <summary>開放済みのワールドダンジョンIDリストから削除する</summary>
     public void RemoveUnlockedWorldDungeonId(List<int> world_dungeon_id_list)
     {
+        GetUnlockedWorldDungeonIdList();
         foreach (var id in world_dungeon_id_list)
         {
             unlocked_world_dungeon_id_list_.Remove(id);

@@ -642,6 +642,52 @@ end
             }
         }
 
+        // The dimension dungeon list, whose first dungeon is still locked (its condition not met), keeps the dungeons
+        // the player has already seen unlocked, of this area and others, so their unlock animations don't play again.
+        [Fact]
+        public void DimensionDungeonListWithALockedFirstDungeonKeepsTheSeenUnlockedDungeons()
+        {
+            var main = StartGame();
+            try
+            {
+                var master = MasterDataPeer.GetMasterData();
+                master.WorldTable.AddData(new WorldTable.WorldData { world_id_ = CpMasterData.kEventWorldId });
+                master.WorldAreaTable.AddData(new WorldAreaTable.WorldAreaData { world_area_id_ = 60, world_id_ = CpMasterData.kEventWorldId,
+                    category_type_ = (int)EnumDefine.QUEST_AREA_CATEGORY_TYPE.DIMENSION, view_type_ = (int)EnumDefine.QUEST_AREA_DUNGEON_SELECTABLE_TYPE.ALL, prefab_name_ = "Resources://UI/QuestDimension/AreaIcon" });
+                master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 601, world_id_ = CpMasterData.kEventWorldId, world_area_id_ = 60 });
+                master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 602, world_id_ = CpMasterData.kEventWorldId, world_area_id_ = 60 });
+                master.InitializeQuest(main.UserInfo);
+                var flags = ScriptableObject.CreateInstance<EventFlagTable>();
+                flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 1, search_key_ = "QUEST_DIMENSION" });
+                master.EventFlagTable = flags;
+                CpGameEventFlagAccessor.SetFlag("QUEST_DIMENSION", true);
+                GameStart.GameApi.On<GetEnemyPickupDataRequest, GetEnemyPickupDataResponse>(r => new GetEnemyPickupDataResponse());
+                GameStart.GameApi.On<GetQuestDungeonConditionsRequest, GetQuestDungeonConditionsResponse>(r => new GetQuestDungeonConditionsResponse
+                {
+                    dungeonConditionsList = new List<DungeonCondition> { new DungeonCondition { world_dungeon_id = 601, is_challenge = 0 } },
+                });
+                System.IO.File.WriteAllBytes(Object.FindObjectOfType<CpResourceManager>().CreateAssetBundlePath("2017-ver200_questdimension"), new byte[0]);
+                var area_map = Resources.Load<GameObject>("Package/2017-ver200/QuestDimension/AreaMap");
+                area_map.transform.Find("locators/locator_0");
+                area_map.GetComponent<QuestDimensionAreaMap>();
+                var area_icon = Resources.Load<GameObject>("UI/QuestDimension/AreaIcon");
+                area_icon.transform.Find("area_icon_btn").GetComponent<UnityEngine.UI.Button>();
+                area_icon.transform.Find("area_name_text").GetComponent<UnityEngine.UI.Text>();
+                foreach (var part in new[] { "area_name", "clear_icon", "new_icon" }) area_icon.transform.Find(part);
+                area_icon.GetComponent<QuestDimensionAreaIcon>();
+                // seen unlocked: 602 here, 701 in another area
+                PlayerPrefs.SetString("UnlockedWorldDungeonIdListKey", "602,701");
+
+                main.StartScene("QuestDimension", new QuestDimensionScene.SceneStartInfo { ToWorldAreaId = 60, ToWorldDungeonId = 602 });
+                RunUntil(main, null, () => main.TopScene is CpQuestDetailScene pushed && pushed.SceneParam != null, 300);
+                Assert.Equal("602,701", PlayerPrefs.GetString("UnlockedWorldDungeonIdListKey"));
+            }
+            finally
+            {
+                Stop();
+            }
+        }
+
         // Raids: the raid list (opened from home or the field) asks the server for the raids emerging now, newest
         // first unless a raid is named, sorted by time left, and shows each with its table rows, its boss's HP and
         // close time, and whether it is new and who made it emerge; a reload asks for the raid the server last named.
