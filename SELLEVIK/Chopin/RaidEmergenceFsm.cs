@@ -77,7 +77,7 @@ namespace SELLEVIK.Chopin
 				if( !string.IsNullOrEmpty (banner_path) )
 				{
 					// The popup exists only after the sprite load completes, so popup_ stays null
-					// until then and OnClickOk or OnClickCancel would fail if called earlier.
+					// until then; the back key waits for it.
 					fsm_.LoadSprite(banner_path, delegate (Sprite[] sprite)
 					{
 						if(0 < sprite.Length) {
@@ -105,6 +105,10 @@ namespace SELLEVIK.Chopin
 				// Androidの戻るキーを押したときの処理
 				fsm_.SetOnPressBackKeyCallback( delegate ()
 				{
+					// Until the banner has loaded there is no popup yet, and the back key does nothing.
+					if (popup_ == null) {
+						return;
+					}
 					// The back key counts as a decline, and Next is called directly here rather
 					// than waiting for the close animation.
 					OnClickCancel ();

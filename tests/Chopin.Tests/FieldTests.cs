@@ -797,6 +797,42 @@ end
             }
         }
 
+        // The back key pressed while the raid's banner still loads does nothing; once the warning is up it declines
+        // the raid and the scene pops itself.
+        [Fact]
+        public void RaidEmergenceBackKeyWaitsForTheWarningThenDeclines()
+        {
+            var main = StartGame();
+            try
+            {
+                var master = MasterDataPeer.GetMasterData();
+                master.RaidDetailTable.AddData(new RaidDetailTable.RaidDetailData { raid_detail_id_ = 5, arrival_world_dungeon_id_ = 501, banner_name_ = "AssetBundle://raid_banner/Package/Raid/Banner.png" });
+                master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 501 });
+                System.IO.File.WriteAllBytes(Object.FindObjectOfType<CpResourceManager>().CreateAssetBundlePath("raid_banner"), new byte[0]);
+                // the loading overlay hidden, as on the field that pushes the scene
+                Object.FindObjectOfType<CpUICommonManager>().CommonLoading.Hide();
+                var taken = new List<bool>();
+                main.StartScene("RaidEmergence", new RaidEmergenceFsm.RaidEmergenceParam { world_dungeon_id_ = 501, end_callback = taken.Add });
+                AnimatorTerminationReceiver warning = null;
+                RunUntil(main, null, () => (warning = Object.FindObjectOfType<AnimatorTerminationReceiver>()) != null && warning.Callback != null, 200);
+                // the level digits are set once the warning is built
+                var tens = warning.transform.Find("tximg_t").gameObject;
+                Assert.True(tens.activeSelf);
+
+                main.SendEvent(-100, null);
+                Assert.Empty(taken);
+                RunUntil(main, null, () => !tens.activeSelf, 200);
+                main.SendEvent(-100, null);
+                Assert.Equal(new[] { false }, taken);
+                RunUntil(main, null, () => main.IsSceneStackEmpty, 100);
+                Assert.True(main.IsSceneStackEmpty);
+            }
+            finally
+            {
+                Stop();
+            }
+        }
+
         static string TextOf(Transform row, string name)
         {
             return row.Find(name).GetComponent<UnityEngine.UI.Text>().text;
