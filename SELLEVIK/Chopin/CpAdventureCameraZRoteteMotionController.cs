@@ -50,9 +50,10 @@ namespace SELLEVIK.Chopin
             }
 
             callback_ = callback;
-            // Start is read in 0 to 360, so targets below 0 make the roll take the long way round.
+            // Start is read in 0 to 360, so the target is taken along the short way from the
+            // current angle.
             from_euler_angle_ = angle.z;
-            to_euler_angle_ = to_euler_angle ;
+            to_euler_angle_ = from_euler_angle_ + Mathf.DeltaAngle(from_euler_angle_, to_euler_angle);
 
             CpGalsalorTweenValueTo tw = new CpGalsalorTweenValueTo();
             tw.From = 0;

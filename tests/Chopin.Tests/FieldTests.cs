@@ -561,6 +561,41 @@ end
             }
         }
 
+        // A story that rolls the camera to -10 degrees at once, then to -30 over a second: the roll turns the short way,
+        // through the 20 degrees between (which the camera reads as 350 down to 330).
+        [Fact]
+        public void AdventureCameraRollTurnsTheShortWayToANegativeAngle()
+        {
+            var main = StartGame();
+            var pack = LuaPack("Adventure/main", kAdventureMain, "Adventure/quest_story", @"
+return function(adv)
+  adv:CameraZRotate(-10, 0, 24)
+  adv:CameraZRotate(-30, 1, 24)
+  adv:OpenMessageWindow()
+  while not adv:IsClick() do coroutine.yield() end
+end
+");
+            CpLuaFileUtility.AddLoader(pack);
+            try
+            {
+                main.StartScene("AdventureMain", new Dictionary<int, object> { { 0, new Dictionary<int, object> { { 0, "quest_story" } } }, { 1, (Action)(() => { }) } });
+                RunUntil(main, null, () => main.TopScene is CpAdventureSceneFsm scene && StateOf(scene) == "RunState", 200);
+                var roll = Object.FindObjectOfType<CpAdventureCameraZRoteteMotionController>();
+                var camera = (Camera)typeof(CpAdventureCameraZRoteteMotionController).GetField("camera_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(roll);
+                // the story's first roll
+                RunUntil(main, null, () => camera.transform.eulerAngles.z != 0, 200);
+                var angles = new List<float>();
+                RunUntil(main, null, () => { angles.Add(camera.transform.eulerAngles.z); return false; }, 15);
+                Assert.All(angles, z => Assert.InRange(z, 329.9f, 350.1f));
+                Assert.Equal(330f, angles[angles.Count - 1], 1);
+            }
+            finally
+            {
+                CpLuaFileUtility.RemoveLoader(pack);
+                Stop();
+            }
+        }
+
         // Quest detail's entry: a faith set other than the character's current one is registered with the server
         // first; one the server refuses (its message shown) does not become the current set, so the next entry
         // asks again.
