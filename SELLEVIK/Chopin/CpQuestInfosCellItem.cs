@@ -633,6 +633,7 @@ namespace SELLEVIK.Chopin
                 }
                 else
                 {
+                    win_list_[ i ].root.SetActive( true );
                     win_list_[ i ].qd3901_02_1_icon_li.gameObject.SetActive( true );
                     win_list_[ i ].qd3901_02_1_icon_mo_var.gameObject.SetActive( false );
                 }
