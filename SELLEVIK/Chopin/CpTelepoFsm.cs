@@ -129,12 +129,13 @@ namespace SELLEVIK.Chopin {
                 }
 
 
-                // Removing before adding keeps the failure handler single; the lobby and complete
-                // handlers are added without that guard, so each call to Connect adds another
-                // copy.
+                // Removing before adding keeps the room failure handler single; the lobby, complete
+                // and connect failure handlers are added without that guard, so each call to
+                // Connect adds another copy (a retry after a failed connect removes them first).
                 fsm_.GetPhotonNetworkManager().OnJoinedRoomFailedAction -= OnJoinedRoomFailedAction;
                 fsm_.GetPhotonNetworkManager().OnJoinedLobyAction  += OnJoinedLobyAction;
                 fsm_.GetPhotonNetworkManager().OnCompleteAction += OnCompleteReconnection;
+                fsm_.GetPhotonNetworkManager().OnFailedAction   += OnFailedReconnection;
                 fsm_.GetPhotonNetworkManager().OnJoinedRoomFailedAction += OnJoinedRoomFailedAction;
                 chat_client_fsm_ = GameObject.FindObjectOfType<CpChatClientFsm>();
                 chat_client_fsm_.AddListener( this );
@@ -339,7 +340,7 @@ namespace SELLEVIK.Chopin {
             public void OnFailedReconnection(int id ) {
                 RemoveListener();
                 fsm_.GetCommonPopS1Btn().Close();
-                Conect();
+                Connect();
             }
 
             private void OnClickActionToBeforeField() {

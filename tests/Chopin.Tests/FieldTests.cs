@@ -1213,6 +1213,43 @@ end
             }
         }
 
+        // Teleport to another map (from outside a field) whose connect to the master server fails (the stand-in's client
+        // back to never connected, its answer dropped, and the failure reported): the teleport connects again, joins the
+        // map's room and goes on to the field (showing a tip meanwhile).
+        [Fact]
+        public void TeleportTriesAgainWhenItsConnectFailsAndJoinsTheRoom()
+        {
+            PhotonServer.Reset();
+            var main = StartGame();
+            try
+            {
+                RunUntil(main, null, () => main.TopScene is CpAssetDownloadSceneFsm);
+                var prefab = Resources.Load<GameObject>("Scene/Telepo");
+                prefab.GetComponent<CpTelepoFsm>();
+                Resources.Register("Scene/Telepo", prefab);
+                main.BattleSceneInfo.WorldDungeonData = new WorldDungeonTable.WorldDungeonData { field_map_asset_id_ = 9402 };
+                var manager = Object.FindObjectOfType<CpPhotonNetworkManager>();
+                manager.LastRoomName = "9402_1";
+                MasterDataPeer.GetMasterData().TipsTable.AddData(new TipsTable.TipsData { display_end_rank_ = 99 });
+                PhotonNetwork.isMessageQueueRunning = false;
+                main.PushScene("Telepo", new Dictionary<int, object> { { 0, (Action)(() => { }) }, { 1, false }, { 2, main.BattleSceneInfo } }, false);
+                RunUntil(main, null, () => main.TopScene is CpTelepoFsm && PhotonNetwork.connectionState == ConnectionState.Connecting);
+                var telepo = (CpTelepoFsm)main.TopScene;
+                PhotonServer.Reset();
+                PhotonServer.Rooms.Add((Room)Activator.CreateInstance(typeof(Room), BindingFlags.NonPublic | BindingFlags.Instance, null,
+                    new object[] { "9402_1", new RoomOptions(), "9402" }, null));
+                manager.gameObject.SendMessage("OnFailedToConnectToPhoton", (object)1);
+                RunUntil(main, null, () => StateOf(telepo) == "ExitState", 100);
+                Assert.Equal("ExitState", StateOf(telepo));
+                Assert.Equal("9402_1", PhotonNetwork.room.Name);
+            }
+            finally
+            {
+                Stop();
+                PhotonServer.Reset();
+            }
+        }
+
         // The content finder's room can't be joined: ConnectPhoton shows the error, and its OK returns to the caller.
         [Fact]
         public void FieldFromTheContentFinderReturnsAfterTheErrorWhenTheRoomCannotBeJoined()
