@@ -330,7 +330,8 @@ namespace SELLEVIK.Chopin {
             }
 
             public void OnCompleteReconnection( int id ) {
-                // The failure handler is removed only here; the other paths keep it subscribed.
+                // The room failure handler is removed here and, on every path that leaves, by
+                // RemoveListener.
                 fsm_.GetPhotonNetworkManager().OnJoinedRoomFailedAction -= OnJoinedRoomFailedAction;
                 fsm_.GetCommonTips().Show(fsm_.GetGameMain().UserInfo.UserLv.Value);
                 RemoveListener();
@@ -390,6 +391,7 @@ namespace SELLEVIK.Chopin {
                 fsm_.GetPhotonNetworkManager().OnFailedAction   -= OnFailedReconnection;
                 fsm_.GetPhotonNetworkManager().OnJoinedLobyAction   -= OnJoinedLobyRejoinAction;
                 fsm_.GetPhotonNetworkManager().OnJoinedLobyAction   -= OnJoinedLobyAction;
+                fsm_.GetPhotonNetworkManager().OnJoinedRoomFailedAction -= OnJoinedRoomFailedAction;
             }
 
             /// <summary>

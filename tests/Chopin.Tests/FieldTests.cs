@@ -1250,6 +1250,41 @@ end
             }
         }
 
+        // Teleport (from outside a field) to a room that doesn't exist: the popup's OK returns to the caller. A second
+        // teleport that fails the same way returns to its own caller alone; the first, left, hears nothing of it.
+        [Fact]
+        public void TeleportToAMissingRoomReturnsToItsOwnCallerOnly()
+        {
+            PhotonServer.Reset();
+            var main = StartGame();
+            try
+            {
+                RunUntil(main, null, () => main.TopScene is CpAssetDownloadSceneFsm);
+                var prefab = Resources.Load<GameObject>("Scene/Telepo");
+                prefab.GetComponent<CpTelepoFsm>();
+                Resources.Register("Scene/Telepo", prefab);
+                main.BattleSceneInfo.WorldDungeonData = new WorldDungeonTable.WorldDungeonData { field_map_asset_id_ = 9402 };
+                Object.FindObjectOfType<CpPhotonNetworkManager>().LastRoomName = "9402_1";
+                var returns = new int[2];
+                for (int i = 0; i < 2; i++)
+                {
+                    int caller = i;
+                    main.PushScene("Telepo", new Dictionary<int, object> { { 0, (Action)(() => { returns[caller]++; main.PopScene(); }) }, { 1, false }, { 2, main.BattleSceneInfo } }, false);
+                    RunUntil(main, null, () => main.TopScene is CpTelepoFsm telepo && telepo.GetCommonPopS1Btn().IsOpened, 300);
+                    var popup = ((CpTelepoFsm)main.TopScene).GetCommonPopS1Btn();
+                    Assert.True(popup.IsOpened);
+                    ((UnityEngine.UI.Button)typeof(CpCommonPopS1Btn).GetField("btn_ok_var", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(popup)).onClick.Invoke();
+                    RunUntil(main, null, () => !(main.TopScene is CpTelepoFsm), 100);
+                }
+                Assert.Equal(new[] { 1, 1 }, returns);
+            }
+            finally
+            {
+                Stop();
+                PhotonServer.Reset();
+            }
+        }
+
         // The content finder's room can't be joined: ConnectPhoton shows the error, and its OK returns to the caller.
         [Fact]
         public void FieldFromTheContentFinderReturnsAfterTheErrorWhenTheRoomCannotBeJoined()
