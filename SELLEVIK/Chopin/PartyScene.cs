@@ -1042,8 +1042,8 @@ namespace SELLEVIK.Chopin
                     {
                         request.user_group_id = party_detail_info_.user_group_id;
                         request.user_id = member.user_id;
-                        // This request is sent with SUB_LEADER as the authority level.
-                        request.authority_level = (int)EnumDefine.UNION_AUTHORITY_LEVEL.SubLeader;
+                        // Sent with Leader as the authority level, which hands the leadership over.
+                        request.authority_level = (int)EnumDefine.UNION_AUTHORITY_LEVEL.Leader;
                         request.group_type = (int)EnumDefine.GROUP_TYPE.PARTY;
                     },
                     (response) =>

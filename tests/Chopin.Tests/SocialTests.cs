@@ -720,6 +720,41 @@ namespace Chopin.Tests
             UnityEngine.EngineHost.Reset();
         }
 
+        // Parties: the leader (user 5) of party 33 opens its detail, hands the leadership to a member
+        // and confirms; the server is asked to make that member the leader.
+        [Fact]
+        public void PartyLeaderHandsTheLeadershipToAMember()
+        {
+            try
+            {
+                var main = StartGame();
+                var api = Chopin.Player.GameStart.GameApi;
+                main.UserInfo.UserId = 5;
+                main.UserInfo.Party = new CpGroupInfo { user_group_id = 33, authority_level = 2 };
+                var member = new GroupMember { user_id = 12, user_name = "rin" };
+                api.On<GroupInfoRequest, GroupInfoResponse>(r => new GroupInfoResponse { party_list = { new GroupInfo { user_group_id = 33, name = "Wind", authority_level = 2 } } });
+                api.On<GroupDetailRequest, GroupDetailResponse>(r => new GroupDetailResponse { user_group_id = 33, name = "Wind", own_authority_level = 2,
+                    leader = new Map155_leader { user_id = 5, name = "me" }, member_list = { new GroupMember { user_id = 5, user_name = "me" }, member } });
+                api.On<GroupChangeAuthorityRequest, GroupChangeAuthorityResponse>(r => new GroupChangeAuthorityResponse());
+                main.StartScene("Party", new PartyScene.SceneStartParameter { direct_open = true, open_group_id = 33 });
+                PartyScene scene = null;
+                Pump(() => (scene = main.TopScene as PartyScene) != null && scene.party_detail_popup_ != null && Field(scene.party_detail_popup_, "party_detail_info_") != null);
+
+                // the popup's transfer button with rin selected, then OK on the confirmation
+                scene.party_detail_popup_.OnTransferLeaderCallback(member);
+                CpCommonPopS2Btn confirm = null;
+                Pump(() => (confirm = Array.Find(UnityEngine.Object.FindObjectsOfType<CpCommonPopS2Btn>(), p => p.IsOpened)) != null);
+                Array.Find(confirm.GetComponentsInChildren<UnityEngine.UI.Button>(true), b => b.name == "btn_ok_var").onClick.Invoke();
+                Pump(() => api.Requests.Exists(r => r is GroupChangeAuthorityRequest));
+                var sent = (GroupChangeAuthorityRequest)api.Requests.Find(r => r is GroupChangeAuthorityRequest);
+                Assert.Equal((33, 12L, (int)PartyDefine.Authority.LEADER), (sent.user_group_id, sent.user_id, sent.authority_level));
+            }
+            finally
+            {
+                StopGame();
+            }
+        }
+
         // The guild search terms popup opened on earlier terms hands those terms on when search is
         // pressed without touching a toggle.
         [Fact]
