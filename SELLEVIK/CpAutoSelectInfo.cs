@@ -134,6 +134,12 @@ public class CpAutoSelectInfo {
 				continue;
 			}
 
+			// オプションでスキル（アビリティ）付きの装備を除外
+			if( ! has_ability_ && info.AbilityStatusIdList.Any( id => id > 0 ) )
+			{
+				continue;
+			}
+
 			// 選択したリストを指定して、指定した装備を加えたらコスト上限オーバーする場合は終了
 			if( null != check_cost )
 			{

@@ -651,5 +651,18 @@ namespace Chopin.Tests
             auto.max_rarity_ = EnumDefine.RARITY.D; // rarity 1: the helm (rarity 2) is left
             Assert.Equal(new ulong[] { 3 }, auto.AutoSelectMaterial(null, null, items, 10).ConvertAll(x => x.UserEquipmentId));
         }
+
+        // Automatic choice: with the skill option off, an item that holds an ability is not chosen as material.
+        [Fact]
+        public void AutoSelectionLeavesItemsWithAnAbilityWhenTheSkillOptionIsOff()
+        {
+            var user = GameMain().UserInfo;
+            var with_ability = Item(2, kSword);
+            with_ability["a1"] = 41;
+            user.EquipmentContainer.ImportFromJSON(new Dictionary<string, object> { { "list", new List<object> { Item(1, kSword), with_ability } } });
+            var auto = new CpAutoSelectInfo { only_1_level_ = false, only_adaman_ = false, has_ability_ = false };
+
+            Assert.Equal(new ulong[] { 1 }, auto.AutoSelectMaterial(null, null, user.EquipmentContainer.List, 10).ConvertAll(x => x.UserEquipmentId));
+        }
     }
 }
