@@ -495,6 +495,15 @@ namespace SELLEVIK.Chopin
 				charactertop_fsm_.CharacterTopButtonEvent.onclick_delegater_ -= callback_func;
 			}
 
+			/// <summary>
+			/// Runs only while no transition is pending, so a guard still up here was raised for
+			/// an event that leads nowhere; it comes down so input is not blocked for good.
+			/// </summary>
+			override protected void UpdateImpl_()
+			{
+				charactertop_fsm_.SetEnableGuardCollision(false);
+			}
+
 			//-----------------------------------------
 			private void SetupButtonCallback() {
 				// The dictionary is kept between entries and cleared, since Add would throw on a
@@ -524,7 +533,7 @@ namespace SELLEVIK.Chopin
 			private void OnClick_SetList() {
 				// The guard blocks further input while the transition runs. Only
 				// AuxiliaryEquipment has a transition in the table, so the other events start no
-				// transition there.
+				// transition there and the state stays idle; UpdateImpl_ lowers the guard again.
 				charactertop_fsm_.SetEnableGuardCollision(true);
 				Fsm.SendEvent( (int)StateEvent.SetList );
 			}

@@ -598,6 +598,43 @@ namespace Chopin.Tests
             }
         }
 
+        // The character top: after a menu button the scene has no screen for (the job button) the input guard comes down
+        // again, so the auxiliary equipment button still opens its panel.
+        [Fact]
+        public void CharacterTopLeavesInputOpenAfterAButtonThatLeadsNowhere()
+        {
+            EngineHost.Reset();
+            GameStart.Start();
+            var models = CpCharacterModelContainer.Instance.ListContainer; // the scene shows the user's model, at index 0
+            models.Insert(0, CpCharacterModelFactory.CreateCharacterModelBuilder(
+                CpCharacterModelFactory.BuilderType.Equipment, "chara", "Root", Resources.Load<RuntimeAnimatorController>("Test/Controller")));
+            try
+            {
+                var main = StartedGame();
+                var prefab = Resources.Load<GameObject>("Scene/CharacterTop"); // the character set starts it by a name it keeps
+                var numerals = new List<Sprite>();
+                for (int i = 0; i < 10; i++) numerals.Add(Sprite.Create(null, new Rect(), Vector2.zero));
+                ScreensTests.SerializedField(prefab.GetComponent<CpCharacterTopSceneFsm>(), "sprite_list_numeric_large_", numerals); // total power digits
+                Resources.Register("Scene/CharacterTop", prefab);
+
+                main.ChangeScene("CharacterTop", null);
+                Pump(100);
+                var scene = main.TopScene.GameObject.GetComponent<CpCharacterTopSceneFsm>();
+                scene.CharacterTopButtonEvent.OnPressed(new GameObject("chara_5000_btn_02"));
+                Pump(5);
+                Assert.False(scene.GuardCollision.activeSelf);
+                scene.CharacterTopButtonEvent.OnPressed(new GameObject("chara_5000_btn_04"));
+                Pump(5);
+                Assert.True(scene.AuxiliaryEquipment.activeSelf);
+            }
+            finally
+            {
+                GameStart.GameServer.Dispose();
+                EngineHost.Reset(); // the scene lets go of the model before it leaves the list
+                models.RemoveAt(0);
+            }
+        }
+
         // A tap on the named button of a popup, then frames with time for the game API's answers.
         static void Tap(Component popup, string button)
         {
