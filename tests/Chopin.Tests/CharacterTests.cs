@@ -437,6 +437,18 @@ namespace Chopin.Tests
             Assert.Equal(0, monster_second.Done);
         }
 
+        // Character models: the regret action fires its animator trigger, as the other actions do.
+        [Fact]
+        public void CharacterRegretActionFiresItsAnimatorTrigger()
+        {
+            var chara = new GameObject("chara").AddComponent<SELLEVIK.Chopin.Graphic.CpPlayerCharacter>();
+            chara.SetAnimatorController(Resources.Load<RuntimeAnimatorController>("Test/Controller"));
+
+            chara.Action(SELLEVIK.Chopin.Graphic.CpCharacter.ActionType.Regret, null);
+
+            Assert.True(chara.ActiveAnimator.GetBool("Regret"));
+        }
+
         // The closet dialog opened over a scene that is not the closet scene: a long tap on an equipment icon opens no detail.
         [Fact]
         public void ClosetDialogOverAnotherSceneOpensNoEquipmentDetailOnALongTap()

@@ -29,7 +29,7 @@ namespace SELLEVIK.Chopin.Graphic
 		}
 		
 		/// <summary>
-		/// Maps each action to its trigger name; Regret has no entry.
+		/// Maps each action to its trigger name.
 		/// </summary>
 		ActionTable action_table_;
 
@@ -55,6 +55,7 @@ namespace SELLEVIK.Chopin.Graphic
 
 			action_table_[ActionType.Magic] = "Magic";
 			action_table_[ActionType.Pleasure] = "Pleasure";
+			action_table_[ActionType.Regret] = "Regret";
 			action_table_[ActionType.Ability] = "Ability";
 
 			// An Animator and an event receiver are reused if present, otherwise added.
