@@ -279,13 +279,13 @@ namespace SELLEVIK.Chopin
             ui_.item_name_text_var.text = String.Empty;
             ui_.item_detail_text_var.text = String.Empty;
 
-            // The icon is created once and then reused by later SetUp calls. Whichever overload
-            // runs first decides which area the icon is parented to.
+            // The icon is created once and then reused by later SetUp calls. Each call moves it
+            // into the area of the layout it shows.
             if (ui_.item_icon == null)
             {
                 ui_.item_icon = CpItemIcon.Duplicate();
-                ui_.item_icon.RectTransform.SetParent(ui_.item_icon_area_var.transform, false);
             }
+            ui_.item_icon.RectTransform.SetParent(ui_.item_icon_area_var.transform, false);
 
             // 属性は存在しない
             ui_.item_icon.SetElement(EnumDefine.Element.INVALID);
@@ -392,6 +392,7 @@ namespace SELLEVIK.Chopin
                 {
                     ui_.item_icon = CpItemIcon.Duplicate(ui_.item_icon_area_var.transform);
                 }
+                ui_.item_icon.RectTransform.SetParent(ui_.item_icon_area_var.transform, false);
                 
                 ui_.item_icon.SetElement(equipment_status_info.Element);
                 ui_.item_icon.SetItemImage(EnumDefine.ASSET_CATEGORY.EQUIP, equipment_status_info.ThumbnailPath);
@@ -417,6 +418,7 @@ namespace SELLEVIK.Chopin
                 {
                     ui_.item_icon = CpItemIcon.Duplicate(ui_.popup_detail_item_img_var);
                 }
+                ui_.item_icon.RectTransform.SetParent(ui_.popup_detail_item_img_var, false);
 
                 // The gauge mask's original size is read once, on the first equipment SetUp, and
                 // cached. Later calls shrink sizeDelta, so reading it again would take an already

@@ -449,6 +449,29 @@ namespace Chopin.Tests
             Assert.True(chara.ActiveAnimator.GetBool("Regret"));
         }
 
+        // Equipment detail: the popup shown for an item of equipment, then a material, then the equipment again, shows the
+        // icon in the layout of each.
+        [Fact]
+        public void EquipmentDetailPopupMovesItsIconToTheLayoutItShows()
+        {
+            var user = GameMain().UserInfo;
+            EquipmentLevels();
+            user.EquipmentContainer.ImportFromJSON(new Dictionary<string, object> { { "list", new List<object> { Item(1, kSword) } } });
+            new GameObject("Managers").AddComponent<SELLEVIK.Chopin.Graphic.CpSpriteManager>();
+            CpItemIcon.LoadPrefab();
+            var popup = Object.Instantiate(Resources.Load<CpEquipmentStatusDetailPopup>("Test/EquipmentDetailPopup"));
+            var ui = typeof(CpEquipmentStatusDetailPopup).GetField("ui_", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(popup);
+            ui.GetType().GetField("item_icon").SetValue(ui, null); // the popup makes its icon itself
+            System.Func<string> icon_area = () => ((CpItemIcon)ui.GetType().GetField("item_icon").GetValue(ui)).transform.parent.name;
+
+            popup.SetUp(user.EquipmentContainer.List[0], 1, "detail");
+            Assert.Equal("popup_detail_item_img_var", icon_area());
+            popup.SetUp(new ItemStatusInfo(kOre, 3, EnumDefine.ASSET_CATEGORY.MATERIA), 3, 99, 3, "detail");
+            Assert.Equal("item_icon_area_var", icon_area());
+            popup.SetUp(user.EquipmentContainer.List[0], 1, "detail");
+            Assert.Equal("popup_detail_item_img_var", icon_area());
+        }
+
         // The closet dialog opened over a scene that is not the closet scene: a long tap on an equipment icon opens no detail.
         [Fact]
         public void ClosetDialogOverAnotherSceneOpensNoEquipmentDetailOnALongTap()
