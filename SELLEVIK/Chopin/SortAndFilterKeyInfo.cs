@@ -42,6 +42,7 @@ namespace SELLEVIK.Chopin
 		public SortAndFilterKeyInfo(AbilityInfo ability_info, CpUserInfo user_info) : this(ability_info.UserAbilityId) {
 			AbilityInfo								= ability_info;
 			RecodeId								= AbilityInfo.AbilityData.AbilityId;
+			AssetCategory							= AbilityInfo.AssetCategory;
 			Level									= AbilityInfo.Level;
 			MaxLevel								= AbilityInfo.MaxLevel;
 			Rarity									= (EnumDefine.RARITY)AbilityInfo.AbilityData.RarityId;
@@ -55,6 +56,7 @@ namespace SELLEVIK.Chopin
 		public SortAndFilterKeyInfo(CpEquipmentStatusInfo equipment_status_info, CpUserInfo user_info) : this(equipment_status_info.UserEquipmentId) {
 			EquipmentStatusInfo						= equipment_status_info;
 			RecodeId								= EquipmentStatusInfo.EquipmentData.EquipmentId;
+			AssetCategory							= EquipmentStatusInfo.AssetCategory;
 			Level									= EquipmentStatusInfo.Level.Value;
 			MaxLevel								= EquipmentStatusInfo.MaxLevel;
 			Rarity									= (EnumDefine.RARITY)EquipmentStatusInfo.RarityId;
@@ -67,6 +69,7 @@ namespace SELLEVIK.Chopin
 		public SortAndFilterKeyInfo(FaithInfo faith_info, CpUserInfo user_info) : this(faith_info.UserFaithId) {
 			FaithInfo								= faith_info;
 			RecodeId								= FaithInfo.FaithData.FaithId;
+			AssetCategory							= FaithInfo.AssetCategory;
 			Level									= FaithInfo.Level.Value;
 			MaxLevel								= FaithInfo.MaxLevel;
 			// Faith keys always carry exactly one job, added to the list created at declaration.
@@ -78,6 +81,7 @@ namespace SELLEVIK.Chopin
 		public SortAndFilterKeyInfo(CpExchangeItemDetailInfo exchange_item_detail_info, CpUserInfo user_info, DateTime server_date_time) : this((ulong)exchange_item_detail_info.ExchangeId) {
 			// For exchange items RecodeId holds the display order rather than an asset id.
 			RecodeId								= exchange_item_detail_info.DisplayOrder;
+			AssetCategory							= exchange_item_detail_info.AssetCategory;
 			switch(exchange_item_detail_info.AssetCategory) {
 				case EnumDefine.ASSET_CATEGORY.EQUIP:
 					EquipmentStatusInfo				= exchange_item_detail_info.EquipmentStatusInfo;
