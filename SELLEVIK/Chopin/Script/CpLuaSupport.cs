@@ -314,7 +314,7 @@ public static class CpLuaStackControl
 
 /// <summary>
 /// Wraps a Lua state or a named thread of one. Thread instances remember their parent so the
-/// finalizer can unregister the thread.
+/// finalizer can queue the thread to be unregistered from it.
 /// </summary>
 public class CpLua : ICpLua
 {
@@ -323,6 +323,10 @@ public class CpLua : ICpLua
     private string last_error_message_ = string.Empty;
     private bool is_yield_ = false;
     private string thread_name_ = null;
+
+    // ファイナライザから登録され、メインスレッドで削除されるスレッド
+    private static readonly object pending_lock_ = new object();
+    private static readonly List<KeyValuePair<WeakReference, string>> pending_deletes_ = new List<KeyValuePair<WeakReference, string>>();
 
     private CpLua() { }
 
@@ -342,8 +346,8 @@ public class CpLua : ICpLua
     public int MaxStackSize { get { return ((LuaState)lua_state_).Stack.Length; } }
 
     /// <summary>
-    /// This runs on the finalizer thread at a time the GC chooses, so the thread is unregistered
-    /// from the parent state outside Lua's normal flow.
+    /// This runs on the finalizer thread at a time the GC chooses, so it only queues the thread;
+    /// it is unregistered from the parent state at the parent's next CreateThread.
     /// </summary>
     ~CpLua() { DeleteThread(); }
 
@@ -364,6 +368,7 @@ public class CpLua : ICpLua
 
     public CpLua CreateThread(string name)
     {
+        FlushPendingDeletes(lua_state_);
         return new CpLua { parent_state_ = lua_state_, lua_state_ = CpLuaThreadManager.CreateThread(lua_state_, name), thread_name_ = name };
     }
 
@@ -371,7 +376,24 @@ public class CpLua : ICpLua
     {
         // Root states have no parent and register no thread, so there is nothing to remove.
         if(parent_state_ == null) { return; }
-        CpLuaThreadManager.DeleteThread(parent_state_, thread_name_);
+        lock(pending_lock_)
+        {
+            pending_deletes_.Add(new KeyValuePair<WeakReference, string>(new WeakReference(parent_state_), thread_name_));
+        }
+    }
+
+    private static void FlushPendingDeletes(ILuaState parent)
+    {
+        List<string> names = new List<string>();
+        lock(pending_lock_)
+        {
+            pending_deletes_.RemoveAll(p => {
+                object target = p.Key.Target;
+                if(target == parent) { names.Add(p.Value); return true; }
+                return target == null;
+            });
+        }
+        foreach(string name in names) { CpLuaThreadManager.DeleteThread(parent, name); }
     }
 
     // ファイルからLuaコードを実行する
