@@ -43,6 +43,7 @@ namespace SELLEVIK.Chopin
 
 		private CpGameEventFlgChangeClient   event_flg_client_;
 		private Action<bool, string>         request_event_flg_save_callback_;
+		private CpPostFormat_GameEventFlag   event_flg_save_data_;
 		private Dictionary<Action, Coroutine> invoke_routines_ = new Dictionary<Action, Coroutine>( );
 
 		private List<CpAudioController>		se_list_ = new List<CpAudioController>( );
@@ -1049,6 +1050,7 @@ namespace SELLEVIK.Chopin
 
 			}
 			
+			event_flg_save_data_ = data;
 			event_flg_client_ = new CpGameEventFlgChangeClient();
 			event_flg_client_.DoRequest( data, OnCompleteRequestEventFlgSave );
 		}
@@ -1074,8 +1076,15 @@ namespace SELLEVIK.Chopin
 			if ( null != request_event_flg_save_callback_ )
 			{
 				// Dirty flags are only cleared when a callback is registered; with no callback the
-				// flags stay dirty even after the server accepted them.
-				GetGameMain().UserInfo.GameEventFlag.ClearDirty();
+				// flags stay dirty even after the server accepted them. Only the containers sent,
+				// still holding the value sent, are cleared; one set while the request ran stays
+				// dirty for the next save.
+				var flg = GetGameMain().UserInfo.GameEventFlag;
+				foreach( var info in event_flg_save_data_.FlagInfoList )
+				{
+					if( flg.GetRealValue( info.container_id_ ) == info.value_ ) flg.DirtyList.Remove( info.container_id_ );
+				}
+				if( 0 == flg.DirtyList.Count ) flg.ClearDirty();
 				
 				request_event_flg_save_callback_( true, res.detail );
 			}

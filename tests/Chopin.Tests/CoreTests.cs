@@ -177,6 +177,45 @@ namespace Chopin.Tests
             }
         }
 
+        // A guide closed while the save of another guide's flag is on its way: its own save is refused, and once the first
+        // save succeeds its flag is still to be saved, so the next save sends it.
+        [Fact]
+        public void FlagSetWhileAnotherFlagSaveRunsIsSentByTheNextSave()
+        {
+            GameStart.Start();
+            try
+            {
+                // The splash held by a login that finds the server in maintenance, as the social tests start the game.
+                GameStart.GameApi.GameInit.result = 10;
+                var main = CpGameMain.GetInstance();
+                Assert.True(ScreensTests.Pump(() => main.TopScene is CpSplashSceneFsm));
+                GameStart.GameApi.Connect();
+                var flags = ScriptableObject.CreateInstance<EventFlagTable>();
+                flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 1, search_key_ = "TUTORIAL_EQUIPMENT_EXCHANGE" });
+                flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 40, search_key_ = "TUTORIAL_GUILD_000" });
+                MasterDataPeer.GetMasterData().EventFlagTable = flags;
+                var save = typeof(CpSceneBaseFsm).GetMethod("RequestEventFlgSave", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                var results = new List<bool>();
+                System.Action<bool, string> done = (ok, message) => results.Add(ok);
+
+                CpGameEventFlagAccessor.SetFlag("TUTORIAL_EQUIPMENT_EXCHANGE", true);
+                save.Invoke(main.TopScene, new object[] { done });
+                CpGameEventFlagAccessor.SetFlag("TUTORIAL_GUILD_000", true);
+                save.Invoke(main.TopScene, new object[] { done });
+                Assert.True(ScreensTests.Pump(() => results.Count == 2));
+                save.Invoke(main.TopScene, new object[] { done });
+                Assert.True(ScreensTests.Pump(() => results.Count == 3));
+
+                Assert.Equal(new[] { false, true, true }, results);
+                var sent = GameStart.GameApi.Requests.FindAll(r => r is GameEventFlgChangeRequest).ConvertAll(r => ((GameEventFlgChangeRequest)r).list.ConvertAll(f => (f.i, f.v)));
+                Assert.Equal(new[] { new List<(int, uint)> { (0, 1u << 1) }, new List<(int, uint)> { (1, 1u << 8) } }, sent);
+            }
+            finally
+            {
+                GameStart.GameServer.Dispose();
+            }
+        }
+
         // ---- save data ----
 
         [Fact]
