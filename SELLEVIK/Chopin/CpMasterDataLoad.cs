@@ -76,7 +76,7 @@ namespace SELLEVIK.Chopin {
             this.process_progress_rate_ = 0.0;
             this.current_progress_rate_ = 0.0;
             // The current state is exited by hand before the event, so download callbacks or the
-            // table coroutine are released even though the transition is sent to Idle.
+            // table coroutine and its bundle are released even though the transition is sent to Idle.
             this.state_machine_.CurrentState.Exit();
             this.state_machine_.SendEvent(StateEvent.Initialize.GetHashCode());
         }
@@ -375,6 +375,12 @@ namespace SELLEVIK.Chopin {
                     // being written after leaving this state.
                     this.fsm_.StopCoroutine(this.load_coroutine_);
                     this.load_coroutine_ = null;
+                }
+
+                // A bundle whose tables were still loading is unloaded here, as CompleteLoadAsset
+                // unloads it at the end (after which it reads as null).
+                if (this.asset_bundle_ != null) {
+                    this.asset_bundle_.Unload(false);
                 }
             }
 

@@ -148,5 +148,23 @@ namespace Chopin.Tests
 
             Assert.True(cleared);
         }
+
+        // The loader initialized (as a new load does) while the unpacked bundle's tables still load: the step left
+        // unloads the bundle along with the stopped loading, so the next load can unpack it again.
+        [Fact]
+        public void MasterDataLoadInitializedWhileTablesLoadUnloadsTheBundle()
+        {
+            var load = new GameObject("MasterDataLoad").AddComponent<CpMasterDataLoad>();
+            var step = typeof(CpMasterDataLoad).GetNestedType("MountMemory", BindingFlags.NonPublic);
+            var mount = System.Activator.CreateInstance(step);
+            step.GetField("fsm_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mount, load);
+            var bundle = AssetBundle.LoadFromMemory(new byte[0]);
+
+            // the unpacker hands the bundle over, then Initialize exits the current step
+            step.GetMethod("OnComplete_Unpack", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mount, new object[] { bundle });
+            step.GetMethod("Exit").Invoke(mount, null);
+
+            Assert.DoesNotContain(bundle, AssetBundle.GetAllLoadedAssetBundles());
+        }
     }
 }
