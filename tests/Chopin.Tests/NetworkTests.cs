@@ -188,6 +188,20 @@ namespace Chopin.Tests
             AssertSameRequest(SampleRequest(), CpRabbitPack.Deserialize<GetPresentsRequest>(CpRabbitPack.Serialize(SampleRequest())));
         }
 
+        // Local data whose first sort setting is null, packed in the map mode the program packs with: the null record
+        // is read as null and the fields after it keep their values.
+        [Fact]
+        public void InazumaMsgPackUnpacksTheFieldsAfterANullRecord()
+        {
+            var stream = new MemoryStream();
+            CpInazumaMsgPack.Pack(new CpLocalData { SortSt1 = null, FieldAutoMode = true }, stream);
+            var loaded = CpInazumaMsgPack.Unpack<CpLocalData>(stream.ToArray());
+
+            Assert.Null(loaded.SortSt1);
+            Assert.NotNull(loaded.SortSt2);
+            Assert.True(loaded.FieldAutoMode);
+        }
+
         [Fact]
         public void InazumaMsgPackUnpacksADictionaryOfIntsHoldingSmallAndNegativeValues()
         {

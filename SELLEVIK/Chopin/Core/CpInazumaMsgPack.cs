@@ -888,12 +888,12 @@ namespace SELLEVIK.Chopin.Core
 			}
 			else
 			{
+				// A Nil header makes the whole record null, and the instance made above is
+				// dropped; the Nil is consumed, as Pack writes a null record as that byte alone.
+				if( format == PackFormat.Nil ) return null;
 				// Puts back the byte just read so the positional loop below reads it as the first
 				// field's value.
 				stream.Seek( -1, SeekOrigin.Current );
-				// A Nil header makes the whole record null, and the instance made above is
-				// dropped.
-				if( format == PackFormat.Nil ) return null;
 			}
 
 			for( int i = 0; i < info.FieldList.Count; i++ ) 
