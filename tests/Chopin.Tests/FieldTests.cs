@@ -632,6 +632,34 @@ end
             }
         }
 
+        // Dimension area 60 of the event world with the given dungeons, its tutorial already seen, the enemy pickup
+        // answered, and its area map's bundle and prefab parts: the area map with its map script and the area's
+        // locator, the area icon with its parts.
+        static void DimensionArea(CpGameMain main, params int[] dungeon_ids)
+        {
+            var master = MasterDataPeer.GetMasterData();
+            master.WorldTable.AddData(new WorldTable.WorldData { world_id_ = CpMasterData.kEventWorldId });
+            master.WorldAreaTable.AddData(new WorldAreaTable.WorldAreaData { world_area_id_ = 60, world_id_ = CpMasterData.kEventWorldId,
+                category_type_ = (int)EnumDefine.QUEST_AREA_CATEGORY_TYPE.DIMENSION, view_type_ = (int)EnumDefine.QUEST_AREA_DUNGEON_SELECTABLE_TYPE.ALL, prefab_name_ = "Resources://UI/QuestDimension/AreaIcon" });
+            foreach (var id in dungeon_ids)
+                master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = id, world_id_ = CpMasterData.kEventWorldId, world_area_id_ = 60 });
+            master.InitializeQuest(main.UserInfo);
+            var flags = ScriptableObject.CreateInstance<EventFlagTable>();
+            flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 1, search_key_ = "QUEST_DIMENSION" });
+            master.EventFlagTable = flags;
+            CpGameEventFlagAccessor.SetFlag("QUEST_DIMENSION", true);
+            GameStart.GameApi.On<GetEnemyPickupDataRequest, GetEnemyPickupDataResponse>(r => new GetEnemyPickupDataResponse());
+            System.IO.File.WriteAllBytes(Object.FindObjectOfType<CpResourceManager>().CreateAssetBundlePath("2017-ver200_questdimension"), new byte[0]);
+            var area_map = Resources.Load<GameObject>("Package/2017-ver200/QuestDimension/AreaMap");
+            area_map.transform.Find("locators/locator_0");
+            area_map.GetComponent<QuestDimensionAreaMap>();
+            var area_icon = Resources.Load<GameObject>("UI/QuestDimension/AreaIcon");
+            area_icon.transform.Find("area_icon_btn").GetComponent<UnityEngine.UI.Button>();
+            area_icon.transform.Find("area_name_text").GetComponent<UnityEngine.UI.Text>();
+            foreach (var part in new[] { "area_name", "clear_icon", "new_icon" }) area_icon.transform.Find(part);
+            area_icon.GetComponent<QuestDimensionAreaIcon>();
+        }
+
         // The dimension quest scene started for a dungeon of a dimension area (as the quest scene starts it for an event
         // dungeon picked there): once its area map is set up it goes past the map and the dungeon list to that
         // dungeon's quest detail.
@@ -641,29 +669,8 @@ end
             var main = StartGame();
             try
             {
-                var master = MasterDataPeer.GetMasterData();
-                master.WorldTable.AddData(new WorldTable.WorldData { world_id_ = CpMasterData.kEventWorldId });
-                master.WorldAreaTable.AddData(new WorldAreaTable.WorldAreaData { world_area_id_ = 60, world_id_ = CpMasterData.kEventWorldId,
-                    category_type_ = (int)EnumDefine.QUEST_AREA_CATEGORY_TYPE.DIMENSION, view_type_ = (int)EnumDefine.QUEST_AREA_DUNGEON_SELECTABLE_TYPE.ALL, prefab_name_ = "Resources://UI/QuestDimension/AreaIcon" });
-                master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 601, world_id_ = CpMasterData.kEventWorldId, world_area_id_ = 60 });
-                master.InitializeQuest(main.UserInfo);
-                // the dimension tutorial already seen
-                var flags = ScriptableObject.CreateInstance<EventFlagTable>();
-                flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 1, search_key_ = "QUEST_DIMENSION" });
-                master.EventFlagTable = flags;
-                CpGameEventFlagAccessor.SetFlag("QUEST_DIMENSION", true);
-                GameStart.GameApi.On<GetEnemyPickupDataRequest, GetEnemyPickupDataResponse>(r => new GetEnemyPickupDataResponse());
+                DimensionArea(main, 601);
                 GameStart.GameApi.On<GetQuestDungeonConditionsRequest, GetQuestDungeonConditionsResponse>(r => new GetQuestDungeonConditionsResponse());
-                System.IO.File.WriteAllBytes(Object.FindObjectOfType<CpResourceManager>().CreateAssetBundlePath("2017-ver200_questdimension"), new byte[0]);
-                // prefab parts: the area map with its map script and the area's locator, the area icon with its parts
-                var area_map = Resources.Load<GameObject>("Package/2017-ver200/QuestDimension/AreaMap");
-                area_map.transform.Find("locators/locator_0");
-                area_map.GetComponent<QuestDimensionAreaMap>();
-                var area_icon = Resources.Load<GameObject>("UI/QuestDimension/AreaIcon");
-                area_icon.transform.Find("area_icon_btn").GetComponent<UnityEngine.UI.Button>();
-                area_icon.transform.Find("area_name_text").GetComponent<UnityEngine.UI.Text>();
-                foreach (var part in new[] { "area_name", "clear_icon", "new_icon" }) area_icon.transform.Find(part);
-                area_icon.GetComponent<QuestDimensionAreaIcon>();
 
                 main.StartScene("QuestDimension", new QuestDimensionScene.SceneStartInfo { ToWorldAreaId = 60, ToWorldDungeonId = 601 });
                 RunUntil(main, null, () => main.TopScene is CpQuestDetailScene pushed && pushed.SceneParam != null, 300);
@@ -685,31 +692,11 @@ end
             var main = StartGame();
             try
             {
-                var master = MasterDataPeer.GetMasterData();
-                master.WorldTable.AddData(new WorldTable.WorldData { world_id_ = CpMasterData.kEventWorldId });
-                master.WorldAreaTable.AddData(new WorldAreaTable.WorldAreaData { world_area_id_ = 60, world_id_ = CpMasterData.kEventWorldId,
-                    category_type_ = (int)EnumDefine.QUEST_AREA_CATEGORY_TYPE.DIMENSION, view_type_ = (int)EnumDefine.QUEST_AREA_DUNGEON_SELECTABLE_TYPE.ALL, prefab_name_ = "Resources://UI/QuestDimension/AreaIcon" });
-                master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 601, world_id_ = CpMasterData.kEventWorldId, world_area_id_ = 60 });
-                master.WorldDungeonTable.AddData(new WorldDungeonTable.WorldDungeonData { world_dungeon_id_ = 602, world_id_ = CpMasterData.kEventWorldId, world_area_id_ = 60 });
-                master.InitializeQuest(main.UserInfo);
-                var flags = ScriptableObject.CreateInstance<EventFlagTable>();
-                flags.AddData(new EventFlagTable.EventFlagData { event_flag_id_ = 1, search_key_ = "QUEST_DIMENSION" });
-                master.EventFlagTable = flags;
-                CpGameEventFlagAccessor.SetFlag("QUEST_DIMENSION", true);
-                GameStart.GameApi.On<GetEnemyPickupDataRequest, GetEnemyPickupDataResponse>(r => new GetEnemyPickupDataResponse());
+                DimensionArea(main, 601, 602);
                 GameStart.GameApi.On<GetQuestDungeonConditionsRequest, GetQuestDungeonConditionsResponse>(r => new GetQuestDungeonConditionsResponse
                 {
                     dungeonConditionsList = new List<DungeonCondition> { new DungeonCondition { world_dungeon_id = 601, is_challenge = 0 } },
                 });
-                System.IO.File.WriteAllBytes(Object.FindObjectOfType<CpResourceManager>().CreateAssetBundlePath("2017-ver200_questdimension"), new byte[0]);
-                var area_map = Resources.Load<GameObject>("Package/2017-ver200/QuestDimension/AreaMap");
-                area_map.transform.Find("locators/locator_0");
-                area_map.GetComponent<QuestDimensionAreaMap>();
-                var area_icon = Resources.Load<GameObject>("UI/QuestDimension/AreaIcon");
-                area_icon.transform.Find("area_icon_btn").GetComponent<UnityEngine.UI.Button>();
-                area_icon.transform.Find("area_name_text").GetComponent<UnityEngine.UI.Text>();
-                foreach (var part in new[] { "area_name", "clear_icon", "new_icon" }) area_icon.transform.Find(part);
-                area_icon.GetComponent<QuestDimensionAreaIcon>();
                 // seen unlocked: 602 here, 701 in another area
                 PlayerPrefs.SetString("UnlockedWorldDungeonIdListKey", "602,701");
 
