@@ -17,8 +17,7 @@ public class CpLuaSandbox : ICpLua
     private bool is_yield_;
 
     // ファイナライザから登録され、メインスレッドで削除されるサンドボックス
-    private static readonly object pending_lock_ = new object();
-    private static readonly List<KeyValuePair<WeakReference, string>> pending_deletes_ = new List<KeyValuePair<WeakReference, string>>();
+    private static readonly CpLuaPendingDeletes pending_deletes_ = new CpLuaPendingDeletes();
 
     private CpLuaSandbox()
     {
@@ -45,7 +44,7 @@ public class CpLuaSandbox : ICpLua
     {
         // The result is not checked, so a failed creation still returns a wrapper; later calls
         // then report "Sandbox not found" or return null.
-        FlushPendingDeletes(owner);
+        foreach(string pending in pending_deletes_.Take(owner)) { CpLuaSandboxManager.DeleteSandbox(owner.LuaState, pending); }
         bool success = CpLuaSandboxManager.CreateSandbox(owner.LuaState, name);
 
         return new CpLuaSandbox() { owner_lua_=owner, sandbox_name_=name };
@@ -56,24 +55,7 @@ public class CpLuaSandbox : ICpLua
     {
         // The finalizer only queues the deletion; it is performed on the calling thread at the next
         // Create for the same owner, and dropped if the owner has been collected.
-        lock(pending_lock_)
-        {
-            pending_deletes_.Add(new KeyValuePair<WeakReference, string>(new WeakReference(owner_lua_), sandbox_name_));
-        }
-    }
-
-    private static void FlushPendingDeletes(CpLua owner)
-    {
-        List<string> names = new List<string>();
-        lock(pending_lock_)
-        {
-            pending_deletes_.RemoveAll(p => {
-                object target = p.Key.Target;
-                if(target == owner) { names.Add(p.Value); return true; }
-                return target == null;
-            });
-        }
-        foreach(string name in names) { CpLuaSandboxManager.DeleteSandbox(owner.LuaState, name); }
+        pending_deletes_.Add(owner_lua_, sandbox_name_);
     }
 
     [System.Obsolete("この関数は、もう使用されることを想定してはいません、将来のバージョンで削除される予定になっています", false)]

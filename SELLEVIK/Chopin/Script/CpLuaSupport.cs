@@ -313,6 +313,38 @@ public static class CpLuaStackControl
 
 
 /// <summary>
+/// Names queued by finalizers for deletion from their owner. The owner's next creation call takes
+/// them and deletes them on its own thread; entries whose owner has been collected are dropped.
+/// </summary>
+public class CpLuaPendingDeletes
+{
+    private readonly object lock_ = new object();
+    private readonly List<KeyValuePair<WeakReference, string>> entries_ = new List<KeyValuePair<WeakReference, string>>();
+
+    public void Add(object owner, string name)
+    {
+        lock(lock_)
+        {
+            entries_.Add(new KeyValuePair<WeakReference, string>(new WeakReference(owner), name));
+        }
+    }
+
+    public List<string> Take(object owner)
+    {
+        List<string> names = new List<string>();
+        lock(lock_)
+        {
+            entries_.RemoveAll(p => {
+                object target = p.Key.Target;
+                if(target == owner) { names.Add(p.Value); return true; }
+                return target == null;
+            });
+        }
+        return names;
+    }
+}
+
+/// <summary>
 /// Wraps a Lua state or a named thread of one. Thread instances remember their parent so the
 /// finalizer can queue the thread to be unregistered from it.
 /// </summary>
@@ -325,8 +357,7 @@ public class CpLua : ICpLua
     private string thread_name_ = null;
 
     // ファイナライザから登録され、メインスレッドで削除されるスレッド
-    private static readonly object pending_lock_ = new object();
-    private static readonly List<KeyValuePair<WeakReference, string>> pending_deletes_ = new List<KeyValuePair<WeakReference, string>>();
+    private static readonly CpLuaPendingDeletes pending_deletes_ = new CpLuaPendingDeletes();
 
     private CpLua() { }
 
@@ -368,7 +399,7 @@ public class CpLua : ICpLua
 
     public CpLua CreateThread(string name)
     {
-        FlushPendingDeletes(lua_state_);
+        foreach(string pending in pending_deletes_.Take(lua_state_)) { CpLuaThreadManager.DeleteThread(lua_state_, pending); }
         return new CpLua { parent_state_ = lua_state_, lua_state_ = CpLuaThreadManager.CreateThread(lua_state_, name), thread_name_ = name };
     }
 
@@ -376,24 +407,7 @@ public class CpLua : ICpLua
     {
         // Root states have no parent and register no thread, so there is nothing to remove.
         if(parent_state_ == null) { return; }
-        lock(pending_lock_)
-        {
-            pending_deletes_.Add(new KeyValuePair<WeakReference, string>(new WeakReference(parent_state_), thread_name_));
-        }
-    }
-
-    private static void FlushPendingDeletes(ILuaState parent)
-    {
-        List<string> names = new List<string>();
-        lock(pending_lock_)
-        {
-            pending_deletes_.RemoveAll(p => {
-                object target = p.Key.Target;
-                if(target == parent) { names.Add(p.Value); return true; }
-                return target == null;
-            });
-        }
-        foreach(string name in names) { CpLuaThreadManager.DeleteThread(parent, name); }
+        pending_deletes_.Add(parent_state_, thread_name_);
     }
 
     // ファイルからLuaコードを実行する
