@@ -330,9 +330,7 @@ namespace SELLEVIK.Chopin {
             }
 
             public void OnCompleteReconnection( int id ) {
-                // The room failure handler is removed here and, on every path that leaves, by
-                // RemoveListener.
-                fsm_.GetPhotonNetworkManager().OnJoinedRoomFailedAction -= OnJoinedRoomFailedAction;
+                // RemoveListener removes every handler, the room failure handler included.
                 fsm_.GetCommonTips().Show(fsm_.GetGameMain().UserInfo.UserLv.Value);
                 RemoveListener();
                 Fsm.SendEvent( (int)StateEvent.Finished );
