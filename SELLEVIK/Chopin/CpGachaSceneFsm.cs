@@ -898,9 +898,12 @@ namespace SELLEVIK.Chopin
                 
             }
 
+            // Without its background there is no ability gacha to show (the top and the draw run its
+            // animator), so the scene leaves for Home, as its back button does.
             void ICpResourceEventListener.OnResourceLoadFailed(string uri, object user_data)
             {
-                
+                scene_.GetCommonLoading().Hide();
+                scene_.ChangeScene("Home");
             }
 
 

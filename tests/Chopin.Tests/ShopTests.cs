@@ -568,5 +568,19 @@ namespace Chopin.Tests
 			}
 			finally { StopGame(); }
 		}
+
+		// Ability gacha: its background's bundle (not shipped) fails to load, so there is no gacha to show and the scene
+		// leaves for Home instead of keeping the loading screen up.
+		[Fact]
+		public void AbilityGachaWhoseBackgroundFailsToLoadLeavesForHome()
+		{
+			StartGame(out var main);
+			try
+			{
+				main.PushScene("Gacha", new CpGachaSceneFsm.SceneStartParameter { init_gacha_type = CpGachaSceneFsm.GACHA_TYPE.ABILITY }, false);
+				Assert.True(Until(() => main.TopScene is CpHomeSceneFsm));
+			}
+			finally { StopGame(); }
+		}
 	}
 }
